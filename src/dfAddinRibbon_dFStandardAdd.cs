@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace pelroNix
+{
+    public partial class dFAddinRibbon
+    {
+        /// <summary>
+        /// For each named grid in RangeNames, builds a grid query from its paired value range plus
+        /// the slicer of oCV, runs the report and renders the result into the sheet.
+        /// </summary>
+        public void RefreshGridRanges(dFCurrentView oCV , Dictionary<string,string> RangeNames, Excel.Range oPartialGridRange)
+        {
+            Excel.Name eGrid;
+            Excel.Name eValue;
+
+            string cubeName = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube;
+            dFApplication dFApp = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication];
+            foreach (KeyValuePair<string, string> keyValue in RangeNames)
+            {
+                eGrid = Globals.ThisAddIn.GetName(keyValue.Key, "WS");
+                // The value range is found by replacing "_G" with "_V" in the grid name; a grid
+                // without such a name uses the current view with only oCV's slicer merged.
+                string nameV = keyValue.Key.Replace("_G", "_V");
+                eValue = Globals.ThisAddIn.GetName(nameV, "WS");
+
+                dFCurrentView oCVValue = dFBase.dFReadCurrentView();
+                if (eValue != null)
+                {
+                    // Skips this grid when the value range's tuples cannot be filled; cubeName may
+                    // be changed by reference.
+                    if (!Fill_TuplesCurrentView(nameV, oCVValue, eValue.RefersToRange, ref cubeName))
+                        continue;
+
+                }
+                oCVValue.MergeSlicer(oCV.Slicer);
+
+                Excel.Range gridRange = eGrid.RefersToRange;
+                int nRows = 0;
+                int nColumns = 0;
+                string modTuplesQuery = BuildGridXml(cubeName, gridRange, oPartialGridRange,
+                     oCVValue.dFMeasureDimension, ref nRows, ref nColumns);
+                // An empty query means nothing to run, so the grid is left unchanged.
+                if( modTuplesQuery != "" )
+                {
+                    string newRefreshCellQuery = dFRefreshApplication.RunReport(dFApp, cubeName, oCVValue, modTuplesQuery,
+                        "Refreshing Worksheet " + Globals.ThisAddIn.Application.ActiveSheet.Name);
+                    if (dFGlobals.dFCaptureReportInfo[0] == "gridrange")
+                    {
+                        System.IO.File.WriteAllText(dFGlobals.dFCaptureReportInfo[1] + ".out", newRefreshCellQuery);
+                    }
+
+                    // Worksheet writes are marshalled onto the UI thread.
+                    Globals.ThisAddIn.UIControl.Invoke(new Action(() =>
+                        RenderWorksheet(oPartialGridRange, gridRange, newRefreshCellQuery, nRows, nColumns)));
+                    newRefreshCellQuery = null;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,387 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+
+namespace pelroNix
+{
+    public partial class frmBookPublisher : System.Windows.Forms.Form
+    {
+        /// <summary>
+        /// idx of -1 appends, and any other value inserts at that position. Every workbook gets
+        /// three fixed child folders, and their keys carry the workbook GUID so they stay unique
+        /// across workbooks.
+        /// </summary>
+        private TreeNode AddWorkbookNode(System.Windows.Forms.TreeNode tnParent,dFBookWorkbook dFBWB, int idx) 
+        {
+            TreeNode tnBook;
+            if (idx == -1)
+            {
+                tnBook = tnParent.Nodes.Add(dFBWB.GUID, dFBWB.PublishFileName);
+            }
+            else
+            {
+                tnBook = tnParent.Nodes.Insert(idx, dFBWB.GUID, dFBWB.PublishFileName);
+            }
+            dFBookPublisherNode myBookNode1 = new dFBookPublisherNode();
+            myBookNode1.NodeType = "Workbook";
+            myBookNode1.Node = dFBWB;
+            tnBook.Tag = myBookNode1;
+            TreeNode tnFixedFilters;
+            tnFixedFilters = tnBook.Nodes.Add("WBFixedFilters_" + dFBWB.GUID, "Fixed Filters");
+            dFBookPublisherNode myBookNode2 = new dFBookPublisherNode();
+            myBookNode2.NodeType = "WBFixedFilters";
+            myBookNode2.Node = dFBWB.FixedFilters;
+            tnFixedFilters.Tag = myBookNode2;
+            TreeNode tnDynamicFilters = tnBook.Nodes.Add("WBDynamicFilters_" + dFBWB.GUID, "Dynamic Filters");
+            dFBookPublisherNode myBookNode3 = new dFBookPublisherNode();
+            myBookNode3.NodeType = "WBDynamicFilters";
+            // The Dynamic Filters folder carries no model object, and handlers reach the workbook
+            // through the folder's parent tag instead.
+            myBookNode3.Node = null;
+            tnDynamicFilters.Tag = myBookNode3;
+            TreeNode tnReports = tnBook.Nodes.Add("WBReports_" + dFBWB.GUID, "Reports");
+            dFBookPublisherNode myBookNode4 = new dFBookPublisherNode();
+            myBookNode4.NodeType = "WBReports";
+            // The Reports folder stores the workbook GUID rather than the workbook object.
+            myBookNode4.Node = dFBWB.GUID;
+            tnReports.Tag = myBookNode4;
+            return tnBook;
+        }
+        private void AddDynamicFilterClick(object sender, EventArgs e)
+        {
+            TreeNode tnDynamicFilters = (TreeNode)((ToolStripItem)sender).Tag;
+            // The sender's tag is the Dynamic Filters folder, so its parent is the workbook node.
+            dFBookWorkbook dFBWB = (dFBookWorkbook)((dFBookPublisherNode)tnDynamicFilters.Parent.Tag).Node;
+            dFDynamicFilter dynFlt = new dFDynamicFilter();
+            dynFlt.GUID = System.Guid.NewGuid().ToString();
+            // The filter is keyed by a new GUID, which is also the tree node key, so the
+            // collection and the tree can be matched one to one.
+            dFBWB.DynamicFilters.Add(dynFlt.GUID, dynFlt);
+            TreeNode tnDynamicFilter = AddDynamicFilterNode(tnDynamicFilters, dynFlt, -1);
+            this.listMembersBox.Items.Clear();
+            this.listMembersBox.Tag = null;
+            tnDynamicFilters.ExpandAll();
+            if (tnDynamicFilter != null)
+            {
+                this.bookTree.SelectedNode = tnDynamicFilter;
+            }
+            return;
+        }
+
+        private void InsertDynamicFilterClick(object sender, EventArgs e)
+        {
+            TreeNode tnDynamicFilters = (TreeNode)((ToolStripItem)sender).Tag;
+            // The sender's tag here is an existing filter node, not the Dynamic Filters folder.
+            // Its edits are saved first because the reselect below skips saving, and its index
+            // becomes the insert position.
+            SaveNodeDetails(tnDynamicFilters);
+            int selDynFltIdx = tnDynamicFilters.Index;
+
+            // Two levels up from a filter node is the workbook node; the line after it moves
+            // tnDynamicFilters to the folder so the new node becomes a sibling of the clicked
+            // filter.
+            dFBookWorkbook dFBWB = (dFBookWorkbook)((dFBookPublisherNode)tnDynamicFilters.Parent.Parent.Tag).Node;
+            tnDynamicFilters = tnDynamicFilters.Parent;
+            dFDynamicFilter dynFlt = new dFDynamicFilter();
+            dynFlt.GUID = System.Guid.NewGuid().ToString();
+            dFBWB.DynamicFilters.Add(dynFlt.GUID, dynFlt);
+            TreeNode tnDynamicFilter = AddDynamicFilterNode(tnDynamicFilters, dynFlt, selDynFltIdx);
+            this.listMembersBox.Items.Clear();
+            this.listMembersBox.Tag = null;
+            tnDynamicFilters.ExpandAll();
+            if (tnDynamicFilter != null)
+            {
+                // SelectedNode raises BeforeSelect, and OnTreeBeforeSelect would save the current
+                // detail fields into whatever node is selected; the flag stops that for this one
+                // change and is cleared straight after.
+                isReady = true;
+                this.bookTree.SelectedNode = tnDynamicFilter;
+                isReady = false;
+            }
+            return;
+        }
+        private void RemoveDynamicFilterClick(object sender, EventArgs e)
+        {
+            TreeNode tnDynamicFilter = (TreeNode)((ToolStripItem)sender).Tag;
+            dFBookPublisherNode pBookNode = (dFBookPublisherNode)tnDynamicFilter.Parent.Parent.Tag;
+            dFDynamicFilter dFWS =(dFDynamicFilter) ((dFBookPublisherNode)tnDynamicFilter.Tag).Node;
+            bool bRemoved = ((dFBookWorkbook)pBookNode.Node).DynamicFilters.Remove(dFWS.GUID);
+            bookTree.Nodes.Remove(tnDynamicFilter);
+            return;
+        }
+
+
+        /// <summary>
+        /// Same idx rule as AddWorkbookNode. The node text shows the filter's dimension.
+        /// </summary>
+        private TreeNode AddDynamicFilterNode(TreeNode tnDynamicFilters, dFDynamicFilter dFWSFilter, int idx)
+        {
+            TreeNode tnDynamicFilter;
+            if (idx == -1)
+            {
+                tnDynamicFilter = tnDynamicFilters.Nodes.Add(dFWSFilter.GUID, dFWSFilter.Dimension);
+            }
+            else
+            {
+                tnDynamicFilter = tnDynamicFilters.Nodes.Insert(idx, dFWSFilter.GUID, dFWSFilter.Dimension);
+            }
+            dFBookPublisherNode myBookNode5 = new dFBookPublisherNode();
+            myBookNode5.NodeType = "WBDynamicFilter";
+            myBookNode5.Node = dFWSFilter;
+            tnDynamicFilter.Tag = myBookNode5;
+            return (tnDynamicFilter);
+        }
+
+        private void AddReportClick(object sender, EventArgs e)
+        {
+
+            TreeNode tnReports = (TreeNode)((ToolStripItem)sender).Tag;
+            dFBookPublisherNode pWSBkNode =(dFBookPublisherNode) tnReports.Parent.Tag;
+            dFBookReport dFWS = new dFBookReport();
+            // The report key is built as "[path\name]sheet" from a fresh report's fields. Every
+            // new report starts with the same key until its details are saved, so a second add is
+            // refused while an unedited one exists.
+            string dFBTKey = "[" + dFWS.WorkbookPath + "\\" + dFWS.WorkbookName + "]" + dFWS.SheetName;
+            if (pWSBkNode.NodeType == "Book")
+            {
+                // A duplicate key makes the click do nothing, and the tree is left untouched, so
+                // the collection and the tree stay in step.
+                if (((dFBook)pWSBkNode.Node).Reports.Contains(dFBTKey)) {
+                    return;
+                }
+                ((dFBook)pWSBkNode.Node).Reports.Add(dFBTKey, dFWS);
+            }
+            else
+            {
+                if (((dFBookWorkbook)pWSBkNode.Node).Reports.Contains(dFBTKey))
+                {
+                    return;
+                }
+                ((dFBookWorkbook)pWSBkNode.Node).Reports.Add(dFBTKey, dFWS);
+            }
+
+            TreeNode tnWS = AddReportNode(dFBTKey, tnReports, dFWS, -1);
+            tnReports.Expand();
+            if (tnWS != null)
+            {
+                bookTree.SelectedNode = tnWS;
+            }
+            return;
+        }
+
+
+        private void InsertReportClick(object sender, EventArgs e)
+        {
+  
+            // Here the tag is a report node. Its parent is the Reports folder, and the folder's
+            // parent is the workbook or book that owns the collection.
+            TreeNode tnReports = (TreeNode)((ToolStripItem)sender).Tag;
+            TreeNode tnWSNode = tnReports.Parent;
+            dFBookPublisherNode pWSBkNode = (dFBookPublisherNode)tnWSNode.Parent.Tag;
+            dFBookReport dFWS = new dFBookReport();
+            string dFBTKey = "[" + dFWS.WorkbookPath + "\\" + dFWS.WorkbookName + "]" + dFWS.SheetName;
+            if (pWSBkNode.NodeType == "Book")
+            {
+                if (((dFBook)pWSBkNode.Node).Reports.Contains(dFBTKey))
+                {
+                    return;
+                }
+                ((dFBook)pWSBkNode.Node).Reports.Insert(tnReports.Index, dFBTKey, dFWS);
+            }
+            else
+            {
+                if (((dFBookWorkbook)pWSBkNode.Node).Reports.Contains(dFBTKey))
+                {
+                    return;
+                }
+                ((dFBookWorkbook)pWSBkNode.Node).Reports.Insert(tnReports.Index, dFBTKey, dFWS);
+            }
+            TreeNode tnWS = AddReportNode(dFBTKey, tnWSNode, dFWS, tnReports.Index);
+            tnWSNode.Expand();
+            if (tnWS != null)
+            {
+                bookTree.SelectedNode = tnWS;
+            }
+            return;
+        }
+
+        private void RemoveReportClick(object sender, EventArgs e)
+        {
+
+            TreeNode tnReports = (TreeNode)((ToolStripItem)sender).Tag;
+            dFBookPublisherNode pWSBkNode = (dFBookPublisherNode)tnReports.Parent.Parent.Tag;
+            dFBookReport delFBWS = (dFBookReport)((dFBookPublisherNode)tnReports.Tag).Node;
+            if (pWSBkNode.NodeType == "Book")
+            {
+                ((dFBook)pWSBkNode.Node).Reports.Remove("[" + delFBWS.WorkbookPath + "\\" + delFBWS.WorkbookName + "]" + delFBWS.SheetName);
+            }
+            else
+            {
+            ((dFBookWorkbook)pWSBkNode.Node).Reports.Remove("[" + delFBWS.WorkbookPath + "\\" + delFBWS.WorkbookName + "]" + delFBWS.SheetName);
+            }
+             bookTree.Nodes.Remove(tnReports);
+            return;
+        }
+
+        /// <summary>
+        /// Node text leaves out the path, while the node key is the full key with the path.
+        /// </summary>
+        private TreeNode AddReportNode(string dFBTKey, TreeNode tnWorkbook, dFBookReport dFWS, int idx) 
+        {
+            TreeNode tnWS;
+            if (idx == -1)
+            {
+                tnWS = tnWorkbook.Nodes.Add(dFBTKey, "[" + dFWS.WorkbookName + "]" + dFWS.SheetName);
+            }
+            else
+            {
+                tnWS = tnWorkbook.Nodes.Insert(idx, dFBTKey, "[" + dFWS.WorkbookName + "]" + dFWS.SheetName);
+            }
+            dFBookPublisherNode myBookNode6 = new dFBookPublisherNode();
+            myBookNode6.NodeType = "Worksheet";
+            myBookNode6.Node = dFWS;
+            tnWS.Tag = myBookNode6;
+            return (tnWS);
+        }
+
+
+        private void OnTreeBeforeSelect(object sender, TreeViewCancelEventArgs e)
+        {
+            // Saving runs before the cancel check, so edits reach the old node even when the move
+            // is refused. A node drawn in GrayText can never be selected.
+            SaveNodeDetails(this.bookTree.SelectedNode);
+            if (SystemColors.GrayText == e.Node.ForeColor) {
+                e.Cancel = true;
+            }
+            return;
+        }
+
+        private void SaveNodeDetails(TreeNode SelectedNode)
+        {
+            // isReady is set true only around the programmatic reselect in
+            // InsertDynamicFilterClick; while it is set, nothing is written back, so the detail
+            // fields of the old selection are not copied onto the new filter.
+            if (SelectedNode == null || isReady)
+            {
+                return;
+            }
+            dFBookPublisherNode sBN = (dFBookPublisherNode)SelectedNode.Tag;
+            switch (sBN.NodeType)
+            {
+                 case "Book":
+                    dFBook pBook;
+                    pBook = (dFBook)sBN.Node;
+                    pBook.PublishPath = publishPathBox.Text;
+                    pBook.CreateOutline = createOutlineCheck.Checked;
+                    pBook.CreatePublishedFileIndex = createIndexCheck.Checked;
+                    pBook.ClearFolder = clearFolderCheck.Checked;
+                    pBook.EmailReports = attachPdfCheck.Checked;
+                    if (emailFormatCombo.SelectedItem != null)
+                    {
+                        pBook.ZallaNorListLabel = ((KeyValuePair<string, string>)emailFormatCombo.SelectedItem).Value.ToString();
+                    }
+                    pBook.UseCachedReports = cacheEnabledCheck.Checked;
+                    break;
+
+                 case "BookEmail":
+                    dFBookEmail pBkEmail;
+                    pBkEmail = (dFBookEmail)sBN.Node;
+                    pBkEmail.Sendto = bookEmailSendToBox.Text;
+                    pBkEmail.Subject = bookEmailSubjectBox.Text;
+                    pBkEmail.Message = bookEmailMessageBox.Text;
+                    break;
+                case "Workbook":
+                    dFBookWorkbook pWSBookB;
+                    pWSBookB = (dFBookWorkbook)sBN.Node;
+                    pWSBookB.PublishFileName = publishFileNameBox.Text;
+                    // When the save-file radio is checked the format is XLS, otherwise PDF.
+                    pWSBookB.OutputFormat = saveFileRadio.Checked ? "XLS" : "PDF";
+                    pWSBookB.Disabled = sendCopyCheck.Checked;
+                    pWSBookB.CreateIndexPublishedWS = cacheAutoCheck.Checked;
+                    pWSBookB.SortWSTabs = enabledCheck.Checked;
+                    pWSBookB.Email.Sendto = messageBox.Text;
+                    pWSBookB.Email.Subject = recipientBox.Text;
+                    pWSBookB.Email.Message = subjectBox.Text;
+                    // The tree label follows the edited publish file name.
+                    SelectedNode.Text = pWSBookB.PublishFileName;
+                    break;
+
+                case "Worksheet":
+                    dFBookReport pWSReport;
+                    pWSReport = (dFBookReport)sBN.Node;
+                    pWSReport.Disabled = includeHiddenCheck.Checked;
+                    // With cached reports the report points at the cache location, and the sheet
+                    // name and template are cleared. Otherwise the path and file name are split
+                    // out of one full-path box.
+                    if (currentBook.UseCachedReports) { 
+                        pWSReport.OpenFromLibrary = false;
+                        pWSReport.WorkbookPath = cachePathBox.Text;
+                        pWSReport.WorkbookName = cacheBox.Text;
+                        pWSReport.SheetName = "";
+                        pWSReport.WorksheetNameTemplate = "";
+                    }
+                    else {
+                        pWSReport.WorkbookPath = System.IO.Path.GetDirectoryName(filterNameBox.Text);
+                        pWSReport.WorkbookName = System.IO.Path.GetFileName(filterNameBox.Text);
+                        pWSReport.SheetName = filterValueBox.Text;
+                        pWSReport.WorksheetNameTemplate = dimensionBox.Text;
+                    }
+                    // The label is rebuilt from the saved fields. The report's collection key is
+                    // not updated here, so a removal keyed on these fields looks up a different
+                    // key from the one used when the report was added.
+                    SelectedNode.Text = "[" + pWSReport.WorkbookName + "]" + pWSReport.SheetName;
+                    break;
+                case "WBFixedFilters":
+                case "BookFixedFilters":
+                    dFBookFilters pWSF=(dFBookFilters)sBN.Node;
+                    // This cast runs without a null check, unlike the other combos, so it needs an
+                    // item to be selected.
+                    pWSF.Model = ((KeyValuePair<string, string>)formatCombo.SelectedItem).Value.ToString();
+                    pWSF.FilterView = (System.Data.DataView)filtersGrid.Tag;
+                    break;
+                case "WBDynamicFilter":
+                    dFDynamicFilter pWS= (dFDynamicFilter)sBN.Node;
+                    pWS.IterateToSheets = iterateSheetsRadio.Checked;
+                    if (dimensionCombo.SelectedItem != null)
+                    {
+                        pWS.Dimension = ((KeyValuePair<string, string>)dimensionCombo.SelectedItem).Value.ToString();
+                    }
+                    SelectedNode.Text = pWS.Dimension;
+                    // Text that is not a whole number stores 1 as the expand level.
+                    if (!int.TryParse(expandLevelsBox.Text, out pWS.ExpandLevels))
+                    {
+                        pWS.ExpandLevels = 1;
+                    }
+                    pWS.ExcludeCurrentMember = autoRefreshCheck.Checked;
+                    pWS.IncludeParentLevelMembers = exportAllRadio.Checked;
+                    // The radio buttons pick the filter type: Expand, List, or Range when neither
+                    // of the first two is checked. For Range the member list is reset to an empty
+                    // dictionary.
+                    if (expandTypeRadio.Checked)
+                    {
+                        pWS.Type = "Expand";
+                        pWS.MemberList = (OrderedDictionary)expandMembersBox.Tag;
+                        pWS.CacheExcludeLeafMembers = cacheExcludeLeafCheck.Checked;
+                    }
+                    else if (htmlRadio.Checked)
+                    {
+                        pWS.Type = "List";
+                        pWS.MemberList = (OrderedDictionary)listMembersBox.Tag;
+                        pWS.CacheExcludeLeafMembers = false;
+                    }
+                    else 
+                    {
+                        pWS.Type = "Range";
+                        pWS.MemberList = new OrderedDictionary();
+                        pWS.NamedRange = ((KeyValuePair<string, string>)listCombo.SelectedItem).Value.ToString();
+                        pWS.CacheExcludeLeafMembers = false; 
+                    }
+                    break;
+            }
+        }
+    }
+}
