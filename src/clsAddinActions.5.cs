@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using static pelroNix.core.clsGeneral;
-using static pelroNix.core.clsExcelUtil;
 using Microsoft.Office.Interop.Excel;
 using System.Runtime.CompilerServices;
 

@@ -13,8 +13,6 @@ using Microsoft.Identity.Client;
 using System.IO.Compression;
 using System.Net.Http;
 
-using RestClient;
-using pelroNix.API;
 using Helpers;
 
 

@@ -8,7 +8,7 @@ using Microsoft.Office.Tools.Ribbon;
 
 namespace pelroNix
 {
-    public class dFAddinRibbon : RibbonBase
+    public partial class dFAddinRibbon : RibbonBase
 	{
 		/// <summary>
 		/// Reads the grid header: row 1 left to right lists the row dimensions, then the column

@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml.XPath;
 using Microsoft.Office.Tools.Excel;
-using Microsoft.Office.Tools.Excel.Extensions;
 using XlCalculation = Microsoft.Office.Interop.Excel.XlCalculation;
 using XlMousePointer = Microsoft.Office.Interop.Excel.XlMousePointer;
 using System.Collections.Specialized;

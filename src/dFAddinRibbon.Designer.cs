@@ -14,7 +14,7 @@ namespace pelroNix
         [System.Diagnostics.DebuggerNonUserCode()]
         [System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "15.0.0.0")]
         public dFAddinRibbon(Microsoft.Office.Tools.Ribbon.RibbonFactory factory)
-            : base(AddinHost.Factory.GetRibbonFactory())
+            : base(AddinHost.ApplicationFactory.GetRibbonFactory())
         {
             InitializeComponent();
         }
@@ -23,11 +23,6 @@ namespace pelroNix
         private Microsoft.Office.Tools.Ribbon.RibbonGroup group1;
         private Microsoft.Office.Tools.Ribbon.RibbonTab tabDroID;
 
-        internal dFAddinRibbon()
-            : base(AddinHost.Factory.GetRibbonFactory())
-        {
-            InitializeComponent();
-        }
 
         private void InitializeComponent()
         {

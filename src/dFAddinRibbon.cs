@@ -16,6 +16,7 @@ namespace pelroNix
             : base(AddinHost.ApplicationFactory.GetRibbonFactory())
         {
             InitializeRibbonControls();
+            InitializeComponent();
         }
 
         private void OnConnectToggleClick(object sender, RibbonControlEventArgs e)

@@ -234,12 +234,5 @@ namespace pelroNix {
                 }
             }
         }
-
-        private sealed class ActionSiteCache
-        {
-            public ActionSiteCache()
-            {
-            }
-        }
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Reflection;
 using System.Xml;
-using xlDataFunctions;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using System.Collections;

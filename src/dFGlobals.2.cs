@@ -16,16 +16,8 @@ namespace pelroNix
     /// caches. Every lookup below indexes dFApplications by dFCurrentApplication, so that key must
     /// be present before any method here is called.
     /// </summary>
-    public sealed class dFGlobals
+    public sealed partial class dFGlobals
     {
-        public const string ProductLabel = "zallaNor";
-        public static string ProductPath;
-        public static dFConnection dFConnection;
-        public static String dFCurrentApplication;
-
-        public static Dictionary<String, dFApplication> dFApplications;
-
-        public static String dFMessage;
 
         public static DataTable GetApplicationData(string dFObjectType, string sObjectLabel)
         {

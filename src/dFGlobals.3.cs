@@ -10,12 +10,6 @@ namespace pelroNix
 {
     public sealed partial class dFGlobals
     {
-        /// <summary>
-        /// Shares its name with the dFReportDefinition type; inside this class the bare name
-        /// resolves to this static field, so refer to the type by its full name if it is needed
-        /// here.
-        /// </summary>
-        public static Dictionary<string, Dictionary<string, dFReportDefinition>> dFReportDefinition;
 
         /// <summary>
         /// Returns false at the first missing object and puts a readable reason in sMessage; true

@@ -4,11 +4,8 @@ using System.Collections.Generic;
 
 namespace pelroNix
 {
-    sealed public class dFGlobals
+    sealed public partial class dFGlobals
     {
-        public static string dFCurrentApplication;
-
-        public static Dictionary<string, dFApplication> dFApplications;
 
         /// <summary>
         /// Reads a two-row range: row 1 holds option names, row 2 the value for each, one pair per

@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 #nullable disable
 namespace pelroNix
 {
-    public sealed class dFGlobals
+    public sealed partial class dFGlobals
     {
         /// <summary>
         /// Fills oMemberList from the named range, keyed by label in insertion order; returns false

@@ -10,9 +10,7 @@ using System.Collections.Specialized;
 using Microsoft.Office.Interop.Excel;
 using System.Globalization;
 using System.Security.Cryptography;
-using Outlook = Microsoft.Office.Interop.Outlook;
 using Excel1 = Microsoft.Office.Interop.Excel;
-using SharePointServices = pelroNix.SharePointWS;
 using Ribbon = pelroNix.ExcelRibbon;
 using Microsoft.Office.Tools.Ribbon;
 
@@ -51,6 +49,11 @@ namespace pelroNix
         public static Dictionary<string, OrderedDictionary> dFXValues = new Dictionary<string, OrderedDictionary>();
         public static Dictionary<string, OrderedDictionary> dFXSends = new Dictionary<string, OrderedDictionary>();
         public static Dictionary<string, dFMember> dFXMembers = new Dictionary<string, dFMember>();
+        /// <summary>
+        /// Shares its name with the dFReportDefinition type; inside this class the bare name
+        /// resolves to this static field, so refer to the type by its full name if it is needed
+        /// here.
+        /// </summary>
         public static Dictionary<string, Dictionary<string, dFReportDefinition>> dFReportDefinition = new Dictionary<string, Dictionary<string, dFReportDefinition>>(StringComparer.OrdinalIgnoreCase);
         public static Dictionary<string, dFPermissions> dFModelPermissions = new Dictionary<string, dFPermissions>();
         public static dFCurrentView BookPublishingCV = null;

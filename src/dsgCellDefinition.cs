@@ -1,6 +1,5 @@
 using Microsoft.Identity.Client;
 using Microsoft.VisualStudio.Tools.Applications.Runtime;
-using Ribbon_Addin;
 using Helpers;
 using System;
 using System.Collections.Generic;

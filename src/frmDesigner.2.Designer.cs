@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DFPCMDLib;
-using ADODB;
 using Interop = Microsoft.Office.Interop;
 using System.Xml.Serialization;
 using Microsoft.CSharp.RuntimeBinder;

@@ -13,7 +13,6 @@ using Excel = Microsoft.Office.Interop.Excel;
 
 namespace pelroNix
 {
-    [global::Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObject(0)]
     [global::System.Security.Permissions.PermissionSet(global::System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {

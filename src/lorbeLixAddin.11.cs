@@ -1,5 +1,3 @@
-using pelroNix.Resources.FileIO;
-using pelroNix.Resources.Objects;
 using Microsoft.Identity.Client;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Tools;

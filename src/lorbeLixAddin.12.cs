@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Data;
 
 using Microsoft.Office.Core;
-using Microsoft.Vbe.Interop;
 using Microsoft.Office.Tools;
 using Microsoft.Office.Tools.Excel;
 using Microsoft.Office.Interop.Excel;
@@ -15,7 +14,6 @@ using Helpers;
 
 namespace pelroNix
 {
-    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObjectAttribute(0)]
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {

@@ -11,7 +11,6 @@ using System.Xml;
 using System.IO;
 using Microsoft.Office.Interop.Excel;
 using System.Data;
-using Microsoft.Office.Tools.Excel.Extensions;
 using System.ComponentModel;
 using System.Xml.Linq;
 using Extensions = System.Xml.Linq.Extensions;
@@ -22,7 +21,6 @@ using Helpers;
 
 namespace pelroNix
 {
-    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObjectAttribute(0)]
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {

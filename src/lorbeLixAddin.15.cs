@@ -3,7 +3,6 @@ using Excel = Microsoft.Office.Interop.Excel;
 
 namespace pelroNix
 {
-    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObject(0)]
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {

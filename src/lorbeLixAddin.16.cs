@@ -8,7 +8,6 @@ using XLS = Microsoft.Office.Interop.Excel;
 
 namespace pelroNix
 {
-    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObjectAttribute(0)]
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin : AddInBase
     {

@@ -2,7 +2,6 @@ using System.Security.Permissions;
 using Microsoft.VisualStudio.Tools.Applications.Runtime;
 
 namespace pelroNix {
-   [StartupObject(0)]
    [PermissionSet(SecurityAction.Demand, Name = "FullTrust")]
    public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase {
       private bool CompareDynamic(dynamic oProp, dynamic oPropCmp) {

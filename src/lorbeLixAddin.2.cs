@@ -18,9 +18,8 @@ namespace pelroNix
     /// <summary>
     /// Addin functions
     /// </summary>
-    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObject(0)]
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
-    public sealed class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
+    public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {
 /* Private functions */
         /// <summary>

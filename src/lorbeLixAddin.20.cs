@@ -1,5 +1,4 @@
 namespace pelroNix {
-    [global::Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObjectAttribute(0)]
     [global::System.Security.Permissions.PermissionSet(global::System.Security.Permissions.SecurityAction.Demand, Name="FullTrust")]
     public sealed partial class lorbeLixAddin : global::Microsoft.Office.Tools.AddInBase {
         /// <summary>

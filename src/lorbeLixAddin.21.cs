@@ -5,9 +5,8 @@ using Excel = Microsoft.Office.Interop.Excel;
 namespace pelroNix
 {
 
-    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObjectAttribute(0)]
     [PermissionSet(SecurityAction.Demand, Name = "FullTrust")]
-    public sealed class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
+    public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {
         /// <summary>
         /// Returns true only when both borders failed to give a line style, or both gave one and

@@ -6,24 +6,17 @@ using Excel = Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Tools.Excel;
 using Office = Microsoft.Office.Core;
 
-using Microsoft.Office.Tools.Excel.Extensions;
 using System.Windows.Forms;
 
 using System.IO.Compression;
 using System.Drawing;
 using pelroNix.Properties;
 using Microsoft.Identity.Client;
-using Excel_Extention.Extentions;
 
-using pelroNix.Model;
-using pelroNix.ExceltoLaw;
-using pelroNixBase;
-using pelroNixBase.Model;
 
 
 namespace pelroNix
 {
-    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObject(0)]
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {

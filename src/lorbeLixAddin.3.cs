@@ -9,14 +9,11 @@ namespace pelroNix
     using Office = Microsoft.Office.Core;
     using Excel = Microsoft.Office.Interop.Excel;
     using Microsoft.Office.Tools.Excel;
-    using Microsoft.Office.Tools.Excel.Extensions;
     using Thick = Microsoft.VisualStudio.Tools.Applications.Runtime;
     using Win32 = Microsoft.Win32;
-    using dfp;
 
-    [global::Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObjectAttribute(0)]
     [global::System.Security.Permissions.PermissionSet(global::System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
-    public sealed class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
+    public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {
 
         /// <summary>

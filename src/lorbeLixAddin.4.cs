@@ -8,7 +8,6 @@ using System.Xml.Linq;
 
 namespace pelroNix
 {
-    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObject(0)]
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {

@@ -14,7 +14,7 @@ using pelroNix.Properties;
 
 namespace pelroNix
 {
-    [PermissionSet(SecurityAction.Demand, Name = "FullTrust"), StartupObjectAttribute(0)]
+    [PermissionSet(SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin
     {
         #region Helper Functions

@@ -5,7 +5,6 @@ namespace pelroNix
     using Microsoft.Office.Tools;
     using Microsoft.VisualStudio.Tools.Applications.Runtime;
 
-    [StartupObject(0)]
     [PermissionSet(SecurityAction.Demand, Name="FullTrust")]
     public sealed partial class lorbeLixAddin : AddInBase
     {

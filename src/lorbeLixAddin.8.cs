@@ -10,7 +10,6 @@ using Excel = Microsoft.Office.Interop.Excel;
 namespace pelroNix
 {
     [PermissionSet(SecurityAction.Demand,Name = "FullTrust")]
-    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObjectAttribute(0)]
     public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {
         private void RollbackSelectedCells(CommandBarButton Ctrl, ref bool CancelDefault)

@@ -20,7 +20,6 @@ using Microsoft.Identity.Client;
 
 namespace pelroNix
 {
-    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObject(0)]
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin : AddInBase
     {

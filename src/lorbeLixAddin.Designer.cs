@@ -12,7 +12,6 @@ using Microsoft.Office.Tools.Excel;
 
 namespace pelroNix
 {
-    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObjectAttribute(0)]
       [global::System.Security.Permissions.PermissionSetAttribute(global::System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     
     public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase

@@ -25,7 +25,6 @@ using System.Diagnostics.Eventing.Reader;
 
 namespace pelroNix
 {
-    [StartupObjectAttribute(0)]
     [PermissionSet(SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {

@@ -1,0 +1,537 @@
+// Stand-in for the planning server: data actions of the stand-in server: sending and clearing
+// values, the request log, reports (RunReport), cell fetches, extracts, data locks and saved
+// views. Values are summed from the stored cells: a parent member sums its descendants.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Xml;
+
+namespace PlanningStandIn
+{
+    /// <summary>A selected member of a dimension; All means no restriction, a null M with All false matches nothing.</summary>
+    sealed class Sel
+    {
+        public Dimension D;
+        public Hierarchy H;
+        public Member M;
+        public bool All;
+        public string Raw = "";
+        public string Tuple => M == null ? "" : D.Label + "=" + H.Label + "." + M.Id + ";";
+        public bool Leaf => M != null && H.Contains(M.Label) && H.IsLeaf(M.Label);
+        public string Text(string property) => M == null ? (All ? "All" : Raw)
+            : Store.Eq(property, "Description") ? M.Description : Store.Eq(property, "MemberId") ? M.Id
+            : Store.Eq(property, "Label") || property == "" ? M.Label : M.Props.TryGetValue(property, out var v) ? v : M.Label;
+    }
+
+    sealed partial class Actions
+    {
+        static string[] SplitLabel(string s)
+        {
+            s = s.Trim().Replace("].&[", "].[");
+            return s.StartsWith("[") && s.EndsWith("]") ? s.Substring(1, s.Length - 2).Split(new[] { "].[" }, StringSplitOptions.None) : new[] { s };
+        }
+
+        /// <summary>A &lt;member label="[Dim].[Hier].[Member]" id=".."/&gt; (dimension/hierarchy attributes win over the label).</summary>
+        static Sel Resolve(App a, XmlNode n, string dimension = null)
+        {
+            var parts = SplitLabel(n.Attr("label"));
+            var d = a.Dim(n.Attr("dimension", dimension ?? (parts.Length > 1 ? parts[0] : "")));
+            if (d == null) return null;
+            var h = d.Hier(n.Attr("hierarchy", parts.Length > 2 ? parts[1] : ""));
+            string label = parts[parts.Length - 1], id = n.Attr("id");
+            if (label == "{ALL}" || label == "NONE" || label == "<Current View Member>" || label == "") return new Sel { D = d, H = h, All = true };
+            var m = d.ByLabel(label) ?? (id != "" ? d.ById(id) : null);
+            if (m == null && (id == "0" || id == "-1")) return new Sel { D = d, H = h, All = true };
+            return new Sel { D = d, H = m == null ? h : d.HierOf(m, h.Label), M = m, Raw = label };
+        }
+
+        /// <summary>The members of a &lt;cv&gt;, by dimension (the last one of a dimension wins).</summary>
+        static Dictionary<string, Sel> CvSels(App a, XmlNode cv)
+        {
+            var r = new Dictionary<string, Sel>(StringComparer.OrdinalIgnoreCase);
+            foreach (XmlNode m in cv?.SelectNodes("member") ?? (XmlNodeList)new XmlDocument().SelectNodes("x"))
+                if (Resolve(a, m) is Sel s) r[s.D.Label] = s;
+            return r;
+        }
+
+        static Dictionary<string, Sel> Over(Dictionary<string, Sel> baseSels, IEnumerable<Sel> top, bool skipAll = false)
+        {
+            var r = new Dictionary<string, Sel>(baseSels, StringComparer.OrdinalIgnoreCase);
+            foreach (var s in top.Where(s => s != null && !(skipAll && s.All))) r[s.D.Label] = s;
+            return r;
+        }
+
+        static Dictionary<string, HashSet<string>> Where(IEnumerable<Sel> sels)
+        {
+            var r = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
+            foreach (var s in sels.Where(s => !s.All)) r[s.D.Label] = s.M == null ? new HashSet<string>() : s.D.Ids(s.H, s.M);
+            return r;
+        }
+
+        /// <summary>Member filters (several members of one dimension are a union), as constraints.</summary>
+        static Dictionary<string, HashSet<string>> Filters(App a, XmlNodeList members)
+        {
+            var r = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
+            foreach (XmlNode n in members)
+            {
+                var s = Resolve(a, n);
+                if (s == null || s.All) continue;
+                if (!r.ContainsKey(s.D.Label)) r[s.D.Label] = new HashSet<string>();
+                if (s.M != null) r[s.D.Label].UnionWith(s.D.Ids(s.H, s.M));
+            }
+            return r;
+        }
+
+        static string Value(App a, string model, Dictionary<string, HashSet<string>> where, string none)
+        {
+            var (sum, any) = a.Sum(model, where);
+            return any ? Soap.Num(sum) : none;
+        }
+
+        // ---------------------------------------------------------------- sending data, the request log
+
+        static double? ParseNumber(string s)
+        {
+            s = s.Trim();
+            if (s == "") return null;
+            if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var v)) return v;
+            if (s.Count(c => c == ',') == 1 && double.TryParse(s.Replace('.', ' ').Replace(" ", "").Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out v)) return v;
+            throw new Fail($"'{s}' is not a number");
+        }
+
+        RequestRec Record(App a, Req r, string action, string model, string message, int processed = 2)
+        {
+            var rec = new RequestRec { Id = ++S.NextId, Action = action, Model = model, Rule = r["sBusinessRule"], UserId = r.User.Id, Message = message, Request = r["sXML"], Processed = processed };
+            a.Requests.Add(rec);
+            return rec;
+        }
+
+        public string SubmitRequest(Req r)
+        {
+            var a = Ap(r);
+            string action = r["sBRPAction"].ToUpperInvariant();
+            var job = r["sXML"].Trim() == "" ? null : Soap.Doc(r["sXML"], "job").DocumentElement;
+            string model = r["sModel"] != "" ? r["sModel"] : job.Attr("model");
+            Md(a, model);
+            switch (action)
+            {
+                case "SENDDATA":
+                case "LOADDATA":
+                {
+                    if (job == null) throw new Fail("The request carries no job");
+                    int values = 0, comments = 0;
+                    foreach (XmlNode d in job.SelectNodes("tuples/data")) { Keep(a, model, d.Attr("tuple"), r.User, ParseNumber(d.InnerText), null, false); values++; }
+                    foreach (XmlNode d in job.SelectNodes("comments/data")) { Keep(a, model, d.Attr("tuple"), r.User, null, d.InnerText, true); comments++; }
+                    return Record(a, r, action, model, $"{values} value(s) and {comments} comment(s) stored").Id.ToString();
+                }
+                case "CLEARDATA":
+                {
+                    if (job == null) throw new Fail("The request carries no job");
+                    var where = Filters(a, job.SelectNodes("requestmemberfilters/member|members/member"));
+                    var gone = a.Cells.Values.Where(c => Store.Eq(c.Model, model) && App.Matches(c, where)).ToList();
+                    foreach (var c in gone) { a.Cells.Remove(c.Key); a.Audit.Add(new Cell { Model = c.Model, Tuple = c.Tuple, User = r.User.Id, Value = null, Comment = null }); }
+                    return Record(a, r, action, model, $"{gone.Count} cell(s) cleared").Id.ToString();
+                }
+                case "BRP":
+                case "BRPM":
+                case "TBRP":
+                {
+                    if (r["sBusinessRule"] != "" && !a.Rules.Any(x => Store.Eq(x.Model, model) && Store.Eq(x.Label, r["sBusinessRule"])))
+                        throw new Fail($"Unknown business rule '{r["sBusinessRule"]}' in model {model}");
+                    return Record(a, r, action, model, $"Business rule {r["sBusinessRule"]} recorded; the stand-in server runs no rule logic").Id.ToString();
+                }
+                case "EXTRACT":
+                    return Record(a, r, action, model, "Extract recorded; the data is read with ExtractData").Id.ToString();
+                default:
+                    throw new Fail($"Request action '{r["sBRPAction"]}' is not supported by the stand-in server");
+            }
+        }
+
+        void Keep(App a, string model, string tuple, User u, double? value, string comment, bool isComment)
+        {
+            var c = new Cell { Model = a.Mod(model).Label, Tuple = a.ParseTuple(tuple), User = u.Id };
+            if (c.Tuple.Count == 0) throw new Fail($"The tuple '{tuple}' names no dimension");
+            if (a.Cells.TryGetValue(c.Key, out var old)) { c.Value = old.Value; c.Comment = old.Comment; }
+            if (isComment) c.Comment = comment == "" ? null : comment; else c.Value = value;
+            if (c.Value == null && c.Comment == null) a.Cells.Remove(c.Key); else a.Cells[c.Key] = c;
+            a.Audit.Add(new Cell { Model = c.Model, Tuple = c.Tuple, User = u.Id, Value = isComment ? null : value, Comment = isComment ? comment : null });
+        }
+
+        public string PreviewRequest(Req r)
+        {
+            var a = Ap(r);
+            var m = Md(a, r["sModel"]);
+            var job = Soap.Doc(r["sXML"], "job").DocumentElement;
+            var dims = m.Dims.Select(a.Dim).Where(d => d != null).ToList();
+            var t = Soap.Table("Table", dims.Select(d => d.Label).Concat(new[] { "Value:double", "Previous:double", "Comment" }).ToArray());
+            object lbl(Dimension d, SortedDictionary<string, string> tup) => tup.TryGetValue(d.Label, out var id) ? d.ById(id)?.Label ?? id : "";
+            var data = job.SelectNodes("tuples/data");
+            if (data.Count > 0)
+                foreach (XmlNode n in data)
+                {
+                    var tup = a.ParseTuple(n.Attr("tuple"));
+                    a.Cells.TryGetValue(new Cell { Model = m.Label, Tuple = tup }.Key, out var old);
+                    t.Add(dims.Select(d => lbl(d, tup)).Concat(new object[] { (object)ParseNumber(n.InnerText) ?? DBNull.Value, (object)old?.Value ?? DBNull.Value, old?.Comment ?? "" }).ToArray());
+                }
+            else
+            {
+                var where = Filters(a, job.SelectNodes("requestmemberfilters/member|members/member"));
+                foreach (var c in a.Cells.Values.Where(c => Store.Eq(c.Model, m.Label) && App.Matches(c, where)))
+                    t.Add(dims.Select(d => lbl(d, c.Tuple)).Concat(new object[] { (object)c.Value ?? DBNull.Value, (object)c.Value ?? DBNull.Value, c.Comment ?? "" }).ToArray());
+            }
+            return Soap.Xml(t);
+        }
+
+        /// <summary>Requests are carried out when they arrive, so none is ever pending.</summary>
+        public string CheckJobActivity(Req r)
+        {
+            var a = Ap(r);
+            var mine = a.Requests.Where(x => Store.Eq(x.UserId, r.User.Id) && (r["sModel"] == "" || Store.Eq(x.Model, r["sModel"])) && (r["sRequestId"] == "" || x.Id.ToString() == r["sRequestId"])).ToList();
+            return $"<requests pending=\"0\" processed=\"{mine.Count}\" lastrequestid=\"{mine.LastOrDefault()?.Id.ToString() ?? ""}\"/>";
+        }
+
+        public string RuleActivityMonitor(Req r)
+        {
+            var a = Ap(r);
+            int top = int.TryParse(r["sTop"], out var n) && n > 0 ? n : 25;
+            var t = Soap.Table("Table", "RequestId:long", "Action", "Model", "BusinessRule", "CreateDateTime:date", "RunDateTime:date", "EndDateTime:date",
+                "Duration", "UserId", "Processed:int", "Favorite:int", "Message", "Request").Key("RequestId");
+            var list = a.Requests.AsEnumerable();
+            if (Store.Eq(r["sFilter"], "User")) list = list.Where(x => Store.Eq(x.UserId, r.User.Id));
+            if (Store.Eq(r["sFilter"], "Favorites")) list = list.Where(x => x.Favorite == 1);
+            foreach (var x in list.OrderByDescending(x => x.Id).Take(top))
+                t.Add(x.Id, x.Action, x.Model, x.Rule, x.Created, x.Run, x.End, (x.End - x.Run).ToString(@"hh\:mm\:ss"), x.UserId, x.Processed, x.Favorite, x.Message, x.Request);
+            return Soap.Xml(t);
+        }
+
+        public string SetRuleFavorite(Req r)
+        {
+            var rec = Ap(r).Requests.FirstOrDefault(x => x.Id.ToString() == r["sRequestId"]) ?? throw new Fail($"Unknown request {r["sRequestId"]}");
+            rec.Favorite = r["sFavorite"] == "1" ? 1 : 0;
+            return "Success";
+        }
+
+        // ---------------------------------------------------------------- reports
+
+        /// <summary>One row or column of a report: the member of each cell (null for cells without one).</summary>
+        sealed class Line { public List<Sel> Cells = new List<Sel>(); public IEnumerable<Sel> Sels => Cells.Where(c => c != null); }
+
+        sealed class Section
+        {
+            public string Id = "";
+            public int Index;
+            public bool Suppress;
+            public List<XmlNode> Cells = new List<XmlNode>();
+            public Dictionary<string, Sel> Cv;
+            public List<Line> Lines = new List<Line>();
+        }
+
+        /// <summary>The members a definition cell stands for, in display order; null for a cell without members.</summary>
+        static List<Sel> CellMembers(App a, XmlNode cell, Dictionary<string, Sel> context)
+        {
+            string action = cell.Attr("action"), dim = cell.Attr("dimension");
+            var d = a.Dim(dim);
+            if (d == null || action == "Blank" || action == "Property" || action == "Formula" || action == "Repeat") return null;
+            var own = CvSels(a, cell.SelectSingleNode("cv"));
+            if (action == "List" || action == "Range" || action == "MultiRange")
+                return cell.SelectNodes("members/member").Cast<XmlNode>().Where(n => !n.Attr("label").StartsWith("Blank_"))
+                    .Select(n => Resolve(a, n, d.Label)).Where(s => s != null).ToList();
+            var baseSel = own.TryGetValue(d.Label, out var o) ? o : context.TryGetValue(d.Label, out var c) ? c : new Sel { D = d, H = d.Hier(null), All = true };
+            if (action != "Expand" && action != "ExpandList") return new List<Sel> { baseSel };
+            var expand = cell.SelectSingleNode("expand");
+            int levels = int.TryParse(expand.Attr("levels"), out var n2) ? n2 : 1;
+            string display = expand.Attr("memberdisplay", "ParentBefore");
+            // Descendants of the base member (of the hierarchy's roots for {ALL}) down to `levels`
+            // (0: all). Base: only the bottom of the expansion; ...ParentBefore/After: parents
+            // before/after their children; Exclude...: without the base member; Current: it alone.
+            if (display == "Current" || !baseSel.All && baseSel.M == null) return new List<Sel> { baseSel };
+            var h = baseSel.H;
+            bool after = display.EndsWith("ParentAfter"), bottomOnly = display == "Base", withBase = !display.StartsWith("Exclude");
+            var r = new List<Sel>();
+            void walk(string l, int depth)
+            {
+                var kids = levels <= 0 || depth < levels ? h.Children(l).ToList() : new List<string>();
+                bool show = bottomOnly ? kids.Count == 0 : depth > 0 || withBase;
+                if (show && !after) r.Add(new Sel { D = d, H = h, M = d.ByLabel(l) });
+                foreach (var k in kids) walk(k, depth + 1);
+                if (show && after) r.Add(new Sel { D = d, H = h, M = d.ByLabel(l) });
+            }
+            if (baseSel.M != null) walk(baseSel.M.Label, 0);
+            else foreach (var root in h.Labels.Where(l => h.Parent[l] == "")) walk(root, 1);
+            return r;
+        }
+
+        static List<Section> Sections(App a, XmlNode container, string node, Dictionary<string, Sel> slicer)
+        {
+            var r = new List<Section>();
+            foreach (XmlNode s in container?.SelectNodes(node) ?? new XmlDocument().SelectNodes("x"))
+            {
+                var sec = new Section { Id = s.Attr("id", (r.Count + 1).ToString()), Index = r.Count, Cells = s.SelectNodes("cell").Cast<XmlNode>().ToList(), Cv = CvSels(a, s.SelectSingleNode("cv")) };
+                var context = Over(slicer, sec.Cv.Values, true);
+                var lists = sec.Cells.Select(c => CellMembers(a, c, Over(context, sec.Cv.Values))).ToList();
+                sec.Suppress = sec.Cells.Any(c => Store.Eq(c.SelectSingleNode("expand").Attr("suppresszero", "True"), "True") && lists[sec.Cells.IndexOf(c)] != null);
+                IEnumerable<Line> lines = new[] { new Line() };
+                foreach (var l in lists)
+                    lines = l == null ? lines.Select(x => new Line { Cells = x.Cells.Concat(new Sel[] { null }).ToList() })
+                        : lines.SelectMany(x => l.Select(m => new Line { Cells = x.Cells.Concat(new[] { m }).ToList() }));
+                sec.Lines = lines.ToList();
+                r.Add(sec);
+            }
+            return r;
+        }
+
+        static string LineText(Section sec, Line line, int i)
+        {
+            if (i >= sec.Cells.Count) return "";
+            var cell = sec.Cells[i];
+            string prop = cell.Attr("propertyname", "Label");
+            var sel = line.Cells[i] ?? line.Sels.FirstOrDefault(s => Store.Eq(s.D.Label, cell.Attr("dimension")));
+            return sel?.Text(prop) ?? "";
+        }
+
+        static string Tup(Line l) => string.Concat(l.Sels.Where(s => s.M != null).Select(s => s.Tuple));
+        static int AllLeaf(Line l) => l.Sels.Any() && l.Sels.All(s => s.Leaf) ? 1 : 0;
+
+        /// <summary>
+        /// Runs a &lt;report&gt; definition (rows/row and columns/column sections of cells) over the
+        /// stored values and answers the &lt;report&gt; XML that ExcelRenderResults reads. Every
+        /// element is closed explicitly: the client acts on end tags.
+        /// </summary>
+        public string RunReport(Req r)
+        {
+            var a = Ap(r);
+            var model = Md(a, r["sModel"]);
+            var root = Soap.Doc(r["sXML"], "runreport").DocumentElement;
+            var rep = root.SelectSingleNode("report") ?? throw new Fail("The runreport request holds no report definition");
+            if (Store.Eq(rep.Attr("type"), "GridRange")) throw new Fail("GridRange reports are not supported by the stand-in server");
+            var slicer = Over(CvSels(a, root.SelectSingleNode("cv")), CvSels(a, rep.SelectSingleNode("cv")).Values, true);
+            var rowsNode = rep.SelectSingleNode("rows") ?? throw new Fail("The report definition has no rows");
+            var colsNode = rep.SelectSingleNode("columns") ?? throw new Fail("The report definition has no columns");
+            int rowHdr = int.TryParse(rowsNode.Attr("maxcells"), out var rh) ? rh : 0, colHdr = Math.Max(1, int.TryParse(colsNode.Attr("maxcells"), out var ch) ? ch : 1);
+            var rows = Sections(a, rowsNode, "row", slicer);
+            var cols = Sections(a, colsNode, "column", slicer);
+
+            // values of every row line x column line
+            var rowLines = rows.SelectMany(s => s.Lines.Select(l => (Sec: s, Line: l))).ToList();
+            var colLines = cols.SelectMany(s => s.Lines.Select(l => (Sec: s, Line: l))).ToList();
+            var values = new string[rowLines.Count, colLines.Count];
+            for (int i = 0; i < rowLines.Count; i++)
+                for (int j = 0; j < colLines.Count; j++)
+                {
+                    var (rs, rl) = rowLines[i];
+                    var (cs, cl) = colLines[j];
+                    if (Tup(rl) == "" || Tup(cl) == "") { values[i, j] = ""; continue; }
+                    var sels = Over(Over(Over(slicer, rs.Cv.Values, true), cs.Cv.Values, true), rl.Sels.Concat(cl.Sels));
+                    values[i, j] = Value(a, model.Label, Where(sels.Values), "");
+                }
+            var keepRow = Enumerable.Range(0, rowLines.Count).Where(i => !rowLines[i].Sec.Suppress || Enumerable.Range(0, colLines.Count).Any(j => values[i, j] != "")).ToList();
+            var keepCol = Enumerable.Range(0, colLines.Count).Where(j => !colLines[j].Sec.Suppress || keepRow.Any(i => values[i, j] != "")).ToList();
+
+            var headings = rep.SelectNodes("headings/header");
+            var sb = new StringBuilder();
+            string E(string s) => Soap.Esc(s);
+            sb.Append($"<report totalrows=\"{headings.Count + colHdr + keepRow.Count}\" columns=\"{rowHdr + keepCol.Count}\">");
+            sb.Append($"<heading rows=\"{headings.Count}\">");
+            foreach (XmlNode h in headings)
+                sb.Append($"<hdgrow><hdgcol>{E(h.Attr("left"))}</hdgcol><hdgcol>{E(h.Attr("center"))}</hdgcol><hdgcol>{E(h.Attr("right"))}</hdgcol></hdgrow>");
+            sb.Append($"</heading><header rows=\"{colHdr}\">");
+            for (int line = 0; line < colHdr; line++)
+            {
+                sb.Append("<hrow>");
+                for (int k = 0; k < rowHdr; k++)
+                    sb.Append($"<hcol id=\"\" cc=\"1\">{(line == colHdr - 1 ? E(RowHeading(rows, k)) : "")}</hcol>");
+                foreach (var j in keepCol)
+                {
+                    var (cs, cl) = colLines[j];
+                    sb.Append($"<hcol id=\"{E(cs.Id)}\" cc=\"{keepCol.Count(x => colLines[x].Sec == cs)}\">{E(LineText(cs, cl, line))}</hcol>");
+                }
+                sb.Append("</hrow>");
+            }
+            sb.Append($"</header><datagrid rows=\"{keepRow.Count}\">");
+            foreach (var i in keepRow)
+            {
+                var (rs, rl) = rowLines[i];
+                sb.Append($"<row tuple=\"{E(Tup(rl))}\" stuple=\"\" isallleaf=\"{AllLeaf(rl)}\" rs=\"{rs.Index}\" pf=\"0\" id=\"{E(rs.Id)}_0\" rc=\"{keepRow.Count(x => rowLines[x].Sec == rs)}\">");
+                for (int k = 0; k < rowHdr; k++) sb.Append($"<col tuple=\"\" id=\"\">{E(LineText(rs, rl, k))}</col>");
+                foreach (var j in keepCol)
+                {
+                    var (cs, cl) = colLines[j];
+                    var account = rl.Sels.Concat(cl.Sels).Concat(slicer.Values).FirstOrDefault(s => s.D.Type == "Account" && s.M != null);
+                    sb.Append($"<col tuple=\"{E(Tup(cl))}\" stuple=\"\" isallleaf=\"{AllLeaf(cl)}\" sign=\"{account?.M.Sign ?? 1}\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{values[i, j]}</col>");
+                }
+                sb.Append("</row>");
+            }
+            sb.Append("</datagrid></report>");
+            return sb.ToString();
+        }
+
+        static string RowHeading(List<Section> rows, int k) =>
+            rows.Select(s => k < s.Cells.Count ? s.Cells[k].Attr("dimension") : "").FirstOrDefault(x => x != "") ?? "";
+
+        public string FetchCells(Req r)
+        {
+            var a = Ap(r);
+            var root = Soap.Doc(r["sXML"], "fetchcells").DocumentElement;
+            var top = CvSels(a, root.SelectSingleNode("cv"));
+            var sb = new StringBuilder("<fetchcells>");
+            foreach (XmlNode f in root.SelectNodes("fetch"))
+            {
+                var model = Md(a, f.Attr("model", r["sModel"]));
+                var sels = Over(top, CvSels(a, f.SelectSingleNode("cv")).Values);
+                sb.Append($"<fetch key=\"{Soap.Esc(f.Attr("key"))}\">{Value(a, model.Label, Where(sels.Values), "0")}</fetch>");
+            }
+            return sb.Append("</fetchcells>").ToString();
+        }
+
+        /// <summary>extractdata / extractcomments / auditvalues / auditcomments over the member filters.</summary>
+        public string ExtractData(Req r)
+        {
+            var a = Ap(r);
+            var model = Md(a, r["sModel"]);
+            var job = Soap.Doc(r["sXML"], "extract").DocumentElement;
+            string kind = job.Attr("label", job.Name).ToLowerInvariant();
+            bool comments = kind.EndsWith("comments"), audit = kind.StartsWith("audit");
+            bool suppress = Store.Eq(job.Attr("suppresszero"), "True"), sum = Store.Eq(job.Attr("sumvalues"), "True"), sign = Store.Eq(job.Attr("usesign"), "True");
+            var where = Filters(a, job.SelectNodes("members/member|requestmemberfilters/member"));
+            var dimNames = job.SelectNodes("dimensions/dimension").Cast<XmlNode>().Select(n => n.Attr("label")).ToList();
+            var dims = (dimNames.Count > 0 ? dimNames : model.Dims).Select(a.Dim).Where(d => d != null).ToList();
+            var cols = dims.Select(d => d.Label).Concat(comments ? new[] { "Comment" } : new[] { "Value:double" });
+            if (audit) cols = cols.Concat(new[] { "UserId", "ChangeDateTime:date" });
+            var t = Soap.Table("Table", cols.ToArray());
+            DateTime from = DateTime.TryParse(job.SelectSingleNode("daterange").Attr("from"), out var f) ? f : DateTime.MinValue;
+            DateTime to = DateTime.TryParse(job.SelectSingleNode("daterange").Attr("to"), out var tt) ? tt.AddDays(1) : DateTime.MaxValue;
+            var src = (audit ? a.Audit : a.Cells.Values.ToList()).Where(c => Store.Eq(c.Model, model.Label) && App.Matches(c, where) && c.Changed >= from && c.Changed < to)
+                .Where(c => comments ? c.Comment != null : audit ? c.Comment == null : c.Value != null).ToList();   // audit: a null value is a clear
+            string label(Dimension d, Cell c) => c.Tuple.TryGetValue(d.Label, out var id) ? d.ById(id)?.Label ?? id : "";
+            double signed(Cell c)
+            {
+                var acc = dims.FirstOrDefault(d => d.Type == "Account");
+                double v = c.Value ?? 0;
+                return sign && acc != null && c.Tuple.TryGetValue(acc.Label, out var id) && acc.ById(id) is Member m ? v * m.Sign : v;
+            }
+            if (sum && !comments && !audit)
+            {
+                foreach (var g in src.GroupBy(c => string.Join("\u0001", dims.Select(d => label(d, c)))))
+                {
+                    double v = g.Sum(signed);
+                    if (!(suppress && v == 0)) t.Add(dims.Select(d => (object)label(d, g.First())).Concat(new object[] { v }).ToArray());
+                }
+                return Soap.Xml(t);
+            }
+            foreach (var c in src)
+            {
+                if (!comments && suppress && c.Value == 0) continue;
+                var row = dims.Select(d => (object)label(d, c)).Concat(new[] { comments ? (object)c.Comment : c.Value == null ? DBNull.Value : (object)signed(c) });
+                if (audit) row = row.Concat(new object[] { c.User, c.Changed });
+                t.Add(row.ToArray());
+            }
+            return Soap.Xml(t);
+        }
+
+        /// <summary>The stored cells inside the drilled tuple, in every model that has them.</summary>
+        public string EvaluateDrillThru(Req r)
+        {
+            var a = Ap(r);
+            var dt = Soap.Doc(r["sDrillThruXML"], "drillthru").DocumentElement;
+            var tuple = a.ParseTuple(dt.SelectSingleNode("tuple")?.InnerText ?? "");
+            var where = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
+            foreach (var kv in tuple)
+                if (a.Dim(kv.Key) is Dimension d && d.ById(kv.Value) is Member m) where[d.Label] = d.Ids(d.HierOf(m), m);
+            var t = Soap.Table("Table", "Model", "Tuple", "Value:double", "Comment", "UserId", "ChangeDateTime:date");
+            foreach (var c in a.Cells.Values.Where(c => App.Matches(c, where)))
+                t.Add(c.Model, string.Concat(c.Tuple.Select(kv => kv.Key + "=" + (a.Dim(kv.Key)?.ById(kv.Value)?.Label ?? kv.Value) + ";")), (object)c.Value ?? DBNull.Value, c.Comment ?? "", c.User, c.Changed);
+            return Soap.Xml(t);
+        }
+
+        public string ExecuteQuery(Req r) => throw new Fail("The stand-in server has no database to run queries or procedures against");
+
+        // ---------------------------------------------------------------- data locks
+
+        public string GetDataLocks(Req r)
+        {
+            var a = Ap(r);
+            Md(a, r["sModel"]);
+            var t = Soap.Table("Table", "ScenarioMemberId", "Dimension", "Hierarchy", "MemberId").Key("ScenarioMemberId", "Dimension", "Hierarchy", "MemberId");
+            var scen = a.Dims.FirstOrDefault(d => d.Type == "Scenario");
+            foreach (var l in a.Locks.Where(l => Store.Eq(l.Model, r["sModel"])))
+            {
+                var d = a.Dim(l.Dimension);
+                t.Add(scen?.ByLabel(l.Scenario)?.Id ?? l.Scenario, l.Dimension, l.Hierarchy, d?.ByLabel(l.Member)?.Id ?? "0");
+            }
+            return Soap.Xml(t);
+        }
+
+        public string GetDataLocksInfo(Req r)
+        {
+            var a = Ap(r);
+            Md(a, r["sModel"]);
+            var scen = a.Dim(r["sScenarioDimension"]) ?? a.Dims.FirstOrDefault(d => d.Type == "Scenario") ?? throw new Fail("The application has no scenario dimension");
+            var locks = a.Locks.Where(l => Store.Eq(l.Model, r["sModel"])).ToList();
+            var s = Soap.Table("Scenarios", "MemberId", "Label", "Description", "Locked:int").Key("MemberId");
+            foreach (var m in scen.Members) s.Add(m.Id, m.Label, m.Description, locks.Any(l => Store.Eq(l.Scenario, m.Label)) ? 1 : 0);
+            var t = Soap.Table("Locks", "Scenario", "Dimension", "Hierarchy", "Member", "MemberId");
+            foreach (var l in locks) t.Add(l.Scenario, l.Dimension, l.Hierarchy, l.Member, a.Dim(l.Dimension)?.ByLabel(l.Member)?.Id ?? "0");
+            return Soap.Xml(s, t);
+        }
+
+        // ---------------------------------------------------------------- saved views
+
+        /// <summary>
+        /// With a label: that saved view. Without: the start-up document
+        /// &lt;cvs&gt;&lt;cv model&gt;…&lt;/cv&gt;&lt;workflow tasks/&gt;&lt;cvlist&gt;…&lt;/cvlist&gt;&lt;/cvs&gt;,
+        /// whose cv is the user's latest saved view, else a default view of the first model.
+        /// </summary>
+        public string GetUserCV(Req r)
+        {
+            var a = Ap(r);
+            var mine = a.Views.Where(v => Store.Eq(v.User, r.User.Id)).ToList();
+            if (r["sCVLabel"] != "")
+                return (mine.FirstOrDefault(v => Store.Eq(v.Label, r["sCVLabel"]) && (r["sModel"] == "" || Store.Eq(v.Model, r["sModel"])))
+                    ?? throw new Fail($"No saved view '{r["sCVLabel"]}'")).Xml;
+            var models = Visible(a, r.User).ToList();
+            if (models.Count == 0) throw new Fail($"{r.User.Id} may open no model of {a.Label}");
+            var last = mine.Where(v => models.Any(m => Store.Eq(m.Label, v.Model))).OrderByDescending(v => v.Saved).FirstOrDefault();
+            var sb = new StringBuilder("<cvs>");
+            sb.Append(last?.Xml ?? DefaultCv(a, models[0]));
+            sb.Append($"<workflow tasks=\"{MyTasks(a, r.User, "").Count}\"/><cvlist>");
+            foreach (var v in mine) sb.Append($"<cv label=\"{Soap.Esc(v.Label)}\" model=\"{Soap.Esc(v.Model)}\"/>");
+            return sb.Append("</cvlist></cvs>").ToString();
+        }
+
+        /// <summary>A first view of a model: the first leaf period and the first scenario.</summary>
+        static string DefaultCv(App a, Model m)
+        {
+            var sb = new StringBuilder($"<cv model=\"{Soap.Esc(m.Label)}\">");
+            foreach (var d in m.Dims.Select(a.Dim).Where(d => d != null && (d.Type == "Time" || d.Type == "Scenario")))
+            {
+                var h = d.Type == "Time" ? d.Hier(m.TimeHierarchies.FirstOrDefault()) : d.Hier(null);
+                var label = h.Labels.FirstOrDefault(l => d.Type != "Time" || h.IsLeaf(l));
+                if (label == null) continue;
+                sb.Append(MemberXml(d, h, d.ByLabel(label)));
+            }
+            return sb.Append("</cv>").ToString();
+        }
+
+        public string SaveUserCV(Req r)
+        {
+            var a = Ap(r);
+            if (r["sCVLabel"].Trim() == "") throw new Fail("A saved view needs a label");
+            var cv = Soap.Doc(r["sXML"], "view").DocumentElement;
+            if (cv.Name != "cv") throw new Fail("A saved view must be a <cv> element");
+            string model = cv.Attr("model", r["sModel"]);
+            Md(a, model);
+            a.Views.RemoveAll(v => Store.Eq(v.User, r.User.Id) && (Store.Eq(v.Label, r["sCVLabel"]) || r["sPrevCVLabel"] != "" && Store.Eq(v.Label, r["sPrevCVLabel"])));
+            a.Views.Add(new SavedView { User = r.User.Id, Model = model, Label = r["sCVLabel"], Xml = cv.OuterXml });
+            return "Success";
+        }
+
+        public string DeleteUserCV(Req r)
+        {
+            var a = Ap(r);
+            return Done(a.Views.RemoveAll(v => Store.Eq(v.User, r.User.Id) && Store.Eq(v.Label, r["sCVLabel"]) && (r["sModel"] == "" || Store.Eq(v.Model, r["sModel"]))) > 0, "view " + r["sCVLabel"]);
+        }
+    }
+}
