@@ -62,13 +62,13 @@ namespace pelroNix
                     mRef = "";
                 }
                 mMemberQ = new dFMemberLite();
-                if (FindMember(mSlice, mDim, mRef, mOut, mMemberQ))
+                if (Helpers.AddinHost.Wrapper.AddinRibbon.FindMemberLite(mDim, mRef, mOut, mMemberQ))
                 {
                     if (mDim == mCurrentView.dFTimeDimension)
                     {
                         // Time members are looked up by Label in the cached member table, to read
                         // their DateValue.
-                        mRow_ = GetCachedData("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
+                        mRow_ = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
                         if (mRow_ == null)   // vis Time dimension - not relevant to UnitDimension
                         {
                             // Ends the whole build at once; any filter built so far is dropped.
@@ -128,11 +128,11 @@ namespace pelroNix
                         mRef = "";
                     }
                     mMemberQ = new dFMemberLite();
-                    if (FindMember(mSlice, mDim, mRef, mOut, mMemberQ))
+                    if (Helpers.AddinHost.Wrapper.AddinRibbon.FindMemberLite(mDim, mRef, mOut, mMemberQ))
                     {
                         if (mDim == mCurrentView.dFTimeDimension)
                         {
-                            mRow_ = GetCachedData("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
+                            mRow_ = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
                             if (mRow_ == null)   // vis Time dimension - not relevant to UnitDimension
                             {
                                 return "";
@@ -161,7 +161,7 @@ namespace pelroNix
             }
             // Dimensions on neither axis take the first member of the view's Slicer. Contains
             // checks dictionary keys, which are dimension names.
-            foreach (DataRow mRow__ in GetCachedData("MODELDIMENSIONS", mModel).Rows)
+            foreach (DataRow mRow__ in Helpers.SharedHolder119.BuildKey("MODELDIMENSIONS", mModel).Rows)
             {
                 mDim = mRow__["Dimension"].ToString();
                 if (!mPOVDimensions.Contains(mDim))
@@ -173,11 +173,11 @@ namespace pelroNix
                             mMemberQ = new dFMemberLite();
                             // If the Slicer member is not found, the dimension is left out of the
                             // filter, not failed.
-                            if (FindMember(mSlice, mDim, mCurrentView.Slicer[mDim][0].Hierarchy, mCurrentView.Slicer[mDim][0].Label, mMemberQ))
+                            if (Helpers.AddinHost.Wrapper.AddinRibbon.FindMemberLite(mDim, mCurrentView.Slicer[mDim][0].Hierarchy, mCurrentView.Slicer[mDim][0].Label, mMemberQ))
                             {
                                 if (mDim == mCurrentView.dFTimeDimension)
                                 {
-                                    mRow_ = GetCachedData("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
+                                    mRow_ = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
                                     if (mRow_ == null)   // vis Time dimension - not relevant to UnitDimension
                                     {
                                         return "";

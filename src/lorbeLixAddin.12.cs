@@ -147,7 +147,7 @@ namespace pelroNix
             if (dfr.Length != 0)
             {
                 Dictionary<string, string> recTemp = dFCube.dfGetRecordDetails(ctrl.Tag.Split('~')[0].ToUpper(), "WS");
-                AddinHost.Wrapper.DisplaySettings.Refresh_Refresh(dFCV, recTemp, dFSheet.get_Range(MemberString));
+                AddinHost.Wrapper.AddinRibbon.Refresh_Refresh(dFCV, recTemp, dFSheet.get_Range(MemberString));
             }
 
             (AddinHost.Addin.Application as Excel.Application).ScreenUpdating = true;
@@ -214,7 +214,7 @@ namespace pelroNix
             }
 
             // A single refresh runs after all pending entries are applied, not one per entry.
-            AddinHost.Wrapper.DisplaySettings.Refresh_WorkbookPages(false, dFGlobals.CancelRefreshOption);
+            AddinHost.Wrapper.AddinRibbon.Refresh_WorkbookPages(false, dFGlobals.CancelRefreshOption);
         }
 
         /// <summary>

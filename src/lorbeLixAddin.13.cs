@@ -39,7 +39,7 @@ namespace pelroNix
             // The stored XML parts describe the previous active workbook and are dropped before
             // the new one is handled.
             dFGlobals.dFXMLParts.Clear();
-            this.AddinActions();
+            this.AddinActions.ActiveSheetSettings();
         }
         private void OnWorkbookBeforeClose(Excel.Workbook Wb, ref bool Cancel)
         {
@@ -128,7 +128,7 @@ namespace pelroNix
         }
         private void RefreshAddinActions(object state)
         {
-            this.AddinActions();
+            this.AddinActions.ActiveSheetSettings();
         }
         private void OnLastWorkbookClosed(Excel.Workbook Wb)
         {
@@ -394,7 +394,7 @@ namespace pelroNix
         {
 
             this.Startup += new System.EventHandler(lorbeLix_Startup);
-            this.Shutdown += new System.EventHandler(OnStartup2);
+            this.Startup += new System.EventHandler(OnStartup2);
         }
 
         #endregion

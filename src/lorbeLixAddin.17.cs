@@ -48,7 +48,7 @@ namespace pelroNix
                                             if (Application.ConvertFormula(fc1.Formula1, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlR1C1, Type.Missing, fc1.AppliesTo.Cells[1, 1]) == // Formula1 needs to be equal
                                                 Application.ConvertFormula(fc2.Formula1, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlR1C1, Type.Missing, fc2.AppliesTo.Cells[1, 1]))
                                             {
-                                                if (this.AreFontsEqual(fc1.Font, fc2.Font))
+                                                if (this.FontsMatch(fc1.Font, fc2.Font))
                                                 {
                                                     if (this.AreBordersEqual(fc1.Borders, fc2.Borders))
                                                     {

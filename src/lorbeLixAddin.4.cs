@@ -235,7 +235,7 @@ namespace pelroNix
             cCount = 0;
 
             if (!Helpers.CubeMembersLoader.PopulateDimensionsList(
-                Helpers.AddinHost.AppSettings.DisplaySettings
+                Helpers.AddinHost.Wrapper.AddinRibbon
                 , myNamedRange
                 , cubeName
                 , rowMembers

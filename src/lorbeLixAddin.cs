@@ -365,7 +365,7 @@ namespace pelroNix
                     SuppressedSection.Dimensions[r].SelectedMemberLabels.Clear();
                 }
 
-                dFRD.RangeRSCS = activeSh.Range[dFRD.RangeName];
+                dFRD.RangeRSCS = dFGlobals.GetRangeNameRSCS(activeSh, dFRD.RangeName);
                 // XML is cleared before the part is saved again, and AddXMLPart returns the GUID
                 // to use from now on.
                 dFRD.XML = "";

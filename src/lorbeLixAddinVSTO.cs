@@ -38,7 +38,7 @@ namespace pelroNix
         protected override object RequestComAddInAutomationService()
         {
             if (comAddInAutomationService == null)
-                comAddInAutomationService = new ReportShiftAutomationService();
+                comAddInAutomationService = new dFSharedClass();
             return comAddInAutomationService;
         }
         #endregion

@@ -6,6 +6,10 @@ namespace Helpers
 	{
 		private static Microsoft.Office.Tools.Excel.ApplicationFactory _factory;
 
+		private static pelroNix.lorbeLixAddin _addin;
+
+		private static AddinRibbonCollection _ribbons;
+
 		private AddinHost()
 		{
 		}
@@ -50,7 +54,7 @@ namespace Helpers
 			{
 				if (_ribbons == null)
 				{
-					_ribbons = new AddinRibbonCollection(DefaultHolder56.GetRibbonFactory(_factory));
+					_ribbons = new AddinRibbonCollection(_factory.GetRibbonFactory());
 				}
 				return _ribbons;
 			}
