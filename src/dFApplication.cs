@@ -469,7 +469,7 @@ namespace pelroNix
         #endregion
     }
 
-    public class dFPermissions
+    public partial class dFPermissions
     {
         #region Public Variables
 

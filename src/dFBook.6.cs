@@ -55,7 +55,7 @@ namespace pelroNix
 		public bool CacheExcludeLeafMembers = true;
 	}
 
-	public class dFBookWorkbook
+	public partial class dFBookWorkbook
 	{
 		public string GUID = "";
 		/// <summary>

@@ -9,7 +9,7 @@ namespace pelroNix
     /// <summary>
     /// Holds the named calendars and their XML form.
     /// </summary>
-    public class dFCalendars
+    public partial class dFCalendars
     {
         public static string[] TimeLevelNames;
         public static int[] TimeLevelZeroPad;

@@ -10,7 +10,7 @@ namespace pelroNix
     /// Current selection of members per dimension (Slicer), plus which dimension plays the time,
     /// time data view, account and measure roles.
     /// </summary>
-    public class dFCurrentView
+    public partial class dFCurrentView
     {
         public string dFAccountDimension = "";
         public string dFTDVDimension = "";

@@ -2,7 +2,7 @@ using System;
 
 namespace pelroNix
 {
-   public class dFFilterCondition
+   public partial class dFFilterCondition
    {
       public string Type="";
       public string Parent="";

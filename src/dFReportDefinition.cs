@@ -7,7 +7,7 @@ using System.Xml;
 
 namespace pelroNix
 {
-  public class dFReportDefinition
+  public partial class dFReportDefinition
   {
     /// <summary>
     /// Placeholders {0} to {9} fill the tuple attributes in order; {8} takes extra attribute text
@@ -464,7 +464,7 @@ namespace pelroNix
             // single "{ALL}" slicer member.
             if (!oRS.dFCV.Slicer.ContainsKey(oCD.Dimension))
             {
-              oRS.dFCV.Slicer.Add(oCD.Dimension, new List<dFMember>());
+              oRS.dFCV.Slicer.Add(oCD.Dimension, new CloneableList<dFMember>());
               oRS.dFCV.Slicer[oCD.Dimension].Add(new dFMember());
               oRS.dFCV.Slicer[oCD.Dimension][0].Dimension = oCD.Dimension;
             }
@@ -515,7 +515,7 @@ namespace pelroNix
               
               if (!oRS.dFCV.Slicer.ContainsKey(sDimName))
               {
-                oRS.dFCV.Slicer.Add(sDimName, new List<dFMember>());
+                oRS.dFCV.Slicer.Add(sDimName, new CloneableList<dFMember>());
                 oRS.dFCV.Slicer[sDimName].Add(new dFMember());
                 oRS.dFCV.Slicer[sDimName][0].Dimension = sDimName;
               }

@@ -10,7 +10,7 @@ namespace pelroNix
     /// index, top level first. Most members walk keys 1..Count, so the keys must be contiguous from
     /// 1.
     /// </summary>
-    public class dFTime
+    public partial class dFTime
     {
         public String Label = "Calendar";
         public String Type = "Calendar";

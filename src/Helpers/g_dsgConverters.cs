@@ -50,7 +50,7 @@ namespace pelroNix
 	/// Report section data for the designer, copied from a clsReportSection with its view
 	/// dimensions.
 	/// </summary>
-	public class dsgReportSection
+	public partial class dsgReportSection
 	{
 		public string ID;
 		public bool isRepeater;
@@ -70,14 +70,19 @@ namespace pelroNix
 			ID = oSect.ID.ToString();
 			isRepeater = oSect.isRepeater;
 			SortOptions = oSect.SortOptions;
-			// Only the Slicer is converted to a string; the three dimensions are assigned as they
-			// are.
-			CurrentView.Slicer = oSect.dFCV.Slicer.ToString();
+			// The Slicer is cloned, so edits in the designer do not reach the source section; the
+			// three dimensions are assigned as they are.
+			CurrentView.Slicer = oSect.dFCV.Slicer.Clone();
 
 			CurrentView.dFAccountDimension = oSect.dFCV.dFAccountDimension;
 			CurrentView.dFTimeDimension = oSect.dFCV.dFTimeDimension;
 			CurrentView.dFTDVDimension = oSect.dFCV.dFTDVDimension;
+			CurrentView.dFMeasureDimension = oSect.dFCV.dFMeasureDimension;
 
+			foreach (clsCellDefinition oCell in oSect.Cells)
+			{
+				AddCell(oCell);
+			}
 		}
 	}
 

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using Microsoft.Office.Interop.Excel;
+
+namespace pelroNix
+{
+    /// <summary>
+    /// A row or column section of a report definition: its cells, its own slicer view, sort and
+    /// formatting options, and its place in a repeater.
+    /// </summary>
+    public class clsReportSection
+    {
+        public string ID = "";
+        /// <summary>
+        /// "Row" or "Column".
+        /// </summary>
+        public string CellType = "";
+        public List<clsCellDefinition> Cells = new List<clsCellDefinition>();
+        public dFCurrentView dFCV = new dFCurrentView();
+        /// <summary>
+        /// "order:columnID", e.g. "Ascending:12".
+        /// </summary>
+        public string SortOptions = "";
+        public bool isRepeater = false;
+        /// <summary>
+        /// Index of the repeater section this section belongs to, or -1.
+        /// </summary>
+        public int inRepeater = -1;
+        public string FormattingOptions = "";
+        public string ParentFormattingOptions = "";
+        public List<AddSuppressedDimensionInfo> AddSuppressedDimensions = new List<AddSuppressedDimensionInfo>();
+
+        public clsReportSection(string sCellType)
+        {
+            CellType = sCellType;
+        }
+
+        public string getCellType(clsCellDefinition oCell)
+        {
+            return oCell.CellAction;
+        }
+
+        public string getCellDimension(clsCellDefinition oCell)
+        {
+            return oCell.Dimension;
+        }
+
+        /// <summary>
+        /// Name of the workbook range holding the cell's ad hoc report options.
+        /// </summary>
+        public string getCellName(clsCellDefinition oCell)
+        {
+            return oCell.RangeOptions;
+        }
+
+        /// <summary>
+        /// Name of the workbook range holding the cell's member labels (Range and MultiRange).
+        /// </summary>
+        public string getCellNameRange(clsCellDefinition oCell)
+        {
+            return oCell.RangeName;
+        }
+
+        public OrderedDictionary getCellMemberList(clsCellDefinition oCell)
+        {
+            return oCell.ListMembers;
+        }
+
+        public string getCellFormula(clsCellDefinition oCell)
+        {
+            return oCell.CustomFormula;
+        }
+
+        public string getCellFormattingOption(clsCellDefinition oCell)
+        {
+            return oCell.FormattingOptions;
+        }
+
+        public string getCellParentFormattingOption(clsCellDefinition oCell)
+        {
+            return oCell.ParentFormattingOptions;
+        }
+
+        /// <summary>
+        /// Applies the options held in the cell's ad hoc options range to the cell.
+        /// </summary>
+        public void setCell(clsCellDefinition oCell, Name oRangeName)
+        {
+            dFGlobals.LoadRangeOptions(oCell, oRangeName);
+        }
+    }
+}
