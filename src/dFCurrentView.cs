@@ -90,9 +90,9 @@ namespace pelroNix
             return this.Slicer[sDimension];
         }
         /// <summary>
-        /// Writes the selection as &lt;cv&gt;&lt;member .../&gt;...&lt;/cv&gt;. Attribute values
-        /// are appended without escaping, so labels containing quotes or angle brackets produce
-        /// invalid XML.
+        /// Writes the selection as &lt;cv&gt;&lt;member .../&gt;...&lt;/cv&gt;. Only the label is
+        /// escaped; the other attribute values are appended as they are, so quotes or angle
+        /// brackets in them produce invalid XML.
         /// </summary>
         public string GetSlicerXML(Boolean bFullDetail, Boolean bFetch)
         {

@@ -191,14 +191,27 @@ namespace pelroNix
 
         /// <summary>
         /// "[Dimension].[Hierarchy].[Label]"; bUseMemberId writes the key form ".&amp;[MemberId]"
-        /// as the last part, and without bIncludeDimension the dimension part is left out.
+        /// as the last part, and without bIncludeDimension the dimension part is left out. A
+        /// TRAILING or LAG time data view member is written with its periods, "TRAILING(3)", as
+        /// the worksheet functions read it back.
         /// </summary>
         public string GetMemberTupleSyntax(bool bUseMemberId, bool bIncludeDimension)
         {
             StringBuilder sb = new StringBuilder();
             if (bIncludeDimension) { sb.Append(Bracket(Dimension)).Append('.'); }
             sb.Append(Bracket(Hierarchy)).Append('.');
-            if (bUseMemberId) { sb.Append('&').Append(Bracket(MemberId)); } else { sb.Append(Bracket(Label)); }
+            if (bUseMemberId)
+            {
+                sb.Append('&').Append(Bracket(MemberId));
+            }
+            else if (DimensionType == "TimeDataView" && !string.IsNullOrEmpty(Parameters) && (Label.ToUpper() == "TRAILING" || Label.ToUpper() == "LAG"))
+            {
+                sb.Append(Bracket(Label + "(" + Parameters + ")"));
+            }
+            else
+            {
+                sb.Append(Bracket(Label));
+            }
             return sb.ToString();
         }
 

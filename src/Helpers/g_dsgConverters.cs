@@ -71,7 +71,7 @@ namespace pelroNix
 			isRepeater = oSect.isRepeater;
 			SortOptions = oSect.SortOptions;
 			// The Slicer is cloned, so edits in the designer do not reach the source section; the
-			// three dimensions are assigned as they are.
+			// role dimensions are assigned as they are.
 			CurrentView.Slicer = oSect.dFCV.Slicer.Clone();
 
 			CurrentView.dFAccountDimension = oSect.dFCV.dFAccountDimension;
