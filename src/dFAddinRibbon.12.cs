@@ -62,7 +62,7 @@ namespace pelroNix
             Dictionary<string, string> objRowIndexLookup = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase); // pin => index
             Dictionary<string, string> objColumnIndexLookup = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase); // pin => index
 
-            if (!GenerateGridSetsLite(fp_oWorksheetRange, fp_dFCodeWorkbook, objRowProperties, objColumnProperties, objRowMembers, ref fp_intReportHeaderRows, ref fp_intReportHeaderColumns))
+            if (!GetGridRangeDefinition(fp_oWorksheetRange, fp_dFCodeWorkbook, objRowProperties, objColumnProperties, objRowMembers, ref fp_intReportHeaderRows, ref fp_intReportHeaderColumns))
             {
                 return "";
             }
@@ -192,7 +192,7 @@ namespace pelroNix
                     {
                         objMemberLite = new dFMemberLite();
 
-                        if (GetMemberDetailsFromCacheLite(this, strPlaceholderDimension, strPlaceholderHierarchy, strPlaceholderMember, objMemberLite))
+                        if (FindMemberLite(strPlaceholderDimension, strPlaceholderHierarchy, strPlaceholderMember, objMemberLite))
                         {
                             objRowMembers[strPlaceholderDimension].Add(strPlaceholderMember, objMemberLite);
                             objColumnArray[y - 2] = objMemberLite;
@@ -345,7 +345,7 @@ namespace pelroNix
                     if (!objRowMembers[strPlaceholderDimension].ContainsKey(strPlaceholderMember))
                     {
                         objMemberLite = new dFMemberLite();
-                        if (GetMemberDetailsFromCacheLite(this, strPlaceholderDimension, strPlaceholderHierarchy, strPlaceholderMember, objMemberLite))
+                        if (FindMemberLite(strPlaceholderDimension, strPlaceholderHierarchy, strPlaceholderMember, objMemberLite))
                         {
                             objRowMembers[strPlaceholderDimension].Add(strPlaceholderMember, objMemberLite);
                             objRowArray[y - 1] = objMemberLite;

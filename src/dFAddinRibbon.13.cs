@@ -4,6 +4,7 @@ namespace pelroNix
     using Microsoft.Office.Interop.Excel;
     using Microsoft.Office.Tools.Excel;
     using System;
+    using System.Collections;
     using System.Collections.Generic;
     using System.Collections.Specialized;
     using System.IO;
@@ -34,7 +35,7 @@ namespace pelroNix
                 // throws if sHierarchy is not a key in HierarchyLabels.
                 sHierarchy = oDim.HierarchyLabels[sHierarchy];
 
-                if (findMemberLite(sDimension, sHierarchy, oMember))
+                if (dFGlobals.GetMemberLiteHierarchyAttributes(sDimension, sHierarchy, oMember))
                 {
                     return true;
                 }
@@ -48,7 +49,7 @@ namespace pelroNix
 
                 // An explicit hierarchy prefix is searched only in that hierarchy, with no
                 // fallback to the others.
-                return findMemberLite(sDimension, sHierarchy, oMember);
+                return dFGlobals.GetMemberLiteHierarchyAttributes(sDimension, sHierarchy, oMember);
             }
 
             // Fallback for a bare label: every other hierarchy is tried in dictionary order and
@@ -62,7 +63,7 @@ namespace pelroNix
                     continue;
                 }
 
-                if (findMemberLite(sDimension, h.Value, oMember))
+                if (dFGlobals.GetMemberLiteHierarchyAttributes(sDimension, h.Value, oMember))
                 {
                     // Only the local copy changes; the caller never sees which hierarchy matched,
                     // but oMember holds whatever findMemberLite filled in.
@@ -176,11 +177,11 @@ namespace pelroNix
 		}
         private void OnRefreshClick(object sender, RibbonControlEventArgs e)
         {
-            // The wait cursor is restored only if OpenWGViewer returns normally; an exception
+            // The wait cursor is restored only if ReloadApplication returns normally; an exception
             // leaves it showing.
             AddinHost.Addin.Application.Cursor = _Excel.XlMousePointer.xlWait;
 
-            ThisAddIn.OpenWGViewer();
+            dFGlobals.ReloadApplication();
 
             AddinHost.Addin.Application.Cursor = _Excel.XlMousePointer.xlDefault;
         }
@@ -226,11 +227,11 @@ namespace pelroNix
 
             dFBook dFBook = new dFBook();
 
-            workerPubBook(dFBook, dFGlobals.dFXMLParts.BookPublishGUID);
+            dFBook.LoadDefinition(dFGlobals.dFXMLParts.BookPublishGUID);
 
-            // workerPubBook loads the book definition first; publishWorkbook then reports failure
+            // LoadDefinition loads the book definition first; Publish then reports failure
             // through dFBook.ErrorMessage.
-            if (!publishWorkbook(dFBook))
+            if (!dFBook.Publish())
             {
                 dFGlobals.dFMessage = dFBook.ErrorMessage;
 
@@ -383,9 +384,9 @@ namespace pelroNix
                     }
 
                     // The ribbon groups are rebuilt so the buttons show the updated view list.
-                    createAllGroups(true);
+                    setCurrentViewList(null);
 
-                    cboCV.Text = "Current View: " + dlg.NewValue;
+                    rgpCurrentView.Label = "Current View: " + dlg.NewValue;
 
                 }
             }
@@ -411,14 +412,14 @@ namespace pelroNix
                 return;
             }
 
-            string sValid = deleteUserCV(dFGlobals.dFCurrentApplication, selectedCube, ((RibbonButton)sender).Label);
+            string sValid = dFWSActions.DeleteUserCV(dFGlobals.dFCurrentApplication, selectedCube, ((RibbonButton)sender).Label);
 
             if (sValid == "Success")
             {
                 //update the global dictionary and recreate the ribbon
                 dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[selectedCube].dFCVList.RemoveAt(iCVLabelIndex);
 
-                createAllGroups(true);
+                setCurrentViewList(null);
             }
 
         }
@@ -427,7 +428,7 @@ namespace pelroNix
         {
             frmWorkflowMonitor dlg = new frmWorkflowMonitor();
 
-            Boolean rslt = getUserWorkflowStorage(dlg);
+            Boolean rslt = dlg.dFLoad();
 
             if (rslt)
             {
@@ -479,7 +480,7 @@ namespace pelroNix
                                     {
                                         _Excel._Workbook workbook = AddinHost.Addin.AddinActions.openWorkbook(oRptDlg.FilePathSelected, oRptDlg.FileNameSelected, false);
 
-                                        displayMenu(true, dFGlobals.CancelRefreshOption);
+                                        Refresh(true, dFGlobals.CancelRefreshOption);
                                     }
                                 }
 
@@ -492,7 +493,7 @@ namespace pelroNix
                                 // workbook's directory.
                                 _Excel._Workbook workbook = AddinHost.Addin.AddinActions.openWorkbook(sZallaNorRoot + "\\" + sWorkbookPath + "\\" + zallaNorWorkflowWorkbook, zallaNorWorkflowWorkbook, false);
 
-                                displayMenu(true, dFGlobals.CancelRefreshOption);
+                                Refresh(true, dFGlobals.CancelRefreshOption);
 
                             }
 
@@ -504,7 +505,7 @@ namespace pelroNix
 
                             ((_Excel._Workbook)workbook).Activate();
 
-                            displayMenu(true, dFGlobals.CancelRefreshOption);
+                            Refresh(true, dFGlobals.CancelRefreshOption);
                         }
 
                     }

@@ -10,11 +10,9 @@ namespace pelroNix
         /// </summary>
         private void InitializeRibbonControls()
         {
-            // The resource manager is keyed to this ribbon type, so the GetObject calls below only
-            // find images stored in this class's own resource file under exactly the names used
-            // ("rbtDim_2.Image" and so on). Renaming a control without renaming its resource entry
-            // makes that lookup come back null.
-            global::System.ComponentModel.ComponentResourceManager resources = new global::System.ComponentModel.ComponentResourceManager(typeof(dFAddinRibbon));
+            // The ribbon's resource file is not shipped, so the GetObject calls below get blank
+            // placeholder images ("rbtDim_2.Image" and so on).
+            global::System.ComponentModel.ComponentResourceManager resources = new BlankRibbonResources();
             // Every control must be created through the ribbon Factory before any property is set
             // or any Items.Add call is made. The rest of this method assumes none of these fields
             // are null.
@@ -236,9 +234,8 @@ namespace pelroNix
             this.rbtSharedLibrary.Items.Add(this.rbtPublishBook);
             this.rbtSharedLibrary.Label = "Report Library";
             this.rbtSharedLibrary.Name = "rbtSharedLibrary";
-            // Clicking the main part of Report Library and choosing Open Report both go to
-            // OnRibbonButtonClick. That handler has to tell the two apart by sender if they are to
-            // act differently.
+            // Clicking the main part of Report Library goes to OnRibbonButtonClick; Open Report,
+            // in its menu, opens the library through OnRibbonToggleClick.
             this.rbtSharedLibrary.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.OnRibbonButtonClick);
             // 
             // rbtOpenLibrary
@@ -247,7 +244,7 @@ namespace pelroNix
             this.rbtOpenLibrary.Label = "Open Report";
             this.rbtOpenLibrary.Name = "rbtOpenLibrary";
             this.rbtOpenLibrary.ShowImage = true;
-            this.rbtOpenLibrary.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.OnRibbonButtonClick);
+            this.rbtOpenLibrary.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.OnRibbonToggleClick);
             // 
             // rbtImportReport
             // 
@@ -379,9 +376,9 @@ namespace pelroNix
             this.rbtSendData.Items.Add(this.rbtSendDataWB);
             this.rbtSendData.Label = "Send Data";
             this.rbtSendData.Name = "rbtSendData";
-            // The main Send Data part and Send Worksheet share OnRibbonToggleClick, so both
+            // The main Send Data part and Send Worksheet share OnRibbonControlAction, so both
             // perform the worksheet send. Send Workbook goes to a different handler.
-            this.rbtSendData.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.OnRibbonToggleClick);
+            this.rbtSendData.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.OnRibbonControlAction);
             // 
             // rbtSendDataWS
             // 
@@ -389,7 +386,7 @@ namespace pelroNix
             this.rbtSendDataWS.Label = "Send Worksheet";
             this.rbtSendDataWS.Name = "rbtSendDataWS";
             this.rbtSendDataWS.ShowImage = true;
-            this.rbtSendDataWS.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.OnRibbonToggleClick);
+            this.rbtSendDataWS.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.OnRibbonControlAction);
             // 
             // rbtSendDataWB
             // 
@@ -397,7 +394,7 @@ namespace pelroNix
             this.rbtSendDataWB.Label = "Send Workbook";
             this.rbtSendDataWB.Name = "rbtSendDataWB";
             this.rbtSendDataWB.ShowImage = true;
-            this.rbtSendDataWB.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.OnRibbonControlAction);
+            this.rbtSendDataWB.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.OnSendWorkbookClick);
             // 
             // rbtRuleActivityMonitor
             // 

@@ -210,8 +210,8 @@ public partial class dFAddinRibbon : RibbonBase
         // and the button do not share one instance.
         dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer[o.Dimension][0] = new dFMember(o.Dimension, o.Hierarchy, o.Label, o.MemberId, o.LevelNumber, o.isLeafMember, sRibbonShortLabel, o.DimensionType, string.Format("{0:yyyyMMddHHmmss}", o.Parameters));
 
-        RefreshCurrentView(this);
-        cmdCopyCurrentView.Enabled = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.IsValid();
+        setCurrentViewToolTip();
+        rbmCVSave.Enabled = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.IsValid();
       }
     }
     else
@@ -256,7 +256,7 @@ public partial class dFAddinRibbon : RibbonBase
 
   private void RibbonLoad(object sender, RibbonControlEventArgs e)
   {
-    MenuRunWorkflowTasks(this, dFUtility.dfuGetRibbonDropDownSelectedItemLabel(dFUtility.dfuGetRibbonDropDown(this.cbxApplication)));
+    ApplicationChange(dFUtility.dfuGetRibbonDropDownSelectedItemLabel(dFUtility.dfuGetRibbonDropDown(this.rddCatalog)));
     RefreshRibbon(this);
     ResetApplicationList(this);
   }
@@ -271,7 +271,7 @@ public partial class dFAddinRibbon : RibbonBase
     dFGlobals.dFCurrentApplication = sApplication;
 
     string sCVSXML = dFGlLib.dfblReadClientControlVariables("", "");
-    Helpers.AddinHost.Wrapper.DisplaySettings.LoadApplicationModels(sLast, "", sCVSXML);
+    Helpers.AddinHost.Wrapper.AddinRibbon.LoadApplicationModels(sLast, "", sCVSXML);
   }
 
   public void LoadApplicationModels(string sLastApplication, string sLastCube, string sCVSXML)
@@ -318,9 +318,9 @@ public partial class dFAddinRibbon : RibbonBase
 
     // The application is cleared before the cube, variables and lookups are reloaded, so nothing
     // stale from the previous model stays behind.
-    dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFClear();
+    dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Clear();
 
-    dFUtility.dfuSetRibbonDropDownLabel(cbxCube, sLastCube);
+    dFUtility.dfuSetRibbonDropDownLabel(rddCube, sLastCube);
 
     dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFLoadCube(sCV);
 
@@ -328,23 +328,23 @@ public partial class dFAddinRibbon : RibbonBase
     // on it.
     ApplyAccessRights();
 
-    LoadVariablesFromCSXMLNode(this, oNode);
+    setCurrentViewList(oNode);
 
-    LoadLookupsAndFormMenus(this, sLastCube);
+    LoadCubes(sLastCube);
   }
 
   public void setWorkflowTaskCount(int nCount)
   {
-    dFUtility.dfuSetRibbonButtonLabel(this.grpWorkflow.Items[0], dFGlLib.dfblUtilityJoin("Workflow (", nCount.ToString(), ")"));
+    dFUtility.dfuSetRibbonButtonLabel(this.rbtWorkflowMonitor, dFGlLib.dfblUtilityJoin("Workflow (", nCount.ToString(), ")"));
 
     // Any positive count switches to the tasks image; zero or a negative count uses the plain one.
     if (nCount > 0)
     {
-      dFUtility.dfuSetRibbonButtonImage(this.grpWorkflow.Items[0], Properties.Resources.WorkflowTasks);
+      dFUtility.dfuSetRibbonButtonImage(this.rbtWorkflowMonitor, Properties.Resources.WorkflowTasks);
     }
     else
     {
-      dFUtility.dfuSetRibbonButtonImage(this.grpWorkflow.Items[0], Properties.Resources.Workflow);
+      dFUtility.dfuSetRibbonButtonImage(this.rbtWorkflowMonitor, Properties.Resources.Workflow);
     }
   }
 }

@@ -21,45 +21,45 @@ namespace pelroNix
             // and save, but not the designer or import.
             if (dFGlobals.dFConnection.isSysAdmin || (dFUserInfo.AddinAccess & 1L) == 1L)
             {
-                btnOpenWorkbook.Enabled = true;
-                btnOpenRefreshWorkbook.Enabled = true;
+                rbtOpenLibrary.Enabled = true;
+                rbtPublishBook.Enabled = true;
             }
             else
             {
-                btnOpenWorkbook.Enabled = false;
-                btnOpenRefreshWorkbook.Enabled = false;
+                rbtOpenLibrary.Enabled = false;
+                rbtPublishBook.Enabled = false;
             }
             if (dFGlobals.dFConnection.isSysAdmin || (dFUserInfo.AddinAccess & 4L) == 4L)
             {
-                btnRefresh.Enabled = true;
+                rbtRefresh.Enabled = true;
             }
             else
             {
-                btnRefresh.Enabled = false;
+                rbtRefresh.Enabled = false;
             }
             if (dFGlobals.dFConnection.isSysAdmin || (dFUserInfo.AddinAccess & 8L) == 8L)
             {
-                btnSaveValues.Enabled = true;
+                rbtSendData.Enabled = true;
             }
             else
             {
-                btnSaveValues.Enabled = false;
+                rbtSendData.Enabled = false;
             }
             if (dFGlobals.dFConnection.isSysAdmin || (dFUserInfo.AddinAccess & 16L) == 16L)
             {
-                btnReportDesigner.Enabled = true;
+                rbtReportDesigner.Enabled = true;
             }
             else
             {
-                btnReportDesigner.Enabled = false;
+                rbtReportDesigner.Enabled = false;
             }
             // This is the last check, so the early return only skips the disable below.
             if (dFGlobals.dFConnection.isSysAdmin || (dFUserInfo.AddinAccess & 32L) == 32L)
             {
-                ImportButton.Enabled = true;
+                rbtImportReport.Enabled = true;
                 return;
             }
-            ImportButton.Enabled = false;
+            rbtImportReport.Enabled = false;
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace pelroNix
         /// </summary>
         private void OnCubeSelectionChanged(object sender, RibbonControlEventArgs e)
         {
-            CubeChange(dropCube.SelectedItem.Label);
+            CubeChange(rddCube.SelectedItem.Label);
             ApplyAccessRights();
         }
 
@@ -97,7 +97,7 @@ namespace pelroNix
                 if (!dFGlobals.dFGetActiveWorkbook().Name.Contains(sShortFilename))
                 {
                     string sDefaultWBPath = Path.GetDirectoryName(sDefaultWB);
-                    string sLoginID = dFCoreUtils.GetUserWithADSuffix();
+                    string sLoginID = dFGlobals.dFConnection.FullyQualifiedUserId;
                     string sScriptPath = dFConstants.dFccRunDefaultWB(dFGlobals.dFCurrentApplication, sDefaultWBPath, sShortFilename, sLoginID, "");
 
                     bool bCallScriptResult = dFGlobals.dFRunMacro(
@@ -119,9 +119,9 @@ namespace pelroNix
         {
             int iIndex = 0;
             bool bFound = false;
-            for (int cbModel_index = 0; cbModel_index < dropCube.Items.Count; cbModel_index++)
+            for (int cbModel_index = 0; cbModel_index < rddCube.Items.Count; cbModel_index++)
             {
-                if (object.Equals(sModel, dropCube.Items[cbModel_index].Label))
+                if (object.Equals(sModel, rddCube.Items[cbModel_index].Label))
                 {
                     iIndex = cbModel_index;
                     bFound = true;
@@ -130,8 +130,8 @@ namespace pelroNix
             }
             if (bFound)
             {
-                dropCube.SelectedItemIndex = iIndex;
-                txtCurrentCube.Text = sModel;
+                rddCube.SelectedItemIndex = iIndex;
+                rddCube.Label = sModel;
             }
             
             return bFound;
@@ -140,9 +140,9 @@ namespace pelroNix
         public void CubeChange(string sCube)
         {
             // This reads the model from the dropdown's selected item, not from the sCube argument.
-            dFCoreUtils.SetModelExists(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[dropCube.SelectedItem.Label], dFGlobals.dFApplications[dFGlobals.dFCurrentApplication]);
-            dFGlobals.dFAddin.ApplyAccessRights();
-            dFGlobals.dFAddin.SetDefaultWorkbook();
+            dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[rddCube.SelectedItem.Label].LoadCube(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication]);
+            dFGlobals.dFRibbon.ApplyAccessRights();
+            dFGlobals.dFRibbon.SetDefaultWorkbook();
         }
 
         #region >> Formatting Form Button clicks
@@ -174,7 +174,7 @@ namespace pelroNix
             {
                 // If the active cell is empty, Value is null, and ToString then throws.
                 string sCellValue = rngActiveCell.get_Offset(0,0).Value.ToString();
-                iColumn = dFGlobals.GetCurrentSectionLine(dFRpt, dFRpt.ColumnSections, sCellValue) + 2;
+                iColumn = dFRpt.FindReportSectionIndexByID(dFRpt.ColumnSections, sCellValue, 0) + 2;
             }
 
             return iColumn;
@@ -201,7 +201,7 @@ namespace pelroNix
             }
 
             string sCellValue = ((Excel.Range)rng.Worksheet.Cells[rngActiveCell.Row, rng.Column]).Value.ToString();
-            iRow = dFGlobals.GetCurrentSectionLine(dFRpt, dFRpt.RowSections, sCellValue) + 3;
+            iRow = dFRpt.FindReportSectionIndexByID(dFRpt.RowSections, sCellValue, 0) + 3;
 
             return iRow;
 
@@ -212,7 +212,7 @@ namespace pelroNix
             if (!IsTrialExpired())
             {
                 // The designer follows the open-workbook right (bit 1), not the designer bit (16).
-                if (btnOpenWorkbook.Enabled)
+                if (rbtOpenLibrary.Enabled)
                 {
                     // A workbook with no worksheets is opened again by name before the designer
                     // reads sheet ranges.
@@ -240,7 +240,7 @@ namespace pelroNix
                         {
                             dFGlobals.ReportDesignerForm = null;
                             dFGlobals.dFUpdateSheetLocking();
-                            ButtonRefresh(false, ref dFGlobals.CancelRefreshOption);
+                            Refresh(false, dFGlobals.CancelRefreshOption);
                         }
                     }
 
@@ -259,7 +259,7 @@ namespace pelroNix
                 {
                     var wb = dFGlobals.dFOpenWorkbook(dFGlobals.ActiveWorkbookName);
                 }
-                ExtensionMethods.Translate(frmRptLib, "ImportReport");
+                frmRptLib.Tag = "ImportReport";
                 DialogResult dlgResult = frmRptLib.ShowDialog();
                 frmRptLib.Close();
             }
@@ -270,7 +270,7 @@ namespace pelroNix
             if (!IsTrialExpired())
             {
                 dFReportDefinition dFRpt = dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange];
-                AddinFunctions.ButtonXml(this, dFRpt.XML);
+                CopyReport(dFRpt.XML);
             }
         }
 

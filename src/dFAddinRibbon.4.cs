@@ -16,7 +16,7 @@ namespace pelroNix
   {
     public void CopyReport(string sXML)
     {
-      Excel.Workbook oWB = AddinActions.oWorkbook;
+      Excel.Workbook oWB = Helpers.AddinHost.Addin.AddinActions.oWorkbook;
       string sSheetName = oWB.ActiveSheet.Name;
       Excel.Worksheet wsSheetWhereReportIs = (Excel.Worksheet)oWB.Worksheets[sSheetName];
       string sAddressOfRepoRng = dFGlobals.ActiveSheetReportRange;
@@ -53,19 +53,19 @@ namespace pelroNix
       // onward is kept, so a "<range" with no closing tag would break the Substring call.
       if (iRptRng != -1) 
       {
-        string sNewRC = dFGlobals.dFTools.XMLStripSheetToR1C1(ws, sRangeName);
+        string sNewRC = dFGlobals.GetRangeNameRC(ws, sRangeName);
         Int32 iRE = sXML.IndexOf("</range>");
         sXML = sXML.Substring(0, iRptRng) + "<range rc=\"" + sNewRC + "\">" + sRangeName + sXML.Substring(iRE);
         string sReportRngDefinition = 
           dFGlobals.dFXMLParts.Add(sRangeName, "", sXML);
       }
 
-      AddinActions.UpdateReportTree();
+      Helpers.AddinHost.Addin.AddinActions.UpdateReportTree();
     }
 
     private void OnRibbonButtonClick(object sender, RibbonControlEventArgs e)
     {
-      bool b = IsInDesignMode;
+      bool b = DesignMode;
     }
 
     public bool DF_OpenLibrary()
@@ -77,11 +77,11 @@ namespace pelroNix
         frmReportLibrary oForm = new frmReportLibrary();
 
         oForm.StartPosition = FormStartPosition.CenterParent;
-        if (AddinActions.oWorkbook != null)
+        if (Helpers.AddinHost.Addin.AddinActions.oWorkbook != null)
         {
-          oForm.FilePathSelected = AddinActions.oWorkbook.FullName;
+          oForm.FilePathSelected = Helpers.AddinHost.Addin.AddinActions.oWorkbook.FullName;
           oForm.PathSelected = Path.GetDirectoryName(oForm.FilePathSelected);
-          oForm.FileNameSelected = AddinActions.oWorkbook.Name;
+          oForm.FileNameSelected = Helpers.AddinHost.Addin.AddinActions.oWorkbook.Name;
         }
         oForm.Tag = "ReportLibrary";
         DialogResult result = oForm.ShowDialog();
@@ -102,18 +102,18 @@ namespace pelroNix
       bool bActionExecuted = false;
 
       bActionExecuted =
-              AddinActions.OpenWorkbook(sFilePathSelected, sFileNameSelected
+              Helpers.AddinHost.Addin.AddinActions.OpenWorkbook(sFilePathSelected, sFileNameSelected
                                         , bOpenedFromLibrary) != null;
       if (bActionExecuted)
       {
         switch (sAction)
         {
           case "Open & Refresh Workbook":
-            Ribbon.DF_Refreshdata(this, true
+            Refresh(true
               , dFGlobals.CancelRefreshOption);
             break;
           case "Open & Refresh Worksheet":
-            Ribbon.DF_Refreshdata(this, false
+            Refresh(false
               , dFGlobals.CancelRefreshOption);
             break;
           case "Open":
@@ -130,19 +130,19 @@ namespace pelroNix
       StringBuilder sBldr = new StringBuilder();
       dFReportDefinition dfRepodef;
 
-      Excel._Workbook wbThisWB = AddinActions.oWorkbook;
+      Excel._Workbook wbThisWB = Helpers.AddinHost.Addin.AddinActions.oWorkbook;
       Excel._Worksheet wsActiveSheet =
         (Excel._Worksheet)wbThisWB.ActiveSheet;
 
       // Sheet-activation and refresh listening are switched back on while the source workbook is
       // walked. They are switched off again at the end.
-      AddinActions.DoNotListenForSheetActivation = false;
-      AddinActions.DoNotListenForDataRefresh = false;
+      Helpers.AddinHost.Addin.AddinActions.DoNotListenForSheetActivation = false;
+      Helpers.AddinHost.Addin.AddinActions.DoNotListenForDataRefresh = false;
 
       Excel._Workbook wbReportsSource
-        = AddinActions.OpenWorkbook(sWBFileName, sWBName, false);
+        = Helpers.AddinHost.Addin.AddinActions.OpenWorkbook(sWBFileName, sWBName, false);
 
-      Excel._Workbook oWB = AddinActions.oWorkbook;
+      Excel._Workbook oWB = Helpers.AddinHost.Addin.AddinActions.oWorkbook;
       Excel._Worksheet ws = (Excel._Worksheet)oWB.ActiveSheet;
 
       try
@@ -162,7 +162,7 @@ namespace pelroNix
                 [dFGlobals.ActiveSheetReportRange];
 
             sBldr.Append("<sheet name=\"" + 
-              AddinActions.Decrypt(oSht.Name) + "\">");
+              Helpers.AddinHost.Addin.AddinActions.Decrypt(oSht.Name) + "\">");
             sBldr.Append(dfRepodef.XML);
             sBldr.Append("</sheet>");
             ClearWSReportRangeContents(oSht
@@ -190,8 +190,8 @@ namespace pelroNix
 
       wbThisWB.Activate();
       wsActiveSheet.Activate();
-      AddinActions.DoNotListenForDataRefresh = true;
-      AddinActions.DoNotListenForSheetActivation = true;
+      Helpers.AddinHost.Addin.AddinActions.DoNotListenForDataRefresh = true;
+      Helpers.AddinHost.Addin.AddinActions.DoNotListenForSheetActivation = true;
 
       return sBldr.ToString();
 

@@ -38,7 +38,7 @@ namespace pelroNix
                 dFReportDefinition L_dfReportDef = null;
 
                 // An empty report range means the sheet has no report. L_dfReportDef then stays
-                // null and is still passed to Dynamic_SendDataWS.
+                // null and is still passed to SendData.
                 if (!string.Equals(dFGlobals.ActiveSheetReportRange, "", StringComparison.CurrentCulture))
                 {
                     if (dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange].Type
@@ -55,7 +55,7 @@ namespace pelroNix
                 // each send.
                 dFGlobals.dFModelPermissions.Clear();
 
-                string L_StrLogString = Dynamic_SendDataWS(this,
+                string L_StrLogString = SendData(
                                                            L_dfReportDef,
                                                            ref MadeChanges,
                                                            dFGlobals.dFModelPermissions,
@@ -123,6 +123,11 @@ namespace pelroNix
             return;
         }
 
+        private void OnSendWorkbookClick(object sender, RibbonControlEventArgs e)
+        {
+            bool result = SendDataWB();
+        }
+
         /// <summary>
         /// Runs the same send on every worksheet. MadeChanges, the refreshed count, the
         /// illegal-cell flag and both sheet lists build up across all sheets, because the same refs
@@ -144,18 +149,18 @@ namespace pelroNix
                 dFReportDefinition L_dfReportDef = null;
 
                 // The starting sheet is kept so it can be selected again after the loop.
-                Excel.Workbook L_workbook = ExcelDNA.Integration.ExcelApp.StaleActiveWorkbook();
+                Excel.Workbook L_workbook = Helpers.AddinHost.Addin.Application.ActiveWorkbook;
                 Excel._Worksheet L_startingWorkSheet = (Excel._Worksheet)L_workbook.ActiveSheet;
 
                 // Selecting each sheet would redraw the screen, so screen updating is turned off
                 // until the starting sheet is back.
-                ExcelDNA.Integration.ExcelApp.ScreenUpdating = false;
+                Helpers.AddinHost.Addin.Application.ScreenUpdating = false;
 
                 foreach (Excel.Worksheet L_sheet in L_workbook.Worksheets)
                 {
-                    // The sheet is selected first because the per-sheet input below is read only
+                    // The sheet is activated first because the per-sheet input below is read only
                     // from the Active* globals, not from L_sheet.
-                    L_sheet.Select(Type.Missing);
+                    L_sheet.Activate();
 
                     // Reset on every sheet so that a sheet without an input template does not
                     // reuse the previous sheet's definition.
@@ -170,7 +175,7 @@ namespace pelroNix
                         }
                     }
 
-                    string L_StrLogString = Dynamic_SendDataWS(this,
+                    string L_StrLogString = SendData(
                                                                L_dfReportDef,
                                                                ref MadeChanges,
                                                                dFGlobals.dFModelPermissions,
@@ -182,8 +187,8 @@ namespace pelroNix
 
                 // Restored in this order so that the only sheet change the user sees is the return
                 // to the starting sheet.
-                L_startingWorkSheet.Select(Type.Missing);
-                ExcelDNA.Integration.ExcelApp.ScreenUpdating = true;
+                L_startingWorkSheet.Activate();
+                Helpers.AddinHost.Addin.Application.ScreenUpdating = true;
 
                 // A zero total means no template was refreshed on any sheet. In that case none of
                 // the per-sheet results below are reported.

@@ -93,7 +93,7 @@ namespace pelroNix
             dFMember Member;
             var dimInfos = new Dictionary<string, Dictionary<string, object>>(StringComparer.OrdinalIgnoreCase);
             dFMember mTimeArrTwo = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer[dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.dFTimeDimension][0];
-            System.Data.DataRow MemberMappedRow = classandfunctions.GetCachedTable("DIMENSIONMEMBERS", mTimeArrTwo.Dimension + "." + mTimeArrTwo.Hierarchy).Rows.Find(mTimeArrTwo.Label);
+            System.Data.DataRow MemberMappedRow = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", mTimeArrTwo.Dimension + "." + mTimeArrTwo.Hierarchy).Rows.Find(mTimeArrTwo.Label);
             string Searchdatevalue = "";
             if (MemberMappedRow != null)
             {
@@ -116,14 +116,15 @@ namespace pelroNix
                         {
                             if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[aFuncRef.Model].dFDimensions == null)
                             {
-                                dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[aFuncRef.Model].dFDimensions = classandfunctions.GetCachedTable("MODELDIMENSIONS", aFuncRef.Model);
+                                dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[aFuncRef.Model].dFDimensions = dFGlobals.GetApplicationData("MODELDIMENSIONS", aFuncRef.Model);
                             }
-                            dimInfos.Add(aFuncRef.Model, classandfunctions.ToDictionary(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[aFuncRef.Model].dFDimensions, "Dimension", "Dimension"));
+                            dimInfos.Add(aFuncRef.Model, dFCommonFunctions.GetDictionary(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[aFuncRef.Model].dFDimensions, "Dimension", "Dimension"));
                             // Permissions stored here are also shared through ModelScenarioDims,
                             // so later calls with the same dictionary skip the fetch.
                             if (!modPermissions.ContainsKey(aFuncRef.Model))
                             {
-                                var newPermissions = classandfunctions.GetPermissions();
+                                var newPermissions = new dFPermissions();
+                                dFApplication.AppsModelPermissionsSetForCube(aFuncRef.Model, newPermissions);
                                 dFGlobals.ModelScenarioDims[aFuncRef.Model] = newPermissions;
                                 modPermissions.Add(aFuncRef.Model, newPermissions);
                             }
@@ -131,7 +132,7 @@ namespace pelroNix
 
                         // Works on a deep copy so that loading default slicers does not alter the
                         // view held by the function reference.
-                        Slicer = classandfunctions.SliceDeepClone(aFuncRef.CV); //simulates ByVal
+                        Slicer = new dFCurrentView(aFuncRef.CV); //simulates ByVal
                         dFCurrentView.LoadDefaultSlicerWhenApplicable(Slicer, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
                         tuple = "";
                         foreach (var dimInfo in dimInfos[aFuncRef.Model])
@@ -188,7 +189,7 @@ namespace pelroNix
                             // Runs only when building the tuple found no lock, and uses the
                             // permission set cached for this model; any nonzero result skips the
                             // cell.
-                            Locked = classandfunctions.LockedScenariosValidated(tuple, undefinedMembersExclLocks, Sign, 1, modPermissions[aFuncRef.Model].DimWrites, modPermissions[aFuncRef.Model].ValidatedDimWrites, modPermissions[aFuncRef.Model].ScenarioDimLabel, modPermissions[aFuncRef.Model].DataLocks, modPermissions[aFuncRef.Model].LockedScenarios, modPermissions[aFuncRef.Model].ValidatedLockedDimWrites) != 0;
+                            Locked = dFClientFunctions.isTupleReadOnly(tuple, undefinedMembersExclLocks, Sign, 1, modPermissions[aFuncRef.Model].DimWrites, modPermissions[aFuncRef.Model].ValidatedDimWrites, modPermissions[aFuncRef.Model].ScenarioDimLabel, modPermissions[aFuncRef.Model].DataLocks, modPermissions[aFuncRef.Model].LockedScenarios, modPermissions[aFuncRef.Model].ValidatedLockedDimWrites) != 0;
                         }
                         if (!Locked)
                         {   //send even blank to profitability
@@ -202,7 +203,7 @@ namespace pelroNix
                                     {
                                         DataRowMap.Add(aFuncRef.Model, new StringBuilder());
                                     }
-                                    var thisHash = classandfunctions.GetDataRowParameterization(tuple, Slicer.dFAccountDimension, Slicer.dFTDVDimension, false, out FORMULATYPE, out dsCol1);
+                                    var thisHash = dFCommonFunctions.SendDataTuple(tuple, Slicer.dFAccountDimension, Slicer.dFTDVDimension, false, out FORMULATYPE, out dsCol1);
                                     var thisRow = ((StringBuilder)DataRowMap[aFuncRef.Model]).Append("<data tuple=").Append("\"").Append(thisHash).Append("\">");
                                     // For a TDV member other than "1" the parsed number is
                                     // multiplied by the account sign, so "12.5" with sign -1 is

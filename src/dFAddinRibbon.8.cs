@@ -62,7 +62,7 @@ namespace pelroNix
             string leAccountDimension = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.dFAccountDimension;
 
             Dictionary<string, object> dFMemberlist =
-                BuildMemberDictionary(dFGetDimensionElements("DIMENSIONMEMBERS", leAccountDimension), "MemberId", "Sign");
+                BuildMemberDictionary(dFGlobals.GetApplicationData("DIMENSIONMEMBERS", leAccountDimension), "MemberId", "Sign");
 
             // Row 1 holds column member ids and column 1 holds row member ids. Both loops stop one
             // short of the count, so the last row and last column are never read.
@@ -137,9 +137,9 @@ namespace pelroNix
                                             {
                                                 if (xelement.Attribute("stuple").Value != "")
                                                 {
-                                                    // A non-empty stuple attribute gives the order used
-                                                    // to sort the tuple before the lock check.
-                                                    ltstuple = dFUtilities.dfSortedTuple(xelement.Value, xelement.Attribute("stuple").Value);
+                                                    // A non-empty stuple attribute overrides members of
+                                                    // the tuple before the lock check.
+                                                    ltstuple = dFClientFunctions.OverrideTuple(xelement.Value, xelement.Attribute("stuple").Value);
                                                 }
                                                 else
                                                 {
@@ -162,7 +162,7 @@ namespace pelroNix
 
                                             if (sign == 0)
                                             {
-                                                ltstuple = dFUtilities.dfParentChildTuple(ltstuple, leAccountDimension, leTDVDimension, true, out sDIMENSIONELEMENTNAME, out sDIMENSIONELEMENTSIGN);
+                                                ltstuple = dFCommonFunctions.SendDataTuple(ltstuple, leAccountDimension, leTDVDimension, true, out sDIMENSIONELEMENTNAME, out sDIMENSIONELEMENTSIGN);
 
                                                 // An empty result from dfParentChildTuple means the
                                                 // intersection yields no entry and is not counted.
@@ -176,7 +176,7 @@ namespace pelroNix
                                             }
                                             else
                                             {
-                                                ltstuple = dFUtilities.dfParentChildTuple(ltstuple, leAccountDimension, leTDVDimension, false, out sDIMENSIONELEMENTNAME, out sDIMENSIONELEMENTSIGN);
+                                                ltstuple = dFCommonFunctions.SendDataTuple(ltstuple, leAccountDimension, leTDVDimension, false, out sDIMENSIONELEMENTNAME, out sDIMENSIONELEMENTSIGN);
 
                                                 if (ltstuple != "")
                                                 {

@@ -233,8 +233,8 @@ namespace pelroNix
         //Sets the ribbon tabs group name
         private void OnRibbonLoad(object sender, RibbonUIEventArgs e)
         {
-            dFMain.Label = "zallaNor";
-            dFDataManagerLoadBtn.Size = RibbonControlSize.RibbonControlSizeLarge;
+            tabpelroNixMain.Label = "zallaNor";
+            rbtLoadData.ControlSize = RibbonControlSize.RibbonControlSizeLarge;
         }
 
         private void RefreshCubeWithCancel(object sender, RibbonControlEventArgs e)

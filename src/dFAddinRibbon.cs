@@ -33,13 +33,13 @@ namespace pelroNix
             // DFDisconnect saves settings and the current view, so it must run before the
             // application state below is cleared.
             DFDisconnect();
-            Connect.Label = "Connect";
-            btnAnalysis.Visible = false;
-            btnBuild.Visible = false;
-            btnViewSelect.Visible = false;
-            ddlApplication.Enabled = false;
-            cboCube.Enabled = false;
-            comboBox1.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
+            rbtConnect.Label = "Connect";
+            rgpReporting.Visible = false;
+            rgpDataManager.Visible = false;
+            rgpCurrentView.Visible = false;
+            rddCatalog.Enabled = false;
+            rddCube.Enabled = false;
+            rbtConnect.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
             dFGlobals.dFConnection.Disconnect();
             dFGlobals.dFApplications.Clear();
             dFGlobals.dFWorksheetConnections.Clear();
@@ -56,7 +56,7 @@ namespace pelroNix
             // The silent path reuses the existing connection object and its server.
             if (bShowDialog)
             {
-                dFGlobals.dFConnection = new clsConnection();
+                dFGlobals.dFConnection = new dFConnection();
                 dFGlobals.dFConnection.Server = dFGlobals.XMLConfig.DFReadSetting("serverurl", "http://localhost");
             }
 
@@ -82,7 +82,7 @@ namespace pelroNix
             // The login form and AutoLogin report success only through isConnected.
             if (dFGlobals.dFConnection.isConnected)
             {
-                bool boolLoadApplications = LoadApplications();
+                bool boolLoadApplications = dFGlobals.dFLogin();
                 // If the applications fail to load, the connection is dropped even though logon
                 // succeeded, so the ribbon never shows as connected without applications.
                 if (!boolLoadApplications)
@@ -91,9 +91,9 @@ namespace pelroNix
                     return (dFGlobals.dFMessage);
                 }
 
-                Connect.Label = "Disconnect";
-                comboBox1.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeRegular;
-                ddlApplication.Enabled = true;
+                rbtConnect.Label = "Disconnect";
+                rbtConnect.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeRegular;
+                rddCatalog.Enabled = true;
                 AddinHost.Addin.AddinActions.SetRibbonState();
                 // An empty message signals success to the caller; otherwise the caller receives
                 // the reason.
@@ -120,12 +120,12 @@ namespace pelroNix
 
                 // Logout and saving the view happen only when both an application and a model are
                 // selected.
-                if (ddlApplication.SelectedItem != null)
+                if (rddCatalog.SelectedItem != null)
                 {
-                    if (cboCube.SelectedItem != null)
+                    if (rddCube.SelectedItem != null)
                     {
                         dFGlobals.XMLConfig.DFLogout();
-                        string dFResult = Utils.SaveCurrentView(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], "", "", "");
+                        string dFResult = dFWSActions.SaveUserCV(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], "", "", "");
                     }
                 }
 
@@ -138,7 +138,7 @@ namespace pelroNix
 
         public void LoadCubes(string sLastCube)
         {
-            cboCube.Items.Clear();
+            rddCube.Items.Clear();
             // The model info cache is filled only for labels not already present, so entries from
             // an earlier load are kept rather than rebuilt.
             foreach (DataRow dr in dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModels.Rows)
@@ -146,7 +146,7 @@ namespace pelroNix
                 RibbonDropDownItem item = this.Factory.CreateRibbonDropDownItem();
                 item.Label = dr["Label"].ToString();
                 item.Image = Properties.Resources.Document_Cube32x32;
-                cboCube.Items.Add(item);
+                rddCube.Items.Add(item);
 
                 if (!dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo.ContainsKey(item.Label.ToString()))
                 {
@@ -155,22 +155,22 @@ namespace pelroNix
                 // If several models share the same label as sLastCube, the last one wins.
                 if (String.Equals(item.Label.ToString(), sLastCube))
                 {
-                    cboCube.SelectedItemIndex = cboCube.Items.Count - 1;
+                    rddCube.SelectedItemIndex = rddCube.Items.Count - 1;
                 }
             }
-            if (cboCube.Items.Count > 0)
+            if (rddCube.Items.Count > 0)
             {
-                cboCube.Enabled = true;
+                rddCube.Enabled = true;
                 // When sLastCube is not in the list, the first model is selected.
-                if (cboCube.SelectedItemIndex == -1)
+                if (rddCube.SelectedItemIndex == -1)
                 {
-                    cboCube.SelectedItemIndex = 0;
+                    rddCube.SelectedItemIndex = 0;
                 }
-                dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[cboCube.SelectedItem.Label].SetSelected(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication]);
+                dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[rddCube.SelectedItem.Label].LoadCube(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication]);
             }
             else
             {
-                cboCube.Enabled = false;
+                rddCube.Enabled = false;
                 // The warning is shown only when the user has no models at all in the current
                 // application.
                 DialogResult ds = MessageBox.Show("You do not have access to any Models in the '" + dFGlobals.dFCurrentApplication + "' application.\r\n\r\nPlease contact your system Administrator.", "zallaNor", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -182,14 +182,14 @@ namespace pelroNix
         {
             string sCube = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube; 
 
-            SelectView.Items.Clear();
-            WorksheetView.Items.Clear();
-            GeneralView.Items.Clear();
+            rbmCVSelect.Items.Clear();
+            rbmCVDelete.Items.Clear();
+            rbmCVSave.Items.Clear();
 
             // An empty selected cube disables the view list; the menus have already been cleared
             // above.
             if(String.Equals(sCube,"")){
-                cboViewList.Enabled=false;
+                rbmCurrentView.Enabled=false;
                 return;
             }
 
@@ -223,7 +223,7 @@ namespace pelroNix
                 }
 
                 btnCVArea.Visible = false;
-                cboViewList.Enabled = true;
+                rbmCurrentView.Enabled = true;
                 // "New..." always takes slot 0 of the save menu, so existing views are numbered
                 // from 1. Select, save and delete buttons for the same view share that number.
                 btn = this.Factory.CreateRibbonButton();
@@ -232,7 +232,7 @@ namespace pelroNix
                 btn.Visible = true;
                 btn.Image = Properties.Resources.documents32x32;
                 btn.Click += new RibbonControlEventHandler(this.OnSaveViewClick);
-                GeneralView.Items.Add(btn);
+                rbmCVSave.Items.Add(btn);
 
 
                 ccviewList = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[sCube].dFCVList;
@@ -244,7 +244,7 @@ namespace pelroNix
                     btn.Visible = true;
                     btn.Image = Properties.Resources.documents32x32;
                     btn.Click += new RibbonControlEventHandler(this.OnCubeButtonClick);
-                    SelectView.Items.Add(btn);
+                    rbmCVSelect.Items.Add(btn);
 
                     btn = this.Factory.CreateRibbonButton();
                     btn.Label = ccviewList[i];
@@ -252,7 +252,7 @@ namespace pelroNix
                     btn.Visible = true;
                     btn.Image = Properties.Resources.documents32x32;
                     btn.Click += new RibbonControlEventHandler(this.OnSaveViewClick);
-                    GeneralView.Items.Add(btn);
+                    rbmCVSave.Items.Add(btn);
 
                     btn = this.Factory.CreateRibbonButton();
                     btn.Label = ccviewList[i];
@@ -260,19 +260,19 @@ namespace pelroNix
                     btn.Visible = true;
                     btn.Image = Properties.Resources.documents32x32;
                     btn.Click += new RibbonControlEventHandler(this.OnDeleteViewClick);
-                    WorksheetView.Items.Add(btn);
+                    rbmCVDelete.Items.Add(btn);
 
                 }
                 // With no saved views, the select and delete menus are hidden and only "New..." is
                 // offered.
                 if (ccviewList.Count == 0)
                 {
-                    SelectView.Visible = false;
-                    WorksheetView.Visible = false;
+                    rbmCVSelect.Visible = false;
+                    rbmCVDelete.Visible = false;
                     return;
                 }
-                SelectView.Visible = true;
-                WorksheetView.Visible = true;
+                rbmCVSelect.Visible = true;
+                rbmCVDelete.Visible = true;
         }
 
         public void setCurrentView(String sCVLabel)
@@ -290,22 +290,22 @@ namespace pelroNix
             string sCube=dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube;  
 
             if(String.Equals(sCube,"")){
-                btnAnalysis.Visible=false;
-                btnBuild.Visible=false;
-                btnViewSelect.Visible=false;
+                rgpReporting.Visible=false;
+                rgpDataManager.Visible=false;
+                rgpCurrentView.Visible=false;
             }
             else {
-                btnAnalysis.Visible = true;
-                btnBuild.Visible = true;
-                btnViewSelect.Visible = true;
+                rgpReporting.Visible = true;
+                rgpDataManager.Visible = true;
+                rgpCurrentView.Visible = true;
 
                 application = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication];
                 cube = application.dFModelInfo[sCube];
                 boolRibbonDisplay = cube.dFDimensions.Columns.Contains("RibbonDisplay");
-                btnViewSelect.Label = "Current View: " + sCVLabel;
-                for (int r = 0; r <= btnViewSelect.Items.Count - 1; r++)
+                rgpCurrentView.Label = "Current View: " + sCVLabel;
+                for (int r = 0; r <= rgpCurrentView.Items.Count - 1; r++)
                 {
-                    button = (RibbonButton)btnViewSelect.Items[r];
+                    button = (RibbonButton)rgpCurrentView.Items[r];
                     // Any failure while filling one button is swallowed so that the remaining
                     // buttons still get updated.
                     try
@@ -331,7 +331,7 @@ namespace pelroNix
                                 {
                                     string sFirstKey = cube.TimeHierarchies.ElementAt(0).Key;
                                     application.dFCV.Slicer[sDimension][0].Hierarchy = sFirstKey;
-                                    Dictionary<string, string> dHierarchies = Utils.GetTimeHierarchies(sDimension);
+                                    Dictionary<string, string> dHierarchies = application.dFDimensionInfo[sDimension].HierarchyColumns;
                                     if(dHierarchies !=null)
                                     {
                                         application.dFCV.Slicer[sDimension][0].HierarchyColumns = dHierarchies[sFirstKey];

@@ -25,7 +25,7 @@ namespace pelroNix
                 string nameV = keyValue.Key.Replace("_G", "_V");
                 eValue = Globals.ThisAddIn.GetName(nameV, "WS");
 
-                dFCurrentView oCVValue = dFBase.dFReadCurrentView();
+                dFCurrentView oCVValue = new dFCurrentView(dFApp.dFCV);
                 if (eValue != null)
                 {
                     // Skips this grid when the value range's tuples cannot be filled; cubeName may
@@ -53,7 +53,7 @@ namespace pelroNix
 
                     // Worksheet writes are marshalled onto the UI thread.
                     Globals.ThisAddIn.UIControl.Invoke(new Action(() =>
-                        RenderWorksheet(oPartialGridRange, gridRange, newRefreshCellQuery, nRows, nColumns)));
+                        Helpers.AddinHost.Addin.AddinActions.ExcelRenderGridResults(gridRange, oPartialGridRange, newRefreshCellQuery, nRows, nColumns)));
                     newRefreshCellQuery = null;
                 }
             }

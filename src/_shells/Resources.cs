@@ -1,2 +1,0 @@
-// Throwaway declaration so the build reaches method bodies; the owner replaces it with the real class and deletes this file.
-namespace pelroNix.Properties { public class Resources {} }

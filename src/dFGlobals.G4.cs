@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.Office.Tools.Ribbon;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace pelroNix
+{
+    public sealed partial class dFGlobals
+    {
+        // Whether job-activity polling (dFAddinRibbon.CheckStatus) is switched on.
+        public static bool JobActivityCheck = false;
+
+        // This add-in's ribbon.
+        public static dFAddinRibbon dFRibbon
+        {
+            get { return Helpers.AddinHost.Wrapper.AddinRibbon; }
+        }
+
+        /// <summary>
+        /// The Current View group's dimension buttons that show a member of the current view, in
+        /// ribbon order.
+        /// </summary>
+        public static List<RibbonButton> dFCurrentRibbonButtonGroupList
+        {
+            get
+            {
+                return dFRibbon.rgpCurrentView.Items.OfType<RibbonButton>().Where(b => b.Tag is dFMember).ToList();
+            }
+        }
+
+        public static Excel.Range dFGetActiveCell()
+        {
+            return Helpers.AddinHost.Addin.Application.ActiveCell;
+        }
+
+        public static Excel.Workbook dFGetActiveWorkbook()
+        {
+            return Helpers.AddinHost.Addin.Application.ActiveWorkbook;
+        }
+
+        /// <summary>
+        /// Activates the workbook of that name when it is open, otherwise opens it from that path.
+        /// </summary>
+        public static Excel.Workbook dFOpenWorkbook(string sWorkbook)
+        {
+            Excel.Application oApp = Helpers.AddinHost.Addin.Application;
+            foreach (Excel.Workbook oWB in oApp.Workbooks)
+            {
+                if (string.Equals(oWB.Name, sWorkbook, StringComparison.OrdinalIgnoreCase) || string.Equals(oWB.FullName, sWorkbook, StringComparison.OrdinalIgnoreCase))
+                {
+                    ((Excel._Workbook)oWB).Activate();
+                    return oWB;
+                }
+            }
+
+            return oApp.Workbooks.Open(sWorkbook);
+        }
+
+        /// <summary>
+        /// Protects the active report sheet when its report definition asks for it, and unprotects
+        /// it otherwise.
+        /// </summary>
+        public static void dFUpdateSheetLocking()
+        {
+            if (string.IsNullOrEmpty(ActiveSheetReportRange))
+            {
+                return;
+            }
+
+            dFReportDefinition oRptDefn = dFReportDefinition[ActiveWorkbookName][ActiveSheetReportRange];
+            Excel.Worksheet oWS = Helpers.AddinHost.Addin.Application.ActiveSheet;
+            if (oRptDefn.ProtectSheet)
+            {
+                oWS.Protect(Type.Missing, true, true, true, true, true, true, true, false, false, false, false, false, false, true, false);
+            }
+            else
+            {
+                oWS.Unprotect(Type.Missing);
+            }
+        }
+
+        /// <summary>
+        /// Runs the script sCommand that performs sMacroString on workbook sWBName. Returns false,
+        /// with the reason in dFMessage, when it cannot be started.
+        /// </summary>
+        public static bool dFRunMacro(string sAppString, string sMacroString, string sCommand, string sWBName, bool bOpenWB)
+        {
+            if (string.IsNullOrEmpty(sCommand))
+            {
+                dFMessage = sMacroString + ": no script for '" + sWBName + "' in application '" + sAppString + "'.";
+                return false;
+            }
+
+            try
+            {
+                Process.Start(new ProcessStartInfo(sCommand) { UseShellExecute = true });
+                return true;
+            }
+            catch (Exception ex)
+            {
+                dFMessage = sMacroString + " '" + sWBName + "': " + ex.Message;
+                if (!dFInMacro)
+                {
+                    MessageBox.Show(dFMessage, ProductLabel, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
+                return false;
+            }
+        }
+    }
+}
