@@ -107,6 +107,18 @@ namespace pelroNix
 
         #endregion
 
+        // Fills the catalog with the user's applications (dFLogin) and loads the one selected.
+        private bool LoadApplications()
+        {
+            if (!dFGlobals.dFLogin())
+            {
+                return false;
+            }
+
+            RibbonLoad(rddCatalog, null);
+            return true;
+        }
+
         // Switching applications leaves the catalog showing the application now current.
         private void ResetApplicationList(dFAddinRibbon oRibbon)
         {

@@ -37,8 +37,8 @@ namespace pelroNix
             rgpReporting.Visible = false;
             rgpDataManager.Visible = false;
             rgpCurrentView.Visible = false;
-            rddCatalog.Enabled = false;
-            rddCube.Enabled = false;
+            rddCatalog.Visible = false;
+            rddCube.Visible = false;
             rbtConnect.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
             dFGlobals.dFConnection.Disconnect();
             dFGlobals.dFApplications.Clear();
@@ -82,7 +82,7 @@ namespace pelroNix
             // The login form and AutoLogin report success only through isConnected.
             if (dFGlobals.dFConnection.isConnected)
             {
-                bool boolLoadApplications = dFGlobals.dFLogin();
+                bool boolLoadApplications = LoadApplications();
                 // If the applications fail to load, the connection is dropped even though logon
                 // succeeded, so the ribbon never shows as connected without applications.
                 if (!boolLoadApplications)
@@ -93,7 +93,7 @@ namespace pelroNix
 
                 rbtConnect.Label = "Disconnect";
                 rbtConnect.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeRegular;
-                rddCatalog.Enabled = true;
+                rddCatalog.Visible = true;
                 AddinHost.Addin.AddinActions.SetRibbonState();
                 // An empty message signals success to the caller; otherwise the caller receives
                 // the reason.
@@ -160,7 +160,7 @@ namespace pelroNix
             }
             if (rddCube.Items.Count > 0)
             {
-                rddCube.Enabled = true;
+                rddCube.Visible = true;
                 // When sLastCube is not in the list, the first model is selected.
                 if (rddCube.SelectedItemIndex == -1)
                 {
@@ -170,7 +170,7 @@ namespace pelroNix
             }
             else
             {
-                rddCube.Enabled = false;
+                rddCube.Visible = false;
                 // The warning is shown only when the user has no models at all in the current
                 // application.
                 DialogResult ds = MessageBox.Show("You do not have access to any Models in the '" + dFGlobals.dFCurrentApplication + "' application.\r\n\r\nPlease contact your system Administrator.", "zallaNor", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -263,16 +263,16 @@ namespace pelroNix
                     rbmCVDelete.Items.Add(btn);
 
                 }
-                // With no saved views, the select and delete menus are hidden and only "New..." is
+                // With no saved views, the select and delete menus are disabled and only "New..." is
                 // offered.
                 if (ccviewList.Count == 0)
                 {
-                    rbmCVSelect.Visible = false;
-                    rbmCVDelete.Visible = false;
+                    rbmCVSelect.Enabled = false;
+                    rbmCVDelete.Enabled = false;
                     return;
                 }
-                rbmCVSelect.Visible = true;
-                rbmCVDelete.Visible = true;
+                rbmCVSelect.Enabled = true;
+                rbmCVDelete.Enabled = true;
         }
 
         public void setCurrentView(String sCVLabel)
