@@ -169,7 +169,7 @@ namespace pelroNix
         /// or a model name, which becomes sModel) to oCV. Returns false, after a message, when a
         /// member is not found.
         /// </summary>
-        private bool Fill_TuplesCurrentView(string sRangeName, dFCurrentView oCV, Excel.Range oRange, ref string sModel)
+        internal bool Fill_TuplesCurrentView(string sRangeName, dFCurrentView oCV, Excel.Range oRange, ref string sModel)
         {
             dFApplication oApplication = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication];
 

@@ -30,7 +30,7 @@ namespace pelroNix
             {
                 for (int k = 0; k < template.AddSuppressed.Count; k++)
                 {
-                    validation = template.AddSuppressed[k];
+                    validation = (AddSuppressed)template.AddSuppressed[k];
                     if (validation.Type == reportValidation)
                     {
                         for (int l = 0; l < validation.Dimensions.Count; l++)

@@ -21,7 +21,7 @@ namespace pelroNix
                 return;
             }
 
-            dFGlobals.Excel.Cursor = Excel.XlMousePointer.xlWait;
+            this.Application.Cursor = Excel.XlMousePointer.xlWait;
             // commandBarName is read as a braced, comma-separated list of sheet row numbers, for
             // example "{5,7}" gives rows 5 and 7.
             string addrs = commandBarName.Replace("{", "").Replace("}", "");
@@ -30,7 +30,7 @@ namespace pelroNix
             string dim;
             Dictionary<string, DataTable> baseMembers = new Dictionary<string, DataTable>(StringComparer.OrdinalIgnoreCase);
             Dictionary<string, Dictionary<string, object>> LabeltoIdX = new Dictionary<string, Dictionary<string, object>>();
-            Excel.Range sheetCells = ((Excel.Worksheet) dFGlobals.Excel.ActiveSheet).Cells;
+            Excel.Range sheetCells = ((Excel.Worksheet) this.Application.ActiveSheet).Cells;
 
 
 
@@ -232,12 +232,12 @@ namespace pelroNix
                 dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ExecuteJob(model, "SENDDATA", "", data);
                 // The wait cursor set at the start is reset on both the send path and the message
                 // path.
-                dFGlobals.Excel.Cursor = Excel.XlMousePointer.xlDefault;
+                this.Application.Cursor = Excel.XlMousePointer.xlDefault;
             }
             else
             {
                 DialogResult U = MessageBox.Show("Unable to Rollback Value! Data is either Locked or Readonly.", "Audit Rollback", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                dFGlobals.Excel.Cursor = Excel.XlMousePointer.xlDefault;
+                this.Application.Cursor = Excel.XlMousePointer.xlDefault;
                 return;
             }
 

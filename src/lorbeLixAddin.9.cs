@@ -106,7 +106,7 @@ namespace pelroNix
                 {
                     // ModelName is passed by ref so the extract sheet's own model setting can
                     // replace the current cube.
-                    if (!ParseExtractRangesAndViews(sheetCopy, dFCV, WSFunctions.Name(wsCopyName), ref ModelName))
+                    if (!Helpers.AddinHost.Wrapper.AddinRibbon.Fill_TuplesCurrentView(sheetCopy, dFCV, WSFunctions.Name(wsCopyName), ref ModelName))
                     {
                         return;
                     }
@@ -433,7 +433,7 @@ namespace pelroNix
 
             // RetVal2 stays null when there is no comment column. Results are placed starting at
             // A1.
-            WSFunctions.PopulateSelectedWorkBook(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].AddinActions, ModelName, RetVal, RetVal2, "A1");
+            WSFunctions.PopulateSelectedWorkBook(this.AddinActions, ModelName, RetVal, RetVal2, "A1");
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Excel = Microsoft.Office.Interop.Excel;
 using Office = Microsoft.Office.Core;
 
@@ -63,5 +64,95 @@ namespace pelroNix
         }
 
         private void OnLastWorkbookClosed(Excel.Workbook Wb, ref bool Cancel) => OnLastWorkbookClosed(Wb);
+
+        // Cell menu entries added for the last right-click; deleted again before the next one.
+        private readonly List<Office.CommandBarControl> cellMenuItems = new List<Office.CommandBarControl>();
+
+        /// <summary>
+        /// Fills the Cell menu for a right-clicked cell: rollback on an audit sheet, extract and
+        /// drill-down on a grid range, drill and investigate entries on a report, with the tags the
+        /// handlers parse.
+        /// </summary>
+        private void OnSheetBeforeRightClick(object Sh, Excel.Range Target, ref bool Cancel)
+        {
+            foreach (Office.CommandBarControl item in cellMenuItems) { item.Delete(); }
+            cellMenuItems.Clear();
+            rangeExpansions.Clear();
+            commandBarName = controlCaption = controlTag = sheetLabel = "";
+            if (!dFGlobals.dFConnection.isConnected || dFGlobals.dFCurrentApplication == "") { return; }
+            Excel.Worksheet sheet = (Excel.Worksheet)Sh;
+
+            if (ValidateDimensionSheet(Target) && commandBarName != "")
+            {
+                AddCellMenuButton(GetCellCommandBar().Controls, "Rollback Selected Cells", "", RollbackSelectedCells);
+                return;
+            }
+
+            Dictionary<string, string> gridRanges = FindAllNamedRangesLike("ZALLANOR_G", "WS");
+            if (gridRanges.Count > 0)
+            {
+                Office.CommandBarPopup drillMenu = AddCellMenuPopup("Drill Down");
+                Office.CommandBarPopup securityMenu = AddCellMenuPopup("Security");
+                ApplyCellFormula(sheet, gridRanges, Target, drillMenu, securityMenu);
+                foreach (Office.CommandBarPopup popup in new[] { drillMenu, securityMenu })
+                {
+                    if (popup.Controls.Count == 0) { popup.Delete(); cellMenuItems.Remove(popup); }
+                }
+                if (commandBarName != "") { AddCellMenuButton(GetCellCommandBar().Controls, "Extract Data", "", OnExtractDataClick); }
+            }
+
+            if (!dFGlobals.dFReportDefinition.ContainsKey(dFGlobals.ActiveWorkbookName)) { return; }
+            foreach (dFReportDefinition report in dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName].Values)
+            {
+                Excel.Name reportName = FindNamedRange(report.RangeName, "WS");
+                if (reportName == null || Application.Intersect(Target, reportName.RefersToRange) == null) { continue; }
+                Excel.Range reportRange = reportName.RefersToRange;
+                dFGlobals.ActiveSheetReportRange = report.RangeName;
+                LoadTupleCell(reportRange.Cells[1, 1], Target, report);
+                if (controlCaption == "") { return; }
+                int rowSection = Convert.ToInt32(controlCaption), columnSection = Convert.ToInt32(controlTag);
+                dFGlobals.SelectedRangeRowNumber = controlCaption;
+                dFGlobals.SelectedRangeColNumber = controlTag;
+
+                // Every Expand cell of the report, row sections first, so the entry numbers agree
+                // with the drill options dialog.
+                for (int i = 0; i < report.RowSections.Count; i++) { AddRowExpansions(reportRange.Row, reportRange.Rows.Count, Target.Row, Target.Column, report, i); }
+                for (int i = 0; i < report.ColumnSections.Count; i++) { AddColumnExpansions(reportRange.Column, reportRange.Columns.Count, Target.Row, Target.Column, report, rowSection, i); }
+                for (int i = 0; i < rangeExpansions.Count; i++)
+                {
+                    ReportRangeExpansion expansion = rangeExpansions[i];
+                    if (expansion.Index != (expansion.Type == "erow" ? rowSection : columnSection)) { continue; }
+                    string tag = "~" + expansion.Dimension + "~" + expansion.Dimension + "~" + i + "~" + expansion.ExpandLevels;
+                    AddCellMenuButton(GetCellCommandBar().Controls, "Drill Up " + expansion.Dimension, expansion.Type + "~U" + tag, HandleExpandClick);
+                    AddCellMenuButton(GetCellCommandBar().Controls, "Drill Down " + expansion.Dimension, expansion.Type + "~D" + tag, HandleExpandClick);
+                }
+                if (rangeExpansions.Count > 0) { AddCellMenuButton(GetCellCommandBar().Controls, "Drill Options...", "", ShowDrillOptions); }
+                AddCellMenuButton(GetCellCommandBar().Controls, "Investigate...", "", ShowInvestigate);
+                Office.CommandBarButton drillAnywhere = AddCellMenuButton(GetCellCommandBar().Controls, "DrillAnywhere", "", OnDrillAnywhereClick);
+                drillAnywhere.Enabled = false;
+                UpdateDrillAnywhereButton(drillAnywhere, Target, reportRange, report, rowSection, columnSection);
+                AddCellMenuButton(GetCellCommandBar().Controls, "Teams Message...", "", ShowTeamsMessage);
+                return;
+            }
+        }
+
+        private Office.CommandBarButton AddCellMenuButton(Office.CommandBarControls controls, string caption, string tag, Office._CommandBarButtonEvents_ClickEventHandler handler)
+        {
+            Office.CommandBarButton button = (Office.CommandBarButton)controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
+            button.Caption = caption;
+            button.Tag = tag;
+            button.Click += handler;
+            if (controls == GetCellCommandBar().Controls) { button.BeginGroup = cellMenuItems.Count == 0; cellMenuItems.Add(button); }
+            return button;
+        }
+
+        private Office.CommandBarPopup AddCellMenuPopup(string caption)
+        {
+            Office.CommandBarPopup popup = (Office.CommandBarPopup)GetCellCommandBar().Controls.Add(Office.MsoControlType.msoControlPopup, Type.Missing, Type.Missing, Type.Missing, true);
+            popup.Caption = caption;
+            popup.BeginGroup = cellMenuItems.Count == 0;
+            cellMenuItems.Add(popup);
+            return popup;
+        }
     }
 }
