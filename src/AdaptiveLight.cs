@@ -221,5 +221,21 @@ namespace pelroNix
         public const string RequestDenied = "Request has been denied.";
         public const string InsufficientPrivileges = "Insufficient privileges!";
         public const string DimensionIsCheckedOut = "Dimension is currently checked out!";
+
+        // Catalog name that stands for the current application's own database.
+        public const string dFCurrentCatalog = "";
+
+        /// <summary>
+        /// The command that opens and refreshes a model's default workbook: the workbook's path,
+        /// "{Folder}\Name.xlsx" for a library workbook.
+        /// </summary>
+        public static string dFccRunDefaultWB(string sApplication, string sWorkbookPath, string sWorkbookName, string sLoginId, string sOptions)
+        {
+            if (string.IsNullOrEmpty(sWorkbookPath))
+            {
+                return sWorkbookName;
+            }
+            return sWorkbookPath.TrimEnd('\\') + "\\" + sWorkbookName;
+        }
     }
 }

@@ -31,5 +31,11 @@ namespace pelroNix
                 return itemText;
             }
         }
+
+        // Owner-drawn combo boxes draw an item by its string form, which is its display text.
+        public override string ToString()
+        {
+            return itemText;
+        }
     }
 }

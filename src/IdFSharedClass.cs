@@ -161,6 +161,15 @@ namespace pelroNix
 
         );
 
+        /// <summary>
+        /// Sends the data of the active worksheet (false) or of the whole workbook (true).
+        /// </summary>
+        bool DFXSend(bool bSendWorkbook);
+
+        bool DFXRefreshWorksheet(bool bRefreshWorkbook, bool bRefreshInputSchedules);
+
+        bool DFXPublishBook();
+
         object DFXProperty(object sMemberUniqueId, object sProperty);
 
         string DFXCurrentMember(object sDimension);

@@ -17,11 +17,11 @@ namespace pelroNix
             if (extColStart == 0)
             	extColStart = extCols + 1;
 			double extRng;
-            string colLtr = RegEx.extractAlpha(((Excel.Range)rngStart.Cells[1, 1 + extColStart]).get_Address(0, 0));
+            string colLtr = ExtractColumnLetters(((Excel.Range)rngStart.Cells[1, 1 + extColStart]).get_Address(0, 0));
             xlWS.get_Range(colLtr + ":" + colLtr, System.Type.Missing).Select();
             AddinHost.Addin.Application.Selection.Copy();
             
-            colLtr = RegEx.extractAlpha(((Excel.Range)rngStart.Cells[1, extRows]).get_Address(0, 0));
+            colLtr = ExtractColumnLetters(((Excel.Range)rngStart.Cells[1, extRows]).get_Address(0, 0));
             Excel.Range widthCol = xlWS.get_Range(colLtr + ":" + colLtr, System.Type.Missing).EntireColumn;
             // A hidden column reports a width of zero, so it is unhidden just long enough to read
             // its real width and then hidden again.
@@ -54,7 +54,7 @@ namespace pelroNix
         {
             string startValue = "";
             string cell;
-            string colLtr = RegEx.extractAlpha(((Excel.Range)rngCol.Cells[1, 1]).get_Address(0, 0));
+            string colLtr = ExtractColumnLetters(((Excel.Range)rngCol.Cells[1, 1]).get_Address(0, 0));
             int runCount = 0;
 
             var inputRange = xlWS.Range[

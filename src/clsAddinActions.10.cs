@@ -91,7 +91,7 @@ namespace pelroNix
    int rowOffset = cellAddSuppressed.RowOffset + TValue;
    Excel.Range cAddressStart;
 
-   string columnLetter = clsUtility.GetColumnString(cell.Column);
+   string columnLetter = dFGlobals.ColumnLetter(cell.Column);
 
    // The suppressed section is not the last one, so the offset comes from where a later section
    // starts on the sheet.
@@ -183,7 +183,7 @@ namespace pelroNix
       XElement tupleXml = XElement.Parse(selRange.Tuples[tuple]);
       for (int k = 0; k < cellAddSuppressed.Dimensions.Count; k++)
       {
-       string member = tupleXml.Value.GetMember(cellAddSuppressed.Dimensions[k].Dimension);
+       string member = dFCommonFunctions.ExtractTupleValue(tupleXml.Value, cellAddSuppressed.Dimensions[k].Dimension);
 
        if (!String.Equals(member, ""))
        {

@@ -14,7 +14,7 @@ namespace pelroNix
             string sFC;
             int iCondCount = 0;
             Worksheet oWSSource = oWS;
-            string[] sAddresses = { FormatHelpers.GetColumnLetter(oCopyRange.Column), oCopyRange.Row.ToString(), ":", FormatHelpers.GetColumnLetter(oCopyRange.Column + oCopyRange.Columns.Count - 1), oCopyRange.Row.ToString() };
+            string[] sAddresses = { dFGlobals.ColumnLetter(oCopyRange.Column), oCopyRange.Row.ToString(), ":", dFGlobals.ColumnLetter(oCopyRange.Column + oCopyRange.Columns.Count - 1), oCopyRange.Row.ToString() };
             Microsoft.Office.Interop.Excel.Range oColumnBack;
 
             oColumnBack = oWSSource.get_Range(string.Concat(sAddresses), Type.Missing);
@@ -54,7 +54,7 @@ namespace pelroNix
 
         private void InsertCellsAndClear(Worksheet oWS, Microsoft.Office.Interop.Excel.Range oCopyRange, Microsoft.Office.Interop.Excel.Range oTargetCol, string sFormulaSource, int iFormatHorizOffset, int iFormatWidth)
         {
-            string sFormulaCell = sFormulaSource + ":" + FormatHelpers.GetColumnLetter(oTargetCol.Column + iFormatHorizOffset - 1);
+            string sFormulaCell = sFormulaSource + ":" + dFGlobals.ColumnLetter(oTargetCol.Column + iFormatHorizOffset - 1);
             Worksheet oWSTarget = oWS;
             Microsoft.Office.Interop.Excel.Range oLastColumn;
 
@@ -62,7 +62,7 @@ namespace pelroNix
             {
                 // The column is copied before the insert so that Insert pushes in the copied cells
                 // instead of empty ones.
-                string sCopyColumn = FormatHelpers.GetColumnLetter(oCopyRange.Column + iFormatWidth);
+                string sCopyColumn = dFGlobals.ColumnLetter(oCopyRange.Column + iFormatWidth);
                 oWSTarget.get_Range(sCopyColumn + ":" + sCopyColumn, Type.Missing).Copy(Type.Missing);
             }
 

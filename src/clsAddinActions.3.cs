@@ -39,7 +39,7 @@ namespace pelroNix
 				// 9 after.
 				iReportAreaHeight = oReportRange.Rows.Count - 2;
 				iReportAreaWidth = oReportRange.Columns.Count - 2;
-				sColLetter = clsDataManager.GetColumnIndex(oAnchor.Column + 1);
+				sColLetter = dFGlobals.ColumnLetter(oAnchor.Column + 1);
 				sTempAddress = sColLetter + ":" + sColLetter;
 				InsertCellsAndClear(oWS, oAnchor, oWS.get_Range(sTempAddress, Type.Missing), sColLetter, 1, 0);
 				sTempAddress = this.setCellRelativeReference(oWS, oReportRange, 1);
@@ -250,7 +250,7 @@ namespace pelroNix
 					if (!dFGlobals.dFModelPermissions.ContainsKey(sModel))
 					{
 						oPermissions = new dFPermissions();
-						LoadModelPermissions(sModel, oPermissions);
+						dFWSActions.ForceReloadWritePermissions(sModel, oPermissions);
 						dFGlobals.dFModelPermissions.Add(sModel, oPermissions);
 					}
 					else
@@ -537,7 +537,7 @@ namespace pelroNix
 											// inserted in its place.
 											if (!string.IsNullOrEmpty(sExistingColID) && string.IsNullOrEmpty(sCurrColID_Orig))
 											{
-												sColLetter = clsDataManager.GetColumnIndex(oAnchor.Column + iColIndex);
+												sColLetter = dFGlobals.ColumnLetter(oAnchor.Column + iColIndex);
 												sAddress = sColLetter + ":" + sColLetter;
 												InsertCellsAndClear(oWS, oAnchor, oWS.get_Range(sAddress, Type.Missing), sColLetter, Convert.ToInt32(xReader.GetAttribute("cc")), 0);
 											}
@@ -548,7 +548,7 @@ namespace pelroNix
 													if (sPrevColID == sExistingColID)
 													{
 														// remove the surplus columns of the previous run
-														oTempRng = oWS.get_Range(clsDataManager.GetColumnIndex(oAnchor.Column + iColIndex) + ":" + clsDataManager.GetColumnIndex(oAnchor.Column + iColIndex + (((int[])dColRuns[sExistingColID])[1] - dColumnSpans[sPrevColID].Span) - 1), Type.Missing);
+														oTempRng = oWS.get_Range(dFGlobals.ColumnLetter(oAnchor.Column + iColIndex) + ":" + dFGlobals.ColumnLetter(oAnchor.Column + iColIndex + (((int[])dColRuns[sExistingColID])[1] - dColumnSpans[sPrevColID].Span) - 1), Type.Missing);
 														oTempRng.EntireColumn.Delete(Excel.XlDirection.xlToLeft);
 														sExistingColID = Convert.ToString(oAnchor.Offset[0, iColIndex].Value);
 													}
@@ -566,8 +566,8 @@ namespace pelroNix
 														for (int iRun = iFromIndex; iRun < iToIndex; iRun++)
 															iMoveCount += ((int[])dColRuns[iRun])[1];
 
-														oWS.get_Range(clsDataManager.GetColumnIndex(oAnchor.Column + iColIndex) + ":" + clsDataManager.GetColumnIndex(oAnchor.Column + iColIndex + iMoveCount - 1), Type.Missing).EntireColumn.Copy(Type.Missing);
-														oTempRng = oWS.get_Range(clsDataManager.GetColumnIndex(oAnchor.Column + oWS.get_Range(oRptDefn.RangeName, Type.Missing).Columns.Count - 1) + ":" + clsDataManager.GetColumnIndex(oAnchor.Column + oWS.get_Range(oRptDefn.RangeName, Type.Missing).Columns.Count - 1), Type.Missing).EntireColumn;
+														oWS.get_Range(dFGlobals.ColumnLetter(oAnchor.Column + iColIndex) + ":" + dFGlobals.ColumnLetter(oAnchor.Column + iColIndex + iMoveCount - 1), Type.Missing).EntireColumn.Copy(Type.Missing);
+														oTempRng = oWS.get_Range(dFGlobals.ColumnLetter(oAnchor.Column + oWS.get_Range(oRptDefn.RangeName, Type.Missing).Columns.Count - 1) + ":" + dFGlobals.ColumnLetter(oAnchor.Column + oWS.get_Range(oRptDefn.RangeName, Type.Missing).Columns.Count - 1), Type.Missing).EntireColumn;
 														oTempRng.Insert(Excel.XlInsertShiftDirection.xlShiftToRight, Type.Missing);
 														AddinHost.Addin.Application.CutCopyMode = 0;
 														Application.DoEvents();
@@ -576,7 +576,7 @@ namespace pelroNix
 
 													if (sCurrColID_Orig != sExistingColID && !string.IsNullOrEmpty(sExistingColID))
 													{
-														sColLetter = clsDataManager.GetColumnIndex(oAnchor.Column + iColIndex);
+														sColLetter = dFGlobals.ColumnLetter(oAnchor.Column + iColIndex);
 														sAddress = sColLetter + ":" + sColLetter;
 														// Columns inserted here copy the formulas of the
 														// blank column iBlankCol when it is non-zero.
@@ -584,7 +584,7 @@ namespace pelroNix
 
 														if (oRptDefn.UseExcelFormatting && sPrevColID != sCurrColID_Orig)
 														{
-															sAddress = sColLetter + ":" + clsDataManager.GetColumnIndex(oAnchor.Column + iColIndex + Convert.ToInt32(xReader.GetAttribute("cc")) - 1);
+															sAddress = sColLetter + ":" + dFGlobals.ColumnLetter(oAnchor.Column + iColIndex + Convert.ToInt32(xReader.GetAttribute("cc")) - 1);
 															PasteRangeWithFormats(oWS, oAnchor, sAddress, iColIndex, oRptDefn.RowHeaderLines, iBlankCol);
 														}
 													}
@@ -593,7 +593,7 @@ namespace pelroNix
 												{
 													if (sPrevColID != sCurrColID_Orig)
 													{
-														sColLetter = clsDataManager.GetColumnIndex(oAnchor.Column + iColIndex);
+														sColLetter = dFGlobals.ColumnLetter(oAnchor.Column + iColIndex);
 														sAddress = sColLetter + ":" + sColLetter;
 														PasteRangeWithFormats(oWS, oAnchor, sAddress, iColIndex, oRptDefn.RowHeaderLines, iBlankCol);
 													}
@@ -714,7 +714,7 @@ namespace pelroNix
 											aAddressParts = oWS.get_Range(oRptDefn.RangeName, Type.Missing).get_Address(Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing).Split(':');
 											sTempAddress = sTempAddress + aAddressParts[1];
 											oWS.get_Range(sTempAddress, Type.Missing).UnMerge();
-											sColLetter = clsDataManager.GetColumnIndex(oAnchor.Column + iReportAreaWidth + 1);
+											sColLetter = dFGlobals.ColumnLetter(oAnchor.Column + iReportAreaWidth + 1);
 											sTempAddress = sColLetter + ":" + sColLetter;
 											InsertCellsAndClear(oWS, oAnchor, oWS.get_Range(sTempAddress, Type.Missing), sColLetter, iTotalCols - iReportAreaWidth, 0);
 										}
@@ -725,7 +725,7 @@ namespace pelroNix
 											// are not moved.
 											aAddressParts = oWS.get_Range(oRptDefn.RangeName, Type.Missing).Offset[Type.Missing, iReportAreaWidth - (iReportAreaWidth - iTotalCols - 1)].get_Address(Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing).Split(':');
 											int iFirstCol = oWS.get_Range(aAddressParts[0], Type.Missing).Column;
-											sTempAddress = string.Concat(aAddressParts[0].Split('$')[1], oWS.get_Range(oRptDefn.RangeName, Type.Missing).Row.ToString(), ":", clsDataManager.GetColumnIndex(iFirstCol + (iReportAreaWidth - iTotalCols - 1)), (oWS.get_Range(oRptDefn.RangeName, Type.Missing).Row + oWS.get_Range(oRptDefn.RangeName, Type.Missing).Rows.Count - 1).ToString());
+											sTempAddress = string.Concat(aAddressParts[0].Split('$')[1], oWS.get_Range(oRptDefn.RangeName, Type.Missing).Row.ToString(), ":", dFGlobals.ColumnLetter(iFirstCol + (iReportAreaWidth - iTotalCols - 1)), (oWS.get_Range(oRptDefn.RangeName, Type.Missing).Row + oWS.get_Range(oRptDefn.RangeName, Type.Missing).Rows.Count - 1).ToString());
 											oTempRng = oWS.get_Range(sTempAddress, Type.Missing);
 											oTempRng.Delete(Excel.XlDirection.xlToLeft);
 										}
@@ -777,7 +777,7 @@ namespace pelroNix
 
 									if (oRptDefn.UseExcelFormatting && (iProductArea == 0 || iProductArea == 1) && iTotalCols > iReportAreaWidth)
 									{
-										sAddress = clsDataManager.GetColumnIndex(oAnchor.Column + iReportAreaWidth + 1) + ":" + clsDataManager.GetColumnIndex(oAnchor.Column + iTotalCols);
+										sAddress = dFGlobals.ColumnLetter(oAnchor.Column + iReportAreaWidth + 1) + ":" + dFGlobals.ColumnLetter(oAnchor.Column + iTotalCols);
 										PasteRangeWithFormats(oWS, oAnchor, sAddress, iReportAreaWidth, oRptDefn.RowHeaderLines, iReportAreaWidth);
 									}
 
@@ -884,14 +884,14 @@ namespace pelroNix
 											// The "stuple" parts of the row and column are merged
 											// into the tuple before the permission check, and they
 											// are also emitted as a stuple attribute.
-											sCheckTuple = MergeTuples(sTuple, sSTuple);
+											sCheckTuple = dFClientFunctions.OverrideTuple(sTuple, sSTuple);
 											sSTuple = " stuple=\"" + sSTuple + "\"";
 										}
 										else
 											sCheckTuple = sTuple;
 
-										iWriteStatus = GetCellWriteStatus(sCheckTuple, "", iSign, 1, oPermissions.DimWrites, oPermissions.ValidatedDimWrites, oPermissions.ScenarioDimLabel, oPermissions.DataLocks, oPermissions.LockedScenarios, oPermissions.ValidatedLockedDimWrites);
-										sValue = iSign == 0 ? NormaliseValue(sText) : sText;
+										iWriteStatus = dFClientFunctions.isTupleReadOnly(sCheckTuple, "", iSign, 1, oPermissions.DimWrites, oPermissions.ValidatedDimWrites, oPermissions.ScenarioDimLabel, oPermissions.DataLocks, oPermissions.LockedScenarios, oPermissions.ValidatedLockedDimWrites);
+										sValue = iSign == 0 ? dFGlobals.XMLValue(sText) : sText;
 
 										if (iWriteStatus == 0)
 											oRptDefn.Values.Add(sCellKey, string.Format("<value id=\"{0}\" sgn=\"{1}\" val=\"{2}\"/>", sCellKey, iSign, sValue));
@@ -1008,7 +1008,7 @@ namespace pelroNix
 										if (iColIndex + 1 < iColumnCount - 1)
 										{
 											// remove the surplus columns to the right of the report
-											oTempRng = oWS.get_Range(clsDataManager.GetColumnIndex(oAnchor.Column + iColIndex + 1) + ":" + clsDataManager.GetColumnIndex(oAnchor.Column + iColIndex + (iColumnCount - iColIndex) - 2), Type.Missing);
+											oTempRng = oWS.get_Range(dFGlobals.ColumnLetter(oAnchor.Column + iColIndex + 1) + ":" + dFGlobals.ColumnLetter(oAnchor.Column + iColIndex + (iColumnCount - iColIndex) - 2), Type.Missing);
 											oTempRng.EntireColumn.Delete(Excel.XlDirection.xlToLeft);
 										}
 									}
@@ -1097,7 +1097,7 @@ namespace pelroNix
 
 						if (dColsToSort[oSort.SortColumnID] != -1)
 						{
-							oTempRng = oWS.get_Range(string.Concat(clsDataManager.GetColumnIndex(tRng.Column), (tRng.Row + oSort.FirstRow).ToString(), ":", clsDataManager.GetColumnIndex(tRng.Column + tRng.Columns.Count - 1), (tRng.Row + oSort.LastRow).ToString()), Type.Missing);
+							oTempRng = oWS.get_Range(string.Concat(dFGlobals.ColumnLetter(tRng.Column), (tRng.Row + oSort.FirstRow).ToString(), ":", dFGlobals.ColumnLetter(tRng.Column + tRng.Columns.Count - 1), (tRng.Row + oSort.LastRow).ToString()), Type.Missing);
 
 							if (oSort.SortOrder == "Ascending")
 								oTempRng.Sort(oTempRng.Columns[dColsToSort[oSort.SortColumnID] + 1], Excel.XlSortOrder.xlAscending);
@@ -1160,19 +1160,19 @@ namespace pelroNix
 									if (iSectionIndex != -1 && oRptDefn.RowSections[iSectionIndex].FormattingOptions != "")
 									{
 										XElement xParse = XElement.Parse(oRptDefn.RowSections[iSectionIndex].FormattingOptions);
-										CloneableDictionary<string, string> fmtProps = fncGetFormattingProps();
+										CloneableDictionary<string, string> fmtProps = insensitiveDictionary();
 
 										if (ReadStyleAttributes(fmtProps, xParse, "rhdr") && fmtProps.ContainsKey("ht"))
 											iRowHeight = Convert.ToInt32(fmtProps["ht"]);
 									}
 								}
 
-								this.FormatInsertedRow(oWS, oRptDefn, oWS.get_Range(sAddress, Type.Missing), PixelsToPoints(iRowHeight), true);
+								this.DuplicateRow(oWS, oRptDefn, oWS.get_Range(sAddress, Type.Missing), PixelsToPoints(iRowHeight), true);
 								oAnchor.Offset[oSuppressed.RowOffset, 0].Value = sSuppressedID;
 								iTotalRows++;
 								iAddedRows++;
-								sTuples = this.BuildSuppressedRowTuples(oWS, oAnchor, oSuppressed);
-								this.WriteSuppressedRowValues(oRptDefn, oAnchor, oSuppressed.Dimensions, oSuppressed.SectionIndex, iPriorRow, oSuppressed.RowOffset, sTuples.Split('~'));
+								sTuples = this.AddSuppressedItemsHyperLinks(oWS, oAnchor, oSuppressed);
+								this.InsertTupleRow(oRptDefn, oAnchor, oSuppressed.Dimensions, oSuppressed.SectionIndex, iPriorRow, oSuppressed.RowOffset, sTuples.Split('~'));
 								Application.DoEvents();
 							}
 						}
@@ -1183,7 +1183,7 @@ namespace pelroNix
 					if (iFirstHeaderRow < iRowsAndColumnsOffset || iFirstHeaderRow > iRowsAndColumnsOffset)
 						iFirstHeaderRow = iRowsAndColumnsOffset - 1;
 
-					this.UnlockInputCells(oRptDefn, oAnchor, iFirstHeaderRow + 1, iTotalRows + 3 - 1 - (iFirstHeaderRow + 1), oRptDefn.ColumnCount, dRowHeaderRows);
+					this.SetInputColor(oRptDefn, oAnchor, iFirstHeaderRow + 1, iTotalRows + 3 - 1 - (iFirstHeaderRow + 1), oRptDefn.ColumnCount, dRowHeaderRows);
 				}
 
 				if (!bWBRefresh && !oRptDefn.UseExcelFormatting)
@@ -1300,7 +1300,7 @@ namespace pelroNix
 
 				// The report definition and its range layout are saved to the workbook so that the
 				// next render can match ids.
-				oRptDefn.RangeRSCS = GetRSTRange(oWS, oRptDefn.RangeName);
+				oRptDefn.RangeRSCS = dFGlobals.GetRangeNameRSCS(oWS, oRptDefn.RangeName);
 				oRptDefn.WriteReportDefinitionToWB("");
 				oRptDefn.GUID = dFGlobals.dFXMLParts.AssignReportPartID(oRptDefn.RangeName, oRptDefn.GUID, oRptDefn.XML);
 			}

@@ -82,12 +82,12 @@ namespace pelroNix
                         {
                             if (Dimensions[j].Dimension == dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.dFTimeDimension)
                             {
-                                oTuple.Value = oTuple.Value.Replace(Dimensions[j].Dimension, "", arrValue[j]);
-                                oTuple.Value = oTuple.Value.Replace("_Time_", "", arrValue[j]);
+                                oTuple.Value = dFCommonFunctions.UpdateTuple(oTuple.Value, Dimensions[j].Dimension, "", arrValue[j]);
+                                oTuple.Value = dFCommonFunctions.UpdateTuple(oTuple.Value, "_Time_", "", arrValue[j]);
                             }
                             else
                             {
-                                oTuple.Value = oTuple.Value.Replace(Dimensions[j].Dimension, "", arrValue[j]);
+                                oTuple.Value = dFCommonFunctions.UpdateTuple(oTuple.Value, Dimensions[j].Dimension, "", arrValue[j]);
                             }
                         }
 
@@ -105,12 +105,12 @@ namespace pelroNix
                                 // Indexing [0] throws when no member matches.
                                 string sTime = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", Dimensions[j].Dimension + "." + Dimensions[j].Hierarchy).Select("[MemberId] = '" + (arrValue[j] ?? string.Empty).Replace("'", "''") + "'")[0]["DateValue"].ToString();
 
-                                oTuple.Value = oTuple.Value.Replace(Dimensions[j].Dimension, Dimensions[j].Hierarchy + ".", sTime);
-                                oTuple.Value = oTuple.Value.Replace("_Time_", Dimensions[j].Hierarchy + ".", arrValue[j]);
+                                oTuple.Value = dFCommonFunctions.UpdateTuple(oTuple.Value, Dimensions[j].Dimension, Dimensions[j].Hierarchy + ".", sTime);
+                                oTuple.Value = dFCommonFunctions.UpdateTuple(oTuple.Value, "_Time_", Dimensions[j].Hierarchy + ".", arrValue[j]);
                             }
                             else
                             {
-                                oTuple.Value = oTuple.Value.Replace(Dimensions[j].Dimension, Dimensions[j].Hierarchy + ".", arrValue[j]);
+                                oTuple.Value = dFCommonFunctions.UpdateTuple(oTuple.Value, Dimensions[j].Dimension, Dimensions[j].Hierarchy + ".", arrValue[j]);
                             }
                         }
                     }

@@ -37,8 +37,8 @@ namespace pelroNix
         {
             // Blocks start one column right of master_range and are stacked vertically in order:
             // hhdr, chdr, rhdr. Each block's row count is given by the matching count parameter.
-            string top_left_cell_id_left = Utility.Alpha(master_range.Column + 1 + 1);
-            string top_left_cell_id_right = Utility.Alpha(master_range.Column + 1 + import_cells_count);
+            string top_left_cell_id_left = dFGlobals.ColumnLetter(master_range.Column + 1 + 1);
+            string top_left_cell_id_right = dFGlobals.ColumnLetter(master_range.Column + 1 + import_cells_count);
 
             Excel.Range hhdr = master_table.Range[
                         top_left_cell_id_left + (master_range.Column + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Column + sp_updates_col_count + 1).ToString(), System.Type.Missing];
@@ -50,7 +50,7 @@ namespace pelroNix
             bool h_done2 = ApplyCellFormat(hhdr2, headers["chdr"], "chdr");
 
             // The rhdr block spans only the existing columns.
-            top_left_cell_id_right = Utility.Alpha(master_range.Column + 1 + sp_existing_col_count);
+            top_left_cell_id_right = dFGlobals.ColumnLetter(master_range.Column + 1 + sp_existing_col_count);
 
             Excel.Range rhdr = master_table.Range[
                 top_left_cell_id_left + (master_range.Column + sp_updates_col_count + p21_dod_col_count + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Column + sp_updates_col_count + p21_dod_col_count + p21_swe_col_count + 1).ToString(), System.Type.Missing];
@@ -59,8 +59,8 @@ namespace pelroNix
 
             // The cell block uses the same rows as rhdr and takes the columns to the right of the
             // existing ones, up to import_cells_count.
-            top_left_cell_id_left = Utility.Alpha(master_range.Column + 1 + sp_existing_col_count + 1);
-            top_left_cell_id_right = Utility.Alpha(master_range.Column + 1 + import_cells_count);
+            top_left_cell_id_left = dFGlobals.ColumnLetter(master_range.Column + 1 + sp_existing_col_count + 1);
+            top_left_cell_id_right = dFGlobals.ColumnLetter(master_range.Column + 1 + import_cells_count);
 
             Excel.Range cell = master_table.Range
                 [top_left_cell_id_left + (master_range.Column + sp_updates_col_count + p21_dod_col_count + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Column + sp_updates_col_count + p21_dod_col_count + p21_swe_col_count + 1).ToString(), System.Type.Missing];

@@ -62,14 +62,14 @@ namespace pelroNix
 
                     rowOffset = section.Value.sectionStartRow;
 
-                    sectionFirstCell = ValueToLetter(startingCell.Column + 1 + 1) + (startingCell.Row + rowOffset).ToString();
-                    sectionLastCell = ValueToLetter(startingCell.Column + 1 + maxColumnWidth) + (startingCell.Row + section.Value.sectionStartRow + section.Value.numberOfRows - 1).ToString();
+                    sectionFirstCell = dFGlobals.ColumnLetter(startingCell.Column + 1 + 1) + (startingCell.Row + rowOffset).ToString();
+                    sectionLastCell = dFGlobals.ColumnLetter(startingCell.Column + 1 + maxColumnWidth) + (startingCell.Row + section.Value.sectionStartRow + section.Value.numberOfRows - 1).ToString();
 
                     // Row header //
 
                     if (ReadStyleAttributes(rhdr, sFormattingDefinition, "rhdr"))
                     {
-                        rhdrLastColumn = ValueToLetter(startingCell.Column + 1 + maxRowHeight);
+                        rhdrLastColumn = dFGlobals.ColumnLetter(startingCell.Column + 1 + maxRowHeight);
 
                         // Cells is relative to startingCell, so offset 0 is startingCell's own
                         // row. The first column holds the section key.
@@ -91,7 +91,7 @@ namespace pelroNix
 
                     if (ReadStyleAttributes(cell, sFormattingDefinition, "cell"))
                     {
-                        cellFirstColumn = ValueToLetter(startingCell.Column + 1 + maxRowHeight + 1);
+                        cellFirstColumn = dFGlobals.ColumnLetter(startingCell.Column + 1 + maxRowHeight + 1);
                         setCell = ws.Range[cellFirstColumn + (startingCell.Row + rowOffset).ToString() + ":" + sectionLastCell, Type.Missing];
                         cellUpdated = ApplyCellFormat(setCell, cell, "cell");
                     }
@@ -121,10 +121,10 @@ namespace pelroNix
                     bool cellParentFormatDefinitionLoaded = ReadStyleAttributes(cell, sFormattingDefinition, "cell");
                     bool rhdrParentFormatDefinitionLoaded = ReadStyleAttributes(rhdr, sFormattingDefinition, "rhdr");
 
-                    rhdrFirstColumn = ValueToLetter(startingCell.Column + 1 + 1);
-                    rhdrLastColumn = ValueToLetter(startingCell.Column + 1 + maxRowHeight);
-                    cellFirstColumn = ValueToLetter(startingCell.Column + 1 + maxRowHeight + 1);
-                    cellLastColumn = ValueToLetter(startingCell.Column + 1 + maxColumnWidth);
+                    rhdrFirstColumn = dFGlobals.ColumnLetter(startingCell.Column + 1 + 1);
+                    rhdrLastColumn = dFGlobals.ColumnLetter(startingCell.Column + 1 + maxRowHeight);
+                    cellFirstColumn = dFGlobals.ColumnLetter(startingCell.Column + 1 + maxRowHeight + 1);
+                    cellLastColumn = dFGlobals.ColumnLetter(startingCell.Column + 1 + maxColumnWidth);
 
                     rowOffset = section.Value.sectionStartRow;
 

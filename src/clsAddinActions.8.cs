@@ -36,8 +36,8 @@ namespace pelroNix
                     // GetTableStructure_Idx is a zero-based offset from the initial cell's column,
                     // so Cells[1, idx + 1] below refers to the same sheet column. The block covers
                     // GetNumberOfTupleColumns columns starting there.
-                    mosFirstTupleStructName = clsAddinActions.ColumnLetter(mosInitialCell.Column + mosCurrentColumnIndex);
-                    mosLastTupleStructName = clsAddinActions.ColumnLetter(mosInitialCell.Column + mosCurrentColumnIndex + mosArrayDefinition.Value.GetNumberOfTupleColumns - 1);
+                    mosFirstTupleStructName = dFGlobals.ColumnLetter(mosInitialCell.Column + mosCurrentColumnIndex);
+                    mosLastTupleStructName = dFGlobals.ColumnLetter(mosInitialCell.Column + mosCurrentColumnIndex + mosArrayDefinition.Value.GetNumberOfTupleColumns - 1);
                     if (ReadStyleAttributes(mosStructTupleDictionary, mosFormattingOptionsElement, @"chdr"))
                     {
                         // The block is styled only if the first header cell still carries the
@@ -110,7 +110,7 @@ namespace pelroNix
                             xTupleKey = int.TryParse(Convert.ToString(mosInitialCell.Cells[2, mosCurrentColumnIndex + 1].Value2), out returnValue) ? returnValue : 0;
                             if (mosCurrentHeaderText != mosArrayDefinition.Key || xTupleKey <= 0) break;
 
-                            mosFirstTupleStructName = clsAddinActions.ColumnLetter(mosInitialCell.Column + mosCurrentColumnIndex);
+                            mosFirstTupleStructName = dFGlobals.ColumnLetter(mosInitialCell.Column + mosCurrentColumnIndex);
                             // Tuples is looked up by the key "search:tupleKey". For example, a
                             // search value of 4 and a tuple key of 17 give "4:17".
                             mosFormattingOptionsElement = XElement.Parse(mosReportDefinition.Tuples[xTableColumnSearch.ToString() + ":" + xTupleKey.ToString()]);
@@ -152,14 +152,14 @@ namespace pelroNix
                 // The autofit covers the header rows across the whole table, from the third column
                 // after the initial cell to Column + ColumnCount - 2, rather than each styled
                 // block. This means unstyled columns in that span are also resized.
-                mosCurrentRange = mosWorksheet.get_Range(clsAddinActions.ColumnLetter(mosInitialCell.Column + 1 + 1) + (mosInitialCell.Row + 1 + mosInitialRow + 1) + ":" + clsAddinActions.ColumnLetter(mosInitialCell.Column + mosReportDefinition.ColumnCount - 2) + (mosInitialCell.Row + 1 + mosInitialRow + mosRowShift), Type.Missing);
+                mosCurrentRange = mosWorksheet.get_Range(dFGlobals.ColumnLetter(mosInitialCell.Column + 1 + 1) + (mosInitialCell.Row + 1 + mosInitialRow + 1) + ":" + dFGlobals.ColumnLetter(mosInitialCell.Column + mosReportDefinition.ColumnCount - 2) + (mosInitialCell.Row + 1 + mosInitialRow + mosRowShift), Type.Missing);
                 mosCurrentRange.Columns.AutoFit();
             }
 
             if (mosAreTupleCellsPresent)
             {
                 // This is the same column span as above, restricted to the data row band.
-                mosCurrentRange = mosWorksheet.get_Range(clsAddinActions.ColumnLetter(mosInitialCell.Column + 1 + 1) + (mosInitialCell.Row + 1 + mosInitialRow + mosRowShift + 1) + ":" + clsAddinActions.ColumnLetter(mosInitialCell.Column + mosReportDefinition.ColumnCount - 2) + (mosInitialCell.Row + 1 + mosInitialRow + mosRowShift + mosColumnShift), Type.Missing);
+                mosCurrentRange = mosWorksheet.get_Range(dFGlobals.ColumnLetter(mosInitialCell.Column + 1 + 1) + (mosInitialCell.Row + 1 + mosInitialRow + mosRowShift + 1) + ":" + dFGlobals.ColumnLetter(mosInitialCell.Column + mosReportDefinition.ColumnCount - 2) + (mosInitialCell.Row + 1 + mosInitialRow + mosRowShift + mosColumnShift), Type.Missing);
                 mosCurrentRange.Columns.AutoFit();
             }
         }

@@ -254,7 +254,7 @@ namespace pelroNix
                         // "Sheet1~3"; loadResultsToDictionary splits on "~" to find the same entry
                         // again, so the format must match there.
                         buildFetchCells.Append("<fetch key=\"").Append(oKV.Key).Append("~").Append(i).Append("\" model=\"").Append(oDFV.Model);
-                        buildFetchCells.Append("\">").Append(dFGlobals.clsCellValue(oDFV.CV, true, true)).Append("</fetch>");
+                        buildFetchCells.Append("\">").Append(oDFV.CV.GetSlicerXML(true, true)).Append("</fetch>");
                         nBatch++;
                         // A batch is closed only after more than DFXValueBatchSize fetches and
                         // only at the last entry of a key's collection, so one key's fetches never

@@ -6,7 +6,7 @@ using System.Text;
 
 namespace pelroNix
 {
-    public class dFApplication
+    public partial class dFApplication
     {
         #region Public Variables
 
@@ -95,9 +95,9 @@ namespace pelroNix
             HashSet<string> hTemp = new HashSet<string>();
 
             // Collection of application level datatable loaded at application level
-            dFModels = dFGlobals.dFXW("MODELS",Label);
-            dFDimensions = dFGlobals.dFXW("DIMENSIONS",Label);
-            DataTable dFDimHiers = dFGlobals.dFXW("DIMHIERARCHYLIST", "");
+            dFModels = dFGlobals.GetApplicationData("MODELS",Label);
+            dFDimensions = dFGlobals.GetApplicationData("DIMENSIONS",Label);
+            DataTable dFDimHiers = dFGlobals.GetApplicationData("DIMHIERARCHYLIST", "");
 
             // Load the dimensions
             foreach (DataRow oRow in this.dFDimensions.Rows)
@@ -247,7 +247,7 @@ namespace pelroNix
         
     }
 
-    public class dFCube
+    public partial class dFCube
     {
         #region Public Variables
 
@@ -298,7 +298,7 @@ namespace pelroNix
         {
             // Loading a cube also makes it the application's selected cube.
             oApplication.SelectedCube = Label;
-            this.dFDimensions = dFGlobals.dFXW("MODELDIMENSIONS", Label);
+            this.dFDimensions = dFGlobals.GetApplicationData("MODELDIMENSIONS", Label);
         }
     }
 
@@ -335,7 +335,7 @@ namespace pelroNix
             LastChangeDateTime = Convert.ToDateTime(oRecord["ChangeDateTime"]);
             // This runs after DefaultHierarchy is set, so a stored default takes priority. Only an
             // empty one is filled from the first hierarchy row.
-            this.LoadHierarchyColumns(dFGlobals.dFXW("DIMHIERARCHYLIST",Label));
+            this.LoadHierarchyColumns(dFGlobals.GetApplicationData("DIMHIERARCHYLIST",Label));
         }
 
         public void LoadHierarchyColumns(DataTable odtHierColumns)

@@ -36,15 +36,15 @@ namespace pelroNix
             dFGlobals.dFModelPermissions.Clear();
 
             PublishCV = new dFCurrentView();
-            PublishCV.Slicer = BookWorkbook.FixedFilters.dFCV.Slicer.Clone();
-            PublishCV.MergeSlicer(FixedFilters.dFCV.Slicer);
+            PublishCV.Slicer = BookWorkbook.FixedFilters.FilterView.Slicer.Clone();
+            PublishCV.MergeSlicer(FixedFilters.FilterView.Slicer);
             PublishCV.MergeSlicer(Application.dFCV.Slicer);
             ProcessDynamicFilters(BookWorkbook, PublishCV);
 
             PublishFileName = BookWorkbook.PublishFileName;
             // The file name template is expanded once with the dynamic filter view. It is expanded
             // again for each workbook with that workbook's own slicer.
-            PublishFileName = ExpansionBuilder.Expand("", "", PublishFileName, BookWorkbook.DynamicExpandSheetCV.Slicer, null, false);
+            PublishFileName = dFReportCommon.HeaderStringEvaluate("", "", PublishFileName, BookWorkbook.DynamicExpandSheetCV.Slicer, null, false);
             // Dots in the name are replaced with underscores so that they cannot be taken as the
             // file extension.
             PublishFileName = PublishFileName.Replace('.', '_');
@@ -53,7 +53,7 @@ namespace pelroNix
             {
                 if (BookWorkbook.AppendtoFile)
                 {
-                    OutputFileName = ExpansionBuilder.Expand("", "", PublishFileName, PublishCV.Slicer, null, false);
+                    OutputFileName = dFReportCommon.HeaderStringEvaluate("", "", PublishFileName, PublishCV.Slicer, null, false);
                     OutputFileName = OutputFileName.Replace('.', '_');
                     PublishWorkbook = AddinHost.Addin.AddinActions.OpenWorkbook(PublishPath + "\\" + OutputFileName + ".xlsx", OutputFileName + ".xlsx", false);
                     // The active workbook is used instead of the return value from OpenWorkbook.
@@ -215,7 +215,7 @@ namespace pelroNix
                             // template is kept on the report for later combinations.
                             BookReport.WorksheetNameTemplate = BookReport.SheetName;
                         }
-                        SheetName = ExpansionBuilder.Expand("", "", BookReport.WorksheetNameTemplate, ReportCV.Slicer, null, false).Trim();
+                        SheetName = dFReportCommon.HeaderStringEvaluate("", "", BookReport.WorksheetNameTemplate, ReportCV.Slicer, null, false).Trim();
                         // Names longer than 31 characters or already in use get a numeric suffix.
                         if (AddinHost.Addin.SheetExists((Workbook)PublishWorkbook, SheetName) || SheetName.Length > 31)
                         {
@@ -286,7 +286,7 @@ namespace pelroNix
                                 // RangeRC is read as zero-based "row:column". Adding one to each
                                 // gives the Excel cell of the report's top-left corner. For
                                 // example "2:0" gives A3.
-                                BackLinkAddress = AddressFormatter.ColumnLetter(Convert.ToInt32(RangeRC[1]) + 1) + (Convert.ToInt32(RangeRC[0]) + 1).ToString();
+                                BackLinkAddress = dFGlobals.ColumnLetter(Convert.ToInt32(RangeRC[1]) + 1) + (Convert.ToInt32(RangeRC[0]) + 1).ToString();
                             }
                             else
                             {
@@ -333,7 +333,7 @@ namespace pelroNix
                 }
                 // ReportCV is the one from the last copied sheet. If no sheet combination ran, it
                 // is still null here.
-                OutputFileName = ExpansionBuilder.Expand("", "", PublishFileName, ReportCV.Slicer, null, false) + FileNameSuffix;
+                OutputFileName = dFReportCommon.HeaderStringEvaluate("", "", PublishFileName, ReportCV.Slicer, null, false) + FileNameSuffix;
                 OutputFileName = OutputFileName.Replace('.', '_');
 
                 if (BookWorkbook.SortWSTabs)
@@ -376,7 +376,7 @@ namespace pelroNix
                     IndexWorksheet.Columns.AutoFit();
                 }
 
-                BookWorkbook.PublishWBFilePathName = SavePublishedWorkbook(PublishWorkbook, InitialSheets, OutputFileName, BookWorkbook.OutputFormat, BookWorkbook.AppendtoFile);
+                BookWorkbook.PublishWBFilePathName = SaveNewWorkbook(PublishWorkbook, InitialSheets, OutputFileName, BookWorkbook.OutputFormat, BookWorkbook.AppendtoFile);
                 // A path is added to FileNames only once, even when several combinations save to
                 // the same file.
                 if (!BookWorkbook.FileNames.Contains(BookWorkbook.PublishWBFilePathName))

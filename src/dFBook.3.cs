@@ -4,6 +4,7 @@ using System.Linq;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 using Microsoft.Office.Interop.Excel;
+using Helpers;
 
 namespace pelroNix
 {
@@ -13,7 +14,7 @@ namespace pelroNix
         // Dimension members of the first dynamic filter of the Model.
         private void PublishSlicedWorkbooks(dFBookWorkbook Model, OrderedDictionary Reports)
         {
-        Worksheet oIndex = dFGlobals.MD.exWSMD;
+        Worksheet oIndex = null;
         Range xlR;
         int r = 1;
         try
@@ -31,8 +32,8 @@ namespace pelroNix
             DataRow[] rowDFs;
             Workbook xlWBOut;
             Workbook xlWBO;
-            dFCV = View.tableGetCurrentView();
-            dFView.UpdateCVSlicerDynamic(dFCV, Application.dFCV.Slicer); // passed refrence
+            dFCV = new dFCurrentView();
+            dFCV.MergeSlicer(Application.dFCV.Slicer); // passed refrence
             ProcessDynamicFilters(Model, dFCV);
             // Only the first dynamic filter drives the slicing.
             dFDynamicFilter dFDF = Model.DynamicFilters[Model.DynamicFilters.Keys.First()];
@@ -44,10 +45,10 @@ namespace pelroNix
             // With no hierarchy, no member table can be queried, so nothing is published.
             if (strDimFull == "")
                 return;
-            dtPrintFilters = LibODBC.getDataTableFromReader("DIMENSIONMEMBERS", strDim + "." + strDimFull);
+            dtPrintFilters = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", strDim + "." + strDimFull);
             string[] astrHierarchyList = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo[strDim].HierarchyColumns[strDimFull].Split(new char[] { ',' });
-            dFCurrentView dFBaseCV = View.tableGetCurrentView();
-            dFView.UpdateCVSlicerDynamic(dFBaseCV, dFCV.Slicer);
+            dFCurrentView dFBaseCV = new dFCurrentView();
+            dFBaseCV.MergeSlicer(dFCV.Slicer);
             foreach (string strPF in Model.WBLists[0])
             {
                 iMemLi = Model.DimensionMemberIndexes[strDim][strPF];
@@ -56,7 +57,7 @@ namespace pelroNix
                 // member.
                 dFCV.Slicer[strDim][0] = m;
                 strPrintDir = Model.PublishFileName;
-                strPrintDir = View.getFieldTagValue("", "", strPrintDir, dFCV.Slicer);
+                strPrintDir = dFReportCommon.HeaderStringEvaluate("", "", strPrintDir, dFCV.Slicer, null, false);
                 // DataTable.Select filters on the hierarchy column for the member's level, where
                 // LevelNumber is 1-based. Single quotes in the label are doubled so the filter
                 // reads it as a literal.
@@ -65,7 +66,7 @@ namespace pelroNix
                 // for them.
                 if (rowDFs.Length == 0) // must have match
                     continue;
-                xlWBOut = CatalogBooksReports(out iExcel);
+                xlWBOut = (Workbook)CreateNewWorkbook(out iExcel);
                 if (Model.CreateIndexPublishedWS)
                 {
                     xlWBOut.Sheets.Add(Type.Missing, Type.Missing, Type.Missing, Type.Missing);
@@ -91,13 +92,13 @@ namespace pelroNix
                     {
                         while (enumerator.MoveNext())
                         {
-                            var kvp = (KeyValuePair<string, dFBookReport>)enumerator.Current;
+                            var kvp = new KeyValuePair<string, dFBookReport>((string)((System.Collections.DictionaryEntry)enumerator.Current).Key, (dFBookReport)((System.Collections.DictionaryEntry)enumerator.Current).Value);
                             if (kvp.Value.Disabled)
                                 continue;
-                            strReportName = View.getFieldTagValue("", "", kvp.Value.WorkbookName, dFBaseCV.Slicer);
+                            strReportName = dFReportCommon.HeaderStringEvaluate("", "", kvp.Value.WorkbookName, dFBaseCV.Slicer, null, false);
                             strReportPath = kvp.Value.WorkbookPath + "\\" + strReportName;
                             xlWBO = xlWBOut.Application.Workbooks.Add(strReportPath);
-                            Model.Application.lorbeLixAddin.screenUpdating(false);
+                            AddinHost.Addin.Application.ScreenUpdating = false;
                             for (int wsr = 1; wsr <= xlWBO.Sheets.Count; wsr++)
                             {
                                 string tempstring;
@@ -105,7 +106,7 @@ namespace pelroNix
                                 xlWBO.Sheets[wsr].Activate();
                                 tempstring = xlWBO.Sheets[wsr].Name;
                                 shtname = tempstring;
-                                if (Model.Application.lorbeLixAddin.WorksheetExists(xlWBOut, tempstring) || tempstring.Length > 31)
+                                if (AddinHost.Addin.WorkSheetExists(xlWBOut, tempstring) || tempstring.Length > 31)
                                 {
                                     // Excel caps sheet names at 31 characters. A clashing or
                                     // too-long name gets a suffix "_n", where n is the next
@@ -128,7 +129,7 @@ namespace pelroNix
 
                                 // Named ranges on the copied sheet are deleted before it is
                                 // renamed.
-                                Model.Application.lorbeLixAddin.DeleteWSNamedRanges(xlWBOut, xlWBOut.Sheets[xlWBOut.Sheets.Count].Name);
+                                AddinHost.Addin.DeleteWSNamedRanges(xlWBOut, xlWBOut.Sheets[xlWBOut.Sheets.Count].Name);
 
                                 // This uses the name made unique above. Excel rejects a rename to
                                 // a name already in the workbook.
@@ -147,7 +148,7 @@ namespace pelroNix
                             // Templates are closed without saving, so they are never changed.
                             xlWBO.Close(false, Type.Missing, Type.Missing);
 
-                            Model.Application.lorbeLixAddin.screenUpdating(true);
+                            AddinHost.Addin.Application.ScreenUpdating = true;
                         }
                     }
                     finally
@@ -163,7 +164,7 @@ namespace pelroNix
                     r = 1;
                     dynamic vA = oIndex.Application.ActiveSheet;
                 }
-                Model.PublishWBFilePathName = SaveWorkbookAs(xlWBOut, iExcel, strPrintDir, Model.OutputFormat, Model.AppendtoFile);
+                Model.PublishWBFilePathName = SaveNewWorkbook(xlWBOut, iExcel, strPrintDir, Model.OutputFormat, Model.AppendtoFile);
                 // Several members can resolve to the same path, for example when appending to one
                 // file. The path is recorded only once.
                 if (!Model.FileNames.Contains(Model.PublishWBFilePathName))

@@ -1,4 +1,5 @@
 using System;
+using Helpers;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
@@ -21,7 +22,7 @@ namespace pelroNix
         /// </summary>
         public Excel._Workbook CreateNewWorkbook(out int nInitialWSCount)
         {
-            Excel.Workbook oPWB = Application.Application.Workbooks.Add(System.Reflection.Missing.Value);
+            Excel.Workbook oPWB = AddinHost.Addin.Application.Workbooks.Add(System.Reflection.Missing.Value);
             Excel._Workbook oObjPWB = (Excel._Workbook)oPWB;
 
             nInitialWSCount = oObjPWB.Worksheets.Count;
@@ -135,7 +136,7 @@ namespace pelroNix
                     {
                         // Only a dimension not yet in the slicer is added, so a selection already
                         // in the current view wins over the filter's member list.
-                        oCV.Slicer.Add(DF.Dimension, CloneableList<dFMember>.New());
+                        oCV.Slicer.Add(DF.Dimension, new CloneableList<dFMember>());
 
                         for (int i = 0; i < DF.MemberList.Count; i++)
                         {
@@ -180,11 +181,11 @@ namespace pelroNix
                 case "Expand":
 
                     int nLevel;
-                    dFCurrentView oCVx = dFCurrentView.New();
-                    CloneableList<dFMember> oM1 = CloneableList<dFMember>.New();
+                    dFCurrentView oCVx = new dFCurrentView();
+                    CloneableList<dFMember> oM1 = new CloneableList<dFMember>();
 
                     if (DF.MemberList.Count == 0)
-                    { oMx = dFMember.New(); }
+                    { oMx = new dFMember(); }
                     else 
                     { oMx = (dFMember)DF.MemberList[0]; }
 
@@ -226,7 +227,7 @@ namespace pelroNix
                         if ((UseCachedReports && DF.CacheExcludeLeafMembers && nLevel == 1))
                         { continue; }
 
-                        dFMember oMbr = dFMember.New();
+                        dFMember oMbr = new dFMember();
                         oMbr.Dimension = DF.Dimension;
                         oMbr.Label = dRow["Label"].ToString();
                         oMbr.Hierarchy = oMx.Hierarchy;
@@ -247,11 +248,11 @@ namespace pelroNix
 
                 case "Range":
 
-                    Excel.Name oXLName = dFBookWorkbook.GetNamedRange(Application.Application, DF.NamedRange, "");
+                    Excel.Name oXLName = AddinHost.Addin.FindNamedRange(DF.NamedRange, "");
                     if (oXLName != null)
                     {
                         // Refresh Dynamic Filters with new Smg Values
-                        bool bX = dFLoadReportGroup.RefreshDynamicRangeFiltering(
+                        bool bX = dFGlobals.LoadMemberListFromRange(
                             Application,
                             DF.Dimension,
                             oXLName,
@@ -323,7 +324,7 @@ namespace pelroNix
             for (int i = 0; i < oXMLEList.Count; i++)
             {
                 oNode = oXMLEList[i];
-                oPWB = dFBookWorkbook.New();
+                oPWB = new dFBookWorkbook();
                 // The pfilename, guid, output and disabled attributes are required; a missing one
                 // throws here.
                 oPWB.PublishFileName = oNode.Attributes.GetNamedItem("pfilename").Value.ToString();
@@ -335,7 +336,7 @@ namespace pelroNix
                 oPWB.SortWSTabs = oNode.Attributes["sortwstabs"] == null ? false : Convert.ToBoolean(oNode.Attributes.GetNamedItem("sortwstabs").Value);
 
                 // Load book email 
-                ReportBookEmail(oPWB.Email, oNode);
+                FillEmail(oPWB.Email, oNode);
               
                 // Config Fixed Filters
                 oNodeX = oNode.SelectSingleNode("fixedfilters");

@@ -128,7 +128,7 @@ namespace pelroNix
             // Fixed filters are written through dFilters.GetDFCVsXML, not the dynamic-filter
             // format below, so they must be read back by the matching dFilters reader.
             s.AppendFormat("<fixedfilters model=\"{0}\">", StateHolder115.Escape(this.FixedFilters.Model));
-            s.Append(dFilters.GetDFCVsXML(this.FixedFilters.FilterView, false, false));
+            s.Append(this.FixedFilters.FilterView.GetSlicerXML(false, false));
             s.Append("</fixedfilters>");
 
             // Element order here is email, fixedfilters, reports, wbs, with the same pattern
@@ -166,7 +166,7 @@ namespace pelroNix
                 StateHolder115.Escape(x.PublishFileName), x.GUID, x.OutputFormat, x.Disabled, x.CreateIndexPublishedWS, x.SortWSTabs);
             s.Append(FormatEmailXml(x.Email));
             s.AppendFormat("<fixedfilters model=\"{0}\">", StateHolder115.Escape(x.FixedFilters.Model));
-            s.Append(dFilters.GetDFCVsXML(x.FixedFilters.FilterView, false, false));
+            s.Append(x.FixedFilters.FilterView.GetSlicerXML(false, false));
             s.Append("</fixedfilters>");
 
             s.Append(BuildDynamicFiltersXml(x.DynamicFilters));

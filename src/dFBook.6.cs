@@ -9,6 +9,17 @@ namespace pelroNix
 {
     public partial class dFBook
     {
+        // The book definition as stored in its workbook XML part.
+        public string GetDefine()
+        {
+            return GetXML();
+        }
+
+        // Loads the book definition stored under the XML part sGUID.
+        public void fromString(string sGUID)
+        {
+            LoadDefinition(sGUID);
+        }
 	}
 	
     /// <summary>
@@ -92,6 +103,20 @@ namespace pelroNix
 		public Dictionary<int, string> WSDimensionIndexes = new Dictionary<int, string>();
 		public List<List<string>> WBLists = new List<List<string>>();
 		public List<List<string>> WSLists = new List<List<string>>();
+
+		/// <summary>
+		/// A copy of a list filter's members, keyed by label in the same order, so the book can
+		/// add its own entries without changing the filter.
+		/// </summary>
+		public static OrderedDictionary GetListOfMembers(OrderedDictionary oMemberList)
+		{
+			OrderedDictionary oMembers = new OrderedDictionary();
+			foreach (System.Collections.DictionaryEntry oEntry in oMemberList)
+			{
+				oMembers.Add(oEntry.Key, oEntry.Value);
+			}
+			return oMembers;
+		}
 	}
 
 	public class dFBookReport

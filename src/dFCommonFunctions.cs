@@ -17,6 +17,16 @@ namespace pelroNix
     public static class dFCommonFunctions
     {
     
+        public static string ColumnLetter(int nColumnNumber)
+        {
+            return dFGlobals.ColumnLetter(nColumnNumber);
+        }
+
+        public static DataTable GetTable(string sObjectType, string sObjectLabel)
+        {
+            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
+        }
+
         public static string GetVersionInfo()
         {
             string sVersion = "";

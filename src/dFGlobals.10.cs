@@ -217,7 +217,7 @@ namespace pelroNix
                             }
                             if (member.Label != "<Current View Member>")
                             {
-                                Dictionary<string, string> hierarchyProperites = ModFormulas.GetHierarchyProperites(slicerMembers[j].Dimension);
+                                Dictionary<string, string> hierarchyProperites = getDimensionHierarchyInfo(slicerMembers[j].Dimension);
                                 if (hierarchyProperites == null || slicerMembers[j].RangeOrVariable != "")
                                 {
                                     slicerMembers[j].HierarchyColumns = "Label";

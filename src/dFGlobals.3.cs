@@ -95,7 +95,7 @@ namespace pelroNix
                         }
 
                         //Check that the hierarchy exists - use default if not.
-                        Dictionary<string, string> sHierarchies = oApp.MDGetHierarchyColumns(dm.Value[0].Dimension);
+                        Dictionary<string, string> sHierarchies = oApp.GetHierarchyColumns(dm.Value[0].Dimension);
 
                         if (sHierarchies.ContainsKey(dm.Value[0].Hierarchy))
                         {

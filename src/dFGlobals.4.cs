@@ -37,7 +37,7 @@ namespace pelroNix
                     {
                         // Re-resolves the cell's workbook name and binds it to the cell. If the
                         // name is missing, the cell keeps whatever it had and nothing fails here.
-                        nmr = dFSettings.getNameRange(AddinHost.Addin, oRS.getCellName(oRS.Cells[i]), "ALL");
+                        nmr = AddinHost.Addin.FindNamedRange(oRS.getCellName(oRS.Cells[i]), "ALL");
                         if (nmr != null) { oRS.setCell(oRS.Cells[i], (Name)nmr); }
                     }
                 }
@@ -68,7 +68,7 @@ namespace pelroNix
                 {
                     // Range and MultiRange need a workbook name that resolves. Unlike the lookup
                     // above, a missing name fails the section.
-                    nmr = dFSettings.getNameRange(AddinHost.Addin, oRS.getCellNameRange(oRS.Cells[i]), "ALL");
+                    nmr = AddinHost.Addin.FindNamedRange(oRS.getCellNameRange(oRS.Cells[i]), "ALL");
                     if (nmr == null)
                     {
                         sError = oRS.CellType + " Section (" + oRS.ID + "): " + oRS.getCellType(oRS.Cells[i]) + " Name '" + oRS.getCellNameRange(oRS.Cells[i]) + "' not found in Workbook!";
@@ -78,15 +78,15 @@ namespace pelroNix
                     {
                         // Row and Column checks can advance iLabelRow through the ref argument.
                         // The Range check takes the dimension and leaves iLabelRow untouched.
-                        blnDone =  dFApplication.CheckReportLogic_Range(oRS.getCellDimension(oRS.Cells[i]), nmr, oRS.getCellMemberList(oRS.Cells[i]));                         
+                        blnDone =  LoadMemberListFromRange(dFApplication, oRS.getCellDimension(oRS.Cells[i]), nmr, oRS.getCellMemberList(oRS.Cells[i]));                         
                     }
                     else if (oRS.Cells[i].CellType == "Row")
                     {
-                        blnDone = dFApplication.CheckReportLogic_Row(nmr, oRS.getCellMemberList(oRS.Cells[i]), ref iLabelRow);
+                        blnDone = LoadMemberListFromMultiRangeRow(dFApplication, nmr, oRS.getCellMemberList(oRS.Cells[i]), ref iLabelRow);
                     }
                     else // column
                     {
-                        blnDone = dFApplication.CheckReportLogic_Column(nmr, oRS.getCellMemberList(oRS.Cells[i]), ref iLabelRow);
+                        blnDone = LoadMemberListFromMultiRangeColumn(dFApplication, nmr, oRS.getCellMemberList(oRS.Cells[i]), ref iLabelRow);
                     }
                     if (!blnDone)
                     {
@@ -103,7 +103,7 @@ namespace pelroNix
                     {
                         m = (dFMember)kvp.Value;
                         m.Dimension = oRS.getCellDimension(oRS.Cells[i]);
-                        dFApplication.AddMemberToTuple(dFApplication.Label, m);
+                        GetMemberHierarchyAttributes(dFApplication.Label, m);
                     }
                 }
                 else if (oRS.getCellType(oRS.Cells[i]) == "Formula")
@@ -151,7 +151,7 @@ namespace pelroNix
                     }
                     else
                     {
-                        Dictionary<string, string> sH = dFApplication.GetHierarchiesForDimension(o.Value[0].Dimension);
+                        Dictionary<string, string> sH = dFApplication.GetHierarchyColumns(o.Value[0].Dimension);
                         if (sH.ContainsKey(o.Value[0].Hierarchy))
                         {
                             o.Value[0].HierarchyColumns = sH[o.Value[0].Hierarchy];
@@ -191,12 +191,12 @@ namespace pelroNix
                         // available periods. All other dimensions go through the tuple check.
                         if (o.Value[0].Dimension == oRS.dFCV.dFTDVDimension)
                         {
-                            if (!dFApplication.checkReportLogicTimeDimensionPeriodExists(dFTime, o.Value[0].Label))
+                            if (!dFTime.MemberExists(o.Value[0].Label))
                             { 
                                 sError = oRS.CellType + " Section Slicer (" + oRS.ID + "): " + o.Value[0].Dimension + " '" + o.Value[0].Label + "' is not available in Model '" + sModel + "'!"; return false; 
                             }                            
                         }
-                        else if (!checkReportLogicDimensionTupleExists(sModel, o.Value, out sError))
+                        else if (!Helpers.MemberValidation.ValidateMembers(sModel, o.Value, out sError))
                         { 
                             // The detail message from the tuple check is kept and prefixed with
                             // the section context.
@@ -238,7 +238,7 @@ namespace pelroNix
                         // Takes the text before the first ":", so "{{R5:2}}" looks up Id "5" among
                         // the row sections.
                         String sReportSectionId = f.Replace("{{R", "").Replace("}}", "").Split(':')[0];
-                        if (dFApplication.getReportRowSectionID(dFReportDefinition, dFReportDefinition.RowSections, sReportSectionId, -1) == -1)
+                        if (dFReportDefinition.GetSectionIndex(dFReportDefinition.RowSections, sReportSectionId, -1) == -1)
                         {
                             sError = sReportSectionType + " Formula: Report Section Id '" + sReportSectionId + "' is not found!";
                             return false;
@@ -264,7 +264,7 @@ namespace pelroNix
                     if (f.StartsWith("{{C"))
                     {
                         String sReportSectionId = f.Replace("{{C", "").Replace("}}", "").Split(':')[0];
-                        if (dFApplication.getReportRowSectionID(dFReportDefinition, dFReportDefinition.ColumnSections, sReportSectionId, -1) == -1)
+                        if (dFReportDefinition.GetSectionIndex(dFReportDefinition.ColumnSections, sReportSectionId, -1) == -1)
                         {
                             sError = sReportSectionType + " Formula: Report Section Id '" + sReportSectionId + "' is not found!";
                             return false;

@@ -97,7 +97,7 @@ namespace pelroNix
                             }
                             oLocalMember.HierarchyColumns = oApp.dFDimensionInfo[oLocalMember.Dimension].HierarchyColumns[oLocalMember.Hierarchy];
 
-                            AddNewCubeIfNotFound(oApp.Label, oLocalMember);
+                            GetMemberHierarchyAttributes(oApp.Label, oLocalMember);
 
                             // A MemberId of "-99" turns the whole row into a numbered placeholder
                             // below.

@@ -74,7 +74,7 @@ namespace pelroNix
                                     .Key;
                             }
                             tempMember.HierarchyColumns = oApp.dFDimensionInfo[tempMember.Dimension].HierarchyColumns[tempMember.Hierarchy];
-                            ValidateMemberData(oApp.Label, tempMember);
+                            GetMemberHierarchyAttributes(oApp.Label, tempMember);
 
                             // A MemberId of "-99" after validation makes the whole column a Blank
                             // placeholder.

@@ -19,7 +19,7 @@ namespace pelroNix
           OrderedDictionary oMemberList)
         {
             string str1 = "";
-            Range rangeFromName = ExcelUtilities.GetRangeFromName(oRangeName);
+            Range rangeFromName = oRangeName.RefersToRange;
             // Cleared before the try, so stale members never survive a call.
             oMemberList.Clear();
             try

@@ -20,7 +20,7 @@ namespace pelroNix
             // so the two cases are converted differently. An empty single cell becomes "".
             if (oRange.Cells.Count > 1)
             {
-                svdTemp = CommonFunctions.ConvertToStringArray(oRange.Cells.Value2);
+                svdTemp = dFCommonFunctions.ConvertToStringArray(oRange.Cells.Value2);
             }
             else
             {

@@ -70,7 +70,7 @@ namespace pelroNix
                         }
                         else
                         {
-                            sWhereValue = dFCommon.GetValueButton(sApplication, sModel, dd[0]);
+                            sWhereValue = GetVariableValue(sApplication, sModel, dd[0]);
                         }
 
                         // An empty lookup result counts as an unknown variable.
@@ -88,7 +88,7 @@ namespace pelroNix
                             // The variable value is parsed into a member. A blank Dimension means
                             // it did not parse as one.
                             dFMember oMember = new dFMember();
-                            dFCommon.PackDFM(oMember, sWhereValue);
+                            SetMemberFromValue(oMember, sWhereValue);
 
                             if (oMember.Dimension == "")
                             {
@@ -108,7 +108,7 @@ namespace pelroNix
                                     // The member's dimension must also appear in the current view.
                                     // Its type comes from there, so a missing key throws and is
                                     // reported as a bad Dimension.Hierarchy.
-                                    dmemberstable = dFCommon.GetDimMembers(sApplication, oMember.Dimension + "." + oMember.Hierarchy, odFCV_lower[oMember.Dimension][0].DimensionType, oTimeInfo);
+                                    dmemberstable = dFGlobals.GetDimensionMembers(sApplication, oMember.Dimension + "." + oMember.Hierarchy, odFCV_lower[oMember.Dimension][0].DimensionType, oTimeInfo);
                                 }
                                 catch (Exception)
                                 {
@@ -164,7 +164,7 @@ namespace pelroNix
                         // "{ALL}" is written out as is, without looking up any property.
                         if (sLabel != "{ALL}")
                         {
-                            DataTable oTableMembers = dFCommon.GetDimMembers(sApplication, sDimension + "." + odFCV_lower[dd[0]][0].Hierarchy, odFCV_lower[dd[0]][0].DimensionType, oTimeInfo);
+                            DataTable oTableMembers = dFGlobals.GetDimensionMembers(sApplication, sDimension + "." + odFCV_lower[dd[0]][0].Hierarchy, odFCV_lower[dd[0]][0].DimensionType, oTimeInfo);
 
                             sLabel = "";
 
@@ -243,7 +243,7 @@ namespace pelroNix
                 if (_sLevelName.ToLower() != oTimeInfo.TimeLevels[iLevel].LevelName.ToLower())
                     return "#NAME?";
 
-                DataTable tblTimeHierarchy = dFCommon.GetDimMembers(sApplication, oMember.Dimension + "." + oMember.Hierarchy, "Time", oTimeInfo);
+                DataTable tblTimeHierarchy = dFGlobals.GetDimensionMembers(sApplication, oMember.Dimension + "." + oMember.Hierarchy, "Time", oTimeInfo);
 
                 // Candidate periods are at the target level, exclude placeholder dates, and are
                 // ordered by SortOrder so the offset counts along the calendar.
@@ -273,11 +273,11 @@ namespace pelroNix
                 // is 0 for the date arithmetic below.
                 if (!int.TryParse(_sTimeOffset, out _itimeoffset))
                 {
-                    sLabel = dFCommon.TimeOffset(_sTimeOffset, oMember, drTemp, drTemp2["DateValue"].ToString(), oTimeInfo, iLevel, out _start_level, out sMemberId);
+                    sLabel = dFCommonFunctions.EvaluateStartTimeOffset(_sTimeOffset, oMember, drTemp, drTemp2["DateValue"].ToString(), oTimeInfo, iLevel, out _start_level, out sMemberId);
                 }
                 else
                 {
-                    sLabel = dFCommon.TimeOffset(drTemp, drTemp2["DateValue"].ToString(), _itimeoffset, iLevel, out _start_level, out sMemberId);
+                    sLabel = dFCommonFunctions.GetTimeOffset(drTemp, drTemp2["DateValue"].ToString(), _itimeoffset, iLevel, out _start_level, out sMemberId);
                 }
 
                 bool bYearResolved = false;
@@ -352,6 +352,34 @@ namespace pelroNix
             oMember.Label = sLabel;
 
             return sLabel;
+        }
+
+        /// <summary>
+        /// The expression of a variable of the current application, or "" when it is not defined.
+        /// </summary>
+        private static string GetVariableValue(string sApplication, string sModel, string sVariable)
+        {
+            DataTable oVariables = dFGlobals.GetApplicationData("VARIABLES", "");
+            if (oVariables == null || !oVariables.Columns.Contains("Expression"))
+                return "";
+            DataRow oRow = oVariables.Rows.Find(sVariable);
+            return oRow == null ? "" : oRow["Expression"].ToString();
+        }
+
+        /// <summary>
+        /// Fills oMember from a "[Dimension].[Hierarchy].[Label]" value. A value that does not
+        /// parse leaves the Dimension empty.
+        /// </summary>
+        private static void SetMemberFromValue(dFMember oMember, string sValue)
+        {
+            try
+            {
+                oMember.MemberLabel2Parts(sValue);
+            }
+            catch (Exception)
+            {
+                oMember.Dimension = "";
+            }
         }
     }
 }

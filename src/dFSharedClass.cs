@@ -566,6 +566,21 @@ namespace pelroNix
             return b;
         }
 
+        public bool DFXRefreshWorksheet(bool bRefreshWorkbook, bool bRefreshInputSchedules)
+        {
+            return DF_RefreshReports(bRefreshWorkbook, bRefreshInputSchedules);
+        }
+
+        public bool DFXSend(bool bSendWorkbook)
+        {
+            return DF_SendData(bSendWorkbook);
+        }
+
+        public bool DFXPublishBook()
+        {
+            return DF_PublishBook();
+        }
+
         public bool DF_PublishBook()
         {
             dFGlobals.dFInMacro = true;
@@ -642,11 +657,11 @@ namespace pelroNix
             if ((type == "__ComObject"))
             {
                 oDim = (Excel.Range)(ctlMbrsExcel);
-                ctlMbrsExcelArray = CommonFunctions.ConvertToStringArray((Array)oDim.Cells.get_Value(Type.Missing));
+                ctlMbrsExcelArray = dFCommonFunctions.ConvertToStringArray((Array)oDim.Cells.get_Value(Type.Missing));
             }
             else if ((type == "String[*]"))
             {
-                ctlMbrsExcelArray = CommonFunctions.ConvertToStringArray((Array)ctlMbrsExcel);
+                ctlMbrsExcelArray = dFCommonFunctions.ConvertToStringArray((Array)ctlMbrsExcel);
             }
             else if ((type == "String[]"))
             {
@@ -1484,9 +1499,9 @@ namespace pelroNix
 
         /// <summary>
         /// Returns the tuple of the time member that is a given offset away at the named level. The
-        /// offset is either an integer count or a non-numeric factor that dFWindow resolves. Only
-        /// the label of the parsed member is replaced, so its dimension and hierarchy stay the
-        /// same.
+        /// offset is either an integer count or a non-numeric factor that EvaluateStartTimeOffset
+        /// resolves. Only the label of the parsed member is replaced, so its dimension and
+        /// hierarchy stay the same.
         /// </summary>
         public string DFXTimeOffset(object sMemberUniqueID, object nTimeOffset, object sLevelName)
         {
@@ -1520,7 +1535,7 @@ namespace pelroNix
                     return "#NAME?";
                 }
 
-                var dt5 = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFHierarchyNameLabelDT((thisMember.Dimension + ("." + thisMember.Hierarchy)), thisMember.DimensionType, tCalInfo);
+                var dt5 = dFGlobals.GetDimensionMembers(dFGlobals.dFCurrentApplication, (thisMember.Dimension + ("." + thisMember.Hierarchy)), thisMember.DimensionType, tCalInfo);
                 // Dates at or before 1900-01-01 are excluded from the candidate rows, and only the
                 // requested level is kept, in SortOrder. The offset is counted along this ordered
                 // list.
@@ -1550,11 +1565,11 @@ namespace pelroNix
                 int idxFrom;
                 if ((int.TryParse(wkFactor, out idxFrom) == false))
                 {
-                    rv = dFWindow.dFHierarchyTimeFactor(wkFactor, thisMember, argrows, foundRow["DateValue"].ToString(), tCalInfo, telIdx, out iStart, out jv);
+                    rv = dFCommonFunctions.EvaluateStartTimeOffset(wkFactor, thisMember, argrows, foundRow["DateValue"].ToString(), tCalInfo, telIdx, out iStart, out jv);
                 }
                 else
                 {
-                    rv = dFWindow.dFHierarchyCalcTotal(argrows, foundRow["DateValue"].ToString(), idxFrom, telIdx, out iStart, out jv);
+                    rv = dFCommonFunctions.GetTimeOffset(argrows, foundRow["DateValue"].ToString(), idxFrom, telIdx, out iStart, out jv);
                 }
 
                 bool bYearMatched = false;
@@ -1689,7 +1704,7 @@ namespace pelroNix
                     return "#NAME?";
                 }
 
-                var dt5 = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFHierarchyNameLabelDT((hierStart.Dimension + ("." + hierStart.Hierarchy)), hierStart.DimensionType, tCalInfo);
+                var dt5 = dFGlobals.GetDimensionMembers(dFGlobals.dFCurrentApplication, (hierStart.Dimension + ("." + hierStart.Hierarchy)), hierStart.DimensionType, tCalInfo);
                 DataRow foundRow;
                 string argsFilter1 = ("[DateValue] > \'1900-01-01\' AND [LevelNumber] = " + (telIdx + ""));
                 string argsSort = "[SortOrder] ASC";
@@ -1711,11 +1726,11 @@ namespace pelroNix
                 int idxFrom;
                 if ((int.TryParse(wkFactorStart, out idxFrom) == false))
                 {
-                    wkMemberStart = dFWindow.dFHierarchyTimeFactor(wkFactorStart, hierStart, matches, foundRow["DateValue"].ToString(), tCalInfo, telIdx, out iStart, out jv);
+                    wkMemberStart = dFCommonFunctions.EvaluateStartTimeOffset(wkFactorStart, hierStart, matches, foundRow["DateValue"].ToString(), tCalInfo, telIdx, out iStart, out jv);
                 }
                 else
                 {
-                    wkMemberStart = dFWindow.dFHierarchyCalcTotal(matches, foundRow["DateValue"].ToString(), idxFrom, telIdx, out iStart, out jv);
+                    wkMemberStart = dFCommonFunctions.GetTimeOffset(matches, foundRow["DateValue"].ToString(), idxFrom, telIdx, out iStart, out jv);
                 }
 
                 foundRow = dt5.Rows.Find(hierEnd.Label);
@@ -1733,11 +1748,11 @@ namespace pelroNix
                 int idxTo;
                 if ((int.TryParse(wkFactorEnd, out idxTo) == false))
                 {
-                    wkMemberEnd = dFWindow.dFHierarchyTimeFactor(wkFactorEnd, hierEnd, matches, foundRow["DateValue"].ToString(), tCalInfo, telIdx, out iEnd, out jv);
+                    wkMemberEnd = dFCommonFunctions.EvaluateStartTimeOffset(wkFactorEnd, hierEnd, matches, foundRow["DateValue"].ToString(), tCalInfo, telIdx, out iEnd, out jv);
                 }
                 else
                 {
-                    wkMemberEnd = dFWindow.dFHierarchyCalcTotal(matches, foundRow["DateValue"].ToString(), idxTo, telIdx, out iEnd, out jv);
+                    wkMemberEnd = dFCommonFunctions.GetTimeOffset(matches, foundRow["DateValue"].ToString(), idxTo, telIdx, out iEnd, out jv);
                 }
 
                 // If the end falls before the start, the range is reversed, and the result is
@@ -1787,7 +1802,7 @@ namespace pelroNix
                 int iExpandLevels = System.Convert.ToInt32(ParseFormulaValue(nExpandLevels));
                 dFMember rowMember = new dFMember();
                 rowMember.SetLabelAndHierarchy(wkMemberId);
-                dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].GetDimInfo(rowMember);
+                dFGlobals.GetMemberHierarchyAttributes(dFGlobals.dFCurrentApplication, rowMember);
                 string[] hierLevels = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo[rowMember.Dimension].HierarchyColumns[rowMember.Hierarchy].Split(',');
                 // Clamps the expansion depth so that LevelNumber + iExpandLevels never points past
                 // the last hierarchy column. For example, with 4 columns, level 3 and a requested
@@ -1827,7 +1842,7 @@ namespace pelroNix
                 bool argComparison2 = string.IsNullOrEmpty(rowMember.Hierarchy);
                 if ((argComparison2 == false))
                 {
-                    dtHier = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ConvertNametoLabelDT("DIMENSIONMEMBERS", (rowMember.Dimension + ("." + rowMember.Hierarchy)));
+                    dtHier = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", (rowMember.Dimension + ("." + rowMember.Hierarchy)));
                     bool argComparison3 = rowMember.DimensionType == "Time";
                     if (argComparison3)
                     {
@@ -1982,7 +1997,7 @@ namespace pelroNix
                 }
                 else
                 {
-                    dtHier = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ConvertNametoLabelDT("DIMENSIONMEMBERS", rowMember.Dimension);
+                    dtHier = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", rowMember.Dimension);
                 }
 
                 string[] filteredColumns = {
@@ -2072,7 +2087,7 @@ namespace pelroNix
                     }
 
                     wkLabel = ParseFormulaValue(sLabel);
-                    dt5 = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ConvertNametoLabelDT("VARIABLES", "");
+                    dt5 = dFGlobals.GetApplicationData("VARIABLES", "");
                     var variableLookup = dt5.Rows.Find(wkLabel);
                     if ((variableLookup != null))
                     {
@@ -2106,7 +2121,7 @@ namespace pelroNix
                                     // Without a label, all dimensions are listed once each. With a
                                     // label, the list is limited to the dimensions of that model,
                                     // given as a key or a label.
-                                    filteredModelsList = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ConvertNametoLabelDT("DIMENSIONS", "").DefaultView;
+                                    filteredModelsList = dFGlobals.GetApplicationData("DIMENSIONS", "").DefaultView;
                                     filteredModelsList = filteredModelsList.ToTable(true, "Dimension").DefaultView;
                                 }
                                 else
@@ -2118,7 +2133,7 @@ namespace pelroNix
                                         strModelMatch = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[strModelMatch].Label;
                                     }
 
-                                    filteredModelsList = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ConvertNametoLabelDT("MODELDIMENSIONS", strModelMatch).DefaultView;
+                                    filteredModelsList = dFGlobals.GetApplicationData("MODELDIMENSIONS", strModelMatch).DefaultView;
                                 }
 
                                 strRetVal = "";
@@ -2143,7 +2158,7 @@ namespace pelroNix
                                     for (i = 0; (i 
                                                 <= (filteredModelsList.Count - 1)); i++)
                                     {
-                                        dt5 = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ConvertNametoLabelDT("DIMHIERARCHYLIST", filteredModelsList[i]["Dimension"].ToString());
+                                        dt5 = dFGlobals.GetApplicationData("DIMHIERARCHYLIST", filteredModelsList[i]["Dimension"].ToString());
                                         if ((dt5.Rows.Count > 0))
                                         {
                                             int j = 0;
@@ -2232,11 +2247,11 @@ namespace pelroNix
                         bool argComparison2 = (string.IsNullOrEmpty(thisMember.Hierarchy) == false);
                         if (argComparison2)
                         {
-                            dtList = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ConvertNametoLabelDT("DIMENSIONMEMBERS", (thisMember.Dimension + ("." + thisMember.Hierarchy)));
+                            dtList = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", (thisMember.Dimension + ("." + thisMember.Hierarchy)));
                         }
                         else
                         {
-                            dtList = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ConvertNametoLabelDT("DIMENSIONMEMBERS", thisMember.Dimension);
+                            dtList = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", thisMember.Dimension);
                         }
 
                         DataRow foundRow;
@@ -2376,7 +2391,7 @@ namespace pelroNix
 
                 if ((oRange.Cells.Count > 1))
                 {
-                    FRlist = CommonFunctions.ConvertToStringArray(oRange.Cells.Value);
+                    FRlist = dFCommonFunctions.ConvertToStringArray(oRange.Cells.Value);
                 }
                 else
                 {
@@ -2554,11 +2569,11 @@ namespace pelroNix
                     // label alone.
                     if ((oDim.HierarchyLabels.ContainsKey("") == false))
                     {
-                        dtList = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ConvertNametoLabelDT("DIMENSIONMEMBERS", (oDim.Label + ("." + oHier.Value)));
+                        dtList = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", (oDim.Label + ("." + oHier.Value)));
                     }
                     else
                     {
-                        dtList = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ConvertNametoLabelDT("DIMENSIONMEMBERS", oDim.Label);
+                        dtList = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", oDim.Label);
                     }
 
                     foundRow = dtList.Rows.Find(thisMember.Label);

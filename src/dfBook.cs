@@ -58,7 +58,7 @@ namespace pelroNix
                     UseCachedReports = Convert.ToBoolean(pubNode.Attributes.GetNamedItem("cache").Value);
                 else
                     UseCachedReports = false;
-                dFBookEmail_Load(Email, pubNode);
+                FillEmail(Email, pubNode);
                 //Populate FixedFilters
                 wsNode = pubNode.SelectSingleNode("fixedfilters");
                 FixedFilters.Model = wsNode.Attributes.GetNamedItem("model").Value;
@@ -140,7 +140,7 @@ namespace pelroNix
                                             // workbook Excel made active on open.
                                             aWB = AddinHost.Addin.AddinActions.OpenWorkbook(combinedPN, combinedFileName + ".xlsx", false);
                                             aWB = AddinHost.Addin.XLApp.ActiveWorkbook;
-                                            dFBook_SaveToFolder(this, aWB, 0, combinedFileName, combinedFormat, true);
+                                            SaveNewWorkbook(aWB, 0, combinedFileName, combinedFormat, true);
                                         }
                                     }
                                     // A list row with its own recipient turns emailing on even
@@ -176,7 +176,7 @@ namespace pelroNix
                         {
                             aWB = AddinHost.Addin.AddinActions.OpenWorkbook(combinedPN, combinedFileName + ".xlsx", false);
                             aWB = AddinHost.Addin.XLApp.ActiveWorkbook;
-                            dFBook_SaveToFolder(this, aWB, 0, combinedFileName, combinedFormat, true);
+                            SaveNewWorkbook(aWB, 0, combinedFileName, combinedFormat, true);
                         }
                     }
                 }
@@ -211,12 +211,12 @@ namespace pelroNix
                             // Filters for merging the subject and message are the book's fixed
                             // filters over the application's current view. The slicer is cloned so
                             // that merging does not change the fixed filters.
-                            aCV.Slicer = Utility.CloneSlicer.Slicer(FixedFilters.FilterView.Slicer);
-                            dFSlicer.MergeSlicers(aCV, Application.dFCV.Slicer);
-                            string emailSubject = dFScripting.ScriptMerge("", "", Email.Subject, aCV.Slicer, null);
-                            string emailMessage = dFScripting.ScriptMerge("", "", Email.Message, aCV.Slicer, null);
-                            Utility.CompressFolder(PublishPath + @"\BookPublish.zip", allfileNames);
-                            string AzureLogic = dFScripting.SendAzureEmail("", Email.Sendto, emailSubject, emailMessage, "UNZIP", PublishPath + @"\BookPublish.zip");
+                            aCV.Slicer = FixedFilters.FilterView.Slicer.Clone();
+                            aCV.MergeSlicer(Application.dFCV.Slicer);
+                            string emailSubject = dFReportCommon.HeaderStringEvaluate("", "", Email.Subject, aCV.Slicer, null, false);
+                            string emailMessage = dFReportCommon.HeaderStringEvaluate("", "", Email.Message, aCV.Slicer, null, false);
+                            dFFileFunctions.ZipFiles(PublishPath + @"\BookPublish.zip", allfileNames);
+                            string AzureLogic = dFWSActions.SendEmail("", Email.Sendto, emailSubject, emailMessage, "UNZIP", PublishPath + @"\BookPublish.zip");
                         }
                     }
                     else
@@ -252,16 +252,16 @@ namespace pelroNix
                                             // are not used for that case.
                                             if(aWorkbook.OutputFormat == "PDF")
                                             {
-                                                Utility.CompressFolder(PF + @"\BookPublish.zip", Path.GetDirectoryName(aWorkbook.PublishWBFilePathName) + @"\" +Path.GetFileNameWithoutExtension(aWorkbook.PublishWBFilePathName) + ".pdf");   //Zip the file
+                                                dFFileFunctions.ZipFiles(PF + @"\BookPublish.zip", Path.GetDirectoryName(aWorkbook.PublishWBFilePathName) + @"\" +Path.GetFileNameWithoutExtension(aWorkbook.PublishWBFilePathName) + ".pdf");   //Zip the file
                                             }
                                             else
                                             {
-                                                Utility.CompressFolder(PF + @"\BookPublish.zip", string.Join(",", aWorkbook.FileNames));   //Zip the file
+                                                dFFileFunctions.ZipFiles(PF + @"\BookPublish.zip", string.Join(",", aWorkbook.FileNames));   //Zip the file
                                             }
                                         }
                                         else
                                         {
-                                            Utility.CompressFolder(PF + @"\BookPublish.zip", string.Join(",", aWorkbook.FileNames));   //Zip the file
+                                            dFFileFunctions.ZipFiles(PF + @"\BookPublish.zip", string.Join(",", aWorkbook.FileNames));   //Zip the file
                                         }
 
 
@@ -271,14 +271,14 @@ namespace pelroNix
                                         // expand filters first, then its fixed filters, the book's
                                         // fixed filters and the current view, in that order of
                                         // merging.
-                                        aCV.Slicer = Utility.CloneSlicer.Slicer(aWorkbook.DynamicExpandSheetCV.Slicer);
+                                        aCV.Slicer = aWorkbook.DynamicExpandSheetCV.Slicer.Clone();
                                         BuildExpandSlicers(aWorkbook, aCV);
-                                        dFSlicer.MergeSlicers(aCV, aWorkbook.FixedFilters.FilterView.Slicer);
-                                        dFSlicer.MergeSlicers(aCV, FixedFilters.FilterView.Slicer);
-                                        dFSlicer.MergeSlicers(aCV, Application.dFCV.Slicer);
-                                        string emailSubject = dFScripting.ScriptMerge("", "", aWorkbook.Email.Subject, aCV.Slicer, null);
-                                        string emailMessage = dFScripting.ScriptMerge("", "", aWorkbook.Email.Message, aCV.Slicer, null);
-                                        string AzureLogic = dFScripting.SendAzureEmail("", aWorkbook.Email.Sendto, emailSubject, emailMessage, "UNZIP", PF + @"\BookPublish.zip");
+                                        aCV.MergeSlicer(aWorkbook.FixedFilters.FilterView.Slicer);
+                                        aCV.MergeSlicer(FixedFilters.FilterView.Slicer);
+                                        aCV.MergeSlicer(Application.dFCV.Slicer);
+                                        string emailSubject = dFReportCommon.HeaderStringEvaluate("", "", aWorkbook.Email.Subject, aCV.Slicer, null, false);
+                                        string emailMessage = dFReportCommon.HeaderStringEvaluate("", "", aWorkbook.Email.Message, aCV.Slicer, null, false);
+                                        string AzureLogic = dFWSActions.SendEmail("", aWorkbook.Email.Sendto, emailSubject, emailMessage, "UNZIP", PF + @"\BookPublish.zip");
                                     }
                                 }
                             }
@@ -330,7 +330,7 @@ namespace pelroNix
             dFDynamicFilter aExpand;
             try
             {
-                DT = dFSQLCallPublish("LISTALLMEMBERS", ZallaNorListLabel);
+                DT = dFGlobals.GetApplicationData("LISTALLMEMBERS", ZallaNorListLabel);
                 if (DT.TableName == "ErrorTable")
                 {
                     ErrorMessage = dFGlobals.dFMessage;
@@ -469,7 +469,7 @@ namespace pelroNix
                                 newMList.Add(aBM);
                                 // The single member is applied as a fixed filter on this row's
                                 // workbook.
-                                CloneableList<dFMember> xlist = dFSlicer.MemberListApply(aBA.FixedFilters.FilterView, dim, newMList);
+                                CloneableList<dFMember> xlist = aBA.FixedFilters.FilterView.SetSlicer(dim, newMList);
                                 break;
                             case "expand":
                             case "list":
