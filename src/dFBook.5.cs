@@ -125,8 +125,8 @@ namespace pelroNix
                 this.UseCachedReports
                 );
             s.Append(FormatEmailXml(this.Email));
-            // Fixed filters are written through dFilters.GetDFCVsXML, not the dynamic-filter
-            // format below, so they must be read back by the matching dFilters reader.
+            // Fixed filters are written as the view's own <cv> XML (GetSlicerXML), not the
+            // dynamic-filter format below, so they are read back as a current view.
             s.AppendFormat("<fixedfilters model=\"{0}\">", StateHolder115.Escape(this.FixedFilters.Model));
             s.Append(this.FixedFilters.FilterView.GetSlicerXML(false, false));
             s.Append("</fixedfilters>");
