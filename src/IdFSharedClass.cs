@@ -161,15 +161,6 @@ namespace pelroNix
 
         );
 
-        /// <summary>
-        /// Sends the data of the active worksheet (false) or of the whole workbook (true).
-        /// </summary>
-        bool DFXSend(bool bSendWorkbook);
-
-        bool DFXRefreshWorksheet(bool bRefreshWorkbook, bool bRefreshInputSchedules);
-
-        bool DFXPublishBook();
-
         object DFXProperty(object sMemberUniqueId, object sProperty);
 
         string DFXCurrentMember(object sDimension);
@@ -205,6 +196,16 @@ namespace pelroNix
         bool DF_PublishBook();
         bool DF_SendEmail(string sFromEmail, string sSendto, string sSubject, string sContent, string sAttachmentType, string sFiles);
         object DF_ExecuteQuery(string sQueryorProc, string sQuery);
+
+        // Added after the existing members so their order, which COM clients bind to, is kept.
+        /// <summary>
+        /// Sends the data of the active worksheet (false) or of the whole workbook (true).
+        /// </summary>
+        bool DFXSend(bool bSendWorkbook);
+
+        bool DFXRefreshWorksheet(bool bRefreshWorkbook, bool bRefreshInputSchedules);
+
+        bool DFXPublishBook();
 
     }
 

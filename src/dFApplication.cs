@@ -287,7 +287,7 @@ namespace pelroNix
             {
                 // This needs the application to be registered in dFGlobals.dFApplications under
                 // sApplication already.
-                oTime = dFGlobals.dFApplications[sApplication].CalendarInfo[kvp.Key];
+                dFGlobals.dFApplications[sApplication].CalendarInfo.TimeCalendars.TryGetValue(kvp.Key, out oTime);
                 if (oTime != null)
                 {
                     TimeHierarchies.Add(oTime.Label, oTime.Label);

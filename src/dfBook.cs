@@ -41,7 +41,7 @@ namespace pelroNix
             try
             {
                 GUID = sGUID;
-                string xDefinition = dFGlobals.dFXMLParts[sGUID];
+                string xDefinition = dFGlobals.dFXMLParts.XMLParts[sGUID];
                 XmlNode pubNode;
                 XmlNode wsNode;
                 X.LoadXml(xDefinition);
