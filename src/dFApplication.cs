@@ -95,9 +95,9 @@ namespace pelroNix
             HashSet<string> hTemp = new HashSet<string>();
 
             // Collection of application level datatable loaded at application level
-            dFModels = dFGlobals.dFXW("MODELS",Label);
-            dFDimensions = dFGlobals.dFXW("DIMENSIONS",Label);
-            DataTable dFDimHiers = dFGlobals.dFXW("DIMHIERARCHYLIST", "");
+            dFModels = dFGlobals.GetApplicationData("MODELS",Label);
+            dFDimensions = dFGlobals.GetApplicationData("DIMENSIONS",Label);
+            DataTable dFDimHiers = dFGlobals.GetApplicationData("DIMHIERARCHYLIST", "");
 
             // Load the dimensions
             foreach (DataRow oRow in this.dFDimensions.Rows)
@@ -247,7 +247,7 @@ namespace pelroNix
         
     }
 
-    public class dFCube
+    public partial class dFCube
     {
         #region Public Variables
 
@@ -287,7 +287,7 @@ namespace pelroNix
             {
                 // This needs the application to be registered in dFGlobals.dFApplications under
                 // sApplication already.
-                oTime = dFGlobals.dFApplications[sApplication].CalendarInfo[kvp.Key];
+                dFGlobals.dFApplications[sApplication].CalendarInfo.TimeCalendars.TryGetValue(kvp.Key, out oTime);
                 if (oTime != null)
                 {
                     TimeHierarchies.Add(oTime.Label, oTime.Label);
@@ -298,7 +298,7 @@ namespace pelroNix
         {
             // Loading a cube also makes it the application's selected cube.
             oApplication.SelectedCube = Label;
-            this.dFDimensions = dFGlobals.dFXW("MODELDIMENSIONS", Label);
+            this.dFDimensions = dFGlobals.GetApplicationData("MODELDIMENSIONS", Label);
         }
     }
 
@@ -335,7 +335,7 @@ namespace pelroNix
             LastChangeDateTime = Convert.ToDateTime(oRecord["ChangeDateTime"]);
             // This runs after DefaultHierarchy is set, so a stored default takes priority. Only an
             // empty one is filled from the first hierarchy row.
-            this.LoadHierarchyColumns(dFGlobals.dFXW("DIMHIERARCHYLIST",Label));
+            this.LoadHierarchyColumns(dFGlobals.GetApplicationData("DIMHIERARCHYLIST",Label));
         }
 
         public void LoadHierarchyColumns(DataTable odtHierColumns)
