@@ -50,6 +50,13 @@ namespace pelroNix
             return new Microsoft.Office.Tools.Ribbon.IRibbonExtension[] { new dFAddinRibbon() };
         }
 
+        /// <summary>Opens a dialog where the user clicked.</summary>
+        internal void SetPopupLocation(System.Windows.Forms.Form form)
+        {
+            form.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
+            form.Location = System.Windows.Forms.Cursor.Position;
+        }
+
         private Office.CommandBars GetCommandBars() => this.Application.CommandBars;
 
         private void lorbeLix_Startup(object sender, EventArgs e)
