@@ -33,11 +33,11 @@ namespace pelroNix
         {
             // An empty dimension type means nothing can be listed, so the base editor handles the
             // value.
-            string sDim = GlobalMethods.getDfDimType((string)(context.Instance as dsgDFField).DFDim);
+            string sDim = GlobalMethods.getDfDimType((context.Instance as dsgCellDefinition).Dimension);
             if (sDim == "") { 
                 return base.EditValue(context, provider, value);
             }
-            string sCellType = (context.Instance as dsgDFField).CellType;
+            string sCellType = (context.Instance as dsgCellDefinition).CellType;
 
             if (context == null || context.Instance == null || provider == null)
             {
@@ -49,12 +49,12 @@ namespace pelroNix
             frmManageList frm = new frmManageList();
             frm.StartPosition = FormStartPosition.CenterParent;
             // The dialog works on a copy, so cancelling leaves the original dictionary untouched.
-            frm.MembersSelected = frmManageList.DictCopy(dict);
-            frm.ManageMembers(dFGlobals.PropertyGridModel, sDim, sCellType);
+            frm.MembersSelected = frmManageList.CopyMembers(dict);
+            frm.dFLoad(dFGlobals.PropertyGridModel, sDim, sCellType);
             if (svc.ShowDialog(frm) == DialogResult.OK)
             {
                 // Only an OK result replaces the value, again with a copy detached from the form.
-                dict = frmManageList.DictCopy(frm.MembersSelected);
+                dict = frmManageList.CopyMembers(frm.MembersSelected);
             }
             return dict;
         }

@@ -26,7 +26,7 @@ namespace pelroNix
         }
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            string sCellType = (context.Instance as dsgDFField).CellType;
+            string sCellType = (context.Instance as dsgCellDefinition).CellType;
             string PropertyName = context.PropertyDescriptor.Name;
             if (context == null || context.Instance == null || provider == null)
             {
@@ -38,7 +38,7 @@ namespace pelroNix
             frm.StartPosition = FormStartPosition.CenterParent;
             // The last argument tells the dialog whether it is editing the ParentFormatting
             // property rather than the cell's own formatting.
-            frm.SetValue(sCellType, Formatter, PropertyName == "ParentFormatting");
+            frm.dFLoad(sCellType, Formatter, PropertyName == "ParentFormatting");
 
             // On cancel the incoming formatter string is returned unchanged.
             if (svc.ShowDialog(frm) == DialogResult.OK)

@@ -28,17 +28,16 @@ namespace pelroNix
         {
             //get valid dfDim.
 
-            string sDim = GlobalMethods.getDfDimType((string)(context.Instance as dsgDFField).DFDim);
+            string sDim = GlobalMethods.getDfDimType((context.Instance as dsgCellDefinition).Dimension);
             if (sDim == "")
             {
                 return base.EditValue(context, provider, value);
             }
-            // The filter names are used only when the field's ExpandList setting renders as
-            // "ExpandList".
-            string PFilterType = (context.Instance as dsgDFField).ExpandList.ToString();
-            string sXMLFilter = (context.Instance as dsgDFField).PropertyFiltersXML;
+            // The filter names are used only when the cell's action is "ExpandList".
+            string PFilterType = (context.Instance as dsgCellDefinition).Action;
+            string sXMLFilter = (context.Instance as dsgCellDefinition).PropertyFiltersXML;
 
-            string sCellType = (context.Instance as dsgDFField).CellType;
+            string sCellType = (context.Instance as dsgCellDefinition).CellType;
 
             if (context == null || context.Instance == null || provider == null)
             {
@@ -47,20 +46,20 @@ namespace pelroNix
             IWindowsFormsEditorService svc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
             frmConditionBuilder frm = new frmConditionBuilder();
             bool bUseFilterName = (PFilterType == "ExpandList");
-            frm.SetValue(sDim, sXMLFilter, bUseFilterName);
+            frm.dFLoad(sDim, sXMLFilter, bUseFilterName);
             frm.StartPosition = FormStartPosition.CenterParent;
             // On OK the XML and ApplyFiltersTo are set on the instance itself, while the property
             // grid receives the display text as the property value.
             if (svc.ShowDialog(frm) == DialogResult.OK)
             {
-                (context.Instance as dsgDFField).PropertyFiltersXML = frm.XMLFilter;
+                (context.Instance as dsgCellDefinition).PropertyFiltersXML = frm.XMLFilter;
                 //set these 2 properties as other classes look at these and not directly at Properties Filter XML.
-                (context.Instance as dsgDFField).ApplyFiltersTo = frm.ApplyFilterTo;
+                (context.Instance as dsgCellDefinition).ApplyFiltersTo = frm.ApplyFilterTo;
                 sCellType = frm.DisplayFilter;
                 frm.Close();
             }
-            // On cancel this returns the cell type read above, not the incoming value.
-            return sCellType;
+            // On cancel the property keeps its value.
+            return frm.DialogResult == DialogResult.OK ? sCellType : value;
         }
     }
 

@@ -37,7 +37,7 @@ namespace pelroNix
 			rpt.CurrentView.dFAccountDimension = ReportDesign.CurrentView.dFAccountDimension;
 			rpt.CurrentView.dFTDVDimension = ReportDesign.CurrentView.dFTDVDimension;
 			rpt.CurrentView.dFTimeDimension = ReportDesign.CurrentView.dFTimeDimension;
-			rpt.CurrentView.Slicer = ReportDesign.CurrentView.Slicer.ToList();
+			rpt.CurrentView.Slicer = ReportDesign.CurrentView.Slicer.Clone();
 
 			// The last grid row is skipped because it is the new-row placeholder of the grid.
 			for (int j = 0; j <= headingsGrid.Rows.Count - 2; j++)
@@ -138,7 +138,7 @@ namespace pelroNix
 						// its content is Formula, Blank or MultiRange, or its section is a
 						// repeater, or it carries a formula; the "~" suffix keeps a content such
 						// as "Multi" from matching inside "MultiRange".
-						if (cDef.Content != "Blank" && cDef.Dimension != "" || ("Formula~Blank~MultiRange~".Contains(cDef.Content + "~") || dsgSet.isRepeater || cDef.Formula != ""))
+						if (cDef.Action != "Blank" && cDef.Dimension != "" || ("Formula~Blank~MultiRange~".Contains(cDef.Action + "~") || dsgSet.isRepeater || cDef.Formula != ""))
 						{
 							// Cells of the same layout row share one section, so later cells are
 							// appended to the section created for that offset.
@@ -160,12 +160,12 @@ namespace pelroNix
 							rSet.isRepeater = dsgSet.isRepeater;
 							if (rSet.isRepeater)
 							{
-								if (cDef.Content.Equals("Repeat"))
+								if (cDef.Action.Equals("Repeat"))
 								{
 									// A Repeat cell sets the last section index the repeater
-									// spans; with sectionIndex 2 and CellWidth 3, sections up to
+									// spans; with sectionIndex 2 and RepeatNext 3, sections up to
 									// index 5 belong to it.
-									maxRepeater = sectionIndex + cDef.CellWidth;
+									maxRepeater = sectionIndex + cDef.RepeatNext;
 								}
 							}
 							if (sectionIndex >= minRepeater && sectionIndex <= maxRepeater)
@@ -174,11 +174,11 @@ namespace pelroNix
 							}
 							rSet.dFCV = new dFCurrentView(dsgSet.CurrentView);
 							rSet.Cells.Add((clsCellDefinition)cDef);
-							if (cDef.Literal != "")
+							if (cDef.AddSuppressedItems != "")
 							{
 								// The offset is the item position plus two; the first item gives a
 								// CellOffset of 2.
-								var suppressItem = new AddSuppressedDimensionInfo() { Dimension = cDef.Dimension, Text = cDef.Literal, CellOffset = k + 3 - 1 };
+								var suppressItem = new AddSuppressedDimensionInfo() { Dimension = cDef.Dimension, Text = cDef.AddSuppressedItems, CellOffset = k + 3 - 1 };
 								List<AddSuppressedDimensionInfo> sa = rSet.AddSuppressedDimensions;
 								sa.Add(suppressItem);
 							}
@@ -203,7 +203,7 @@ namespace pelroNix
 					{
 						// Column cells additionally accept Comment content, and the repeater flag
 						// plays no part here.
-						if (cDef.Content != "Blank" && cDef.Dimension != "" || ("Formula~Blank~MultiRange~Comment~".Contains(cDef.Content + "~") || cDef.Formula != ""))
+						if (cDef.Action != "Blank" && cDef.Dimension != "" || ("Formula~Blank~MultiRange~Comment~".Contains(cDef.Action + "~") || cDef.Formula != ""))
 						{
 							if (ColDictionary.ContainsKey(rowOffset))
 							{
@@ -321,7 +321,7 @@ namespace pelroNix
 		{
 
 			FillSlicerGrid(dimensionGrid, ref curCDef.Section.CurrentView);
-			ApplyCellTypeRules(curCDef.CellType, curCDef.Content);
+			ApplyCellTypeRules(curCDef.CellType, curCDef.Action);
 		}
 		private void SelectListItem(ListView curControl, int curIndex)
 		{

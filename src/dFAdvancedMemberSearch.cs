@@ -22,7 +22,8 @@ namespace pelroNix
         public dFAdvancedMemberSearch()
         {
             InitializeComponent();
-            this.SetDesktopLocation(true, FormBorderStyle.Sizable, "Advanced Member Search:");
+            this.FormBorderStyle = FormBorderStyle.Sizable;
+            this.Text = "Advanced Member Search:";
 
         }
 

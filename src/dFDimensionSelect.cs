@@ -36,6 +36,18 @@ namespace pelroNix
         private TreeView treeViewDimensions;
         private Button btnFilter;
 
+        /// <summary>
+        /// How the member trees offer a dimension; the value is the OptionLeavesOnly passed to
+        /// dFLoad: Hierarchy allows any level, Members offers a Leaves Only choice, Metadata
+        /// allows leaves only.
+        /// </summary>
+        public enum DisplayData
+        {
+            Hierarchy = 0,
+            Members = 1,
+            Metadata = 2
+        }
+
         private class FilterState
         {
             public String XmlFilter = "";
@@ -87,7 +99,7 @@ namespace pelroNix
             // set StateImageIndex to 0 or 1, so the order of these two Adds must stay as it is.
             ImageListDictionaryTree.ImageSize = new Size(16, 16);
             ImageListDictionaryTree.Images.Add("NoImage", new Bitmap(1, 1));
-            ImageListDictionaryTree.Images.Add("ArrowRight", dFResources.ArrowRight());
+            ImageListDictionaryTree.Images.Add("ArrowRight", Properties.Resources.ArrowRight);
 
             // dictDefaultHierarchy is not cleared here, so a hierarchy picked in an earlier load
             // still preselects the combo. It also makes a later Add for the same dimension throw
@@ -156,7 +168,7 @@ namespace pelroNix
 
         public void dFShown(float DPIScale)
         {
-            dFResources.dFButton(btnFind, DPIScale);
+            Helpers.ControlScaler.ScaleControl(btnFind, DPIScale);
         }
 
         /// <summary>
@@ -455,17 +467,9 @@ namespace pelroNix
                             if (tabpage.Tag.ToString().Equals(sDimension + "." + sHierarchy))
                             {
                                 oTabPage = tabpage;
-                                // Trees created here are named after their hierarchy, so they are
-                                // looked up by name. An empty hierarchy falls back to the first
-                                // control on the tab.
-                                if (sHierarchy.Equals(""))
-                                {
-                                    oHierarchyTree = (dFHierarchyTree)tabpage.Controls[0];
-                                }
-                                else
-                                {
-                                    oHierarchyTree = (dFHierarchyTree)tabpage.Controls[sHierarchy];
-                                }
+                                // Each tab holds one tree; trees made by the hierarchy combo
+                                // carry no name, so the tree is taken by position.
+                                oHierarchyTree = (dFHierarchyTree)tabpage.Controls[0];
                                 break;
                             }
                         }
@@ -490,7 +494,7 @@ namespace pelroNix
                             }
                             DimensionHierarchyTrees[sDimension].Add(oHierarchyTree);
 
-                            dictDefaultHierarchy.Add(sDimension, sHierarchy);
+                            dictDefaultHierarchy[sDimension] = sHierarchy;
 
                             oHierarchyTree.Dock = DockStyle.Fill;
                             oTabPage.Controls.Add(oHierarchyTree);
@@ -512,6 +516,14 @@ namespace pelroNix
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Makes sHierarchy the hierarchy a dimension opens with; call it before dFLoad.
+        /// </summary>
+        public void SetDefaultHierarchy(string sDimension, string sHierarchy)
+        {
+            dictDefaultHierarchy[sDimension] = sHierarchy;
         }
 
         /// <summary>
@@ -683,7 +695,7 @@ namespace pelroNix
             if (this.Parent.Name.Equals("frmTupleSelector"))
             {
                 frmTupleSelector oForm = (frmTupleSelector)this.Parent;
-                oForm.lblDefault.Text = dictDefaultProperty[sDimension];
+                oForm.SetPropertySelect(dictDefaultProperty[sDimension]);
             }
 
             if (btnFilter.Visible)

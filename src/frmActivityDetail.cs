@@ -30,6 +30,14 @@ namespace pelroNix
             this.Icon = dicon;
         }
 
+        /// <summary>
+        /// The name dFGlobals.ShowRuleActivityDetail uses for dFLoad.
+        /// </summary>
+        public void Initialize(string sRequestXML, string sStatus, string sMessage, string sModel, string sAction, string sUserId, string sBusinessRule)
+        {
+            dFLoad(sRequestXML, sStatus, sMessage, sModel, sAction, sUserId, sBusinessRule);
+        }
+
         public void dFLoad(string sRequestXML, string sStatus, string sMessage, string sModel, string sAction, string sUserId, string sBusinessRule)
         {
             this.Text = "Activity Details";

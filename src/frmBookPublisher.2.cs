@@ -341,7 +341,7 @@ namespace pelroNix
                     // This cast runs without a null check, unlike the other combos, so it needs an
                     // item to be selected.
                     pWSF.Model = ((KeyValuePair<string, string>)formatCombo.SelectedItem).Value.ToString();
-                    pWSF.FilterView = (System.Data.DataView)filtersGrid.Tag;
+                    pWSF.FilterView = (dFCurrentView)filtersGrid.Tag;
                     break;
                 case "WBDynamicFilter":
                     dFDynamicFilter pWS= (dFDynamicFilter)sBN.Node;

@@ -368,7 +368,7 @@ namespace pelroNix
         private void ReportGridCellClick(object sender, DataGridViewCellEventArgs e)
         {
             DataGridView tmpGrid = (DataGridView)sender;
-            tmpGrid.UpdateSlicerFromGrid((dFCurrentView)tmpGrid.Tag, false);
+            dFGlobals.SelectSlicer(tmpGrid, (dFCurrentView)tmpGrid.Tag, false);
         }
 
         private void ModelComboChanged(object sender, EventArgs e)

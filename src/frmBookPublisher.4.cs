@@ -95,11 +95,11 @@ namespace pelroNix
 
             if (whichControls == "List")
             {
-                fS.SelectMultipleMembers(dimension, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[modelName].TimeHierarchies, "Clear", false, true, false, true, false);
+                fS.dFLoad(dimension, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[modelName].TimeHierarchies, "Clear", false, true, false, true, false);
             }
             else
             {
-                fS.SelectMultipleMembers(dimension, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[modelName].TimeHierarchies, "Clear", false, false, false, false, false);
+                fS.dFLoad(dimension, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[modelName].TimeHierarchies, "Clear", false, false, false, false, false);
             }
 
             DialogResult r = fS.ShowDialog();

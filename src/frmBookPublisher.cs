@@ -219,7 +219,7 @@ namespace pelroNix
 		/// </summary>
 		public void dFLoad()
 		{
-			this.Text = "Book Publisher: " + defaults.dSettings(WS.WS.ActiveWorkspace.Entry).LocalisationOptions.ItemSingular;
+			this.Text = "Book Publisher: " + dFGlobals.ActiveWorkbookName;
 			this.Icon = resources.iMonkey;
 			// These options stay disabled for every book loaded through this form.
 			this.createOutlineCheck.Enabled = false;
@@ -262,7 +262,7 @@ namespace pelroNix
 			dfbookPublisherNode.NodeType = "Reports";
 			// The "Reports" and "Workbooks" group nodes carry a default report object only so
 			// every node has a tag; the menu handlers read NodeType, not this object.
-			dfbookPublisherNode.Node = defaults.dBookWorkbookReport();
+			dfbookPublisherNode.Node = new dFBookReport();
 			treeNode3.Tag = dfbookPublisherNode;
 			foreach (object obj in this.currentBook.Reports)
 			{
@@ -277,7 +277,7 @@ namespace pelroNix
 			TreeNode treeNode4 = node.Nodes.Add("Workbooks", "Workbooks");
 			dfbookPublisherNode = new dFBookPublisherNode();
 			dfbookPublisherNode.NodeType = "Workbooks";
-			dfbookPublisherNode.Node = defaults.dBookWorkbookReport();
+			dfbookPublisherNode.Node = new dFBookReport();
 			treeNode4.Tag = dfbookPublisherNode;
 			foreach (object obj2 in this.currentBook.Workbooks)
 			{
@@ -387,7 +387,7 @@ namespace pelroNix
 			// Add is only offered on the "Workbooks" node, whose parent is the "Book" node holding
 			// the dFBook.
 			dFBook dfbook = (dFBook)((dFBookPublisherNode)tag.Parent.Tag).Node;
-			dFBookWorkbook dfbookWorkbook = defaults.dBookWorkbook();
+			dFBookWorkbook dfbookWorkbook = new dFBookWorkbook();
 			// A fresh GUID keys the workbook in the book and names its child nodes
 			// ("WBDynamicFilters_" and "WBReports_" plus the GUID), so it must be unique per
 			// workbook.
@@ -410,7 +410,7 @@ namespace pelroNix
 			// whose parent is the "Book" node.
 			dFBook dfbook = (dFBook)((dFBookPublisherNode)tag.Parent.Parent.Tag).Node;
 			TreeNode parent = tag.Parent;
-			dFBookWorkbook dfbookWorkbook = defaults.dBookWorkbook();
+			dFBookWorkbook dfbookWorkbook = new dFBookWorkbook();
 			dfbookWorkbook.GUID = Guid.NewGuid().ToString();
 			// The data insert uses the clicked node's index so the workbook list and the tree stay
 			// in the same order; both are read before the new tree node exists, so the new

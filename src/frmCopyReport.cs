@@ -6,7 +6,7 @@ using System.Text;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Excel;
 using Helpers;
-using MS = Microsoft.Office.Core;
+using Office = Microsoft.Office.Core;
 
 namespace pelroNix {
     public partial class frmCopyReport : Form {
@@ -201,7 +201,7 @@ namespace pelroNix {
                     // An empty cell counts as blank. Any other value goes through a dynamic
                     // conversion to bool, so the cell must hold TRUE or FALSE.
                     bool bBlank = DBNull.Value.Equals(nmRange.RefersToRange.Value2) ? true : nmRange.RefersToRange.Value2;
-                    dicReportCheck[sWSName] = dFConverter.ConvertDefinition(sDef, dicNewRangeCheck[sWSName], bBlank, ref lstWarnings);
+                    dicReportCheck[sWSName] = dFReportConverter.newXML(sDef, dicNewRangeCheck[sWSName], bBlank, ref lstWarnings);
                     if (lstWarnings.Any()) {
                         lstWarnings.Insert(0, "----------------------------\r\nConverted report [" + sWSName + "] might lose some information:\r\n\r\n");
                         sWarnings.Add(lstWarnings);
@@ -223,11 +223,11 @@ namespace pelroNix {
                 }
 
             }
-            // NextRangeName must have the form "zallaNor_R" followed by digits: Substring(9) skips
-            // exactly that nine-character prefix, so "zallaNor_R7" becomes "zallaNor_R8". It
-            // advances after every copied report, even when the copy kept its existing name.
-            NextRangeName = "zallaNor_R" + (Convert.ToInt32(NextRangeName.Substring(9)) + 1); //increment to next available
-            MS.CustomXMLPart newPart = DestinationWB.CustomXMLParts.Add(dicReportCheck[sWSName], Type.Missing); //new part, replaces Callisto old format
+            // NextRangeName must have the form "zallaNor_R" followed by digits: Substring(10) skips
+            // that ten-character prefix, so "zallaNor_R7" becomes "zallaNor_R8". It advances after
+            // every copied report, even when the copy kept its existing name.
+            NextRangeName = "zallaNor_R" + (Convert.ToInt32(NextRangeName.Substring(10)) + 1); //increment to next available
+            Office.CustomXMLPart newPart = DestinationWB.CustomXMLParts.Add(dicReportCheck[sWSName], Type.Missing); //new part, replaces Callisto old format
         }
 
         /// <summary>

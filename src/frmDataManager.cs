@@ -83,7 +83,7 @@ namespace pelroNix
                         this.cboExtractType.SelectedIndex = 0;
                         //
                         this.dtDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("MODELDIMENSIONS", Model);
-                        this.dFDimensionSelector.dFDisplayTable(Model, this.dtDimensions, true, 0, false, false, false);
+                        this.dFDimensionSelector.dFLoad(Model, this.dtDimensions, true, 0, false, false, false);
                         // A caller code such as "CLEARDATA" means saved selections from
                         // setSelectionList should be restored; the plain "Clear" action starts
                         // with an empty selection.
@@ -94,7 +94,7 @@ namespace pelroNix
                             Action = "Clear";
                             if (this.cdlModelMembers != null && this.cdlModelMembers.Count > 0)
                             {
-                                this.dFDimensionSelector.dFLoadMemberSelections(this.cdlModelMembers, false);
+                                this.dFDimensionSelector.loadDimSelections(this.cdlModelMembers, false);
                             }
                         }
                         break;
@@ -140,7 +140,7 @@ namespace pelroNix
                         }
 
                         this.dtDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("MODELDIMENSIONS", Model);
-                        this.dFDimensionSelector.dFDisplayTable(Model, this.dtDimensions, true, 0, false, false, true);
+                        this.dFDimensionSelector.dFLoad(Model, this.dtDimensions, true, 0, false, false, true);
 
                         // As in Clear, a caller code other than "Extract" restores saved member
                         // selections and property filters.
@@ -151,13 +151,13 @@ namespace pelroNix
                             {
                                 if (cdlModelMembers.Count > 0)
                                 {
-                                    this.dFDimensionSelector.dFLoadMemberSelections(this.cdlModelMembers, false);
+                                    this.dFDimensionSelector.loadDimSelections(this.cdlModelMembers, false);
                                 }
                             }
 
                             if ((this.oProperties != null))
                             {
-                                this.dFDimensionSelector.dFLoadPropertyFilters(this.oProperties);
+                                this.dFDimensionSelector.loadDimFilters(this.oProperties);
                             }
                         }
                         break;
@@ -346,7 +346,7 @@ namespace pelroNix
         {
             Cursor.Current = Cursors.WaitCursor;
 
-            this.XMLRequestFilters = dFDimensionSelector.BuildRequestElement();
+            this.XMLRequestFilters = dFDimensionSelector.GetRequestMemberFilters();
             // The selector reports "{ERROR}" when time members come from more than one hierarchy;
             // it is cleared so the next attempt recomputes it.
             if (this.dFDimensionSelector.TimeHierarchy.EqualsIgnoreCase("{ERROR}"))
@@ -391,11 +391,11 @@ namespace pelroNix
                             string xMLExtractString = this.PrepareXMLRequest("clear", XMLRequestFilters, "");
                             if (RunActionConfirm("CLEARDATA", "", "Clear Data", bShowDialog, xMLExtractString))
                             {
-                                Globals.dFMain.Cursor = Cursors.WaitCursor;
+                                Cursor.Current = Cursors.WaitCursor;
                                 // Once the user has confirmed, the clear is treated as done. The
                                 // string returned by ClearData is not checked.
                                 string ReturnError = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.ClearData(Model, "CLEARDATA", "", xMLExtractString);
-                                Globals.dFMain.Cursor = Cursors.Default;
+                                Cursor.Current = Cursors.Default;
                                 return true;
                             }
                         }
@@ -409,8 +409,8 @@ namespace pelroNix
                         }
                         break;
                     case "EXTRACT":
-                        this.ExtractType = ((ComboboxItem)this.cboExtractType.SelectedItem).Value;
-                        this.XMLPropertyFilters = this.dFDimensionSelector.BuildPropertyFilterElement();
+                        this.ExtractType = ((ComboBoxItem)this.cboExtractType.SelectedItem).Value;
+                        this.XMLPropertyFilters = this.dFDimensionSelector.GetRequestPropertyFilters();
                         // The date range is checked only for audit types and only when both ends
                         // are ticked; either end alone is open-ended.
                         if(this.ExtractType.StartsWith("Audit"))
@@ -439,7 +439,7 @@ namespace pelroNix
                             {
                                 bool Suppress;
                                 // Audit data views never suppress zeros, whatever the box shows.
-                                if(Globals.dFMain.ddlDataView.SelectedItem.Value == "Audit")
+                                if(this.ExtractType.StartsWith("Audit"))
                                 {
                                     Suppress = false;
                                 }
@@ -448,8 +448,19 @@ namespace pelroNix
                                     Suppress = this.chkSuppressZero.Checked;
                                 }
                                 bool Sum = this.chkSumValues.Checked;
-                                string Status = Globals.dFMain.dFRefresh(dFApplications.ExecutionType.Extract, Suppress, Sum, ExtractType);
-                                return true;
+                                // The request is built from the boxes, so the audit rule above
+                                // reaches it through chkSuppressZero.
+                                this.chkSuppressZero.Checked = Suppress;
+                                this.chkSumValues.Checked = Sum;
+                                // The ribbon's extract reads the request from
+                                // dFGlobals.DataManagerForm, so this form is set there for the
+                                // call and the caller's reference is put back afterwards.
+                                frmDataManager oCallerForm = dFGlobals.DataManagerForm;
+                                dFGlobals.DataManagerForm = this;
+                                bool bExtracted = Helpers.AddinHost.Wrapper.AddinRibbon.ExtractData();
+                                dFGlobals.DataManagerForm = oCallerForm;
+                                Cursor.Current = Cursors.Default;
+                                return bExtracted;
                             }
                         }
                         else
@@ -468,7 +479,7 @@ namespace pelroNix
                     case "BRP":
                     case "BRPM":
                         // A rule run needs a selection in every dimension the rule lists.
-                        if(this.dFDimensionSelector.dFValidateAllDimensions())
+                        if(this.dFDimensionSelector.AllDimsRepresented())
                         {
                             TreeNode oNode = trvBR.SelectedNode;
                             string xMLExtractString = this.BuildBusinessRuleRunXML(oNode.Text, XMLRequestFilters);
@@ -576,7 +587,7 @@ namespace pelroNix
                  this.TimeHierarchy = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer[TimeDimension][0].Hierarchy;
             }            
             //Job
-            oSB.Append("<job label=\"" + dFStrings.EscapeHTML(sBusinessRuleLabel) + "\" model=\"" + this.Model + "\" timedimension=\"" + TimeDimension + "\" timehierarchy=\"" + this.TimeHierarchy + "\" runauto=\"" + this.chkProcessAutoRule.Checked.ToString() + "\">");
+            oSB.Append("<job label=\"" + System.Security.SecurityElement.Escape(sBusinessRuleLabel) + "\" model=\"" + this.Model + "\" timedimension=\"" + TimeDimension + "\" timehierarchy=\"" + this.TimeHierarchy + "\" runauto=\"" + this.chkProcessAutoRule.Checked.ToString() + "\">");
             //RequestMemberFilters
             oSB.Append("<requestmemberfilters>");
             oSB.Append(sXMLRequestFilters);
@@ -598,7 +609,7 @@ namespace pelroNix
             {
                 this.TimeHierarchy = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer[TimeDimension][0].Hierarchy;
             }
-            string ExtractType = ((ComboboxItem)this.cboExtractType.SelectedItem).Value;
+            string ExtractType = ((ComboBoxItem)this.cboExtractType.SelectedItem).Value;
 
             if (sAction == "clear")
             {
@@ -721,11 +732,11 @@ namespace pelroNix
             // Removes duplicate dimensions that two rule rows share, e.g. two rows both naming
             // Entity give one Entity row.
             dt = dv.ToTable(true, "Dimension", "DimensionType");
-            this.dFDimensionSelector.dFDisplayTable(Model, dt, true, 0, false, false, false);
+            this.dFDimensionSelector.dFLoad(Model, dt, true, 0, false, false, false);
 
             if (this.cdlModelMembers != null)
             {
-                this.dFDimensionSelector.dFLoadMemberSelections(this.cdlModelMembers, false);
+                this.dFDimensionSelector.loadDimSelections(this.cdlModelMembers, false);
                 this.cdlModelMembers = null;
             }
             this.trvBR.Focus();
@@ -738,7 +749,7 @@ namespace pelroNix
         ///         
         private void cboExtractType_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string selText = ((ComboboxItem)this.cboExtractType.SelectedItem).Value;
+            string selText = ((ComboBoxItem)this.cboExtractType.SelectedItem).Value;
             // Sum, suppress and sign apply only to value extracts. Other types clear and disable
             // them, and the date pickers show only for audit types.
             if (selText == "Values" || selText == "Both")
@@ -775,7 +786,7 @@ namespace pelroNix
         /// </summary>
         private void frmDataManager_Load(object sender, EventArgs e)
         {
-            this.AcceptButton = this.dFDimensionSelector.FindButton;
+            this.AcceptButton = this.dFDimensionSelector.GetSearchButton();
         }
 
         /// <summary>
@@ -787,7 +798,7 @@ namespace pelroNix
             if (this.fontScale != 1f)
             {
                 Helpers.ControlScaler.ScaleControl(this.btnFind, this.fontScale);
-                this.dFDimensionSelector.ScaleControls(this.fontScale);
+                this.dFDimensionSelector.dFShown(this.fontScale);
             }
         }
 

@@ -14,7 +14,11 @@ namespace pelroNix
     {
             private void exportAndClose(object sender, EventArgs e)
             {
-                Main2.UpdateReportRangeValues(ReportDesign, ReportDesign.XML, true, false);
+                // Cancel puts the definition back to its saved XML; a new report has none yet.
+                if (ReportDesign.XML != "")
+                {
+                    ReportDesign.LoadXMLReportDesign(ReportDesign.XML, true, false);
+                }
                 DialogResult = DialogResult.Cancel;
                 Close();
             }
@@ -27,7 +31,7 @@ namespace pelroNix
             {
                 if (ScaleFactor == 0)
                 {
-                    gf.LoadFormControlScaling(this, maxLayoutHeight, panelHeight, out ScaleFactor, out rowHeightScale, out layoutScale);
+                    clsCommonOperations.fCalculateFactorSize(this, maxLayoutHeight, panelHeight, out ScaleFactor, out rowHeightScale, out layoutScale);
                 }
 
             // resize the design area
@@ -86,11 +90,11 @@ namespace pelroNix
 
         void ExpandSelectedSection(object sender, EventArgs e)
             {
-                gf.ShowPropertiesForm(((Button)sender), ((ObjectPropertyGridControl)propertyGrid.SelectedObject).Section.dFCV, true);
+                dFGlobals.SelectSlicer((DataGridView)sender, ((dsgCellDefinition)propertyGrid.SelectedObject).Section.CurrentView, true);
             }
         void ExpandReportSection(object sender, EventArgs e)
             {
-                gf.ShowPropertiesForm(((Button)sender), ReportDesign.CurrentView, true);
+                dFGlobals.SelectSlicer((DataGridView)sender, ReportDesign.CurrentView, true);
             }
         private void LoadDesigner(object sender, EventArgs e)
             {
@@ -130,7 +134,7 @@ namespace pelroNix
                         Version = 1
                     };
                     
-                    gf.SetControlProperties(ReportDesign.ReportModel, ref ReportDesign.CurrentView);
+                    Globals.ThisWorkbook.SelectedCurrentView(ReportDesign.ReportModel, ref ReportDesign.CurrentView);
 
                     layoutPanel.ColumnCount += 1;
                     AddColumnControl(layoutPanel.ColumnCount - 1, null, null, InstanceHolder24.GetValue(ReportDesign));
@@ -147,26 +151,26 @@ namespace pelroNix
                 comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
                 comboBox.DrawMode = DrawMode.OwnerDrawFixed;
                 comboBox.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-                _ = comboBox.Items.Add(gf.TranslateCaption("None", "None"));
-                _ = comboBox.Items.Add(gf.TranslateCaption("Rows", "On Rows"));
-                _ = comboBox.Items.Add(gf.TranslateCaption("Columns", "On Columns"));
-                _ = comboBox.Items.Add(gf.TranslateCaption("Both", "On Rows and Columns"));
+                _ = comboBox.Items.Add(new ComboBoxItem("None", "None"));
+                _ = comboBox.Items.Add(new ComboBoxItem("Rows", "On Rows"));
+                _ = comboBox.Items.Add(new ComboBoxItem("Columns", "On Columns"));
+                _ = comboBox.Items.Add(new ComboBoxItem("Both", "On Rows and Columns"));
                 comboBox.ValueMember = "Value";
                 comboBox.DisplayMember = "Text";
-                comboBox.SelectedIndex = gf.ValueToInteger(comboBox, ReportDesign.FormulaExpansions);
+                comboBox.SelectedIndex = dFUtility.GetItemIndexByValue(comboBox, ReportDesign.FormulaExpansions);
 
 
                 firstComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
                 firstComboBox.DrawMode = DrawMode.OwnerDrawFixed;
                 firstComboBox.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-                _ = firstComboBox.Items.Add(gf.TranslateCaption("<Current Model>", "Current Model"));
+                _ = firstComboBox.Items.Add(new ComboBoxItem("<Current Model>", "Current Model"));
                 firstComboBox.ValueMember = "Value";
                 firstComboBox.DisplayMember = "Text";
 
                 for (int i = 0, loopTo = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModels.Rows.Count - 1; i <= loopTo; i++)
                 {
                     var sModel = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModels.Rows[i]["Label"].ToString();
-                    _ = firstComboBox.Items.Add(gf.TranslateCaption(sModel, sModel));
+                    _ = firstComboBox.Items.Add(new ComboBoxItem(sModel, sModel));
                     if (sModel == ReportDesign.ReportModel)
                     {
                         firstComboBox.SelectedIndex = firstComboBox.Items.Count - 1;
@@ -184,17 +188,17 @@ namespace pelroNix
                 dependentCombo.DropDownStyle = ComboBoxStyle.DropDownList;
                 dependentCombo.DrawMode = DrawMode.OwnerDrawFixed;
                 dependentCombo.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-                _ = dependentCombo.Items.Add(gf.TranslateCaption("", ""));
+                _ = dependentCombo.Items.Add(new ComboBoxItem("", ""));
                 dependentCombo.ValueMember = "Value";
                 dependentCombo.DisplayMember = "Text";
                 foreach (var item in arrWorkSheets)
                 {
                     if (item != AddinHost.Addin.Application.ActiveSheet.Name)
                     {
-                        int i = dependentCombo.Items.Add(gf.TranslateCaption(item, item));
+                        int i = dependentCombo.Items.Add(new ComboBoxItem(item, item));
                     }
                 }
-                dependentCombo.SelectedIndex= gf.ValueToInteger(dependentCombo, ReportDesign.DependentWS);
+                dependentCombo.SelectedIndex= dFUtility.GetItemIndexByValue(dependentCombo, ReportDesign.DependentWS);
                 RebuildLayout();
                 isLoading = false;
                 Cursor.Current = Cursors.Default;

@@ -34,10 +34,10 @@ namespace pelroNix
                         objMenuStrip.Items.Add(new ToolStripMenuItem("Insert Row Attribute", Properties.Resources.Add, new System.EventHandler(HandleRowMenuClick)));
                         // Inserting before a "Repeat" or "MultiRange" attribute is disabled, and
                         // appending after "MultiRange" is disabled too.
-                        if (strCurrentValue.strText == "Repeat" | strCurrentValue.strText == "MultiRange")
+                        if (strCurrentValue.Action == "Repeat" | strCurrentValue.Action == "MultiRange")
                             objMenuStrip.Items[objMenuStrip.Items.Count - 1].Enabled = false;
                         objMenuStrip.Items.Add(new ToolStripMenuItem("Append Row Attribute", Properties.Resources.Add, new System.EventHandler(HandleRowMenuClick)));
-                        if (strCurrentValue.strText == "MultiRange")
+                        if (strCurrentValue.Action == "MultiRange")
                             objMenuStrip.Items[objMenuStrip.Items.Count - 1].Enabled = false;
                         // Delete Attribute is offered only while the list holds more than one
                         // item, so a list can never be emptied through this menu.
@@ -65,10 +65,10 @@ namespace pelroNix
                         int intMenuCol;
                         intMenuCol = layoutPanel.GetColumn(CellList);
                         objMenuStrip.Items.Add(new ToolStripMenuItem("Insert Column Attribute", Properties.Resources.Add, new System.EventHandler(HandleColumnMenuClick)));
-                        if (strCurrentValue.strText == "MultiRange")
+                        if (strCurrentValue.Action == "MultiRange")
                             objMenuStrip.Items[objMenuStrip.Items.Count - 1].Enabled = false;
                         objMenuStrip.Items.Add(new ToolStripMenuItem("Append Column Attribute", Properties.Resources.Add, new System.EventHandler(HandleColumnMenuClick)));
-                        if (strCurrentValue.strText == "MultiRange")
+                        if (strCurrentValue.Action == "MultiRange")
                             objMenuStrip.Items[objMenuStrip.Items.Count - 1].Enabled = false;
                         if (CellList.Items.Count > 1)
                         {
@@ -216,7 +216,7 @@ namespace pelroNix
                     }
                 case "Insert Row Attribute":
                     {
-                        Insert_Row_Attribute(CellList);
+                        cellRowAddIndent(CellList);
                         break;
                     }
                 case "Delete Row Attribute":
@@ -349,7 +349,7 @@ namespace pelroNix
                     }
                 case "Insert Column Attribute":
                     {
-                        Insert_Column_Attribute(CellList);
+                        cellAddIndent(CellList);
                         break;
                     }
                 case "Delete Column Attribute":
@@ -361,7 +361,7 @@ namespace pelroNix
                         withBlock.BeginUpdate();
                         withBlock.SelectedItems[0].Remove();
                         withBlock.EndUpdate();
-                        Revert_iCol_Count();
+                        findMaxNumRowsDefined();
                         withBlock.Height -= headerHeight;
                         if (maxColumnItems < iSize)
                         {
@@ -412,14 +412,14 @@ namespace pelroNix
             objItemInfo.isRepeater = varItemInfo.isRepeater;
             objItemInfo.inRepeater = varItemInfo.inRepeater;
             // The view is deep-cloned so that editing the copy does not change the source section.
-            objItemInfo.CurrentView = dsgCellDefinitionUtil.DeepClone(varItemInfo.CurrentView);
+            objItemInfo.CurrentView = new dFCurrentView(varItemInfo.CurrentView);
             for (int i = 0; i <= objList2.Items.Count - 1; i++)
             {
                 objSelectedItem = (dsgCellDefinition)objList2.Items[i].Tag;
                 // Each source cell is resolved against the new section, so the copied items belong
                 // to objItemInfo.
-                objItem = dsgReportSectionUtil.Get_Selected_Item(objItemInfo, objSelectedItem);
-                var LVItem = objList1.Items.Add(ApplyFontStyle(objItem));
+                objItem = new dsgCellDefinition(objItemInfo, objSelectedItem);
+                var LVItem = objList1.Items.Add(ListViewItemText(objItem));
                 // The Tag is set on the item just added; other handlers read the cell definition
                 // back from each item's Tag.
                 objList1.Items[objList1.Items.Count - 1].Tag = objItem;

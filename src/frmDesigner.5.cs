@@ -49,7 +49,7 @@ namespace pelroNix
                         // Clear dimension properties if type is not member
                         if (dCell.Action != "Member")
                         {
-                            dCell.PropertyFilters = "";
+                            dCell.PropertyFilterExpression = "";
                             dCell.PropertyFiltersXML = "";
                             dCell.DimensionMemberName = "";
                         }
@@ -89,7 +89,7 @@ namespace pelroNix
                     {
                         if (dCell.Action != "MultiRange")
                         {
-                            dCell.MultipleRangeList.Clear();
+                            dCell.MemberList.Clear();
                         }
                     }
                     if (dCell.Action == "List")
@@ -99,7 +99,7 @@ namespace pelroNix
                         // or it would never see the "~".
                         if (dCell.RangeName.Contains("~"))
                         {
-                            dCell.MultipleRangeList.Clear();
+                            dCell.MemberList.Clear();
                         }
                     }
                     if (dCell.Action == "MultiRange")
@@ -108,7 +108,7 @@ namespace pelroNix
                         // carries the "~" multi-range form.
                         if (!dCell.RangeName.Contains("~"))
                         {
-                            dCell.MultipleRangeList.Clear();
+                            dCell.MemberList.Clear();
                         }
                     }
                     // Any action other than MultiRange drops a "~" range name. This runs after the
@@ -180,7 +180,7 @@ namespace pelroNix
                 case "Dimension":
                     if (dCell.Action == "List")
                     {
-                        dCell.MultipleRangeList.Clear();
+                        dCell.MemberList.Clear();
                     }
                     break;
                 case "SuppressZero":
@@ -221,7 +221,7 @@ namespace pelroNix
             }
             // The list text is rebuilt after the switch, so the entry reflects every value changed
             // above.
-            CellList.SelectedItems[0].Text = getCellListString(dCell);
+            CellList.SelectedItems[0].Text = ListViewItemText(dCell);
         }
 
         /// <summary>

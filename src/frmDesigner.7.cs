@@ -12,7 +12,7 @@ namespace pelroNix
 {
     public partial class frmDesigner : System.Windows.Forms.Form
     {
-        private void btnInputcolour_Click(object sender, EventArgs e)
+        private void EditInputBackColor(object sender, EventArgs e)
         {
             Color inputColour = ColorTranslator.FromOle(ReportDesign.InputBackColor);
             // Excel's Edit Color dialog edits palette slot 1 of the active workbook. When it
@@ -27,9 +27,9 @@ namespace pelroNix
             }
 
         }
-        private void cboStructures_SelectedIndexChanged(object sender, EventArgs e)
+        private void RefreshReportModel(object sender, EventArgs e)
         {
-            ReportDesign.ReportModel = deReportsModelItem((ucStructureItem)firstComboBox.SelectedItem);
+            ReportDesign.ReportModel = ((ComboBoxItem)firstComboBox.SelectedItem).Value;
             // "<Current Model>" is resolved to the selected cube of the current application.
             dFGlobals.PropertyGridModel = ReportDesign.ReportModel == "<Current Model>" ? dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube : ReportDesign.ReportModel;
             FillSlicerGrid(columnGrid, ref ReportDesign.dFCV);
@@ -38,7 +38,7 @@ namespace pelroNix
                 FillSlicerGrid(dimensionGrid, ref rs.Value.CurrentView);
             }
         }
-        private void tlpMap_CellPaint(object sender, TableLayoutCellPaintEventArgs e)
+        private void PaintTableCell(object sender, TableLayoutCellPaintEventArgs e)
         {
             // Paint rules: column 0 and the top-left header block are PowderBlue, and rows 0–1
             // from column 2 on are Silver. Row lists in column 1, from row 3 on, are coloured by
@@ -87,11 +87,11 @@ namespace pelroNix
                 }
             }
         }
-        private void tlpMap_MouseEnter(object sender, EventArgs e)
+        private void OnListViewGotFocus(object sender, EventArgs e)
         {
             enableHighlight(true);
         }
-        private void tlpMap_MouseLeave(object sender, EventArgs e)
+        private void OnListViewLostFocus(object sender, EventArgs e)
         {
             enableHighlight(false);
         }
@@ -128,7 +128,7 @@ namespace pelroNix
                             CellList.FocusedItem.BackColor = Color.Silver;
                     }
         }
-        private void tbcReport_DrawItem(object sender, TabControlEventArgs e)
+        private void OnTabPageChanged(object sender, TabControlEventArgs e)
         {
             if (e.TabPage == designTab)
             {
@@ -162,7 +162,7 @@ namespace pelroNix
             // The same item index is selected again in CellList after the move.
             SelectListItem(CellList, row);
         }
-        private void btnSwapLeft_Click(object sender, EventArgs e)
+        private void MoveColumnRight(object sender, EventArgs e)
         {
             dsgCellDefinition cellDefinition = (dsgCellDefinition)CellList.SelectedItems[0].Tag;
             int row = CellList.SelectedItems[0].Index;
@@ -177,7 +177,7 @@ namespace pelroNix
             else
                 swapCells(cellDefinition.CellType, row, 1);
         }
-        private void btnSwapRight_Click(object sender, EventArgs e)
+        private void MoveColumnLeft(object sender, EventArgs e)
         {
             dsgCellDefinition cellDefinition = (dsgCellDefinition)CellList.SelectedItems[0].Tag;
             int row = CellList.SelectedItems[0].Index;
@@ -190,7 +190,7 @@ namespace pelroNix
             else
                 swapCells(cellDefinition.CellType, row, -1);
         }
-        private void btnSwapUp_Click(object sender, EventArgs e)
+        private void MoveRowDown(object sender, EventArgs e)
         {
             dsgCellDefinition cellDefinition = (dsgCellDefinition)CellList.SelectedItems[0].Tag;
             int row = CellList.SelectedItems[0].Index;
@@ -204,7 +204,7 @@ namespace pelroNix
             else
                 swapCells(cellDefinition.CellType, row, 1);
         }
-        private void btnSwapDown_Click(object sender, EventArgs e)
+        private void MoveRowUp(object sender, EventArgs e)
         {
             dsgCellDefinition cellDefinition = (dsgCellDefinition)CellList.SelectedItems[0].Tag;
             int row = CellList.SelectedItems[0].Index;
@@ -245,7 +245,7 @@ namespace pelroNix
             isLoading = false;
             SelectListItem(CellList, curCell + newCell);
         }
-        private void frmDetailedReportSetup_FormClosing(object sender, FormClosingEventArgs e)
+        private void SaveLastIdOnCancel(object sender, FormClosingEventArgs e)
         {
             if (DialogResult == DialogResult.Cancel)
             {
@@ -253,19 +253,19 @@ namespace pelroNix
                 ReportDesign.LastID = lastId;
             }
         }
-        private void cboOverridingStructures_SelectedIndexChanged(object sender, EventArgs e)
+        private void OnFormulaExpansionsChanged(object sender, EventArgs e)
         {
-            ReportDesign.FormulaExpansions = deReportsModelItem((ucStructureItem)comboBox.SelectedItem);
+            ReportDesign.FormulaExpansions = ((ComboBoxItem)comboBox.SelectedItem).Value;
         }
-        private void chkMergeCF_CheckedChanged(object sender, EventArgs e)
+        private void OnMergeConditionalFormattingChanged(object sender, EventArgs e)
         {
             ReportDesign.MergeConditionalFormatting = checkBox.Checked;
         }
-        private void chkExcelFormatting_CheckedChanged(object sender, EventArgs e)
+        private void OnUseExcelFormattingChanged(object sender, EventArgs e)
         {
             ReportDesign.UseExcelFormatting = useExcelFormatCheck.Checked;
         }
-        private void chkHideDimension_CheckedChanged(object sender, EventArgs e)
+        private void OnHideLockedDimensionsChanged(object sender, EventArgs e)
         {
             ReportDesign.HideLockedDimensions = hideLockedCheck.Checked;
         }
@@ -282,7 +282,7 @@ namespace pelroNix
                 listView = (ListView)layoutPanel.GetControlFromPosition(col, 1);
             SelectListItem(listView, 0);
         }
-        private void tlpMap_MouseDown(object sender, MouseEventArgs e)
+        private void HandleTableMouseDown(object sender, MouseEventArgs e)
         {
             // Get row heights
             int[] rowHeights = layoutPanel.GetRowHeights();
@@ -324,7 +324,7 @@ namespace pelroNix
             }
         }
 
-        private void btnAutoAdd_Click(object sender, EventArgs e)
+        private void DeleteCheckedRowsAndColumns(object sender, EventArgs e)
         {
             ListView listControl;
             // Rows are removed from the last one up to firstRowIndex, so removing row i never
@@ -340,7 +340,7 @@ namespace pelroNix
             if (layoutPanel.RowCount == firstRowIndex)
             {
                 layoutPanel.RowCount++;
-                AddRowControl(layoutPanel.RowCount - 1, null, null, dsRemoveValues(ReportDesign));
+                AddRowControl(layoutPanel.RowCount - 1, null, null, InstanceHolder24.GetValue(ReportDesign));
             }
             // Columns are also removed from last to first. The loop stops at the first
             // RemoveColumn that returns false, so marked columns to the left of it stay in place.
@@ -355,7 +355,7 @@ namespace pelroNix
             if (layoutPanel.ColumnCount == firstColumnIndex)
             {
                 layoutPanel.ColumnCount++;
-                AddColumnControl(layoutPanel.ColumnCount - 1, null, null, dsRemoveValues(ReportDesign));
+                AddColumnControl(layoutPanel.ColumnCount - 1, null, null, InstanceHolder24.GetValue(ReportDesign));
             }
             // After the removals, (1, firstRowIndex) holds a row list, because the step above
             // re-adds a row when none are left.

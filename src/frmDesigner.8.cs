@@ -95,7 +95,7 @@ namespace pelroNix
             layoutPanel.ColumnCount--;
 
             // Reduce the total height
-            layoutPanel.Height -= RowSortHeight(intParams);
+            layoutPanel.Height -= getExpandHeight(intParams);
             return true;
         }
 
@@ -145,7 +145,7 @@ namespace pelroNix
         {
             frmFormatOptions frm = new frmFormatOptions();
             frm.StartPosition = FormStartPosition.CenterParent;
-            frm.LoadAnyEditableFormattingOptions("Report", ReportDesign.FormattingOptions, false);
+            frm.dFLoad("Report", ReportDesign.FormattingOptions, false);
             DialogResult result = frm.ShowDialog();
 
             // If OK, update the global styles strings & close the window

@@ -73,12 +73,12 @@ namespace pelroNix
 
         private void EnableEditing(object sender, EventArgs e)
         {
-            SetFocusedItemHighlight(true);
+            enableHighlight(true);
         }
 
         private void DisableEditing(object sender, EventArgs e)
         {
-            SetFocusedItemHighlight(false);
+            enableHighlight(false);
         }
     }
 }

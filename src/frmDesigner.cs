@@ -147,18 +147,18 @@ namespace pelroNix
             {
                 dsgCellDefinition pDef = (dsgCellDefinition)oListView.Items[i].Tag;
 
-                if (!(pDef.DescriptionType == "Blank"))
+                if (!(pDef.Action == "Blank"))
                 {
                     // A non-formula, non-blank item only fails the check when it sits at some
                     // index other than the current one.
-                    if (pDef.DescriptionType != "Formula")
+                    if (pDef.Action != "Formula")
                     {
                         if (i != nCurrentIndex)
                         {
                             allOK = false;
                         }
                     }
-                    else if (pDef.DescriptionType == "Formula" && i != nCurrentIndex)
+                    else if (pDef.Action == "Formula" && i != nCurrentIndex)
                     {
                         bContainsFormula = true;
                         allOK = false;
@@ -206,7 +206,7 @@ namespace pelroNix
             for (int i = 0; i < ReportDesign.ColumnSections.Count; i++)
             {
                 int j;
-                dsgReportSectionTo = (dsgReportSection)ReportDesign.ColumnSections[i];
+                dsgReportSectionTo = new dsgReportSection(ReportDesign.ColumnSections[i]);
                 // The section's CurrentView is refreshed by reference before its cells are read,
                 // so ApplyCurrentViewLabel edits the refreshed view.
                 Globals.ThisWorkbook.SelectedCurrentView(ReportDesign.ReportModel, ref dsgReportSectionTo.CurrentView);
@@ -216,9 +216,9 @@ namespace pelroNix
 
                 for (j = 0; j < ReportDesign.ColumnSections[i].Cells.Count; j++)
                 {
-                    dsgCellDefinitionTo = (dsgCellDefinition)dsgReportSectionTo.Cells[ReportDesign.ColumnSections[i].Cells[j]];
+                    dsgCellDefinitionTo = new dsgCellDefinition(dsgReportSectionTo, ReportDesign.ColumnSections[i].Cells[j]);
 
-                    if (dsgCellDefinitionTo.DescriptionType == "List" || dsgCellDefinitionTo.DescriptionType == "Range" || dsgCellDefinitionTo.DescriptionType == "MultiRange")
+                    if (dsgCellDefinitionTo.Action == "List" || dsgCellDefinitionTo.Action == "Range" || dsgCellDefinitionTo.Action == "MultiRange")
                     {
                         ApplyCurrentViewLabel(dsgReportSectionTo, dsgCellDefinitionTo);
                     }
@@ -242,15 +242,15 @@ namespace pelroNix
 
             for (int i = 0; i < ReportDesign.RowSections.Count; i++)
             {
-                dsgReportSectionTo = (dsgReportSection)ReportDesign.RowSections[i];
+                dsgReportSectionTo = new dsgReportSection(ReportDesign.RowSections[i]);
                 Globals.ThisWorkbook.SelectedCurrentView(ReportDesign.ReportModel, ref dsgReportSectionTo.CurrentView);
                 sectionsById.Add(dsgReportSectionTo.ID, dsgReportSectionTo);
 
                 for (int j = 0; j < ReportDesign.RowSections[i].Cells.Count; j++)
                 {
-                    dsgCellDefinitionTo = (dsgCellDefinition)dsgReportSectionTo.Cells[ReportDesign.RowSections[i].Cells[j]];
+                    dsgCellDefinitionTo = new dsgCellDefinition(dsgReportSectionTo, ReportDesign.RowSections[i].Cells[j]);
 
-                    if (dsgCellDefinitionTo.DescriptionType == "List" || dsgCellDefinitionTo.DescriptionType == "Range" || dsgCellDefinitionTo.DescriptionType == "MultiRange")
+                    if (dsgCellDefinitionTo.Action == "List" || dsgCellDefinitionTo.Action == "Range" || dsgCellDefinitionTo.Action == "MultiRange")
                     {
                         ApplyCurrentViewLabel(dsgReportSectionTo, dsgCellDefinitionTo);
                     }
@@ -273,7 +273,7 @@ namespace pelroNix
 
             this.layoutPanel.ResumeLayout();
 
-            if (ReportDesign.Type == dFReportLayout.Rows)
+            if (ReportDesign.Type == ReportTypes.Report)
             {
                 this.basicViewRadio.Checked = true;
             }

@@ -1185,7 +1185,7 @@ namespace pelroNix {
 					frmCellFormat dlgCellFormat = new frmCellFormat();
 
 					dlgCellFormat.StartPosition = FormStartPosition.CenterParent;
-					dlgCellFormat.subLoadForm(sCellValue, sCellType);
+					dlgCellFormat.dFLoad(sCellType, sCellValue);
 					dlgCellFormat.ShowDialog();
 
 					if (dlgCellFormat.DialogResult == DialogResult.OK)

@@ -20,7 +20,7 @@ namespace pelroNix
         private string _findStr;
 
         public Dictionary<string, string> NOTDictionary;
-        public CloneableList<string> SelectedValues = new CloneableList<string>();
+        public List<string> SelectedValues = new List<string>();
 
         private int origialWidth = 355;
         private int originalHeight = 400;
@@ -37,7 +37,17 @@ namespace pelroNix
         {
             InitializeComponent();
 
-            Global.SetDataFormControlsProps(this, true, FormBorderStyle.Sizable);
+            this.FormBorderStyle = FormBorderStyle.Sizable;
+        }
+
+        /// <summary>
+        /// The name the suppressed-member prompt uses for dFLoad.
+        /// </summary>
+        public void PopulateList(string sTitle, DataTable oDTSource, DataTable oDTNotIn,
+                                string sSrcLabelField, string sSrcValueField,
+                                bool bShowClear, bool bMultiSelect, bool bTrackSelectionOrder, string sValue)
+        {
+            dFLoad(sTitle, oDTSource, oDTNotIn, sSrcLabelField, sSrcValueField, bShowClear, bMultiSelect, bTrackSelectionOrder, sValue);
         }
 
         public void dFLoad(string sTitle, DataTable oDTSource, DataTable oDTNotIn,
@@ -46,7 +56,7 @@ namespace pelroNix
         {
             _Loading = true;
 
-            DataTable oDTList = Global.DataSet.Tables["List"];
+            DataTable oDTList = dFGlobals.CreateDataTableStructures("List", "List");
 
             // set field mapping from paramaters
             string sLabel = sSrcLabelField;
@@ -79,7 +89,7 @@ namespace pelroNix
             
             if (oDTNotIn != null)
             {
-                DataTable oDTTarget = new DataTable("List", "List");
+                DataTable oDTTarget = dFGlobals.CreateDataTableStructures("List", "List");
                 oDTTarget.PrimaryKey = new DataColumn[0];
 
                 // Keys are lower-cased so exclusion ignores case. ToDictionary throws if oDTNotIn
@@ -97,7 +107,7 @@ namespace pelroNix
                 if (filteredList.Count() != 0)
                     oDTList = filteredList.CopyToDataTable();
                 else
-                    oDTList = Global.DataSet.Tables["List"];
+                    oDTList = dFGlobals.CreateDataTableStructures("List", "List");
 
                 // These names are assumed to be the columns of the shared "List" table.
                 this.sList = "Label";
@@ -107,7 +117,7 @@ namespace pelroNix
             {
                 if (NOTDictionary != null)
                 {
-                    DataTable oDTTarget = new DataTable("MemberCommon", "MemberCommon");
+                    DataTable oDTTarget = dFGlobals.CreateDataTableStructures("MemberCommon", "MemberCommon");
                     oDTTarget.PrimaryKey = new DataColumn[0];
 
                     // Rows are excluded by their MemberId column, matched case-sensitively, unlike
@@ -119,7 +129,7 @@ namespace pelroNix
                     if (filteredList.Count() != 0)
                         oDTList = filteredList.CopyToDataTable();
                     else
-                        oDTList = Global.DataSet.Tables["List"];
+                        oDTList = dFGlobals.CreateDataTableStructures("List", "List");
                 }
                 else
                 {
@@ -351,7 +361,7 @@ namespace pelroNix
             // design size; fScale 0 means not yet computed.
             if (fScale == 0F)
             {
-                Global.NETUtility.Function.GetScaleFactor(this, originalHeight, origialWidth, out fScale, out vertScale, out horScale);
+                clsCommonOperations.fCalculateFactorSize(this, origialWidth, originalHeight, out fScale, out vertScale, out horScale);
             }
 
             // The panel fills the width minus a 30 unit margin, and the height left over after the

@@ -248,7 +248,7 @@ namespace pelroNix
 		/// <summary>
 		/// Shallow copy: keys and member objects are shared, only the ordering container is new.
 		/// </summary>
-		private static OrderedDictionary CopyMembers(OrderedDictionary source)
+		internal static OrderedDictionary CopyMembers(OrderedDictionary source)
 		{
 			OrderedDictionary copy = new OrderedDictionary();
 

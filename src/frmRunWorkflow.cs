@@ -27,7 +27,7 @@ namespace pelroNix
         public frmRunWorkflow()
         {
             InitializeComponent();
-            this.Icon = dFViewFunctions.dFGetMainIcon();
+            this.Icon = dFUtility.GetAppIcon();
             dFDimensionSelector.Size = new System.Drawing.Size(this.ClientSize.Width - dFDimensionSelector.Left * 2, this.ClientSize.Height - dFDimensionSelector.Top);
         }
         #endregion
@@ -86,10 +86,10 @@ namespace pelroNix
             xdStart.LoadXml(sWorkflowFilters);
             xnlFilter = xdStart.SelectNodes("//workflow/members/member");
 
-            MDIParent.dFLoadDimensions(dFDimensionSelector, sModel, dtDimensions, true, 0, false, false, false);
+            dFDimensionSelector.dFLoad(sModel, dtDimensions, true, 0, false, false, false);
             // Filters are set after the dimensions are loaded, since they select members inside
             // the dimensions just loaded.
-            MDIParent.dFSetFilters(dFDimensionSelector, xnlFilter, true);
+            dFDimensionSelector.loadDimSelections(xnlFilter, true);
         }
 
         private void btnOK_Click(object sender, EventArgs e)
@@ -97,7 +97,7 @@ namespace pelroNix
             // An empty or whitespace-only instance name leaves the dialog open without a message.
             if (txtInstance.Text.Trim() == "") { return; }
 
-            if (!MDIParent.dFAllMembersSelected(dFDimensionSelector))
+            if (!dFDimensionSelector.AllDimsRepresented())
             {
                 DialogResult dr = MessageBox.Show("A selection must be made for each Dimension listed!", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning); return;
             }
@@ -107,7 +107,7 @@ namespace pelroNix
             // Keying on Label lets Rows.Find look up each chosen scenario; a duplicate label in
             // the returned rows would make this assignment throw.
             dtUnlocked.PrimaryKey = keyColumns;
-            RequestFilters = MDIParent.dFGetFilters(dFDimensionSelector);
+            RequestFilters = dFDimensionSelector.GetRequestMemberFilters();
             // RequestFilters is a list of sibling member elements, so it is wrapped in one root
             // before parsing.
             string sLockWarnings = ""; XmlDocument xdFilters = new XmlDocument(); xdFilters.LoadXml("<requestmemberfilters>" + RequestFilters + "</requestmemberfilters>");
@@ -151,7 +151,7 @@ namespace pelroNix
             // afterwards.
             if (fOrigSize == 0)
             {
-                MDIParent.dFSetAutoResize(this, iOrigWidth, iOrigHeight, out fOrigSize, out fOrigRatio, out fWidthRatio);
+                clsCommonOperations.fCalculateFactorSize(this, iOrigWidth, iOrigHeight, out fOrigSize, out fOrigRatio, out fWidthRatio);
             }
             dFDimensionSelector.Size = new System.Drawing.Size(this.ClientSize.Width - dFDimensionSelector.Left * 2, this.ClientSize.Height - dFDimensionSelector.Top);
         }
@@ -160,7 +160,7 @@ namespace pelroNix
             this.resizeForm();
             if (fWidthRatio != 1)
             {
-                MDIParent.dFApplyAutoSizeToForm(dFDimensionSelector, fWidthRatio);
+                dFDimensionSelector.dFShown(fWidthRatio);
             }
         }
         private void frmRunWorkflow_Resize(object sender, EventArgs e)
@@ -172,7 +172,7 @@ namespace pelroNix
         {
             // The selector's default button becomes the form's accept button, so Enter does not
             // click btnOK.
-            this.AcceptButton = (IButtonControl)MDIParent.dFGetDefaultButton(dFDimensionSelector);
+            this.AcceptButton = dFDimensionSelector.GetSearchButton();
         }
         #endregion
     }

@@ -56,7 +56,7 @@ namespace pelroNix
             // System admins are always editors. Anyone else needs the WorkflowStatus bit in their
             // add-in access mask, and every bit of that flag must be present for the check to
             // pass.
-            _Editor = (dFGlobals.dFConnection.isSysAdmin) ? (true) : ((dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFUserInfo.AddinAccess & (long)dFConstantsCls.AddinRights.WorkflowStatus) == (long)dFConstantsCls.AddinRights.WorkflowStatus);
+            _Editor = (dFGlobals.dFConnection.isSysAdmin) ? (true) : ((dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFUserInfo.AddinAccess & (long)AddinAction.Workflows) == (long)AddinAction.Workflows);
 
             // The fills must run before the column setup below, because columns such as "UserId"
             // or "Task" exist only once the DataTable is bound.
@@ -155,7 +155,7 @@ namespace pelroNix
             Cursor.Current = Cursors.WaitCursor;
             DataTable dtTasks = new dFPlusWorkflowClass().dFxmlTasksRtrv(dFGlobals.dFCurrentApplication);
             // Logged before the error check, so the count of an error table is logged as well.
-            clsGenSubs.WriteLogEvent(clsGenVars.mLogName, string.Format("Executing {0}, Rows # {1}.", "Task Fill", dtTasks.Rows.Count));
+            System.Diagnostics.Trace.WriteLine(string.Format("Executing {0}, Rows # {1}.", "Task Fill", dtTasks.Rows.Count));
             if (dtTasks.TableName == "ErrorTable")
             {
                 Cursor.Current = Cursors.Default;
@@ -206,7 +206,7 @@ namespace pelroNix
         {
             //	On initial call, the scaling factor will be zero, need to scale relative to the initial positioning
             if (_Scale == 0)
-                new pelroNix.clsGenSubs().dFformScalingFctrRtrv(this, _DesignWidth, _DesignHeight, out _Scale, out _HeightScale, out _FontScale);
+                clsCommonOperations.fCalculateFactorSize(this, _DesignWidth, _DesignHeight, out _Scale, out _HeightScale, out _FontScale);
 
             // The tab control leaves 35 scaled px of width and room for the OK button below. At
             // scale 1 and a width of 860, it is 825 wide.
@@ -259,7 +259,7 @@ namespace pelroNix
                 // Icons are enlarged only when fonts are scaled up; at or below 1 the stock bitmap
                 // is used.
                 if (_FontScale > 1f && _bmp != null)
-                    e.Value = (object)(Bitmap)clsGenSubs.clsRsz.ResizeImage(_bmp, _FontScale);
+                    e.Value = (object)new Bitmap(_bmp, (int)(_bmp.Width * _FontScale), (int)(_bmp.Height * _FontScale));
                 else
                     e.Value = (object)_bmp;
             }
@@ -351,7 +351,7 @@ namespace pelroNix
             {
                 frmRunWorkflow _frmRW = new frmRunWorkflow();
                 _frmRW.StartPosition = FormStartPosition.CenterParent;
-                _frmRW.dFLoadHasParmFeature(_label, _model, _response);
+                _frmRW.dFLoad(_label, _model, _response);
                 Cursor.Current = Cursors.Default;
                 DialogResult _dr = _frmRW.ShowDialog();
 
@@ -555,7 +555,7 @@ namespace pelroNix
                 }
 
                 if (_FontScale > 1f && _bmp != null)
-                    e.Value = (object)(Bitmap)clsGenSubs.clsRsz.ResizeImage(_bmp, _FontScale); 
+                    e.Value = (object)new Bitmap(_bmp, (int)(_bmp.Width * _FontScale), (int)(_bmp.Height * _FontScale)); 
                 else
                     e.Value = (object)_bmp;
 
@@ -572,7 +572,7 @@ namespace pelroNix
                     _bmp = Properties.Resources.pendingApproval65;
                 
                 if (_FontScale > 1f && _bmp != null)
-                    e.Value = (object)(Bitmap)clsGenSubs.clsRsz.ResizeImage(_bmp, _FontScale);
+                    e.Value = (object)new Bitmap(_bmp, (int)(_bmp.Width * _FontScale), (int)(_bmp.Height * _FontScale));
                 else
                     e.Value = (object)_bmp;
             }
@@ -603,7 +603,7 @@ namespace pelroNix
 
             frmWorkflowTaskAction wta = new frmWorkflowTaskAction();
             wta.StartPosition = FormStartPosition.CenterParent;
-            bool ta = wta.dFLoadHasParmFeature(dgvTasks.Rows[e.RowIndex]);
+            bool ta = wta.dFLoad(dgvTasks.Rows[e.RowIndex]);
             
             Cursor.Current = Cursors.Default;
             DialogResult _dr = wta.ShowDialog();
@@ -648,7 +648,7 @@ namespace pelroNix
             frmWorkflowStatus _frmWorkflowStatus = new frmWorkflowStatus();
             _frmWorkflowStatus.StartPosition = formStartPosition;
             _frmWorkflowStatus.Location = this.Location;
-            _frmWorkflowStatus.dFLoadHasParmFeature(label, instanceId, model, state, _Editor);
+            _frmWorkflowStatus.dFLoad(label, instanceId, model, state, _Editor);
 
             Cursor.Current = Cursors.Default;
             DialogResult _dr = _frmWorkflowStatus.ShowDialog();

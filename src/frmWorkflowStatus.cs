@@ -211,7 +211,7 @@ namespace pelroNix
 
                         dFFilters = ("" + dFFilters + dFM.Dimension + ": {{" + dFM.Dimension + ":Label}}");
 
-                        dFView2.Slicer.Add(dFM.Dimension, new List<dFMember>());
+                        dFView2.Slicer.Add(dFM.Dimension, new CloneableList<dFMember>());
                     }
 
                     dFView2.Slicer[dFM.Dimension].Add(dFM);
@@ -827,7 +827,7 @@ namespace pelroNix
             // matches.
             DataTable dFDTD = Helpers.SharedHolder119.BuildKey("MODELDIMENSIONS", dFModel).Select(dFU.dFConcat("[Dimension] IN (", string.Join(",", dFSelectD.ToArray()), ")")).CopyToDataTable<DataRow>();
 
-            dFTupleSelector.dFLoadDataTable(dFTS, dFDTD, dFModel, "", "", false, true, 0);
+            dFTS.dFLoad(dFDTD, dFModel, "", "", false, true, 0);
 
             dFTS.Text = "Select Assignment";
             dFTS.Location = this.Location;
@@ -947,12 +947,12 @@ namespace pelroNix
                 dFLabel = "Approval";
             }
 
-            frmSelectUserRoles dFSUR = frmSelectUserRoles.dFGetInstance();
+            frmSelectUserRoles dFSUR = new frmSelectUserRoles();
             dFSUR.Location = this.Location;
             dFSUR.StartPosition = FormStartPosition.CenterParent;
             dFSUR.UserSelected = new OrderedDictionary();
 
-            dFS2.dFSelectMulti(dFSUR, dFU.dFConcat("Add ", dFLabel, " Users"), true, true, 2, true, "MemberId");
+            dFSUR.dFLoad(dFU.dFConcat("Add ", dFLabel, " Users"), true, true, 2, true, "MemberId");
 
             DialogResult dFDR = dFSUR.ShowDialog();
 
@@ -1009,11 +1009,11 @@ namespace pelroNix
             // users are offered.
             DataTable dFDT = ((DataTable)dgvUsers.DataSource).DefaultView.ToTable();
 
-            frmListSelect dFLS = frmListSelect.dFGetInstance();
+            frmListSelect dFLS = new frmListSelect();
             dFLS.Location = this.Location;
             dFLS.StartPosition = FormStartPosition.CenterParent;
 
-            frmGlobals.instance.dFSelect(dFLS, dFU.dFConcat("Remove ", dFLabel, " Users"), dFDT, null, "UserId", "UserId", false, true, false, "");
+            dFLS.dFLoad(dFU.dFConcat("Remove ", dFLabel, " Users"), dFDT, null, "UserId", "UserId", false, true, false, "");
 
             DialogResult dFDR = dFLS.ShowDialog();
 

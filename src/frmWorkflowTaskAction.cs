@@ -277,7 +277,7 @@ namespace pelroNix
 				bool flag = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFApplyDefaultSlice("", sModel);
 			}
 			dFMember dFMember = new dFMember();
-			dFUtil.OrderedDictionary orderedDictionary = new dFUtil.OrderedDictionary();
+			System.Collections.Specialized.OrderedDictionary orderedDictionary = new System.Collections.Specialized.OrderedDictionary();
 			char[] separator = new char[1] { ';' };
 			// Splitting an empty assignment gives one empty entry, which is still parsed and then
 			// skipped only if no dimension matches.
@@ -296,7 +296,7 @@ namespace pelroNix
 					if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo.ContainsKey(dFMember.Dimension))
 					{
 						Microsoft.Office.Tools.Ribbon.RibbonButton dFDimensionButton = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFGetDFDimensionButton(dFGlobals.dFCurrentApplication, dFMember.Dimension);
-						orderedDictionary = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFUserSelection(dFGlobals.dFCurrentApplication, dFMember.Dimension, dFDimensionButton, orderedDictionary, dFDimensionGlobals.dFFlagTypeCodeLocator.Hidden, bValidateZeroSuppress: true, bRollUpData: false, bForceRedo: true, bCheckOnly: false, bSuppressMessages: true);
+						orderedDictionary = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFUserSelection(dFGlobals.dFCurrentApplication, dFMember.Dimension, dFDimensionButton, orderedDictionary, "Hidden", bValidateZeroSuppress: true, bRollUpData: false, bForceRedo: true, bCheckOnly: false, bSuppressMessages: true);
 					}
 				}
 			}
@@ -310,7 +310,7 @@ namespace pelroNix
 				if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo.ContainsKey(dFMember.Dimension))
 				{
 					Microsoft.Office.Tools.Ribbon.RibbonButton dFDimensionButton2 = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFGetDFDimensionButton(dFGlobals.dFCurrentApplication, dFMember.Dimension);
-					orderedDictionary = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFUserSelection(dFGlobals.dFCurrentApplication, dFMember.Dimension, dFDimensionButton2, orderedDictionary, dFDimensionGlobals.dFFlagTypeCodeLocator.Hidden, bValidateZeroSuppress: true, bRollUpData: false, bForceRedo: true, bCheckOnly: false, bSuppressMessages: true);
+					orderedDictionary = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFUserSelection(dFGlobals.dFCurrentApplication, dFMember.Dimension, dFDimensionButton2, orderedDictionary, "Hidden", bValidateZeroSuppress: true, bRollUpData: false, bForceRedo: true, bCheckOnly: false, bSuppressMessages: true);
 				}
 				num++;
 			}
