@@ -123,9 +123,9 @@ namespace pelroNix
         /// The form's scale factors (see clsCommonOperations.fCalculateFactorSize); the form is
         /// then kept within the screen's working area but not below its minimum size.
         /// </summary>
-        public static void dFScaleFormToScreenSize(Form oForm, int iMinimumHeight, int iMinimumWidth, out float fScaling, out float fWidthScale, out float fHeightScale)
+        public static void dFScaleFormToScreenSize(Form oForm, int iMinimumHeight, int iMinimumWidth, out float fScaling, out float fVerticalScale, out float fFontScale)
         {
-            clsCommonOperations.fCalculateFactorSize(oForm, iMinimumWidth, iMinimumHeight, out fScaling, out fWidthScale, out fHeightScale);
+            clsCommonOperations.fCalculateFactorSize(oForm, iMinimumWidth, iMinimumHeight, out fScaling, out fVerticalScale, out fFontScale);
 
             Rectangle oScreen = Screen.FromControl(oForm).WorkingArea;
             int iHeight = Math.Min(oForm.Height, oScreen.Height);

@@ -431,7 +431,7 @@ namespace pelroNix
                                 }
                             }
                         }
-                        // With no property filters the extract goes through the main refresh path;
+                        // With no property filters the extract goes through the ribbon's extract;
                         // with filters an explicit XML request is built and sent.
                         if (this.XMLPropertyFilters.EqualsIgnoreCase(""))
                         {
