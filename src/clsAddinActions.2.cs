@@ -33,7 +33,7 @@ namespace pelroNix
             int nRowOffset = 0;
             int nColOffset = 0;
 
-            Microsoft.Office.Interop.Excel.Worksheet oSheet = Globals.ThisAddIn.Application.ActiveWorkbook.ActiveSheet;
+            Microsoft.Office.Interop.Excel.Worksheet oSheet = Helpers.AddinHost.Addin.Application.ActiveWorkbook.ActiveSheet;
 
             // Keeps only the part of the address before the colon, so a multi-cell grid resolves
             // to its top-left cell.

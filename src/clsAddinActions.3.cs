@@ -55,7 +55,7 @@ namespace pelroNix
 			// unchanged.
 			if (string.IsNullOrEmpty(sResults))
 			{
-				AddinHost.Wrapper.DisplaySettings.InitialiseExcelWorkSheet(oWS, oRptDefn.ColumnHeaderLines, oRptDefn.ReportHeadings.Count);
+				AddinHost.Wrapper.AddinRibbon.InitialiseExcelWorkSheet(oWS, oRptDefn.ColumnHeaderLines, oRptDefn.ReportHeadings.Count);
 
 				return;
 			}
@@ -1295,7 +1295,7 @@ namespace pelroNix
 
 				if (oRptDefn.MergeConditionalFormatting)
 				{
-					AddinHost.Addin.MergeFormatConditions(oWS, true);
+					AddinHost.Addin.MergeConditionalFormatting(oWS, true);
 				}
 
 				// The report definition and its range layout are saved to the workbook so that the

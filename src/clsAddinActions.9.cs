@@ -19,8 +19,8 @@ namespace pelroNix
             bool bIsTuple = false;
 
             // Keep the prior setting and restore it only if this method turned it off.
-            bool bScreenUpdating = Globals.ThisAddIn.Application.ScreenUpdating;
-            if (bScreenUpdating) { Globals.ThisAddIn.Application.ScreenUpdating = false; }
+            bool bScreenUpdating = Helpers.AddinHost.Addin.Application.ScreenUpdating;
+            if (bScreenUpdating) { Helpers.AddinHost.Addin.Application.ScreenUpdating = false; }
 
             string strDimension;
             string strLastDim = "";
@@ -108,7 +108,7 @@ namespace pelroNix
                 }
             }
 
-            if (bScreenUpdating) { Globals.ThisAddIn.Application.ScreenUpdating = true; }
+            if (bScreenUpdating) { Helpers.AddinHost.Addin.Application.ScreenUpdating = true; }
         }
     }
 }

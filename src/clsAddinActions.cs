@@ -27,11 +27,11 @@ namespace pelroNix
                 // treats an empty first part as nothing to select.
                 return ".";
             }
-            if ((Globals.ThisAddIn.Application.ActiveWorkbook.Name ?? "").Length == 0)
+            if ((Helpers.AddinHost.Addin.Application.ActiveWorkbook.Name ?? "").Length == 0)
             {
                 return ".";
             }
-            string sKey = Globals.ThisAddIn.Application.ActiveSheet.Name;
+            string sKey = Helpers.AddinHost.Addin.Application.ActiveSheet.Name;
             // Connections are keyed by sheet name only, so sheets with the same name in different
             // workbooks share one entry.
             if (!dFGlobals.dFWorksheetConnections.ContainsKey(sKey))
@@ -43,9 +43,9 @@ namespace pelroNix
         public void SaveSheetConnection(string sConnection)
         {
             string sKey = "";
-            if (Globals.ThisAddIn.Application.ActiveWorkbook != null)
+            if (Helpers.AddinHost.Addin.Application.ActiveWorkbook != null)
             {
-                sKey = Globals.ThisAddIn.Application.ActiveSheet.Name;
+                sKey = Helpers.AddinHost.Addin.Application.ActiveSheet.Name;
             }
             if ((sKey ?? "") != "")
             {
@@ -67,15 +67,15 @@ namespace pelroNix
             //  activate and display zallanor
             //  save and reaload XML Part        
             //  load and activate selected connection if we have one
-            Globals.ThisAddIn.Application.StatusBar = false;
-            var oCursor = Globals.ThisAddIn.Application.Cursor;
-            Globals.ThisAddIn.Application.Cursor = Microsoft.Office.Interop.Excel.XlMousePointer.xlWait;
+            Helpers.AddinHost.Addin.Application.StatusBar = false;
+            var oCursor = Helpers.AddinHost.Addin.Application.Cursor;
+            Helpers.AddinHost.Addin.Application.Cursor = Microsoft.Office.Interop.Excel.XlMousePointer.xlWait;
 
             //
             //write out all loaded xmlparts
             foreach (KeyValuePair<string, string> oKV in dFGlobals.dFXMLParts.XMLParts)
             {
-                if (!Globals.ThisAddIn.Application.ActiveSheet.Name.Equals(oKV.Key))
+                if (!Helpers.AddinHost.Addin.Application.ActiveSheet.Name.Equals(oKV.Key))
                 {
                     dynamic oPart = dFGlobals.dFXMLParts.XMLPart(oKV.Value);
                 }
@@ -83,7 +83,7 @@ namespace pelroNix
 
             //
             //select the connection saved for this sheet
-            string[] sConnection = Globals.ThisAddIn.AddinActions.GetSheetConnection().Split('.');
+            string[] sConnection = Helpers.AddinHost.Addin.AddinActions.GetSheetConnection().Split('.');
             if (dFGlobals.dFConnection.isConnected)
             {
                 if (!"".Equals(sConnection[0]))
@@ -130,7 +130,7 @@ namespace pelroNix
             dynamic scope = this;
             // Must run after the connection is selected, since the report definition reads the
             // type of the current connection.
-            dFGlobals.ActiveSheetReportRange = scope.LoadReportDefintionXMLPart(Globals.ThisAddIn.Application.ActiveSheet);
+            dFGlobals.ActiveSheetReportRange = scope.LoadReportDefintionXMLPart(Helpers.AddinHost.Addin.Application.ActiveSheet);
 
             //
             //populate/refresh current worksheet
@@ -146,12 +146,12 @@ namespace pelroNix
                 }
                 // The fetch runs only while connected and after ReportRange is set from the loaded
                 // definition.
-                clsAddinModelActions.FetchModels(Globals.ThisAddIn.Application.ActiveSheet.UsedRange);
+                clsAddinModelActions.FetchModels(Helpers.AddinHost.Addin.Application.ActiveSheet.UsedRange);
             }
 
             // Restores the cursor saved before the work; an exception before this leaves the wait
             // cursor shown.
-            Globals.ThisAddIn.Application.Cursor = oCursor;
+            Helpers.AddinHost.Addin.Application.Cursor = oCursor;
         }
 
         public string LoadReportDefintionXMLPart(Worksheet oWS)
@@ -162,7 +162,7 @@ namespace pelroNix
 
             // The "zallaNor_R" name marks the sheet's report range; without it an empty string is
             // returned and no report range is set.
-            Name zallanor_r = this.GetName(Globals.ThisAddIn.Application.ActiveWorkbook, "zallaNor_R", oWS);
+            Name zallanor_r = this.GetName(Helpers.AddinHost.Addin.Application.ActiveWorkbook, "zallaNor_R", oWS);
             if (zallanor_r != null)
             {
                 sRangeAddress = zallanor_r.RefersTo.ToString();
@@ -216,7 +216,7 @@ namespace pelroNix
 
         public Stopwatch ReFreshStart()
         {
-            Globals.ThisAddIn.Application.ScreenUpdating = false;
+            Helpers.AddinHost.Addin.Application.ScreenUpdating = false;
             // RefreshPass is reset at both start and stop so each refresh counts passes from zero.
             dFGlobals.RefreshPass = 0;
             var oSW = new System.Diagnostics.Stopwatch();
@@ -227,10 +227,10 @@ namespace pelroNix
         {
             oSW.Stop();
             dFGlobals.RefreshPass = 0;
-            Globals.ThisAddIn.Application.StatusBar = "Elapsed Time: " + oSW.Elapsed.ToString();
+            Helpers.AddinHost.Addin.Application.StatusBar = "Elapsed Time: " + oSW.Elapsed.ToString();
             // Screen updating is turned back on only here, so every ReFreshStart needs a matching
             // ReFreshStop.
-            Globals.ThisAddIn.Application.ScreenUpdating = true;
+            Helpers.AddinHost.Addin.Application.ScreenUpdating = true;
         }
 
         public List<string> BuildFetchCellsRequest(Dictionary<string, OrderedDictionary> oFXValues)
@@ -323,7 +323,7 @@ namespace pelroNix
                 return;
             }
 
-            Application app = Globals.ThisAddIn.Application;
+            Application app = Helpers.AddinHost.Addin.Application;
 
             var oXMLDoc = new XmlDocument();
             oXMLDoc.LoadXml(sXMLResults);

@@ -42,7 +42,7 @@ namespace pelroNix
                     if (!String.Equals(oReport.DependentWS, ""))
                     {
                         activeWorkbook = AddinHost.Addin.Application.ActiveWorkbook;
-                        if (AddinHost.Addin.HasWorksheetName((Excel.Workbook)activeWorkbook, oReport.DependentWS))
+                        if (AddinHost.Addin.WorkSheetExists((Excel.Workbook)activeWorkbook, oReport.DependentWS))
                         {
                             bRefreshWS = false;
                             oWorksheets = new OrderedDictionary();
@@ -79,7 +79,7 @@ namespace pelroNix
                         oReport = dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][sWorksheet];
                         if (!String.Equals(oReport.DependentWS, ""))
                         {
-                            if (AddinHost.Addin.HasWorksheetName((Excel.Workbook)activeWorkbook, oReport.DependentWS))
+                            if (AddinHost.Addin.WorkSheetExists((Excel.Workbook)activeWorkbook, oReport.DependentWS))
                             {
                                 // OrderedDictionary.Add throws on a duplicate key, and several
                                 // reports can share one dependent sheet, so each name is added

@@ -192,7 +192,7 @@ namespace pelroNix
             {
                 frmBookPublisher dlg = new frmBookPublisher();
 
-                ThisAddIn.SetPopupLocation(dlg);
+                Helpers.AddinHost.Addin.SetPopupLocation(dlg);
 
                 dlg.StartPosition = FormStartPosition.CenterParent;
 
@@ -448,7 +448,7 @@ namespace pelroNix
                     {
                         // A workbook with the same file name that is already open is activated
                         // instead of opened again.
-                        if (!AddinHost.Addin.isWorkbookOpen(zallaNorWorkflowWorkbook))
+                        if (!AddinHost.Addin.WorkBookNameExists(zallaNorWorkflowWorkbook))
                         {
 
                             string sWorkbookPath = Path.GetDirectoryName(dlg.Workbook);

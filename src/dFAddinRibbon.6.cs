@@ -57,7 +57,7 @@ namespace pelroNix
                     // listed for refresh instead of being sent.
                     if (oReportDesign.RangeRSCS == "0:0")
                     {
-                        oListRefreshRequired.Add(Globals.ThisAddIn.Application.ActiveSheet.Name);
+                        oListRefreshRequired.Add(Helpers.AddinHost.Addin.Application.ActiveSheet.Name);
                         return sSendDataResult; // skipping template without a base cell
                     }
 
@@ -87,12 +87,12 @@ namespace pelroNix
                     // with. In both cases the sheet is listed and nothing is posted.
                     if (nTmp == 1)
                     {
-                        oListRefreshRequired.Add(Globals.ThisAddIn.Application.ActiveSheet.Name);
+                        oListRefreshRequired.Add(Helpers.AddinHost.Addin.Application.ActiveSheet.Name);
                         return sSendDataResult;
                     }
                     else if (nTmp == 2)
                     {
-                        oListTampered.Add(Globals.ThisAddIn.Application.ActiveSheet.Name);
+                        oListTampered.Add(Helpers.AddinHost.Addin.Application.ActiveSheet.Name);
                         return sSendDataResult;
                     }
                 }
@@ -102,11 +102,11 @@ namespace pelroNix
                 dFGlobals.dFXSends.Clear();
 
                 dFGlobals.SendDataPass = 1;
-                oWS = Globals.ThisAddIn.Application.ActiveSheet;
+                oWS = Helpers.AddinHost.Addin.Application.ActiveSheet;
                 // The filter criteria are read before the recalculation and applied again
                 // afterwards, so the sheet's filtering stays as it was.
                 oFieldsActiveWS = ReadAutoFilterCriteria(oWS, out sMapsXML);  // it is much faster to store fields and mappings locally
-                Microsoft.Office.Interop.Excel.Range xRSCSCele = Globals.ThisAddIn.AddinActions.GetActionsRange(oWS);
+                Microsoft.Office.Interop.Excel.Range xRSCSCele = Helpers.AddinHost.Addin.AddinActions.GetActionsRange(oWS);
 
                 // Dirty() forces the action cells to recalculate even when their inputs have not
                 // changed. Each pass sets SendDataPass before the recalculation, so the cells can
@@ -115,7 +115,7 @@ namespace pelroNix
                 ApplyAutoFilterCriteria(oWS, oFieldsActiveWS, sMapsXML);
                 // In automatic mode, Dirty() alone triggers the recalculation; in manual mode the
                 // sheet has to be calculated explicitly.
-                if (Globals.ThisAddIn.Application.Calculation == XlCalculation.xlCalculationManual)
+                if (Helpers.AddinHost.Addin.Application.Calculation == XlCalculation.xlCalculationManual)
                 {
                     oWS.Calculate();
                 }
@@ -123,7 +123,7 @@ namespace pelroNix
                 dFGlobals.SendDataPass = 2;
 
                 xRSCSCele.Dirty();
-                if (Globals.ThisAddIn.Application.Calculation == XlCalculation.xlCalculationManual)
+                if (Helpers.AddinHost.Addin.Application.Calculation == XlCalculation.xlCalculationManual)
                 {
                     oWS.Calculate();
                 }
@@ -141,7 +141,7 @@ namespace pelroNix
                 // never runs the macros or changes the cursor.
                 if (nLoadType + nCommentsCount > 0)
                 {
-                    Globals.ThisAddIn.Application.Cursor = Microsoft.Office.Interop.Excel.XlMousePointer.xlWait;
+                    Helpers.AddinHost.Addin.Application.Cursor = Microsoft.Office.Interop.Excel.XlMousePointer.xlWait;
 
                     try
                     {
@@ -151,7 +151,7 @@ namespace pelroNix
                             // error it raises is ignored so that the send can go ahead.
                             if (oReportDesign.Macros.ContainsKey("BS"))
                             {
-                                Globals.ThisAddIn.Application.Run(oReportDesign.Macros["BS"]);
+                                Helpers.AddinHost.Addin.Application.Run(oReportDesign.Macros["BS"]);
                             }
                         }
                     }
@@ -218,7 +218,7 @@ namespace pelroNix
                             {
                                 if (oReportDesign.Macros.ContainsKey("AS"))
                                 {
-                                    Globals.ThisAddIn.Application.Run(oReportDesign.Macros["AS"]);
+                                    Helpers.AddinHost.Addin.Application.Run(oReportDesign.Macros["AS"]);
                                 }
                             }
                         }
@@ -227,7 +227,7 @@ namespace pelroNix
                         }
                     }
 
-                    Globals.ThisAddIn.Application.Cursor = Microsoft.Office.Interop.Excel.XlMousePointer.xlDefault;
+                    Helpers.AddinHost.Addin.Application.Cursor = Microsoft.Office.Interop.Excel.XlMousePointer.xlDefault;
                 }
             }
             catch (Exception f)

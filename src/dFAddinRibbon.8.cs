@@ -37,7 +37,7 @@ namespace pelroNix
 
             lValue = 0;
 
-            Excel.Worksheet lDFRWS = (Excel.Worksheet)Globals.dFAddIn.dFApplication.ActiveSheet;
+            Excel.Worksheet lDFRWS = (Excel.Worksheet)Helpers.AddinHost.Addin.Application.ActiveSheet;
             Excel.Range lDFRDNR = (Excel.Range)lDFRWS.get_Range(lDFRD.RangeName);
 
             int lDFRDNumRows = lDFRDNR.Rows.Count;

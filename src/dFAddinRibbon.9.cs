@@ -161,7 +161,7 @@ namespace pelroNix
             {
                 frmDataManagerLoad frmLoadForm = new frmDataManagerLoad();
                 frmLoadForm.dFLoad(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube,
-                    Globals.ThisAddIn.Application.ActiveSheet.Name, true, false, true);
+                    Helpers.AddinHost.Addin.Application.ActiveSheet.Name, true, false, true);
                 frmLoadForm.StartPosition = FormStartPosition.CenterParent;
                 DialogResult dlgResult = frmLoadForm.ShowDialog();
             }

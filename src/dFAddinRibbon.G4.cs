@@ -51,7 +51,7 @@ namespace pelroNix
                 Helpers.AddinHost.Addin.AddinActions.ExcelRenderResults(oRptDefn, sResults, bWBRefresh, dFGlobals.BookPublishingCV != null);
             }
 
-            Dictionary<string, string> oGridRanges = Globals.ThisAddIn.GetWSNameValuePairs("ZALLANOR_G", "WS");
+            Dictionary<string, string> oGridRanges = Helpers.AddinHost.Addin.FindAllNamedRangesLike("ZALLANOR_G", "WS");
             if (oGridRanges.Count > 0)
             {
                 RefreshGridRanges(oCV, oGridRanges, null);

@@ -194,15 +194,15 @@ namespace pelroNix
                         //A dependent worksheet is refreshed first so that the report sheet reads its values
                         if (ReportDefinition != null && ReportDefinition.DependentWS != "")
                         {
-                            if (AddinHost.Addin.SheetExists((Workbook)SourceWorkbook, ReportDefinition.DependentWS))
+                            if (AddinHost.Addin.WorkSheetExists((Workbook)SourceWorkbook, ReportDefinition.DependentWS))
                             {
                                 SourceWorkbook.Sheets[ReportDefinition.DependentWS].Activate();
-                                AddinHost.Wrapper.DisplaySettings.RefreshCurrentView(SheetCV, false);
+                                AddinHost.Wrapper.AddinRibbon.RefreshCurrentView(SheetCV, false);
                                 SourceWorkbook.Sheets[BookReport.SheetName].Activate();
                             }
                         }
 
-                        AddinHost.Wrapper.DisplaySettings.RefreshCurrentView(SheetCV, false);
+                        AddinHost.Wrapper.AddinRibbon.RefreshCurrentView(SheetCV, false);
                         dFGlobals.BookPublishingCV = null;
                         AddinHost.Addin.Application.ScreenUpdating = true;
                         // Events stay off while the sheet is copied and renamed. They are turned
@@ -217,7 +217,7 @@ namespace pelroNix
                         }
                         SheetName = dFReportCommon.HeaderStringEvaluate("", "", BookReport.WorksheetNameTemplate, ReportCV.Slicer, null, false).Trim();
                         // Names longer than 31 characters or already in use get a numeric suffix.
-                        if (AddinHost.Addin.SheetExists((Workbook)PublishWorkbook, SheetName) || SheetName.Length > 31)
+                        if (AddinHost.Addin.WorkSheetExists((Workbook)PublishWorkbook, SheetName) || SheetName.Length > 31)
                         {
                             // The suffix is the position the new sheet will take among the sheets
                             // added after the initial ones. Fourth added sheet with two initial

@@ -340,7 +340,7 @@ namespace pelroNix
             // Replacing the dictionary entry discards the previous application object; anything
             // read from it later in this method must already be captured above.
             dFApplications[dFCurrentApplication] = AddinStructure.CreateZallaNorApplication(dFCurrentApplication, text4, "");
-            ModZallaNor.SelectZallaNorView(Globals.ThisAddIn.Application.ActiveWorkbook, text3, sViewId, text2);
+            ModZallaNor.SelectZallaNorView(Helpers.AddinHost.Addin.Application.ActiveWorkbook, text3, sViewId, text2);
         }
 
         public static DialogResult ReSubmitBusinessRule(string sAction, string sModel, string sBusinessRule, string sRequestXML)
@@ -435,7 +435,7 @@ namespace pelroNix
                 else
                 {
                     ProcessActionForm = null;
-                    ModZallaNor.LoadHeaderData(Globals.ThisAddIn.Application.ActiveWorkbook);
+                    ModZallaNor.LoadHeaderData(Helpers.AddinHost.Addin.Application.ActiveWorkbook);
                 }
             }
             DataManagerForm = null;
@@ -446,13 +446,13 @@ namespace pelroNix
             switch (sAction)
             {
                 case "REFRESHWBWS":
-                    LockScreen.SetLockScreen(Globals.ThisAddIn.Application.ActiveWorkbook);
+                    LockScreen.SetLockScreen(Helpers.AddinHost.Addin.Application.ActiveWorkbook);
                     break;
                 case "EXTRACT":
-                    ModZallaNor.LoadHeaderData(Globals.ThisAddIn.Application.ActiveWorkbook);
+                    ModZallaNor.LoadHeaderData(Helpers.AddinHost.Addin.Application.ActiveWorkbook);
                     break;
                 case "REFRESHWS":
-                    LockScreen.ClearLockScreen(Globals.ThisAddIn.Application.ActiveWorkbook, null);
+                    LockScreen.ClearLockScreen(Helpers.AddinHost.Addin.Application.ActiveWorkbook, null);
                     break;
             }
         }
@@ -461,21 +461,21 @@ namespace pelroNix
         {
             // Alerts and screen updating are turned off first, so restoring calculation and
             // clearing the pending value and send queues does not trigger prompts or repaints.
-            Globals.ThisAddIn.Application.DisplayAlerts = false;
-            Globals.ThisAddIn.Application.ScreenUpdating = false;
+            Helpers.AddinHost.Addin.Application.DisplayAlerts = false;
+            Helpers.AddinHost.Addin.Application.ScreenUpdating = false;
             if (sAction == "REFRESHWS" || sAction == "REFRESHWBWS" || sAction == "EXTRACT")
             {
                 // The saved calculation mode is restored only when one was recorded (non-zero) and
                 // it differs from the current mode. A zero value means nothing was saved.
-                if (Globals.ThisAddIn.Application.Calculation != SavedCalcMode && SavedCalcMode != 0)
+                if (Helpers.AddinHost.Addin.Application.Calculation != SavedCalcMode && SavedCalcMode != 0)
                 {
-                    Globals.ThisAddIn.Application.Calculation = SavedCalcMode;
+                    Helpers.AddinHost.Addin.Application.Calculation = SavedCalcMode;
                 }
-                Globals.ThisAddIn.Application.ActiveSheet.EnableCalculation = true;
+                Helpers.AddinHost.Addin.Application.ActiveSheet.EnableCalculation = true;
                 dFXValues.Clear();
                 dFXSends.Clear();
             }
-            Globals.ThisAddIn.Application.Cursor = Microsoft.Office.Interop.Excel.XlMousePointer.xlDefault;
+            Helpers.AddinHost.Addin.Application.Cursor = Microsoft.Office.Interop.Excel.XlMousePointer.xlDefault;
             // dFMessage carries the outcome to callers; ValidateMemberLabels, for example, returns
             // this field as its error text.
             dFMessage = "Cancelled!";

@@ -42,7 +42,7 @@ namespace pelroNix
             }
 
             // The logon result string is passed straight back to the macro.
-            string s = dFForm.dFLogon(AddinHost.Wrapper.DisplaySettings, bShowDialog);
+            string s = dFForm.dFLogon(AddinHost.Wrapper.AddinRibbon, bShowDialog);
 
             dFGlobals.dFInMacro = false;
 
@@ -286,7 +286,7 @@ namespace pelroNix
                 if (bSetCurrentView)
                 {
                     // The ribbon button is looked up only when the current view is to be updated.
-                    oButtonRef = AddinHost.Wrapper.DisplaySettings.FindControlOfType<Microsoft.Office.Tools.Ribbon.RibbonButton>(sDimensionName);
+                    oButtonRef = AddinHost.Wrapper.AddinRibbon.FindControlOfType<Microsoft.Office.Tools.Ribbon.RibbonButton>(sDimensionName);
                 }
 
                 oRTMembers = dFForm.DF_CascadingMemberSelect(sDimensionName, oButtonRef, oRTMembers, bSetCurrentView, "Hidden", true, bMultiSelect, false, true, true, true, bShowDialog);

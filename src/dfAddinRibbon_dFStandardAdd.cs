@@ -19,11 +19,11 @@ namespace pelroNix
             dFApplication dFApp = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication];
             foreach (KeyValuePair<string, string> keyValue in RangeNames)
             {
-                eGrid = Globals.ThisAddIn.GetName(keyValue.Key, "WS");
+                eGrid = Helpers.AddinHost.Addin.FindNamedRange(keyValue.Key, "WS");
                 // The value range is found by replacing "_G" with "_V" in the grid name; a grid
                 // without such a name uses the current view with only oCV's slicer merged.
                 string nameV = keyValue.Key.Replace("_G", "_V");
-                eValue = Globals.ThisAddIn.GetName(nameV, "WS");
+                eValue = Helpers.AddinHost.Addin.FindNamedRange(nameV, "WS");
 
                 dFCurrentView oCVValue = new dFCurrentView(dFApp.dFCV);
                 if (eValue != null)
@@ -45,14 +45,14 @@ namespace pelroNix
                 if( modTuplesQuery != "" )
                 {
                     string newRefreshCellQuery = dFRefreshApplication.RunReport(dFApp, cubeName, oCVValue, modTuplesQuery,
-                        "Refreshing Worksheet " + Globals.ThisAddIn.Application.ActiveSheet.Name);
+                        "Refreshing Worksheet " + Helpers.AddinHost.Addin.Application.ActiveSheet.Name);
                     if (dFGlobals.dFCaptureReportInfo[0] == "gridrange")
                     {
                         System.IO.File.WriteAllText(dFGlobals.dFCaptureReportInfo[1] + ".out", newRefreshCellQuery);
                     }
 
                     // Worksheet writes are marshalled onto the UI thread.
-                    Globals.ThisAddIn.UIControl.Invoke(new Action(() =>
+                    Helpers.AddinHost.Addin.Dispatcher.Invoke(new Action(() =>
                         Helpers.AddinHost.Addin.AddinActions.ExcelRenderGridResults(gridRange, oPartialGridRange, newRefreshCellQuery, nRows, nColumns)));
                     newRefreshCellQuery = null;
                 }

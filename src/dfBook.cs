@@ -95,7 +95,7 @@ namespace pelroNix
             Stopwatch sw;
             try
             {
-                AddinHost.Addin.XLApp.ScreenUpdating = false;
+                AddinHost.Addin.Application.ScreenUpdating = false;
                 Application = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication];
                 // With a publishing list, the workbooks and reports from the definition are
                 // replaced by rows read from the database. An empty or failing list stops
@@ -139,7 +139,7 @@ namespace pelroNix
                                             // the active workbook, so the save acts on whichever
                                             // workbook Excel made active on open.
                                             aWB = AddinHost.Addin.AddinActions.OpenWorkbook(combinedPN, combinedFileName + ".xlsx", false);
-                                            aWB = AddinHost.Addin.XLApp.ActiveWorkbook;
+                                            aWB = AddinHost.Addin.Application.ActiveWorkbook;
                                             SaveNewWorkbook(aWB, 0, combinedFileName, combinedFormat, true);
                                         }
                                     }
@@ -175,7 +175,7 @@ namespace pelroNix
                         if (combinedFormat == "PDF")
                         {
                             aWB = AddinHost.Addin.AddinActions.OpenWorkbook(combinedPN, combinedFileName + ".xlsx", false);
-                            aWB = AddinHost.Addin.XLApp.ActiveWorkbook;
+                            aWB = AddinHost.Addin.Application.ActiveWorkbook;
                             SaveNewWorkbook(aWB, 0, combinedFileName, combinedFormat, true);
                         }
                     }
@@ -291,12 +291,12 @@ namespace pelroNix
                 ErrorMessage = e.Message;
                 // Alerts, events and interactivity are switched back on so Excel stays usable
                 // after a failure.
-                AddinHost.Addin.XLApp.DisplayAlerts = true;
-                AddinHost.Addin.XLApp.EnableEvents = true;
-                AddinHost.Addin.XLApp.Interactive = true;
+                AddinHost.Addin.Application.DisplayAlerts = true;
+                AddinHost.Addin.Application.EnableEvents = true;
+                AddinHost.Addin.Application.Interactive = true;
                 return false;
             }
-            AddinHost.Addin.XLApp.ScreenUpdating = true;
+            AddinHost.Addin.Application.ScreenUpdating = true;
             return true;
         }
 

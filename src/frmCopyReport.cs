@@ -36,7 +36,7 @@ namespace pelroNix {
                 // A part whose key starts with "zallaNor_R" marks a report already in the new form.
                 // Its value is itself a key into XMLParts that holds the definition text.
                 if (pair.Key.StartsWith("zallaNor_R")) {
-                    Name nmReport = AddinHost.Addin.FindNameInWorkbook(pair.Key, "ALL");
+                    Name nmReport = AddinHost.Addin.FindNamedRange(pair.Key, "ALL");
                     Worksheet wsReport = nmReport.RefersToRange.Worksheet;
                     string sDef = dFGlobals.dFXMLParts.XMLParts[pair.Value];
                     // Keys are worksheet names, so two reports on one sheet make Add throw.
@@ -73,7 +73,7 @@ namespace pelroNix {
                 //get numbers count
                 int iReports = WS.UsedRange.Columns.Count;
                 for (int i = 0; i < iReports; i++) {
-                    Name nmReport = AddinHost.Addin.FindNameInWorkbook("Callisto_R" + i.ToString(), "ALL");
+                    Name nmReport = AddinHost.Addin.FindNamedRange("Callisto_R" + i.ToString(), "ALL");
                     if (nmReport != null) {
                         Worksheet wsReport = nmReport.RefersToRange.Worksheet;
                         dicReportCheck.Add(wsReport.Name, "");
@@ -112,8 +112,8 @@ namespace pelroNix {
             }
 
             //get new reportID
-            Workbook srcWb = AddinHost.Addin.app.ActiveWorkbook;
-            AddinHost.Addin.app.ScreenUpdating = false;
+            Workbook srcWb = AddinHost.Addin.Application.ActiveWorkbook;
+            AddinHost.Addin.Application.ScreenUpdating = false;
             List<List<string>> sWarnings = null;
             // Warnings are gathered only for conversion. In mode 1 the list stays null and is
             // never used.
@@ -168,7 +168,7 @@ namespace pelroNix {
                 // is closed.
                 ShowProblems(sWarnings);
             }
-            AddinHost.Addin.app.ScreenUpdating = true;
+            AddinHost.Addin.Application.ScreenUpdating = true;
             Cursor.Current = Cursors.Default;
             DialogResult = DialogResult.OK;
         }
@@ -216,7 +216,7 @@ namespace pelroNix {
                 // plus its R1C1 text taken from the copied sheet.
                 int iChange = dicReportCheck[sWSName].IndexOf("<range"); //change name of worksheet
                 if (iChange != -1) {
-                    string sTemp = lorbeLixAddin.dFrm.GetRCName(ws, NextRangeName);
+                    string sTemp = dFGlobals.GetRangeNameRC(ws, NextRangeName);
                     int i1 = dicReportCheck[sWSName].IndexOf("</range>");
                     dicReportCheck[sWSName] = dicReportCheck[sWSName].Substring(0, iChange) + @"<range rc=""" + sTemp
                         + @""">" + NextRangeName + dicReportCheck[sWSName].Substring(i1);

@@ -102,9 +102,9 @@ namespace pelroNix
                     case "EXTRACT":
                         // Extraction writes into the active workbook, so an empty workbook is
                         // created when none is open.
-                        if (Globals.ThisAddIn.Application.Workbooks.Count == 0)
+                        if (Helpers.AddinHost.Addin.Application.Workbooks.Count == 0)
                         {
-                            Excel.Workbook myWorkBook = Globals.ThisAddIn.Application.Workbooks.Add(Type.Missing);
+                            Excel.Workbook myWorkBook = Helpers.AddinHost.Addin.Application.Workbooks.Add(Type.Missing);
                         }
                         this.cboExtractType.DropDownStyle = ComboBoxStyle.DropDownList;
                         this.cboExtractType.DrawMode = DrawMode.OwnerDrawFixed;

@@ -134,7 +134,7 @@ namespace pelroNix
                         Version = 1
                     };
                     
-                    Globals.ThisWorkbook.SelectedCurrentView(ReportDesign.ReportModel, ref ReportDesign.CurrentView);
+                    dFUtil.CustomizeCVForModel(ReportDesign.ReportModel, ref ReportDesign.CurrentView);
 
                     layoutPanel.ColumnCount += 1;
                     AddColumnControl(layoutPanel.ColumnCount - 1, null, null, InstanceHolder24.GetValue(ReportDesign));

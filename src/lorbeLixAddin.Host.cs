@@ -118,8 +118,8 @@ namespace pelroNix
                 LoadTupleCell(reportRange.Cells[1, 1], Target, report);
                 if (controlCaption == "") { return; }
                 int rowSection = Convert.ToInt32(controlCaption), columnSection = Convert.ToInt32(controlTag);
-                dFGlobals.SelectedRangeRowNumber = controlCaption;
-                dFGlobals.SelectedRangeColNumber = controlTag;
+                dFGlobals.SelectedRangeRowNumber = rowSection;
+                dFGlobals.SelectedRangeColNumber = columnSection;
 
                 // Every Expand cell of the report, row sections first, so the entry numbers agree
                 // with the drill options dialog.

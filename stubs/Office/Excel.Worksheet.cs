@@ -109,6 +109,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public void Calculate() => Recalculate(null);
 
+        public void Select(object Replace = null) => Activate();
         public void Activate()
         {
             if (Workbook.Application.ActiveWorkbook != Workbook) Workbook.Activate();
