@@ -132,6 +132,27 @@ namespace pelroNix
             }
         }
 
+        /// <summary>
+        /// A table from the text WriteCacheFile writes (DataSet XML with its schema); null when the
+        /// text holds no readable table, so the caller asks the server again.
+        /// </summary>
+        private static DataTable SchemaTableFromString(string sContents)
+        {
+            try
+            {
+                DataSet oDS = new DataSet();
+                oDS.ReadXml(new StringReader(sContents), XmlReadMode.ReadSchema);
+                if (oDS.Tables.Count == 0) return null;
+                DataTable oDT = oDS.Tables[0];
+                oDS.Tables.Remove(oDT);
+                return oDT;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
         public static void WriteCacheFile(string sFolder, string sFileName, DataTable oDT, DateTime FileCreationTime)
         {
             try
@@ -513,9 +534,9 @@ namespace pelroNix
         public static string OverrideTuple(string sOriginalTuple, string sOverrideTuple)
         {
             string sNewTuple = "";
-            Dictionary<string, string> dOTDims = Set_TupleDim(sOriginalTuple, ";");
+            Dictionary<string, string> dOTDims = dFCommonFunctions.TupleToDictionary(sOriginalTuple, ";");
 
-            foreach (KeyValuePair<string, string> sKVP in Set_TupleDim(sOverrideTuple, ";"))
+            foreach (KeyValuePair<string, string> sKVP in dFCommonFunctions.TupleToDictionary(sOverrideTuple, ";"))
             {
                 if (dOTDims.ContainsKey(sKVP.Key))
                 {
@@ -565,7 +586,7 @@ namespace pelroNix
                 {
                     sLoadData = sLoadData + "<tuples>" + sTuples.ToString() + "</tuples>";
                     sLoadData = sLoadData + "<comments>" + sComments.ToString() + "</comments></job>";
-                    sSFResults = dFClientEndpoints.DataLoad(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], sModel, "LOADDATA", "", sLoadData);
+                    sSFResults = dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], sModel, "LOADDATA", "", sLoadData);
                     if (sSFResults != "")
                     {
                         if (sRetVal == "")
@@ -589,7 +610,7 @@ namespace pelroNix
             {
                 sLoadData = sLoadData + "<tuples>" + sTuples.ToString() + "</tuples>";
                 sLoadData = sLoadData + "<comments>" + sComments.ToString() + "</comments></job>";
-                sSFResults = dFClientEndpoints.DataLoad(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], sModel, "LOADDATA", "", sLoadData);
+                sSFResults = dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], sModel, "LOADDATA", "", sLoadData);
 
                 _ = sComments.Clear();
                 _ = sTuples.Clear();

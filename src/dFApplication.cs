@@ -6,7 +6,7 @@ using System.Text;
 
 namespace pelroNix
 {
-    public class dFApplication
+    public partial class dFApplication
     {
         #region Public Variables
 

@@ -6,6 +6,7 @@ using System.Net;
 using System.Runtime.InteropServices.ComTypes;
 using System.Windows.Forms;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
+using System.Data;
 using System.Data.SqlClient;
 
 namespace pelroNix
@@ -41,6 +42,94 @@ namespace pelroNix
         public Boolean isSysAdmin;
         public string Domain = "";
         public string Message = "";
+
+        // The applications of the server as named connections (see dFGlobals.dFWorksheetConnections:
+        // "Application.Workbook"); connection is the index of the one in use.
+        public int connection;
+        public string activeConnection = "";
+        public int dataSelection;
+        public string activeData = "";
+        private readonly Dictionary<string, string> dConnectionGuids = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        public List<dFConnectionItem> connections
+        {
+            get
+            {
+                List<dFConnectionItem> oItems = new List<dFConnectionItem>();
+                foreach (string sApplication in dFGlobals.dFApplications.Keys)
+                {
+                    oItems.Add(new dFConnectionItem() { Name = sApplication, Guid = GetConnectionGuid(sApplication), Type = Type });
+                }
+                // without applications the server itself is the only connection
+                if (oItems.Count == 0)
+                {
+                    oItems.Add(new dFConnectionItem() { Name = Server, Guid = GetConnectionGuid(Server), Type = Type });
+                }
+                if (connection >= oItems.Count) connection = 0;
+                return oItems;
+            }
+        }
+
+        private string GetConnectionGuid(string sName)
+        {
+            if (!dConnectionGuids.ContainsKey(sName))
+            {
+                dConnectionGuids.Add(sName, System.Guid.NewGuid().ToString());
+            }
+            return dConnectionGuids[sName];
+        }
+
+        // The connection the add-in starts with: no server yet, not connected.
+        public static dFConnection GetConnection()
+        {
+            return new dFConnection();
+        }
+
+        /// <summary>
+        /// Asks the server for its version and the user's identity (the logon call); the reply
+        /// has one row when the server accepts the user and no rows otherwise (the reason is then
+        /// in dFGlobals.dFMessage). The connection itself is not changed here.
+        /// </summary>
+        public DataTable CheckConnection(bool bLogon)
+        {
+            if (Server == "")
+            {
+                dFGlobals.dFMessage = "No Server URL has been given!";
+                return new DataTable("ErrorTable");
+            }
+            return dFWSActions.GetWebServiceVersion(bLogon);
+        }
+
+        // Ends the session: the request in flight is aborted and the sign-in state is reset.
+        public void Disconnect()
+        {
+            dFWebService.CloseConnection(dFGlobals.dFCurrentApplication, "", "");
+            Close();
+        }
+
+        // A cached application table (see dFGlobals.GetApplicationData).
+        public static DataTable GetDataTable(string sObjectType, string sObjectLabel)
+        {
+            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
+        }
+
+        /// <summary>
+        /// The file sharing procedures of the report library: si_share_fileoffice adds and
+        /// si_unshare_fileoffice removes a user (sType "U") of the file sFileGUID.
+        /// </summary>
+        public string dbExecuteStoredProcedure(string sProcedure, string sFileGUID, string sUserId, string sType)
+        {
+            switch (sProcedure.ToLower())
+            {
+                case "si_share_fileoffice":
+                    return dFWSActions.AddUserToSharedFile(sFileGUID, sUserId, sType);
+                case "si_unshare_fileoffice":
+                    return dFWSActions.RemoveUserFromSharedFile(sFileGUID, sUserId, sType);
+                default:
+                    dFGlobals.dFMessage = "Unknown procedure '" + sProcedure + "'!";
+                    return "";
+            }
+        }
         /// <summary>
         /// async void, so callers cannot await it; the reset fields below are set only after the
         /// account loop ends, and an exception is kept in Message instead of being thrown.
@@ -80,5 +169,18 @@ namespace pelroNix
             this.isConnected = false;
         }
 
+    }
+
+    // One named connection of dFConnection.connections.
+    public class dFConnectionItem
+    {
+        public string Name = "";
+        public string Guid = "";
+        public string Type = "";
+    }
+
+    // The connection class under its older name.
+    public class clsConnection : dFConnection
+    {
     }
 }

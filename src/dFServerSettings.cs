@@ -30,6 +30,50 @@ namespace pelroNix
       public dFServerSettings()
       {
       }
+
+      /// <summary>
+      /// The settings in force: the defaults until a connection exists, then the values the
+      /// server's settings table holds for the fields of the same name (timeouts, batch sizes,
+      /// trace level, ...). Columns the server does not send keep their current value.
+      /// </summary>
+      public static dFServerSettings GetWebService()
+      {
+         dFServerSettings oSettings = dFGlobals.ServerSettings ?? new dFServerSettings();
+         if (dFGlobals.dFConnection == null || !dFGlobals.dFConnection.isConnected)
+         {
+            return oSettings;
+         }
+
+         System.Data.DataTable dtSettings = dFWSActions.GetServerSettings();
+         if (dtSettings == null || dtSettings.Rows.Count == 0)
+         {
+            return oSettings;
+         }
+
+         foreach (System.Data.DataColumn oColumn in dtSettings.Columns)
+         {
+            System.Reflection.FieldInfo oField = typeof(dFServerSettings).GetField(oColumn.ColumnName);
+            object oValue = dtSettings.Rows[0][oColumn];
+            if (oField == null || oValue == System.DBNull.Value)
+            {
+               continue;
+            }
+            try
+            {
+               if (oField.FieldType == typeof(int))
+                  oField.SetValue(oSettings, System.Convert.ToInt32(oValue));
+               else if (oField.FieldType == typeof(bool))
+                  oField.SetValue(oSettings, System.Convert.ToBoolean(oValue));
+               else if (oField.FieldType == typeof(string))
+                  oField.SetValue(oSettings, oValue.ToString());
+            }
+            catch (System.FormatException)
+            {
+               // a value of the wrong form keeps the setting as it was
+            }
+         }
+         return oSettings;
+      }
    
    } // public class dFServerSettings
 }

@@ -147,8 +147,8 @@ namespace pelroNix
 
             oPermissions.DataLocks = Helpers.SharedHolder119.BuildKey("DATALOCKS", sModel);
             DataTable dtLocks = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[sModel].dFDimensions;
-            oPermissions.LockedScenarios = dFUtil.GetLockedScenarios(sModel, oPermissions.DataLocks, dtLocks);
-            oPermissions.DimWrites = dFUtil.GetWritableMembers(sModel, dtLocks, out oPermissions.ScenarioDimLabel);
+            oPermissions.LockedScenarios = dFCommonFunctions.LoadLockedScenarios(sModel, oPermissions.DataLocks, dtLocks);
+            oPermissions.DimWrites = dFClientFunctions.LoadDimensionWrites(sModel, dtLocks, out oPermissions.ScenarioDimLabel);
         }
 
         /// <summary>
@@ -165,10 +165,10 @@ namespace pelroNix
             oWebService.InProgress = oProgFrm;
             oWebService.WSTimeout = nTimeout;
 
-            // Before rewrites the request body for this action and must run before the send,
+            // The parameters are wrapped in the SOAP envelope for this action before the send,
             // because the returned text replaces sXMLRequest.
-            sXMLRequest = oWebService.Before(sAction, sXMLRequest);
-            oWebService.WSAsyncSend(dFGlobals.dFConnection.Server + "/dFService/dFService.asmx",
+            sXMLRequest = oWebService.CreateSOAPEnvelope(sAction, sXMLRequest);
+            oWebService.SendAsyncXMLRequest(dFGlobals.dFConnection.Server + "/dFService/dFService.asmx",
                                     sXMLRequest, sAction, dFGlobals.dFConnection.UserId, dFGlobals.dFConnection.Password, "String");
 
             while (!oWebService.AllDone)
@@ -224,10 +224,10 @@ namespace pelroNix
             dFGlobals.dFMessage = "";
             //** WS initialization
             dFWebService oWebService = new dFWebService("http://zallaNorglobal.com", "dFService", dFGlobals.dFConnection.WSProxy, dFGlobals.dFConnection);
-            // The body rewritten by Before is what gets sent.
-            sXMLRequest = oWebService.Before(sAction, sXMLRequest);
+            // The SOAP envelope built around the parameters is what gets sent.
+            sXMLRequest = oWebService.CreateSOAPEnvelope(sAction, sXMLRequest);
             oWebService.WSTimeout = nTimeout;
-            string sRetVal = oWebService.WSSend(dFGlobals.dFConnection.Server + "/dFService/dFService.asmx",
+            string sRetVal = oWebService.SendXMLRequest(dFGlobals.dFConnection.Server + "/dFService/dFService.asmx",
                                     sXMLRequest, sAction, dFGlobals.dFConnection.UserId, dFGlobals.dFConnection.Password, sReturnType);
 
             if (sRetVal.StartsWith("<error"))
@@ -497,7 +497,7 @@ namespace pelroNix
             // the element is sent empty.
             if (sAttachmentType == "ZIP" || sAttachmentType == "UNZIP")
             {
-                sBase64Content = dFUtil.FileToBase64(sFiles);
+                sBase64Content = dFFileFunctions.ReadFiletoBase64(sFiles);
             }
 
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
@@ -1018,7 +1018,7 @@ namespace pelroNix
             {
                 if (sCacheLabel != "")
                 {
-                    dFUtil.CacheThis(dFGlobals.ProductPath,
+                    dFFileFunctions.WriteCacheFile(dFGlobals.ProductPath,
                         dFGlobals.dFConnection.Server + "_" + dFGlobals.dFCurrentApplication + "_" + sCacheLabel,
                         sRetVal, FileCreationTime);
                 }
@@ -1047,7 +1047,7 @@ namespace pelroNix
             {
                 if (sCacheLabel != "")
                 {
-                    dFUtil.CacheThis(dFGlobals.ProductPath,
+                    dFFileFunctions.WriteCacheFile(dFGlobals.ProductPath,
                         dFGlobals.dFConnection.Server + "_" + dFGlobals.dFCurrentApplication + "_" + sCacheLabel,
                         dtRetVal, FileCreationTime);
                 }
@@ -1138,7 +1138,7 @@ namespace pelroNix
         {
             // The temp file is read into base64 and deleted before the request is sent, so it is
             // gone even if the save fails on the server.
-            string sFileContents = dFUtil.FileToBase64(sTmpFileName);
+            string sFileContents = dFFileFunctions.ReadFiletoBase64(sTmpFileName);
             File.Delete(sTmpFileName);
 
             StringBuilder bldrRetVal = new StringBuilder();
@@ -1215,7 +1215,7 @@ namespace pelroNix
             }
             string sNewPath = sFileLocation + "\\" + sFileName;
             // The reply is base64 content and is decoded straight into the file.
-            dFUtil.Base64ToFile(sNewPath, sRetVal);
+            dFFileFunctions.WriteFileFromBase64(sNewPath, sRetVal);
 
             return sNewPath;
         }
@@ -1312,7 +1312,7 @@ namespace pelroNix
         {
             if (sDrillThruRequest.StartsWith("@"))
             {
-                sDrillThruRequest = dFUtil.ReadFile(sDrillThruRequest);
+                sDrillThruRequest = dFFileFunctions.ReadFile(sDrillThruRequest);
                 if (sDrillThruRequest == "") return "";
             }
             string sDTXml = "<drillthru timedimension=\"" + dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.dFTimeDimension + "\">";

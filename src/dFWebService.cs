@@ -41,6 +41,32 @@ namespace pelroNix
             dFConnection = odFConn;
         }
 
+        /// <summary>
+        /// Ends the session with the server before a new one is started: the request in flight
+        /// is aborted and the pooled connections of the connection group are closed. The user id
+        /// is the single sign-on name from the add-in settings ("" when there is none).
+        /// </summary>
+        public static void CloseConnection(string sApplication, string sConnectionGroup, string sUserId)
+        {
+            HttpWebRequest oRequest = dFGlobals.dFHTTPRequest;
+            if (oRequest != null)
+            {
+                oRequest.Abort();
+                dFGlobals.dFHTTPRequest = null;
+            }
+
+            if (dFGlobals.dFConnection == null || dFGlobals.dFConnection.Server == "") return;
+            try
+            {
+                ServicePoint oServicePoint = ServicePointManager.FindServicePoint(new Uri(dFGlobals.dFConnection.Server + "/dFService/dFService.asmx"));
+                bool bClosed = oServicePoint.CloseConnectionGroup(sConnectionGroup ?? "");
+            }
+            catch (Exception)
+            {
+                // an address that does not parse has no pooled connections to close
+            }
+        }
+
         public string CreateSOAPEnvelope(string sAction, string sXML)
         {
             StringBuilder strSoap = new StringBuilder();
@@ -292,11 +318,11 @@ namespace pelroNix
                 {
                     if (dFGlobals.AuthChallenge == "AAD")
                     {
-                        dFConnection.Token = Task.Run(() => dFConnection.Auth.AcquireTokenSilent(dFConnection.ResourceId, dFConnection.AADInstance, dFConnection.ClientId, szUser, szPwd, dFConnection.isConnected)).Result;
+                        dFConnection.Token = Task.Run(() => dFConnection.Auth.SignInWithUserNamePassword(dFConnection.ResourceId, dFConnection.AADInstance, dFConnection.ClientId, szUser, szPwd, dFConnection.isConnected)).Result;
                     }
                     else
                     {
-                        dFConnection.Token = Task.Run(() => dFConnection.Auth.AcquireToken(dFConnection.ResourceId, dFConnection.AADInstance, dFConnection.ClientId, dFConnection.RedirectURI, dFConnection.isConnected, false)).Result;
+                        dFConnection.Token = Task.Run(() => dFConnection.Auth.GetAzureToken(dFConnection.ResourceId, dFConnection.AADInstance, dFConnection.ClientId, dFConnection.RedirectURI, dFConnection.isConnected, false)).Result;
                     }
 
                     if (dFConnection.Token == null)
@@ -342,7 +368,7 @@ namespace pelroNix
                     else // or get default credential from logged in windows user if there is not one
                     {
                         //Get Server Credentials
-                        dFConnection.ServerCredentials = CredentialCache.DefaultCredentials;
+                        dFConnection.ServerCredentials = CredentialCache.DefaultNetworkCredentials;
                     }
                 }
             }

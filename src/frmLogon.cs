@@ -80,14 +80,62 @@ namespace pelroNix
             this.cboServerURL.SelectedIndex = this.cboServerURL.FindStringExact(dFGlobals.dFConnection.Server);
             // When the last server is not in the saved list, its URL is still shown as typed text
             // and the user and sign-in fall back to the machine account and "Windows".
-            // FindStringExact compares display text, and no item's text is "Windows" (the nearest
-            // is "Windows Authentication"), so this search returns -1.
             if (this.cboServerURL.SelectedIndex == -1)
             {
                 // Or default to last URL logged in with
                 this.cboServerURL.Text = dFGlobals.dFConnection.Server;
                 this.txtUserId.Text = sDFUser;
-                this.cboAuthentication.SelectedIndex = this.cboAuthentication.FindStringExact("Windows");
+                this.cboAuthentication.SelectedIndex = AuthenticationIndex("Windows");
+            }
+        }
+
+        /// <summary>
+        /// Logs on without the form, with the reply of the logon call made for the saved server:
+        /// the connection is marked connected and the server is remembered as the last one used.
+        /// </summary>
+        public static void AutoLogin(DataTable dtLogon)
+        {
+            dFWSActions.SetCommonConnectionAndServerSettings(dtLogon);
+            if (!dFGlobals.dFConnection.isConnected)
+            {
+                return;
+            }
+
+            DataTable dtServers = XMLHandling.GetServers(dFGlobals.XMLConfig);
+            DataRow dr = dtServers.Rows.Find(dFGlobals.dFConnection.Server);
+            if (dr == null)
+            {
+                XMLHandling.NewServer(dFGlobals.XMLConfig, dFGlobals.dFConnection.Server, dFGlobals.dFConnection);
+            }
+            else if (dFGlobals.dFCurrentApplication == "")
+            {
+                dFGlobals.dFCurrentApplication = dr["application"].ToString();
+            }
+            XMLHandling.UpdateValue(dFGlobals.XMLConfig, "serverurl", dFGlobals.dFConnection.Server);
+            XMLHandling.SaveConfig(dFGlobals.XMLConfig);
+        }
+
+        // Index of the authentication choice with the given value, -1 when there is none.
+        private int AuthenticationIndex(string sValue)
+        {
+            for (int i = 0; i < this.cboAuthentication.Items.Count; i++)
+            {
+                if (string.Equals(((ComboBoxItem)this.cboAuthentication.Items[i]).Value, sValue, StringComparison.OrdinalIgnoreCase))
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        // Applies the dialog frame and the caption "title | product", centred on the screen.
+        private void CenterToScreen(Form oForm, bool bCenter, FormBorderStyle eBorderStyle, string sTitle)
+        {
+            oForm.FormBorderStyle = eBorderStyle;
+            oForm.Text = sTitle + " | " + dFGlobals.ProductLabel;
+            if (bCenter)
+            {
+                oForm.StartPosition = FormStartPosition.CenterScreen;
             }
         }
 
@@ -165,9 +213,6 @@ namespace pelroNix
                 return;
             }
 
-            // Save library dt for main screen
-            dFGlobals.oApp.PL.frmStart.dtLibraries = dt;
-
             // update XMLConfig - new entry (or clear password if needed)
             if ((ComboBoxItem)cboServerURL.SelectedItem == null)
             {
@@ -224,17 +269,13 @@ namespace pelroNix
             if (dr != null)
             {
                 txtUserId.Text = dr["userid"].ToString();
-                // The saved authentication is looked up by display text, so it only selects an
-                // item if the stored value equals one of the texts added in the constructor;
-                // otherwise the index becomes -1.
-                this.cboAuthentication.SelectedIndex = cboAuthentication.FindStringExact(dr["authentication"].ToString());
+                // The saved authentication is the item value ("Windows", "AAD", ...).
+                this.cboAuthentication.SelectedIndex = AuthenticationIndex(dr["authentication"].ToString());
             }
             else
             {
                 txtUserId.Text = sDFUser;
-                // This searches by display text, and no item's text is exactly "Windows", so this
-                // returns -1.
-                this.cboAuthentication.SelectedIndex = cboAuthentication.FindStringExact("Windows");
+                this.cboAuthentication.SelectedIndex = AuthenticationIndex("Windows");
             }
             this.txtPassword.Text = "";
         }

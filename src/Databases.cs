@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Xml;
+
+namespace pelroNix
+{
+    /// <summary>
+    /// Data access of one application: the cached metadata tables and the data jobs sent to the
+    /// server (clear data, extract, business rules).
+    /// </summary>
+    public class Databases
+    {
+        private readonly dFApplication oApplication;
+
+        public Databases(dFApplication oApp)
+        {
+            oApplication = oApp;
+        }
+
+        public DataTable GetDataTable(string sObjectType, string sObjectLabel)
+        {
+            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
+        }
+
+        public DataTable dFDimensionInformation(string sObjectType, string sObjectLabel)
+        {
+            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
+        }
+
+        public DataTable dFVariableInformation()
+        {
+            return dFGlobals.GetApplicationData("VARIABLES", "");
+        }
+
+        // The model's business rules, one row per rule with its comma-separated dimensions.
+        public DataTable GetModelBusinessRules(string sModel)
+        {
+            return dFWSActions.GetBusinessRuleList(sModel);
+        }
+
+        // Named ranges of the active workbook whose name starts with sLabel, with their values.
+        public Dictionary<string, string> dFNamedRangesLike(string sApplication, string sLabel, string sScope)
+        {
+            return Helpers.AddinHost.Addin.FindAllNamedRangesLike(sLabel, sScope);
+        }
+
+        // The value of one named range of the active workbook.
+        public string dFNamedRangesLikeSingle(string sApplication, string sName)
+        {
+            return Helpers.AddinHost.Addin.GetRangeValue(sName);
+        }
+
+        public string ClearData(string sModel, string sAction, string sBusinessRule, string sXML)
+        {
+            return dFWSActions.SubmitRequest(oApplication, sModel, sAction, sBusinessRule, sXML);
+        }
+
+        public string RunBusinessRule(string sModel, string sAction, string sBusinessRule, string sXML)
+        {
+            return dFWSActions.SubmitRequest(oApplication, sModel, sAction, sBusinessRule, sXML);
+        }
+
+        /// <summary>
+        /// Submits an extract job; the job XML already carries the model, the extract type and the
+        /// zero suppression and summing options. The extracted values are read afterwards with
+        /// the ExtractData call. Returns the request id, or "" when the request failed.
+        /// </summary>
+        public string ExecuteExtract(string sXML, bool bSuppressZeros, bool bSumValues, string sExtractType, bool bShowMessages)
+        {
+            string sModel = oApplication.SelectedCube;
+            try
+            {
+                XmlDocument oJob = new XmlDocument();
+                oJob.LoadXml(sXML);
+                XmlNode oModel = oJob.SelectSingleNode("//job/@model");
+                if (oModel != null && oModel.Value != "") sModel = oModel.Value;
+            }
+            catch (XmlException)
+            {
+                // a job the parser rejects is sent as it is; the server reports the error
+            }
+
+            bool bInMacro = dFGlobals.dFInMacro;
+            dFGlobals.dFInMacro = bInMacro || !bShowMessages;
+            string sRequestId = dFWSActions.SubmitRequest(oApplication, sModel, "EXTRACT", "", sXML);
+            dFGlobals.dFInMacro = bInMacro;
+            return sRequestId;
+        }
+    }
+}

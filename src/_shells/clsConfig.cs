@@ -1,5 +1,0 @@
-// Throwaway declaration so the build reaches method bodies; the owner replaces it with the real class and deletes this file.
-using System;
-namespace pelroNix {
-public class clsConfig {}
-}

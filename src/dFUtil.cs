@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Windows.Forms;
+
+namespace pelroNix
+{
+    /// <summary>
+    /// Helpers shared by the service layer and the dialogs: XML escaping of values sent to the
+    /// server, serialization of views for requests, and thin operations on dFHierarchyTree.
+    /// The instance members are the ones reached through dFGlobals.dFUtil.
+    /// </summary>
+    public class dFUtil
+    {
+        // Keyed member list handed between the workflow task form and the member selection.
+        public class OrderedDictionary : System.Collections.Specialized.OrderedDictionary
+        {
+        }
+
+        #region XML values
+
+        public static string XMLEscape(string sValue)
+        {
+            return SecurityElement.Escape(sValue ?? "") ?? "";
+        }
+
+        // Makes a value safe to place between the tags of a SOAP request element.
+        public static string DoZapString(string sValue)
+        {
+            return XMLEscape(sValue);
+        }
+
+        public string dFXmlEncode(string sValue)
+        {
+            return XMLEscape(sValue);
+        }
+
+        public bool dFCompareNoCase(string sValue1, string sValue2)
+        {
+            return string.Equals(sValue1 ?? "", sValue2 ?? "", StringComparison.OrdinalIgnoreCase);
+        }
+
+        public int dFNzInteger(object oValue)
+        {
+            if (oValue == null || oValue == DBNull.Value) return 0;
+            int nValue;
+            return int.TryParse(oValue.ToString(), out nValue) ? nValue : 0;
+        }
+
+        // Workflow sub-actions (Fetch, Completed, Reject, ...) sent through the WorkflowAction call.
+        public string dFWebService(string sAction, string sXML)
+        {
+            return dFWSActions.WorkflowAction(sAction, sXML);
+        }
+
+        #endregion
+
+        #region Views
+
+        public static string SerializeXMLForWS(dFCalendars oCalendars)
+        {
+            return oCalendars.GetCalendarsXML();
+        }
+
+        // The application part of a request: the hierarchy columns of every dimension.
+        public static string SerializeXMLForWS(dFApplication oApplication)
+        {
+            return oApplication.GetAllHierarchiesXML();
+        }
+
+        public static string SerializeXMLForWS(dFCurrentView oCV, bool bFullDetail, bool bFetch)
+        {
+            return oCV.GetSlicerXML(bFullDetail, bFetch);
+        }
+
+        public static dFCurrentView CopyCV(dFCurrentView oCV)
+        {
+            return new dFCurrentView(oCV);
+        }
+
+        public static CloneableDictionary<string, CloneableList<dFMember>> CopySlicer(CloneableDictionary<string, CloneableList<dFMember>> oSlicer)
+        {
+            return oSlicer.Clone();
+        }
+
+        /// <summary>
+        /// Drops the slicer entries of dimensions that the model does not use.
+        /// "&lt;Current Model&gt;" stands for the current application's selected model.
+        /// </summary>
+        public static void CustomizeCVForModel(string sModel, ref dFCurrentView oCV)
+        {
+            if (sModel == "<Current Model>")
+            {
+                sModel = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube;
+            }
+            if (string.IsNullOrEmpty(sModel)) return;
+
+            DataTable dtModelDims = dFGlobals.GetApplicationData("MODELDIMENSIONS", sModel);
+            if (dtModelDims == null || !dtModelDims.Columns.Contains("Dimension") || dtModelDims.Rows.Count == 0) return;
+
+            HashSet<string> hDims = new HashSet<string>(dtModelDims.Rows.Cast<DataRow>().Select(r => r["Dimension"].ToString()), StringComparer.OrdinalIgnoreCase);
+            foreach (string sDimension in oCV.Slicer.Keys.ToList())
+            {
+                if (!hDims.Contains(sDimension))
+                {
+                    oCV.Slicer.Remove(sDimension);
+                }
+            }
+        }
+
+        public static void XmlToCurrentView(dFCurrentView oCV, string sXML)
+        {
+            bool bLoaded = oCV.SetSlicerXML(sXML, true);
+        }
+
+        public static string CurrentViewToXml(dFCurrentView oCV)
+        {
+            return oCV.GetSlicerXML(true, false);
+        }
+
+        #endregion
+
+        #region Hierarchy trees
+
+        public static void InitHierarchy(dFHierarchyTree oTree, string sDimension, string sHierarchy, bool bMultiSelect,
+            bool bCheckBoxes, int iOptionLeavesOnly, bool bEnforceLeavesOnly)
+        {
+            oTree.dFLoad(sDimension, sHierarchy, bMultiSelect, bCheckBoxes, iOptionLeavesOnly, bEnforceLeavesOnly);
+        }
+
+        public static void SetMemberSelect(dFHierarchyTree oTree, string sLabel, string sLeavesOnly)
+        {
+            oTree.SetMemberChecked(sLabel, sLeavesOnly);
+        }
+
+        public static void ClearHierarchySelected(dFHierarchyTree oTree, bool bReadOnly, bool bClearSelections)
+        {
+            oTree.ClearSelections(bReadOnly, bClearSelections);
+        }
+
+        public static void MemberFind(dFHierarchyTree oTree, string sSearchText, string sProperty)
+        {
+            oTree.Search(sSearchText, sProperty);
+        }
+
+        public static int GetSelectedNodeCount(dFHierarchyTree oTree)
+        {
+            return oTree.GetMemberCount();
+        }
+
+        public static string GetRequestMembers(dFHierarchyTree oTree)
+        {
+            return oTree.GetMembers();
+        }
+
+        [DllImport("user32.dll")]
+        private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+        /// <summary>
+        /// Scrolls the tree inside the control back to its left edge, and with bSelected brings
+        /// the selected node into view.
+        /// </summary>
+        public static void ResetTreeViewHorizontalScroll(dFHierarchyTree oTree, bool bSelected)
+        {
+            TreeView oTreeView = oTree.Controls.OfType<TreeView>().FirstOrDefault();
+            if (oTreeView == null) return;
+
+            if (bSelected && oTreeView.SelectedNode != null)
+            {
+                oTreeView.SelectedNode.EnsureVisible();
+            }
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT && oTreeView.IsHandleCreated)
+            {
+                const int WM_HSCROLL = 0x0114;
+                const int SB_LEFT = 6;
+                SendMessage(oTreeView.Handle, WM_HSCROLL, (IntPtr)SB_LEFT, IntPtr.Zero);
+            }
+        }
+
+        #endregion
+
+        #region Dialog helpers
+
+        public static string GetItemText(ComboBoxItem oItem)
+        {
+            return oItem == null ? "" : oItem.Value;
+        }
+
+        public static void SetFilterBuilder(frmConditionBuilder oFilterForm, string sDimension, string sXMLFilter, bool bShowAppliesTo)
+        {
+            oFilterForm.dFLoad(sDimension, sXMLFilter, bShowAppliesTo);
+        }
+
+        // The dependent worksheet combo lists sheet names as they are stored.
+        public static string ResolveUserName(string sDisplayName)
+        {
+            return (sDisplayName ?? "").Trim();
+        }
+
+        #endregion
+    }
+}
