@@ -34,7 +34,8 @@ namespace pelroNix
       /// <summary>
       /// The settings in force: the defaults until a connection exists, then the values the
       /// server's settings table holds for the fields of the same name (timeouts, batch sizes,
-      /// trace level, ...). Columns the server does not send keep their current value.
+      /// trace level, ... and the mail server's MailServer, Port, AuthenticationType and
+      /// FromEmailAddress). Columns the server does not send keep their current value.
       /// </summary>
       public static dFServerSettings GetWebService()
       {
@@ -52,20 +53,36 @@ namespace pelroNix
 
          foreach (System.Data.DataColumn oColumn in dtSettings.Columns)
          {
-            System.Reflection.FieldInfo oField = typeof(dFServerSettings).GetField(oColumn.ColumnName);
             object oValue = dtSettings.Rows[0][oColumn];
-            if (oField == null || oValue == System.DBNull.Value)
+            if (oValue == System.DBNull.Value)
+            {
+               continue;
+            }
+            // the mail server's host name; its port, authentication and sender are fields of dFMailServer
+            if (oColumn.ColumnName == "MailServer")
+            {
+               oSettings.MailServer.SMTPServer.Server = oValue.ToString();
+               continue;
+            }
+            object oTarget = oSettings;
+            System.Reflection.FieldInfo oField = typeof(dFServerSettings).GetField(oColumn.ColumnName);
+            if (oField == null)
+            {
+               oTarget = oSettings.MailServer;
+               oField = typeof(dFMailServer).GetField(oColumn.ColumnName);
+            }
+            if (oField == null)
             {
                continue;
             }
             try
             {
                if (oField.FieldType == typeof(int))
-                  oField.SetValue(oSettings, System.Convert.ToInt32(oValue));
+                  oField.SetValue(oTarget, System.Convert.ToInt32(oValue));
                else if (oField.FieldType == typeof(bool))
-                  oField.SetValue(oSettings, System.Convert.ToBoolean(oValue));
+                  oField.SetValue(oTarget, System.Convert.ToBoolean(oValue));
                else if (oField.FieldType == typeof(string))
-                  oField.SetValue(oSettings, oValue.ToString());
+                  oField.SetValue(oTarget, oValue.ToString());
             }
             catch (System.FormatException)
             {

@@ -96,9 +96,11 @@ namespace pelroNix
             {
                 sModel = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube;
             }
-            if (string.IsNullOrEmpty(sModel)) return;
+            dFApplication oApplication = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication];
+            if (string.IsNullOrEmpty(sModel) || !oApplication.dFModelInfo.ContainsKey(sModel)) return;
 
-            DataTable dtModelDims = dFGlobals.GetApplicationData("MODELDIMENSIONS", sModel);
+            // the model's dimensions as loaded with the model, else from the cached tables
+            DataTable dtModelDims = oApplication.dFModelInfo[sModel].dFDimensions ?? dFGlobals.GetApplicationData("MODELDIMENSIONS", sModel);
             if (dtModelDims == null || !dtModelDims.Columns.Contains("Dimension") || dtModelDims.Rows.Count == 0) return;
 
             HashSet<string> hDims = new HashSet<string>(dtModelDims.Rows.Cast<DataRow>().Select(r => r["Dimension"].ToString()), StringComparer.OrdinalIgnoreCase);

@@ -19,6 +19,12 @@ namespace pelroNix
             return dFWSActions.GetDimensionList(sApplication);
         }
 
+        // The dimensions of one model (the MODELDIMENSIONS table), keyed by Dimension.
+        public static DataTable getModelDimensions(string sApplication, string sModel)
+        {
+            return SetKey(dFWSActions.GetModelDimensionList(sApplication, sModel), "Dimension");
+        }
+
         public static DataTable getDimHierarchyList(string sApplication, string sDimension)
         {
             return dFWSActions.GetDimensionHierarchyList(sApplication, sDimension);
