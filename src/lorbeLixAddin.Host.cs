@@ -57,6 +57,20 @@ namespace pelroNix
             form.Location = System.Windows.Forms.Cursor.Position;
         }
 
+        /// <summary>
+        /// Reloads the member tables of the current application's dimensions after start-up has
+        /// finished, so the cached members are current; not awaited by the caller.
+        /// </summary>
+        private async System.Threading.Tasks.Task UpdateDagCacheAsync(dFGlobals.ACTIVE_USER_OPTION_KEY option)
+        {
+            await System.Threading.Tasks.Task.Yield();
+            if (!dFGlobals.dFApplications.ContainsKey(dFGlobals.dFCurrentApplication)) { return; }
+            foreach (string dimension in dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo.Keys.ToList())
+            {
+                dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimension);
+            }
+        }
+
         private Office.CommandBars GetCommandBars() => this.Application.CommandBars;
 
         private void lorbeLix_Startup(object sender, EventArgs e)
@@ -141,6 +155,27 @@ namespace pelroNix
                 AddCellMenuButton(GetCellCommandBar().Controls, "Teams Message...", "", ShowTeamsMessage);
                 return;
             }
+        }
+
+        /// <summary>
+        /// For a member in a grid range's row or column headers, adds a Drill Down entry that
+        /// inserts the member's children (InsertDimensionRows reads the tag:
+        /// range~dimension~hierarchy~R|C~member~address~first header row~first header column~level).
+        /// </summary>
+        private void BuildDrillDownLinks(Excel.Range cell, Office.CommandBarPopup drillMenu, Office.CommandBarPopup securityMenu, Excel.Range gridRange,
+            string gridName, int dataRow, int dataColumn, System.Collections.Specialized.OrderedDictionary rowMembers, System.Collections.Specialized.OrderedDictionary columnMembers)
+        {
+            int row = cell.Row - gridRange.Row + 1, column = cell.Column - gridRange.Column + 1;
+            string member = Convert.ToString(cell.Cells[1, 1].Value2 ?? "").Trim();
+            string[] dimension;
+            string axis;
+            if (row >= dataRow && column <= rowMembers.Count) { dimension = (string[])rowMembers[column - 1]; axis = "R"; }
+            else if (column >= dataColumn && row >= 2 && row - 2 < columnMembers.Count) { dimension = (string[])columnMembers[row - 2]; axis = "C"; }
+            else { return; }
+            if (member == "") { return; }
+            string tag = string.Join("~", gridName, dimension[0], dimension.Length > 1 ? dimension[1] : "", axis, member,
+                cell.get_Address(true, true, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing), row, column, axis == "R" ? column : row - 1);
+            AddCellMenuButton(drillMenu.Controls, member + " (" + dimension[0] + ")", tag, InsertDimensionRows);
         }
 
         private Office.CommandBarButton AddCellMenuButton(Office.CommandBarControls controls, string caption, string tag, Office._CommandBarButtonEvents_ClickEventHandler handler)
