@@ -80,7 +80,7 @@ namespace pelroNix
 			base.Text = "Investigate";
 		}
 
-		public void dFLoad(dFReportDefinition oRptDefn, clsReportSection oRowSection, clsReportSection oColumnSection, string sCellTuple)
+		public void LoadFrmInvestigateSelections(dFReportDefinition oRptDefn, clsReportSection oRowSection, clsReportSection oColumnSection, string sCellTuple)
 		{
 			// The combo items use a Value/Text pair. The Value is what gets written to the cell,
 			// and SharedHolder123.FindIndex selects by it in AfterSelect.
@@ -97,7 +97,7 @@ namespace pelroNix
 			};
 			for (int i = 0; i < memberDisplayOptions.Length; i++)
 			{
-				cboMemberDisplay.Items.Add(new ComboboxItem(memberDisplayOptions[i], memberDisplayOptions[i]));
+				cboMemberDisplay.Items.Add(new ComboBoxItem(memberDisplayOptions[i], memberDisplayOptions[i]));
 			}
 			cboMemberDisplay.ValueMember = "Value";
 			cboMemberDisplay.DisplayMember = "Text";
@@ -105,15 +105,15 @@ namespace pelroNix
 			cboSuppressZero.DrawMode = DrawMode.OwnerDrawFixed;
 			cboSuppressZero.DrawItem += dFGlobals.Combobox_DrawItem;
 			// Suppress zero is stored as a bool. "0" maps to false and any other value to true.
-			cboSuppressZero.Items.Add(new ComboboxItem("1", "True"));
-			cboSuppressZero.Items.Add(new ComboboxItem("0", "False"));
+			cboSuppressZero.Items.Add(new ComboBoxItem("1", "True"));
+			cboSuppressZero.Items.Add(new ComboBoxItem("0", "False"));
 			cboSuppressZero.ValueMember = "Value";
 			cboSuppressZero.DisplayMember = "Text";
 			cboPropertyName.DropDownStyle = ComboBoxStyle.DropDownList;
 			cboPropertyName.DrawMode = DrawMode.OwnerDrawFixed;
 			cboPropertyName.DrawItem += dFGlobals.Combobox_DrawItem;
-			cboPropertyName.Items.Add(new ComboboxItem("Label", "Label"));
-			cboPropertyName.Items.Add(new ComboboxItem("Description", "Description"));
+			cboPropertyName.Items.Add(new ComboBoxItem("Label", "Label"));
+			cboPropertyName.Items.Add(new ComboBoxItem("Description", "Description"));
 			cboPropertyName.ValueMember = "Value";
 			cboPropertyName.DisplayMember = "Text";
 			InvestigateDefinition.Type = oRptDefn.Type;
@@ -131,7 +131,7 @@ namespace pelroNix
 			InvestigateDefinition.HideLockedDimensions = oRptDefn.HideLockedDimensions;
 			// The slicer is copied rather than shared, because CopySection later changes
 			// per-section slicers and must not alter the source report.
-			InvestigateDefinition.CurrentView.Slicer = SlicerCopier.Copy(oRptDefn.CurrentView.Slicer);
+			InvestigateDefinition.CurrentView.Slicer = oRptDefn.CurrentView.Slicer.Clone();
 			InvestigateDefinition.CurrentView.dFAccountDimension = oRptDefn.CurrentView.dFAccountDimension;
 			InvestigateDefinition.CurrentView.dFMeasureDimension = oRptDefn.CurrentView.dFMeasureDimension;
 			InvestigateDefinition.CurrentView.dFTDVDimension = oRptDefn.CurrentView.dFTDVDimension;
@@ -146,7 +146,7 @@ namespace pelroNix
 			{
 				InvestigateDefinition.LastID = Convert.ToInt32(oColumnSection.ID);
 			}
-			InvestigateDefinition.ReportHeadings = StateHolder079.Copy(oRptDefn.ReportHeadings);
+			InvestigateDefinition.ReportHeadings = oRptDefn.ReportHeadings.Clone();
 			InvestigateDefinition.RowSections = new List<clsReportSection>(1);
 			clsReportSection rowSection = CopySection(oRowSection, sCellTuple, true);
 			InvestigateDefinition.RowSections.Add(rowSection);
@@ -173,11 +173,11 @@ namespace pelroNix
 		{
 			clsCellDefinition cell;
 			string nodeText;
-			clsReportSection section = ReportSectionFactory.Create(sourceSection.CellType);
+			clsReportSection section = new clsReportSection(sourceSection.CellType);
 			section.ID = sourceSection.ID;
 			section.FormattingOptions = sourceSection.FormattingOptions;
 			section.ParentFormattingOptions = sourceSection.ParentFormattingOptions;
-			section.dFCV.Slicer = SlicerCopier.Copy(sourceSection.dFCV.Slicer);
+			section.dFCV.Slicer = sourceSection.dFCV.Slicer.Clone();
 			section.dFCV.dFAccountDimension = sourceSection.dFCV.dFAccountDimension;
 			section.dFCV.dFMeasureDimension = sourceSection.dFCV.dFMeasureDimension;
 			section.dFCV.dFTDVDimension = sourceSection.dFCV.dFTDVDimension;
@@ -198,7 +198,7 @@ namespace pelroNix
 					}
 					if (CellCommentReader.Get(sourceSection.Cells[i]) == "Blank" || CellCommentReader.Get(sourceSection.Cells[i]) == "Property")
 					{
-						cell = CellDefinitionFactory.Create();
+						cell = new clsCellDefinition();
 						InstanceHolder114.Set(cell, CellCommentReader.Get(sourceSection.Cells[i]));
 						LabelSetter.Set(cell, DefaultHolder90.Get(sourceSection.Cells[i]));
 						FernToken.Set(cell, StateHolder052.Get(sourceSection.Cells[i]));
@@ -228,7 +228,7 @@ namespace pelroNix
 						string[] dimensionNames = dimensions.Split(dimensionSeparator);
 						for (int j = 0; j < dimensionNames.Length; j++)
 						{
-							cell = CellDefinitionFactory.Create();
+							cell = new clsCellDefinition();
 							LabelSetter.Set(cell, dimensionNames[j]);
 							cell.dFDimType = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo[DefaultHolder90.Get(cell)].Type;
 							if (cell.dFDimType == "Measure")
@@ -281,7 +281,7 @@ namespace pelroNix
 							// A non-empty result is taken to be "hierarchy.memberId". For example,
 							// "H1.42" gives hierarchy "H1" and member 42. memberParts[1] must
 							// exist, or indexing throws.
-							string tupleMember = DimensionLookup.Find(cellTuple, tupleKey);
+							string tupleMember = dFCommonFunctions.ExtractTupleValue(cellTuple, tupleKey);
 							if (tupleMember != "")
 							{
 								// The investigated cell's member replaces any existing slicer
@@ -293,7 +293,7 @@ namespace pelroNix
 								}
 								else
 								{
-									section.dFCV.Slicer.Add(DefaultHolder90.Get(cell), SlicerMemberListFactory.Create());
+									section.dFCV.Slicer.Add(DefaultHolder90.Get(cell), new CloneableList<dFMember>());
 								}
 								string memberText = tupleMember;
 								char[] memberSeparator = new char[1];
@@ -322,7 +322,7 @@ namespace pelroNix
 								// The dimension's slicer entry was cleared or freshly created
 								// above, so the new member is always at index 0. memberRows[0]
 								// assumes the lookup found at least one row.
-								section.dFCV.Slicer[DefaultHolder90.Get(cell)].Add(MemberFactory.Create());
+								section.dFCV.Slicer[DefaultHolder90.Get(cell)].Add(new dFMember());
 								section.dFCV.Slicer[DefaultHolder90.Get(cell)][0].Dimension = DefaultHolder90.Get(cell);
 								section.dFCV.Slicer[DefaultHolder90.Get(cell)][0].DimensionType = cell.dFDimType;
 								section.dFCV.Slicer[DefaultHolder90.Get(cell)][0].Label = memberRows[0]["Label"].ToString();
@@ -342,7 +342,7 @@ namespace pelroNix
 			{
 				for (int i = 0; i < sourceSection.Cells.Count; i++)
 				{
-					cell = CellDefinitionFactory.Create();
+					cell = new clsCellDefinition();
 					InstanceHolder114.Set(cell, CellCommentReader.Get(sourceSection.Cells[i]));
 					LabelSetter.Set(cell, DefaultHolder90.Get(sourceSection.Cells[i]));
 					FernToken.Set(cell, StateHolder052.Get(sourceSection.Cells[i]));
@@ -602,7 +602,7 @@ namespace pelroNix
 				insert = true;
 				insertIndex = treeNode.Parent.Nodes.IndexOf(treeNode);
 			}
-			clsCellDefinition cell = CellDefinitionFactory.Create();
+			clsCellDefinition cell = new clsCellDefinition();
 			InstanceHolder114.Set(cell, "Expand");
 			LabelSetter.Set(cell, dimension);
 			cell.dFDimType = dimensionType;

@@ -64,4 +64,12 @@ namespace Helpers
     {
         internal static System.Net.IWebProxy Proxy;
     }
+    internal sealed class InProgressHolder
+    {
+        /// <summary>
+        /// The progress form of the long server call under way, handed to the asynchronous send;
+        /// null when none is shown.
+        /// </summary>
+        internal static pelroNix.dFInProgress Current;
+    }
 }
