@@ -4,7 +4,7 @@ namespace pelroNix
     /// Pairs a stored value with its display text; both are fixed at construction, and null is
     /// accepted and returned unchanged.
     /// </summary>
-    public sealed partial class ComboBoxItem
+    public sealed class ComboBoxItem
     {
         private string itemValue;
 

@@ -53,7 +53,7 @@ namespace pelroNix
           dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName].Add(this.ReportDesign.RangeName, this.ReportDesign);
         else
           dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][this.ReportDesign.RangeName] = this.ReportDesign;
-        StateHolder030.Invoke(AddinHost.Wrapper.AddinRibbon.Option, true);
+        StateHolder030.Invoke(AddinHost.Wrapper.AddinRibbon.rbtCopyReport, true);
         this.DialogResult = System.Windows.Forms.DialogResult.OK;
         this.Close();
       }
