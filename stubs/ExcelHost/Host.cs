@@ -52,6 +52,7 @@ namespace ExcelHost
 
             host.AddIn.HostInitialize();
             app.COMAddIns.Add(ProgId, ProgId, host.AddIn.GetAutomationObject());   // the stand-in's COMAddIn holds the object itself
+            LoadAutomationAddIns(app, type.Assembly);
             host.Ribbons = host.AddIn.CreateRibbons().OfType<RibbonBase>().ToList();
             foreach (var ribbon in host.Ribbons) ribbon.RaiseLoad();
             host.AddIn.HostFinishInitialization();
@@ -62,6 +63,23 @@ namespace ExcelHost
             host.RefreshView();
             if (showWindow) host.MainForm.Show();
             return host;
+        }
+
+        // Excel loads the automation add-ins its Options key lists as OPENn = /A "ProgID" and lists each in
+        // AddIns under its CLSID.
+        static void LoadAutomationAddIns(Excel.Application app, Assembly assembly)
+        {
+            using (var options = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Office\" + app.Version + @"\Excel\Options"))
+                foreach (string progId in options.GetValueNames().Where(n => n.StartsWith("OPEN")).Select(n => options.GetValue(n) as string)
+                             .Where(v => v != null && v.StartsWith("/A ")).Select(v => v.Substring(3).Trim('"')))
+                {
+                    Type type = assembly.GetTypes().FirstOrDefault(t => typeof(Extensibility.IDTExtensibility2).IsAssignableFrom(t)
+                        && (t.GetCustomAttribute<System.Runtime.InteropServices.ProgIdAttribute>()?.Value ?? t.FullName) == progId);
+                    if (type == null) continue;
+                    var addIn = app.AddIns.Add(Path.Combine(type.GUID.ToString("B").ToUpperInvariant(), progId));
+                    Array custom = new object[0];
+                    ((Extensibility.IDTExtensibility2)Activator.CreateInstance(type)).OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, addIn, ref custom);
+                }
         }
 
         // VSTO's rule: the class of the add-in assembly that carries [StartupObject] (the lowest index first).
