@@ -73,14 +73,14 @@ namespace pelroNix
             dFBusinessRuleSteps.Clear();
             dFSecurityRoleMembers.Clear();
             dFObjectsState.Clear();
-            // Clear all DataTables
-            this.dFDimensions = new DataTable();
-            this.dFModels = new DataTable();
-            this.dFLists = new DataTable();
+            // Clear all DataTables; the ones GetApplicationData loads on demand are set to null so they load again
+            this.dFDimensions = null;
+            this.dFModels = null;
+            this.dFLists = null;
             this.dFBusinessRules = new DataTable();
             this.dFDynamicMembers = new DataTable();
-            this.dFVariables = new DataTable();
-            this.dFSecurityRoles = new DataTable();
+            this.dFVariables = null;
+            this.dFSecurityRoles = null;
             this.dFWorkflows = new DataTable();
             this.dFPartitions = new DataTable();
             this.CheckOutStatus = new DataTable();

@@ -113,8 +113,10 @@ namespace PlanningStandIn
         public string GetDimensionList(Req r)
         {
             var a = Ap(r);
-            var t = Soap.Table("Table", "Dimension", "Description", "DimensionType", "ShortLabel", "Secured:int", "DefaultHierarchy", "ChangeDateTime:date", "RibbonDisplay").Key("Dimension");
-            foreach (var d in a.Dims) t.Add(d.Label, d.Description, d.Type, d.ShortLabel, d.Secured, d.Hier(null)?.Label ?? "", d.Changed, d.RibbonDisplay);
+            // Type: "Model" for a dimension some model uses, "Dimension" for one no model uses.
+            var t = Soap.Table("Table", "Dimension", "Description", "DimensionType", "ShortLabel", "Secured:int", "DefaultHierarchy", "ChangeDateTime:date", "RibbonDisplay", "Type").Key("Dimension");
+            foreach (var d in a.Dims) t.Add(d.Label, d.Description, d.Type, d.ShortLabel, d.Secured, d.Hier(null)?.Label ?? "", d.Changed, d.RibbonDisplay,
+                a.Models.Any(m => m.Dims.Contains(d.Label, StringComparer.OrdinalIgnoreCase)) ? "Model" : "Dimension");
             return Soap.Xml(t);
         }
 
