@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace pelroNix.Tests
+{
+    /// <summary>The keys and formats the jobs rest on: member labels, tuples, report definitions, custom XML parts.</summary>
+    [Collection("host")]
+    public class RuleTests
+    {
+        readonly HostFixture f;
+        public RuleTests(HostFixture f) { this.f = f; }
+
+        [Fact]
+        public void CurrentViewXmlKeepsEachMemberKey()
+        {
+            f.Logon();
+            f.Run(() =>
+            {
+                var view = new dFCurrentView(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV);
+                view.Slicer["Entity"][0].Label = "North [old].2024";
+                var copy = new dFCurrentView();
+                Assert.True(copy.SetSlicerXML(view.GetSlicerXML(true, false), true));
+                foreach (var dimension in view.Slicer.Keys.Where(d => view.Slicer[d][0].Label != "<Current View Member>"))
+                {
+                    dFMember a = view.Slicer[dimension][0], b = copy.Slicer[dimension][0];
+                    Assert.Equal(new[] { a.Dimension, a.Hierarchy, a.Label, a.MemberId }, new[] { b.Dimension, b.Hierarchy, b.Label, b.MemberId });
+                }
+            });
+        }
+
+        [Fact]
+        public void TupleKeysAreReadAndReplacedByDimension()
+        {
+            string tuple = "Time=Calendar.2024-01-31;_Time_=Calendar.20240101;Account=Account.1110;";
+            Assert.Equal("Calendar.20240101", dFCommonFunctions.ExtractTupleValue(tuple, "_Time_"));
+            Assert.Equal("Account.1210", dFCommonFunctions.TupleToDictionary(dFCommonFunctions.UpdateTuple(tuple, "Account", "Account.", "1210"), ";")["account"]);
+            Assert.Equal("Time=Calendar.2024-01-31;Account=Account.1110;", dFCommonFunctions.RemoveTuple(tuple, "_Time_"));
+            Assert.Equal("", dFCommonFunctions.ExtractTupleValue(tuple, "Entity"));
+        }
+
+        [Fact]
+        public void ReportDefinitionKeepsItsSectionsAndCellsThroughXml()
+        {
+            f.Logon();
+            f.Run(() =>
+            {
+                var report = new dFReportDefinition { RowSections = new List<clsReportSection>(), ColumnSections = new List<clsReportSection>(), RangeName = "zallaNor_R7", ReportModel = "Finance", RowHeaderLines = 1, ColumnHeaderLines = 1 };
+                report.ReportHeadings.Add(new[] { "Left & co", "Centre", "Right" });
+                var rows = new clsReportSection("Row") { ID = "1" };
+                rows.Cells.Add(new clsCellDefinition { CellAction = "Expand", Dimension = "Account", ExpandLevels = 2 });
+                var columns = new clsReportSection("Column") { ID = "2" };
+                columns.Cells.Add(new clsCellDefinition { CellAction = "Expand", Dimension = "Time", ExpandLevels = 1 });
+                report.RowSections.Add(rows);
+                report.ColumnSections.Add(columns);
+                report.BuildXML("");
+
+                var loaded = new dFReportDefinition();
+                loaded.LoadXMLReportDesign(report.XML, true, true);
+                Assert.Equal("zallaNor_R7", loaded.RangeName);
+                Assert.Equal("Left & co", loaded.ReportHeadings[0][0]);
+                clsCellDefinition row = loaded.RowSections.Single().Cells.Single(), column = loaded.ColumnSections.Single().Cells.Single();
+                Assert.Equal(new object[] { "Expand", "Account", 2 }, new object[] { row.CellAction, row.Dimension, row.ExpandLevels });
+                Assert.Equal(new object[] { "Expand", "Time", 1 }, new object[] { column.CellAction, column.Dimension, column.ExpandLevels });
+            });
+        }
+
+        [Fact]
+        public void CustomXmlPartsKeepReportDefinitionsWithTheWorkbook()
+        {
+            f.Run(() =>
+            {
+                f.Host.Application.Workbooks.Add();
+                var parts = new clsXMLParts();
+                string first = parts.AddXMLPart("zallaNor_R1", "", "<report ver=\"1\"><range>zallaNor_R1</range></report>");
+                string second = parts.AddXMLPart("zallaNor_R1", first, "<report ver=\"2\"><range>zallaNor_R1</range></report>");
+
+                var reread = clsXMLParts.GetCustomXMLParts();
+                Assert.Equal(second, reread.XMLParts["zallaNor_R1"]);
+                Assert.Contains("ver=\"2\"", reread[second]);
+                Assert.Equal("", reread[first]);
+                Assert.Equal("zallaNor_R2", reread.NextRangeName);
+            });
+        }
+        [Fact]
+        public void MergedSlicersKeepTheNarrowerSelection()
+        {
+            var section = new dFCurrentView();
+            section.Slicer.Add("Entity", new CloneableList<dFMember> { new dFMember { Dimension = "Entity", Label = "North" } });
+            var report = new dFCurrentView();
+            report.Slicer.Add("Entity", new CloneableList<dFMember> { new dFMember { Dimension = "Entity", Label = "Total" } });
+            report.Slicer.Add("Time", new CloneableList<dFMember> { new dFMember { Dimension = "Time", Label = "<Current View Member>" } });
+            report.Slicer.Add("Account", new CloneableList<dFMember> { new dFMember { Dimension = "Account", Label = "Rent" } });
+            section.MergeSlicer(report.Slicer);
+            Assert.Equal("North", section.Slicer["Entity"][0].Label);
+            Assert.Equal("Rent", section.Slicer["Account"][0].Label);
+            Assert.False(section.Slicer.ContainsKey("Time"));
+        }
+    }
+}
