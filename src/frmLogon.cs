@@ -347,7 +347,6 @@ namespace pelroNix
 
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmLogon));
             this.lblServerURL = new System.Windows.Forms.Label();
             this.lblUserId = new System.Windows.Forms.Label();
             this.txtUserId = new System.Windows.Forms.TextBox();
@@ -449,7 +448,7 @@ namespace pelroNix
             // 
             // btnRemoveURL
             // 
-            this.btnRemoveURL.Image = ((System.Drawing.Image)(resources.GetObject("btnRemoveURL.Image")));
+            this.btnRemoveURL.Image = Properties.Resources.Delete_Row;
             this.btnRemoveURL.Location = new System.Drawing.Point(575, 48);
             this.btnRemoveURL.Name = "btnRemoveURL";
             this.btnRemoveURL.Size = new System.Drawing.Size(22, 22);

@@ -497,7 +497,7 @@ namespace PlanningStandIn
             var sb = new StringBuilder("<cvs>");
             sb.Append(last?.Xml ?? DefaultCv(a, models[0]));
             sb.Append($"<workflow tasks=\"{MyTasks(a, r.User, "").Count}\"/><cvlist>");
-            foreach (var v in mine) sb.Append($"<cv label=\"{Soap.Esc(v.Label)}\" model=\"{Soap.Esc(v.Model)}\"/>");
+            foreach (var v in mine.Where(v => v.Label != "")) sb.Append($"<cv label=\"{Soap.Esc(v.Label)}\" model=\"{Soap.Esc(v.Model)}\"/>");
             return sb.Append("</cvlist></cvs>").ToString();
         }
 
@@ -518,7 +518,7 @@ namespace PlanningStandIn
         public string SaveUserCV(Req r)
         {
             var a = Ap(r);
-            if (r["sCVLabel"].Trim() == "") throw new Fail("A saved view needs a label");
+            // An empty label is the working view the ribbon saves at disconnect: kept, not listed.
             var cv = Soap.Doc(r["sXML"], "view").DocumentElement;
             if (cv.Name != "cv") throw new Fail("A saved view must be a <cv> element");
             string model = cv.Attr("model", r["sModel"]);

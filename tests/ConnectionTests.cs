@@ -1,0 +1,49 @@
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.Office.Tools.Ribbon;
+using Xunit;
+
+namespace pelroNix.Tests
+{
+    [Collection("host")]
+    public class ConnectionTests
+    {
+        readonly HostFixture f;
+        public ConnectionTests(HostFixture f) { this.f = f; f.Messages.Clear(); }
+
+        T Ctl<T>(string name) where T : RibbonControl => (T)f.Host.FindControl(name);
+
+        void Disconnect() => f.Run(() => { if (dFGlobals.dFConnection.isConnected) f.Host.Click("rbtConnect"); });
+
+        [Fact]
+        public void ConnectButtonLogsOnThroughTheLogonForm()
+        {
+            Disconnect();
+            f.OnNextDialog(form =>
+            {
+                form.Controls.Find("cboServerURL", true)[0].Text = f.ServerUrl;
+                var auth = (ComboBox)form.Controls.Find("cboAuthentication", true)[0];
+                auth.SelectedIndex = 0;
+                form.Controls.Find("txtUserId", true)[0].Text = "alice";
+                ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
+            });
+            f.Run(() => f.Host.Click("rbtConnect"));
+            Assert.Empty(f.Messages);
+            Assert.Equal("Disconnect", f.Run(() => Ctl<RibbonButton>("rbtConnect").Label));
+            Assert.Contains("Planning", f.Run(() => Ctl<RibbonDropDown>("rddCatalog").Items.Select(i => i.Label).ToList()));
+            Assert.True(f.Run(() => Ctl<RibbonDropDown>("rddCube").Items.Count) > 0);
+        }
+
+        [Fact]
+        public void ConnectButtonDisconnectsWhenConnected()
+        {
+            f.Logon();
+            f.Run(() => f.Host.Click("rbtConnect"));
+            Assert.Empty(f.Messages);
+            Assert.False(f.Run(() => dFGlobals.dFConnection.isConnected));
+            Assert.Equal("Connect", f.Run(() => Ctl<RibbonButton>("rbtConnect").Label));
+            Assert.False(f.Run(() => Ctl<RibbonDropDown>("rddCatalog").Visible));
+            Assert.Contains("key=\"url\" application=\"Planning\" value=\"" + f.ServerUrl, System.IO.File.ReadAllText(dFGlobals.ConfigFile));
+        }
+    }
+}
