@@ -45,5 +45,53 @@ namespace pelroNix.Tests
             Assert.False(f.Run(() => Ctl<RibbonDropDown>("rddCatalog").Visible));
             Assert.Contains("key=\"url\" application=\"Planning\" value=\"" + f.ServerUrl, System.IO.File.ReadAllText(dFGlobals.ConfigFile));
         }
+
+        [Fact]
+        public void ChoosingTheApplicationLoadsItsModels()
+        {
+            f.Logon();
+            f.Run(() => f.Host.Select("rddCatalog", "Planning"));
+            Assert.Empty(f.Messages);
+            Assert.Equal(new[] { "Finance", "Sales" }, f.Run(() => Ctl<RibbonDropDown>("rddCube").Items.Select(i => i.Label).ToArray()));
+        }
+
+        [Fact]
+        public void ChoosingAModelWithoutDefaultWorkbookEnablesTheButtons()
+        {
+            f.Logon();
+            f.Run(() => f.Host.Select("rddCube", "Sales"));
+            Assert.Empty(f.Messages);
+            Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
+            Assert.True(f.Run(() => new[] { "rbtOpenLibrary", "rbtRefresh", "rbtSendData", "rbtReportDesigner", "rbtImportReport" }.All(n => Ctl<RibbonControl>(n).Enabled)));
+        }
+
+        [Fact]
+        public void RibbonShowsTheWorkflowTaskCount()
+        {
+            f.Logon();
+            int tasks = f.Run(() => dFWSActions.GetWorkflowTasks("Planning").Rows.Count);
+            Assert.Equal("Workflow (" + tasks + ")", f.Run(() => Ctl<RibbonButton>("rbtWorkflowMonitor").Label));
+        }
+
+        [Fact]
+        public void RibbonLoadNamesTheTab()
+        {
+            Assert.Equal("zallaNor", f.Run(() => f.Host.Ribbons.SelectMany(r => r.Tabs).First(t => t.Name == "tabpelroNixMain").Label));
+            Assert.Equal(Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge, f.Run(() => Ctl<RibbonButton>("rbtLoadData").ControlSize));
+        }
+
+        [Fact]
+        public void AutomationLogonInfoAndSelectApplication()
+        {
+            Assert.Equal("", f.Logon());
+            object key = "pelroNix";
+            dynamic api = f.Run(() => f.Host.Application.COMAddIns.Item(ref key).Object);
+            Assert.Equal("Planning", f.Run(() => (string)api.DF_Info("application")));
+            Assert.Contains("Entity", f.Run(() => (string[])api.DF_Info("dimensions")));
+            Assert.Equal(0, f.Run(() => (int)api.DF_Info("checkjobactivity")));
+            Assert.True(f.Run(() => (bool)api.DF_SelectApplication("Planning", "Sales")));
+            Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
+            Assert.Empty(f.Messages);
+        }
     }
 }
