@@ -242,6 +242,8 @@ namespace pelroNix
                     // with dSlicerSave.
                     this.dFCV.Slicer = dSlicerSave.Clone();
                 }
+                // A view that leaves out a dimension keeps that dimension's current member.
+                dFCurrentView.LoadDefaultSlicerWhenApplicable(this.dFCV, dSlicerSave);
             }
         }
         
