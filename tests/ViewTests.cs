@@ -33,5 +33,53 @@ namespace pelroNix.Tests
             Assert.Equal("Ent: South", f.Run(() => ((RibbonButton)f.Host.FindControl(button)).Label));
             Assert.Equal("South", f.Run(() => dFGlobals.dFApplications["Planning"].dFCV.Slicer["Entity"][0].Label));
         }
+
+        RibbonControl ViewButton(string menu, string label) =>
+            f.Run(() => f.Host.AllControls().FirstOrDefault(c => c.Name.StartsWith(menu + "_") && c.Label == label));
+
+        void SaveView(string label)
+        {
+            f.OnNextDialog(form =>
+            {
+                form.Controls.Find("txtValue", true)[0].Text = label;
+                ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
+            });
+            f.Run(() => f.Host.Click("rbtCVSave_0"));
+        }
+
+        [Fact]
+        public void SavingANewViewListsItAndStoresItOnTheServer()
+        {
+            f.Logon();
+            SaveView("T1 saved");
+            Assert.Empty(f.Messages);
+            Assert.NotNull(ViewButton("rbtCVSelect", "T1 saved"));
+            Assert.Contains("<cv", f.Run(() => dFWSActions.GetUserCV("Finance", "T1 saved")));
+        }
+
+        [Fact]
+        public void SelectingASavedViewLoadsIt()
+        {
+            f.Logon();
+            SaveView("T1 select");
+            f.Run(() => dFGlobals.dFApplications["Planning"].dFCV.Slicer["Entity"][0].Label = "S2");
+            string select = ViewButton("rbtCVSelect", "T1 select").Name;
+            f.Run(() => f.Host.Click(select));
+            Assert.Empty(f.Messages);
+            Assert.NotEqual("S2", f.Run(() => dFGlobals.dFApplications["Planning"].dFCV.Slicer["Entity"][0].Label));
+            Assert.Equal("Current View: T1 select", f.Run(() => f.Host.Ribbons.SelectMany(r => r.Tabs).SelectMany(t => t.Groups).First(g => g.Name == "rgpCurrentView").Label));
+        }
+
+        [Fact]
+        public void DeletingASavedViewRemovesIt()
+        {
+            f.Logon();
+            SaveView("T1 delete");
+            string delete = ViewButton("rbtCVDelete", "T1 delete").Name;
+            f.Run(() => f.Host.Click(delete));
+            Assert.Empty(f.Messages.Where(m => !m.StartsWith("Are you sure")));
+            Assert.Null(ViewButton("rbtCVSelect", "T1 delete"));
+            Assert.DoesNotContain("T1 delete", f.Run(() => dFWSActions.GetUserCV("", "")));
+        }
     }
 }
