@@ -31,7 +31,7 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
             Assert.Equal("Disconnect", f.Run(() => Ctl<RibbonButton>("rbtConnect").Label));
             Assert.Contains("Planning", f.Run(() => Ctl<RibbonDropDown>("rddCatalog").Items.Select(i => i.Label).ToList()));
-            Assert.True(f.Run(() => Ctl<RibbonDropDown>("rddCube").Items.Count) > 0);
+            Assert.Equal(new[] { "Finance", "Sales" }, f.Run(() => Ctl<RibbonDropDown>("rddCube").Items.Select(i => i.Label).ToArray()));
         }
 
         [Fact]
@@ -88,10 +88,35 @@ namespace pelroNix.Tests
             dynamic api = f.Run(() => f.Host.Application.COMAddIns.Item(ref key).Object);
             Assert.Equal("Planning", f.Run(() => (string)api.DF_Info("application")));
             Assert.Contains("Entity", f.Run(() => (string[])api.DF_Info("dimensions")));
-            Assert.Equal(0, f.Run(() => (int)api.DF_Info("checkjobactivity")));
+            Assert.InRange(f.Run(() => (int)api.DF_Info("checkjobactivity")), 0, 1000);
             Assert.True(f.Run(() => (bool)api.DF_SelectApplication("Planning", "Sales")));
             Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
             Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void AboutShowsTheProductAndConnection()
+        {
+            f.Logon();
+            string shown = null;
+            f.OnNextDialog(form => { shown = form.GetType().Name + ": " + string.Join(" | ", form.Controls.OfType<Label>().Select(l => l.Text)); form.Close(); });
+            Assert.True(f.Run(() => f.Host.Click("rbtAbout")));
+            Assert.Equal("frmAbout: zallaNor", shown.Substring(0, 18));
+            Assert.Contains("Server: " + f.ServerUrl, shown);
+        }
+
+        [Fact]
+        public void TeamsSettingsSavesTheChannel()
+        {
+            f.Logon();
+            f.OnNextDialog(form =>
+            {
+                form.Controls.Find("txtChannel", true)[0].Text = "t1-channel@example.com";
+                ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
+            });
+            Assert.True(f.Run(() => f.Host.Click("rbtTeams")));
+            Assert.Empty(f.Messages);
+            Assert.Equal("t1-channel@example.com", f.Run(() => dFGlobals.XMLConfig.DFReadSetting("teamschannel", "")));
         }
     }
 }

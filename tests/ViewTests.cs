@@ -22,16 +22,17 @@ namespace pelroNix.Tests
             f.Logon();
             string button = f.Run(() => Enumerable.Range(1, 21).Select(i => "rbtDim_" + i)
                 .First(n => (f.Host.FindControl(n).Tag as dFMember)?.Dimension == "Entity"));
+            string target = f.Run(() => dFGlobals.dFApplications["Planning"].dFCV.Slicer["Entity"][0].Label) == "South" ? "North" : "South";
             f.OnNextDialog(form =>
             {
-                var node = All(form).OfType<TreeView>().SelectMany(t => Nodes(t.Nodes)).First(n => ((DataRow)n.Tag)["Label"].ToString() == "South");
+                var node = All(form).OfType<TreeView>().SelectMany(t => Nodes(t.Nodes)).First(n => ((DataRow)n.Tag)["Label"].ToString() == target);
                 node.Checked = true;
                 ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
             });
             f.Run(() => f.Host.Click(button));
             Assert.Empty(f.Messages);
-            Assert.Equal("Ent: South", f.Run(() => ((RibbonButton)f.Host.FindControl(button)).Label));
-            Assert.Equal("South", f.Run(() => dFGlobals.dFApplications["Planning"].dFCV.Slicer["Entity"][0].Label));
+            Assert.Equal("Ent: " + target, f.Run(() => ((RibbonButton)f.Host.FindControl(button)).Label));
+            Assert.Equal(target, f.Run(() => dFGlobals.dFApplications["Planning"].dFCV.Slicer["Entity"][0].Label));
         }
 
         RibbonControl ViewButton(string menu, string label) =>
@@ -62,11 +63,12 @@ namespace pelroNix.Tests
         {
             f.Logon();
             SaveView("T1 select");
+            string saved = f.Run(() => dFGlobals.dFApplications["Planning"].dFCV.Slicer["Entity"][0].Label);
             f.Run(() => dFGlobals.dFApplications["Planning"].dFCV.Slicer["Entity"][0].Label = "S2");
             string select = ViewButton("rbtCVSelect", "T1 select").Name;
             f.Run(() => f.Host.Click(select));
             Assert.Empty(f.Messages);
-            Assert.NotEqual("S2", f.Run(() => dFGlobals.dFApplications["Planning"].dFCV.Slicer["Entity"][0].Label));
+            Assert.Equal(saved, f.Run(() => dFGlobals.dFApplications["Planning"].dFCV.Slicer["Entity"][0].Label));
             Assert.Equal("Current View: T1 select", f.Run(() => f.Host.Ribbons.SelectMany(r => r.Tabs).SelectMany(t => t.Groups).First(g => g.Name == "rgpCurrentView").Label));
         }
 
