@@ -1,0 +1,122 @@
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.Office.Tools.Ribbon;
+using Xunit;
+
+namespace pelroNix.Tests
+{
+    [Collection("host")]
+    public class ConnectionTests
+    {
+        readonly HostFixture f;
+        public ConnectionTests(HostFixture f) { this.f = f; f.Messages.Clear(); }
+
+        T Ctl<T>(string name) where T : RibbonControl => (T)f.Host.FindControl(name);
+
+        void Disconnect() => f.Run(() => { if (dFGlobals.dFConnection.isConnected) f.Host.Click("rbtConnect"); });
+
+        [Fact]
+        public void ConnectButtonLogsOnThroughTheLogonForm()
+        {
+            Disconnect();
+            f.OnNextDialog(form =>
+            {
+                form.Controls.Find("cboServerURL", true)[0].Text = f.ServerUrl;
+                var auth = (ComboBox)form.Controls.Find("cboAuthentication", true)[0];
+                auth.SelectedIndex = 0;
+                form.Controls.Find("txtUserId", true)[0].Text = "alice";
+                ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
+            });
+            f.Run(() => f.Host.Click("rbtConnect"));
+            Assert.Empty(f.Messages);
+            Assert.Equal("Disconnect", f.Run(() => Ctl<RibbonButton>("rbtConnect").Label));
+            Assert.Contains("Planning", f.Run(() => Ctl<RibbonDropDown>("rddCatalog").Items.Select(i => i.Label).ToList()));
+            Assert.Equal(new[] { "Finance", "Sales" }, f.Run(() => Ctl<RibbonDropDown>("rddCube").Items.Select(i => i.Label).ToArray()));
+        }
+
+        [Fact]
+        public void ConnectButtonDisconnectsWhenConnected()
+        {
+            f.Logon();
+            f.Run(() => f.Host.Click("rbtConnect"));
+            Assert.Empty(f.Messages);
+            Assert.False(f.Run(() => dFGlobals.dFConnection.isConnected));
+            Assert.Equal("Connect", f.Run(() => Ctl<RibbonButton>("rbtConnect").Label));
+            Assert.False(f.Run(() => Ctl<RibbonDropDown>("rddCatalog").Visible));
+            Assert.Contains("key=\"url\" application=\"Planning\" value=\"" + f.ServerUrl, System.IO.File.ReadAllText(dFGlobals.ConfigFile));
+        }
+
+        [Fact]
+        public void ChoosingTheApplicationLoadsItsModels()
+        {
+            f.Logon();
+            f.Run(() => f.Host.Select("rddCatalog", "Planning"));
+            Assert.Empty(f.Messages);
+            Assert.Equal(new[] { "Finance", "Sales" }, f.Run(() => Ctl<RibbonDropDown>("rddCube").Items.Select(i => i.Label).ToArray()));
+        }
+
+        [Fact]
+        public void ChoosingAModelWithoutDefaultWorkbookEnablesTheButtons()
+        {
+            f.Logon();
+            f.Run(() => f.Host.Select("rddCube", "Sales"));
+            Assert.Empty(f.Messages);
+            Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
+            Assert.True(f.Run(() => new[] { "rbtOpenLibrary", "rbtRefresh", "rbtSendData", "rbtReportDesigner", "rbtImportReport" }.All(n => Ctl<RibbonControl>(n).Enabled)));
+        }
+
+        [Fact]
+        public void RibbonShowsTheWorkflowTaskCount()
+        {
+            f.Logon();
+            int tasks = f.Run(() => dFWSActions.GetWorkflowTasks("Planning").Rows.Count);
+            Assert.Equal("Workflow (" + tasks + ")", f.Run(() => Ctl<RibbonButton>("rbtWorkflowMonitor").Label));
+        }
+
+        [Fact]
+        public void RibbonLoadNamesTheTab()
+        {
+            Assert.Equal("zallaNor", f.Run(() => f.Host.Ribbons.SelectMany(r => r.Tabs).First(t => t.Name == "tabpelroNixMain").Label));
+            Assert.Equal(Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge, f.Run(() => Ctl<RibbonButton>("rbtLoadData").ControlSize));
+        }
+
+        [Fact]
+        public void AutomationLogonInfoAndSelectApplication()
+        {
+            Assert.Equal("", f.Logon());
+            object key = "pelroNix";
+            dynamic api = f.Run(() => f.Host.Application.COMAddIns.Item(ref key).Object);
+            Assert.Equal("Planning", f.Run(() => (string)api.DF_Info("application")));
+            Assert.Contains("Entity", f.Run(() => (string[])api.DF_Info("dimensions")));
+            Assert.InRange(f.Run(() => (int)api.DF_Info("checkjobactivity")), 0, 1000);
+            Assert.True(f.Run(() => (bool)api.DF_SelectApplication("Planning", "Sales")));
+            Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void AboutShowsTheProductAndConnection()
+        {
+            f.Logon();
+            string shown = null;
+            f.OnNextDialog(form => { shown = form.GetType().Name + ": " + string.Join(" | ", form.Controls.OfType<Label>().Select(l => l.Text)); form.Close(); });
+            Assert.True(f.Run(() => f.Host.Click("rbtAbout")));
+            Assert.Equal("frmAbout: zallaNor", shown.Substring(0, 18));
+            Assert.Contains("Server: " + f.ServerUrl, shown);
+        }
+
+        [Fact]
+        public void TeamsSettingsSavesTheChannel()
+        {
+            f.Logon();
+            f.OnNextDialog(form =>
+            {
+                form.Controls.Find("txtChannel", true)[0].Text = "t1-channel@example.com";
+                ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
+            });
+            Assert.True(f.Run(() => f.Host.Click("rbtTeams")));
+            Assert.Empty(f.Messages);
+            Assert.Equal("t1-channel@example.com", f.Run(() => dFGlobals.XMLConfig.DFReadSetting("teamschannel", "")));
+        }
+    }
+}
