@@ -43,10 +43,11 @@ namespace pelroNix
             if (!string.IsNullOrEmpty(dFGlobals.ActiveSheetReportRange))
             {
                 oRptDefn = dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange];
-                if (oRptDefn.XML == "")
-                {
-                    oRptDefn.BuildXML("");
-                }
+                // The request is built from the definition as it stands: a drill changes its cells.
+                oRptDefn.BuildXML("");
+                // The render adds each cell's tuple and value afresh, as it numbers the cells.
+                oRptDefn.Tuples.Clear();
+                oRptDefn.Values.Clear();
                 string sResults = dFWSActions.RunReport(oApplication, oRptDefn.ReportModel, oCV, oRptDefn.XML, "Refreshing Worksheet " + oWS.Name);
                 Helpers.AddinHost.Addin.AddinActions.ExcelRenderResults(oRptDefn, sResults, bWBRefresh, dFGlobals.BookPublishingCV != null);
             }

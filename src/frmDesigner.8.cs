@@ -166,9 +166,8 @@ namespace pelroNix
         }
         private void OnDependentWsChanged(object sender, EventArgs e)
         {
-            // The combo shows a display name; it is turned back into the stored name before
-            // saving.
-            ReportDesign.DependentWS = dFUtil.ResolveUserName((string)dependentCombo.SelectedItem);
+            // The combo holds ComboBoxItems; the sheet name is the item's value.
+            ReportDesign.DependentWS = dFUtil.ResolveUserName(((ComboBoxItem)dependentCombo.SelectedItem).Value);
         }
         private void OnCreateTuplesChanged(object sender, EventArgs e)
         {

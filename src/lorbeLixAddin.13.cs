@@ -53,7 +53,7 @@ namespace pelroNix
         {
             // A changed name means the workbook was saved under a new name, so its report
             // definitions are moved from the old key to the new one.
-            if (Wb.Name != rangeLabel)
+            if (Wb.Name.ToLower() != rangeLabel)
             {
                 if (dFGlobals.dFReportDefinition.ContainsKey(rangeLabel))
                 {
@@ -61,9 +61,9 @@ namespace pelroNix
                     bool result = dFGlobals.dFReportDefinition.Remove(rangeLabel);
                     // Add throws if definitions are already stored under the new name; that
                     // exception is not caught here.
-                    dFGlobals.dFReportDefinition.Add(Wb.Name, RD_Entries);
+                    dFGlobals.dFReportDefinition.Add(Wb.Name.ToLower(), RD_Entries);
                 };
-                dFGlobals.ActiveWorkbookName = Wb.Name;
+                dFGlobals.ActiveWorkbookName = Wb.Name.ToLower();
             };
             // The stored name is cleared so that a later save cannot see a leftover name from this
             // one.
@@ -76,11 +76,12 @@ namespace pelroNix
             // dialog is shown.
             if (SaveAsUI || !MangoToken.Invoke(Wb).ToLower().StartsWith(sTempPrefix))
             {
-                if (dFGlobals.dFReportDefinition.ContainsKey(Wb.Name))
+                // Definitions are kept under the lower-case workbook name, as OnWorkbookOpen sets it.
+                if (dFGlobals.dFReportDefinition.ContainsKey(Wb.Name.ToLower()))
                 {
                     Excel.Name oName;
                     StringBuilder sbXML = new StringBuilder();
-                    foreach (KeyValuePair<string, dFReportDefinition> RD_Entry in dFGlobals.dFReportDefinition[Wb.Name])
+                    foreach (KeyValuePair<string, dFReportDefinition> RD_Entry in dFGlobals.dFReportDefinition[Wb.Name.ToLower()])
                     {
                         // Only definitions with CreateTupleDictionary set get new cell and value
                         // data; every definition still has its XML written below.
@@ -124,7 +125,7 @@ namespace pelroNix
             };
             // The name at save time is kept so that the after-save handler can tell whether a Save
             // As renamed the workbook.
-            rangeLabel = Wb.Name;
+            rangeLabel = Wb.Name.ToLower();
         }
         private void RefreshAddinActions(object state)
         {

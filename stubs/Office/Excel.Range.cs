@@ -298,7 +298,8 @@ namespace Microsoft.Office.Interop.Excel
         {
             get => Sheet.Workbook.Names.All().FirstOrDefault(n => n.Target is Range r && r.Sheet == Sheet && r.get_Address() == get_Address())
                    ?? throw Worksheet.Fail("Name");
-            set => Sheet.Workbook.Names.Add((string)value, RefersToText);
+            // Excel re-points a name local to this sheet when there is one, else the workbook's name.
+            set => Sheet.Workbook.Names.Add((Sheet.Workbook.NameList.Any(n => n.Scope == Sheet && string.Equals(n.BareName, (string)value, StringComparison.OrdinalIgnoreCase)) ? Ref.QuoteSheet(Sheet.Name) + "!" : "") + (string)value, RefersToText);
         }
 
         public override string ToString() => IsSingleCell ? Ref.FormatValue(Sheet.Get(A.R1, A.C1)?.Value, null) : get_Address();

@@ -209,8 +209,8 @@ namespace Microsoft.Office.Interop.Excel
                 wb.SheetList.Add(new Worksheet(wb, "Sheet1"));
             }
             wb.ActiveSheetObj = wb.ActiveSheetObj ?? wb.SheetList[0];
+            wb.Activate();   // Excel raises WorkbookOpen with the new workbook active
             app.OnWorkbookOpen(wb);
-            wb.Activate();
             return wb;
         }
 
@@ -226,8 +226,8 @@ namespace Microsoft.Office.Interop.Excel
             WorkbookFile.Read(wb, full);
             wb.SetFile(full);
             list.Add(wb);
-            app.OnWorkbookOpen(wb);
             wb.Activate();
+            app.OnWorkbookOpen(wb);
             return wb;
         }
 

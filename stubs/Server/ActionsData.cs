@@ -242,7 +242,8 @@ namespace PlanningStandIn
             var baseSel = own.TryGetValue(d.Label, out var o) ? o : context.TryGetValue(d.Label, out var c) ? c : new Sel { D = d, H = d.Hier(null), All = true };
             if (action != "Expand" && action != "ExpandList") return new List<Sel> { baseSel };
             var expand = cell.SelectSingleNode("expand");
-            int levels = int.TryParse(expand.Attr("levels"), out var n2) ? n2 : 1;
+            // The levels the user drilled to (drilllevels) over the designed ones.
+            int levels = int.TryParse(expand.Attr("drilllevels", expand.Attr("levels")), out var n2) ? n2 : 1;
             string display = expand.Attr("memberdisplay", "ParentBefore");
             // Descendants of the base member (of the hierarchy's roots for {ALL}) down to `levels`
             // (0: all). Base: only the bottom of the expansion; ...ParentBefore/After: parents
