@@ -19,7 +19,8 @@ namespace pelroNix
       Excel.Workbook oWB = Helpers.AddinHost.Addin.AddinActions.oWorkbook;
       string sSheetName = oWB.ActiveSheet.Name;
       Excel.Worksheet wsSheetWhereReportIs = (Excel.Worksheet)oWB.Worksheets[sSheetName];
-      string sAddressOfRepoRng = dFGlobals.ActiveSheetReportRange;
+      // A reference to the report range (on the copy, its own copied name), not a text constant.
+      string sAddressOfRepoRng = "=" + dFGlobals.ActiveSheetReportRange;
 
       // Copying after the last sheet makes the copy the active sheet, which the next line relies
       // on to find the new sheet.

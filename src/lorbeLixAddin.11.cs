@@ -172,6 +172,7 @@ namespace pelroNix
                 frmInvestigate.InvestigateDefinition.Version = reportDef.Version;
 
                 frmInvestigate.InvestigateDefinition.Label = "";
+                frmInvestigate.InvestigateDefinition.BuildXML("");
 
                 string rhinoML = frmInvestigate.InvestigateDefinition.XML;
 

@@ -82,6 +82,9 @@ namespace pelroNix
             this.Application.WorkbookAfterSave += OnWorkbookAfterSave;
             this.Application.SheetFollowHyperlink += OnAddSuppressedClicked;
             this.Application.SheetBeforeRightClick += OnSheetBeforeRightClick;
+            // An activated sheet's report range is looked up (RefreshReports and ClearWBReports
+            // activate each sheet for that).
+            this.Application.SheetActivate += Sh => this.AddinActions.ActiveSheetSettings();
         }
 
         private void OnLastWorkbookClosed(Excel.Workbook Wb, ref bool Cancel) => OnLastWorkbookClosed(Wb);

@@ -443,7 +443,9 @@ namespace Microsoft.Office.Interop.Excel
                 : Ref.A1ToR1C1((string)Target, 1, 1);
             set => Target = Book.ParseTarget(Convert.ToString(value, CultureInfo.InvariantCulture), Scope, true);
         }
-        public Range RefersToRange => Target is Range r && !r.Deleted ? r : throw Worksheet.Fail("RefersToRange");
+        // A name that refers to another name ("=Other") gives that name's range, as Excel evaluates it.
+        public Range RefersToRange => Target is Range r && !r.Deleted ? r
+            : Target is string s && Book.Names.Find(s.TrimStart('='), Scope) is NameClass n && n != this ? n.RefersToRange : throw Worksheet.Fail("RefersToRange");
         public void Delete() => Book.NameList.Remove(this);
     }
 

@@ -246,7 +246,7 @@ namespace PlanningStandIn
             int levels = int.TryParse(expand.Attr("drilllevels", expand.Attr("levels")), out var n2) ? n2 : 1;
             string display = expand.Attr("memberdisplay", "ParentBefore");
             // Descendants of the base member (of the hierarchy's roots for {ALL}) down to `levels`
-            // (0: all). Base: only the bottom of the expansion; ...ParentBefore/After: parents
+            // (0 or less: none; the add-in marks an undrilled cell with 0). Base: only the bottom of the expansion; ...ParentBefore/After: parents
             // before/after their children; Exclude...: without the base member; Current: it alone.
             if (display == "Current" || !baseSel.All && baseSel.M == null) return new List<Sel> { baseSel };
             var h = baseSel.H;
@@ -254,7 +254,7 @@ namespace PlanningStandIn
             var r = new List<Sel>();
             void walk(string l, int depth)
             {
-                var kids = levels <= 0 || depth < levels ? h.Children(l).ToList() : new List<string>();
+                var kids = depth < levels ? h.Children(l).ToList() : new List<string>();
                 bool show = bottomOnly ? kids.Count == 0 : depth > 0 || withBase;
                 if (show && !after) r.Add(new Sel { D = d, H = h, M = d.ByLabel(l) });
                 foreach (var k in kids) walk(k, depth + 1);

@@ -1,0 +1,211 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Excel = Microsoft.Office.Interop.Excel;
+using Xunit;
+
+namespace pelroNix.Tests
+{
+    /// <summary>
+    /// Reports: the designer, refresh, save with the workbook, copy, and the Cell menu of a report.
+    /// The report: Account rows expanded two levels by Entity columns; with the current view
+    /// (Actual, North, Jan 2024) the server sums its seed values: NetIncome of N1 is 1200 - 450.
+    /// Refreshes run without the self-closing progress dialog (the user's cancel-refresh option off).
+    /// </summary>
+    [Collection("host")]
+    public class ReportTests
+    {
+        readonly HostFixture f;
+        public ReportTests(HostFixture f) { this.f = f; }
+
+        // Picks the first cell of a designer list and sets its properties as in the property grid
+        // (Mono's grid does not show the properties the designer unhides, so they are set alike).
+        static void SetCell(Form form, string list, params (string, object)[] values)
+        {
+            var lv = (ListView)form.Controls.Find(list, true)[0];
+            lv.Focus();
+            lv.Items[0].Selected = true;
+            var grid = (PropertyGrid)form.Controls.Find("pgReportCell", true)[0];
+            foreach (var (name, value) in values)
+            {
+                var item = Items(grid).FirstOrDefault(i => i.Label == name);
+                var property = TypeDescriptor.GetProperties(grid.SelectedObject)[name];
+                object old = property.GetValue(grid.SelectedObject);
+                property.SetValue(grid.SelectedObject, value);
+                if (item != null)
+                    typeof(PropertyGrid).GetMethod("OnPropertyValueChanged", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(grid, new object[] { new PropertyValueChangedEventArgs(item, old) });
+            }
+        }
+
+        static GridItem[] Items(PropertyGrid grid)
+        {
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null) root = root.Parent;
+            return root.GridItems.Cast<GridItem>().ToArray();
+        }
+
+        static void Click(Form form, string button) => ((Button)form.Controls.Find(button, true)[0]).PerformClick();
+
+        // Opens the designer on the active sheet, defines the report (more in `more`) and OKs it.
+        void Design(Action<Form> more = null)
+        {
+            f.OnNextDialog(form =>
+            {
+                SetCell(form, "Row_ListView_1", ("Dimension", "Account"), ("ExpandLevels", 2));
+                SetCell(form, "Col_ListView_1", ("Dimension", "Entity"));
+                if (more != null) more(form); else form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+            Assert.True(f.Run(() => f.Host.Click("rbtReportDesigner")));
+        }
+
+        void NewReport()
+        {
+            f.Logon();
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            Design();
+        }
+
+        object Cell(string address) => f.Run(() => (object)f.Host.ActiveSheet.get_Range(address).Value2);
+        Excel.Workbook Book => f.Host.Application.ActiveWorkbook;
+
+        [Fact]
+        public void DesignerNamesTheRangeSavesThePartAndRendersTheReport()
+        {
+            NewReport();
+            Assert.Equal("=Sheet1!$A$1:$F$7", f.Run(() => (string)Book.Names.Item("Sheet1!zallaNor_R1").RefersTo));
+            Assert.Contains("dimension=\"Account\"", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Equal(new object[] { "Account", "N1", "North" }, new[] { "C3", "D3", "E3" }.Select(Cell));
+            Assert.Equal(new object[] { "Revenue", "Expenses", "NetIncome" }, new[] { "C4", "C5", "C6" }.Select(Cell));
+            Assert.Equal(750d, Cell("D6"));
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void RefreshWorksheetRendersTheServerSum()
+        {
+            NewReport();
+            f.Run(() => f.Host.Edit("D6", ""));
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(750d, Cell("D6"));
+        }
+
+        [Fact]
+        public void RefreshWorkbookRefreshesTheReportOfEverySheet()
+        {
+            NewReport();
+            f.Run(() => Book.Worksheets.Add(After: f.Host.ActiveSheet));
+            Design();
+            f.Run(() => { f.Host.Edit("D6", ""); Book.Worksheets["Sheet1"].Activate(); f.Host.Edit("D6", ""); });
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWB")));
+            Assert.Equal(new object[] { 750d, 750d }, f.Run(() => Book.Worksheets.Cast<Excel.Worksheet>().Select(s => (object)s.get_Range("D6").Value2).ToArray()));
+        }
+
+        [Fact]
+        public void DefinitionSavedWithTheWorkbookComesBackWhenItIsOpenedAgain()
+        {
+            NewReport();
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pelroNix-report-" + Guid.NewGuid().ToString("N") + ".xlsx");
+            f.Run(() => { Book.SaveAs(file); Book.Close(); f.Host.Application.Workbooks.Add(); });
+            Assert.DoesNotContain(System.IO.Path.GetFileName(file).ToLower(), f.Run(() => dFGlobals.dFReportDefinition.Keys.ToList()));
+            f.Run(() => { f.Host.Application.Workbooks.Open(file); f.Host.Edit("D6", ""); });
+            Assert.Equal("zallaNor_R1", f.Run(() => dFGlobals.ActiveSheetReportRange));
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(750d, Cell("D6"));
+            System.IO.File.Delete(file);
+        }
+
+        [Fact]
+        public void CopyReportCopiesTheSheetWithItsOwnRangeAndDefinition()
+        {
+            NewReport();
+            Assert.True(f.Run(() => f.Host.Click("rbtCopyReport")));
+            Assert.Equal("Sheet1 (2)", f.Run(() => f.Host.ActiveSheet.Name));
+            Assert.Equal("$A$1:$F$7", f.Run(() => Book.Names.Item("'Sheet1 (2)'!zallaNor_R2").RefersToRange.get_Address()));
+            Assert.Contains(">zallaNor_R2</range>", f.Run(() => string.Concat(Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Select(p => p.XML))));
+            f.Run(() => f.Host.Edit("D6", ""));
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(750d, Cell("D6"));
+        }
+
+        [Fact]
+        public void TimeOffsetEditorOfTheDesignerGridSetsTheCellsOffset()
+        {
+            f.Logon();
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            Design(form =>
+            {
+                var grid = (PropertyGrid)form.Controls.Find("pgReportCell", true)[0];
+                Items(grid).First(i => i.Label == "TimeOffset").Select();
+                f.OnNextDialog(editor => { ((TextBox)editor.Controls.Find("txtPeriods", true)[0]).Text = "-1"; Click(editor, "btnOK"); });
+                // The grid's "..." button, after this handler returns so that the editor is handed over.
+                var view = grid.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).First(c => c.GetType().Name == "PropertyGridView");
+                form.BeginInvoke((Action)(() =>
+                {
+                    view.GetType().GetMethod("DialogButtonClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { null, EventArgs.Empty });
+                    Click(form, "btnOK");
+                }));
+            });
+            Assert.Contains("dimension=\"Entity\" propertyname=\"Label\"><expand levels=\"1\" indent=\"4\" drilllevels=\"1\" memberdisplay=\"ParentAfter\" suppresszero=\"True\" additem=\"0\" timeoffset=\"Period(-1)\"",
+                f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+        }
+
+        [Fact]
+        public void CellMenuDrillsDownAndUpADataCellsRowExpansion()
+        {
+            NewReport();
+            var menu = f.Run(() => f.Host.RightClick("D4").ToList());
+            Assert.Equal(new[] { "Drill Up Account", "Drill Down Account", "Drill Up Entity", "Drill Down Entity", "Drill Options...", "Investigate...", "DrillAnywhere", "Teams Message..." },
+                menu.Select(c => c.Caption));
+            Assert.False(menu.Single(c => c.Caption == "DrillAnywhere").Enabled);   // no DrillAnywhere add-in: the entry stays off
+            f.Run(() => f.Host.RunCellCommand("Drill Down Account"));
+            Assert.Equal(new object[] { "SalesRevenue", "Revenue", "Salaries", "Expenses", "NetIncome" }, new[] { "C4", "C5", "C6", "C7", "C8" }.Select(Cell));
+            f.Run(() => { f.Host.RightClick("D4"); f.Host.RunCellCommand("Drill Up Account"); });
+            // No view holds Account, so its hierarchy counts no levels: up collapses to the root.
+            Assert.Equal(new object[] { "NetIncome", null }, new[] { "C4", "C5" }.Select(Cell));
+        }
+
+        [Fact]
+        public void DrillOptionsSetTheExpansionLevels()
+        {
+            NewReport();
+            f.Run(() => f.Host.RightClick("D4"));
+            object range = null;
+            f.OnNextDialog(form =>
+            {
+                var grid = (DataGridView)form.Controls.Find("dgvDrill", true)[0];
+                range = grid.Rows[0].Cells[0].Value;
+                grid.Rows[0].Cells[2].Value = "3";
+                Click(form, "btnOK");
+            });
+            f.Run(() => f.Host.RunCellCommand("Drill Options..."));
+            Assert.Equal("Account", range);
+            Assert.Equal("SalesRevenue", Cell("C4"));
+            Assert.Equal(750d, Cell("D8"));
+        }
+
+        [Fact]
+        public void InvestigateStoresTheInvestigationOfTheCell()
+        {
+            NewReport();
+            f.Run(() => f.Host.RightClick("D4"));
+            string dimension = null;
+            f.OnNextDialog(form => { dimension = form.Controls.Find("txtDimension", true)[0].Text; Click(form, "btnOK"); });
+            f.Run(() => f.Host.RunCellCommand("Investigate..."));
+            Assert.Equal("Account", dimension);
+            Assert.Contains("<cell action=\"Expand\" dimension=\"Account\"", f.Run(() => dFGlobals.XML.get_ActionXML(cFO.eActions.Investigate)));
+        }
+
+        [Fact]
+        public void MacroRefreshReportsRefreshesTheWorkbook()
+        {
+            NewReport();
+            f.Run(() => f.Host.Edit("D6", ""));
+            object key = "pelroNix";
+            Assert.True(f.Run(() => (bool)((dynamic)f.Host.Application.COMAddIns.Item(ref key).Object).DF_RefreshReports(true, true)));
+            Assert.Equal(750d, Cell("D6"));
+        }
+    }
+}
