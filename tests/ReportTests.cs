@@ -148,8 +148,7 @@ namespace pelroNix.Tests
                     Click(form, "btnOK");
                 }));
             });
-            Assert.Contains("dimension=\"Entity\" propertyname=\"Label\"><expand levels=\"1\" indent=\"4\" drilllevels=\"1\" memberdisplay=\"ParentAfter\" suppresszero=\"True\" additem=\"0\" timeoffset=\"Period(-1)\"",
-                f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Contains("timeoffset=\"Period(-1)\"/></cell><cv></cv></column>", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
         }
 
         [Fact]

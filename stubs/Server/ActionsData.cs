@@ -246,8 +246,9 @@ namespace PlanningStandIn
             int levels = int.TryParse(expand.Attr("drilllevels", expand.Attr("levels")), out var n2) ? n2 : 1;
             string display = expand.Attr("memberdisplay", "ParentBefore");
             // Descendants of the base member (of the hierarchy's roots for {ALL}) down to `levels`
-            // (0 or less: none; the add-in marks an undrilled cell with 0). Base: only the bottom of the expansion; ...ParentBefore/After: parents
-            // before/after their children; Exclude...: without the base member; Current: it alone.
+            // (0 or less: none; the add-in marks an undrilled cell with 0). Base: only the bottom
+            // of the expansion; ...ParentBefore/After: parents before/after their children;
+            // Exclude...: without the base member; Current: it alone.
             if (display == "Current" || !baseSel.All && baseSel.M == null) return new List<Sel> { baseSel };
             var h = baseSel.H;
             bool after = display.EndsWith("ParentAfter"), bottomOnly = display == "Base", withBase = !display.StartsWith("Exclude");
