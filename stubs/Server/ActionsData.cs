@@ -242,18 +242,20 @@ namespace PlanningStandIn
             var baseSel = own.TryGetValue(d.Label, out var o) ? o : context.TryGetValue(d.Label, out var c) ? c : new Sel { D = d, H = d.Hier(null), All = true };
             if (action != "Expand" && action != "ExpandList") return new List<Sel> { baseSel };
             var expand = cell.SelectSingleNode("expand");
-            int levels = int.TryParse(expand.Attr("levels"), out var n2) ? n2 : 1;
+            // The levels the user drilled to (drilllevels) over the designed ones.
+            int levels = int.TryParse(expand.Attr("drilllevels", expand.Attr("levels")), out var n2) ? n2 : 1;
             string display = expand.Attr("memberdisplay", "ParentBefore");
             // Descendants of the base member (of the hierarchy's roots for {ALL}) down to `levels`
-            // (0: all). Base: only the bottom of the expansion; ...ParentBefore/After: parents
-            // before/after their children; Exclude...: without the base member; Current: it alone.
+            // (0 or less: none; the add-in marks an undrilled cell with 0). Base: only the bottom
+            // of the expansion; ...ParentBefore/After: parents before/after their children;
+            // Exclude...: without the base member; Current: it alone.
             if (display == "Current" || !baseSel.All && baseSel.M == null) return new List<Sel> { baseSel };
             var h = baseSel.H;
             bool after = display.EndsWith("ParentAfter"), bottomOnly = display == "Base", withBase = !display.StartsWith("Exclude");
             var r = new List<Sel>();
             void walk(string l, int depth)
             {
-                var kids = levels <= 0 || depth < levels ? h.Children(l).ToList() : new List<string>();
+                var kids = depth < levels ? h.Children(l).ToList() : new List<string>();
                 bool show = bottomOnly ? kids.Count == 0 : depth > 0 || withBase;
                 if (show && !after) r.Add(new Sel { D = d, H = h, M = d.ByLabel(l) });
                 foreach (var k in kids) walk(k, depth + 1);
