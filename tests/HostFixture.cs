@@ -73,7 +73,8 @@ namespace pelroNix.Tests
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
-                if (form == Host.MainForm || !form.Visible || !seen.Add(form)) continue;
+                // The progress form closes itself when its work is done.
+                if (form == Host.MainForm || form is frmProcessAction || !form.Visible || !seen.Add(form)) continue;
                 var text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (text != null)
                 {
