@@ -253,7 +253,7 @@ namespace pelroNix
             // 
             // btnFind
             // 
-            this.btnFind.Image = ((System.Drawing.Image)(resources.GetObject("btnFind.Image")));
+            this.btnFind.Image = new System.Drawing.Bitmap(16, 16);   // the find icon is not shipped: a blank placeholder
             this.btnFind.Location = new System.Drawing.Point(224, 15);
             this.btnFind.Name = "btnFind";
             this.btnFind.Size = new System.Drawing.Size(33, 23);

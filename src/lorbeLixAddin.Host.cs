@@ -40,7 +40,7 @@ namespace pelroNix
         {
             base.Initialize();
             this.Application = this.GetHostItem<Excel.Application>(typeof(Excel.Application), "Application");
-            this.Dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+            this.Dispatcher = new AddinDispatcher();
             Helpers.AddinHost.Addin = this;
             SubscribeStartupEvents();
         }
@@ -195,6 +195,22 @@ namespace pelroNix
             popup.BeginGroup = cellMenuItems.Count == 0;
             cellMenuItems.Add(popup);
             return popup;
+        }
+    }
+
+    /// <summary>
+    /// Runs actions on the add-in's UI thread (the thread that created it) and waits for them.
+    /// It stands where WPF's Dispatcher stood: under Mono its Invoke throws or never returns.
+    /// </summary>
+    public sealed class AddinDispatcher
+    {
+        private readonly System.Windows.Forms.Control marshal = new System.Windows.Forms.Control();
+
+        public AddinDispatcher() { IntPtr handle = marshal.Handle; }
+
+        public void Invoke(Action action)
+        {
+            if (marshal.InvokeRequired) { marshal.Invoke(action); } else { action(); }
         }
     }
 }

@@ -13,7 +13,7 @@ namespace pelroNix
     [global::System.Security.Permissions.PermissionSet(global::System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {
-        public System.Windows.Threading.Dispatcher Dispatcher { get; private set; }
+        public AddinDispatcher Dispatcher { get; private set; }
         [System.Diagnostics.DebuggerNonUserCode()]
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
         public lorbeLixAddin(Microsoft.Office.Tools.Excel.ApplicationFactory factory, System.IServiceProvider serviceProvider)
