@@ -16,6 +16,68 @@ namespace pelroNix.Tests
         // The newest request of the log the rule activity monitor reads.
         DataRow LastRequest() => f.Run(() => dFWSActions.RuleActivityMonitor("All", "25").Rows[0]);
 
+        // The stored values of a model inside the members, as the server's ExtractData gives them back to the add-in.
+        string Stored(string model, params string[] members) => f.Run(() =>
+        {
+            var t = dFWSActions.ExtractData(model, "<extractdata><members>" + string.Concat(members.Select(m => "<member label=\"" + m + "\"/>")) + "</members></extractdata>");
+            return string.Join(",", t.Rows.Cast<DataRow>().Select(r => System.Convert.ToString(r["Value"], System.Globalization.CultureInfo.InvariantCulture)));
+        });
+
+        // A new sheet holding a load table (dimension headers, Value) for Finance, South office 2.
+        void LoadSheet(string name, string account, double value) => f.Run(() =>
+        {
+            f.Host.Application.Workbooks.Add();
+            f.Host.ActiveSheet.Name = name;
+            var rows = new[] { new object[] { "Time", "Account", "Scenario", "Entity", "View", "Value" }, new object[] { "Mar 2024", account, "Forecast", "S2", "RAWDATA", value } };
+            for (int r = 0; r < 2; r++) for (int c = 0; c < 6; c++) f.Host.ActiveSheet.Cells[r + 1, c + 1].Value2 = rows[r][c];
+        });
+
+        // Clicks OK once the dialog handler has returned, so the message boxes OK raises get answered.
+        static void Ok(System.Windows.Forms.Form form) => form.BeginInvoke(new System.Action(((System.Windows.Forms.Button)form.Controls.Find("btnOK", true)[0]).PerformClick));
+
+        // Fills the data manager as a user does: members checked in the dimension selector, then OK.
+        static void ChooseAndOk(System.Windows.Forms.Form form, params string[] members)
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<m>" + string.Concat(members.Select(m => "<member label=\"" + m + "\"/>")) + "</m>");
+            ((dFDimensionSelect)form.Controls.Find("dFDimensionSelector", true)[0]).loadDimSelections(doc.SelectNodes("m/member"), false);
+            Ok(form);
+        }
+
+        void Send(string model, string tuple, double value) => f.Run(() => dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], model, "SENDDATA", "",
+            "<job label=\"senddata\" model=\"" + model + "\" loadtype=\"1\"><tuples><data tuple=\"" + tuple + "\">" + value + "</data></tuples><comments></comments></job>"));
+
+        [Fact]
+        public void ClearDataFromTheRibbonRemovesTheValues()
+        {
+            f.Logon();
+            Send("Finance", "Time=Apr 2024;Account=OtherRevenue;Scenario=Forecast;Entity=S1;View=RAWDATA;", 77);
+            string[] region = { "[Entity].[Region].[S1]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Apr 2024]" };
+            Assert.Equal("77", Stored("Finance", region));
+            f.OnNextDialog(form => ChooseAndOk(form, region));
+            f.Run(() => f.Host.Click("rbtClearData"));
+            Assert.Equal("", Stored("Finance", region));
+        }
+
+        [Fact]
+        public void LoadDataFromTheRibbonPutsTheSheetOnTheServer()
+        {
+            f.Logon();
+            LoadSheet("LoadRibbon", "Rent", 321);
+            f.OnNextDialog(Ok);   // the active sheet is preselected
+            f.Run(() => f.Host.Click("rbtLoadData"));
+            Assert.Equal("321", Stored("Finance", "[Entity].[Region].[S2]", "[Account].[Account].[Rent]", "[Scenario].[Scenario].[Forecast]"));
+        }
+
+        [Fact]
+        public void LoadDataSilentlyPutsTheSheetOnTheServer()
+        {
+            f.Logon();
+            LoadSheet("LoadMacro", "Travel", 654);
+            Assert.True(f.Run(() => (bool)Api().DF_LoadData("Finance", "", true, false, false, false)), f.Run(() => dFGlobals.dFMessage));
+            Assert.Equal("654", Stored("Finance", "[Entity].[Region].[S2]", "[Account].[Account].[Travel]", "[Scenario].[Scenario].[Forecast]"));
+        }
+
         [Fact]
         public void RunBusinessRuleSilentlyRecordsTheRequest()
         {
@@ -27,17 +89,39 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void ExtractDataFromTheRibbonWritesTheValuesIntoAWorkbook()
+        {
+            f.Logon();
+            f.OnNextDialog(form => ChooseAndOk(form, "[Entity].[Region].[S1]", "[Scenario].[Scenario].[Actual]"));
+            f.Run(() => f.Host.Click("rbtExtractData"));
+            Assert.Contains("800", SheetText());
+        }
+
+        [Fact]
+        public void RunBusinessRuleFromTheRibbonRecordsTheRequest()
+        {
+            f.Logon();
+            f.OnNextDialog(form => ChooseAndOk(form, "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Feb 2024]", "[Entity].[Region].[South]"));
+            f.Run(() => f.Host.Click("rbtRunBusinessRule"));
+            var r = LastRequest();
+            Assert.Equal("AllocateRent", r["BusinessRule"]);
+            Assert.Contains("Feb 2024", (string)r["Request"]);
+        }
+
+        // The active sheet's used cells, rows joined by ';' and cells by ','.
+        string SheetText() => f.Run(() =>
+        {
+            var used = f.Host.ActiveSheet.UsedRange;
+            return string.Join(";", Enumerable.Range(1, used.Rows.Count).Select(r => string.Join(",", Enumerable.Range(1, used.Columns.Count).Select(c => (string)System.Convert.ToString(used.Cells[r, c].Value2)))));
+        });
+
+        [Fact]
         public void ExtractDataSilentlyWritesTheValuesIntoAWorkbook()
         {
             f.Logon();
             bool ok = f.Run(() => (bool)Api().DF_ExtractData("Finance", "Values", false, false, false, false, "[Entity].[Region].[N1],[Scenario].[Scenario].[Actual]"));
             Assert.True(ok, f.Run(() => dFGlobals.dFMessage) + string.Join("|", f.Messages));
-            string text = f.Run(() =>
-            {
-                var used = f.Host.ActiveSheet.UsedRange;
-                return string.Join(";", Enumerable.Range(1, used.Rows.Count).Select(r => string.Join(",", Enumerable.Range(1, used.Columns.Count).Select(c => (string)System.Convert.ToString(used.Cells[r, c].Value2)))));
-            });
-            Assert.Contains("1200", text);
+            Assert.Contains("1200", SheetText());
         }
     }
 }
