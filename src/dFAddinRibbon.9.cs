@@ -41,7 +41,7 @@ namespace pelroNix
         private void ShowRuleActivityMonitor(object sender, RibbonControlEventArgs e)
         {
             frmRuleActivityMonitor frmMonitorForm = new frmRuleActivityMonitor();
-            if (frmMonitorForm != null)
+            if (frmMonitorForm.dFLoad())
             {
                 frmMonitorForm.StartPosition = FormStartPosition.CenterParent;
                 DialogResult dlgResult = frmMonitorForm.ShowDialog();

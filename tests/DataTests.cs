@@ -123,5 +123,37 @@ namespace pelroNix.Tests
             Assert.True(ok, f.Run(() => dFGlobals.dFMessage) + string.Join("|", f.Messages));
             Assert.Contains("1200", SheetText());
         }
+
+        [Fact]
+        public void CheckStatusListsTheRequestsFlagsAFavouriteAndShowsTheDetail()
+        {
+            f.Logon();
+            Assert.True(f.Run(() => (bool)Api().DF_RunBusinessRule("CopyActualToForecast", "Sales", false, false, "[Scenario].[Scenario].[Actual],[Time].[Calendar].[Q2 2024],[Product].[Product].[Hardware]")));
+            long id = (long)LastRequest()["RequestId"];
+            string listed = null, detail = null;
+            f.OnNextDialog(monitor =>
+            {
+                var grid = (System.Windows.Forms.DataGridView)monitor.Controls.Find("dgvSubmissions", true)[0];
+                listed = System.Convert.ToString(grid.Rows[0].Cells["RequestId"].Value) + " " + grid.Rows[0].Cells["BusinessRule"].Value;
+                // a click on the row's flag, then a double-click on the row, as the user does
+                var mouse = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 0, 0, 0);
+                Raise(grid, "OnCellMouseDown", new System.Windows.Forms.DataGridViewCellMouseEventArgs(grid.Columns["FavoriteImage"].Index, 0, 0, 0, mouse));
+                monitor.BeginInvoke(new System.Action(() => Raise(grid, "OnCellDoubleClick", new System.Windows.Forms.DataGridViewCellEventArgs(grid.Columns["BusinessRule"].Index, 0))));
+                f.OnNextDialog(form =>
+                {
+                    var tree = (System.Windows.Forms.TreeView)form.Controls.Find("treeViewActivityDetail", true)[0];
+                    detail = form.Controls.Find("lblActionBR", true)[0].Text + ": " + string.Join(",", tree.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text));
+                    form.Close();
+                    monitor.BeginInvoke(new System.Action(monitor.Close));
+                });
+            });
+            f.Run(() => f.Host.Click("rbtRuleActivityMonitor"));
+            Assert.Equal(id + " CopyActualToForecast", listed);
+            Assert.Equal("CopyActualToForecast: Scenario,Time,Product", detail);
+            Assert.Contains(id, f.Run(() => dFWSActions.RuleActivityMonitor("Favorites", "25").Rows.Cast<DataRow>().Select(r => (long)r["RequestId"]).ToList()));
+        }
+
+        static void Raise(System.Windows.Forms.Control control, string method, object args) =>
+            typeof(System.Windows.Forms.DataGridView).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new[] { args });
     }
 }
