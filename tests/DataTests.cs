@@ -153,6 +153,41 @@ namespace pelroNix.Tests
             Assert.Contains(id, f.Run(() => dFWSActions.RuleActivityMonitor("Favorites", "25").Rows.Cast<DataRow>().Select(r => (long)r["RequestId"]).ToList()));
         }
 
+        [Fact]
+        public void JobActivityPollingStopsWhenTheServerHasNothingPending()
+        {
+            f.Logon();
+            var ribbon = (dFAddinRibbon)f.Host.Ribbons.First(r => r is dFAddinRibbon);
+            f.Run(() => { dFGlobals.JobActivityCheck = true; ribbon.CheckStatus(); });
+            Assert.False(f.Run(() => dFGlobals.JobActivityCheck));
+            Assert.DoesNotContain(f.Messages, m => m.Contains("CheckJobActivity"));
+        }
+
+        // A new sheet with a grid range layout: row dimension in A1, column dimension in B2, members around the data cells.
+        void GridSheet(string name) => f.Run(() =>
+        {
+            f.Host.Application.Workbooks.Add();
+            var ws = f.Host.ActiveSheet;
+            ws.Name = name;
+            string[,] cells = { { "Entity.Region", "", "" }, { "", "Account.Account", "SalesRevenue" }, { "N1", "", "" }, { "S1", "", "" } };
+            for (int r = 0; r < 4; r++) for (int c = 0; c < 3; c++) ws.Cells[r + 1, c + 1].Value2 = cells[r, c];
+        });
+
+        static string NameOf(Microsoft.Office.Interop.Excel.Worksheet ws, string name) =>
+            ws.Names.Cast<Microsoft.Office.Interop.Excel.Name>().Where(n => n.Name.EndsWith("!" + name)).Select(n => (string)n.RefersTo).FirstOrDefault();
+
+        [Fact]
+        public void CreateGridRangeAndItsViewNameTheSelections()
+        {
+            f.Logon();
+            GridSheet("Grid Names");
+            f.Run(() => { f.Host.ActiveSheet.get_Range("A1:C4").Select(); f.Host.Click("rbtCreateGridRange"); });
+            Assert.Equal("='Grid Names'!$A$1:$C$4", f.Run(() => NameOf(f.Host.ActiveSheet, "zallaNor_G0")));
+            f.OnNextDialog(Ok);   // the only grid is preselected
+            f.Run(() => { f.Host.ActiveSheet.get_Range("E1:E2").Select(); f.Host.Click("rbtCreateGridRangeView"); });
+            Assert.Equal("='Grid Names'!$E$1:$E$2", f.Run(() => NameOf(f.Host.ActiveSheet, "zallaNor_V0")));
+        }
+
         static void Raise(System.Windows.Forms.Control control, string method, object args) =>
             typeof(System.Windows.Forms.DataGridView).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new[] { args });
     }
