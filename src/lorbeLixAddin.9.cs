@@ -30,9 +30,8 @@ namespace pelroNix
         /// </summary>
         private void ExportReportJob(string JobType)
         {
-            // Read before the branch because BuildMemberQuery uses it later on both paths,
-            // including the extract-sheet path.
-            dFReportDefinition ActiveReport = dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange];
+            // The report of the sheet, read in the report branch below; a grid range sheet has none.
+            dFReportDefinition ActiveReport = null;
 
             string XType = "Values";
             string ModelName;
@@ -98,8 +97,8 @@ namespace pelroNix
                 // workbook name for it exists.
                 sheetCopy = sheetName.Replace("_G", "_V");
 
-                wsName = WSFunctions.FindNameInWorkbook(this.Application.ActiveWorkbook, sheetName + "!WS");
-                wsCopyName = WSFunctions.FindNameInWorkbook(this.Application.ActiveWorkbook, sheetCopy + "!WS");
+                wsName = FindNamedRange(sheetName, "WS");
+                wsCopyName = FindNamedRange(sheetCopy, "WS");
 
                 dFCV = WSFunctions.dFCVTemplate();
                 if (wsCopyName != null)
@@ -231,10 +230,10 @@ namespace pelroNix
                         // Does this dimension have a user selected member
                         TimeValue = WSFunctions.dFGetCurrentMemberFromMemberCollection(commandBarName, ModelDimensionName);
                         // With no member picked in the selection, the report's own member query is
-                        // used as the fallback.
+                        // used as the fallback; a grid range has no report, so no query.
                         if (TimeValue == "")
                         {
-                            HierarchyObjectXML = BuildMemberQuery(ActiveReport, ModelDimensionName, ObjectDimension);
+                            HierarchyObjectXML = ActiveReport == null ? new string[] { "", "" } : BuildMemberQuery(ActiveReport, ModelDimensionName, ObjectDimension);
                             // An empty query result still lists the dimension, but with no
                             // members, so the job uses its default.
                             if (HierarchyObjectXML[0] == "")

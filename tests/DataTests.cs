@@ -163,14 +163,15 @@ namespace pelroNix.Tests
             Assert.DoesNotContain(f.Messages, m => m.Contains("CheckJobActivity"));
         }
 
-        // A new sheet with a grid range layout: row dimension in A1, column dimension in B2, members around the data cells.
+        // A new sheet with a grid range layout (row dimension in A1, column dimension in B2, members
+        // around the data cells) and, in E1:E2, the members of its view.
         void GridSheet(string name) => f.Run(() =>
         {
             f.Host.Application.Workbooks.Add();
             var ws = f.Host.ActiveSheet;
             ws.Name = name;
-            string[,] cells = { { "Entity.Region", "", "" }, { "", "Account.Account", "SalesRevenue" }, { "N1", "", "" }, { "S1", "", "" } };
-            for (int r = 0; r < 4; r++) for (int c = 0; c < 3; c++) ws.Cells[r + 1, c + 1].Value2 = cells[r, c];
+            string[,] cells = { { "Entity.Region", "", "", "", "[Scenario].[Scenario].[Actual]" }, { "", "Account.Account", "SalesRevenue", "", "[Time].[Calendar].[Jan 2024]" }, { "N1", "", "", "", "" }, { "S1", "", "", "", "" } };
+            for (int r = 0; r < 4; r++) for (int c = 0; c < 5; c++) ws.Cells[r + 1, c + 1].Value2 = cells[r, c];
         });
 
         static string NameOf(Microsoft.Office.Interop.Excel.Worksheet ws, string name) =>
@@ -186,6 +187,24 @@ namespace pelroNix.Tests
             f.OnNextDialog(Ok);   // the only grid is preselected
             f.Run(() => { f.Host.ActiveSheet.get_Range("E1:E2").Select(); f.Host.Click("rbtCreateGridRangeView"); });
             Assert.Equal("='Grid Names'!$E$1:$E$2", f.Run(() => NameOf(f.Host.ActiveSheet, "zallaNor_V0")));
+        }
+
+        [Fact]
+        public void ExtractDataForAGridCellWritesItsValuesIntoASheet()
+        {
+            f.Logon();
+            GridSheet("Grid Extract");
+            f.Run(() =>
+            {
+                f.Host.ActiveSheet.Cells[3, 3].Value2 = 5;   // a grid data cell (N1, SalesRevenue)
+                f.Host.ActiveSheet.get_Range("A1:C4").Select();
+                f.Host.Click("rbtCreateGridRange");
+                f.Host.ActiveSheet.Names.Add("zallaNor_V0", "='Grid Extract'!$E$1:$E$2", true);
+                f.Host.RightClick("C3");
+                f.Host.RunCellCommand("Extract Data");
+            });
+            Assert.NotEqual("Grid Extract", f.Run(() => f.Host.ActiveSheet.Name));
+            Assert.Contains("1200", SheetText());   // N1, SalesRevenue, Actual, Jan 2024
         }
 
         static void Raise(System.Windows.Forms.Control control, string method, object args) =>

@@ -495,24 +495,34 @@ namespace PlanningStandIn
             if (models.Count == 0) throw new Fail($"{r.User.Id} may open no model of {a.Label}");
             var last = mine.Where(v => models.Any(m => Store.Eq(m.Label, v.Model))).OrderByDescending(v => v.Saved).FirstOrDefault();
             var sb = new StringBuilder("<cvs>");
-            sb.Append(last?.Xml ?? DefaultCv(a, models[0]));
+            sb.Append(DefaultCv(a, models[0], last?.Xml));
             sb.Append($"<workflow tasks=\"{MyTasks(a, r.User, "").Count}\"/><cvlist>");
             foreach (var v in mine) sb.Append($"<cv label=\"{Soap.Esc(v.Label)}\" model=\"{Soap.Esc(v.Model)}\"/>");
             return sb.Append("</cvlist></cvs>").ToString();
         }
 
-        /// <summary>A first view of a model: the first leaf period and the first scenario.</summary>
-        static string DefaultCv(App a, Model m)
+        /// <summary>
+        /// A view as the client writes one, with every dimension of the application: those the
+        /// saved view (if any) lacks get the first leaf period, the first scenario, the first
+        /// time-data-view and measure member, NONE for the account, {ALL} for the others.
+        /// </summary>
+        static string DefaultCv(App a, Model m, string saved = null)
         {
-            var sb = new StringBuilder($"<cv model=\"{Soap.Esc(m.Label)}\">");
-            foreach (var d in m.Dims.Select(a.Dim).Where(d => d != null && (d.Type == "Time" || d.Type == "Scenario")))
+            var doc = Soap.Doc(saved ?? $"<cv model=\"{Soap.Esc(m.Label)}\"/>", "view");
+            var have = CvSels(a, doc.DocumentElement);
+            var sb = new StringBuilder();
+            foreach (var d in a.Dims.Where(d => !have.ContainsKey(d.Label)))
             {
                 var h = d.Type == "Time" ? d.Hier(m.TimeHierarchies.FirstOrDefault()) : d.Hier(null);
                 var label = h.Labels.FirstOrDefault(l => d.Type != "Time" || h.IsLeaf(l));
-                if (label == null) continue;
-                sb.Append(MemberXml(d, h, d.ByLabel(label)));
+                if (d.Type == "Account" || d.Type == "Generic" || label == null)
+                    sb.Append($"<member label=\"{Soap.Esc($"[{d.Label}].[{h.Label}].[{(d.Type == "Account" ? "NONE" : "{ALL}")}]")}\" id=\"{(d.Type == "Account" ? "-1" : "0")}\"/>");
+                else sb.Append(MemberXml(d, h, d.ByLabel(label)));
             }
-            return sb.Append("</cv>").ToString();
+            var more = doc.CreateDocumentFragment();
+            more.InnerXml = sb.ToString();
+            doc.DocumentElement.AppendChild(more);
+            return doc.DocumentElement.OuterXml;
         }
 
         public string SaveUserCV(Req r)
