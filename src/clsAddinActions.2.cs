@@ -19,8 +19,8 @@ namespace pelroNix
         /// <summary>
         /// Writes each &lt;col&gt; text of the &lt;row&gt;/&lt;col&gt; XML in sResults into the
         /// active sheet, counting cells from the top-left cell of oGridRng. nRowStart and nColStart
-        /// are 1-based positions inside the grid. A cell is written only when its current value
-        /// equals an empty string.
+        /// are 1-based positions inside the grid. A cell is written only when it is empty (no value,
+        /// or an empty string).
         /// </summary>
         public void ExcelRenderGridResults(Microsoft.Office.Interop.Excel.Range oGridRng, Microsoft.Office.Interop.Excel.Range oPartialGridRange, string  sResults, int nRowStart, int nColStart)
         {
@@ -97,7 +97,7 @@ namespace pelroNix
                             // read. A <col> with no enclosing <row> uses the counters as they
                             // stand at that point.
                             Microsoft.Office.Interop.Excel.Range oCell = rngStart.get_Offset(nRow, nCol);
-                            if (oCell.Value == string.Empty)
+                            if (Convert.ToString((object)oCell.Value) == string.Empty)
                             {
                                 oCell.set_Value(Missing.Value, sText);
                             }

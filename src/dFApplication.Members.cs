@@ -126,19 +126,13 @@ namespace pelroNix
         }
 
         /// <summary>
-        /// Where a record sits: its address, type ("WS" for a worksheet block) and the workbook,
-        /// sheet and report range it belongs to.
+        /// The named ranges of the active sheet (sRecordType "WS") whose names start with sAddress
+        /// (upper case), with their values, as the add-in's FindAllNamedRangesLike gives them: the
+        /// grid range a drill-down refreshes.
         /// </summary>
         public static Dictionary<string, string> dfGetRecordDetails(string sAddress, string sRecordType)
         {
-            Dictionary<string, string> oDetails = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            oDetails.Add("Address", sAddress);
-            oDetails.Add("Type", sRecordType);
-            oDetails.Add("Workbook", dFGlobals.ActiveWorkbookName);
-            Excel.Workbook oWB = AddinHost.Addin.Application.ActiveWorkbook;
-            oDetails.Add("Worksheet", oWB == null ? "" : Convert.ToString(oWB.ActiveSheet.Name));
-            oDetails.Add("ReportRange", dFGlobals.ActiveSheetReportRange);
-            return oDetails;
+            return AddinHost.Addin.FindAllNamedRangesLike(sAddress, sRecordType);
         }
     }
 

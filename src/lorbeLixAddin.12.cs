@@ -69,7 +69,7 @@ namespace pelroNix
                 {
                     // The copy must stay on the clipboard until Insert runs, so the copied cells
                     // are inserted rather than blank ones. CutCopyMode is cleared only after that.
-                    Object RC = dFSheet.get_Range(sLDString + ":" + C[1] + (TopLeft.Row + TopLeft.Columns.Count - 1)).Copy(System.Type.Missing);
+                    Object RC = dFSheet.get_Range(sLDString + ":" + C[1] + (TopLeft.Row + TopLeft.Rows.Count - 1)).Copy(System.Type.Missing);
 
                     Excel.Range R = dFSheet.get_Range(sLDString);
                     // Every pass inserts at the same address, which pushes earlier inserts right.
@@ -82,11 +82,11 @@ namespace pelroNix
                     if (j == 0)
                         MemberString = "$" + dFCube.dfGetColNumber(R.Column) + "$" + TopLeft.Row + ":$" +
                             dFCube.dfGetColNumber(R.Column + dfr.Length - 1) + "$" +
-                            (TopLeft.Row + TopLeft.Columns.Count - 1);
+                            (TopLeft.Row + TopLeft.Rows.Count - 1);
 
                     string sColLetter = dFCube.dfGetColNumber(R.Column);
                     string sLS = "$" + sColLetter + "$" + (TopLeft.Row + iCol - 1) + ":$" +
-                        sColLetter + "$" + (TopLeft.Row + TopLeft.Columns.Count - 1);
+                        sColLetter + "$" + (TopLeft.Row + TopLeft.Rows.Count - 1);
 
                     R = dFSheet.get_Range(sLS);
 
@@ -110,7 +110,7 @@ namespace pelroNix
 
                 for (int j = 0; j < dfr.Length; j++)
                 {
-                    Object RC = dFSheet.get_Range(sLDString + ":" + dFCube.dfGetColNumber(TopLeft.Column + TopLeft.Rows.Count - 1) + C[2]).Copy(System.Type.Missing);
+                    Object RC = dFSheet.get_Range(sLDString + ":" + dFCube.dfGetColNumber(TopLeft.Column + TopLeft.Columns.Count - 1) + C[2]).Copy(System.Type.Missing);
 
                     // Same scheme as the crosstab branch, but shifting down. The rows stay
                     // contiguous and the last child ends up topmost.
@@ -120,11 +120,11 @@ namespace pelroNix
 
                     if (j == 0)
                         MemberString = "$" + dFCube.dfGetColNumber(TopLeft.Column) + "$" + R.Row + ":$" +
-                              dFCube.dfGetColNumber(TopLeft.Column + TopLeft.Rows.Count - 1) + "$" + (R.Row + dfr.Length - 1);
+                              dFCube.dfGetColNumber(TopLeft.Column + TopLeft.Columns.Count - 1) + "$" + (R.Row + dfr.Length - 1);
 
                     string sRowString = dFCube.dfGetColNumber(TopLeft.Column + iRow - 1);
 
-                    string sLS = "$" + sRowString + "$" + R.Row + ":$" + dFCube.dfGetColNumber(TopLeft.Column + TopLeft.Rows.Count - 1) + "$" + R.Row;
+                    string sLS = "$" + sRowString + "$" + R.Row + ":$" + dFCube.dfGetColNumber(TopLeft.Column + TopLeft.Columns.Count - 1) + "$" + R.Row;
 
                     R = dFSheet.get_Range(sLS);
 

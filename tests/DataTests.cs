@@ -207,6 +207,24 @@ namespace pelroNix.Tests
             Assert.Contains("1200", SheetText());   // N1, SalesRevenue, Actual, Jan 2024
         }
 
+        [Fact]
+        public void DrillDownOnAGridMemberInsertsItsChildrenWithTheirValues()
+        {
+            f.Logon();
+            GridSheet("Grid Drill");
+            f.Run(() =>
+            {
+                f.Host.ActiveSheet.Cells[3, 1].Value2 = "North";
+                f.Host.ActiveSheet.get_Range("A1:C4").Select();
+                f.Host.Click("rbtCreateGridRange");
+                f.Host.ActiveSheet.Names.Add("zallaNor_V0", "='Grid Drill'!$E$1:$E$2", true);
+                f.Host.RightClick("A3");
+                f.Host.RunCellCommand("North (Entity)");
+            });
+            // the children of North below it, the last child first, each refreshed from the server
+            Assert.StartsWith("Entity.Region,,,,[Scenario].[Scenario].[Actual];,Account.Account,SalesRevenue,,[Time].[Calendar].[Jan 2024];North,,,,;N2,,,,;N1,,1200,,;S1,,,,", SheetText());
+        }
+
         static void Raise(System.Windows.Forms.Control control, string method, object args) =>
             typeof(System.Windows.Forms.DataGridView).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new[] { args });
     }

@@ -306,7 +306,7 @@ namespace PlanningStandIn
             var model = Md(a, r["sModel"]);
             var root = Soap.Doc(r["sXML"], "runreport").DocumentElement;
             var rep = root.SelectSingleNode("report") ?? throw new Fail("The runreport request holds no report definition");
-            if (Store.Eq(rep.Attr("type"), "GridRange")) throw new Fail("GridRange reports are not supported by the stand-in server");
+            if (Store.Eq(rep.Attr("type"), "GridRange")) return GridRange(a, model, root.SelectSingleNode("grid"), CvSels(a, root.SelectSingleNode("cv")));
             var slicer = Over(CvSels(a, root.SelectSingleNode("cv")), CvSels(a, rep.SelectSingleNode("cv")).Values, true);
             var rowsNode = rep.SelectSingleNode("rows") ?? throw new Fail("The report definition has no rows");
             var colsNode = rep.SelectSingleNode("columns") ?? throw new Fail("The report definition has no columns");
@@ -366,6 +366,54 @@ namespace PlanningStandIn
             }
             sb.Append("</datagrid></report>");
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// A grid range (BuildGridXml): &lt;columns&gt; and &lt;rows&gt; cells whose tuples are
+        /// base-36 encoded "L1|L2|set" (columns) and "set|L1|L2" (rows), the &lt;column&gt; and
+        /// &lt;row&gt; sets naming each label's dimension and hierarchy. Answers one &lt;row&gt; per
+        /// grid row with one &lt;col&gt; per grid column, as ExcelRenderGridResults reads them.
+        /// </summary>
+        static string GridRange(App a, Model model, XmlNode grid, Dictionary<string, Sel> slicer)
+        {
+            if (grid == null) throw new Fail("The GridRange request holds no grid");
+            List<Sel> members(string tuple, string axis)
+            {
+                var parts = FromBase36(tuple).Split('|');
+                if (parts.Length < 2) return null;
+                var labels = axis == "row" ? parts.Skip(1) : parts.Take(parts.Length - 1);
+                var dims = grid.SelectNodes($"{axis}[@id='{(axis == "row" ? parts[0] : parts[parts.Length - 1])}']/dim").Cast<XmlNode>();
+                return labels.Zip(dims, (l, n) =>
+                {
+                    var d = a.Dim(n.Attr("label")) ?? throw new Fail($"Unknown dimension '{n.Attr("label")}' in the grid");
+                    var m = d.ByLabel(l);
+                    return new Sel { D = d, H = m == null ? d.Hier(n.Attr("hierarchy")) : d.HierOf(m, n.Attr("hierarchy")), M = m, Raw = l };
+                }).ToList();
+            }
+            var cols = grid.SelectNodes("columns/cell").Cast<XmlNode>().Select(c => members(c.Attr("tuple"), "column")).ToList();
+            var sb = new StringBuilder("<grid>");
+            foreach (XmlNode cell in grid.SelectNodes("rows/cell"))
+            {
+                var row = members(cell.Attr("tuple"), "row");
+                sb.Append("<row>");
+                foreach (var col in cols)
+                    sb.Append("<col>").Append(row == null || col == null ? "" : Value(a, model.Label, Where(Over(slicer, row.Concat(col)).Values), "")).Append("</col>");
+                sb.Append("</row>");
+            }
+            return sb.Append("</grid>").ToString();
+        }
+
+        // The text behind dFCodeWorkbook.Base36Encode: base-36 digits of the UTF-8 bytes read as one number.
+        static string FromBase36(string s)
+        {
+            var bytes = new List<byte>();
+            foreach (char ch in s.ToLowerInvariant())
+            {
+                int carry = "0123456789abcdefghijklmnopqrstuvwxyz".IndexOf(ch);
+                for (int i = bytes.Count - 1; i >= 0; i--) { int v = bytes[i] * 36 + carry; bytes[i] = (byte)v; carry = v >> 8; }
+                for (; carry > 0; carry >>= 8) bytes.Insert(0, (byte)carry);
+            }
+            return Encoding.UTF8.GetString(bytes.ToArray());
         }
 
         static string RowHeading(List<Section> rows, int k) =>
