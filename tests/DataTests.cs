@@ -225,6 +225,26 @@ namespace pelroNix.Tests
             Assert.StartsWith("Entity.Region,,,,[Scenario].[Scenario].[Actual];,Account.Account,SalesRevenue,,[Time].[Calendar].[Jan 2024];North,,,,;N2,,,,;N1,,1200,,;S1,,,,", SheetText());
         }
 
+        [Fact]
+        public void RollbackOnAnAuditSheetSendsTheFromValues()
+        {
+            f.Logon();
+            Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;Product=AllProducts;", 20);
+            string[] cell = { "[Entity].[Region].[N2]", "[Account].[Account].[Travel]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Feb 2024]" };
+            Assert.Equal("20", Stored("Finance", cell));
+            f.Run(() =>
+            {
+                f.Host.Application.Workbooks.Add();
+                // an audit extract of the model: data type, its dimensions, from, to, when, who
+                object[,] audit = { { "Finance_datatype", "Time", "Account", "Scenario", "Entity", "Product", "from_value", "to_value", "changedatetime", "userid" },
+                                    { "Value", "Feb 2024", "Travel", "Forecast", "N2", "AllProducts", 10, 20, "2024-05-01 10:00:00", "DEMO\\alice" } };
+                for (int c = 0; c < 10; c++) { f.Host.ActiveSheet.Cells[1, c + 1].Value2 = audit[0, c]; f.Host.ActiveSheet.Cells[2, c + 1].Value2 = audit[1, c]; }
+                f.Host.RightClick("G2");
+                f.Host.RunCellCommand("Rollback Selected Cells");
+            });
+            Assert.Equal("10", Stored("Finance", cell));
+        }
+
         static void Raise(System.Windows.Forms.Control control, string method, object args) =>
             typeof(System.Windows.Forms.DataGridView).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new[] { args });
     }
