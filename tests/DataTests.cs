@@ -245,6 +245,67 @@ namespace pelroNix.Tests
             Assert.Equal("10", Stored("Finance", cell));
         }
 
+        // A sheet whose C1 sends B1 with DFXSend to the members in A1:A7 (Sales: its Units measure
+        // can be written, so the model is made current first; the test puts Finance back).
+        void SendSheet(string entity, double value) => f.Run(() =>
+        {
+            string[] members = { "Sales", "[Entity].[Region].[" + entity + "]", "[Account].[Account].[Rent]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Mar 2024]", "[Product].[Product].[Laptops]", "[Measures].[Measures].[Units]" };
+            for (int i = 0; i < members.Length; i++) f.Host.ActiveSheet.Cells[i + 1, 1].Value2 = members[i];
+            f.Host.Edit("B1", value.ToString());
+            f.Host.Edit("C1", "=DFXSend(B1,A1,A2,A3,A4,A5,A6,A7)");
+        });
+
+        string SentUnits(string entity) => Stored("Sales", "[Entity].[Region].[" + entity + "]", "[Account].[Account].[Rent]", "[Scenario].[Scenario].[Forecast]", "[Product].[Product].[Laptops]");
+
+        [Fact]
+        public void SendWorksheetSendsTheDfxSendValuesAndListsTheRequest()
+        {
+            f.Logon();
+            try
+            {
+                f.Run(() => { f.Host.Select("rddCube", "Sales"); f.Host.Application.Workbooks.Add(); });
+                SendSheet("N1", 44);
+                string listed = null;
+                f.OnNextDialog(log => { listed = System.Convert.ToString(((System.Windows.Forms.DataGridView)log.Controls.Find("dgvSubmissions", true)[0]).Rows[0].Cells["Action"].Value); log.Close(); });
+                f.Run(() => f.Host.Click("rbtSendDataWS"));
+                Assert.Equal("SENDDATA", listed);
+                Assert.Equal("44", SentUnits("N1"));
+            }
+            finally { f.Run(() => f.Host.Select("rddCube", "Finance")); }
+        }
+
+        [Fact]
+        public void SendWorkbookSendsEverySheet()
+        {
+            f.Logon();
+            try
+            {
+                f.Run(() => { f.Host.Select("rddCube", "Sales"); f.Host.Application.Workbooks.Add(); });
+                SendSheet("N2", 55);
+                f.Run(() => f.Host.Application.ActiveWorkbook.Worksheets.Add());
+                SendSheet("S2", 66);
+                f.Run(() => f.Host.Click("rbtSendDataWB"));
+                Assert.Equal("55", SentUnits("N2"));
+                Assert.Equal("66", SentUnits("S2"));
+            }
+            finally { f.Run(() => f.Host.Select("rddCube", "Finance")); }
+        }
+
+        [Fact]
+        public void SendDataThroughTheAutomationObjectSendsTheSheet()
+        {
+            f.Logon();
+            try
+            {
+                f.Run(() => { f.Host.Select("rddCube", "Sales"); f.Host.Application.Workbooks.Add(); });
+                SendSheet("S1", 77);
+                f.OnNextDialog(log => log.Close());   // the request log the send shows
+                Assert.True(f.Run(() => (bool)Api().DF_SendData(false)), f.Run(() => dFGlobals.dFMessage));
+                Assert.Equal("77", SentUnits("S1"));
+            }
+            finally { f.Run(() => f.Host.Select("rddCube", "Finance")); }
+        }
+
         static void Raise(System.Windows.Forms.Control control, string method, object args) =>
             typeof(System.Windows.Forms.DataGridView).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new[] { args });
     }

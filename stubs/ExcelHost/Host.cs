@@ -78,7 +78,11 @@ namespace ExcelHost
                     if (type == null) continue;
                     var addIn = app.AddIns.Add(Path.Combine(type.GUID.ToString("B").ToUpperInvariant(), progId));
                     Array custom = new object[0];
-                    ((Extensibility.IDTExtensibility2)Activator.CreateInstance(type)).OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, addIn, ref custom);
+                    var instance = (Extensibility.IDTExtensibility2)Activator.CreateInstance(type);
+                    instance.OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, addIn, ref custom);
+                    // Its public methods are worksheet functions (the overload with the most parameters per name).
+                    foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.DeclaringType == type).GroupBy(m => m.Name).Select(g => g.OrderByDescending(x => x.GetParameters().Length).First()))
+                        app.RegisterFunction(m.Name, args => m.Invoke(instance, m.GetParameters().Select((p, i) => i < args.Length ? args[i] : Type.Missing).ToArray()));
                 }
         }
 

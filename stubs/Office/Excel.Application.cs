@@ -92,6 +92,12 @@ namespace Microsoft.Office.Interop.Excel
             return to == XlReferenceStyle.xlR1C1 ? Ref.A1ToR1C1(f, row, col) : Ref.R1C1ToA1(f, row, col);
         }
 
+        // Worksheet functions of automation add-ins, registered by the host; Caller is the cell being calculated.
+        readonly Dictionary<string, Func<object[], object>> functions = new Dictionary<string, Func<object[], object>>(StringComparer.OrdinalIgnoreCase);
+        public void RegisterFunction(string name, Func<object[], object> function) => functions[name] = function;
+        internal Func<object[], object> Function(string name) => functions.TryGetValue(name, out var f) ? f : null;
+        public dynamic Caller { get; internal set; }
+
         // Runs a macro registered by the host (by full name or by the part after '!' / the last '.').
         public void RegisterMacro(string name, Func<object[], object> macro) => macros[name] = macro;
 

@@ -213,7 +213,8 @@ namespace Microsoft.Office.Interop.Excel
 
         internal static readonly object NoValue = new object();
 
-        // No calculation engine: a formula that is a constant or a plain reference gets its value; others keep the last value.
+        // No calculation engine: a formula that is a constant or a plain reference gets its value (and on a
+        // recalculation, a registered worksheet function its result, see Udf); others keep the last value.
         internal object EvalSimple(string formula)
         {
             string f = formula.TrimStart('=').Trim();
@@ -232,7 +233,8 @@ namespace Microsoft.Office.Interop.Excel
             {
                 int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
                 if (scope != null && !scope.areas.Any(a => a.Contains(r, c))) continue;
-                var v = EvalSimple(kv.Value.Formula);
+                var v = Udf.Evaluate(Self, r, c, kv.Value.Formula);
+                if (v == NoValue) v = EvalSimple(kv.Value.Formula);
                 if (v != NoValue) kv.Value.Value = v;
             }
         }
