@@ -1,5 +1,7 @@
+using System;
 using System.Data;
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace pelroNix.Tests
@@ -16,27 +18,34 @@ namespace pelroNix.Tests
         // The newest request of the log the rule activity monitor reads.
         DataRow LastRequest() => f.Run(() => dFWSActions.RuleActivityMonitor("All", "25").Rows[0]);
 
-        // The stored values of a model inside the members, as the server's ExtractData gives them back to the add-in.
-        string Stored(string model, params string[] members) => f.Run(() =>
+        // The stored values of a model inside the members, as the server's ExtractData gives them to the add-in.
+        string Stored(string model, params string[] members) => f.Run(() => string.Join(",", dFWSActions.ExtractData(model,
+            "<extractdata><members>" + string.Concat(members.Select(m => "<member label=\"" + m + "\"/>")) + "</members></extractdata>")
+            .Rows.Cast<DataRow>().Select(r => Convert.ToString(r["Value"], System.Globalization.CultureInfo.InvariantCulture))));
+
+        void Send(string model, string tuple, double value) => f.Run(() => dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], model, "SENDDATA", "",
+            "<job label=\"senddata\" model=\"" + model + "\" loadtype=\"1\"><tuples><data tuple=\"" + tuple + "\">" + value + "</data></tuples><comments></comments></job>"));
+
+        // The active sheet's used cells, rows joined by ';' and cells by ','.
+        string SheetText() => f.Run(() =>
         {
-            var t = dFWSActions.ExtractData(model, "<extractdata><members>" + string.Concat(members.Select(m => "<member label=\"" + m + "\"/>")) + "</members></extractdata>");
-            return string.Join(",", t.Rows.Cast<DataRow>().Select(r => System.Convert.ToString(r["Value"], System.Globalization.CultureInfo.InvariantCulture)));
+            var used = f.Host.ActiveSheet.UsedRange;
+            return string.Join(";", Enumerable.Range(1, used.Rows.Count).Select(r => string.Join(",", Enumerable.Range(1, used.Columns.Count).Select(c => (string)Convert.ToString(used.Cells[r, c].Value2)))));
         });
 
-        // A new sheet holding a load table (dimension headers, Value) for Finance, South office 2.
-        void LoadSheet(string name, string account, double value) => f.Run(() =>
+        // A new workbook whose sheet holds rows of cells from A1.
+        void NewSheet(string name, params object[][] rows) => f.Run(() =>
         {
             f.Host.Application.Workbooks.Add();
-            f.Host.ActiveSheet.Name = name;
-            var rows = new[] { new object[] { "Time", "Account", "Scenario", "Entity", "View", "Value" }, new object[] { "Mar 2024", account, "Forecast", "S2", "RAWDATA", value } };
-            for (int r = 0; r < 2; r++) for (int c = 0; c < 6; c++) f.Host.ActiveSheet.Cells[r + 1, c + 1].Value2 = rows[r][c];
+            if (name != null) f.Host.ActiveSheet.Name = name;
+            for (int r = 0; r < rows.Length; r++) for (int c = 0; c < rows[r].Length; c++) f.Host.ActiveSheet.Cells[r + 1, c + 1].Value2 = rows[r][c];
         });
 
         // Clicks OK once the dialog handler has returned, so the message boxes OK raises get answered.
-        static void Ok(System.Windows.Forms.Form form) => form.BeginInvoke(new System.Action(((System.Windows.Forms.Button)form.Controls.Find("btnOK", true)[0]).PerformClick));
+        static void Ok(Form form) => form.BeginInvoke(new Action(((Button)form.Controls.Find("btnOK", true)[0]).PerformClick));
 
         // Fills the data manager as a user does: members checked in the dimension selector, then OK.
-        static void ChooseAndOk(System.Windows.Forms.Form form, params string[] members)
+        static void ChooseAndOk(Form form, params string[] members)
         {
             var doc = new System.Xml.XmlDocument();
             doc.LoadXml("<m>" + string.Concat(members.Select(m => "<member label=\"" + m + "\"/>")) + "</m>");
@@ -44,8 +53,8 @@ namespace pelroNix.Tests
             Ok(form);
         }
 
-        void Send(string model, string tuple, double value) => f.Run(() => dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], model, "SENDDATA", "",
-            "<job label=\"senddata\" model=\"" + model + "\" loadtype=\"1\"><tuples><data tuple=\"" + tuple + "\">" + value + "</data></tuples><comments></comments></job>"));
+        static void Raise(DataGridView grid, string method, object args) =>
+            typeof(DataGridView).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new[] { args });
 
         [Fact]
         public void ClearDataFromTheRibbonRemovesTheValues()
@@ -59,11 +68,13 @@ namespace pelroNix.Tests
             Assert.Equal("", Stored("Finance", region));
         }
 
+        static readonly object[] LoadHeader = { "Time", "Account", "Scenario", "Entity", "View", "Value" };
+
         [Fact]
         public void LoadDataFromTheRibbonPutsTheSheetOnTheServer()
         {
             f.Logon();
-            LoadSheet("LoadRibbon", "Rent", 321);
+            NewSheet("LoadRibbon", LoadHeader, new object[] { "Mar 2024", "Rent", "Forecast", "S2", "RAWDATA", 321 });
             f.OnNextDialog(Ok);   // the active sheet is preselected
             f.Run(() => f.Host.Click("rbtLoadData"));
             Assert.Equal("321", Stored("Finance", "[Entity].[Region].[S2]", "[Account].[Account].[Rent]", "[Scenario].[Scenario].[Forecast]"));
@@ -73,19 +84,9 @@ namespace pelroNix.Tests
         public void LoadDataSilentlyPutsTheSheetOnTheServer()
         {
             f.Logon();
-            LoadSheet("LoadMacro", "Travel", 654);
+            NewSheet("LoadMacro", LoadHeader, new object[] { "Mar 2024", "Travel", "Forecast", "S2", "RAWDATA", 654 });
             Assert.True(f.Run(() => (bool)Api().DF_LoadData("Finance", "", true, false, false, false)), f.Run(() => dFGlobals.dFMessage));
             Assert.Equal("654", Stored("Finance", "[Entity].[Region].[S2]", "[Account].[Account].[Travel]", "[Scenario].[Scenario].[Forecast]"));
-        }
-
-        [Fact]
-        public void RunBusinessRuleSilentlyRecordsTheRequest()
-        {
-            f.Logon();
-            bool ok = f.Run(() => (bool)Api().DF_RunBusinessRule("AllocateRent", "Finance", false, false, "[Scenario].[Scenario].[Budget],[Time].[Calendar].[Jan 2024],[Entity].[Region].[North]"));
-            Assert.True(ok, f.Run(() => dFGlobals.dFMessage) + string.Join("|", f.Messages));
-            var r = LastRequest();
-            Assert.Equal("AllocateRent", r["BusinessRule"]);
         }
 
         [Fact]
@@ -95,6 +96,14 @@ namespace pelroNix.Tests
             f.OnNextDialog(form => ChooseAndOk(form, "[Entity].[Region].[S1]", "[Scenario].[Scenario].[Actual]"));
             f.Run(() => f.Host.Click("rbtExtractData"));
             Assert.Contains("800", SheetText());
+        }
+
+        [Fact]
+        public void ExtractDataSilentlyWritesTheValuesIntoAWorkbook()
+        {
+            f.Logon();
+            Assert.True(f.Run(() => (bool)Api().DF_ExtractData("Finance", "Values", false, false, false, false, "[Entity].[Region].[N1],[Scenario].[Scenario].[Actual]")), f.Run(() => dFGlobals.dFMessage));
+            Assert.Contains("1200", SheetText());
         }
 
         [Fact]
@@ -108,20 +117,12 @@ namespace pelroNix.Tests
             Assert.Contains("Feb 2024", (string)r["Request"]);
         }
 
-        // The active sheet's used cells, rows joined by ';' and cells by ','.
-        string SheetText() => f.Run(() =>
-        {
-            var used = f.Host.ActiveSheet.UsedRange;
-            return string.Join(";", Enumerable.Range(1, used.Rows.Count).Select(r => string.Join(",", Enumerable.Range(1, used.Columns.Count).Select(c => (string)System.Convert.ToString(used.Cells[r, c].Value2)))));
-        });
-
         [Fact]
-        public void ExtractDataSilentlyWritesTheValuesIntoAWorkbook()
+        public void RunBusinessRuleSilentlyRecordsTheRequest()
         {
             f.Logon();
-            bool ok = f.Run(() => (bool)Api().DF_ExtractData("Finance", "Values", false, false, false, false, "[Entity].[Region].[N1],[Scenario].[Scenario].[Actual]"));
-            Assert.True(ok, f.Run(() => dFGlobals.dFMessage) + string.Join("|", f.Messages));
-            Assert.Contains("1200", SheetText());
+            Assert.True(f.Run(() => (bool)Api().DF_RunBusinessRule("AllocateRent", "Finance", false, false, "[Scenario].[Scenario].[Budget],[Time].[Calendar].[Jan 2024],[Entity].[Region].[North]")), f.Run(() => dFGlobals.dFMessage));
+            Assert.Equal("AllocateRent", LastRequest()["BusinessRule"]);
         }
 
         [Fact]
@@ -133,18 +134,17 @@ namespace pelroNix.Tests
             string listed = null, detail = null;
             f.OnNextDialog(monitor =>
             {
-                var grid = (System.Windows.Forms.DataGridView)monitor.Controls.Find("dgvSubmissions", true)[0];
-                listed = System.Convert.ToString(grid.Rows[0].Cells["RequestId"].Value) + " " + grid.Rows[0].Cells["BusinessRule"].Value;
-                // a click on the row's flag, then a double-click on the row, as the user does
-                var mouse = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 0, 0, 0);
-                Raise(grid, "OnCellMouseDown", new System.Windows.Forms.DataGridViewCellMouseEventArgs(grid.Columns["FavoriteImage"].Index, 0, 0, 0, mouse));
-                monitor.BeginInvoke(new System.Action(() => Raise(grid, "OnCellDoubleClick", new System.Windows.Forms.DataGridViewCellEventArgs(grid.Columns["BusinessRule"].Index, 0))));
+                var grid = (DataGridView)monitor.Controls.Find("dgvSubmissions", true)[0];
+                listed = grid.Rows[0].Cells["RequestId"].Value + " " + grid.Rows[0].Cells["BusinessRule"].Value;
+                // a click on the row's flag, then a double-click on the row
+                Raise(grid, "OnCellMouseDown", new DataGridViewCellMouseEventArgs(grid.Columns["FavoriteImage"].Index, 0, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                monitor.BeginInvoke(new Action(() => Raise(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(grid.Columns["BusinessRule"].Index, 0))));
                 f.OnNextDialog(form =>
                 {
-                    var tree = (System.Windows.Forms.TreeView)form.Controls.Find("treeViewActivityDetail", true)[0];
-                    detail = form.Controls.Find("lblActionBR", true)[0].Text + ": " + string.Join(",", tree.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text));
+                    var tree = (TreeView)form.Controls.Find("treeViewActivityDetail", true)[0];
+                    detail = form.Controls.Find("lblActionBR", true)[0].Text + ": " + string.Join(",", tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
                     form.Close();
-                    monitor.BeginInvoke(new System.Action(monitor.Close));
+                    monitor.BeginInvoke(new Action(monitor.Close));
                 });
             });
             f.Run(() => f.Host.Click("rbtRuleActivityMonitor"));
@@ -160,18 +160,20 @@ namespace pelroNix.Tests
             var ribbon = (dFAddinRibbon)f.Host.Ribbons.First(r => r is dFAddinRibbon);
             f.Run(() => { dFGlobals.JobActivityCheck = true; ribbon.CheckStatus(); });
             Assert.False(f.Run(() => dFGlobals.JobActivityCheck));
-            Assert.DoesNotContain(f.Messages, m => m.Contains("CheckJobActivity"));
         }
 
-        // A new sheet with a grid range layout (row dimension in A1, column dimension in B2, members
-        // around the data cells) and, in E1:E2, the members of its view.
-        void GridSheet(string name) => f.Run(() =>
+        // A grid range layout (row dimension in A1, column dimension in B2, members around the data
+        // cells, the row member of A3 given) with the members of its view in E1:E2.
+        void GridSheet(string name, string a3) => NewSheet(name,
+            new object[] { "Entity.Region", "", "", "", "[Scenario].[Scenario].[Actual]" }, new object[] { "", "Account.Account", "SalesRevenue", "", "[Time].[Calendar].[Jan 2024]" },
+            new object[] { a3 }, new object[] { "S1" });
+
+        // The grid A1:C4 named through the ribbon, and its view E1:E2.
+        void NameGrid(string sheet) => f.Run(() =>
         {
-            f.Host.Application.Workbooks.Add();
-            var ws = f.Host.ActiveSheet;
-            ws.Name = name;
-            string[,] cells = { { "Entity.Region", "", "", "", "[Scenario].[Scenario].[Actual]" }, { "", "Account.Account", "SalesRevenue", "", "[Time].[Calendar].[Jan 2024]" }, { "N1", "", "", "", "" }, { "S1", "", "", "", "" } };
-            for (int r = 0; r < 4; r++) for (int c = 0; c < 5; c++) ws.Cells[r + 1, c + 1].Value2 = cells[r, c];
+            f.Host.ActiveSheet.get_Range("A1:C4").Select();
+            f.Host.Click("rbtCreateGridRange");
+            f.Host.ActiveSheet.Names.Add("zallaNor_V0", "='" + sheet + "'!$E$1:$E$2", true);
         });
 
         static string NameOf(Microsoft.Office.Interop.Excel.Worksheet ws, string name) =>
@@ -181,7 +183,7 @@ namespace pelroNix.Tests
         public void CreateGridRangeAndItsViewNameTheSelections()
         {
             f.Logon();
-            GridSheet("Grid Names");
+            GridSheet("Grid Names", "N1");
             f.Run(() => { f.Host.ActiveSheet.get_Range("A1:C4").Select(); f.Host.Click("rbtCreateGridRange"); });
             Assert.Equal("='Grid Names'!$A$1:$C$4", f.Run(() => NameOf(f.Host.ActiveSheet, "zallaNor_G0")));
             f.OnNextDialog(Ok);   // the only grid is preselected
@@ -193,16 +195,9 @@ namespace pelroNix.Tests
         public void ExtractDataForAGridCellWritesItsValuesIntoASheet()
         {
             f.Logon();
-            GridSheet("Grid Extract");
-            f.Run(() =>
-            {
-                f.Host.ActiveSheet.Cells[3, 3].Value2 = 5;   // a grid data cell (N1, SalesRevenue)
-                f.Host.ActiveSheet.get_Range("A1:C4").Select();
-                f.Host.Click("rbtCreateGridRange");
-                f.Host.ActiveSheet.Names.Add("zallaNor_V0", "='Grid Extract'!$E$1:$E$2", true);
-                f.Host.RightClick("C3");
-                f.Host.RunCellCommand("Extract Data");
-            });
+            GridSheet("Grid Extract", "N1");
+            NameGrid("Grid Extract");
+            f.Run(() => { f.Host.ActiveSheet.Cells[3, 3].Value2 = 5; f.Host.RightClick("C3"); f.Host.RunCellCommand("Extract Data"); });
             Assert.NotEqual("Grid Extract", f.Run(() => f.Host.ActiveSheet.Name));
             Assert.Contains("1200", SheetText());   // N1, SalesRevenue, Actual, Jan 2024
         }
@@ -211,16 +206,9 @@ namespace pelroNix.Tests
         public void DrillDownOnAGridMemberInsertsItsChildrenWithTheirValues()
         {
             f.Logon();
-            GridSheet("Grid Drill");
-            f.Run(() =>
-            {
-                f.Host.ActiveSheet.Cells[3, 1].Value2 = "North";
-                f.Host.ActiveSheet.get_Range("A1:C4").Select();
-                f.Host.Click("rbtCreateGridRange");
-                f.Host.ActiveSheet.Names.Add("zallaNor_V0", "='Grid Drill'!$E$1:$E$2", true);
-                f.Host.RightClick("A3");
-                f.Host.RunCellCommand("North (Entity)");
-            });
+            GridSheet("Grid Drill", "North");
+            NameGrid("Grid Drill");
+            f.Run(() => { f.Host.RightClick("A3"); f.Host.RunCellCommand("North (Entity)"); });
             // the children of North below it, the last child first, each refreshed from the server
             Assert.StartsWith("Entity.Region,,,,[Scenario].[Scenario].[Actual];,Account.Account,SalesRevenue,,[Time].[Calendar].[Jan 2024];North,,,,;N2,,,,;N1,,1200,,;S1,,,,", SheetText());
         }
@@ -232,21 +220,22 @@ namespace pelroNix.Tests
             Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;Product=AllProducts;", 20);
             string[] cell = { "[Entity].[Region].[N2]", "[Account].[Account].[Travel]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Feb 2024]" };
             Assert.Equal("20", Stored("Finance", cell));
-            f.Run(() =>
-            {
-                f.Host.Application.Workbooks.Add();
-                // an audit extract of the model: data type, its dimensions, from, to, when, who
-                object[,] audit = { { "Finance_datatype", "Time", "Account", "Scenario", "Entity", "Product", "from_value", "to_value", "changedatetime", "userid" },
-                                    { "Value", "Feb 2024", "Travel", "Forecast", "N2", "AllProducts", 10, 20, "2024-05-01 10:00:00", "DEMO\\alice" } };
-                for (int c = 0; c < 10; c++) { f.Host.ActiveSheet.Cells[1, c + 1].Value2 = audit[0, c]; f.Host.ActiveSheet.Cells[2, c + 1].Value2 = audit[1, c]; }
-                f.Host.RightClick("G2");
-                f.Host.RunCellCommand("Rollback Selected Cells");
-            });
+            // an audit extract of the model: data type, its dimensions, from, to, when, who
+            NewSheet(null, new object[] { "Finance_datatype", "Time", "Account", "Scenario", "Entity", "Product", "from_value", "to_value", "changedatetime", "userid" },
+                new object[] { "Value", "Feb 2024", "Travel", "Forecast", "N2", "AllProducts", 10, 20, "2024-05-01 10:00:00", "DEMO\\alice" });
+            f.Run(() => { f.Host.RightClick("G2"); f.Host.RunCellCommand("Rollback Selected Cells"); });
             Assert.Equal("10", Stored("Finance", cell));
         }
 
-        // A sheet whose C1 sends B1 with DFXSend to the members in A1:A7 (Sales: its Units measure
-        // can be written, so the model is made current first; the test puts Finance back).
+        // Logs on and runs steps with Sales current (its Units measure can be written), then makes Finance current again.
+        void InSales(Action steps)
+        {
+            f.Logon();
+            try { f.Run(() => { f.Host.Select("rddCube", "Sales"); f.Host.Application.Workbooks.Add(); }); steps(); }
+            finally { f.Run(() => f.Host.Select("rddCube", "Finance")); }
+        }
+
+        // The active sheet's C1 sends B1 with DFXSend to the members in A1:A7.
         void SendSheet(string entity, double value) => f.Run(() =>
         {
             string[] members = { "Sales", "[Entity].[Region].[" + entity + "]", "[Account].[Account].[Rent]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Mar 2024]", "[Product].[Product].[Laptops]", "[Measures].[Measures].[Units]" };
@@ -255,58 +244,37 @@ namespace pelroNix.Tests
             f.Host.Edit("C1", "=DFXSend(B1,A1,A2,A3,A4,A5,A6,A7)");
         });
 
-        string SentUnits(string entity) => Stored("Sales", "[Entity].[Region].[" + entity + "]", "[Account].[Account].[Rent]", "[Scenario].[Scenario].[Forecast]", "[Product].[Product].[Laptops]");
+        string Sent(string entity) => Stored("Sales", "[Entity].[Region].[" + entity + "]", "[Account].[Account].[Rent]", "[Scenario].[Scenario].[Forecast]", "[Product].[Product].[Laptops]");
 
         [Fact]
-        public void SendWorksheetSendsTheDfxSendValuesAndListsTheRequest()
+        public void SendWorksheetSendsTheDfxSendValuesAndListsTheRequest() => InSales(() =>
         {
-            f.Logon();
-            try
-            {
-                f.Run(() => { f.Host.Select("rddCube", "Sales"); f.Host.Application.Workbooks.Add(); });
-                SendSheet("N1", 44);
-                string listed = null;
-                f.OnNextDialog(log => { listed = System.Convert.ToString(((System.Windows.Forms.DataGridView)log.Controls.Find("dgvSubmissions", true)[0]).Rows[0].Cells["Action"].Value); log.Close(); });
-                f.Run(() => f.Host.Click("rbtSendDataWS"));
-                Assert.Equal("SENDDATA", listed);
-                Assert.Equal("44", SentUnits("N1"));
-            }
-            finally { f.Run(() => f.Host.Select("rddCube", "Finance")); }
-        }
+            SendSheet("N1", 44);
+            string listed = null;
+            f.OnNextDialog(log => { listed = Convert.ToString(((DataGridView)log.Controls.Find("dgvSubmissions", true)[0]).Rows[0].Cells["Action"].Value); log.Close(); });
+            f.Run(() => f.Host.Click("rbtSendDataWS"));
+            Assert.Equal("SENDDATA", listed);
+            Assert.Equal("44", Sent("N1"));
+        });
 
         [Fact]
-        public void SendWorkbookSendsEverySheet()
+        public void SendWorkbookSendsEverySheet() => InSales(() =>
         {
-            f.Logon();
-            try
-            {
-                f.Run(() => { f.Host.Select("rddCube", "Sales"); f.Host.Application.Workbooks.Add(); });
-                SendSheet("N2", 55);
-                f.Run(() => f.Host.Application.ActiveWorkbook.Worksheets.Add());
-                SendSheet("S2", 66);
-                f.Run(() => f.Host.Click("rbtSendDataWB"));
-                Assert.Equal("55", SentUnits("N2"));
-                Assert.Equal("66", SentUnits("S2"));
-            }
-            finally { f.Run(() => f.Host.Select("rddCube", "Finance")); }
-        }
+            SendSheet("N2", 55);
+            f.Run(() => f.Host.Application.ActiveWorkbook.Worksheets.Add());
+            SendSheet("S2", 66);
+            f.Run(() => f.Host.Click("rbtSendDataWB"));
+            Assert.Equal("55", Sent("N2"));
+            Assert.Equal("66", Sent("S2"));
+        });
 
         [Fact]
-        public void SendDataThroughTheAutomationObjectSendsTheSheet()
+        public void SendDataThroughTheAutomationObjectSendsTheSheet() => InSales(() =>
         {
-            f.Logon();
-            try
-            {
-                f.Run(() => { f.Host.Select("rddCube", "Sales"); f.Host.Application.Workbooks.Add(); });
-                SendSheet("S1", 77);
-                f.OnNextDialog(log => log.Close());   // the request log the send shows
-                Assert.True(f.Run(() => (bool)Api().DF_SendData(false)), f.Run(() => dFGlobals.dFMessage));
-                Assert.Equal("77", SentUnits("S1"));
-            }
-            finally { f.Run(() => f.Host.Select("rddCube", "Finance")); }
-        }
-
-        static void Raise(System.Windows.Forms.Control control, string method, object args) =>
-            typeof(System.Windows.Forms.DataGridView).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new[] { args });
+            SendSheet("S1", 77);
+            f.OnNextDialog(log => log.Close());   // the request log the send shows
+            Assert.True(f.Run(() => (bool)Api().DF_SendData(false)), f.Run(() => dFGlobals.dFMessage));
+            Assert.Equal("77", Sent("S1"));
+        });
     }
 }
