@@ -93,8 +93,7 @@ namespace pelroNix
 
                 // We have the sheet name, remove any current selections
                 commandBarName = "";
-                // The companion sheet's name swaps "_G" for "_V"; its views are parsed only if a
-                // workbook name for it exists.
+                // The grid's view range swaps "_G" for "_V"; it is read only when the sheet names it.
                 sheetCopy = sheetName.Replace("_G", "_V");
 
                 wsName = FindNamedRange(sheetName, "WS");
