@@ -539,8 +539,8 @@ namespace PlanningStandIn
             var a = Ap(r);
             var mine = a.Views.Where(v => Store.Eq(v.User, r.User.Id)).ToList();
             if (r["sCVLabel"] != "")
-                return (mine.FirstOrDefault(v => Store.Eq(v.Label, r["sCVLabel"]) && (r["sModel"] == "" || Store.Eq(v.Model, r["sModel"])))
-                    ?? throw new Fail($"No saved view '{r["sCVLabel"]}'")).Xml;
+                return WithMemberDetail(a, (mine.FirstOrDefault(v => Store.Eq(v.Label, r["sCVLabel"]) && (r["sModel"] == "" || Store.Eq(v.Model, r["sModel"])))
+                    ?? throw new Fail($"No saved view '{r["sCVLabel"]}'")).Xml);
             var models = Visible(a, r.User).ToList();
             if (models.Count == 0) throw new Fail($"{r.User.Id} may open no model of {a.Label}");
             var last = mine.Where(v => models.Any(m => Store.Eq(m.Label, v.Model))).OrderByDescending(v => v.Saved).FirstOrDefault();
@@ -552,13 +552,29 @@ namespace PlanningStandIn
         }
 
         /// <summary>
+        /// A stored view with each member's level and leaf flag, as the server answers views; the
+        /// client saves them without.
+        /// </summary>
+        static string WithMemberDetail(App a, string cvXml)
+        {
+            var doc = Soap.Doc(cvXml, "view");
+            foreach (XmlElement e in doc.DocumentElement.SelectNodes("member"))
+                if (Resolve(a, e) is Sel s && s.M != null && s.H.Contains(s.M.Label))
+                {
+                    e.SetAttribute("levelnumber", s.H.Level(s.M.Label).ToString());
+                    e.SetAttribute("isleafmember", s.Leaf ? "1" : "0");
+                }
+            return doc.DocumentElement.OuterXml;
+        }
+
+        /// <summary>
         /// A view as the client writes one, with every dimension of the application: those the
         /// saved view (if any) lacks get the first leaf period, the first scenario, the first
         /// time-data-view and measure member, NONE for the account, {ALL} for the others.
         /// </summary>
         static string DefaultCv(App a, Model m, string saved = null)
         {
-            var doc = Soap.Doc(saved ?? $"<cv model=\"{Soap.Esc(m.Label)}\"/>", "view");
+            var doc = Soap.Doc(WithMemberDetail(a, saved ?? $"<cv model=\"{Soap.Esc(m.Label)}\"/>"), "view");
             var have = CvSels(a, doc.DocumentElement);
             var sb = new StringBuilder();
             foreach (var d in a.Dims.Where(d => !have.ContainsKey(d.Label)))
