@@ -52,7 +52,9 @@ namespace Microsoft.Office.Interop.Excel
 
         internal void SetFile(string full)
         {
-            FullName = full; Name = System.IO.Path.GetFileName(full); Path = System.IO.Path.GetDirectoryName(full);
+            // Excel takes '\\' as a separator too (Mono keeps it in the file's name).
+            int sep = full.LastIndexOfAny(new[] { '\\', '/' });
+            FullName = full; Name = full.Substring(sep + 1); Path = sep < 0 ? "" : full.Substring(0, sep);
         }
 
         internal Worksheet FindSheet(string name) => SheetList.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
@@ -283,7 +285,7 @@ namespace Microsoft.Office.Interop.Excel
         public static void Read(Workbook wb, string file)
         {
             XElement root;
-            try { root = XDocument.Load(file).Root; }
+            try { using (var stream = File.OpenRead(file)) root = XDocument.Load(stream).Root; }  // the file by its name, not as a URI
             catch (Exception e) when (e is System.Xml.XmlException || e is IOException) { throw Worksheet.Fail("Open (not a stand-in workbook: " + e.Message + ")"); }
             if (root?.Name != "workbook") throw Worksheet.Fail("Open (not a stand-in workbook)");
             foreach (var s in root.Elements("sheet"))
