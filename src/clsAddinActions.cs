@@ -165,9 +165,9 @@ namespace pelroNix
             Name zallanor_r = this.GetName(Helpers.AddinHost.Addin.Application.ActiveWorkbook, "zallaNor_R", oWS);
             if (zallanor_r != null)
             {
-                sRangeAddress = zallanor_r.RefersTo.ToString();
-                // RefersTo is usually "=Sheet!$A$1:$B$2"; the part after "!" is used as the key
-                // into the XML parts, otherwise the whole text is used.
+                sRangeAddress = zallanor_r.Name;
+                // A sheet-level name reads "Sheet!zallaNor_R1"; the part after "!" (the range
+                // name) is the key into the XML parts, otherwise the whole name is used.
                 sRangeN = sRangeAddress.Split('!');
                 if (sRangeN.Count() > 1)
                 {
@@ -175,7 +175,7 @@ namespace pelroNix
                 }
                 else
                 {
-                    sRange = zallanor_r.RefersTo;
+                    sRange = zallanor_r.Name;
                 }
                 if (!dFGlobals.dFReportDefinition.ContainsKey(dFGlobals.ActiveWorkbookName))
                 {

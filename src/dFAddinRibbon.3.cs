@@ -259,7 +259,7 @@ namespace pelroNix
                 {
                     var wb = dFGlobals.dFOpenWorkbook(dFGlobals.ActiveWorkbookName);
                 }
-                frmRptLib.Tag = "ImportReport";
+                frmRptLib.SelectionType = "ImportReport";
                 DialogResult dlgResult = frmRptLib.ShowDialog();
                 frmRptLib.Close();
             }

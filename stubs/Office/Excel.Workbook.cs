@@ -211,8 +211,8 @@ namespace Microsoft.Office.Interop.Excel
                 wb.SheetList.Add(new Worksheet(wb, "Sheet1"));
             }
             wb.ActiveSheetObj = wb.ActiveSheetObj ?? wb.SheetList[0];
+            wb.Activate();   // Excel's WorkbookOpen sees the workbook active
             app.OnWorkbookOpen(wb);
-            wb.Activate();
             return wb;
         }
 
@@ -228,8 +228,8 @@ namespace Microsoft.Office.Interop.Excel
             WorkbookFile.Read(wb, full);
             wb.SetFile(full);
             list.Add(wb);
+            wb.Activate();   // Excel's WorkbookOpen sees the workbook active
             app.OnWorkbookOpen(wb);
-            wb.Activate();
             return wb;
         }
 
