@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace pelroNix.Tests
 {
@@ -22,19 +23,13 @@ namespace pelroNix.Tests
         static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes) =>
             nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
 
-        // A workbook saved under a name of its own, then saved to {Personal} through the library form.
-        void SaveToLibrary(string name, string a1, string report = null)
+        // A workbook filled by fill, saved under a name of its own, then saved to {Personal} through the library form.
+        void SaveToLibrary(string name, System.Action<Excel.Workbook, Excel.Worksheet> fill)
         {
             f.Run(() =>
             {
                 var wb = f.Host.Application.Workbooks.Add();
-                f.Host.ActiveSheet.Range["A1"].Value2 = a1;
-                if (report != null)   // a report saved by an earlier session: its range name and definition part
-                {
-                    f.Host.ActiveSheet.Name = report;
-                    f.Host.ActiveSheet.Names.Add("zallaNor_R1", RefersToR1C1: "=" + report + "!R1C1:R4C3");
-                    wb.CustomXMLParts.Add("<report><range>zallaNor_R1</range></report>");
-                }
+                fill(wb, f.Host.ActiveSheet);
                 wb.SaveAs(Path.Combine(Path.GetTempPath(), name));
             });
             f.OnNextDialog(form =>
@@ -47,11 +42,20 @@ namespace pelroNix.Tests
             f.Run(() => f.Host.Application.Workbooks[name].Close(false));
         }
 
+        // A report saved by an earlier session: its range name and definition part.
+        static void Report(Excel.Workbook wb, Excel.Worksheet ws, string sheet)
+        {
+            ws.Name = sheet;
+            ws.Range["A1"].Value2 = "imported";
+            ws.Names.Add("zallaNor_R1", RefersToR1C1: "=" + sheet + "!R1C1:R4C3");
+            wb.CustomXMLParts.Add("<report><range>zallaNor_R1</range></report>");
+        }
+
         [Fact]
         public void OpenReportFromLibraryOpensTheWorkbookInTheHost()
         {
             f.Logon();
-            SaveToLibrary("Lib22.xlsx", "from the library");
+            SaveToLibrary("Lib22.xlsx", (wb, ws) => ws.Range["A1"].Value2 = "from the library");
             f.OnNextDialog(form =>
             {
                 Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Lib22.xlsx");
@@ -68,7 +72,7 @@ namespace pelroNix.Tests
         public void ImportReportCopiesTheReportSheetIntoTheActiveWorkbook()
         {
             f.Logon();
-            SaveToLibrary("Imp23.xlsx", "imported", "Sales23");
+            SaveToLibrary("Imp23.xlsx", (wb, ws) => Report(wb, ws, "Sales23"));
             var target = f.Run(() => f.Host.Application.Workbooks.Add());
             f.OnNextDialog(form =>
             {
@@ -85,6 +89,37 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
             Assert.Equal("imported", f.Run(() => (string)target.Worksheets["Sales23"].Range["A1"].Value2));
             Assert.Contains("zallaNor_R1", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+        }
+    
+        [Fact]
+        public void CopyReportsFromTheLibraryConvertsAnOldStyleReport()
+        {
+            f.Logon();
+            SaveToLibrary("Old70.xlsx", (wb, ws) =>
+            {
+                ws.Name = "Old70";
+                ws.Range["A1"].Value2 = true;
+                ws.Names.Add("Callisto_R0", RefersToR1C1: "=Old70!R1C1");
+                Excel.Worksheet defs = wb.Worksheets.Add(After: ws);
+                defs.Name = "CALLISTO_DEFS";
+                defs.Range["A1"].Value2 = "<reportdef><reportkey><model id=\"Sales\"/></reportkey><headers><hrow left=\"Old report\"/></headers></reportdef>";
+            });
+            var target = f.Run(() => f.Host.Application.Workbooks.Add());
+            f.OnNextDialog(form =>
+            {
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Old70.xlsx");
+                form.BeginInvoke((System.Action)(() => { Ctl<TreeView>(form, "tvLibrary").ContextMenuStrip.Items["tsmCopyReports"].PerformClick(); form.Close(); }));
+            });
+            f.OnNextDialog(copy =>
+            {
+                Assert.Equal("Previous zallaNor report - will be converted.", Ctl<ListView>(copy, "lstReports").Items[0].SubItems[1].Text);
+                Ctl<ListView>(copy, "lstReports").Items[0].Checked = true;
+                Click(copy, "btnOK");
+            });
+            f.Run(() => f.Host.Click("rbtOpenLibrary"), 20);
+            Assert.Equal(new string[0], f.Messages);
+            Assert.Matches("reportmodel=\"Sales\".*>zallaNor_R1</range>", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Equal("='Old70'!$A$1", f.Run(() => (string)target.Worksheets["Old70"].Names.Item("zallaNor_R1").RefersTo));
         }
     }
 }
