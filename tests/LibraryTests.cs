@@ -121,5 +121,36 @@ namespace pelroNix.Tests
             Assert.Matches("reportmodel=\"Sales\".*>zallaNor_R1</range>", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
             Assert.Equal("='Old70'!$A$1", f.Run(() => (string)target.Worksheets["Old70"].Names.Item("zallaNor_R1").RefersTo));
         }
+    
+        [Fact]
+        public void ShareReportMovesAUserToSharedAndTheServerListsHim()
+        {
+            f.Logon();
+            SaveToLibrary("Shr69.xlsx", (wb, ws) => ws.Range["A1"].Value2 = "shared");
+            string[] sharedAfter = null;
+            f.OnNextDialog(form =>
+            {
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Shr69.xlsx");
+                var share = Ctl<TreeView>(form, "tvLibrary").ContextMenuStrip.Items["tsmShare"];
+                form.BeginInvoke((System.Action)(() => { share.PerformClick(); share.PerformClick(); form.Close(); }));
+            });
+            f.OnNextDialog(share =>
+            {
+                ListView users = Ctl<ListView>(share, "lvUsers"), shared = Ctl<ListView>(share, "lvShared");
+                users.Items.Cast<ListViewItem>().Single(i => i.Text == "DEMO\\bob").Selected = true;
+                // the user dragged onto "shared"
+                typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(shared, new object[] { new DragEventArgs(new DataObject(users.SelectedItems), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move) });
+                Ctl<Button>(share, "btnOK").PerformClick();
+            });
+            f.OnNextDialog(again =>
+            {
+                sharedAfter = Ctl<ListView>(again, "lvShared").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                again.Close();
+            });
+            f.Run(() => f.Host.Click("rbtOpenLibrary"), 20);
+            Assert.Equal(new[] { "DEMO\\bob" }, sharedAfter);
+            Assert.Empty(f.Messages);
+        }
     }
 }
