@@ -12,6 +12,8 @@ namespace pelroNix.Tests
         readonly HostFixture f;
         public LibraryTests(HostFixture f) { this.f = f; f.Messages.Clear(); }
 
+        dynamic Api() => f.Run(() => { object key = "pelroNix"; return (object)f.Host.Application.COMAddIns.Item(ref key).Object; });
+
         static T Ctl<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
 
         // Clicks after the fixture's handler returns, so the dialogs the click opens are handed over too.
@@ -150,6 +152,30 @@ namespace pelroNix.Tests
             });
             f.Run(() => f.Host.Click("rbtOpenLibrary"), 20);
             Assert.Equal(new[] { "DEMO\\bob" }, sharedAfter);
+            Assert.Empty(f.Messages);
+        }
+    
+        [Fact]
+        public void SendEmailMacroWritesTheMessageWithItsZippedFile()
+        {
+            f.Logon();
+            string file = Path.Combine(Path.GetTempPath(), "plan63.txt");
+            File.WriteAllText(file, "attached plan");
+            dynamic api = Api();
+            Assert.True(f.Run(() => (bool)api.DF_SendEmail("alice@example.com", "bob@example.com", "Plan 63", "See the plan.", "ZIP", file)), f.Run(() => (string)api.DF_GetLastError()));
+            string mail = Directory.GetFiles(f.MailFolder, "*.txt").Select(File.ReadAllText).Single(m => m.Contains("Subject: Plan 63"));
+            Assert.Contains("To: bob@example.com", mail);
+            Assert.Contains("X-Attachment-File:", mail);
+            Assert.EndsWith("See the plan.", mail);
+        }
+
+        [Fact]
+        public void ExecuteQueryMacroRefusedByTheServerLeavesTheErrorForGetLastError()
+        {
+            f.Logon();
+            dynamic api = Api();
+            f.Run(() => api.DF_ExecuteQuery("Query", "select 1"));
+            Assert.Contains("no database", f.Run(() => (string)api.DF_GetLastError()));
             Assert.Empty(f.Messages);
         }
     }
