@@ -166,8 +166,8 @@ namespace pelroNix
             if (zallanor_r != null)
             {
                 sRangeAddress = zallanor_r.Name;
-                // A sheet-level name reads "Sheet!zallaNor_R1"; the part after "!" (the range
-                // name) is the key into the XML parts, otherwise the whole name is used.
+                // The name is "Sheet!zallaNor_Rn" for a sheet's own name; the part after "!" is
+                // the key into the XML parts, otherwise the whole name is used.
                 sRangeN = sRangeAddress.Split('!');
                 if (sRangeN.Count() > 1)
                 {

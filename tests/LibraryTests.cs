@@ -178,5 +178,28 @@ namespace pelroNix.Tests
             Assert.Contains("no database", f.Run(() => (string)api.DF_GetLastError()));
             Assert.Empty(f.Messages);
         }
+    
+        [Fact]
+        public void OpenWorkbookMacroOpensALibraryWorkbook()
+        {
+            f.Logon();
+            SaveToLibrary("Lib53.xlsx", (wb, ws) => ws.Range["A1"].Value2 = "macro opened");
+            dynamic api = Api();
+            Assert.True(f.Run(() => (bool)api.DF_OpenWorkbook("{Personal}/Lib53.xlsx", true, "")), f.Run(() => (string)api.DF_GetLastError()));
+            Assert.Equal("macro opened", f.Run(() => (string)f.Host.Application.Workbooks["Lib53.xlsx"].ActiveSheet.Range["A1"].Value2));
+        }
+
+        [Fact]
+        public void CaptureReportMacroWritesTheReportRequestAndClosesTheWorkbook()
+        {
+            f.Logon();
+            SaveToLibrary("Cap54.xlsx", (wb, ws) => Report(wb, ws, "Sales54"));
+            dynamic api = Api();
+            string output = Path.Combine(Path.GetTempPath(), "capture54");
+            File.Delete(output + ".txt");
+            Assert.True(f.Run(() => (bool)api.DF_CaptureReport("{Personal}/Cap54.xlsx", output, "Report", "")), f.Run(() => (string)api.DF_GetLastError()));
+            Assert.Contains("<runreport", File.ReadAllText(output + ".txt"));
+            Assert.DoesNotContain("Cap54.xlsx", f.Run(() => f.Host.Application.Workbooks.Cast<Excel.Workbook>().Select(w => w.Name).ToList()));
+        }
     }
 }

@@ -211,7 +211,7 @@ namespace Microsoft.Office.Interop.Excel
                 wb.SheetList.Add(new Worksheet(wb, "Sheet1"));
             }
             wb.ActiveSheetObj = wb.ActiveSheetObj ?? wb.SheetList[0];
-            wb.Activate();   // Excel's WorkbookOpen sees the workbook active
+            wb.Activate();   // Excel raises WorkbookOpen with the new workbook active
             app.OnWorkbookOpen(wb);
             return wb;
         }
@@ -228,7 +228,7 @@ namespace Microsoft.Office.Interop.Excel
             WorkbookFile.Read(wb, full);
             wb.SetFile(full);
             list.Add(wb);
-            wb.Activate();   // Excel's WorkbookOpen sees the workbook active
+            wb.Activate();
             app.OnWorkbookOpen(wb);
             return wb;
         }
