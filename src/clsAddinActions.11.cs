@@ -24,7 +24,7 @@ namespace pelroNix
 
 		public string GetRowAddressInRange(Microsoft.Office.Interop.Excel.Worksheet oWS, Microsoft.Office.Interop.Excel.Range oReportRange, int nRow)
 		{
-			string sEntireRow = oReportRange.Cells[nRow, System.Type.Missing].Address(System.Type.Missing, System.Type.Missing, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1, System.Type.Missing, System.Type.Missing);
+			string sEntireRow = oReportRange.Rows[nRow, System.Type.Missing].Address(System.Type.Missing, System.Type.Missing, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1, System.Type.Missing, System.Type.Missing);
 			string[] arrRow = sEntireRow.Split(new[] { ':' } );
 			// The row address is rebuilt from the first cell and the last column letter. For
 			// example, "$A$5:$H$5" splits into "$A$5" and "$H$5", which gives "$A$5:$H$5". The

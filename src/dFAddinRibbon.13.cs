@@ -191,6 +191,7 @@ namespace pelroNix
             if (!IsTrialExpired())
             {
                 frmBookPublisher dlg = new frmBookPublisher();
+                dlg.dFLoad();
 
                 Helpers.AddinHost.Addin.SetPopupLocation(dlg);
 

@@ -194,12 +194,56 @@ namespace pelroNix.Tests
         {
             f.Logon();
             SaveToLibrary("Cap54.xlsx", (wb, ws) => Report(wb, ws, "Sales54"));
+            f.Run(() => dFGlobals.CancelRefreshOption = false);
             dynamic api = Api();
             string output = Path.Combine(Path.GetTempPath(), "capture54");
             File.Delete(output + ".txt");
             Assert.True(f.Run(() => (bool)api.DF_CaptureReport("{Personal}/Cap54.xlsx", output, "Report", "")), f.Run(() => (string)api.DF_GetLastError()));
             Assert.Contains("<runreport", File.ReadAllText(output + ".txt"));
+            Assert.Equal(new string[0], f.Messages);
             Assert.DoesNotContain("Cap54.xlsx", f.Run(() => f.Host.Application.Workbooks.Cast<Excel.Workbook>().Select(w => w.Name).ToList()));
+        }
+    
+        // A click on an item of the context menu the book tree shows for node.
+        static void MenuItem(Form form, string handler, TreeNode node) =>
+            form.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(form, new object[] { new ToolStripMenuItem { Tag = node }, System.EventArgs.Empty });
+
+        [Fact]
+        public void PublishBookWritesTheWorkbookAndMailsIt()
+        {
+            f.Logon();
+            SaveToLibrary("Rpt24.xlsx", (wb, ws) => { ws.Name = "Sales24"; ws.Range["A1"].Value2 = "North plan"; });
+            string folder = Path.Combine(Path.GetTempPath(), "book24-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            f.OnNextDialog(form => form.BeginInvoke((System.Action)(() =>
+            {
+                var tree = Ctl<TreeView>(form, "treeViewBook");
+                TreeNode node(string key) => tree.Nodes.Find(key, true)[0];
+                tree.SelectedNode = node("Book");
+                Ctl<TextBox>(form, "txtPublishPath").Text = folder;
+                Ctl<CheckBox>(form, "chkEmailReports").Checked = true;
+                tree.SelectedNode = node("BookEmail");
+                Ctl<TextBox>(form, "txtBookEmailSendto").Text = "bob@example.com";
+                Ctl<TextBox>(form, "txtBookEmailSubject").Text = "Book 24";
+                MenuItem(form, "OnAddWorkbookClick", node("Workbooks"));
+                Ctl<TextBox>(form, "txtPublishFileName").Text = "Book24";
+                Ctl<RadioButton>(form, "rdoExcelWB").Checked = true;
+                MenuItem(form, "AddReportClick", tree.SelectedNode.Nodes[2]);
+                Ctl<Button>(form, "btnSelectWS").PerformClick();
+                Ctl<Button>(form, "btnPublish").PerformClick();
+            })));
+            f.OnNextDialog(library =>
+            {
+                Ctl<TreeView>(library, "tvLibrary").SelectedNode = Node(library, "Rpt24.xlsx");
+                Ctl<Button>(library, "btnOK").PerformClick();
+            });
+            f.Run(() => f.Host.Click("rbtPublishBook"), 30);
+            Assert.Equal(new string[0], f.Messages);
+            Assert.Equal("North plan", f.Run(() => (string)f.Host.Application.Workbooks.Open(folder + "\\Book24.xlsx").Worksheets["Sales24"].Range["A1"].Value2));
+            string mail = Directory.GetFiles(f.MailFolder, "*.txt").Select(File.ReadAllText).Single(m => m.Contains("Subject: Book 24"));
+            Assert.Contains("To: bob@example.com", mail);
         }
     }
 }
