@@ -209,12 +209,13 @@ namespace pelroNix.Tests
             form.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .Invoke(form, new object[] { new ToolStripMenuItem { Tag = node }, System.EventArgs.Empty });
 
-        [Fact]
-        public void PublishBookWritesTheWorkbookAndMailsIt()
+        // A book of one workbook (name) holding the library report sheet, published to folder and
+        // mailed to bob, defined in the publisher; the form is left by the button named button.
+        string DefineBook(string name, string button)
         {
             f.Logon();
-            SaveToLibrary("Rpt24.xlsx", (wb, ws) => { ws.Name = "Sales24"; ws.Range["A1"].Value2 = "North plan"; });
-            string folder = Path.Combine(Path.GetTempPath(), "book24-" + System.Guid.NewGuid().ToString("N"));
+            SaveToLibrary("Rpt" + name + ".xlsx", (wb, ws) => { ws.Name = "Sales"; ws.Range["A1"].Value2 = "North plan"; });
+            string folder = Path.Combine(Path.GetTempPath(), name + "-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
             f.OnNextDialog(form => form.BeginInvoke((System.Action)(() =>
@@ -226,24 +227,46 @@ namespace pelroNix.Tests
                 Ctl<CheckBox>(form, "chkEmailReports").Checked = true;
                 tree.SelectedNode = node("BookEmail");
                 Ctl<TextBox>(form, "txtBookEmailSendto").Text = "bob@example.com";
-                Ctl<TextBox>(form, "txtBookEmailSubject").Text = "Book 24";
+                Ctl<TextBox>(form, "txtBookEmailSubject").Text = name;
                 MenuItem(form, "OnAddWorkbookClick", node("Workbooks"));
-                Ctl<TextBox>(form, "txtPublishFileName").Text = "Book24";
+                Ctl<TextBox>(form, "txtPublishFileName").Text = name;
                 Ctl<RadioButton>(form, "rdoExcelWB").Checked = true;
                 MenuItem(form, "AddReportClick", tree.SelectedNode.Nodes[2]);
                 Ctl<Button>(form, "btnSelectWS").PerformClick();
-                Ctl<Button>(form, "btnPublish").PerformClick();
+                Ctl<Button>(form, button).PerformClick();
             })));
             f.OnNextDialog(library =>
             {
-                Ctl<TreeView>(library, "tvLibrary").SelectedNode = Node(library, "Rpt24.xlsx");
+                Ctl<TreeView>(library, "tvLibrary").SelectedNode = Node(library, "Rpt" + name + ".xlsx");
                 Ctl<Button>(library, "btnOK").PerformClick();
             });
             f.Run(() => f.Host.Click("rbtPublishBook"), 30);
+            return folder;
+        }
+
+        void AssertPublished(string name, string folder)
+        {
             Assert.Equal(new string[0], f.Messages);
-            Assert.Equal("North plan", f.Run(() => (string)f.Host.Application.Workbooks.Open(folder + "\\Book24.xlsx").Worksheets["Sales24"].Range["A1"].Value2));
-            string mail = Directory.GetFiles(f.MailFolder, "*.txt").Select(File.ReadAllText).Single(m => m.Contains("Subject: Book 24"));
+            Assert.Equal("North plan", f.Run(() => (string)f.Host.Application.Workbooks.Open(folder + "\\" + name + ".xlsx").Worksheets["Sales"].Range["A1"].Value2));
+            string mail = Directory.GetFiles(f.MailFolder, "*.txt").Select(File.ReadAllText).Single(m => m.Contains("Subject: " + name));
             Assert.Contains("To: bob@example.com", mail);
+        }
+
+        [Fact]
+        public void PublishBookWritesTheWorkbookAndMailsIt()
+        {
+            string folder = DefineBook("Book24", "btnPublish");
+            AssertPublished("Book24", folder);
+        }
+
+        [Fact]
+        public void PublishBookMacroPublishesTheSavedBook()
+        {
+            string folder = DefineBook("Book62", "btnOK");
+            Assert.False(File.Exists(folder + "\\Book62.xlsx"));
+            dynamic api = Api();
+            Assert.True(f.Run(() => (bool)api.DF_PublishBook(), 30), f.Run(() => (string)api.DF_GetLastError()));
+            AssertPublished("Book62", folder);
         }
     }
 }
