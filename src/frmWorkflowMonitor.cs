@@ -224,7 +224,8 @@ namespace pelroNix
             string _colName = dgvWorkflows.Columns[e.ColumnIndex].Name;
             Bitmap _bmp = null;
 
-            if (_colName == "StateImage")
+            // A rebind (dgvWorkflowsFill, or the grid's window being made) may format the old rows after their bound columns are gone.
+            if (_colName == "StateImage" && dgvWorkflows.Columns.Contains("State"))
             {
                 //  dynamically resizes the image (so that the graphic and its parent datagrid scale in response to the main form, see: dFformResizeControls())
                 switch ((WorkflowState)Convert.ToInt32(dgvWorkflows.Rows[e.RowIndex].Cells["State"].Value.ToString())) //From xml-returned
@@ -510,6 +511,9 @@ namespace pelroNix
         {
             string _colName = dgvTasks.Columns[e.ColumnIndex].Name;
             Bitmap _bmp = null;
+
+            // A rebind (dgvTasksFill, or the grid's window being made) may format the old rows after their bound columns are gone.
+            if (!dgvTasks.Columns.Contains("AssignmentType")) return;
 
             if (_colName == "TaskLabel")
             {
