@@ -88,18 +88,30 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
         }
 
+        // The monitor's history popup (a ToolStripDropDown, which Mono lists in ToolStripManager).
+        static DataGridView HistoryGrid() =>
+            ((System.Collections.Generic.List<System.WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+                .Select(w => w.Target).OfType<ToolStripDropDown>().Where(d => d.Visible).SelectMany(d => d.Items.OfType<ToolStripControlHost>())
+                .Select(h => h.Control).OfType<DataGridView>().Last(g => g.Name == "dgvHistory");
+
         [Fact]
-        public void InstanceDoubleClickShowsItsStatus()
+        public void HistoryListsTheInstanceAndItsDoubleClickShowsItsStatus()
         {
             f.Logon();
+            string[] instances = null;
             string shown = null;
             Monitor(monitor =>
             {
-                Start(monitor, "Status37");
+                Start(monitor, "History37");
+                Handler(monitor, "frmWFStatusUpdate_History_Workflow", null, System.EventArgs.Empty);
+                var history = HistoryGrid();
+                instances = history.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["InstanceName"].Value).ToArray();
                 f.OnNextDialog(status => { shown = Ctl<TextBox>(status, "txtInstance").Text + ": " + string.Join(",", Ctl<TreeView>(status, "tvWorkflow").Nodes.Cast<TreeNode>().Select(n => n.Text)); status.Close(); });
-                Handler(monitor, "frmWFStatusUpdate_HistoryList_CellClick", CellArgs(Budget(monitor)));
+                var row = history.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["InstanceName"].Value == "History37");
+                typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(history, CellArgs(row).Skip(1).ToArray());
             });
-            Assert.StartsWith("Status37: ", shown);
+            Assert.Contains("History37", instances);
+            Assert.StartsWith("History37: ", shown);
             Assert.Contains("Enter budget", shown);
             Assert.Empty(f.Messages);
         }
