@@ -268,5 +268,19 @@ namespace pelroNix.Tests
             Assert.True(f.Run(() => (bool)api.DF_PublishBook(), 30), f.Run(() => (string)api.DF_GetLastError()));
             AssertPublished("Book62", folder);
         }
+    
+        [Fact]
+        public void DmsActionsCreatesALibraryFolder()
+        {
+            f.Logon();
+            string folder = "Dms48-" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+            f.OnNextDialog(input => { input.Controls.OfType<TextBox>().Single().Text = folder; input.DialogResult = DialogResult.OK; });
+            Assert.True(f.Run(() => f.Host.Click("btnDMSfolderActions")));
+            bool listed = false;
+            f.OnNextDialog(library => { listed = All(Ctl<TreeView>(library, "tvLibrary").Nodes).Any(n => n.Text == folder); library.Close(); });
+            f.Run(() => f.Host.Click("rbtOpenLibrary"));
+            Assert.True(listed);
+            Assert.Empty(f.Messages);
+        }
     }
 }
