@@ -282,5 +282,19 @@ namespace pelroNix.Tests
             Assert.True(listed);
             Assert.Empty(f.Messages);
         }
+    
+        [Fact]
+        public void ReloadApplicationRebuildsTheApplicationWithItsModel()
+        {
+            f.Logon();
+            var before = f.Run(() => dFGlobals.dFApplications[dFGlobals.dFCurrentApplication]);
+            string model = f.Run(() => before.SelectedCube);
+            Assert.True(f.Run(() => f.Host.Click("rbtReloadApplication")));
+            var after = f.Run(() => dFGlobals.dFApplications[dFGlobals.dFCurrentApplication]);
+            Assert.NotSame(before, after);
+            Assert.True(f.Run(() => dFGlobals.dFConnection.isConnected));
+            Assert.Equal(model, f.Run(() => after.SelectedCube));
+            Assert.Equal(new string[0], f.Messages);
+        }
     }
 }
