@@ -296,5 +296,28 @@ namespace pelroNix.Tests
             Assert.Equal(model, f.Run(() => after.SelectedCube));
             Assert.Equal(new string[0], f.Messages);
         }
+    
+        [Fact]
+        public void AdvancedMemberSearchFromThePickerFindsMembersByLabel()
+        {
+            f.Logon();
+            string button = f.Run(() => f.Host.AllControls().First(c => c.Name.StartsWith("rbtDim_") && c.Tag != null && ((dynamic)c.Tag).Dimension == "Time").Name);
+            string[] found = null;
+            f.OnNextDialog(picker => picker.BeginInvoke((System.Action)(() =>
+            {
+                f.OnNextDialog(search =>
+                {
+                    Ctl<TextBox>(search, "txtFind").Text = "Mar";
+                    Ctl<Button>(search, "btnFind").PerformClick();
+                    found = Ctl<DataGridView>(search, "dgvResults").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "/" + r.Cells[2].Value).ToArray();
+                    Ctl<Button>(search, "btnCancel").PerformClick();
+                });
+                Ctl<Button>(picker, "btnAdvancedSearch").PerformClick();
+                Ctl<Button>(picker, "btnCancel").PerformClick();
+            })));
+            Assert.True(f.Run(() => f.Host.Click(button)));
+            Assert.Equal(new[] { "Mar 2024/Calendar" }, found);
+            Assert.Empty(f.Messages);
+        }
     }
 }
