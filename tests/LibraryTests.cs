@@ -69,7 +69,7 @@ namespace pelroNix.Tests
             Assert.Equal("from the library", f.Run(() => (string)f.Host.ActiveSheet.Range["A1"].Value2));
             Assert.Empty(f.Messages);
         }
-    
+
         [Fact]
         public void ImportReportCopiesTheReportSheetIntoTheActiveWorkbook()
         {
@@ -92,7 +92,7 @@ namespace pelroNix.Tests
             Assert.Equal("imported", f.Run(() => (string)target.Worksheets["Sales23"].Range["A1"].Value2));
             Assert.Contains("zallaNor_R1", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
         }
-    
+
         [Fact]
         public void CopyReportsFromTheLibraryConvertsAnOldStyleReport()
         {
@@ -123,7 +123,7 @@ namespace pelroNix.Tests
             Assert.Matches("reportmodel=\"Sales\".*>zallaNor_R1</range>", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
             Assert.Equal("='Old70'!$A$1", f.Run(() => (string)target.Worksheets["Old70"].Names.Item("zallaNor_R1").RefersTo));
         }
-    
+
         [Fact]
         public void ShareReportMovesAUserToSharedAndTheServerListsHim()
         {
@@ -154,7 +154,7 @@ namespace pelroNix.Tests
             Assert.Equal(new[] { "DEMO\\bob" }, sharedAfter);
             Assert.Empty(f.Messages);
         }
-    
+
         [Fact]
         public void SendEmailMacroWritesTheMessageWithItsZippedFile()
         {
@@ -178,7 +178,7 @@ namespace pelroNix.Tests
             Assert.Contains("no database", f.Run(() => (string)api.DF_GetLastError()));
             Assert.Empty(f.Messages);
         }
-    
+
         [Fact]
         public void OpenWorkbookMacroOpensALibraryWorkbook()
         {
@@ -203,7 +203,7 @@ namespace pelroNix.Tests
             Assert.Equal(new string[0], f.Messages);
             Assert.DoesNotContain("Cap54.xlsx", f.Run(() => f.Host.Application.Workbooks.Cast<Excel.Workbook>().Select(w => w.Name).ToList()));
         }
-    
+
         // A click on an item of the context menu the book tree shows for node.
         static void MenuItem(Form form, string handler, TreeNode node) =>
             form.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
@@ -268,7 +268,7 @@ namespace pelroNix.Tests
             Assert.True(f.Run(() => (bool)api.DF_PublishBook(), 30), f.Run(() => (string)api.DF_GetLastError()));
             AssertPublished("Book62", folder);
         }
-    
+
         [Fact]
         public void DmsActionsCreatesALibraryFolder()
         {
@@ -282,7 +282,7 @@ namespace pelroNix.Tests
             Assert.True(listed);
             Assert.Empty(f.Messages);
         }
-    
+
         [Fact]
         public void ReloadApplicationRebuildsTheApplicationWithItsModel()
         {
@@ -296,7 +296,7 @@ namespace pelroNix.Tests
             Assert.Equal(model, f.Run(() => after.SelectedCube));
             Assert.Equal(new string[0], f.Messages);
         }
-    
+
         [Fact]
         public void AdvancedMemberSearchFromThePickerFindsMembersByLabel()
         {
@@ -319,7 +319,7 @@ namespace pelroNix.Tests
             Assert.Equal(new[] { "Mar 2024/Calendar" }, found);
             Assert.Empty(f.Messages);
         }
-    
+
         [Fact]
         public void StartupRegisteredTheAutomationObjectAndTheWorkbookEventsAndLeftNoOldCellItems()
         {

@@ -61,7 +61,7 @@ namespace pelroNix.Tests
             Assert.Equal("1", state);   // in progress
             Assert.Empty(f.Messages);
         }
-    
+
         static object[] CellArgs(DataGridViewRow row) => new object[] { row.DataGridView, new DataGridViewCellEventArgs(1, row.Index) };
 
         [Fact]
