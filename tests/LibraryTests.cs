@@ -1,0 +1,334 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace pelroNix.Tests
+{
+    [Collection("host")]
+    public class LibraryTests
+    {
+        readonly HostFixture f;
+        public LibraryTests(HostFixture f) { this.f = f; f.Messages.Clear(); }
+
+        dynamic Api() => f.Run(() => { object key = "pelroNix"; return (object)f.Host.Application.COMAddIns.Item(ref key).Object; });
+
+        static T Ctl<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
+
+        // Clicks after the fixture's handler returns, so the dialogs the click opens are handed over too.
+        static void Click(Form form, string button) => form.BeginInvoke((System.Action)(() => Ctl<Button>(form, button).PerformClick()));
+
+        static TreeNode Node(Form form, string label) =>
+            All(Ctl<TreeView>(form, "tvLibrary").Nodes).First(n => n.Text == label);
+
+        static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes) =>
+            nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
+
+        // A workbook filled by fill, saved under a name of its own, then saved to {Personal} through the library form.
+        void SaveToLibrary(string name, System.Action<Excel.Workbook, Excel.Worksheet> fill)
+        {
+            f.Run(() =>
+            {
+                var wb = f.Host.Application.Workbooks.Add();
+                fill(wb, f.Host.ActiveSheet);
+                wb.SaveAs(Path.Combine(Path.GetTempPath(), name));
+            });
+            f.OnNextDialog(form =>
+            {
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "{Personal}");
+                Ctl<Button>(form, "btnSaveWorkbook").PerformClick();
+                form.Close();
+            });
+            f.Run(() => f.Host.Click("rbtOpenLibrary"));
+            f.Run(() => f.Host.Application.Workbooks[name].Close(false));
+        }
+
+        // A report saved by an earlier session: its range name and definition part.
+        static void Report(Excel.Workbook wb, Excel.Worksheet ws, string sheet)
+        {
+            ws.Name = sheet;
+            ws.Range["A1"].Value2 = "imported";
+            ws.Names.Add("zallaNor_R1", RefersToR1C1: "=" + sheet + "!R1C1:R4C3");
+            wb.CustomXMLParts.Add("<report><range>zallaNor_R1</range></report>");
+        }
+
+        [Fact]
+        public void OpenReportFromLibraryOpensTheWorkbookInTheHost()
+        {
+            f.Logon();
+            SaveToLibrary("Lib22.xlsx", (wb, ws) => ws.Range["A1"].Value2 = "from the library");
+            f.OnNextDialog(form =>
+            {
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Lib22.xlsx");
+                Ctl<ComboBox>(form, "cboAction").Text = "Open & Refresh Worksheet";
+                Ctl<Button>(form, "btnOK").PerformClick();
+            });
+            f.Run(() => f.Host.Click("rbtOpenLibrary"));
+            Assert.Equal("Lib22.xlsx", f.Run(() => f.Host.Application.ActiveWorkbook.Name));
+            Assert.Equal("from the library", f.Run(() => (string)f.Host.ActiveSheet.Range["A1"].Value2));
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void ImportReportCopiesTheReportSheetIntoTheActiveWorkbook()
+        {
+            f.Logon();
+            SaveToLibrary("Imp23.xlsx", (wb, ws) => Report(wb, ws, "Sales23"));
+            var target = f.Run(() => f.Host.Application.Workbooks.Add());
+            f.OnNextDialog(form =>
+            {
+                Assert.Equal("Import Reports", form.Text);
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Imp23.xlsx");
+                Click(form, "btnOK");
+            });
+            f.OnNextDialog(copy =>
+            {
+                Ctl<ListView>(copy, "lstReports").Items[0].Checked = true;
+                Ctl<Button>(copy, "btnOK").PerformClick();
+            });
+            f.Run(() => f.Host.Click("rbtImportReport"), 20);
+            Assert.Empty(f.Messages);
+            Assert.Equal("imported", f.Run(() => (string)target.Worksheets["Sales23"].Range["A1"].Value2));
+            Assert.Contains("zallaNor_R1", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+        }
+
+        [Fact]
+        public void CopyReportsFromTheLibraryConvertsAnOldStyleReport()
+        {
+            f.Logon();
+            SaveToLibrary("Old70.xlsx", (wb, ws) =>
+            {
+                ws.Name = "Old70";
+                ws.Range["A1"].Value2 = true;
+                ws.Names.Add("Callisto_R0", RefersToR1C1: "=Old70!R1C1");
+                Excel.Worksheet defs = wb.Worksheets.Add(After: ws);
+                defs.Name = "CALLISTO_DEFS";
+                defs.Range["A1"].Value2 = "<reportdef><reportkey><model id=\"Sales\"/></reportkey><headers><hrow left=\"Old report\"/></headers></reportdef>";
+            });
+            var target = f.Run(() => f.Host.Application.Workbooks.Add());
+            f.OnNextDialog(form =>
+            {
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Old70.xlsx");
+                form.BeginInvoke((System.Action)(() => { Ctl<TreeView>(form, "tvLibrary").ContextMenuStrip.Items["tsmCopyReports"].PerformClick(); form.Close(); }));
+            });
+            f.OnNextDialog(copy =>
+            {
+                Assert.Equal("Previous zallaNor report - will be converted.", Ctl<ListView>(copy, "lstReports").Items[0].SubItems[1].Text);
+                Ctl<ListView>(copy, "lstReports").Items[0].Checked = true;
+                Click(copy, "btnOK");
+            });
+            f.Run(() => f.Host.Click("rbtOpenLibrary"), 20);
+            Assert.Equal(new string[0], f.Messages);
+            Assert.Matches("reportmodel=\"Sales\".*>zallaNor_R1</range>", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Equal("='Old70'!$A$1", f.Run(() => (string)target.Worksheets["Old70"].Names.Item("zallaNor_R1").RefersTo));
+        }
+
+        [Fact]
+        public void ShareReportMovesAUserToSharedAndTheServerListsHim()
+        {
+            f.Logon();
+            SaveToLibrary("Shr69.xlsx", (wb, ws) => ws.Range["A1"].Value2 = "shared");
+            string[] sharedAfter = null;
+            f.OnNextDialog(form =>
+            {
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Shr69.xlsx");
+                var share = Ctl<TreeView>(form, "tvLibrary").ContextMenuStrip.Items["tsmShare"];
+                form.BeginInvoke((System.Action)(() => { share.PerformClick(); share.PerformClick(); form.Close(); }));
+            });
+            f.OnNextDialog(share =>
+            {
+                ListView users = Ctl<ListView>(share, "lvUsers"), shared = Ctl<ListView>(share, "lvShared");
+                users.Items.Cast<ListViewItem>().Single(i => i.Text == "DEMO\\bob").Selected = true;
+                // the user dragged onto "shared"
+                typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(shared, new object[] { new DragEventArgs(new DataObject(users.SelectedItems), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move) });
+                Ctl<Button>(share, "btnOK").PerformClick();
+            });
+            f.OnNextDialog(again =>
+            {
+                sharedAfter = Ctl<ListView>(again, "lvShared").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                again.Close();
+            });
+            f.Run(() => f.Host.Click("rbtOpenLibrary"), 20);
+            Assert.Equal(new[] { "DEMO\\bob" }, sharedAfter);
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void SendEmailMacroWritesTheMessageWithItsZippedFile()
+        {
+            f.Logon();
+            string file = Path.Combine(Path.GetTempPath(), "plan63.txt");
+            File.WriteAllText(file, "attached plan");
+            dynamic api = Api();
+            Assert.True(f.Run(() => (bool)api.DF_SendEmail("alice@example.com", "bob@example.com", "Plan 63", "See the plan.", "ZIP", file)), f.Run(() => (string)api.DF_GetLastError()));
+            string mail = Directory.GetFiles(f.MailFolder, "*.txt").Select(File.ReadAllText).Single(m => m.Contains("Subject: Plan 63"));
+            Assert.Contains("To: bob@example.com", mail);
+            Assert.Contains("X-Attachment-File:", mail);
+            Assert.EndsWith("See the plan.", mail);
+        }
+
+        [Fact]
+        public void ExecuteQueryMacroRefusedByTheServerLeavesTheErrorForGetLastError()
+        {
+            f.Logon();
+            dynamic api = Api();
+            f.Run(() => api.DF_ExecuteQuery("Query", "select 1"));
+            Assert.Contains("no database", f.Run(() => (string)api.DF_GetLastError()));
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void OpenWorkbookMacroOpensALibraryWorkbook()
+        {
+            f.Logon();
+            SaveToLibrary("Lib53.xlsx", (wb, ws) => ws.Range["A1"].Value2 = "macro opened");
+            dynamic api = Api();
+            Assert.True(f.Run(() => (bool)api.DF_OpenWorkbook("{Personal}/Lib53.xlsx", true, "")), f.Run(() => (string)api.DF_GetLastError()));
+            Assert.Equal("macro opened", f.Run(() => (string)f.Host.Application.Workbooks["Lib53.xlsx"].ActiveSheet.Range["A1"].Value2));
+        }
+
+        [Fact]
+        public void CaptureReportMacroWritesTheReportRequestAndClosesTheWorkbook()
+        {
+            f.Logon();
+            SaveToLibrary("Cap54.xlsx", (wb, ws) => Report(wb, ws, "Sales54"));
+            f.Run(() => dFGlobals.CancelRefreshOption = false);
+            dynamic api = Api();
+            string output = Path.Combine(Path.GetTempPath(), "capture54");
+            File.Delete(output + ".txt");
+            Assert.True(f.Run(() => (bool)api.DF_CaptureReport("{Personal}/Cap54.xlsx", output, "Report", "")), f.Run(() => (string)api.DF_GetLastError()));
+            Assert.Contains("<runreport", File.ReadAllText(output + ".txt"));
+            Assert.Equal(new string[0], f.Messages);
+            Assert.DoesNotContain("Cap54.xlsx", f.Run(() => f.Host.Application.Workbooks.Cast<Excel.Workbook>().Select(w => w.Name).ToList()));
+        }
+
+        // A click on an item of the context menu the book tree shows for node.
+        static void MenuItem(Form form, string handler, TreeNode node) =>
+            form.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(form, new object[] { new ToolStripMenuItem { Tag = node }, System.EventArgs.Empty });
+
+        // A book of one workbook (name) holding the library report sheet, published to folder and
+        // mailed to bob, defined in the publisher; the form is left by the button named button.
+        string DefineBook(string name, string button)
+        {
+            f.Logon();
+            SaveToLibrary("Rpt" + name + ".xlsx", (wb, ws) => { ws.Name = "Sales"; ws.Range["A1"].Value2 = "North plan"; });
+            string folder = Path.Combine(Path.GetTempPath(), name + "-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            f.OnNextDialog(form => form.BeginInvoke((System.Action)(() =>
+            {
+                var tree = Ctl<TreeView>(form, "treeViewBook");
+                TreeNode node(string key) => tree.Nodes.Find(key, true)[0];
+                tree.SelectedNode = node("Book");
+                Ctl<TextBox>(form, "txtPublishPath").Text = folder;
+                Ctl<CheckBox>(form, "chkEmailReports").Checked = true;
+                tree.SelectedNode = node("BookEmail");
+                Ctl<TextBox>(form, "txtBookEmailSendto").Text = "bob@example.com";
+                Ctl<TextBox>(form, "txtBookEmailSubject").Text = name;
+                MenuItem(form, "OnAddWorkbookClick", node("Workbooks"));
+                Ctl<TextBox>(form, "txtPublishFileName").Text = name;
+                Ctl<RadioButton>(form, "rdoExcelWB").Checked = true;
+                MenuItem(form, "AddReportClick", tree.SelectedNode.Nodes[2]);
+                Ctl<Button>(form, "btnSelectWS").PerformClick();
+                Ctl<Button>(form, button).PerformClick();
+            })));
+            f.OnNextDialog(library =>
+            {
+                Ctl<TreeView>(library, "tvLibrary").SelectedNode = Node(library, "Rpt" + name + ".xlsx");
+                Ctl<Button>(library, "btnOK").PerformClick();
+            });
+            f.Run(() => f.Host.Click("rbtPublishBook"), 30);
+            return folder;
+        }
+
+        void AssertPublished(string name, string folder)
+        {
+            Assert.Equal(new string[0], f.Messages);
+            Assert.Equal("North plan", f.Run(() => (string)f.Host.Application.Workbooks.Open(folder + "\\" + name + ".xlsx").Worksheets["Sales"].Range["A1"].Value2));
+            string mail = Directory.GetFiles(f.MailFolder, "*.txt").Select(File.ReadAllText).Single(m => m.Contains("Subject: " + name));
+            Assert.Contains("To: bob@example.com", mail);
+        }
+
+        [Fact]
+        public void PublishBookWritesTheWorkbookAndMailsIt()
+        {
+            string folder = DefineBook("Book24", "btnPublish");
+            AssertPublished("Book24", folder);
+        }
+
+        [Fact]
+        public void PublishBookMacroPublishesTheSavedBook()
+        {
+            string folder = DefineBook("Book62", "btnOK");
+            Assert.False(File.Exists(folder + "\\Book62.xlsx"));
+            dynamic api = Api();
+            Assert.True(f.Run(() => (bool)api.DF_PublishBook(), 30), f.Run(() => (string)api.DF_GetLastError()));
+            AssertPublished("Book62", folder);
+        }
+
+        [Fact]
+        public void DmsActionsCreatesALibraryFolder()
+        {
+            f.Logon();
+            string folder = "Dms48-" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+            f.OnNextDialog(input => { input.Controls.OfType<TextBox>().Single().Text = folder; input.DialogResult = DialogResult.OK; });
+            Assert.True(f.Run(() => f.Host.Click("btnDMSfolderActions")));
+            bool listed = false;
+            f.OnNextDialog(library => { listed = All(Ctl<TreeView>(library, "tvLibrary").Nodes).Any(n => n.Text == folder); library.Close(); });
+            f.Run(() => f.Host.Click("rbtOpenLibrary"));
+            Assert.True(listed);
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void ReloadApplicationRebuildsTheApplicationWithItsModel()
+        {
+            f.Logon();
+            var before = f.Run(() => dFGlobals.dFApplications[dFGlobals.dFCurrentApplication]);
+            string model = f.Run(() => before.SelectedCube);
+            Assert.True(f.Run(() => f.Host.Click("rbtReloadApplication")));
+            var after = f.Run(() => dFGlobals.dFApplications[dFGlobals.dFCurrentApplication]);
+            Assert.NotSame(before, after);
+            Assert.True(f.Run(() => dFGlobals.dFConnection.isConnected));
+            Assert.Equal(model, f.Run(() => after.SelectedCube));
+            Assert.Equal(new string[0], f.Messages);
+        }
+
+        [Fact]
+        public void AdvancedMemberSearchFromThePickerFindsMembersByLabel()
+        {
+            f.Logon();
+            string button = f.Run(() => f.Host.AllControls().First(c => c.Name.StartsWith("rbtDim_") && c.Tag != null && ((dynamic)c.Tag).Dimension == "Time").Name);
+            string[] found = null;
+            f.OnNextDialog(picker => picker.BeginInvoke((System.Action)(() =>
+            {
+                f.OnNextDialog(search =>
+                {
+                    Ctl<TextBox>(search, "txtFind").Text = "Mar";
+                    Ctl<Button>(search, "btnFind").PerformClick();
+                    found = Ctl<DataGridView>(search, "dgvResults").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "/" + r.Cells[2].Value).ToArray();
+                    Ctl<Button>(search, "btnCancel").PerformClick();
+                });
+                Ctl<Button>(picker, "btnAdvancedSearch").PerformClick();
+                Ctl<Button>(picker, "btnCancel").PerformClick();
+            })));
+            Assert.True(f.Run(() => f.Host.Click(button)));
+            Assert.Equal(new[] { "Mar 2024/Calendar" }, found);
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void StartupRegisteredTheAutomationObjectAndTheWorkbookEventsAndLeftNoOldCellItems()
+        {
+            Assert.IsAssignableFrom<IdFSharedClass>((object)Api());
+            var tags = f.Run(() => f.Host.CellBar.Controls.Cast<Microsoft.Office.Core.CommandBarControl>().Select(c => c.Tag).ToList());
+            Assert.Empty(tags.Intersect(new[] { "dFCloneUp", "dFCloneDown", "dFPullUp", "dFPushDown", "dFClearCashFormulae" }));
+            string file = Path.Combine(Path.GetTempPath(), "Start1.xlsx");
+            f.Run(() => { var wb = f.Host.Application.Workbooks.Add(); wb.SaveAs(file); wb.Close(false); f.Host.Application.Workbooks.Open(file); });
+            Assert.Equal("start1.xlsx", f.Run(() => dFGlobals.ActiveWorkbookName));   // the WorkbookOpen handler Startup wired
+        }
+    }
+}
