@@ -124,7 +124,7 @@ namespace pelroNix
                     {
                         // Set the extra columns property for the slicer
 
-                        Dictionary<string, string> hExtraCols = dFGlobals.GetProperties(sDimension);
+                        Dictionary<string, string> hExtraCols = dFGlobals.getDimensionHierarchyInfo(sDimension);
 
                         this.dFCV.Slicer.Add(sDimension, new CloneableList<dFMember>());
                         if (sDimensionType.Equals("TimeDataView"))

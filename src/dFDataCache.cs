@@ -27,43 +27,9 @@ namespace pelroNix
         }
     }
 
-    public static class SQLCache
-    {
-        public static DataTable Populate(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-    }
 
-    public static class dFVersionHandler
-    {
-        public static DataTable ExecuteODBCQuery_Cached(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-    }
 
-    public static class LibODBC
-    {
-        public static DataTable getDataTableFromReader(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-    }
 
-    public static class publicDB
-    {
-        public static DataTable Query_ViewAttr(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
-        // A table with no rows and no columns, for lookups that find nothing.
-        public static DataTable EmptyDataView
-        {
-            get { return new DataTable(); }
-        }
-    }
 
     // The member tables kept on disk under the add-in folder, keyed by server, application and label.
     public static class dFIOLocal

@@ -624,7 +624,7 @@ namespace pelroNix
 
             // A placeholder row is skipped. For time dimensions, only hierarchies the model lists
             // as time hierarchies are offered.
-            DataTable dtHier = SQLCache.Populate("DIMHIERARCHYLIST", sDimension);
+            DataTable dtHier = dFGlobals.GetApplicationData("DIMHIERARCHYLIST", sDimension);
 
             cboHierarchy.Items.Clear();
 
@@ -748,11 +748,11 @@ namespace pelroNix
 
             if (!sHierarchy.Equals(""))
             {
-                dtProperties = SQLCache.Populate("DIMHIERPROPERTIES", sDimension + "." + sHierarchy);
+                dtProperties = dFGlobals.GetApplicationData("DIMHIERPROPERTIES", sDimension + "." + sHierarchy);
             }
             else
             {
-                dtProperties = SQLCache.Populate("DIMHIERPROPERTIES", sDimension);
+                dtProperties = dFGlobals.GetApplicationData("DIMHIERPROPERTIES", sDimension);
             }
 
             cboProperty.Items.Clear();

@@ -55,7 +55,7 @@ namespace pelroNix
                     return false;
                 }
 
-                DataTable oModelDimensions = dFVersionHandler.ExecuteODBCQuery_Cached("MODELDIMENSIONS", sModel);
+                DataTable oModelDimensions = GetApplicationData("MODELDIMENSIONS", sModel);
                 Dictionary<string, string> dModelDimensions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
                 // Throws when the model has no time hierarchies or the calendar is missing; the

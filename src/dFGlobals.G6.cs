@@ -93,67 +93,6 @@ namespace pelroNix
             return dFWSActions.LogonUserAccess(sApplication);
         }
 
-        public static DataTable GetDimensions(string sObjectType, string sObjectLabel)
-        {
-            return GetApplicationData(sObjectType, sObjectLabel);
-        }
-
-        public static DataTable GetEntityTable(string sObjectType, string sObjectLabel)
-        {
-            return GetApplicationData(sObjectType, sObjectLabel);
-        }
-
-        public static DataTable GetModelDataTable(string sObjectType, string sObjectLabel)
-        {
-            return GetApplicationData(sObjectType, sObjectLabel);
-        }
-
-        public static Dictionary<string, object> GetEntityDictionary(DataTable dt, string sKeyFieldName, string sValueFieldName)
-        {
-            return dFCommonFunctions.GetDictionary(dt, sKeyFieldName, sValueFieldName);
-        }
-
-        public static Dictionary<string, object> GetColumnDictionary(DataTable dt, string sKeyFieldName, string sValueFieldName)
-        {
-            return dFCommonFunctions.GetDictionary(dt, sKeyFieldName, sValueFieldName);
-        }
-
-        /// <summary>
-        /// The hierarchy-to-columns map of a dimension, given to new slicer members.
-        /// </summary>
-        public static Dictionary<string, string> GetProperties(string sDimension)
-        {
-            return getDimensionHierarchyInfo(sDimension);
-        }
-
-        public static Dictionary<string, string> GetNameRangesWithPrefix(string sPrefix, string sScope)
-        {
-            return FindAllNamedRangesLike(sPrefix, sScope);
-        }
-
-        public static int GetCboIndex(ComboBox oCbo, string sFindValue)
-        {
-            return FindItemIndexByValue(oCbo, sFindValue);
-        }
-
-        public static void ParseZallaNorModelValue(string sSelectedModel, ref dFCurrentView dFCV)
-        {
-            SetSlicertoCVMember(sSelectedModel, ref dFCV);
-        }
-
-        public static void AddDataDimensionPermissions(string sModel, dFPermissions oPermissions)
-        {
-            dFWSActions.ForceReloadWritePermissions(sModel, oPermissions);
-        }
-
-        /// <summary>
-        /// Returns 0 when the tuple may be written and 1 when it is read-only.
-        /// </summary>
-        public static int FindDimIndex(string sTuple, string sTimeHierarchy, int nSign, int nMemberIdIndex, Dictionary<string, dFWriteMember> oDimWrites, Dictionary<string, int> oValidatedDimWrites, string sScenarioDimLabel, DataTable oDataLocks, Dictionary<string, List<string>> oLockedScenarios, Dictionary<string, int> oValidatedLockedDimWrites)
-        {
-            return dFClientFunctions.isTupleReadOnly(sTuple, sTimeHierarchy, nSign, nMemberIdIndex, oDimWrites, oValidatedDimWrites, sScenarioDimLabel, oDataLocks, oLockedScenarios, oValidatedLockedDimWrites);
-        }
-
         /// <summary>
         /// Splits "[Dimension].[Hierarchy].[Label]" into its three parts without brackets. Text that
         /// is not in that form gives fewer or more parts.

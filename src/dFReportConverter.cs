@@ -164,7 +164,7 @@ namespace pelroNix
                 int andLastIndex = memberKey.LastIndexOf('&');
 
                 // Find the dimension type using the dimension name. Fall back to "Generic" if not found.
-                DataTable DIMENSIONS = publicDB.Query_ViewAttr("DIMENSIONS", dimension);
+                DataTable DIMENSIONS = dFGlobals.GetApplicationData("DIMENSIONS", dimension);
                 // The model filter is only applied when a model was named. The first matching row
                 // supplies the dimension type.
                 DataRow[] dr;
@@ -195,7 +195,7 @@ namespace pelroNix
                     DataTable al;
                     if (hierarchy != "")
                     {
-                        al = publicDB.Query_ViewAttr("DIMHIERARCHYLIST", dimension);
+                        al = dFGlobals.GetApplicationData("DIMHIERARCHYLIST", dimension);
                         // The hierarchy name is matched against the Label column of the
                         // dimension's hierarchy list.
                         hsrow = al.Select("[Label] = '" + hierarchy + "'");
@@ -238,7 +238,7 @@ namespace pelroNix
                     // The member table is cached per "Dimension.Hierarchy", or per dimension when
                     // there is no hierarchy.
                     string key = hierarchy != "" ? dimension + "." + hierarchy : dimension;
-                    DataTable dmt = publicDB.Query_ViewAttr(currTable, key);
+                    DataTable dmt = dFGlobals.GetApplicationData(currTable, key);
                     // Rows.Find needs the member table to have a primary key; here that key is
                     // matched against the caption.
                     DataRow row = dmt.Rows.Find(caption);
@@ -516,7 +516,7 @@ namespace pelroNix
                 }
 
                 // Check model and dimension in database
-                DataTable DIMENSIONS = publicDB.Query_ViewAttr("DIMENSIONS", dimension);
+                DataTable DIMENSIONS = dFGlobals.GetApplicationData("DIMENSIONS", dimension);
                 DataRow[] ds;
                 if (pubModel == "")
                     ds = DIMENSIONS.Select("Dimension = '" + dimension + "'");
@@ -536,18 +536,18 @@ namespace pelroNix
                 }
 
                 string hiername = "";
-                DataTable DIMHIERARCHYLIST = publicDB.Query_ViewAttr("DIMHIERARCHYLIST", dimension);
+                DataTable DIMHIERARCHYLIST = dFGlobals.GetApplicationData("DIMHIERARCHYLIST", dimension);
 
                 // After the search, S1 holds the member table of the hierarchy where the first
                 // resolvable name was found. Every later name is looked up in that same table.
-                DataTable S1 = publicDB.EmptyDataView;
+                DataTable S1 = new DataTable();
                 // The first name found in any hierarchy decides the hierarchy for the whole list.
                 foreach (string m in mbrnames)
                 {
                     foreach (DataRow hier in DIMHIERARCHYLIST.Rows)
                     {
                         string hierName = getval(DIMHIERARCHYLIST, hier, "Label");
-                        S1 = publicDB.Query_ViewAttr("DIMENSIONMEMBERS", dimension + "." + hierName);
+                        S1 = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimension + "." + hierName);
                         if (S1.Rows.Find(m) != null)
                         {
                             hiername = hierName;

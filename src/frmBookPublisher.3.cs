@@ -269,7 +269,7 @@ namespace pelroNix
         {
             dFCurrentView parsedDFCV = (dFCurrentView)filtersGrid.Tag;
 
-            dFGlobals.ParseZallaNorModelValue(newModel, ref parsedDFCV);
+            dFGlobals.SetSlicertoCVMember(newModel, ref parsedDFCV);
 
 
             filtersGrid.Rows.Clear();
@@ -316,7 +316,7 @@ namespace pelroNix
             // index 0.
             i = emailFormatCombo.Items.Add("".Fixlabel("False"));
 
-            DataTable dataTable = dFGlobals.GetModelDataTable("LISTS", "");
+            DataTable dataTable = dFGlobals.GetApplicationData("LISTS", "");
             if (dataTable != null)
             {
                 foreach (DataRow dfr in dataTable.Rows)
@@ -350,7 +350,7 @@ namespace pelroNix
             // with the "DF_" prefix follow.
             i = listCombo.Items.Add("".Fixlabel(""));
 
-            foreach (KeyValuePair<string, string> key in dFGlobals.GetNameRangesWithPrefix("DF_", "ALL"))
+            foreach (KeyValuePair<string, string> key in dFGlobals.FindAllNamedRangesLike("DF_", "ALL"))
             {
                 i = listCombo.Items.Add(key.Key.Fixlabel(key.Key));
             }

@@ -64,7 +64,7 @@ namespace pelroNix
             // Load hierarchy combo
             int iSelect = -1;
             int iDefaultHierarchy = 0;
-            DataTable dtLinkTables = dFGlobals.GetDimensions("DIMHIERARCHYLIST", sDimension);
+            DataTable dtLinkTables = dFGlobals.GetApplicationData("DIMHIERARCHYLIST", sDimension);
             cboHierarchy.Items.Clear();
             foreach (DataRow rowLinkTable in dtLinkTables.Rows)
             {
@@ -268,11 +268,11 @@ namespace pelroNix
 
 			if(!sHierarchySelected.Equals(""))
 			{
-				dtMembers = dFGlobals.GetDimensions("DIMENSIONMEMBERS", string.Concat(txtDimension.Text, ".", sHierarchySelected));
+				dtMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", string.Concat(txtDimension.Text, ".", sHierarchySelected));
 			}
 			else
 			{
-				dtMembers = dFGlobals.GetDimensions("DIMENSIONMEMBERS", txtDimension.Text);
+				dtMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", txtDimension.Text);
 			}
 
 			// The list is rebuilt from the text box on every save, so edits typed since the last
@@ -332,11 +332,11 @@ namespace pelroNix
 
 			if(!sHierarchySelected.Equals(""))
 			{
-				dtMembers = dFGlobals.GetDimensions("DIMENSIONMEMBERS", string.Concat(txtDimension.Text, ".", sHierarchySelected));
+				dtMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", string.Concat(txtDimension.Text, ".", sHierarchySelected));
 			}
 			else
 			{
-				dtMembers = dFGlobals.GetDimensions("DIMENSIONMEMBERS", txtDimension.Text);
+				dtMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", txtDimension.Text);
 			}
 
 			int iL = 0;

@@ -74,7 +74,7 @@ namespace pelroNix
                 // "Month(2)" splits into "Month" and "2)", and the closing parenthesis is stripped
                 // below.
                 string[] lparts = TimeOffset.Split('(');
-                cboTimeInterval.SelectedIndex = dFGlobals.GetCboIndex(cboTimeInterval, lparts[0].ToString());
+                cboTimeInterval.SelectedIndex = dFGlobals.FindItemIndexByValue(cboTimeInterval, lparts[0].ToString());
                 txtPeriods.Text = lparts[1].Replace(")", "");
             }
         }

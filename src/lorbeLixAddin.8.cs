@@ -37,7 +37,7 @@ namespace pelroNix
                 DataRow row1;
 
             string model = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube;
-            Dictionary<string, object> dFDims = dFGlobals.GetEntityDictionary(dFGlobals.GetEntityTable("MODELDIMENSIONS", model), "Dimension", "DimensionType");
+            Dictionary<string, object> dFDims = dFCommonFunctions.GetDictionary(dFGlobals.GetApplicationData("MODELDIMENSIONS", model), "Dimension", "DimensionType");
             string timedim = "";
             string timehierarchy = "";
             foreach (KeyValuePair<string, object> obj in dFDims)
@@ -51,24 +51,24 @@ namespace pelroNix
                     timedim = dim;
                     // Time members come from the slicer's current hierarchy. The same table feeds
                     // both the DateValue map and the MemberId map kept under "_Time_".
-                    baseMembers.Add(dim, dFGlobals.GetEntityTable("DIMENSIONMEMBERS", dim + "." + timehierarchy));
+                    baseMembers.Add(dim, dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dim + "." + timehierarchy));
                     if (!LabeltoIdX.ContainsKey(dim))
                     {
-                        LabeltoIdX.Add(dim, dFGlobals.GetColumnDictionary(baseMembers[dim], "Label", "DateValue"));
+                        LabeltoIdX.Add(dim, dFCommonFunctions.GetDictionary(baseMembers[dim], "Label", "DateValue"));
                     }
 
                     if (!LabeltoIdX.ContainsKey("_Time_"))
                     {
-                        LabeltoIdX.Add("_Time_", dFGlobals.GetColumnDictionary(baseMembers[dim], "Label", "MemberId"));
+                        LabeltoIdX.Add("_Time_", dFCommonFunctions.GetDictionary(baseMembers[dim], "Label", "MemberId"));
                     }
 
                 }
                 else
                 {
-                    baseMembers.Add(dim, dFGlobals.GetEntityTable("DIMENSIONMEMBERS", dim));
+                    baseMembers.Add(dim, dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dim));
                     if (!LabeltoIdX.ContainsKey(dim))
                     {
-                        LabeltoIdX.Add(dim, dFGlobals.GetColumnDictionary(baseMembers[dim], "Label", "MemberId"));
+                        LabeltoIdX.Add(dim, dFCommonFunctions.GetDictionary(baseMembers[dim], "Label", "MemberId"));
                     }
                 }
             }
@@ -86,7 +86,7 @@ namespace pelroNix
                 string Ucomment;
             
             dFPermissions dFPerms = new dFPermissions();
-            dFGlobals.AddDataDimensionPermissions(model, dFPerms);
+            dFWSActions.ForceReloadWritePermissions(model, dFPerms);
 
             Dictionary<string, dFTupleValue> tuples = new Dictionary<string, dFTupleValue>();
 
@@ -144,7 +144,7 @@ namespace pelroNix
                 {
                     // The row is loaded only when this returns 0. Any other result leaves the row
                     // out, and if nothing is left the user sees the locked or read-only message.
-                    int U = dFGlobals.FindDimIndex(TupleKey, timehierarchy, 1, 0, dFPerms.DimWrites, dFPerms.ValidatedDimWrites, dFPerms.ScenarioDimLabel, dFPerms.DataLocks, dFPerms.LockedScenarios, dFPerms.ValidatedLockedDimWrites);
+                    int U = dFClientFunctions.isTupleReadOnly(TupleKey, timehierarchy, 1, 0, dFPerms.DimWrites, dFPerms.ValidatedDimWrites, dFPerms.ScenarioDimLabel, dFPerms.DataLocks, dFPerms.LockedScenarios, dFPerms.ValidatedLockedDimWrites);
                     if (U == 0)
                     {
                         cell = (string) ("" + ((dynamic) sheetCells.Cells[row, dFDims.Count]).Value2);
