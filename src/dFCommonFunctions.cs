@@ -186,7 +186,7 @@ namespace pelroNix
                     }
 
                     _sMemberId = oLevelRows[nIndex]["MemberId"].ToString();
-                    return "[" + oMember.Dimension + "].[" + oMember.Hierarchy + "].[" + oLevelRows[nIndex]["Label"].ToString() + "]";
+                    return oLevelRows[nIndex]["Label"].ToString();
                     
 
                 case "END":
@@ -213,7 +213,7 @@ namespace pelroNix
                     }
 
                     _sMemberId = oLevelRows[nIndex]["MemberId"].ToString();
-                    return "[" + oMember.Dimension + "].[" + oMember.Hierarchy + "].[" + oLevelRows[nIndex]["Label"].ToString() + "]";
+                    return oLevelRows[nIndex]["Label"].ToString();
 
                 // An unrecognised offset yields the spreadsheet error text "#NAME?" with index 0
                 // and an empty member id.

@@ -61,7 +61,8 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         // A reference ("A1", "=Sheet1!$A$1:$B$2", R1C1 too) gives its Range; a defined name its target;
-        // a number, string literal or TRUE/FALSE its value; anything else comes back as the text.
+        // a number, string literal or TRUE/FALSE its value; a call of a registered worksheet function its
+        // result; anything else comes back as the text.
         public dynamic Evaluate(object Name)
         {
             if (!(Name is string text)) return Name;
@@ -78,7 +79,8 @@ namespace Microsoft.Office.Interop.Excel
             if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out double d)) return d;
             if (s.Length >= 2 && s[0] == '"' && s[s.Length - 1] == '"') return s.Substring(1, s.Length - 2).Replace("\"\"", "\"");
             if (s.Equals("TRUE", StringComparison.OrdinalIgnoreCase) || s.Equals("FALSE", StringComparison.OrdinalIgnoreCase)) return s.Length == 4;
-            return s;
+            var called = sheet == null ? _Worksheet.NoValue : Udf.Evaluate(sheet, 0, 0, s);   // a registered worksheet function's call
+            return called != _Worksheet.NoValue ? called : s;
         }
 
         // Converts the references in a formula between A1 and R1C1, relative to RelativeTo (default A1).

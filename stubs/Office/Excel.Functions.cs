@@ -21,7 +21,7 @@ namespace Microsoft.Office.Interop.Excel
     {
         static readonly Regex Call = new Regex(@"^\s*=?\s*([A-Za-z_][\w.]*)\s*\((.*)\)\s*$", RegexOptions.Singleline);
 
-        // The value of a registered function's formula in cell (r, c), or NoValue when the formula is no such call.
+        // The value of a registered function's formula in cell (r, c) (r 0: evaluated by a macro), or NoValue when the formula is no such call.
         internal static object Evaluate(Worksheet sheet, int r, int c, string formula)
         {
             var m = Call.Match(formula);
@@ -29,7 +29,7 @@ namespace Microsoft.Office.Interop.Excel
             if (function == null) return _Worksheet.NoValue;
             var args = Split(m.Groups[2].Value).Select(a => Argument(sheet, a)).ToArray();
             object caller = sheet.Application.Caller;
-            sheet.Application.Caller = new __ComObject(sheet, new[] { new Area(r, c, r, c) });
+            if (r > 0) sheet.Application.Caller = new __ComObject(sheet, new[] { new Area(r, c, r, c) });   // r 0: a macro's Evaluate, no cell
             try { return Ref.Normalize(function(args)); }
             catch (Exception) { return "#VALUE!"; }
             finally { sheet.Application.Caller = caller; }

@@ -143,7 +143,8 @@ namespace PlanningStandIn
         /// <summary>
         /// The member table of "Dim" (all members; level and leaf flag in each one's first
         /// hierarchy) or of "Dim.Hier" (that hierarchy's members only), with one HL_H_Parent
-        /// column per hierarchy, DateValue for time, Sign for accounts and Model for measures.
+        /// column per hierarchy, DateValue for time, Sign for accounts, Model for measures and the
+        /// hierarchies' level columns.
         /// </summary>
         static DataTable MemberTable(App a, string dimHier, string model)
         {
@@ -151,11 +152,16 @@ namespace PlanningStandIn
             var d = Dm(a, dot < 0 ? dimHier : dimHier.Substring(0, dot));
             Hierarchy only = dot < 0 || dimHier.Substring(dot + 1) == "" ? null
                 : d.Hierarchies.FirstOrDefault(h => Store.Eq(h.Label, dimHier.Substring(dot + 1))) ?? throw new Fail($"Unknown hierarchy '{dimHier}'");
-            var cols = new List<string> { "Label", "MemberId", "Description", "LevelNumber:int", "isLeafMember:int", d.Type == "Time" ? "SortOrder:long" : "SortOrder:int" };
+            var cols = new List<string> { "Label", "MemberId", "Description", "LevelNumber:int", "isLeafMember:int", d.Type == "Time" ? "SortOrder:long" : "SortOrder:int", "SortOrderAfter:double" };
             cols.AddRange(d.Hierarchies.Select(h => "HL_" + h.Label + "_Parent"));
             if (d.Type == "Time") cols.Add("DateValue");
             if (d.Type == "Account") cols.Add("Sign:int");
             if (d.Type == "Measure") cols.Add("Model");
+            // One column per level of each hierarchy ("columns"): the member's ancestor at that level, the member
+            // itself below its own level; for time, the period number its id gives at that level (2024_1_3).
+            var levels = d.Hierarchies.SelectMany(h => h.Columns.Split(',').Select((c, i) => (H: h, Col: c.Trim(), I: i)))
+                .Where(x => !cols.Any(c => Store.Eq(c.Split(':')[0], x.Col))).ToList();
+            cols.AddRange(levels.Select(x => d.Type == "Time" ? x.Col + ":int" : x.Col));
             var props = d.PropNames.Where(p => !cols.Any(c => Store.Eq(c.Split(':')[0], p))).ToList();
             cols.AddRange(props);
             var t = Soap.Table(d.Label, cols.ToArray()).Key("Label");
@@ -166,10 +172,23 @@ namespace PlanningStandIn
                 var h = only ?? d.HierOf(m);
                 var row = new List<object> { m.Label, m.Id, m.Description, h.Level(m.Label), h.IsLeaf(m.Label) ? 1 : 0 };
                 row.Add(d.Type == "Time" ? (object)(long)m.Order : m.Order);
+                // SortOrderAfter: parents after their children (the hierarchy walked children first).
+                var post = new List<string>();
+                void walk(string l) { foreach (var c in h.Children(l)) walk(c); post.Add(l); }
+                foreach (var root in h.Labels.Where(l => h.Parent[l] == "")) walk(root);
+                row.Add((double)(post.IndexOf(m.Label) + 1));
                 row.AddRange(d.Hierarchies.Select(x => x.Parent.TryGetValue(m.Label, out var p) ? p : ""));
                 if (d.Type == "Time") row.Add(m.Date);
                 if (d.Type == "Account") row.Add(m.Sign);
                 if (d.Type == "Measure") row.Add(m.Model == "" ? model : m.Model);
+                foreach (var x in levels)
+                {
+                    var path = new List<string>();
+                    for (string l = x.H.Contains(m.Label) ? m.Label : ""; l != "" && path.Count < 64; l = x.H.Parent[l]) path.Insert(0, l);
+                    var ids = m.Id.Split('_');
+                    row.Add(d.Type == "Time" ? (object)(x.I < ids.Length && int.TryParse(ids[x.I], out var n) ? n : 0)
+                        : path.Count == 0 ? "" : path[Math.Min(x.I, path.Count - 1)]);
+                }
                 row.AddRange(props.Select(p => m.Props.TryGetValue(p, out var v) ? v : ""));
                 t.Add(row.ToArray());
             }
