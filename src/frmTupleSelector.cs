@@ -234,7 +234,7 @@ namespace pelroNix
 		}
 		private void InitializeComponent()
 		{
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmTupleSelector));
+			System.ComponentModel.ComponentResourceManager resources = new Properties.Resources.BlankFormResources();
 			this.btnOK = new System.Windows.Forms.Button();
 			this.btnCancel = new System.Windows.Forms.Button();
 			this.pnlOperand = new System.Windows.Forms.Panel();

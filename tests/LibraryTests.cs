@@ -98,23 +98,25 @@ namespace pelroNix.Tests
             Assert.Contains("zallaNor_R1", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
         }
 
-        [Fact]
-        public void CopyReportsFromTheLibraryConvertsAnOldStyleReport()
+        // A workbook of an old version in the library: its report sheet (named Callisto_R0) and the definition in CALLISTO_DEFS.
+        void SaveOldStyle(string sheet, string definition) => SaveToLibrary(sheet + ".xlsx", (wb, ws) =>
         {
-            f.Logon();
-            SaveToLibrary("Old70.xlsx", (wb, ws) =>
-            {
-                ws.Name = "Old70";
-                ws.Range["A1"].Value2 = true;
-                ws.Names.Add("Callisto_R0", RefersToR1C1: "=Old70!R1C1");
-                Excel.Worksheet defs = wb.Worksheets.Add(After: ws);
-                defs.Name = "CALLISTO_DEFS";
-                defs.Range["A1"].Value2 = "<reportdef><reportkey><model id=\"Sales\"/></reportkey><headers><hrow left=\"Old report\"/></headers></reportdef>";
-            });
+            ws.Name = sheet;
+            ws.Range["A1"].Value2 = true;
+            ws.Names.Add("Callisto_R0", RefersToR1C1: "=" + sheet + "!R1C1");
+            Excel.Worksheet defs = wb.Worksheets.Add(After: ws);
+            defs.Name = "CALLISTO_DEFS";
+            defs.Range["A1"].Value2 = definition;
+        });
+
+        // Copies the old-style report of the library's workbook into a new workbook through the library's
+        // Copy Reports menu (then handles a dialog the copy opens); the new workbook.
+        Excel.Workbook CopyOldStyle(string sheet, System.Action<Form> then = null)
+        {
             var target = f.Run(() => f.Host.Application.Workbooks.Add());
             f.OnNextDialog(form =>
             {
-                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Old70.xlsx");
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, sheet + ".xlsx");
                 form.BeginInvoke((System.Action)(() => { Ctl<TreeView>(form, "tvLibrary").ContextMenuStrip.Items["tsmCopyReports"].PerformClick(); form.Close(); }));
             });
             f.OnNextDialog(copy =>
@@ -123,10 +125,33 @@ namespace pelroNix.Tests
                 Ctl<ListView>(copy, "lstReports").Items[0].Checked = true;
                 Click(copy, "btnOK");
             });
+            if (then != null) f.OnNextDialog(then);
             f.Run(() => f.Host.Click("rbtOpenLibrary"), 20);
+            return target;
+        }
+
+        [Fact]
+        public void CopyReportsFromTheLibraryConvertsAnOldStyleReport()
+        {
+            f.Logon();
+            SaveOldStyle("Old70", "<reportdef><reportkey><model id=\"Sales\"/></reportkey><headers><hrow left=\"Old report\"/></headers></reportdef>");
+            var target = CopyOldStyle("Old70");
             Assert.Equal(new string[0], f.Messages);
             Assert.Matches("reportmodel=\"Sales\".*>zallaNor_R1</range>", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
             Assert.Equal("='Old70'!$A$1", f.Run(() => (string)target.Worksheets["Old70"].Names.Item("zallaNor_R1").RefersTo));
+        }
+
+        [Fact]
+        public void CopyReportsShowsTheConversionWarnings()
+        {
+            f.Logon();
+            SaveOldStyle("Warn70", "<reportdef><reportkey><model id=\"Sales\"/></reportkey><row><node type=\"member\" dimid=\"Measures\" id=\"m1\"/></row></reportdef>");
+            string shown = null;
+            CopyOldStyle("Warn70", notes => { shown = notes.Text + ": " + Ctl<TextBox>(notes, "txtMessage").Text; notes.Close(); });
+            Assert.StartsWith("zallaNor Conversion Warnings: ", shown);
+            Assert.Contains("Converted report [Warn70] might lose some information", shown);
+            Assert.Contains("(Node m1) Measures dimension is not currently supported.", shown);
+            Assert.Empty(f.Messages);
         }
 
         [Fact]

@@ -88,11 +88,14 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
         }
 
-        // The monitor's history popup (a ToolStripDropDown, which Mono lists in ToolStripManager).
-        static DataGridView HistoryGrid() =>
+        // The open popups (ToolStripDropDowns, which Mono lists in ToolStripManager).
+        static System.Collections.Generic.IEnumerable<ToolStripDropDown> Popups() =>
             ((System.Collections.Generic.List<System.WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
-                .Select(w => w.Target).OfType<ToolStripDropDown>().Where(d => d.Visible).SelectMany(d => d.Items.OfType<ToolStripControlHost>())
-                .Select(h => h.Control).OfType<DataGridView>().Last(g => g.Name == "dgvHistory");
+                .Select(w => w.Target).OfType<ToolStripDropDown>().Where(d => d.Visible);
+
+        // The monitor's history popup.
+        static DataGridView HistoryGrid() =>
+            Popups().SelectMany(d => d.Items.OfType<ToolStripControlHost>()).Select(h => h.Control).OfType<DataGridView>().Last(g => g.Name == "dgvHistory");
 
         [Fact]
         public void HistoryListsTheInstanceAndItsDoubleClickShowsItsStatus()
@@ -113,6 +116,77 @@ namespace pelroNix.Tests
             Assert.Contains("History37", instances);
             Assert.StartsWith("History37: ", shown);
             Assert.Contains("Enter budget", shown);
+            Assert.Empty(f.Messages);
+        }
+
+        // Starts an instance, opens its status (a double-click on the workflow) and hands it to steps.
+        void Status(string instance, System.Action<Form> steps)
+        {
+            System.Exception error = null;
+            Monitor(monitor =>
+            {
+                Start(monitor, instance);
+                f.OnNextDialog(status => status.BeginInvoke((System.Action)(() =>
+                {
+                    try { steps(status); } catch (System.Exception e) { error = e; }
+                    status.Close();
+                })));
+                Handler(monitor, "frmWFStatusUpdate_HistoryList_CellClick", CellArgs(Budget(monitor)));
+            });
+            if (error != null) throw new System.Exception(error.Message, error);
+        }
+
+        // A right-click on a node of the status tree, then a click on an item of the menu it shows.
+        static void Menu(Form status, TreeNode node, string item)
+        {
+            var tree = Ctl<TreeView>(status, "tvWorkflow");
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0) });
+            Popups().SelectMany(d => d.Items.OfType<ToolStripMenuItem>()).Last(i => i.Text == item).PerformClick();
+        }
+
+        static TreeNode EnterBudget(Form status) => Ctl<TreeView>(status, "tvWorkflow").Nodes.Cast<TreeNode>().Single(n => n.Text == "Enter budget");
+
+        [Fact]
+        public void StatusAddsAssignmentUsersThroughTheUserPicker()
+        {
+            f.Logon();
+            string[] users = null;
+            Status("Users37", status =>
+            {
+                var task = EnterBudget(status);
+                task.Expand();
+                var north = task.Nodes.Cast<TreeNode>().First(n => n.Text.StartsWith("[Entity].[Region].[North]"));
+                f.OnNextDialog(picker =>
+                {
+                    Ctl<TreeView>(picker, "treeView").Nodes.Find("DEMO\\alice", true).Single().Checked = true;
+                    picker.BeginInvoke((System.Action)(() => Ctl<Button>(picker, "btnOK").PerformClick()));
+                });
+                Menu(status, north, "Add Assigned To Users");
+                users = Ctl<DataGridView>(status, "dgvUsers").Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["UserId"].Value).ToArray();
+            });
+            Assert.Equal(new[] { "DEMO\\bob", "DEMO\\alice" }, users);   // the North assignment's users
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void StatusAddsAnAssignmentThroughTheTupleSelector()
+        {
+            f.Logon();
+            string[] assignments = null;
+            Status("Tuple37", status =>
+            {
+                f.OnNextDialog(selector =>
+                {
+                    var doc = new System.Xml.XmlDocument();
+                    doc.LoadXml("<m><member label=\"[Entity].[Region].[S2]\"/></m>");
+                    Ctl<dFDimensionSelect>(selector, "dFDimensionSelectControl").loadDimSelections(doc.SelectNodes("m/member"), false);
+                    selector.BeginInvoke((System.Action)(() => Ctl<Button>(selector, "btnOK").PerformClick()));
+                });
+                Menu(status, EnterBudget(status), "Add Assignment");
+                assignments = EnterBudget(status).Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+            });
+            Assert.Contains("[Entity].[Region].[S2] - Assigned to", assignments);
             Assert.Empty(f.Messages);
         }
     }

@@ -18,6 +18,12 @@ namespace pelroNix.Properties
             return Icon.FromHandle(new Bitmap(nSize, nSize).GetHicon());
         }
 
+        /// <summary>A form's own resources (its .resx is not shipped): the icon and images as blank placeholders.</summary>
+        internal sealed class BlankFormResources : System.ComponentModel.ComponentResourceManager
+        {
+            public override object GetObject(string name) => name == "$this.Icon" ? (object)BlankIcon(32) : Blank(16);
+        }
+
         // Form icons.
         internal static Icon pelroNixIco => BlankIcon(32);
         internal static Icon pelronix_01 => BlankIcon(32);

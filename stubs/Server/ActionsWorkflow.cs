@@ -171,7 +171,8 @@ namespace PlanningStandIn
                 }
                 case "assignment":
                 {
-                    string tuple = x.SelectSingleNode("tuples/tuple")?.InnerText.Trim() ?? "";
+                    // The tuple holds the chosen members as the tuple selector writes them: <member label="..."/>.
+                    string tuple = string.Join(";", x.SelectNodes("tuples/tuple/member").Cast<XmlNode>().Select(m => m.Attr("label")));
                     if (tuple == "") throw new Fail("The assignment names no tuple");
                     task.Assignments.Add(new Assignment { Id = ++S.NextId, Tuple = tuple, Type = "A0", State = task.State == 1 ? 1 : 0 });
                     return "Success";
