@@ -184,7 +184,7 @@ namespace PlanningStandIn
                 foreach (var x in levels)
                 {
                     var path = new List<string>();
-                    for (string l = x.H.Contains(m.Label) ? m.Label : ""; l != "" && path.Count < 64; l = x.H.Parent[l]) path.Insert(0, l);
+                    for (string l = x.H.Contains(m.Label) ? m.Label : ""; l != "" && path.Count < 64; l = x.H.Parent.TryGetValue(l, out var q) ? q : "") path.Insert(0, l);
                     var ids = m.Id.Split('_');
                     row.Add(d.Type == "Time" ? (object)(x.I < ids.Length && int.TryParse(ids[x.I], out var n) ? n : 0)
                         : path.Count == 0 ? "" : path[Math.Min(x.I, path.Count - 1)]);
