@@ -40,9 +40,10 @@ namespace pelroNix
         /// </summary>
         public string Type = "";
         /// <summary>
-        /// Report row of the add links; it moves down as members are inserted.
+        /// Report row of the add links (-1 until a render places them); it moves down as members
+        /// are inserted.
         /// </summary>
-        public int RowOffset = 0;
+        public int RowOffset = -1;
         public List<AddSuppressedDimension> Dimensions = new List<AddSuppressedDimension>();
         /// <summary>
         /// Keys ("id~id~") of the member combinations the section already shows.

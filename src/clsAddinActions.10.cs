@@ -157,15 +157,15 @@ namespace pelroNix
    for (int i = tValue - 1; i >= 0; i--)
    {
     // Rows are scanned upward from the one above the suppressed row; a non-numeric or empty
-    // first-column cell counts as row key 0.
-    rowValue = Int32.TryParse(Convert.ToString(cell.Cells[i, 1].Value), out columnValue) ? columnValue : 0;
+    // cell-id cell (column offset 1) counts as row key 0.
+    rowValue = Int32.TryParse(Convert.ToString(cell.Cells[i + 1, 2].Value), out columnValue) ? columnValue : 0;
 
     // concatenate tuples
     for (j = 2; j < selRange.ColumnCount; j++)
     {
-     // The column key is always read from the first row of the range, so only the row part changes
-     // as the scan moves up.
-     columnNumber = Int32.TryParse(Convert.ToString(cell.Cells[1, j].Value), out columnValue) ? columnValue : 0;
+     // The column key is always read from the column-id row (row offset 1) of the range, so only the
+     // row part changes as the scan moves up.
+     columnNumber = Int32.TryParse(Convert.ToString(cell.Cells[2, j + 1].Value), out columnValue) ? columnValue : 0;
 
      tuple = (String.Concat(rowValue.ToString(), ":", columnNumber.ToString()));
 

@@ -9,11 +9,11 @@ namespace pelroNix
 			string sIssue = "";
 			for (int i = 0; i < oAddSuppressed.Dimensions.Count; i++)
 			{
-				oResultRng.Cells[oAddSuppressed.RowOffset, oAddSuppressed.Dimensions[i].CellOffset].Value = "[ " + oAddSuppressed.Dimensions[i].Text + " ]";
-				oResultRng.Cells[oAddSuppressed.RowOffset, oAddSuppressed.Dimensions[i].CellOffset].Select();
+				oResultRng.Cells[oAddSuppressed.RowOffset + 1, oAddSuppressed.Dimensions[i].CellOffset + 1].Value = "[ " + oAddSuppressed.Dimensions[i].Text + " ]";
+				oResultRng.Cells[oAddSuppressed.RowOffset + 1, oAddSuppressed.Dimensions[i].CellOffset + 1].Select();
 				// The link anchor is the current selection, so the Select above must come first.
 				// Each label links to its own cell on the same sheet.
-				oWS.Hyperlinks.Add(oWS.Application.Selection, "", "'" + oWS.Name + "'!" + oResultRng.Cells[oAddSuppressed.RowOffset, oAddSuppressed.Dimensions[i].CellOffset].Address(System.Type.Missing, System.Type.Missing, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1, System.Type.Missing, System.Type.Missing), oAddSuppressed.Dimensions[i].Text);
+				oWS.Hyperlinks.Add(oWS.Application.Selection, "", "'" + oWS.Name + "'!" + oResultRng.Cells[oAddSuppressed.RowOffset + 1, oAddSuppressed.Dimensions[i].CellOffset + 1].Address(System.Type.Missing, System.Type.Missing, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1, System.Type.Missing, System.Type.Missing), oAddSuppressed.Dimensions[i].Text);
 				// One "?~" marker is added per dimension, so the returned length follows
 				// Dimensions.Count.
 				sIssue = sIssue + "?~";

@@ -357,9 +357,9 @@ namespace pelroNix
 									iLeafRow = -1;
 									iRowIndex++;
 									sCurrRowID_Orig = xReader.GetAttribute("id");
-									// Row ids have the form "sectionID_suffix". Part 0 selects the
-									// sort options and part 1 keys repeater instances. An id
-									// without '_' would make aRowIDParts[1] throw.
+									// Row ids are the section id, "sectionID_suffix" in a repeater
+									// instance. Part 0 selects the sort options and part 1 keys
+									// repeater instances.
 									aRowIDParts = sCurrRowID_Orig.Split('_');
 
 									// track the first and last row of each sorted row section

@@ -45,13 +45,13 @@ namespace pelroNix
             oRptDefn.CellID += 1;
             nCellId = oRptDefn.CellID;
 
-            oResultRng[nNewRow, 1].value = nCellId.ToString();
+            oResultRng[nNewRow + 1, 2].value = nCellId.ToString();
 
             for (i = 0; i < oRptDefn.ColumnCount; i++)
             {
-                // Column 1 of the template row holds its cell id. If that cell is not numeric, the
-                // row part becomes 0, and the key then matches only tuples stored under row 0.
-                if (int.TryParse(oResultRng[nCopyRow, 1].value.ToString(), out nRow))
+                // Column offset 1 of the template row holds its cell id. If that cell is not numeric,
+                // the row part becomes 0, and the key then matches only tuples stored under row 0.
+                if (int.TryParse(oResultRng[nCopyRow + 1, 2].value.ToString(), out nRow))
                 {
                 }
                 else
@@ -59,7 +59,7 @@ namespace pelroNix
                     nRow = 0;
                 }
 
-                if (int.TryParse(oResultRng[1, i].value.ToString(), out nColumn))
+                if (int.TryParse(Convert.ToString(oResultRng[2, i + 1].value), out nColumn))
                 {
                 }
                 else

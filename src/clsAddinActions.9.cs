@@ -29,7 +29,7 @@ namespace pelroNix
             {
                 if (oLastBlankRows != null)
                 {
-                    strDimension = Convert.ToString(oResultRng.Cells[i, 0].Value);
+                    strDimension = Convert.ToString(oResultRng.Cells[i + 1, 1].Value);
                     if (strDimension != strLastDim)
                     {
                         // This checks the section being left, not the new one, so a suppressed
@@ -51,7 +51,7 @@ namespace pelroNix
                 }
                 
                 // A row or column id that is not a number becomes 0, giving keys like "0:5".
-                if (int.TryParse(Convert.ToString(oResultRng.Cells[i, 1].Value), out nRow))
+                if (int.TryParse(Convert.ToString(oResultRng.Cells[i + 1, 2].Value), out nRow))
                 {
                 }
                 else
@@ -61,7 +61,7 @@ namespace pelroNix
 
                 for (int j = 0; j < nColumns; j++)
                 {
-                    if (int.TryParse(Convert.ToString(oResultRng.Cells[1, j].Value), out nCol))
+                    if (int.TryParse(Convert.ToString(oResultRng.Cells[2, j + 1].Value), out nCol))
                     {
                     }
                     else
@@ -84,8 +84,8 @@ namespace pelroNix
                     {
                         if (oRptDefn.Values.ContainsKey(nRow.ToString() + ":" + nCol.ToString()) == true)
                         {
-                            oResultRng.Cells[i, j].Locked = false;
-                            oResultRng.Cells[i, j].Interior.Color = oRptDefn.InputBackColor;
+                            oResultRng.Cells[i + 1, j + 1].Locked = false;
+                            oResultRng.Cells[i + 1, j + 1].Interior.Color = oRptDefn.InputBackColor;
                             // Skip the header fill so the input shading is kept.
                             continue;
                         }
@@ -95,13 +95,13 @@ namespace pelroNix
                     {
                         // -4142 is Excel's "no fill" color index. A filled header cell gives its
                         // exact color; an unfilled one passes on "no fill" through its index.
-                        if (oResultRng.Cells[nLastBlank, j].Interior.ColorIndex != -4142)
+                        if (oResultRng.Cells[nLastBlank + 1, j + 1].Interior.ColorIndex != -4142)
                         {
-                            oResultRng.Cells[i, j].Interior.Color = oResultRng.Cells[nLastBlank, j].Interior.Color;
+                            oResultRng.Cells[i + 1, j + 1].Interior.Color = oResultRng.Cells[nLastBlank + 1, j + 1].Interior.Color;
                         }
                         else
                         {
-                            oResultRng.Cells[i, j].Interior.ColorIndex = oResultRng.Cells[nLastBlank, j].Interior.ColorIndex;
+                            oResultRng.Cells[i + 1, j + 1].Interior.ColorIndex = oResultRng.Cells[nLastBlank + 1, j + 1].Interior.ColorIndex;
                         }
                     }
 

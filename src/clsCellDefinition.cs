@@ -113,9 +113,9 @@ namespace pelroNix
         /// </summary>
         [Browsable(false)] public string ExpandRange { get { return Dimension; } }
         /// <summary>
-        /// How the expanded members are output (Base, ParentBefore, ParentAfter ...).
+        /// The property filter the members offered for an Expand cell are expanded with.
         /// </summary>
-        [Browsable(false)] public string DrillLevel { get { return MemberDisplay; } }
+        [Browsable(false)] public string DrillLevel { get { return PropertyFilterExpression; } }
         /// <summary>
         /// 1 for a List or Range cell, whose members are fixed, else 0.
         /// </summary>

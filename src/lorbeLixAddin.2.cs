@@ -79,13 +79,13 @@ namespace pelroNix
             }
             // Values start in the third report column
             dFirstValueCol = 2;
-            // Row key of the report data row, taken from the first report column
-            dRowKey = int.TryParse(Convert.ToString(((Excel.Range)pTopLeft[pRow, 1]).Value), out dParsed) ? dParsed : 0;
+            // Row key of the report data row, taken from its cell-id column (column offset 1)
+            dRowKey = int.TryParse(Convert.ToString(((Excel.Range)pTopLeft[pRow + 1, 2]).Value), out dParsed) ? dParsed : 0;
             // Check the tuple of each value column
             for (i = dFirstValueCol; i < pReportDefinition.ColumnCount; i++)
             {
-                // Column key, taken from the first report row
-                dColumnKey = int.TryParse(Convert.ToString(((Excel.Range)pTopLeft[1, i]).Value), out dParsed) ? dParsed : 0;
+                // Column key, taken from the column-id row (row offset 1)
+                dColumnKey = int.TryParse(Convert.ToString(((Excel.Range)pTopLeft[2, i + 1]).Value), out dParsed) ? dParsed : 0;
                 // Tuples and values are keyed as "row:column", e.g. row key 12 and column key 3
                 // give "12:3"; a key cell that does not parse as an integer contributes 0.
                 string dSearchText = dRowKey.ToString() + ":" + dColumnKey.ToString();

@@ -83,11 +83,11 @@ namespace pelroNix
                     {
                         if (System.Convert.ToString(s.Cells[j]) == validation.Dimensions[i].Dimension)
                         {
-                            int indentspace = Math.Abs(Convert.ToInt32(s.Cells[j])) + 1;
+                            int indentspace = Math.Abs(s.Cells[j].IndentPosition) + 1;
                             // The value 2 gives indentspace 3, which yields an apostrophe plus two
                             // spaces. The apostrophe keeps Excel from parsing the caption. The
                             // offset j+2 skips the description and id columns.
-                            c.get_Offset(validation.RowOffset, j + 1 + 1).Value = ("'".PadRight(indentspace, ' ')) + Convert.ToString(drDim[Convert.ToString(s.Cells[j])]);
+                            c.get_Offset(validation.RowOffset, j + 1 + 1).Value = ("'".PadRight(indentspace, ' ')) + Convert.ToString(drDim[s.Cells[j].PropertyName]);
                         }
                     }
                 }

@@ -366,9 +366,10 @@ namespace pelroNix
                 }
 
                 dFRD.RangeRSCS = dFGlobals.GetRangeNameRSCS(activeSh, dFRD.RangeName);
-                // XML is cleared before the part is saved again, and AddXMLPart returns the GUID
-                // to use from now on.
+                // XML is rebuilt with the added tuples before the part is saved again, and
+                // AddXMLPart returns the GUID to use from now on.
                 dFRD.XML = "";
+                dFRD.WriteReportDefinitionToWB("");
 
                 // Update the report definition's GUID
                 dFRD.GUID = dFGlobals.dFXMLParts.AddXMLPart(dFRD.RangeName, dFRD.GUID, dFRD.XML);

@@ -206,5 +206,55 @@ namespace pelroNix.Tests
             Assert.True(f.Run(() => (bool)((dynamic)f.Host.Application.COMAddIns.Item(ref key).Object).DF_RefreshReports(true, true)));
             Assert.Equal(750d, Cell("D6"));
         }
+
+        [Fact]
+        public void AddLinkOfAnInputTemplateInsertsTheChosenSuppressedAccount()
+        {
+            f.Logon();
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            Design(form =>
+            {
+                ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
+                SetCell(form, "Row_ListView_1", ("ExpandLevels", 3), ("AddSuppressedItems", "add"));
+                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+            Assert.Equal("[ add ]", Cell("C9"));   // below NetIncome; the zero accounts are suppressed
+            f.Run(() => dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange].ProtectSheet = true);
+            string offered = null;
+            f.OnNextDialog(form =>
+            {
+                var list = (CheckedListBox)form.Controls.Find("chkListBox", true)[0];
+                offered = string.Join(",", list.Items.Cast<object>().Select(list.GetItemText));
+                list.SetItemChecked(1, true);
+                Click(form, "btnOK");
+            });
+            f.Run(() => f.Host.FollowHyperlink("C9"));
+            Assert.Equal("OtherRevenue - Other revenue,Rent - Office rent,Travel - Travel", offered);
+            Assert.Equal(new object[] { "    Rent", "[ add ]" }, new[] { "C9", "C10" }.Select(Cell));
+            Assert.False(f.Run(() => (bool)f.Host.ActiveSheet.get_Range("D9").Locked));   // the new input cell
+            Assert.True(f.Run(() => f.Host.ActiveSheet.ProtectContents));
+            Assert.Contains("Account=Account.1220;Entity=Region.111;", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void TeamsMessageOfTheCellMenuSendsTheCellToTheChannel()
+        {
+            NewReport();
+            f.Run(() => f.Host.RightClick("D4"));
+            string mode = null;
+            f.OnNextDialog(form =>
+            {
+                mode = form.Controls.Find("btnOK", true)[0].Text;
+                form.Controls.Find("txtChannel", true)[0].Text = "planning@teams.example";
+                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+            f.Run(() => f.Host.RunCellCommand("Teams Message..."));
+            Assert.Equal("Send", mode);
+            string mail = System.IO.Directory.GetFiles(f.MailFolder, "*.txt").Select(System.IO.File.ReadAllText).Single(m => m.Contains("To: planning@teams.example"));
+            Assert.Contains("!D4", mail);
+            Assert.Contains("1200", mail);
+            Assert.Empty(f.Messages);
+        }
     }
 }

@@ -39,7 +39,8 @@ namespace Microsoft.Office.Interop.Excel
 
         Area A => areas[0];
         Range With(params Area[] a) => new Range(Sheet, a, kind);
-        Range CellAt(int r, int c) => new Range(Sheet, new Area(r, c, r, c));
+        // A cell off the sheet (e.g. Cells[1, 0] of a range in column A) fails, as in Excel.
+        Range CellAt(int r, int c) => r < 1 || c < 1 || r > Ref.MaxRows || c > Ref.MaxCols ? throw Worksheet.Fail("Item") : new Range(Sheet, new Area(r, c, r, c));
         static int Int(object o) => Convert.ToInt32(o, CultureInfo.InvariantCulture);
         internal bool IsSingleCell => areas.Length == 1 && A.R1 == A.R2 && A.C1 == A.C2;
 

@@ -356,7 +356,7 @@ namespace PlanningStandIn
             foreach (var i in keepRow)
             {
                 var (rs, rl) = rowLines[i];
-                sb.Append($"<row tuple=\"{E(Tup(rl))}\" stuple=\"\" isallleaf=\"{AllLeaf(rl)}\" rs=\"{rs.Index}\" pf=\"0\" id=\"{E(rs.Id)}_0\" rc=\"{keepRow.Count(x => rowLines[x].Sec == rs)}\">");
+                sb.Append($"<row tuple=\"{E(Tup(rl))}\" stuple=\"\" isallleaf=\"{AllLeaf(rl)}\" rs=\"{rs.Index}\" pf=\"0\" id=\"{E(rs.Id)}\" rc=\"{keepRow.Count(x => rowLines[x].Sec == rs)}\">");
                 for (int k = 0; k < rowHdr; k++) sb.Append($"<col tuple=\"\" id=\"\">{E(LineText(rs, rl, k))}</col>");
                 foreach (var j in keepCol)
                 {
