@@ -422,7 +422,7 @@ namespace pelroNix
 			var selectedNode = treeViewConditions.SelectedNode;
 			var locFilterCondition = (dFFilterCondition)selectedNode.Tag;
 			locFilterCondition.Property = ((dynamic)(cboProperty.SelectedItem)).Value;
-			locFilterCondition.Operator = ((dynamic)(cboOperator.SelectedItem)).Value;
+			locFilterCondition.Operator = ((dynamic)(cboOperator.SelectedItem)).Text;
 			locFilterCondition.DataType = _properties[locFilterCondition.Property];
 			locFilterCondition.Value = txtValue.Text;
 			//Check the operator against the data type

@@ -16,13 +16,15 @@ namespace pelroNix
         {
             var attributes = TypeDescriptor.GetProperties(propertyGrid.SelectedObject.GetType())[propertyName].Attributes;
             var attribute = (BrowsableAttribute)attributes[typeof(BrowsableAttribute)];
+            // The attribute's private field (Mono keeps it as the backing field of its property).
             var field = attribute.GetType().GetField("browsable",
-                              BindingFlags.NonPublic | BindingFlags.Instance);
+                              BindingFlags.NonPublic | BindingFlags.Instance) ?? attribute.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
             if (field != null)
             {
                 field.SetValue(attribute, browsable);
             }
-            propertyGrid.SelectedObject = propertyGrid.SelectedObject;
+            // Selecting the objects again rebuilds the rows (Mono ignores the same SelectedObject).
+            propertyGrid.SelectedObjects = propertyGrid.SelectedObjects;
         }
 
 

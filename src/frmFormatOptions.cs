@@ -182,20 +182,19 @@ namespace pelroNix {
 				xdDoc.XmlResolver = null;
 				xdDoc.LoadXml(sFormattingXML);
 
-				// The XML element names must match the ones btnOK_Click writes. Column scope reads
-				// and writes "rhdr" and Row scope reads and writes "chdr", so changing one side
-				// alone would stop saved settings from reloading.
+				// The XML element names must match the ones btnOK_Click writes: Column scope reads
+				// and writes "chdr" and Row scope "rhdr", the names the report renderer reads.
 				if (sScope == "Report")
 				{
 					subLoadFormattingXML(dgvHHdrFormatOptions, lstReportHeaders, "hhdr", xdDoc);
 				}
 				if (sScope == "Column")
 				{
-					subLoadFormattingXML(dgvCHdrFormatOptions, lstReportHeaders, "rhdr", xdDoc);
+					subLoadFormattingXML(dgvCHdrFormatOptions, lstReportHeaders, "chdr", xdDoc);
 				}
 				if (sScope == "Row")
 				{
-					subLoadFormattingXML(dgvRHdrFormatOptions, lstReportHeaders, "chdr", xdDoc);
+					subLoadFormattingXML(dgvRHdrFormatOptions, lstReportHeaders, "rhdr", xdDoc);
 				}
 				subLoadFormattingXML(dgvCellFormatOptions, lstCellFormats, "cell", xdDoc);
 			}
@@ -400,16 +399,16 @@ namespace pelroNix {
 			if (strScope == "Report")
 			{
 				// These element names must stay paired with subLoadFormattingXML: Report uses
-				// "hhdr", Row uses "chdr", Column uses "rhdr" and cells use "cell".
+				// "hhdr", Row uses "rhdr", Column uses "chdr" and cells use "cell".
 				cReportFormatOptions = subCreateFormattingOptionXML(dgvHHdrFormatOptions, lstReportHeaders, "hhdr");
 			}
 			if (strScope == "Row")
 			{
-				cRowFormatOptions = subCreateFormattingOptionXML(dgvRHdrFormatOptions, lstReportHeaders, "chdr");
+				cRowFormatOptions = subCreateFormattingOptionXML(dgvRHdrFormatOptions, lstReportHeaders, "rhdr");
 			}
 			if (strScope == "Column")
 			{
-				cColumnFormatOptions = subCreateFormattingOptionXML(dgvCHdrFormatOptions, lstReportHeaders, "rhdr");
+				cColumnFormatOptions = subCreateFormattingOptionXML(dgvCHdrFormatOptions, lstReportHeaders, "chdr");
 			}
 			cCellFormatOptions = subCreateFormattingOptionXML(dgvCellFormatOptions, lstCellFormats, "cell");
 

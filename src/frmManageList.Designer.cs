@@ -62,7 +62,7 @@ namespace pelroNix
 			// 
 			// btnShiftDown
 			// 
-			this.btnShiftDown.Image = ((System.Drawing.Image)(resources.GetObject("btnShiftDown.Image")));
+			this.btnShiftDown.Image = new System.Drawing.Bitmap(16, 16);   // the arrow icons are not shipped: blank placeholders
 			this.btnShiftDown.Location = new System.Drawing.Point(426, 157);
 			this.btnShiftDown.Name = "btnShiftDown";
 			this.btnShiftDown.Size = new System.Drawing.Size(24, 22);
@@ -72,7 +72,7 @@ namespace pelroNix
 			// 
 			// btnShiftUp
 			// 
-			this.btnShiftUp.Image = ((System.Drawing.Image)(resources.GetObject("btnShiftUp.Image")));
+			this.btnShiftUp.Image = new System.Drawing.Bitmap(16, 16);
 			this.btnShiftUp.Location = new System.Drawing.Point(426, 129);
 			this.btnShiftUp.Name = "btnShiftUp";
 			this.btnShiftUp.Size = new System.Drawing.Size(24, 22);

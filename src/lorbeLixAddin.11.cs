@@ -159,7 +159,7 @@ namespace pelroNix
             dFReportDefinition reportDef = dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange];
 
             frmInvestigate.LoadFrmInvestigateSelections(reportDef, reportDef.RowSections[Convert.ToInt32(dFGlobals.SelectedRangeRowNumber)], 
-                                                        reportDef.ColumnSections[Convert.ToInt32(dFGlobals.SelectedRangeColNumber)], dFGlobals.ActiveSheetReportRange);
+                                                        reportDef.ColumnSections[Convert.ToInt32(dFGlobals.SelectedRangeColNumber)], commandBarName);
 
             frmInvestigate.StartPosition = FormStartPosition.CenterParent;
             DialogResult frmResult = frmInvestigate.ShowDialog();

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Excel = Microsoft.Office.Interop.Excel;
 using Xunit;
+using static pelroNix.Tests.DesignerSteps;
 
 namespace pelroNix.Tests
 {
@@ -20,46 +21,7 @@ namespace pelroNix.Tests
         readonly HostFixture f;
         public ReportTests(HostFixture f) { this.f = f; }
 
-        // Picks the first cell of a designer list and sets its properties as in the property grid
-        // (Mono's grid does not show the properties the designer unhides, so they are set alike).
-        static void SetCell(Form form, string list, params (string, object)[] values)
-        {
-            var lv = (ListView)form.Controls.Find(list, true)[0];
-            lv.Focus();
-            lv.Items[0].Selected = true;
-            var grid = (PropertyGrid)form.Controls.Find("pgReportCell", true)[0];
-            foreach (var (name, value) in values)
-            {
-                var item = Items(grid).FirstOrDefault(i => i.Label == name);
-                var property = TypeDescriptor.GetProperties(grid.SelectedObject)[name];
-                object old = property.GetValue(grid.SelectedObject);
-                property.SetValue(grid.SelectedObject, value);
-                if (item != null)
-                    typeof(PropertyGrid).GetMethod("OnPropertyValueChanged", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(grid, new object[] { new PropertyValueChangedEventArgs(item, old) });
-            }
-        }
-
-        static GridItem[] Items(PropertyGrid grid)
-        {
-            GridItem root = grid.SelectedGridItem;
-            while (root.Parent != null) root = root.Parent;
-            return root.GridItems.Cast<GridItem>().ToArray();
-        }
-
-        static void Click(Form form, string button) => ((Button)form.Controls.Find(button, true)[0]).PerformClick();
-
-        // Opens the designer on the active sheet, defines the report (more in `more`) and OKs it.
-        void Design(Action<Form> more = null)
-        {
-            f.OnNextDialog(form =>
-            {
-                SetCell(form, "Row_ListView_1", ("Dimension", "Account"), ("ExpandLevels", 2));
-                SetCell(form, "Col_ListView_1", ("Dimension", "Entity"));
-                if (more != null) more(form); else form.BeginInvoke((Action)(() => Click(form, "btnOK")));
-            });
-            Assert.True(f.Run(() => f.Host.Click("rbtReportDesigner")));
-        }
+        void Design(Action<Form> more = null) => DesignerSteps.Design(f, more);
 
         void NewReport()
         {
@@ -137,16 +99,8 @@ namespace pelroNix.Tests
             f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
             Design(form =>
             {
-                var grid = (PropertyGrid)form.Controls.Find("pgReportCell", true)[0];
-                Items(grid).First(i => i.Label == "TimeOffset").Select();
                 f.OnNextDialog(editor => { ((TextBox)editor.Controls.Find("txtPeriods", true)[0]).Text = "-1"; Click(editor, "btnOK"); });
-                // The grid's "..." button, after this handler returns so that the editor is handed over.
-                var view = grid.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).First(c => c.GetType().Name == "PropertyGridView");
-                form.BeginInvoke((Action)(() =>
-                {
-                    view.GetType().GetMethod("DialogButtonClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { null, EventArgs.Empty });
-                    Click(form, "btnOK");
-                }));
+                OpenEditor(form, "TimeOffset", () => Click(form, "btnOK"));
             });
             Assert.Contains("timeoffset=\"Period(-1)\"/></cell><cv></cv></column>", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Office.Tools.Ribbon;
 using Xunit;
+using static pelroNix.Tests.FormSteps;
 
 namespace pelroNix.Tests
 {
@@ -12,9 +13,6 @@ namespace pelroNix.Tests
     {
         readonly HostFixture f;
         public ViewTests(HostFixture f) { this.f = f; f.Messages.Clear(); }
-
-        static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes) => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
-        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
         [Fact]
         public void PickingAMemberOnADimensionButtonChangesTheView()

@@ -195,7 +195,7 @@ namespace PlanningStandIn
             foreach (DataColumn c in t.Columns)
             {
                 bool parent = c.ColumnName.StartsWith("HL_") && c.ColumnName.EndsWith("_Parent");
-                string type = parent ? "member" : c.DataType == typeof(string) ? "string" : c.DataType == typeof(int) || c.DataType == typeof(long) ? "int" : c.DataType.Name;
+                string type = parent ? "member" : c.DataType == typeof(string) ? "nvarchar" : c.DataType == typeof(int) || c.DataType == typeof(long) ? "int" : c.DataType.Name;
                 p.Add(c.ColumnName, type, parent ? c.ColumnName.Substring(3, c.ColumnName.Length - 10) : "", d.PropNames.Contains(c.ColumnName) ? 1 : 0);
             }
             return Soap.Xml(p);

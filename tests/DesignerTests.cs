@@ -1,0 +1,176 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using static pelroNix.Tests.FormSteps;
+using static pelroNix.Tests.DesignerSteps;
+
+namespace pelroNix.Tests
+{
+    /// <summary>
+    /// The report designer's property editors: each opens from the "..." of its property in the
+    /// designer's grid, shows the server's data, and its result reaches the saved definition.
+    /// </summary>
+    [Collection("host")]
+    public class DesignerTests
+    {
+        readonly HostFixture f;
+        public DesignerTests(HostFixture f) { this.f = f; f.Messages.Clear(); }
+
+        void NewBook()
+        {
+            f.Logon();
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+        }
+
+        string Definition => f.Run(() => string.Concat(f.Host.Application.ActiveWorkbook.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Select(p => p.XML)));
+        object Cell(string address) => f.Run(() => (object)f.Host.ActiveSheet.get_Range(address).Value2);
+
+        [Fact]
+        public void MemberListEditorPicksTheMembersOfAListCell()
+        {
+            NewBook();
+            string dimension = null, listed = null;
+            Design(f, form =>
+            {
+                SetCell(form, "Row_ListView_1", ("Action", "List"));
+                f.OnNextDialog(list =>
+                {
+                    dimension = list.Controls.Find("txtDimension", true)[0].Text;
+                    f.OnNextDialog(select =>
+                    {
+                        foreach (var node in All(select).OfType<TreeView>().SelectMany(t => Nodes(t.Nodes)).Where(n => new[] { "Revenue", "Expenses" }.Contains((n.Tag as DataRow)?["Label"]))) node.Checked = true;
+                        Click(select, "btnOK");
+                    });
+                    list.BeginInvoke((Action)(() => { Click(list, "btnSelect"); listed = list.Controls.Find("txtList", true)[0].Text; Click(list, "btnOK"); }));
+                });
+                OpenEditor(form, "MemberList", () => Click(form, "btnOK"));
+            });
+            Assert.Empty(f.Messages);
+            Assert.Equal("Account", dimension);
+            Assert.Equal("Revenue\r\nExpenses", listed);
+            Assert.Contains("<member label=\"Revenue\" id=\"1100\"", Definition);
+            Assert.Equal(new object[] { "Revenue", "Expenses" }, new[] { "C4", "C5" }.Select(Cell));
+        }
+
+        [Fact]
+        public void SortOptionsEditorSortsTheRowSectionByAColumn()
+        {
+            NewBook();
+            string[] columns = null;
+            Design(f, form =>
+            {
+                SetCell(form, "Row_ListView_1");
+                f.OnNextDialog(sort =>
+                {
+                    var combo = (ComboBox)sort.Controls.Find("cboColumn", true)[0];
+                    columns = combo.Items.Cast<object>().Select(combo.GetItemText).ToArray();
+                    combo.SelectedIndex = 1;
+                    ((RadioButton)sort.Controls.Find("rbDescending", true)[0]).Checked = true;
+                    Click(sort, "btnOK");
+                });
+                OpenEditor(form, "SortOptions", () => Click(form, "btnOK"));
+            });
+            Assert.Empty(f.Messages);
+            Assert.Equal(new[] { "<None>", "Column 1" }, columns);
+            Assert.Contains("<row id=\"2\" sort=\"Descending:1\">", Definition);
+            // Revenue, Expenses, NetIncome unsorted: by the N1 column, descending.
+            Assert.Equal(new object[] { "Revenue", "NetIncome", "Expenses" }, new[] { "C4", "C5", "C6" }.Select(Cell));
+        }
+
+        [Fact]
+        public void PropertyFilterEditorSavesAFilterOnAMemberPropertyInTheCell()
+        {
+            NewBook();
+            string[] properties = null;
+            Design(f, form =>
+            {
+                SetCell(form, "Row_ListView_1");
+                f.OnNextDialog(builder =>
+                {
+                    var tree = (TreeView)builder.Controls.Find("treeViewConditions", true)[0];
+                    var property = (ComboBox)builder.Controls.Find("cboProperty", true)[0];
+                    properties = property.Items.Cast<object>().Select(i => i.GetType().GetProperty("Text").GetValue(i).ToString()).ToArray();
+                    builder.BeginInvoke((Action)(() =>
+                    {
+                        tree.SelectedNode = tree.Nodes[0];   // the root group's menu: Add Condition
+                        ((MenuItem)typeof(frmConditionBuilder).GetField("toolStrip_Groups_AddCondition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(builder)).PerformClick();
+                        property.SelectedIndex = Array.IndexOf(properties, "category");
+                        builder.Controls.Find("txtValue", true)[0].Text = "Operating";
+                        Click(builder, "btnSave");
+                        Click(builder, "btnOK");
+                    }));
+                });
+                OpenEditor(form, "PropertyFilterExpression", () => Click(form, "btnOK"));
+            });
+            Assert.Empty(f.Messages);
+            Assert.Equal(new[] { "Label", "Description", "category" }, properties);
+            Assert.Contains("<propertyfilterexpression>[category] = &apos;Operating&apos;</propertyfilterexpression><propertyfilters>", Definition);
+            Assert.Contains("property=\"category\" operator=\"=\" datatype=\"nvarchar\" value=\"Operating\"/></propertyfilters></cell>", Definition);
+        }
+
+        [Fact]
+        public void FormattingEditorFormatsTheRenderedCellsOfTheSection()
+        {
+            NewBook();
+            Design(f, form =>
+            {
+                ((CheckBox)form.Controls.Find("chkUseExcelFormatting", true)[0]).Checked = false;   // the report's own formats
+                SetCell(form, "Row_ListView_1");
+                f.OnNextDialog(options =>
+                {
+                    var grid = (DataGridView)options.Controls.Find("dgvCellFormatOptions", true)[0];
+                    grid.Rows[6].Cells[2].Value = "Bold";   // Font Weight of the values
+                    ((DataGridView)options.Controls.Find("dgvRHdrFormatOptions", true)[0]).Rows[6].Cells[2].Value = "Italic";   // of the row headers
+                    f.OnNextDialog(format =>
+                    {
+                        var numeric = (DataGridView)format.Controls.Find("dgvNumericOptions", true)[0];
+                        numeric.Rows[0].Cells[2].Value = "2";   // decimals
+                        numeric.Rows[1].Cells[2].Value = ",";   // thousands separator
+                        format.BeginInvoke((Action)(() => Click(format, "btnOK")));
+                    });
+                    options.BeginInvoke((Action)(() =>
+                    {
+                        typeof(DataGridView).GetMethod("OnCellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { new DataGridViewCellEventArgs(2, 0) });
+                        Click(options, "btnOK");
+                    }));
+                });
+                OpenEditor(form, "Formatting", () => Click(form, "btnOK"));
+            });
+            Assert.Empty(f.Messages);
+            Assert.Contains("<fmt><rhdr fw=\"Italic\"/><cell fmt=\"Numeric\" fw=\"Bold\"><cfmt dec=\"2\" tsp=\",\"/></cell></fmt>", Definition);
+            f.Run(() => f.Host.Edit("D4", ""));
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(("#,##0.00;(#,##0.00);-", true), f.Run(() => { var c = f.Host.ActiveSheet.get_Range("D4"); return ((string)c.NumberFormat, (bool)c.Font.Bold); }));
+            Assert.True(f.Run(() => (bool)f.Host.ActiveSheet.get_Range("C4").Font.Italic));
+        }
+
+        [Fact]
+        public void InvestigateAddsADimensionOfTheModelToTheRows()
+        {
+            NewBook();
+            Design(f);
+            f.Run(() => f.Host.RightClick("D4"));
+            string[] offered = null;
+            f.OnNextDialog(investigate =>
+            {
+                f.OnNextDialog(add =>
+                {
+                    var list = (ListBox)add.Controls.Find("lstDimensions", true)[0];
+                    offered = list.Items.Cast<object>().Select(list.GetItemText).ToArray();
+                    list.SelectedIndex = Array.IndexOf(offered, "Scenario");
+                    Click(add, "btnOK");
+                });
+                var tools = (ToolStrip)investigate.Controls.Find("tsPartitionSteps", true)[0];
+                investigate.BeginInvoke((Action)(() => { tools.Items["btnAddDimension"].PerformClick(); Click(investigate, "btnOK"); }));
+            });
+            f.Run(() => f.Host.RunCellCommand("Investigate..."));
+            Assert.Empty(f.Messages);
+            Assert.Equal(new[] { "Time", "Scenario", "View", "Measures" }, offered);
+            string investigation = f.Run(() => dFGlobals.XML.get_ActionXML(cFO.eActions.Investigate));
+            Assert.Contains("<row id=\"2\"><cell action=\"Expand\" dimension=\"Scenario\"", investigation);
+            Assert.Contains("<cv><member label=\"[Account].[Account].[Revenue]\"", investigation);   // the investigated cell's member
+        }
+    }
+}
