@@ -24,24 +24,6 @@ namespace pelroNix
             return oCV;
         }
 
-        /// <summary>
-        /// The defined name of the workbook called sName ("Sheet!Name" for a sheet-level name,
-        /// the sheet name with or without quotes), or null.
-        /// </summary>
-        public static Excel.Name FindNameInWorkbook(Excel.Workbook oWorkbook, string sName)
-        {
-            if (oWorkbook == null) return null;
-            string sWanted = Unquote(sName);
-            foreach (Excel.Name oName in oWorkbook.Names)
-            {
-                if (string.Equals(Unquote(oName.Name), sWanted, StringComparison.OrdinalIgnoreCase))
-                {
-                    return oName;
-                }
-            }
-            return null;
-        }
-
         // The cells a defined name refers to, or null when it refers to no range.
         public static Excel.Range Name(Excel.Name oName)
         {
@@ -122,22 +104,6 @@ namespace pelroNix
         public static void PopulateSelectedWorkBook(clsAddinActions oAddinActions, string sModel, DataTable oValues, DataTable oComments, string sStartCell)
         {
             oAddinActions.PopulateExcelRows(sModel, oValues, oComments, sStartCell);
-        }
-
-        private static string Unquote(string sName)
-        {
-            string sResult = sName ?? "";
-            int nBang = sResult.LastIndexOf('!');
-            if (nBang > 0)
-            {
-                string sSheet = sResult.Substring(0, nBang);
-                if (sSheet.Length > 1 && sSheet.StartsWith("'") && sSheet.EndsWith("'"))
-                {
-                    sSheet = sSheet.Substring(1, sSheet.Length - 2).Replace("''", "'");
-                }
-                sResult = sSheet + sResult.Substring(nBang);
-            }
-            return sResult;
         }
     }
 }

@@ -193,22 +193,10 @@ namespace pelroNix
             ActionXML[oAction] = sXML;
         }
 
-        public string get_ActionXML(object oAction)
-        {
-            string sXML;
-            return ActionXML.TryGetValue(oAction, out sXML) ? sXML : "";
-        }
-
         public void set_ActionIsRefresh(object oAction, bool bIsRefresh, bool bCancelRefreshOption)
         {
             ActionIsRefresh[oAction] = bIsRefresh;
             CancelRefreshOption = bCancelRefreshOption;
-        }
-
-        public bool get_ActionIsRefresh(object oAction)
-        {
-            bool b;
-            return ActionIsRefresh.TryGetValue(oAction, out b) && b;
         }
     }
 

@@ -19,12 +19,6 @@ namespace pelroNix
             return dFWSActions.GetDimensionList(sApplication);
         }
 
-        // The dimensions of one model (the MODELDIMENSIONS table), keyed by Dimension.
-        public static DataTable getModelDimensions(string sApplication, string sModel)
-        {
-            return SetKey(dFWSActions.GetModelDimensionList(sApplication, sModel), "Dimension");
-        }
-
         public static DataTable getDimHierarchyList(string sApplication, string sDimension)
         {
             return dFWSActions.GetDimensionHierarchyList(sApplication, sDimension);
@@ -139,11 +133,6 @@ namespace pelroNix
         public static DataTable getDFSharedLibrary(string sFileGUID, string sType)
         {
             return dFWSActions.GetFileSharedUsers(sFileGUID, sType);
-        }
-
-        public static DataTable getCustomMeasures(string sApplication, string sModel)
-        {
-            return SetKey(dFWSActions.GetCustomMeasures(sApplication, sModel), "Label");
         }
 
         private static DataTable SetKey(DataTable dtTable, string sColumn)

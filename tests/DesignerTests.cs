@@ -168,7 +168,7 @@ namespace pelroNix.Tests
             f.Run(() => f.Host.RunCellCommand("Investigate..."));
             Assert.Empty(f.Messages);
             Assert.Equal(new[] { "Time", "Scenario", "View", "Measures" }, offered);
-            string investigation = f.Run(() => dFGlobals.XML.get_ActionXML(cFO.eActions.Investigate));
+            string investigation = f.Run(() => dFGlobals.XML.ActionXML[cFO.eActions.Investigate]);
             Assert.Contains("<row id=\"2\"><cell action=\"Expand\" dimension=\"Scenario\"", investigation);
             Assert.Contains("<cv><member label=\"[Account].[Account].[Revenue]\"", investigation);   // the investigated cell's member
         }

@@ -148,7 +148,7 @@ namespace pelroNix.Tests
             f.OnNextDialog(form => { dimension = form.Controls.Find("txtDimension", true)[0].Text; Click(form, "btnOK"); });
             f.Run(() => f.Host.RunCellCommand("Investigate..."));
             Assert.Equal("Account", dimension);
-            Assert.Contains("<cell action=\"Expand\" dimension=\"Account\"", f.Run(() => dFGlobals.XML.get_ActionXML(cFO.eActions.Investigate)));
+            Assert.Contains("<cell action=\"Expand\" dimension=\"Account\"", f.Run(() => dFGlobals.XML.ActionXML[cFO.eActions.Investigate]));
         }
 
         [Fact]
