@@ -154,6 +154,30 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void RuleActivityMonitorScalesItsMarginsByItsFirstSizeOverItsDesignSize()
+        {
+            f.Logon();
+            string margins = null, expected = null, resized = null;
+            f.OnNextDialog(monitor =>
+            {
+                var grid = monitor.Controls.Find("dgvSubmissions", true)[0];
+                var ok = monitor.Controls.Find("btnOK", true)[0];
+                // laid out on its first show against its 910 x 490 design size
+                float sx = monitor.Width / 910f, sy = monitor.Height / 490f;
+                expected = (int)(38 * sx) + "," + (int)(26 * sx) + "," + (int)(45 * sy);
+                Func<string> measure = () => (monitor.Width - grid.Width) + "," + (monitor.Width - ok.Right) + "," + (monitor.Height - ok.Bottom);
+                margins = measure();
+                // the scale is kept when the user resizes the dialog
+                monitor.Size = new System.Drawing.Size(monitor.Width * 2, monitor.Height * 2);
+                resized = measure();
+                monitor.Close();
+            });
+            f.Run(() => f.Host.Click("rbtRuleActivityMonitor"));
+            Assert.Equal(expected, margins);
+            Assert.Equal(margins, resized);
+        }
+
+        [Fact]
         public void JobActivityPollingStopsWhenTheServerHasNothingPending()
         {
             f.Logon();
