@@ -198,12 +198,12 @@ namespace PlanningStandIn
             var a = Ap(r);
             int top = int.TryParse(r["sTop"], out var n) && n > 0 ? n : 25;
             var t = Soap.Table("Table", "RequestId:long", "Action", "Model", "BusinessRule", "CreateDateTime:date", "RunDateTime:date", "EndDateTime:date",
-                "Duration", "UserId", "Processed:int", "Favorite:int", "Message", "Request").Key("RequestId");
+                "UserId", "Processed:int", "Favorite:int", "Message", "Request").Key("RequestId");
             var list = a.Requests.AsEnumerable();
             if (Store.Eq(r["sFilter"], "User")) list = list.Where(x => Store.Eq(x.UserId, r.User.Id));
             if (Store.Eq(r["sFilter"], "Favorites")) list = list.Where(x => x.Favorite == 1);
             foreach (var x in list.OrderByDescending(x => x.Id).Take(top))
-                t.Add(x.Id, x.Action, x.Model, x.Rule, x.Created, x.Run, x.End, (x.End - x.Run).ToString(@"hh\:mm\:ss"), x.UserId, x.Processed, x.Favorite, x.Message, x.Request);
+                t.Add(x.Id, x.Action, x.Model, x.Rule, x.Created, x.Run, x.End, x.UserId, x.Processed, x.Favorite, x.Message, x.Request);
             return Soap.Xml(t);
         }
 
