@@ -200,12 +200,21 @@ namespace pelroNix.Tests
         }
 
         [Fact]
-        public void ExecuteQueryMacroRefusedByTheServerLeavesTheErrorForGetLastError()
+        public void ExecuteQueryMacroReturnsTheRowsTheQuerySelects()
         {
             f.Logon();
             dynamic api = Api();
-            f.Run(() => api.DF_ExecuteQuery("Query", "select 1"));
-            Assert.Contains("no database", f.Run(() => (string)api.DF_GetLastError()));
+            var rows = f.Run(() => (string[,])api.DF_ExecuteQuery("Query", "select Label, Parent from Time where Parent = 'Q1 2024' order by MemberId"));
+            Assert.Equal(new[,] { { "Label", "Parent" }, { "Jan 2024", "Q1 2024" }, { "Feb 2024", "Q1 2024" }, { "Mar 2024", "Q1 2024" } }, rows);
+        }
+
+        [Fact]
+        public void ExecuteQueryMacroWithABadQueryLeavesTheEngineErrorForGetLastError()
+        {
+            f.Logon();
+            dynamic api = Api();
+            f.Run(() => api.DF_ExecuteQuery("Query", "select * from NoSuchTable"));
+            Assert.Contains("no such table: NoSuchTable", f.Run(() => (string)api.DF_GetLastError()));
             Assert.Empty(f.Messages);
         }
 

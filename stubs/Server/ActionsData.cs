@@ -8,6 +8,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using Microsoft.Data.Sqlite;
 
 namespace PlanningStandIn
 {
@@ -496,7 +497,47 @@ namespace PlanningStandIn
             return Soap.Xml(t);
         }
 
-        public string ExecuteQuery(Req r) => throw new Fail("The stand-in server has no database to run queries or procedures against");
+        /// <summary>
+        /// Runs the query on an in-memory SQLite database filled from the application's current data:
+        /// a table per dimension (MemberId, Label, Description, Parent, then its properties) and a table
+        /// per model (a member id column per dimension, Value, Comment, UserId). It holds no procedures.
+        /// </summary>
+        public string ExecuteQuery(Req r)
+        {
+            var a = Ap(r);
+            if (!Store.Eq(r["sQueryorProc"], "Query")) throw new Fail($"Unknown procedure '{r["sQuery"]}'");
+            using (var db = new SqliteConnection("Data Source=:memory:"))
+            {
+                db.Open();
+                foreach (var d in a.Dims)
+                    Fill(db, d.Label, new[] { "MemberId", "Label", "Description", "Parent" }.Concat(d.PropNames), d.Members.Select(m => new object[]
+                        { m.Id, m.Label, m.Description, d.HierOf(m).Parent.TryGetValue(m.Label, out var p) ? p : "" }.Concat(d.PropNames.Select(n => m.Props.TryGetValue(n, out var v) ? v : null))));
+                foreach (var m in a.Models)
+                    Fill(db, m.Label, m.Dims.Concat(new[] { "Value", "Comment", "UserId" }), a.Cells.Values.Where(c => Store.Eq(c.Model, m.Label))
+                        .Select(c => m.Dims.Select(x => (object)(c.Tuple.TryGetValue(x, out var id) ? id : null)).Concat(new object[] { c.Value, c.Comment, c.User })));
+                var cmd = db.CreateCommand();
+                cmd.CommandText = r["sQuery"];
+                var t = new DataTable("Table");
+                try { using (var rd = cmd.ExecuteReader()) t.Load(rd); }
+                catch (SqliteException e) { throw new Fail(e.Message); }
+                return Soap.Xml(t);
+            }
+        }
+
+        static void Fill(SqliteConnection db, string table, IEnumerable<string> columns, IEnumerable<IEnumerable<object>> rows)
+        {
+            var cols = columns.Select(c => "\"" + c + "\"").ToList();
+            var cmd = db.CreateCommand();
+            cmd.CommandText = $"create table \"{table}\" ({string.Join(", ", cols)})";
+            cmd.ExecuteNonQuery();
+            cmd.CommandText = $"insert into \"{table}\" values ({string.Join(", ", cols.Select((c, i) => "$p" + i))})";
+            foreach (var row in rows)
+            {
+                cmd.Parameters.Clear();
+                foreach (var v in row) cmd.Parameters.AddWithValue("$p" + cmd.Parameters.Count, v ?? DBNull.Value);
+                cmd.ExecuteNonQuery();
+            }
+        }
 
         // ---------------------------------------------------------------- data locks
 
