@@ -76,6 +76,10 @@ namespace pelroNix
         private void lorbeLix_Startup(object sender, EventArgs e)
         {
             this.Application.WorkbookOpen += OnWorkbookOpen;
+            // A workbook made active (or already open at start, such as the start-up Book1) is
+            // registered as an opened one is, so its reports are kept under its own name.
+            this.Application.WorkbookActivate += OnWorkbookOpen;
+            if (this.Application.ActiveWorkbook != null) { OnWorkbookOpen(this.Application.ActiveWorkbook); }
             this.Application.WorkbookBeforeClose += OnWorkbookBeforeClose;
             this.Application.WorkbookBeforeClose += OnLastWorkbookClosed;
             this.Application.WorkbookBeforeSave += OnWorkbookBeforeSave;

@@ -80,6 +80,19 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void SaveAsOfTheStartUpBookKeepsItsReportForRefresh()
+        {
+            f.Logon();
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks[1].Activate(); Book.Worksheets.Add(); });
+            Design();
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pelroNix-rep-" + Guid.NewGuid().ToString("N") + ".xlsx");
+            f.Run(() => { Book.SaveAs(file); f.Host.Edit("D6", ""); });
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(750d, Cell("D6"));
+            System.IO.File.Delete(file);
+        }
+
+        [Fact]
         public void CopyReportCopiesTheSheetWithItsOwnRangeAndDefinition()
         {
             NewReport();
