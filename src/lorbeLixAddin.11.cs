@@ -172,6 +172,8 @@ namespace pelroNix
                 frmInvestigate.InvestigateDefinition.Version = reportDef.Version;
 
                 frmInvestigate.InvestigateDefinition.Label = "";
+                // It is run as the report of a new sheet, under the workbook's next report name.
+                frmInvestigate.InvestigateDefinition.RangeName = dFGlobals.dFXMLParts.NextRangeName;
                 frmInvestigate.InvestigateDefinition.BuildXML("");
 
                 string rhinoML = frmInvestigate.InvestigateDefinition.XML;
@@ -185,6 +187,15 @@ namespace pelroNix
                 // cancel-refresh option.
                 dFGlobals.XML.set_ActionXML(cFO.eActions.Investigate, rhinoML);
                 dFGlobals.XML.set_ActionIsRefresh(cFO.eActions.Investigate, false, dFGlobals.CancelRefreshOption);
+
+                // The stored investigation becomes the part of a new sheet's report range, sized as
+                // the designer sizes a report, and that sheet is refreshed.
+                dFReportDefinition oInvestigation = frmInvestigate.InvestigateDefinition;
+                Worksheet oWS = this.Application.ActiveWorkbook.Worksheets.Add();
+                oWS.Names.Add(oInvestigation.RangeName, Type.Missing, true, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, "=" + oWS.Name + "!R1C1:R" + (oInvestigation.ColumnHeaderLines + oInvestigation.ReportHeadings.Count + 4) + "C" + (oInvestigation.RowHeaderLines + oInvestigation.ColumnSections.Count + 4), Type.Missing);
+                dFGlobals.dFXMLParts.fSetXML(oInvestigation.RangeName, "", dFGlobals.XML.ActionXML[cFO.eActions.Investigate]);
+                this.AddinActions.ActiveSheetSettings();
+                Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(false, dFGlobals.XML.CancelRefreshOption);
 
             }
         }

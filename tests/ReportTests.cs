@@ -153,7 +153,7 @@ namespace pelroNix.Tests
         }
 
         [Fact]
-        public void InvestigateStoresTheInvestigationOfTheCell()
+        public void InvestigateRunsTheInvestigationOfTheCellOnANewSheet()
         {
             NewReport();
             f.Run(() => f.Host.RightClick("D4"));
@@ -162,6 +162,8 @@ namespace pelroNix.Tests
             f.Run(() => f.Host.RunCellCommand("Investigate..."));
             Assert.Equal("Account", dimension);
             Assert.Contains("<cell action=\"Expand\" dimension=\"Account\"", f.Run(() => dFGlobals.XML.ActionXML[cFO.eActions.Investigate]));
+            // The investigation runs as the report of a new sheet: Revenue of N1 expanded.
+            Assert.Equal(new object[] { "Sheet2", "SalesRevenue", 1200d, "Revenue" }, new[] { f.Run(() => f.Host.ActiveSheet.Name), Cell("C4"), Cell("D4"), Cell("C5") });
         }
 
         [Fact]
