@@ -266,7 +266,8 @@ namespace pelroNix
 
         /// <summary>
         /// Reads the stored shading details for a banded report cell when the cell lies inside the
-        /// data body. It skips heading rows, header columns and the last used row and column.
+        /// data body. It skips heading rows, header columns and the report range's last row and
+        /// column (its margins).
         /// </summary>
         private void LoadTupleCell(
             Microsoft.Office.Interop.Excel.Range myTopCell
@@ -274,14 +275,14 @@ namespace pelroNix
             , dFReportDefinition myReport)
         {
             if (myCurrentCell.Row <= (myTopCell.Row + 1 + myReport.ReportHeadings.Count + myReport.ColumnHeaderLines)
-                || myCurrentCell.Row >= (myTopCell.Row + myTopCell.Worksheet.UsedRange.Rows.Count - 1)
+                || myCurrentCell.Row >= (myTopCell.Row + myTopCell.Worksheet.Range[myReport.RangeName].Rows.Count - 1)
                 || myReport.Tuples.Count == 0)
             {
                 return;
             }
 
             if (myCurrentCell.Column <= (myTopCell.Column + 1 + myReport.RowHeaderLines)
-                || myCurrentCell.Column >= (myTopCell.Column + myTopCell.Worksheet.UsedRange.Columns.Count - 1))
+                || myCurrentCell.Column >= (myTopCell.Column + myTopCell.Worksheet.Range[myReport.RangeName].Columns.Count - 1))
             {
                 return;
             }

@@ -122,13 +122,13 @@ namespace pelroNix.Tests
         public void CellMenuDrillsDownAndUpADataCellsRowExpansion()
         {
             NewReport();
-            var menu = f.Run(() => f.Host.RightClick("D4").ToList());
+            var menu = f.Run(() => f.Host.RightClick("E6").ToList());   // the last data row and column: the range's margins follow them
             Assert.Equal(new[] { "Drill Up Account", "Drill Down Account", "Drill Up Entity", "Drill Down Entity", "Drill Options...", "Investigate...", "DrillAnywhere", "Teams Message..." },
                 menu.Select(c => c.Caption));
             Assert.False(menu.Single(c => c.Caption == "DrillAnywhere").Enabled);   // no DrillAnywhere add-in: the entry stays off
             f.Run(() => f.Host.RunCellCommand("Drill Down Account"));
             Assert.Equal(new object[] { "SalesRevenue", "Revenue", "Salaries", "Expenses", "NetIncome" }, new[] { "C4", "C5", "C6", "C7", "C8" }.Select(Cell));
-            f.Run(() => { f.Host.RightClick("D4"); f.Host.RunCellCommand("Drill Up Account"); });
+            f.Run(() => { f.Host.RightClick("E6"); f.Host.RunCellCommand("Drill Up Account"); });
             // No view holds Account, so its hierarchy counts no levels: up collapses to the root.
             Assert.Equal(new object[] { "NetIncome", null }, new[] { "C4", "C5" }.Select(Cell));
         }
