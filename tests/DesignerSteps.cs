@@ -54,13 +54,13 @@ namespace pelroNix.Tests
             }));
         }
 
-        // Opens the designer on the active sheet, defines the report (Account rows two levels deep by
+        // Opens the designer on the active sheet, defines the report (Account rows one level below its root by
         // Entity columns; `more` changes it and OKs it) and OKs it.
         public static void Design(HostFixture f, Action<Form> more = null)
         {
             f.OnNextDialog(form =>
             {
-                SetCell(form, "Row_ListView_1", ("Dimension", "Account"), ("ExpandLevels", 2));
+                SetCell(form, "Row_ListView_1", ("Dimension", "Account"), ("ExpandLevels", 1));
                 SetCell(form, "Col_ListView_1", ("Dimension", "Entity"));
                 if (more != null) more(form); else form.BeginInvoke((Action)(() => Click(form, "btnOK")));
             });

@@ -11,7 +11,7 @@ namespace pelroNix.Tests
 {
     /// <summary>
     /// Reports: the designer, refresh, save with the workbook, copy, and the Cell menu of a report.
-    /// The report: Account rows expanded two levels by Entity columns; with the current view
+    /// The report: Account rows expanded one level by Entity columns; with the current view
     /// (Actual, North, Jan 2024) the server sums its seed values: NetIncome of N1 is 1200 - 450.
     /// Refreshes run without the self-closing progress dialog (the user's cancel-refresh option off).
     /// </summary>
@@ -129,8 +129,7 @@ namespace pelroNix.Tests
             f.Run(() => f.Host.RunCellCommand("Drill Down Account"));
             Assert.Equal(new object[] { "SalesRevenue", "Revenue", "Salaries", "Expenses", "NetIncome" }, new[] { "C4", "C5", "C6", "C7", "C8" }.Select(Cell));
             f.Run(() => { f.Host.RightClick("E6"); f.Host.RunCellCommand("Drill Up Account"); });
-            // No view holds Account, so its hierarchy counts no levels: up collapses to the root.
-            Assert.Equal(new object[] { "NetIncome", null }, new[] { "C4", "C5" }.Select(Cell));
+            Assert.Equal(new object[] { "Revenue", "Expenses", "NetIncome", null }, new[] { "C4", "C5", "C6", "C7" }.Select(Cell));
         }
 
         [Fact]

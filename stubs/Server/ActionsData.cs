@@ -245,7 +245,7 @@ namespace PlanningStandIn
             // The levels the user drilled to (drilllevels) over the designed ones.
             int levels = int.TryParse(expand.Attr("drilllevels", expand.Attr("levels")), out var n2) ? n2 : 1;
             string display = expand.Attr("memberdisplay", "ParentBefore");
-            // Descendants of the base member (of the hierarchy's roots for {ALL}) down to `levels`
+            // Descendants of the base member (the hierarchy's roots for {ALL}) down to `levels`
             // (0 or less: none; the add-in marks an undrilled cell with 0). Base: only the bottom
             // of the expansion; ...ParentBefore/After: parents before/after their children;
             // Exclude...: without the base member; Current: it alone.
@@ -262,7 +262,7 @@ namespace PlanningStandIn
                 if (show && after) r.Add(new Sel { D = d, H = h, M = d.ByLabel(l) });
             }
             if (baseSel.M != null) walk(baseSel.M.Label, 0);
-            else foreach (var root in h.Labels.Where(l => h.Parent[l] == "")) walk(root, 1);
+            else foreach (var root in h.Labels.Where(l => h.Parent[l] == "")) walk(root, 0);
             return r;
         }
 
