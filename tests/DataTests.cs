@@ -241,13 +241,13 @@ namespace pelroNix.Tests
         public void RollbackOnAnAuditSheetSendsTheFromValues()
         {
             f.Logon();
+            Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;Product=AllProducts;", 10);
             Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;Product=AllProducts;", 20);
             string[] cell = { "[Entity].[Region].[N2]", "[Account].[Account].[Travel]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Feb 2024]" };
             Assert.Equal("20", Stored("Finance", cell));
-            // an audit extract of the model: data type, its dimensions, from, to, when, who
-            NewSheet(null, new object[] { "Finance_datatype", "Time", "Account", "Scenario", "Entity", "Product", "from_value", "to_value", "changedatetime", "userid" },
-                new object[] { "Value", "Feb 2024", "Travel", "Forecast", "N2", "AllProducts", 10, 20, "2024-05-01 10:00:00", "DEMO\\alice" });
-            f.Run(() => { f.Host.RightClick("G2"); f.Host.RunCellCommand("Rollback Selected Cells"); });
+            // the audit extract of the cell: data type, dimensions, from, to, when, who; the last row is the change 10 -> 20
+            Assert.True(f.Run(() => (bool)Api().DF_ExtractData("Finance", "AuditValues", false, false, false, false, string.Join(",", cell))));
+            f.Run(() => { f.Host.RightClick("G" + f.Host.ActiveSheet.UsedRange.Rows.Count); f.Host.RunCellCommand("Rollback Selected Cells"); });
             Assert.Equal("10", Stored("Finance", cell));
         }
 

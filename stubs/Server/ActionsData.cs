@@ -132,7 +132,7 @@ namespace PlanningStandIn
                     if (job == null) throw new Fail("The request carries no job");
                     var where = Filters(a, job.SelectNodes("requestmemberfilters/member|members/member"));
                     var gone = a.Cells.Values.Where(c => Store.Eq(c.Model, model) && App.Matches(c, where)).ToList();
-                    foreach (var c in gone) { a.Cells.Remove(c.Key); a.Audit.Add(new Cell { Model = c.Model, Tuple = c.Tuple, User = r.User.Id, Value = null, Comment = null }); }
+                    foreach (var c in gone) { a.Cells.Remove(c.Key); a.Audit.Add(new Cell { Model = c.Model, Tuple = c.Tuple, User = r.User.Id, Value = null, Comment = null, From = c.Value }); }
                     return Record(a, r, action, model, $"{gone.Count} cell(s) cleared").Id.ToString();
                 }
                 case "BRP":
@@ -155,9 +155,10 @@ namespace PlanningStandIn
             var c = new Cell { Model = a.Mod(model).Label, Tuple = a.ParseTuple(tuple), User = u.Id };
             if (c.Tuple.Count == 0) throw new Fail($"The tuple '{tuple}' names no dimension");
             if (a.Cells.TryGetValue(c.Key, out var old)) { c.Value = old.Value; c.Comment = old.Comment; }
+            object before = isComment ? (object)c.Comment : c.Value;
             if (isComment) c.Comment = comment == "" ? null : comment; else c.Value = value;
             if (c.Value == null && c.Comment == null) a.Cells.Remove(c.Key); else a.Cells[c.Key] = c;
-            a.Audit.Add(new Cell { Model = c.Model, Tuple = c.Tuple, User = u.Id, Value = isComment ? null : value, Comment = isComment ? comment : null });
+            a.Audit.Add(new Cell { Model = c.Model, Tuple = c.Tuple, User = u.Id, Value = isComment ? null : value, Comment = isComment ? comment : null, From = before });
         }
 
         public string PreviewRequest(Req r)
@@ -448,8 +449,10 @@ namespace PlanningStandIn
             var where = Filters(a, job.SelectNodes("members/member|requestmemberfilters/member"));
             var dimNames = job.SelectNodes("dimensions/dimension").Cast<XmlNode>().Select(n => n.Attr("label")).ToList();
             var dims = (dimNames.Count > 0 ? dimNames : model.Dims).Select(a.Dim).Where(d => d != null).ToList();
-            var cols = dims.Select(d => d.Label).Concat(comments ? new[] { "Comment" } : new[] { "Value:double" });
-            if (audit) cols = cols.Concat(new[] { "UserId", "ChangeDateTime:date" });
+            // An audit row holds the value (or comment) before and after the change, then when (as
+            // text that Excel keeps and the rollback parses) and who.
+            var cols = dims.Select(d => d.Label).Concat(audit ? (comments ? new[] { "From_Value", "To_Value" } : new[] { "From_Value:double", "To_Value:double" }).Concat(new[] { "ChangeDateTime", "UserId" })
+                : comments ? new[] { "Comment" } : new[] { "Value:double" });
             var t = Soap.Table("Table", cols.ToArray());
             DateTime from = DateTime.TryParse(job.SelectSingleNode("daterange").Attr("from"), out var f) ? f : DateTime.MinValue;
             DateTime to = DateTime.TryParse(job.SelectSingleNode("daterange").Attr("to"), out var tt) ? tt.AddDays(1) : DateTime.MaxValue;
@@ -474,8 +477,9 @@ namespace PlanningStandIn
             foreach (var c in src)
             {
                 if (!comments && suppress && c.Value == 0) continue;
-                var row = dims.Select(d => (object)label(d, c)).Concat(new[] { comments ? (object)c.Comment : c.Value == null ? DBNull.Value : (object)signed(c) });
-                if (audit) row = row.Concat(new object[] { c.User, c.Changed });
+                var row = dims.Select(d => (object)label(d, c));
+                if (audit) row = row.Concat(new[] { c.From ?? DBNull.Value, comments ? (object)c.Comment : c.Value == null ? DBNull.Value : (object)signed(c), c.Changed.ToString("s"), c.User });
+                else row = row.Concat(new[] { comments ? (object)c.Comment : c.Value == null ? DBNull.Value : (object)signed(c) });
                 t.Add(row.ToArray());
             }
             return Soap.Xml(t);

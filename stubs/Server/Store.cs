@@ -151,6 +151,7 @@ namespace PlanningStandIn
         public SortedDictionary<string, string> Tuple = new SortedDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public double? Value;
         public string Comment;
+        public object From;   // an audit entry's value (or comment) before the change
         public DateTime Changed = DateTime.Now;
         public string Key => Model + "|" + string.Concat(Tuple.Select(kv => kv.Key + "=" + kv.Value + ";"));
     }
