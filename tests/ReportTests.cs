@@ -11,7 +11,7 @@ namespace pelroNix.Tests
 {
     /// <summary>
     /// Reports: the designer, refresh, save with the workbook, copy, and the Cell menu of a report.
-    /// The report: Account rows expanded two levels by Entity columns; with the current view
+    /// The report: Account rows expanded one level by Entity columns; with the current view
     /// (Actual, North, Jan 2024) the server sums its seed values: NetIncome of N1 is 1200 - 450.
     /// Refreshes run without the self-closing progress dialog (the user's cancel-refresh option off).
     /// </summary>
@@ -80,6 +80,19 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void SaveAsOfTheStartUpBookKeepsItsReportForRefresh()
+        {
+            f.Logon();
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks[1].Activate(); Book.Worksheets.Add(); });
+            Design();
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pelroNix-rep-" + Guid.NewGuid().ToString("N") + ".xlsx");
+            f.Run(() => { Book.SaveAs(file); f.Host.Edit("D6", ""); });
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(750d, Cell("D6"));
+            System.IO.File.Delete(file);
+        }
+
+        [Fact]
         public void CopyReportCopiesTheSheetWithItsOwnRangeAndDefinition()
         {
             NewReport();
@@ -109,15 +122,14 @@ namespace pelroNix.Tests
         public void CellMenuDrillsDownAndUpADataCellsRowExpansion()
         {
             NewReport();
-            var menu = f.Run(() => f.Host.RightClick("D4").ToList());
+            var menu = f.Run(() => f.Host.RightClick("E6").ToList());   // the last data row and column: the range's margins follow them
             Assert.Equal(new[] { "Drill Up Account", "Drill Down Account", "Drill Up Entity", "Drill Down Entity", "Drill Options...", "Investigate...", "DrillAnywhere", "Teams Message..." },
                 menu.Select(c => c.Caption));
             Assert.False(menu.Single(c => c.Caption == "DrillAnywhere").Enabled);   // no DrillAnywhere add-in: the entry stays off
             f.Run(() => f.Host.RunCellCommand("Drill Down Account"));
             Assert.Equal(new object[] { "SalesRevenue", "Revenue", "Salaries", "Expenses", "NetIncome" }, new[] { "C4", "C5", "C6", "C7", "C8" }.Select(Cell));
-            f.Run(() => { f.Host.RightClick("D4"); f.Host.RunCellCommand("Drill Up Account"); });
-            // No view holds Account, so its hierarchy counts no levels: up collapses to the root.
-            Assert.Equal(new object[] { "NetIncome", null }, new[] { "C4", "C5" }.Select(Cell));
+            f.Run(() => { f.Host.RightClick("E6"); f.Host.RunCellCommand("Drill Up Account"); });
+            Assert.Equal(new object[] { "Revenue", "Expenses", "NetIncome", null }, new[] { "C4", "C5", "C6", "C7" }.Select(Cell));
         }
 
         [Fact]
@@ -140,7 +152,7 @@ namespace pelroNix.Tests
         }
 
         [Fact]
-        public void InvestigateStoresTheInvestigationOfTheCell()
+        public void InvestigateRunsTheInvestigationOfTheCellOnANewSheet()
         {
             NewReport();
             f.Run(() => f.Host.RightClick("D4"));
@@ -149,6 +161,8 @@ namespace pelroNix.Tests
             f.Run(() => f.Host.RunCellCommand("Investigate..."));
             Assert.Equal("Account", dimension);
             Assert.Contains("<cell action=\"Expand\" dimension=\"Account\"", f.Run(() => dFGlobals.XML.ActionXML[cFO.eActions.Investigate]));
+            // The investigation runs as the report of a new sheet: Revenue of N1 expanded.
+            Assert.Equal(new object[] { "Sheet2", "SalesRevenue", 1200d, "Revenue" }, new[] { f.Run(() => f.Host.ActiveSheet.Name), Cell("C4"), Cell("D4"), Cell("C5") });
         }
 
         [Fact]
