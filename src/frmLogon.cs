@@ -167,11 +167,13 @@ namespace pelroNix
             if (sURL.Substring(sURL.Length - 1, 1) == "/" || sURL.Substring(sURL.Length - 1, 1) == @"\")
                 sURL = sURL.Substring(0, sURL.Length - 1);
 
-            // Pick up password before resetting combobox
+            // Pick up user and password before resetting combobox
             string sPwd = this.txtPassword.Text;
+            string sUser = this.txtUserId.Text;
 
             // Clean up combobox on form
             this.cboServerURL.Text = sURL;
+            this.txtUserId.Text = sUser;
             if (sPwd != "")
                 this.txtPassword.Text = sPwd;
 

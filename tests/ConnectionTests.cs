@@ -18,17 +18,21 @@ namespace pelroNix.Tests
         [Fact]
         public void ConnectButtonLogsOnThroughTheLogonForm()
         {
+            f.Logon();
             Disconnect();
             f.OnNextDialog(form =>
             {
-                form.Controls.Find("cboServerURL", true)[0].Text = f.ServerUrl;
+                var url = (ComboBox)form.Controls.Find("cboServerURL", true)[0];
+                url.SelectedIndex = -1;
+                url.Text = f.ServerUrl + "/";
                 var auth = (ComboBox)form.Controls.Find("cboAuthentication", true)[0];
                 auth.SelectedIndex = 0;
-                form.Controls.Find("txtUserId", true)[0].Text = "alice";
+                form.Controls.Find("txtUserId", true)[0].Text = @"DEMO\bob";
                 ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
             });
             f.Run(() => f.Host.Click("rbtConnect"));
             Assert.Empty(f.Messages);
+            Assert.Equal(@"DEMO\bob", f.Run(() => dFGlobals.dFConnection.UserId));
             Assert.Equal("Disconnect", f.Run(() => Ctl<RibbonButton>("rbtConnect").Label));
             Assert.Contains("Planning", f.Run(() => Ctl<RibbonDropDown>("rddCatalog").Items.Select(i => i.Label).ToList()));
             Assert.Equal(new[] { "Finance", "Sales" }, f.Run(() => Ctl<RibbonDropDown>("rddCube").Items.Select(i => i.Label).ToArray()));
