@@ -7,12 +7,24 @@ namespace pelroNix
 {
     /// <summary>
     /// Services the logon form uses: DL reaches the server, UL sizes the form and closes the
-    /// session on cancel.
+    /// session on cancel, PL holds what the logon hands on to the start screen.
     /// </summary>
     public class dFLogonServices
     {
         public dFLogonData DL = new dFLogonData();
         public dFLogonUI UL = new dFLogonUI();
+        public dFLogonScreens PL = new dFLogonScreens();
+    }
+
+    // The screens the logon hands on to: the start screen keeps the logon reply.
+    public class dFLogonScreens
+    {
+        public dFLogonStart frmStart = new dFLogonStart();
+    }
+
+    public class dFLogonStart
+    {
+        public DataTable dtLibraries;
     }
 
     public class dFLogonData

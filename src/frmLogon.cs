@@ -215,6 +215,9 @@ namespace pelroNix
                 return;
             }
 
+            // Save library dt for main screen
+            dFGlobals.oApp.PL.frmStart.dtLibraries = dt;
+
             // update XMLConfig - new entry (or clear password if needed)
             if ((ComboBoxItem)cboServerURL.SelectedItem == null)
             {

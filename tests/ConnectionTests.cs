@@ -33,6 +33,7 @@ namespace pelroNix.Tests
             f.Run(() => f.Host.Click("rbtConnect"));
             Assert.Empty(f.Messages);
             Assert.Equal(@"DEMO\bob", f.Run(() => dFGlobals.dFConnection.UserId));
+            Assert.Equal(1, f.Run(() => dFGlobals.oApp.PL.frmStart.dtLibraries.Rows.Count));
             Assert.Equal("Disconnect", f.Run(() => Ctl<RibbonButton>("rbtConnect").Label));
             Assert.Contains("Planning", f.Run(() => Ctl<RibbonDropDown>("rddCatalog").Items.Select(i => i.Label).ToList()));
             Assert.Equal(new[] { "Finance", "Sales" }, f.Run(() => Ctl<RibbonDropDown>("rddCube").Items.Select(i => i.Label).ToArray()));
