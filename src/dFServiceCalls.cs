@@ -42,15 +42,11 @@ namespace pelroNix
         }
 
         /// <summary>
-        /// Runs after the extract dialog closes: a confirmed extract is fetched and written to the
-        /// workbook, and the dialog is released.
+        /// Runs after the extract dialog closes (its OK has already extracted): the dialog is
+        /// released.
         /// </summary>
         public static void LogFormDataExit()
         {
-            if (dFGlobals.DataManagerForm != null && dFGlobals.DataManagerForm.Success)
-            {
-                bool bExtracted = Helpers.AddinHost.Wrapper.AddinRibbon.ExtractData();
-            }
             dFGlobals.DataManagerForm = null;
         }
 

@@ -93,9 +93,11 @@ namespace pelroNix.Tests
         public void ExtractDataFromTheRibbonWritesTheValuesIntoAWorkbook()
         {
             f.Logon();
+            int sheets = f.Run(() => (int)f.Host.Application.ActiveWorkbook.Worksheets.Count);
             f.OnNextDialog(form => ChooseAndOk(form, "[Entity].[Region].[S1]", "[Scenario].[Scenario].[Actual]"));
             f.Run(() => f.Host.Click("rbtExtractData"));
             Assert.Contains("800", SheetText());
+            Assert.Equal(sheets + 1, f.Run(() => (int)f.Host.Application.ActiveWorkbook.Worksheets.Count));
         }
 
         [Fact]
