@@ -62,10 +62,13 @@ namespace pelroNix.Tests
             f.Logon();
             Send("Finance", "Time=Apr 2024;Account=OtherRevenue;Scenario=Forecast;Entity=S1;View=RAWDATA;", 77);
             string[] region = { "[Entity].[Region].[S1]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Apr 2024]" };
+            f.Run(() => dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], "Finance", "SENDDATA", "",
+                "<job label=\"senddata\" model=\"Finance\"><comments><data tuple=\"Time=Apr 2024;Account=OtherRevenue;Scenario=Forecast;Entity=S1;View=RAWDATA;\">kept</data></comments></job>"));
             Assert.Equal("77", Stored("Finance", region));
-            f.OnNextDialog(form => ChooseAndOk(form, region));
+            f.OnNextDialog(form => ChooseAndOk(form, region));   // the clear type offered first is Values
             f.Run(() => f.Host.Click("rbtClearData"));
             Assert.Equal("", Stored("Finance", region));
+            Assert.Equal("kept", f.Run(() => dFWSActions.ExtractData("Finance", "<extractcomments><members>" + string.Concat(region.Select(m => "<member label=\"" + m + "\"/>")) + "</members></extractcomments>").Rows[0]["Comment"]));
         }
 
         static readonly object[] LoadHeader = { "Time", "Account", "Scenario", "Entity", "View", "Value" };

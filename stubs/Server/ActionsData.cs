@@ -131,8 +131,16 @@ namespace PlanningStandIn
                 {
                     if (job == null) throw new Fail("The request carries no job");
                     var where = Filters(a, job.SelectNodes("requestmemberfilters/member|members/member"));
-                    var gone = a.Cells.Values.Where(c => Store.Eq(c.Model, model) && App.Matches(c, where)).ToList();
-                    foreach (var c in gone) { a.Cells.Remove(c.Key); a.Audit.Add(new Cell { Model = c.Model, Tuple = c.Tuple, User = r.User.Id, Value = null, Comment = null }); }
+                    // xtype Values or Comments clears that part only; Both (or none) clears the cell.
+                    bool values = !Store.Eq(job.Attr("xtype"), "Comments"), comments = !Store.Eq(job.Attr("xtype"), "Values");
+                    var gone = a.Cells.Values.Where(c => Store.Eq(c.Model, model) && App.Matches(c, where) && (values && c.Value != null || comments && c.Comment != null)).ToList();
+                    foreach (var c in gone)
+                    {
+                        if (values) c.Value = null;
+                        if (comments) c.Comment = null;
+                        if (c.Value == null && c.Comment == null) a.Cells.Remove(c.Key);
+                        a.Audit.Add(new Cell { Model = c.Model, Tuple = c.Tuple, User = r.User.Id, Value = null, Comment = null });
+                    }
                     return Record(a, r, action, model, $"{gone.Count} cell(s) cleared").Id.ToString();
                 }
                 case "BRP":
