@@ -65,25 +65,28 @@ namespace pelroNix.Tests
         static object[] CellArgs(DataGridViewRow row) => new object[] { row.DataGridView, new DataGridViewCellEventArgs(1, row.Index) };
 
         [Fact]
-        public void TaskDoubleClickCompletesTheAssignmentInTaskAction()
+        public void TaskDoubleClickCompletesAndApprovesTheAssignmentInTaskAction()
         {
             f.Logon();
             Monitor(monitor => Start(monitor, "Task37"));
-            string assignment = null;
+            string assignment = "";
             int left = -1;
             Monitor(monitor =>
             {
-                f.OnNextDialog(action =>
+                for (int i = 0; i < 2; i++)   // the South entry, then its approval (alice approves South)
                 {
-                    assignment = Ctl<TextBox>(action, "txtInstance").Text + " " + Ctl<TextBox>(action, "txtAssignment").Text;
-                    Ctl<TextBox>(action, "txtComment").Text = "South entered";
-                    Ctl<Button>(action, "btnOK").PerformClick();
-                });
-                var row = Ctl<DataGridView>(monitor, "dgvTasks").Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["InstanceName"].Value == "Task37");
-                Handler(monitor, "frmWFStatusUpdate_dgvTasks_DoubleClick", CellArgs(row));
+                    f.OnNextDialog(action =>
+                    {
+                        assignment += Ctl<Button>(action, "btnOK").Text + " " + Ctl<TextBox>(action, "txtInstance").Text + " " + Ctl<TextBox>(action, "txtAssignment").Text + ";";
+                        Ctl<TextBox>(action, "txtComment").Text = "South entered";
+                        action.BeginInvoke((System.Action)(() => Ctl<Button>(action, "btnOK").PerformClick()));
+                    });
+                    var row = Ctl<DataGridView>(monitor, "dgvTasks").Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["InstanceName"].Value == "Task37");
+                    Handler(monitor, "frmWFStatusUpdate_dgvTasks_DoubleClick", CellArgs(row));
+                }
                 left = Ctl<DataGridView>(monitor, "dgvTasks").Rows.Cast<DataGridViewRow>().Count(r => (string)r.Cells["InstanceName"].Value == "Task37");
             });
-            Assert.Equal("Task37 [Entity].[Region].[South]", assignment);
+            Assert.Equal("Completed Task37 [Entity].[Region].[South];Approve Task37 [Entity].[Region].[South];", assignment);
             Assert.Equal(0, left);
             Assert.Empty(f.Messages);
         }

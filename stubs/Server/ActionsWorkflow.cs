@@ -151,7 +151,8 @@ namespace PlanningStandIn
                 {
                     if (ins.State != 1) throw new Fail($"Instance {ins.Id} of {w.Label} is not in progress");
                     var y = Find(type);
-                    if (sub == "completed" && y.Type != "A0" || sub != "completed" && y.Type == "A0") throw new Fail($"{r["sAction"]} does not apply to assignment type {y.Type}");
+                    // The task dialog sends Completed for every task: on an approval level it approves.
+                    if (sub != "completed" && y.Type == "A0") throw new Fail($"{r["sAction"]} does not apply to assignment type {y.Type}");
                     if (y.Type == "A0" ? y.State != 1 : y.State != 4) throw new Fail($"Assignment {id} {y.Type} is not waiting for {r["sAction"]}");
                     if (!Assigned(y, r.User) && r.User.Admin != 1) throw new Fail($"{r.User.Id} is not assigned to {task.Label} {y.Tuple}");
                     string comments = x.SelectSingleNode("comments")?.InnerText;
@@ -162,7 +163,7 @@ namespace PlanningStandIn
                     if (sub == "reject") { y.State = 6; Find("A0").State = 1; }
                     else
                     {
-                        y.State = sub == "completed" ? 2 : 5;
+                        y.State = y.Type == "A0" ? 2 : 5;
                         var next = levels.FirstOrDefault(z => string.CompareOrdinal(z.Type, y.Type) > 0);
                         if (next != null) next.State = 4;
                     }
