@@ -39,8 +39,9 @@ namespace pelroNix.Tests
             if (error != null) throw new System.Exception(error.Message, error);
         }
 
-        // Starts a new instance of the seed workflow through frmRunWorkflow (stopping a running one first).
-        void Start(Form monitor, string instance)
+        // Starts a new instance of the seed workflow through frmRunWorkflow (stopping a running one first);
+        // true when the start warned, as it should, that the workflow's Budget scenario is not locked.
+        bool Start(Form monitor, string instance)
         {
             if (State(monitor) == "1") Handler(monitor, "frmWFStatusUpdate_Stop_Workflow", null, System.EventArgs.Empty);
             f.OnNextDialog(run =>
@@ -50,6 +51,7 @@ namespace pelroNix.Tests
             });
             Budget(monitor);
             Handler(monitor, "frmWFStatusUpdate_Start_Workflow", null, System.EventArgs.Empty);
+            return f.Messages.Remove("The following Scenario(s) are not currently locked. Do you still want to start the workflow?\r\n\r\nBudget");
         }
 
         [Fact]
@@ -57,7 +59,9 @@ namespace pelroNix.Tests
         {
             f.Logon();
             string state = null;
-            Monitor(monitor => { Start(monitor, "Start37"); state = State(monitor); });
+            bool warned = false;
+            Monitor(monitor => { warned = Start(monitor, "Start37"); state = State(monitor); });
+            Assert.True(warned);
             Assert.Equal("1", state);   // in progress
             Assert.Empty(f.Messages);
         }
