@@ -277,6 +277,7 @@ namespace pelroNix
             string[] sDimMbrsArray = ConvertMemberListToStringArray(sDimMbrs);
             foreach (string item  in sDimMbrsArray)
             {
+                thisMember = new dFMember();
                 thisMember.SetLabelAndHierarchy(item);
                 oRTMembers.Add((thisMember.Hierarchy + ("." + thisMember.Label)), thisMember);
             }

@@ -33,6 +33,16 @@ namespace pelroNix.Tests
             Assert.Equal(target, f.Run(() => dFGlobals.dFApplications["Planning"].dFCV.Slicer["Entity"][0].Label));
         }
 
+        [Fact]
+        public void MemberSelectWithoutTheDialogGivesBackEachMember()
+        {
+            f.Logon();
+            object key = "pelroNix";
+            dynamic api = f.Run(() => f.Host.Application.COMAddIns.Item(ref key).Object);
+            var members = f.Run(() => (object)api.DF_MemberSelect("Entity", true, false, false, "[Entity].[Region].[N2],[Entity].[Legal].[CompanyB]"));
+            Assert.Equal(new[] { "[Entity].[Region].[N2]", "[Entity].[Legal].[CompanyB]" }, members);
+        }
+
         RibbonControl ViewButton(string menu, string label) =>
             f.Run(() => f.Host.AllControls().FirstOrDefault(c => c.Name.StartsWith(menu + "_") && c.Label == label));
 
