@@ -11,7 +11,7 @@ namespace pelroNix
     public static class wbCommon
     {
         /// <summary>
-        /// Makes oApplication current and selects sModel in it ("" keeps the selected model, or
+        /// Makes oApplication current and selects sModel in it and on the ribbon ("" keeps the selected model, or
         /// takes the first one), loading the model list and the model's dimensions when needed.
         /// Returns false, with the reason in dFMessage, when the model does not exist.
         /// </summary>
@@ -55,6 +55,7 @@ namespace pelroNix
             dFCube oCube = oApplication.dFModelInfo[sModel];
             oApplication.SelectedCube = oCube.Label;
             oCube.LoadCube(oApplication);
+            dFGlobals.dFRibbon.SelectCube(oCube.Label);
             return true;
         }
 

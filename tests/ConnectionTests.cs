@@ -96,6 +96,7 @@ namespace pelroNix.Tests
             Assert.InRange(f.Run(() => (int)api.DF_Info("checkjobactivity")), 0, 1000);
             Assert.True(f.Run(() => (bool)api.DF_SelectApplication("Planning", "Sales")));
             Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
+            Assert.Equal("Sales", f.Run(() => Ctl<RibbonDropDown>("rddCube").SelectedItem.Label));
             Assert.Empty(f.Messages);
         }
 
