@@ -18,17 +18,22 @@ namespace pelroNix.Tests
         [Fact]
         public void ConnectButtonLogsOnThroughTheLogonForm()
         {
+            f.Logon();
             Disconnect();
             f.OnNextDialog(form =>
             {
-                form.Controls.Find("cboServerURL", true)[0].Text = f.ServerUrl;
+                var url = (ComboBox)form.Controls.Find("cboServerURL", true)[0];
+                url.SelectedIndex = -1;
+                url.Text = f.ServerUrl + "/";
                 var auth = (ComboBox)form.Controls.Find("cboAuthentication", true)[0];
                 auth.SelectedIndex = 0;
-                form.Controls.Find("txtUserId", true)[0].Text = "alice";
+                form.Controls.Find("txtUserId", true)[0].Text = @"DEMO\bob";
                 ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
             });
             f.Run(() => f.Host.Click("rbtConnect"));
             Assert.Empty(f.Messages);
+            Assert.Equal(@"DEMO\bob", f.Run(() => dFGlobals.dFConnection.UserId));
+            Assert.Equal(1, f.Run(() => dFGlobals.oApp.PL.frmStart.dtLibraries.Rows.Count));
             Assert.Equal("Disconnect", f.Run(() => Ctl<RibbonButton>("rbtConnect").Label));
             Assert.Contains("Planning", f.Run(() => Ctl<RibbonDropDown>("rddCatalog").Items.Select(i => i.Label).ToList()));
             Assert.Equal(new[] { "Finance", "Sales" }, f.Run(() => Ctl<RibbonDropDown>("rddCube").Items.Select(i => i.Label).ToArray()));
@@ -91,6 +96,7 @@ namespace pelroNix.Tests
             Assert.InRange(f.Run(() => (int)api.DF_Info("checkjobactivity")), 0, 1000);
             Assert.True(f.Run(() => (bool)api.DF_SelectApplication("Planning", "Sales")));
             Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
+            Assert.Equal("Sales", f.Run(() => Ctl<RibbonDropDown>("rddCube").SelectedItem.Label));
             Assert.Empty(f.Messages);
         }
 

@@ -39,8 +39,9 @@ namespace pelroNix.Tests
             if (error != null) throw new System.Exception(error.Message, error);
         }
 
-        // Starts a new instance of the seed workflow through frmRunWorkflow (stopping a running one first).
-        void Start(Form monitor, string instance)
+        // Starts a new instance of the seed workflow through frmRunWorkflow (stopping a running one first);
+        // true when the start warned, as it should, that the workflow's Budget scenario is not locked.
+        bool Start(Form monitor, string instance)
         {
             if (State(monitor) == "1") Handler(monitor, "frmWFStatusUpdate_Stop_Workflow", null, System.EventArgs.Empty);
             f.OnNextDialog(run =>
@@ -50,6 +51,7 @@ namespace pelroNix.Tests
             });
             Budget(monitor);
             Handler(monitor, "frmWFStatusUpdate_Start_Workflow", null, System.EventArgs.Empty);
+            return f.Messages.Remove("The following Scenario(s) are not currently locked. Do you still want to start the workflow?\r\n\r\nBudget");
         }
 
         [Fact]
@@ -57,7 +59,9 @@ namespace pelroNix.Tests
         {
             f.Logon();
             string state = null;
-            Monitor(monitor => { Start(monitor, "Start37"); state = State(monitor); });
+            bool warned = false;
+            Monitor(monitor => { warned = Start(monitor, "Start37"); state = State(monitor); });
+            Assert.True(warned);
             Assert.Equal("1", state);   // in progress
             Assert.Empty(f.Messages);
         }
@@ -65,25 +69,28 @@ namespace pelroNix.Tests
         static object[] CellArgs(DataGridViewRow row) => new object[] { row.DataGridView, new DataGridViewCellEventArgs(1, row.Index) };
 
         [Fact]
-        public void TaskDoubleClickCompletesTheAssignmentInTaskAction()
+        public void TaskDoubleClickCompletesAndApprovesTheAssignmentInTaskAction()
         {
             f.Logon();
             Monitor(monitor => Start(monitor, "Task37"));
-            string assignment = null;
+            string assignment = "";
             int left = -1;
             Monitor(monitor =>
             {
-                f.OnNextDialog(action =>
+                for (int i = 0; i < 2; i++)   // the South entry, then its approval (alice approves South)
                 {
-                    assignment = Ctl<TextBox>(action, "txtInstance").Text + " " + Ctl<TextBox>(action, "txtAssignment").Text;
-                    Ctl<TextBox>(action, "txtComment").Text = "South entered";
-                    Ctl<Button>(action, "btnOK").PerformClick();
-                });
-                var row = Ctl<DataGridView>(monitor, "dgvTasks").Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["InstanceName"].Value == "Task37");
-                Handler(monitor, "frmWFStatusUpdate_dgvTasks_DoubleClick", CellArgs(row));
+                    f.OnNextDialog(action =>
+                    {
+                        assignment += Ctl<Button>(action, "btnOK").Text + " " + Ctl<TextBox>(action, "txtInstance").Text + " " + Ctl<TextBox>(action, "txtAssignment").Text + ";";
+                        Ctl<TextBox>(action, "txtComment").Text = "South entered";
+                        action.BeginInvoke((System.Action)(() => Ctl<Button>(action, "btnOK").PerformClick()));
+                    });
+                    var row = Ctl<DataGridView>(monitor, "dgvTasks").Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["InstanceName"].Value == "Task37");
+                    Handler(monitor, "frmWFStatusUpdate_dgvTasks_DoubleClick", CellArgs(row));
+                }
                 left = Ctl<DataGridView>(monitor, "dgvTasks").Rows.Cast<DataGridViewRow>().Count(r => (string)r.Cells["InstanceName"].Value == "Task37");
             });
-            Assert.Equal("Task37 [Entity].[Region].[South]", assignment);
+            Assert.Equal("Completed Task37 [Entity].[Region].[South];Approve Task37 [Entity].[Region].[South];", assignment);
             Assert.Equal(0, left);
             Assert.Empty(f.Messages);
         }
