@@ -64,18 +64,18 @@ namespace pelroNix
             Dictionary<string, object> dFMemberlist =
                 BuildMemberDictionary(dFGlobals.GetApplicationData("DIMENSIONMEMBERS", leAccountDimension), "MemberId", "Sign");
 
-            // Row 1 holds column member ids and column 1 holds row member ids. Both loops stop one
-            // short of the count, so the last row and last column are never read.
+            // Row offset 1 holds the column cell ids and column offset 1 the row cell ids. Both loops
+            // stop one short of the count, so the last row and last column are never read.
             for (int rowNumber = 2; rowNumber < lDFRDNumRows; rowNumber++)
             {
                 int VMemInt = 0;
                 // Blank, non-numeric or non-positive headers skip the whole row.
-                if (Int32.TryParse(Convert.ToString(((Excel.Range)lDFRDNR.Cells[rowNumber, 1]).Value2), out VMemInt) && VMemInt > 0)
+                if (Int32.TryParse(Convert.ToString(((Excel.Range)lDFRDNR.Cells[rowNumber + 1, 2]).Value2), out VMemInt) && VMemInt > 0)
                 {
                     for (int colNumber = 2; colNumber < lDFRDNumCols; colNumber++)
                     {
                         int DMemInt = 0;
-                        if (Int32.TryParse(Convert.ToString(((Excel.Range)lDFRDNR.Cells[1, colNumber]).Value2), out DMemInt) && DMemInt > 0)
+                        if (Int32.TryParse(Convert.ToString(((Excel.Range)lDFRDNR.Cells[2, colNumber + 1]).Value2), out DMemInt) && DMemInt > 0)
                         {
                             // The key is "rowId:colId", e.g. row 7 and column 3 give "7:3". The
                             // indexer throws if the key is missing from Tuples.
@@ -99,7 +99,7 @@ namespace pelroNix
                                         // A sgn of 0 marks a cell handled as a deletion; any other
                                         // value marks a write.
                                         sign = Convert.ToInt32(xelementv.Attribute("sgn").Value);
-                                        Excel.Range lDFRCell = (Excel.Range)lDFRDNR.Cells[rowNumber, colNumber];
+                                        Excel.Range lDFRCell = (Excel.Range)lDFRDNR.Cells[rowNumber + 1, colNumber + 1];
                                         lreplacedValueKeepDformat = (lDFRCell.Value2 == null) ? "" : Convert.ToString(lDFRCell.Value2).Trim();
 
                                         // Deletions keep the raw text, so an empty cell is

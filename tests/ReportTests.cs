@@ -187,7 +187,32 @@ namespace pelroNix.Tests
             Assert.Equal(new object[] { "    Rent", "[ add ]" }, new[] { "C9", "C10" }.Select(Cell));
             Assert.False(f.Run(() => (bool)f.Host.ActiveSheet.get_Range("D9").Locked));   // the new input cell
             Assert.True(f.Run(() => f.Host.ActiveSheet.ProtectContents));
-            Assert.Contains("Account=Account.1220;Entity=Region.111;", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Contains("Account=Account.1220;Scenario=Scenario.1;Entity=Region.111;", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void SendWorksheetOfAnInputReportSendsTheTypedValues()
+        {
+            f.Logon();
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            Design(form =>
+            {
+                ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
+                SetCell(form, "Row_ListView_1", ("ExpandLevels", 3));
+                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+            void SendInputs(string d4, string d6)
+            {
+                f.Run(() => { f.Host.Edit("D4", d4); f.Host.Edit("D6", d6); });
+                f.OnNextDialog(log => log.Close());   // the request log the send shows
+                Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));
+            }
+            SendInputs("333", "210");
+            f.Run(() => { f.Host.Edit("D4", ""); f.Host.Edit("D6", ""); });
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(new object[] { 333d, 210d }, new[] { "D4", "D6" }.Select(Cell));
+            SendInputs("1200", "-450");   // the seed's values back, for the other tests
             Assert.Empty(f.Messages);
         }
 

@@ -362,7 +362,10 @@ namespace PlanningStandIn
                 {
                     var (cs, cl) = colLines[j];
                     var account = rl.Sels.Concat(cl.Sels).Concat(slicer.Values).FirstOrDefault(s => s.D.Type == "Account" && s.M != null);
-                    sb.Append($"<col tuple=\"{E(Tup(cl))}\" stuple=\"\" isallleaf=\"{AllLeaf(cl)}\" sign=\"{account?.M.Sign ?? 1}\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{values[i, j]}</col>");
+                    // the cell's own members beyond the row's: the column's, the sections' and the slicer's
+                    var rest = Over(Over(Over(slicer, rs.Cv.Values, true), cs.Cv.Values, true), cl.Sels).Values.Where(s => s.M != null && !rl.Sels.Any(x => x.D == s.D));
+                    string ct = Tup(cl) == "" ? "" : string.Concat(rest.Select(s => s.Tuple + (s.D.Type == "Time" ? "_Time_=" + s.H.Label + "." + s.M.Id + ";" : "")));
+                    sb.Append($"<col tuple=\"{E(ct)}\" stuple=\"\" isallleaf=\"{AllLeaf(cl)}\" sign=\"{account?.M.Sign ?? 1}\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{values[i, j]}</col>");
                 }
                 sb.Append("</row>");
             }
