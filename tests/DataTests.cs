@@ -260,15 +260,15 @@ namespace pelroNix.Tests
         }
 
         // The active sheet's C1 sends B1 with DFXSend to the members in A1:A7.
-        void SendSheet(string entity, double value) => f.Run(() =>
+        void SendSheet(string entity, double value, string model = "Sales") => f.Run(() =>
         {
-            string[] members = { "Sales", "[Entity].[Region].[" + entity + "]", "[Account].[Account].[Rent]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Mar 2024]", "[Product].[Product].[Laptops]", "[Measures].[Measures].[Units]" };
+            string[] members = { model, "[Entity].[Region].[" + entity + "]", "[Account].[Account].[Rent]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Mar 2024]", "[Product].[Product].[Laptops]", "[Measures].[Measures].[" + (model == "Sales" ? "Units" : "Amount") + "]" };
             for (int i = 0; i < members.Length; i++) f.Host.ActiveSheet.Cells[i + 1, 1].Value2 = members[i];
             f.Host.Edit("B1", value.ToString());
             f.Host.Edit("C1", "=DFXSend(B1,A1,A2,A3,A4,A5,A6,A7)");
         });
 
-        string Sent(string entity) => Stored("Sales", "[Entity].[Region].[" + entity + "]", "[Account].[Account].[Rent]", "[Scenario].[Scenario].[Forecast]", "[Product].[Product].[Laptops]");
+        string Sent(string entity, string model = "Sales") => Stored(model, "[Entity].[Region].[" + entity + "]", "[Account].[Account].[Rent]", "[Scenario].[Scenario].[Forecast]", "[Product].[Product].[Laptops]");
 
         [Fact]
         public void SendWorksheetSendsTheDfxSendValuesAndListsTheRequest() => InSales(() =>
@@ -293,12 +293,14 @@ namespace pelroNix.Tests
         });
 
         [Fact]
-        public void SendDataThroughTheAutomationObjectSendsTheSheet() => InSales(() =>
+        public void SendDataThroughTheAutomationObjectSendsTheSheet()
         {
-            SendSheet("S1", 77);
+            f.Logon();
+            f.Run(() => f.Host.Application.Workbooks.Add());
+            SendSheet("S1", 77, "Finance");
             f.OnNextDialog(log => log.Close());   // the request log the send shows
             Assert.True(f.Run(() => (bool)Api().DF_SendData(false)), f.Run(() => dFGlobals.dFMessage));
-            Assert.Equal("77", Sent("S1"));
-        });
+            Assert.Equal("77", Sent("S1", "Finance"));
+        }
     }
 }
