@@ -36,6 +36,8 @@ namespace pelroNix.Tests
             f.Run(() => f.Host.Click("rbtRefreshWS"));
             Assert.Equal(1200.0, B1());
             Assert.Empty(f.Messages);
+            f.Run(() => f.Host.Click("rbtSendDataWS"));   // the send recalculates the sheet: the cell keeps its value
+            Assert.Equal(1200.0, B1());
         }
 
         [Fact]

@@ -52,6 +52,7 @@ namespace Microsoft.Office.Interop.Excel
         public AddIns AddIns { get; } = new AddIns();
         public CommandBars CommandBars { get; } = new CommandBars();
         public Dialogs Dialogs { get; }
+        public WorksheetFunction WorksheetFunction { get; } = new WorksheetFunction();
 
         // Setting 0 (false) ends copy mode and drops the copied cells.
         public XlCutCopyMode CutCopyMode
@@ -169,6 +170,18 @@ namespace Microsoft.Office.Interop.Excel
             return cancel;
         }
         public void RaiseSheetFollowHyperlink(Worksheet Sh, Hyperlink Target) { if (EnableEvents) SheetFollowHyperlink?.Invoke(Sh, Target); }
+    }
+
+    // Excel's worksheet functions as code calls them: NUMBERVALUE only.
+    public class WorksheetFunction
+    {
+        // Text to a number with the given separators (empty text gives 0); other text throws, as in Excel.
+        public double NumberValue(object Arg1, object Arg2 = null, object Arg3 = null)
+        {
+            string text = Convert.ToString(Arg1).Trim(), group = Convert.ToString(Arg3 ?? ",");
+            if (group != "") text = text.Replace(group, "");
+            return text == "" ? 0 : double.Parse(text.Replace(Convert.ToString(Arg2 ?? "."), "."), NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
     }
 
     // Application.Dialogs[xlDialogEditColor].Show(index, r, g, b): picks a colour into the workbook palette.
