@@ -80,6 +80,15 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void RefreshWorksheetFunctionInACellRefreshesTheReportWhenTheSheetCalculates()
+        {
+            NewReport();
+            f.Run(() => { f.Host.Edit("H1", "=DFXRefreshWorksheet()"); f.Host.Edit("D6", ""); });
+            f.Run(() => f.Host.ActiveSheet.Calculate());   // the refresh's own calculations are ignored, as in Excel
+            Assert.Equal(new object[] { 750d, true }, new[] { "D6", "H1" }.Select(Cell));
+        }
+
+        [Fact]
         public void CopyReportCopiesTheSheetWithItsOwnRangeAndDefinition()
         {
             NewReport();
@@ -191,8 +200,8 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
         }
 
-        [Fact]
-        public void SendWorksheetOfAnInputReportSendsTheTypedValues()
+        // An input report of Account rows three levels deep: D4 (SalesRevenue) and D6 (Salaries) of N1 are input cells.
+        void InputReport()
         {
             f.Logon();
             f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
@@ -202,6 +211,30 @@ namespace pelroNix.Tests
                 SetCell(form, "Row_ListView_1", ("ExpandLevels", 3));
                 form.BeginInvoke((Action)(() => Click(form, "btnOK")));
             });
+        }
+
+        [Fact]
+        public void SendWorksheetFunctionInACellSendsTheReportWhenTheSheetCalculates()
+        {
+            InputReport();
+            void SendByFunction(string d4)
+            {
+                f.Run(() => { f.Host.Edit("H1", "=DFXSendWorksheet()"); f.Host.Edit("D4", d4); });
+                f.OnNextDialog(log => log.Close());   // the request log the send shows
+                f.Run(() => f.Host.ActiveSheet.Calculate());
+            }
+            SendByFunction("444");
+            Assert.Equal(true, Cell("H1"));
+            f.Run(() => { f.Host.Edit("H1", ""); f.Host.Edit("D4", ""); });
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(444d, Cell("D4"));
+            SendByFunction("1200");   // the seed's value back, for the other tests
+        }
+
+        [Fact]
+        public void SendWorksheetOfAnInputReportSendsTheTypedValues()
+        {
+            InputReport();
             void SendInputs(string d4, string d6)
             {
                 f.Run(() => { f.Host.Edit("D4", d4); f.Host.Edit("D6", d6); });

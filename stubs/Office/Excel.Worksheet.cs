@@ -227,16 +227,25 @@ namespace Microsoft.Office.Interop.Excel
             return sheet == null ? NoValue : sheet.Get(parsed.Areas[0].R1, parsed.Areas[0].C1)?.Value;
         }
 
+        // Excel ignores a calculation asked for while it calculates, e.g. by a worksheet function that refreshes.
+        static bool calculating;
+
         internal void Recalculate(Range scope)
         {
-            foreach (var kv in Store.Where(kv => kv.Value.Formula != null).ToList())
+            if (calculating) return;
+            calculating = true;
+            try
             {
-                int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
-                if (scope != null && !scope.areas.Any(a => a.Contains(r, c))) continue;
-                var v = Udf.Evaluate(Self, r, c, kv.Value.Formula);
-                if (v == NoValue) v = EvalSimple(kv.Value.Formula);
-                if (v != NoValue) kv.Value.Value = v;
+                foreach (var kv in Store.Where(kv => kv.Value.Formula != null).ToList())
+                {
+                    int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
+                    if (scope != null && !scope.areas.Any(a => a.Contains(r, c))) continue;
+                    var v = Udf.Evaluate(Self, r, c, kv.Value.Formula);
+                    if (v == NoValue) v = EvalSimple(kv.Value.Formula);
+                    if (v != NoValue) kv.Value.Value = v;
+                }
             }
+            finally { calculating = false; }
         }
 
         // ---- live ranges: Range objects follow inserted and deleted cells, as in Excel ----
