@@ -76,6 +76,8 @@ namespace pelroNix
         private void lorbeLix_Startup(object sender, EventArgs e)
         {
             this.Application.WorkbookOpen += OnWorkbookOpen;
+            // Another workbook made active is taken up as an opened one: its name, its parts and its sheet's report.
+            this.Application.WorkbookActivate += OnWorkbookOpen;
             this.Application.WorkbookBeforeClose += OnWorkbookBeforeClose;
             this.Application.WorkbookBeforeClose += OnLastWorkbookClosed;
             this.Application.WorkbookBeforeSave += OnWorkbookBeforeSave;

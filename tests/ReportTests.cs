@@ -241,6 +241,8 @@ namespace pelroNix.Tests
                 f.OnNextDialog(log => log.Close());   // the request log the send shows
                 Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));
             }
+            var report = f.Run(() => Book);
+            f.Run(() => { f.Host.Application.Workbooks.Add(); report.Activate(); });   // another workbook in between, as an extract opens one
             SendInputs("333", "210");
             f.Run(() => { f.Host.Edit("D4", ""); f.Host.Edit("D6", ""); });
             Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
