@@ -93,6 +93,15 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void RefreshWorksheetFunctionInACellRefreshesTheReportWhenTheSheetCalculates()
+        {
+            NewReport();
+            f.Run(() => { f.Host.Edit("H1", "=DFXRefreshWorksheet()"); f.Host.Edit("D6", ""); });
+            f.Run(() => f.Host.ActiveSheet.Calculate());   // the refresh's own calculations are ignored, as in Excel
+            Assert.Equal(new object[] { 750d, true }, new[] { "D6", "H1" }.Select(Cell));
+        }
+
+        [Fact]
         public void CopyReportCopiesTheSheetWithItsOwnRangeAndDefinition()
         {
             NewReport();
@@ -201,7 +210,58 @@ namespace pelroNix.Tests
             Assert.Equal(new object[] { "    Rent", "[ add ]" }, new[] { "C9", "C10" }.Select(Cell));
             Assert.False(f.Run(() => (bool)f.Host.ActiveSheet.get_Range("D9").Locked));   // the new input cell
             Assert.True(f.Run(() => f.Host.ActiveSheet.ProtectContents));
-            Assert.Contains("Account=Account.1220;Entity=Region.111;", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Contains("Account=Account.1220;Scenario=Scenario.1;Entity=Region.111;", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Empty(f.Messages);
+        }
+
+        // An input report of Account rows three levels deep: D4 (SalesRevenue) and D6 (Salaries) of N1 are input cells.
+        void InputReport()
+        {
+            f.Logon();
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            Design(form =>
+            {
+                ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
+                SetCell(form, "Row_ListView_1", ("ExpandLevels", 3));
+                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+        }
+
+        [Fact]
+        public void SendWorksheetFunctionInACellSendsTheReportWhenTheSheetCalculates()
+        {
+            InputReport();
+            void SendByFunction(string d4)
+            {
+                f.Run(() => { f.Host.Edit("H1", "=DFXSendWorksheet()"); f.Host.Edit("D4", d4); });
+                f.OnNextDialog(log => log.Close());   // the request log the send shows
+                f.Run(() => f.Host.ActiveSheet.Calculate());
+            }
+            SendByFunction("444");
+            Assert.Equal(true, Cell("H1"));
+            f.Run(() => { f.Host.Edit("H1", ""); f.Host.Edit("D4", ""); });
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(444d, Cell("D4"));
+            SendByFunction("1200");   // the seed's value back, for the other tests
+        }
+
+        [Fact]
+        public void SendWorksheetOfAnInputReportSendsTheTypedValues()
+        {
+            InputReport();
+            void SendInputs(string d4, string d6)
+            {
+                f.Run(() => { f.Host.Edit("D4", d4); f.Host.Edit("D6", d6); });
+                f.OnNextDialog(log => log.Close());   // the request log the send shows
+                Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));
+            }
+            var report = f.Run(() => Book);
+            f.Run(() => { f.Host.Application.Workbooks.Add(); report.Activate(); });   // another workbook in between, as an extract opens one
+            SendInputs("333", "210");
+            f.Run(() => { f.Host.Edit("D4", ""); f.Host.Edit("D6", ""); });
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(new object[] { 333d, 210d }, new[] { "D4", "D6" }.Select(Cell));
+            SendInputs("1200", "-450");   // the seed's values back, for the other tests
             Assert.Empty(f.Messages);
         }
 
