@@ -158,9 +158,9 @@ namespace pelroNix
 
                 foreach (Excel.Worksheet L_sheet in L_workbook.Worksheets)
                 {
-                    // The sheet is activated first because the per-sheet input below is read only
+                    // The sheet is selected first because the per-sheet input below is read only
                     // from the Active* globals, not from L_sheet.
-                    L_sheet.Activate();
+                    L_sheet.Select(Type.Missing);
 
                     // Reset on every sheet so that a sheet without an input template does not
                     // reuse the previous sheet's definition.
@@ -187,7 +187,7 @@ namespace pelroNix
 
                 // Restored in this order so that the only sheet change the user sees is the return
                 // to the starting sheet.
-                L_startingWorkSheet.Activate();
+                L_startingWorkSheet.Select(Type.Missing);
                 Helpers.AddinHost.Addin.Application.ScreenUpdating = true;
 
                 // A zero total means no template was refreshed on any sheet. In that case none of
