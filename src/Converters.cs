@@ -239,11 +239,6 @@ namespace pelroNix
             }
             return oCopy;
         }
-
-        public static OrderedDictionary Convert(OrderedDictionary oSource)
-        {
-            return Clone(oSource);
-        }
     }
 
     public static class GlobalMethods

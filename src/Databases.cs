@@ -17,25 +17,9 @@ namespace pelroNix
             oApplication = oApp;
         }
 
-        public DataTable GetDataTable(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
-        public DataTable dFDimensionInformation(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
         public DataTable dFVariableInformation()
         {
             return dFGlobals.GetApplicationData("VARIABLES", "");
-        }
-
-        // The model's business rules, one row per rule with its comma-separated dimensions.
-        public DataTable GetModelBusinessRules(string sModel)
-        {
-            return dFWSActions.GetBusinessRuleList(sModel);
         }
 
         // Named ranges of the active workbook whose name starts with sLabel, with their values.

@@ -36,25 +36,12 @@ namespace pelroNix
     /// </summary>
     public static class dFU
     {
-        public static string dFConcat(params string[] sParts)
-        {
-            return string.Concat(sParts);
-        }
-
         /// <summary>
         /// Case-insensitive; null counts as "".
         /// </summary>
         public static bool dFEquals(string sFirst, string sSecond)
         {
             return string.Equals(sFirst ?? "", sSecond ?? "", StringComparison.OrdinalIgnoreCase);
-        }
-
-        /// <summary>
-        /// A server reply as a DataSet; an empty reply gives a DataSet named "ErrorDataSet".
-        /// </summary>
-        public static DataSet dFDataSet(string sXml)
-        {
-            return dFWSActions.XMLLoadDS(sXml);
         }
 
         /// <summary>
@@ -112,11 +99,6 @@ namespace pelroNix
                 oCopy.Add(oEntry.Key, oEntry.Value);
             }
             return oCopy;
-        }
-
-        public static void dFScaleButton(Button oButton, float fScale)
-        {
-            ControlScaler.ScaleControl(oButton, fScale);
         }
 
         /// <summary>

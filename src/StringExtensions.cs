@@ -28,10 +28,5 @@ namespace pelroNix
         {
             return Regex.Replace(sValue ?? "", @"[^\u0000-\u007F]", "");
         }
-
-        public static string Repeat(this string sValue, int nTimes)
-        {
-            return dFGlobals.Repeat(sValue, nTimes);
-        }
     }
 }

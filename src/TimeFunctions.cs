@@ -307,7 +307,7 @@ namespace pelroNix
         /// </summary>
         public static System.Data.DataTable GetDimensionHierarchyMembers(string sObjectLabel, string sDimension, string sHierarchy)
         {
-            System.Data.DataView dv = new System.Data.DataView(Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", sObjectLabel));
+            System.Data.DataView dv = new System.Data.DataView(dFGlobals.GetApplicationData("DIMENSIONMEMBERS", sObjectLabel));
             System.Data.DataTable ret = dv.ToTable(
                                                 false,
                                                 "MemberId",

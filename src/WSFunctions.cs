@@ -74,11 +74,6 @@ namespace pelroNix
             return "";
         }
 
-        public static DataTable GetDataTable(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
         // Filter on the time member table that selects the member sTimeMemberId of the hierarchy.
         public static string dFTimeMemberToWhereClause(string sDimension, string sHierarchy, string sTimeMemberId, string sDateValue,
             dFTime oTime, string[] arrHierarchyColumns, string sTDVLabel)
@@ -90,15 +85,6 @@ namespace pelroNix
         public static string dFURLDecodeDaxName(string sName)
         {
             return Uri.UnescapeDataString(sName ?? "");
-        }
-
-        /// <summary>
-        /// Runs an extract job (values, comments or audit) on the server; a failed request gives a
-        /// table named "ErrorTable".
-        /// </summary>
-        public static DataTable UploadCurrencyTable(string sModel, string sJobXML)
-        {
-            return dFWSActions.ExtractData(sModel, sJobXML);
         }
 
         public static void PopulateSelectedWorkBook(clsAddinActions oAddinActions, string sModel, DataTable oValues, DataTable oComments, string sStartCell)

@@ -123,7 +123,7 @@ namespace pelroNix
 			InstanceHolder116.Invoke(DefaultHolder114.Invoke(worksheet, InstanceHolder65.Invoke(InstanceHolder64.Invoke(range, 0, 0), Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value), InstanceHolder65.Invoke(InstanceHolder64.Invoke(range, num - 1, num3 - 1), Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value)), array);
 			KoalaToken.Invoke(WorksheetWorkbookAccessor.Invoke(worksheet), 1, Missing.Value, XlAutoFilterOperator.xlAnd, Missing.Value, Missing.Value);
 			// Shades only the header row, from column A through the last written column.
-			StateHolder118.Invoke(StateHolder062.Invoke(DefaultHolder114.Invoke(worksheet, "A1", StringConcat.Concatenate(AddressFormatter.GetColumnLetter(num3), "1"))), 15);
+			StateHolder118.Invoke(StateHolder062.Invoke(DefaultHolder114.Invoke(worksheet, "A1", StringConcat.Concatenate(pelroNix.dFGlobals.ColumnLetter(num3), "1"))), 15);
 			object value = RangeActionHolder.Invoke(DefaultHolder52.Invoke(worksheet));
 			InstanceHolder80.Invoke(AddinHost.Addin.Application, true);
 			EnableEventsSetter.Invoke(AddinHost.Addin.Application, true);

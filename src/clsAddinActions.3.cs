@@ -55,7 +55,7 @@ namespace pelroNix
 			// unchanged.
 			if (string.IsNullOrEmpty(sResults))
 			{
-				AddinHost.Wrapper.AddinRibbon.InitialiseExcelWorkSheet(oWS, oRptDefn.ColumnHeaderLines, oRptDefn.ReportHeadings.Count);
+				AddinHost.Wrapper.AddinRibbon.ClearWSReportRangeContents(oWS, oRptDefn.ColumnHeaderLines, oRptDefn.ReportHeadings.Count);
 
 				return;
 			}
@@ -475,7 +475,7 @@ namespace pelroNix
 										// gives the run length. Adding a run id that appears again
 										// later, not next to its first run, throws on the
 										// duplicate key.
-										dRowSpans.Add(sCurrRowID_Orig, new ColumnSpan() { SectionIndex = iRowSecIndex != -1 ? iRowSecIndex : oRptDefn.GetSectionIndex(oRptDefn.RowSections, sCurrRowID_Orig, -1), Position = iRowIndex, Span = Convert.ToInt32(xReader.GetAttribute("rc")) });
+										dRowSpans.Add(sCurrRowID_Orig, new ColumnSpan() { SectionIndex = iRowSecIndex != -1 ? iRowSecIndex : oRptDefn.FindReportSectionIndexByID(oRptDefn.RowSections, sCurrRowID_Orig, -1), Position = iRowIndex, Span = Convert.ToInt32(xReader.GetAttribute("rc")) });
 
 										if (oRptDefn.UseExcelFormatting)
 										{
@@ -933,7 +933,7 @@ namespace pelroNix
 										// An empty header under a section whose first cell is
 										// "Blank" marks a blank column, and later columns copy
 										// formulas from it.
-										if (oRptDefn.ColumnSections[oRptDefn.GetSectionIndex(oRptDefn.ColumnSections, sCurrColID_Orig, 0)].Cells[0].Type == "Blank")
+										if (oRptDefn.ColumnSections[oRptDefn.FindReportSectionIndexByID(oRptDefn.ColumnSections, sCurrColID_Orig, 0)].Cells[0].Type == "Blank")
 											iBlankCol = iColIndex;
 									}
 
@@ -1155,7 +1155,7 @@ namespace pelroNix
 
 								if (!oRptDefn.UseExcelFormatting)
 								{
-									int iSectionIndex = oRptDefn.GetSectionIndex(oRptDefn.RowSections, sSuppressedID, -1);
+									int iSectionIndex = oRptDefn.FindReportSectionIndexByID(oRptDefn.RowSections, sSuppressedID, -1);
 
 									if (iSectionIndex != -1 && oRptDefn.RowSections[iSectionIndex].FormattingOptions != "")
 									{
@@ -1302,7 +1302,7 @@ namespace pelroNix
 				// next render can match ids.
 				oRptDefn.RangeRSCS = dFGlobals.GetRangeNameRSCS(oWS, oRptDefn.RangeName);
 				oRptDefn.WriteReportDefinitionToWB("");
-				oRptDefn.GUID = dFGlobals.dFXMLParts.AssignReportPartID(oRptDefn.RangeName, oRptDefn.GUID, oRptDefn.XML);
+				oRptDefn.GUID = dFGlobals.dFXMLParts.fSetXML(oRptDefn.RangeName, oRptDefn.GUID, oRptDefn.XML);
 			}
 			catch (Exception ex)
 			{

@@ -103,7 +103,7 @@ namespace pelroNix
                                 // For the time dimension, the member's DateValue is looked up.
                                 // Quotes are doubled so the id cannot break the Select filter.
                                 // Indexing [0] throws when no member matches.
-                                string sTime = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", Dimensions[j].Dimension + "." + Dimensions[j].Hierarchy).Select("[MemberId] = '" + (arrValue[j] ?? string.Empty).Replace("'", "''") + "'")[0]["DateValue"].ToString();
+                                string sTime = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", Dimensions[j].Dimension + "." + Dimensions[j].Hierarchy).Select("[MemberId] = '" + (arrValue[j] ?? string.Empty).Replace("'", "''") + "'")[0]["DateValue"].ToString();
 
                                 oTuple.Value = dFCommonFunctions.UpdateTuple(oTuple.Value, Dimensions[j].Dimension, Dimensions[j].Hierarchy + ".", sTime);
                                 oTuple.Value = dFCommonFunctions.UpdateTuple(oTuple.Value, "_Time_", Dimensions[j].Hierarchy + ".", arrValue[j]);

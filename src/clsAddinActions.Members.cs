@@ -49,21 +49,6 @@ namespace pelroNix
             return oApp.Workbooks.Open(sFilePathName, AddToMru: !bOpenedFromLibrary);
         }
 
-        public Excel.Workbook openWorkbook(string sFilePathName, string sFileName, bool bOpenedFromLibrary)
-        {
-            return OpenWorkbook(sFilePathName, sFileName, bOpenedFromLibrary);
-        }
-
-        public Stopwatch StartTimer()
-        {
-            return ReFreshStart();
-        }
-
-        public void StopTimer(Stopwatch oSW)
-        {
-            ReFreshStop(oSW);
-        }
-
         /// <summary>
         /// Sheet names and other strings are stored as they are, so there is nothing to decode.
         /// </summary>
@@ -82,33 +67,6 @@ namespace pelroNix
             {
                 ActiveSheetSettings();
             }
-        }
-
-        /// <summary>
-        /// Brings the sheet state in line with a new connection: the active sheet's saved
-        /// connection and report range are loaded again.
-        /// </summary>
-        public void SetRibbonState()
-        {
-            UpdateReportTree();
-        }
-
-        /// <summary>
-        /// The range whose cells hold the sheet's send and fetch functions. Filters are cleared so
-        /// hidden rows are included; callers restore them afterwards.
-        /// </summary>
-        public Excel.Range GetActionsRange(Excel.Worksheet oWS)
-        {
-            return ActualUsedRange(oWS);
-        }
-
-        /// <summary>
-        /// Loads the report definition of oWS and returns its report range key, or "" when the
-        /// sheet holds no report.
-        /// </summary>
-        public string ComputedRangeWorksheet(Excel.Worksheet oWS)
-        {
-            return LoadReportDefintionXMLPart(oWS);
         }
 
         /// <summary>
@@ -152,31 +110,6 @@ namespace pelroNix
         public string setCellRelativeReference(Excel.Worksheet oWS, Excel.Range oReportRange, int nRowOffset)
         {
             return GetRowAddressInRange(oWS, oReportRange, nRowOffset + 1);
-        }
-
-        public string GetSuppressedRowAddress(Excel.Worksheet oWS, Excel.Range oReportRange, int nRowOffset)
-        {
-            return setCellRelativeReference(oWS, oReportRange, nRowOffset);
-        }
-
-        public void FormatSuppressedRow(Excel.Worksheet oWS, dFReportDefinition oRptDefn, Excel.Range oCopyRow, double dRowHeight, bool bClearContents)
-        {
-            DuplicateRow(oWS, oRptDefn, oCopyRow, dRowHeight, bClearContents);
-        }
-
-        public void FillSuppressedRow(dFReportDefinition oRptDefn, Excel.Range oResultRng, List<AddSuppressedDimension> Dimensions, int nRowSection, int nCopyRow, int nNewRow, string[] arrValue)
-        {
-            InsertTupleRow(oRptDefn, oResultRng, Dimensions, nRowSection, nCopyRow, nNewRow, arrValue);
-        }
-
-        public void DFRequestSuppressedRows(dFReportDefinition oRptDefn, Excel.Range oResultRng, int nFirstRow, int nItems, int nColumns, Dictionary<string, int> oLastBlankRows)
-        {
-            SetInputColor(oRptDefn, oResultRng, nFirstRow, nItems, nColumns, oLastBlankRows);
-        }
-
-        public string BuildSuppressedToGridTable(Excel.Worksheet oWS, Excel.Range oResultRng, AddSuppressed oAddSuppressed)
-        {
-            return AddSuppressedItemsHyperLinks(oWS, oResultRng, oAddSuppressed);
         }
 
         /// <summary>

@@ -198,7 +198,7 @@ namespace pelroNix
                             // The part map is read twice: by range name to get the GUID, then by
                             // GUID to get the XML, so both keys must be present.
                             oRD.XML = dFGlobals.dFXMLParts.XMLParts[oRD.GUID];
-                            oRD.ReplaceDefinition(oRD.XML, true, !"Demos".Equals(dFGlobals.dFConnection.connections[dFGlobals.dFConnection.connection].Type));
+                            oRD.LoadXMLReportDesign(oRD.XML, true, !"Demos".Equals(dFGlobals.dFConnection.connections[dFGlobals.dFConnection.connection].Type));
                         }
                         else
                         {

@@ -376,7 +376,7 @@ namespace pelroNix
                         {
                             // An empty result means no write restriction exists for this
                             // dimension, so every member of it is cached as writable.
-                            iDT = Helpers.SharedHolder119.BuildKey("DIMENSIONWRITES", kvp.Value.Model_Dimension);
+                            iDT = dFGlobals.GetApplicationData("DIMENSIONWRITES", kvp.Value.Model_Dimension);
                             if (iDT.Rows.Count == 0)
                             {
                                 oValidatedDimWrites.Add(kvp.Value.Dimension + "." + sMemberId, 0);

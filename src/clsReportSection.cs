@@ -81,13 +81,5 @@ namespace pelroNix
         {
             return oCell.ParentFormattingOptions;
         }
-
-        /// <summary>
-        /// Applies the options held in the cell's ad hoc options range to the cell.
-        /// </summary>
-        public void setCell(clsCellDefinition oCell, Name oRangeName)
-        {
-            dFGlobals.LoadRangeOptions(oCell, oRangeName);
-        }
     }
 }

@@ -160,21 +160,6 @@ namespace pelroNix
             return oPart.Id;
         }
 
-        public string Add(string sRangeName, string sGUID, string sXML)
-        {
-            return fSetXML(sRangeName, sGUID, sXML);
-        }
-
-        public string AddXMLPart(string sRangeName, string sGUID, string sXML)
-        {
-            return fSetXML(sRangeName, sGUID, sXML);
-        }
-
-        public string AssignReportPartID(string sRangeName, string sGUID, string sXML)
-        {
-            return fSetXML(sRangeName, sGUID, sXML);
-        }
-
         /// <summary>
         /// Deletes the part sGUID from the workbook and from the map, with every range name that
         /// points to it and the entry sRangeName.

@@ -71,7 +71,7 @@ namespace pelroNix
                 string sWorksheet;
                 foreach (Excel.Worksheet oWorksheet in activeWorkbook.Worksheets)
                 {
-                    sWorksheet = AddinHost.Addin.AddinActions.ComputedRangeWorksheet(oWorksheet);
+                    sWorksheet = AddinHost.Addin.AddinActions.LoadReportDefintionXMLPart(oWorksheet);
                     if (!String.Equals(sWorksheet, ""))
                     {
                         // The lookup uses ActiveWorkbookName, which assumes it names the workbook
@@ -158,7 +158,7 @@ namespace pelroNix
                 String.Equals(dFGlobals.DataManagerForm.ExtractType, "Values"))
             {
                 oResult.ValuesTable = dFFunctions.ExtractData(dFGlobals.DataManagerForm.Model,
-                    dFGlobals.DataManagerForm.getModelTermsAndConditions("extractdata", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
+                    dFGlobals.DataManagerForm.PrepareXMLRequest("extractdata", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
                 // A table named "ErrorTable" marks a failed request; the extract stops and
                 // DataManagerForm is left set, so the form is kept when the call returns false.
                 if (String.Equals(oResult.ValuesTable.TableName, "ErrorTable"))
@@ -171,7 +171,7 @@ namespace pelroNix
                 String.Equals(dFGlobals.DataManagerForm.ExtractType, "Comments"))
             {
                 oResult.CommentsTable = dFFunctions.ExtractData(dFGlobals.DataManagerForm.Model,
-                    dFGlobals.DataManagerForm.getModelTermsAndConditions("extractcomments", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
+                    dFGlobals.DataManagerForm.PrepareXMLRequest("extractcomments", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
                 if (String.Equals(oResult.CommentsTable.TableName, "ErrorTable"))
                 {
                     return false;
@@ -182,7 +182,7 @@ namespace pelroNix
                 String.Equals(dFGlobals.DataManagerForm.ExtractType, "AuditValues"))
             {
                 oResult.ValuesTable = dFFunctions.ExtractData(dFGlobals.DataManagerForm.Model,
-                    dFGlobals.DataManagerForm.getModelTermsAndConditions("auditvalues", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
+                    dFGlobals.DataManagerForm.PrepareXMLRequest("auditvalues", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
                 if (String.Equals(oResult.ValuesTable.TableName, "ErrorTable"))
                 {
                     return false;
@@ -193,7 +193,7 @@ namespace pelroNix
                 String.Equals(dFGlobals.DataManagerForm.ExtractType, "AuditComments"))
             {
                 oResult.CommentsTable = dFFunctions.ExtractData(dFGlobals.DataManagerForm.Model,
-                    dFGlobals.DataManagerForm.getModelTermsAndConditions("auditcomments", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
+                    dFGlobals.DataManagerForm.PrepareXMLRequest("auditcomments", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
                 if (String.Equals(oResult.CommentsTable.TableName, "ErrorTable"))
                 {
                     return false;

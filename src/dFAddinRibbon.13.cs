@@ -454,7 +454,7 @@ namespace pelroNix
 
                             string sWorkbookPath = Path.GetDirectoryName(dlg.Workbook);
 
-                            string sZallaNorRoot = zallaNorDirectory();
+                            string sZallaNorRoot = dFFileFunctions.CreateAppDataFolders();
 
                             //Check folder structure
 
@@ -479,7 +479,7 @@ namespace pelroNix
                                 {
                                     if (oRptDlg.FileNameSelected != "")
                                     {
-                                        _Excel._Workbook workbook = AddinHost.Addin.AddinActions.openWorkbook(oRptDlg.FilePathSelected, oRptDlg.FileNameSelected, false);
+                                        _Excel._Workbook workbook = AddinHost.Addin.AddinActions.OpenWorkbook(oRptDlg.FilePathSelected, oRptDlg.FileNameSelected, false);
 
                                         Refresh(true, dFGlobals.CancelRefreshOption);
                                     }
@@ -492,7 +492,7 @@ namespace pelroNix
 
                                 // The path is built as root\directory\file from the chosen
                                 // workbook's directory.
-                                _Excel._Workbook workbook = AddinHost.Addin.AddinActions.openWorkbook(sZallaNorRoot + "\\" + sWorkbookPath + "\\" + zallaNorWorkflowWorkbook, zallaNorWorkflowWorkbook, false);
+                                _Excel._Workbook workbook = AddinHost.Addin.AddinActions.OpenWorkbook(sZallaNorRoot + "\\" + sWorkbookPath + "\\" + zallaNorWorkflowWorkbook, zallaNorWorkflowWorkbook, false);
 
                                 Refresh(true, dFGlobals.CancelRefreshOption);
 

@@ -49,11 +49,11 @@ public partial class dFAddinRibbon : RibbonBase
       DataTable dtDimMembers;
       if ("".Equals(oSliceMember.Hierarchy, StringComparison.OrdinalIgnoreCase))
       {
-        dtDimMembers = dFGlLib.dfblGetDimMemberTable("DIMENSIONMEMBERS", oSliceMember.Dimension);
+        dtDimMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", oSliceMember.Dimension);
       }
       else
       {
-        dtDimMembers = dFGlLib.dfblGetDimMemberTable("DIMENSIONMEMBERS", oSliceMember.Dimension + "." + oSliceMember.Hierarchy);
+        dtDimMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", oSliceMember.Dimension + "." + oSliceMember.Hierarchy);
       }
 
       // When the RibbonDisplay column is missing from the member table, or the member is not found
@@ -151,7 +151,7 @@ public partial class dFAddinRibbon : RibbonBase
     };
 
     OrderedDictionary oMembers = new OrderedDictionary();
-    oMembers.Add(dFGlLib.dfblUtilityJoin(o1.Hierarchy, ".", o1.Label), o1);
+    oMembers.Add(string.Concat(o1.Hierarchy, ".", o1.Label), o1);
     MemberSelect(o1.Dimension, rb0, oMembers, true, "Hidden", true, false, false, true, true, true, true);
   }
 
@@ -168,7 +168,7 @@ public partial class dFAddinRibbon : RibbonBase
     memberList.ShowDialogForm = bShowDialog;
     memberList.CopyDownAcross = bCopyDownAcross;
 
-    memberList.LoadMembers(sDimension, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube].TimeHierarchies, sClearAction, bAllSelect, bMultiSelect, bRangeVariableSelect, bClearCrossHierarchy, bCaptureTDVParameter);
+    memberList.dFLoad(sDimension, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube].TimeHierarchies, sClearAction, bAllSelect, bMultiSelect, bRangeVariableSelect, bClearCrossHierarchy, bCaptureTDVParameter);
 
     if (bShowDialog)
     {
@@ -270,7 +270,7 @@ public partial class dFAddinRibbon : RibbonBase
 
     dFGlobals.dFCurrentApplication = sApplication;
 
-    string sCVSXML = dFGlLib.dfblReadClientControlVariables("", "");
+    string sCVSXML = dFWSActions.GetUserCV("", "");
     Helpers.AddinHost.Wrapper.AddinRibbon.LoadApplicationModels(sLast, "", sCVSXML);
   }
 
@@ -335,7 +335,7 @@ public partial class dFAddinRibbon : RibbonBase
 
   public void setWorkflowTaskCount(int nCount)
   {
-    dFUtility.dfuSetRibbonButtonLabel(this.rbtWorkflowMonitor, dFGlLib.dfblUtilityJoin("Workflow (", nCount.ToString(), ")"));
+    dFUtility.dfuSetRibbonButtonLabel(this.rbtWorkflowMonitor, string.Concat("Workflow (", nCount.ToString(), ")"));
 
     // Any positive count switches to the tasks image; zero or a negative count uses the plain one.
     if (nCount > 0)

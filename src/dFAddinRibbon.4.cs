@@ -58,7 +58,7 @@ namespace pelroNix
         Int32 iRE = sXML.IndexOf("</range>");
         sXML = sXML.Substring(0, iRptRng) + "<range rc=\"" + sNewRC + "\">" + sRangeName + sXML.Substring(iRE);
         string sReportRngDefinition = 
-          dFGlobals.dFXMLParts.Add(sRangeName, "", sXML);
+          dFGlobals.dFXMLParts.fSetXML(sRangeName, "", sXML);
       }
 
       Helpers.AddinHost.Addin.AddinActions.UpdateReportTree();

@@ -75,7 +75,7 @@ namespace pelroNix
                     if (!(oModelPermissions.ContainsKey(sModelName)))
                     {
                         dFPermissions oModelPermission = new dFPermissions();
-                        dFApplication.AppsModelPermissionsSetForCube(sModelName, oModelPermission);
+                        dFWSActions.ForceReloadWritePermissions(sModelName, oModelPermission);
                         oModelPermissions.Add(sModelName, oModelPermission);
                     }
 
@@ -106,7 +106,7 @@ namespace pelroNix
                 // The filter criteria are read before the recalculation and applied again
                 // afterwards, so the sheet's filtering stays as it was.
                 oFieldsActiveWS = ReadAutoFilterCriteria(oWS, out sMapsXML);  // it is much faster to store fields and mappings locally
-                Microsoft.Office.Interop.Excel.Range xRSCSCele = Helpers.AddinHost.Addin.AddinActions.GetActionsRange(oWS);
+                Microsoft.Office.Interop.Excel.Range xRSCSCele = Helpers.AddinHost.Addin.AddinActions.ActualUsedRange(oWS);
 
                 // Dirty() forces the action cells to recalculate even when their inputs have not
                 // changed. Each pass sets SendDataPass before the recalculation, so the cells can
@@ -203,7 +203,7 @@ namespace pelroNix
 
                         // Each model is submitted separately. Only the last model's response is
                         // kept in sSendDataResult.
-                        sSendDataResult = dFApplication.ApplicationsModelDataActionSubmit(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], sModelNext, "SENDDATA", "", sOpDataJob);
+                        sSendDataResult = dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], sModelNext, "SENDDATA", "", sOpDataJob);
                     }
 
                     // The after-send macro runs only when the last submission returned a response;

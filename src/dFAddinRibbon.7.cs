@@ -124,7 +124,7 @@ namespace pelroNix
                             if (!modPermissions.ContainsKey(aFuncRef.Model))
                             {
                                 var newPermissions = new dFPermissions();
-                                dFApplication.AppsModelPermissionsSetForCube(aFuncRef.Model, newPermissions);
+                                dFWSActions.ForceReloadWritePermissions(aFuncRef.Model, newPermissions);
                                 dFGlobals.ModelScenarioDims[aFuncRef.Model] = newPermissions;
                                 modPermissions.Add(aFuncRef.Model, newPermissions);
                             }

@@ -154,7 +154,7 @@ namespace pelroNix
 
                                             // Any locked changed cell aborts the whole export with
                                             // 1, not just that cell.
-                                            if (lDFP.dfIntersectionIsLocked(ltstuple, "", sign, 1, lDFP.DimWrites, lDFP.ValidatedDimWrites, lDFP.ScenarioDimLabel, lDFP.DataLocks, lDFP.LockedScenarios, lDFP.ValidatedLockedDimWrites) == 1)
+                                            if (dFClientFunctions.isTupleReadOnly(ltstuple, "", sign, 1, lDFP.DimWrites, lDFP.ValidatedDimWrites, lDFP.ScenarioDimLabel, lDFP.DataLocks, lDFP.LockedScenarios, lDFP.ValidatedLockedDimWrites) == 1)
                                             {
                                                 //Check if specific location is locked
                                                 return 1;

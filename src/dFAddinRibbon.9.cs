@@ -94,7 +94,7 @@ namespace pelroNix
             // The flag is reset only on normal return; if ExecRun throws, it stays set and every
             // later call returns empty.
             dFGlobals.dFInMacro = true;
-            string message = Functions.ExecRun(cubeName, parameters);
+            string message = dFWSActions.CheckJobActivity(cubeName, parameters);
             dFGlobals.dFInMacro = false;
             // An empty result with a pending global message is treated as a failure: polling stops
             // first so the dialog is not shown again on each tick.

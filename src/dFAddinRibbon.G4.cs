@@ -74,22 +74,6 @@ namespace pelroNix
 
         #region Names the ribbon's other users call it by
 
-        // Empty results only reset the report area below its headings.
-        public void InitialiseExcelWorkSheet(Excel._Worksheet oWS, int nColumnHeaderLines, int nReportHeadingsCount)
-        {
-            ClearWSReportRangeContents(oWS, nColumnHeaderLines, nReportHeadingsCount);
-        }
-
-        public void Refresh_WorkbookPages(bool bRefreshWB, bool bCancelRefreshOption)
-        {
-            Refresh(bRefreshWB, bCancelRefreshOption);
-        }
-
-        public void Refresh_Refresh(dFCurrentView oCV, Dictionary<string, string> oRangeNames, Excel.Range oPartialGridRange)
-        {
-            RefreshGridRanges(oCV, oRangeNames, oPartialGridRange);
-        }
-
         /// <summary>
         /// Refreshes the active sheet (or its workbook) with oCV as the view, as book publishing
         /// does for each sheet; the caller clears dFGlobals.BookPublishingCV afterwards.
@@ -149,12 +133,6 @@ namespace pelroNix
             return dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[sCube].dFCVList.Contains(sLabel) ? sLabel : "";
         }
 
-        // The local folder of the current application's library ({Personal}, {Public}, {Shared}).
-        private string zallaNorDirectory()
-        {
-            return dFFileFunctions.CreateAppDataFolders();
-        }
-
         /// <summary>
         /// The full path of workbook sWorkbook in folder sPath under the library root sRoot, or ""
         /// when it is not there.
@@ -192,7 +170,7 @@ namespace pelroNix
                     }
 
                     dFMember oMember = new dFMember();
-                    oMember.dFSetTupleFromLabel(sText);
+                    oMember.SetLabelAndHierarchy(sText);
                     dFMemberLite oFound = new dFMemberLite();
                     oFound.Label = oMember.Label;
                     if (!oApplication.dFDimensionInfo.ContainsKey(oMember.Dimension) || !dFGlobals.GetMemberLiteHierarchyAttributes(oMember.Dimension, oMember.Hierarchy, oFound))

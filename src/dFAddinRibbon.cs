@@ -94,7 +94,7 @@ namespace pelroNix
                 rbtConnect.Label = "Disconnect";
                 rbtConnect.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeRegular;
                 rddCatalog.Visible = true;
-                AddinHost.Addin.AddinActions.SetRibbonState();
+                AddinHost.Addin.AddinActions.UpdateReportTree();
                 // An empty message signals success to the caller; otherwise the caller receives
                 // the reason.
                 dFGlobals.dFMessage = "";

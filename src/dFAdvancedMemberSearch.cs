@@ -49,7 +49,7 @@ namespace pelroNix
             // dimension's hierarchy properties.
             if (!dimensiontype.Equals("Time"))
             {
-                foreach (DataRow dr in dFConnection.GetDataTable("DIMHIERPROPERTIES", dimension).Rows)
+                foreach (DataRow dr in dFGlobals.GetApplicationData("DIMHIERPROPERTIES", dimension).Rows)
                 {
                     int iIndex = cboProperty.Items.Add(new ComboBoxItem(dr["Label"].ToString(), dr["Label"].ToString()));
                 }
@@ -115,7 +115,7 @@ namespace pelroNix
 
         private void btnFind_Click(object sender, EventArgs e)
         {
-            DataTable dtHierarchies = dFConnection.GetDataTable("DIMHIERARCHYLIST", dimension);
+            DataTable dtHierarchies = dFGlobals.GetApplicationData("DIMHIERARCHYLIST", dimension);
             DataRow[] drResult;
             int dgvRow, maxRows = 50;
             string hierarchy = "";
@@ -175,7 +175,7 @@ namespace pelroNix
                 // The quote doubling keeps typed text inside the DataTable.Select string literal;
                 // trailing spaces are trimmed but leading ones are kept, and LIKE wildcards such
                 // as % or * in the text are not escaped.
-                drResult = dFConnection.GetDataTable("DIMENSIONMEMBERS", dimension).Select(string.Format(sCondFormat, sProperty, txtFind.Text.TrimEnd().Replace("'", "''")));
+                drResult = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimension).Select(string.Format(sCondFormat, sProperty, txtFind.Text.TrimEnd().Replace("'", "''")));
 
                 // The cap applies per query, so with 4 hierarchies the grid can hold up to 200
                 // rows.
@@ -203,7 +203,7 @@ namespace pelroNix
                 for (int h = 0; h < dtHierarchies.Rows.Count; h++)
                 {
                     hierarchy = dtHierarchies.Rows[h]["Label"].ToString();
-                    drResult = dFConnection.GetDataTable("DIMENSIONMEMBERS", dimension + "." + hierarchy).Select(string.Format(sCondFormat, sProperty, txtFind.Text.TrimEnd().Replace("'", "''")));
+                    drResult = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimension + "." + hierarchy).Select(string.Format(sCondFormat, sProperty, txtFind.Text.TrimEnd().Replace("'", "''")));
 
                     if (drResult.Count() <= 50)
                     {

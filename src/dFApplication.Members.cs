@@ -54,11 +54,6 @@ namespace pelroNix
             return null;
         }
 
-        public DataTable ProcessRequest(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
         /// <summary>
         /// True when the user is a system administrator or holds every add-in right in the
         /// privilege mask (an AddinAction value).
@@ -71,14 +66,6 @@ namespace pelroNix
             }
             long nMask = Convert.ToInt64(oPrivilege);
             return dFUserInfo != null && (dFUserInfo.AddinAccess & nMask) == nMask;
-        }
-
-        /// <summary>
-        /// Loads the data locks and write permissions of sModel into oPermissions.
-        /// </summary>
-        public static void AppsModelPermissionsSetForCube(string sModel, dFPermissions oPermissions)
-        {
-            dFWSActions.ForceReloadWritePermissions(sModel, oPermissions);
         }
 
         /// <summary>
@@ -113,29 +100,6 @@ namespace pelroNix
         }
     }
 
-    public partial class dFCube
-    {
-        public static string dfGetColNumber(int nColumnNumber)
-        {
-            return dFGlobals.ColumnLetter(nColumnNumber);
-        }
-
-        public static DataTable dfGetCubeInformation(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
-        /// <summary>
-        /// The named ranges of the active sheet (sRecordType "WS") whose names start with sAddress
-        /// (upper case), with their values, as the add-in's FindAllNamedRangesLike gives them: the
-        /// grid range a drill-down refreshes.
-        /// </summary>
-        public static Dictionary<string, string> dfGetRecordDetails(string sAddress, string sRecordType)
-        {
-            return AddinHost.Addin.FindAllNamedRangesLike(sAddress, sRecordType);
-        }
-    }
-
     /// <summary>
     /// The Excel application as the macro interface uses it: the calling cell of a worksheet
     /// function, the active workbook, and opening a workbook with the ribbon's open actions.
@@ -156,15 +120,6 @@ namespace pelroNix
         public Excel.Range Caller
         {
             get { return (Excel.Range)Application.Caller; }
-        }
-
-        /// <summary>
-        /// Opens the workbook and runs sAction on it ("Open Workbook", "Open & Refresh Workbook",
-        /// "Open & Refresh Worksheet"). Returns false when it could not be opened.
-        /// </summary>
-        public bool openWorkbook(string sAction, string sFilePathName, string sFileName, bool bOpenedFromLibrary)
-        {
-            return AddinHost.Wrapper.AddinRibbon.DF_OpenWorkbook(sAction, sFilePathName, sFileName, bOpenedFromLibrary);
         }
     }
 

@@ -46,7 +46,7 @@ namespace pelroNix
             // label.
             if (sLogonUserAccess == "")
             {
-                dFUserInfo = new dFUser(dFGlobals.GetCurrentUser(Label));
+                dFUserInfo = new dFUser(dFWSActions.LogonUserAccess(Label));
             }
             else
             {
@@ -235,7 +235,7 @@ namespace pelroNix
                 // Save off existing slicer in the event something is wrong with 
                 // argument or the parse failed
                 CloneableDictionary<string, CloneableList<dFMember>> dSlicerSave = this.dFCV.Slicer.Clone();
-                bool bCVSuccess = this.dFCV.dFManageCV(sCVXml, false);
+                bool bCVSuccess = this.dFCV.SetSlicerXML(sCVXml, false);
                 if(!bCVSuccess)
                 {
                     // The saved copy is cloned again, so the restored slicer does not share lists

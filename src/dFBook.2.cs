@@ -31,7 +31,7 @@ namespace pelroNix
             int IndexRow = 1;
 
             string[] RangeRC;
-            string LibraryFolder = LanternToken.GetLibraryFolder();
+            string LibraryFolder = dFFileFunctions.CreateAppDataFolders();
             // Model permissions are cleared at the start of each publish.
             dFGlobals.dFModelPermissions.Clear();
 
@@ -115,7 +115,7 @@ namespace pelroNix
                     FileNameSuffix = FileNameSuffix + WBMemberName;
                     WBMembers = new CloneableList<dFMember>();
                     WBMembers.Add(Member);
-                    SheetCV.SetDimensionMembers(DimensionName, WBMembers);
+                    SheetCV.SetSlicer(DimensionName, WBMembers);
                     WBDimensionIndex++;
                 }
 
@@ -134,7 +134,7 @@ namespace pelroNix
                         // exactly the folder, path and name joined with backslashes.
                         if (LastLibraryWorkbook != LibraryFolder + "\\" + BookReport.WorkbookPath + "\\" + BookReport.WorkbookName)
                         {
-                            SourceWorkbookFullName = ReportPublisher.DownloadWorkbook(dFGlobals.dFCurrentApplication, BookReport.WorkbookPath, BookReport.WorkbookName, LibraryFolder, BookReport.FileGUID);
+                            SourceWorkbookFullName = dFWSActions.OpenFileFromLibrary(dFGlobals.dFCurrentApplication, BookReport.WorkbookPath, BookReport.WorkbookName, LibraryFolder, BookReport.FileGUID);
                             LastLibraryWorkbook = SourceWorkbookFullName;
                         }
                     }
@@ -173,7 +173,7 @@ namespace pelroNix
                             Member = (dFMember)BookWorkbook.DimensionMembers[DimensionName][MemberIndex];
                             WSMembers = new CloneableList<dFMember>();
                             WSMembers.Add(Member);
-                            SheetCV.SetDimensionMembers(DimensionName, WSMembers);
+                            SheetCV.SetSlicer(DimensionName, WSMembers);
                             WSDimensionIndex++;
                         }
 

@@ -202,13 +202,13 @@ namespace pelroNix
                     oM1.Add(oMx);
 
                     // Get Expanded List of Members
-                    CloneableList<dFMember> oCVL = oCVx.GetDataFilterExpression(DF.Dimension, oM1);
+                    CloneableList<dFMember> oCVL = oCVx.SetSlicer(DF.Dimension, oM1);
 
                     // Get Expanded List of Dynamic Expanded Sheet
                     if (DF.IterateToSheets)
                     {
                         CloneableList<dFMember> oCVL2 =
-                        oPWB.DynamicExpandSheetCV.GetDataFilterExpression(DF.Dimension, oM1);
+                        oPWB.DynamicExpandSheetCV.SetSlicer(DF.Dimension, oM1);
                     }
 
                     string sX = "";

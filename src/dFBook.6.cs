@@ -9,17 +9,6 @@ namespace pelroNix
 {
     public partial class dFBook
     {
-        // The book definition as stored in its workbook XML part.
-        public string GetDefine()
-        {
-            return GetXML();
-        }
-
-        // Loads the book definition stored under the XML part sGUID.
-        public void fromString(string sGUID)
-        {
-            LoadDefinition(sGUID);
-        }
 	}
 	
     /// <summary>

@@ -32,7 +32,7 @@ namespace pelroNix
 
             foreach (var kvPair in TimeCalendars)
             {
-                oResult.Append(kvPair.Value.GetTimeInfoXML());
+                oResult.Append(kvPair.Value.GetTimeLevelsXML());
             }
 
             oResult.Append("</calendars>");
@@ -66,7 +66,7 @@ namespace pelroNix
                 {
                     dFTime oTimeInfo = new dFTime();
 
-                    oTimeInfo.SetTimeInfoXML(oTimeCalendars[i].OuterXml);
+                    oTimeInfo.SetTimeLevels(oTimeCalendars[i].OuterXml);
 
                     // A duplicate label throws and ends the load at that point.
                     TimeCalendars.Add(oTimeInfo.Label, oTimeInfo);

@@ -22,11 +22,6 @@ namespace pelroNix
             return dFGlobals.ColumnLetter(nColumnNumber);
         }
 
-        public static DataTable GetTable(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
         public static string GetVersionInfo()
         {
             string sVersion = "";

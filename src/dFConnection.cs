@@ -107,12 +107,6 @@ namespace pelroNix
             Close();
         }
 
-        // A cached application table (see dFGlobals.GetApplicationData).
-        public static DataTable GetDataTable(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
         /// <summary>
         /// The file sharing procedures of the report library: si_share_fileoffice adds and
         /// si_unshare_fileoffice removes a user (sType "U") of the file sFileGUID.

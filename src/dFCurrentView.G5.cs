@@ -47,14 +47,6 @@ namespace pelroNix
         }
 
         /// <summary>
-        /// Rebuilds the slicer from cv XML (see SetSlicerXML); false when it cannot be read.
-        /// </summary>
-        public Boolean dFManageCV(string sXML, Boolean bFullDetail)
-        {
-            return SetSlicerXML(sXML, bFullDetail);
-        }
-
-        /// <summary>
         /// Reads a stored cv element with all member details.
         /// </summary>
         public Boolean LoadFromXML(string sXML)
@@ -65,40 +57,6 @@ namespace pelroNix
         public static Boolean ImportXML(dFCurrentView oCV, string sXML, Boolean bFullDetail)
         {
             return oCV.SetSlicerXML(sXML, bFullDetail);
-        }
-
-        /// <summary>
-        /// Adds the dimensions of another slicer that this view does not hold yet; placeholders
-        /// are skipped, so the view parsed first wins.
-        /// </summary>
-        public void ParseSlicer(CloneableDictionary<string, CloneableList<dFMember>> SrcSlicer)
-        {
-            MergeSlicer(SrcSlicer);
-        }
-
-        /// <summary>
-        /// Replaces the dimension's members with a copy of the list.
-        /// </summary>
-        public void SetDimensionMembers(string sDimension, CloneableList<dFMember> oMembers)
-        {
-            SetSlicer(sDimension, oMembers);
-        }
-
-        /// <summary>
-        /// Sets the reference members a dynamic filter expands from and returns the view's list
-        /// for the dimension.
-        /// </summary>
-        public CloneableList<dFMember> GetDataFilterExpression(string sDimension, CloneableList<dFMember> oMembers)
-        {
-            return SetSlicer(sDimension, oMembers);
-        }
-
-        /// <summary>
-        /// Adds a member a worksheet function refers to and returns its dimension's list.
-        /// </summary>
-        public CloneableList<dFMember> GetFunctionReferenceMemberList(dFMember oMember)
-        {
-            return SetSlicer(oMember);
         }
 
         /// <summary>

@@ -202,7 +202,7 @@ namespace pelroNix
                 for (int i = 0; i < xMembers.Count; i++)
                 {
                     oMember = new dFMember();
-                    oMember.MemberLabel2Parts(xMembers[i].Attributes.GetNamedItem("label").Value);
+                    oMember.SetLabelAndHierarchy(xMembers[i].Attributes.GetNamedItem("label").Value);
                     oMember.MemberId = xMembers[i].Attributes.GetNamedItem("id").Value;
                     // Missing attributes fall back to defaults: level 1, not a leaf, no range or
                     // variable, no parameters.

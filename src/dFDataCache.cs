@@ -31,15 +31,6 @@ namespace pelroNix
 
 
 
-    // The member tables kept on disk under the add-in folder, keyed by server, application and label.
-    public static class dFIOLocal
-    {
-        public static DataTable getDimMembersCache(string sFolder, string sCacheName, DateTime LastChangeDateTime)
-        {
-            return dFFileFunctions.GetCacheFile(sFolder, sCacheName, LastChangeDateTime);
-        }
-    }
-
     public static class dFDFLabels
     {
         /// <summary>

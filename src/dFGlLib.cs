@@ -11,17 +11,6 @@ namespace pelroNix
     /// </summary>
     public static class dFGlLib
     {
-        // A cached application table, such as ("DIMENSIONMEMBERS", "Dimension.Hierarchy").
-        public static DataTable dfblGetDimMemberTable(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
-        public static string dfblUtilityJoin(params string[] sParts)
-        {
-            return string.Concat(sParts);
-        }
-
         /// <summary>
         /// The hierarchies of a dimension of the current application, keyed by hierarchy, with the
         /// label the ribbon shows for each; null when the dimension is unknown.
@@ -34,16 +23,6 @@ namespace pelroNix
                 return null;
             }
             return oApplication.dFDimensionInfo[sDimension].HierarchyLabels;
-        }
-
-        /// <summary>
-        /// The user's view document for the current application: with an empty sCVLabel the
-        /// start-up document &lt;cvs&gt;&lt;cv model&gt;…&lt;/cv&gt;&lt;workflow tasks/&gt;&lt;cvlist&gt;…&lt;/cvlist&gt;&lt;/cvs&gt;,
-        /// otherwise that saved view.
-        /// </summary>
-        public static string dfblReadClientControlVariables(string sModel, string sCVLabel)
-        {
-            return dFWSActions.GetUserCV(sModel, sCVLabel);
         }
 
         /// <summary>

@@ -163,11 +163,11 @@ namespace pelroNix
                     // with the model's time hierarchies, whatever bMultiSelect says.
                     if (slicerMembers[0].DimensionType == "TimeDataView" || slicerMembers[0].DimensionType == "Time" || slicerMembers[0].DimensionType == "Measure")
                     {
-                        memberSelectForm.InitializeProptertyGridFilter(slicerMembers[0].Dimension, dFApplications[dFCurrentApplication].dFModelInfo[PropertyGridModel].TimeHierarchies, "Clear", true, false, true, true, true);
+                        memberSelectForm.dFLoad(slicerMembers[0].Dimension, dFApplications[dFCurrentApplication].dFModelInfo[PropertyGridModel].TimeHierarchies, "Clear", true, false, true, true, true);
                     }
                     else
                     {
-                        memberSelectForm.InitializeProptertyGridFilter(slicerMembers[0].Dimension, null, "Clear", true, bMultiSelect, true, true, true);
+                        memberSelectForm.dFLoad(slicerMembers[0].Dimension, null, "Clear", true, bMultiSelect, true, true, true);
                     }
                     DialogResult dialogResult = memberSelectForm.ShowDialog();
                     if (memberSelectForm.DialogResult == DialogResult.OK)
@@ -316,7 +316,7 @@ namespace pelroNix
         public static DialogResult ShowRuleActivityDetail(string sRequestXML, string sStatus, string sMessage, string sModel, string sAction, string sUserId, string sBusinessRule)
         {
             frmActivityDetail frmActivityDetail = new frmActivityDetail();
-            frmActivityDetail.Initialize(sRequestXML, sStatus, sMessage, sModel, sAction, sUserId, sBusinessRule);
+            frmActivityDetail.dFLoad(sRequestXML, sStatus, sMessage, sModel, sAction, sUserId, sBusinessRule);
             frmActivityDetail.StartPosition = FormStartPosition.CenterScreen;
             DialogResult result = frmActivityDetail.ShowDialog();
             return frmActivityDetail.DialogResult;
@@ -364,7 +364,7 @@ namespace pelroNix
             }
             filterNode = xmlNode.SelectSingleNode("filters");
             DataManagerForm = new frmDataManager();
-            DataManagerForm.setRuleProperties(sBusinessRule, sMembers, filterNode);
+            DataManagerForm.setSelectionList(sBusinessRule, sMembers, filterNode);
             if (sAction == "EXTRACT" || sAction == "CLEARDATA")
             {
                 // A missing xtype attribute falls back to "Values", so both EXTRACT and CLEARDATA
@@ -373,12 +373,12 @@ namespace pelroNix
 
                 if (sAction == "CLEARDATA")
                 {
-                    DataManagerForm.setProcessAction(sModel, sAction, true);
-                    DataManagerForm.setDataExtractType(text);
+                    DataManagerForm.dFLoad(sModel, sAction, true);
+                    DataManagerForm.setClearOptions(text);
                 }
                 else
                 {
-                    DataManagerForm.setProcessAction(sModel, sAction, false);
+                    DataManagerForm.dFLoad(sModel, sAction, false);
                     // These three attributes are read without a null check, so an EXTRACT request
                     // XML that lacks suppresszero, sumvalues or usesign throws here. Each value
                     // must be "true" or "false" in any letter case, or Convert.ToBoolean throws a
@@ -394,7 +394,7 @@ namespace pelroNix
                         dateRangeFrom = xmlNode2.Attributes["from"].Value;
                         dateRangeTo = xmlNode2.Attributes["to"].Value;
                     }
-                    DataManagerForm.setDataExtractOptions(text, suppressZeros, sumValues, useSign, dateRangeFrom, dateRangeTo);
+                    DataManagerForm.setExtractOptions(text, suppressZeros, sumValues, useSign, dateRangeFrom, dateRangeTo);
                 }
             }
             else
@@ -402,7 +402,7 @@ namespace pelroNix
                 // A missing runauto attribute counts as true, so a logged rule without that
                 // attribute is re-run automatically.
                 bool bAutoRun = ((xmlNode.Attributes["runauto"] != null) ? Convert.ToBoolean(xmlNode.Attributes["runauto"].Value) : true);
-                DataManagerForm.setProcessAction(sModel, sAction, bAutoRun);
+                DataManagerForm.dFLoad(sModel, sAction, bAutoRun);
             }
             DataManagerForm.StartPosition = FormStartPosition.CenterScreen;
             DialogResult dialogResult = DataManagerForm.ShowDialog();

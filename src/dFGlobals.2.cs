@@ -30,7 +30,7 @@ namespace pelroNix
                     //Get Dataset if it is not in memory
                     if (dFApplications[dFCurrentApplication].dFDimensions == null)
                     {
-                        dFApplications[dFCurrentApplication].dFDimensions = dFWSAPI.getDimensions(dFCurrentApplication);
+                        dFApplications[dFCurrentApplication].dFDimensions = dFWSActions.GetDimensionList(dFCurrentApplication);
                     }
                     return dFApplications[dFCurrentApplication].dFDimensions;
 
@@ -47,7 +47,7 @@ namespace pelroNix
                     //Get Dataset if it is not in memory
                     if (dFApplications[dFCurrentApplication].dFDimensions == null)
                     {
-                        dFApplications[dFCurrentApplication].dFDimensions = dFWSAPI.getDimensions(dFCurrentApplication);
+                        dFApplications[dFCurrentApplication].dFDimensions = dFWSActions.GetDimensionList(dFCurrentApplication);
                     }
 
                     // CopyToDataTable throws InvalidOperationException when no row is left after
@@ -92,7 +92,7 @@ namespace pelroNix
                             if (dimHierList[0] != dFApplications[dFCurrentApplication].dFCV.dFTDVDimension)
                             {
                                 // CALL THE LOCAL CACHE
-                                oReturn = dFIOLocal.getDimMembersCache(ProductPath, dFConnection.Server + "_" + dFCurrentApplication + "_" + sObjectLabel, LastChangeDateTime);
+                                oReturn = dFFileFunctions.GetCacheFile(ProductPath, dFConnection.Server + "_" + dFCurrentApplication + "_" + sObjectLabel, LastChangeDateTime);
                             }
                         }
 
@@ -141,12 +141,12 @@ namespace pelroNix
                     // An empty label asks for every hierarchy and is never cached.
                     if (sObjectLabel == "")
                     {
-                        oReturn = dFWSAPI.getDimHierarchyList(dFCurrentApplication, "");
+                        oReturn = dFWSActions.GetDimensionHierarchyList(dFCurrentApplication, "");
                         break;
                     }
                     if (!dFApplications[dFCurrentApplication].dFDimHierarchys.ContainsKey(sObjectLabel))
                     {
-                        oReturn = dFWSAPI.getDimHierarchyList(dFCurrentApplication, sObjectLabel);
+                        oReturn = dFWSActions.GetDimensionHierarchyList(dFCurrentApplication, sObjectLabel);
                         // dFMessage is read as the error flag set by the server call. A non-empty
                         // message leaves the result uncached so that a later call can retry.
                         if (dFMessage != "")
@@ -192,7 +192,7 @@ namespace pelroNix
                         if (nSecured == 0)
                         {
                             // CALL THE LOCAL CACHE
-                            oReturn = dFIOLocal.getDimMembersCache(ProductPath, dFConnection.Server + "_" + dFCurrentApplication + "_" + sObjectLabelPC, LastChangeDateTime);
+                            oReturn = dFFileFunctions.GetCacheFile(ProductPath, dFConnection.Server + "_" + dFCurrentApplication + "_" + sObjectLabelPC, LastChangeDateTime);
                         }
 
                         if (oReturn == null)
@@ -231,7 +231,7 @@ namespace pelroNix
                     string[] dimHierListWrite = sObjectLabel.Split('.');
                     if (!dFApplications[dFCurrentApplication].dFDimWriteMembers.ContainsKey(sObjectLabel))
                     {
-                        oReturn = dFWSAPI.getDimMembersWrite(dFCurrentApplication, dimHierListWrite[0],dimHierListWrite[1], dFApplications[dFCurrentApplication].dFDimensionInfo[dimHierListWrite[1]].Type);
+                        oReturn = dFWSActions.GetDimensionWriteMembers(dFCurrentApplication, dimHierListWrite[0],dimHierListWrite[1], dFApplications[dFCurrentApplication].dFDimensionInfo[dimHierListWrite[1]].Type);
 
                         // The key is set before the error check, so a table named "ErrorTable"
                         // needs a "MemberId" column too, or it has none and PrimaryKey is set to
@@ -253,7 +253,7 @@ namespace pelroNix
                 case "DATALOCKS":
                     // Data locks are always reloaded from the server. The stored copy is
                     // overwritten, never read here.
-                    oReturn = dFWSAPI.getDataLocks(dFCurrentApplication, sObjectLabel);
+                    oReturn = dFWSActions.GetDataLocks(dFCurrentApplication, sObjectLabel);
                     // Composite key: a lock is unique per scenario member, dimension, hierarchy
                     // and member.
                     DataColumn[] oKeyColumns = new DataColumn[4];
@@ -292,7 +292,7 @@ namespace pelroNix
                     {
                         // Only the dimension name indexes dFDimensionInfo here, so sObjectLabel
                         // must not carry a hierarchy suffix.
-                        oReturn = dFWSAPI.getDimProperties(dFCurrentApplication, sObjectLabel, dFApplications[dFCurrentApplication].dFDimensionInfo[sObjectLabel].Type, dFCurrentView.fromCalendarInfo(dFApplications[dFCurrentApplication].CalendarInfo));
+                        oReturn = dFWSActions.GetDimensionProperties(dFCurrentApplication, sObjectLabel, dFApplications[dFCurrentApplication].dFDimensionInfo[sObjectLabel].Type, dFCurrentView.fromCalendarInfo(dFApplications[dFCurrentApplication].CalendarInfo));
                         DataColumn[] oKeyColumnProperties = new DataColumn[1];
                         oKeyColumnProperties[0] = oReturn.Columns["Label"];
                         oReturn.PrimaryKey = oKeyColumnProperties;
@@ -304,7 +304,7 @@ namespace pelroNix
                 case "LISTS":
                     if (dFApplications[dFCurrentApplication].dFLists == null)
                     {
-                        dFApplications[dFCurrentApplication].dFLists = dFWSAPI.getLists(dFCurrentApplication);
+                        dFApplications[dFCurrentApplication].dFLists = dFWSActions.GetLists(dFCurrentApplication);
                     }
                     oReturn = dFApplications[dFCurrentApplication].dFLists;
                     // The primary key is set again on every call, including on the cached table.
@@ -316,7 +316,7 @@ namespace pelroNix
                 case "LISTALLMEMBERS":
                     if (!dFApplications[dFCurrentApplication].dFListMembers.ContainsKey(sObjectLabel))
                     {
-                        oReturn = dFWSAPI.getListAllMembers(dFCurrentApplication, sObjectLabel);
+                        oReturn = dFWSActions.GetListMembers(dFCurrentApplication, sObjectLabel);
                         DataColumn[] oListKeyColumn2 = new DataColumn[1];
                         oListKeyColumn2[0] = oReturn.Columns["Label"];
                         oReturn.PrimaryKey = oListKeyColumn2;
@@ -328,7 +328,7 @@ namespace pelroNix
                 case "MODELBUSINESSRULES":
                     if (!dFApplications[dFCurrentApplication].dFModelBusinessRules.ContainsKey(sObjectLabel))
                     {
-                        oReturn = dFWSAPI.getModelBusinessRules(sObjectLabel);
+                        oReturn = dFWSActions.GetBusinessRuleList(sObjectLabel);
                         DataColumn[] oKeyColumnRules = new DataColumn[1];
                         oKeyColumnRules[0] = oReturn.Columns["Label"];
                         oReturn.PrimaryKey = oKeyColumnRules;
@@ -341,7 +341,7 @@ namespace pelroNix
                     // Get Dataset if it is not in memory
                     if (dFApplications[dFCurrentApplication].dFVariables == null)
                     {
-                        dFApplications[dFCurrentApplication].dFVariables = dFWSAPI.getVariables();
+                        dFApplications[dFCurrentApplication].dFVariables = dFWSActions.GetVariableList();
                     }
 
                     oReturn = dFApplications[dFCurrentApplication].dFVariables;
@@ -363,7 +363,7 @@ namespace pelroNix
                 case "USERS":
                     if (dFApplications[dFCurrentApplication].dFAppUsers == null)
                     {
-                        dFApplications[dFCurrentApplication].dFAppUsers = dFWSAPI.getApplicationUsers(dFCurrentApplication);
+                        dFApplications[dFCurrentApplication].dFAppUsers = dFWSActions.GetUsers(dFCurrentApplication);
                     }
                     oReturn = dFApplications[dFCurrentApplication].dFAppUsers;
                     DataColumn[] oUserKeyColumn = new DataColumn[1];
@@ -373,7 +373,7 @@ namespace pelroNix
                 case "SECURITYROLES":
                     if (dFApplications[dFCurrentApplication].dFSecurityRoles == null)
                     {
-                        dFApplications[dFCurrentApplication].dFSecurityRoles = dFWSAPI.getSecurityRoleList(dFCurrentApplication);
+                        dFApplications[dFCurrentApplication].dFSecurityRoles = dFWSActions.GetSecurityRoleList(dFCurrentApplication);
                     }
                     oReturn = dFApplications[dFCurrentApplication].dFSecurityRoles;
                     DataColumn[] oSecurityKeyColumn = new DataColumn[1];
@@ -385,7 +385,7 @@ namespace pelroNix
                     // The label is read as two dot-separated parts passed to getDFSharedLibrary; a
                     // name with more dots passes only the first two.
                     string[] arrFileName = sObjectLabel.Split('.');
-                    oReturn = dFWSAPI.getDFSharedLibrary(arrFileName[0], arrFileName[1]);
+                    oReturn = dFWSActions.GetFileSharedUsers(arrFileName[0], arrFileName[1]);
                     DataColumn[] oRuleKeyColumn = new DataColumn[1];
                     oRuleKeyColumn[0] = oReturn.Columns["UserId"];
                     oReturn.PrimaryKey = oRuleKeyColumn;

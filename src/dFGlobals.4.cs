@@ -38,7 +38,7 @@ namespace pelroNix
                         // Re-resolves the cell's workbook name and binds it to the cell. If the
                         // name is missing, the cell keeps whatever it had and nothing fails here.
                         nmr = AddinHost.Addin.FindNamedRange(oRS.getCellName(oRS.Cells[i]), "ALL");
-                        if (nmr != null) { oRS.setCell(oRS.Cells[i], (Name)nmr); }
+                        if (nmr != null) { dFGlobals.LoadRangeOptions(oRS.Cells[i], (Name)nmr); }
                     }
                 }
                 // A Property action cannot stand alone, so a section whose only cell is a Property
@@ -238,7 +238,7 @@ namespace pelroNix
                         // Takes the text before the first ":", so "{{R5:2}}" looks up Id "5" among
                         // the row sections.
                         String sReportSectionId = f.Replace("{{R", "").Replace("}}", "").Split(':')[0];
-                        if (dFReportDefinition.GetSectionIndex(dFReportDefinition.RowSections, sReportSectionId, -1) == -1)
+                        if (dFReportDefinition.FindReportSectionIndexByID(dFReportDefinition.RowSections, sReportSectionId, -1) == -1)
                         {
                             sError = sReportSectionType + " Formula: Report Section Id '" + sReportSectionId + "' is not found!";
                             return false;
@@ -264,7 +264,7 @@ namespace pelroNix
                     if (f.StartsWith("{{C"))
                     {
                         String sReportSectionId = f.Replace("{{C", "").Replace("}}", "").Split(':')[0];
-                        if (dFReportDefinition.GetSectionIndex(dFReportDefinition.ColumnSections, sReportSectionId, -1) == -1)
+                        if (dFReportDefinition.FindReportSectionIndexByID(dFReportDefinition.ColumnSections, sReportSectionId, -1) == -1)
                         {
                             sError = sReportSectionType + " Formula: Report Section Id '" + sReportSectionId + "' is not found!";
                             return false;

@@ -76,16 +76,16 @@ namespace pelroNix
                                 string sMemberKeyDimension = sMemberKey[nCol].Split('.')[0].Replace("[", "").Replace("]", "").ToLower();
                                 if (sKeyDimension == sMemberKeyDimension && oApp.dFDimensionInfo[keyParam[0]].HierarchyColumns.ContainsKey(keyParam[1]))
                                 {
-                                    oLocalMember.AddMemberProperties(sValue);
+                                    oLocalMember.SetLabelAndHierarchy(sValue);
                                 }
                                 else
                                 {
-                                    oLocalMember.AddMemberProperties(sMemberKey[nCol] + ".[" + sValue + "]");
+                                    oLocalMember.SetLabelAndHierarchy(sMemberKey[nCol] + ".[" + sValue + "]");
                                 }
                             }
                             else
                             {
-                                oLocalMember.AddMemberProperties(sMemberKey[nCol] + ".[" + sValue + "]");
+                                oLocalMember.SetLabelAndHierarchy(sMemberKey[nCol] + ".[" + sValue + "]");
                             }
 
                             // Now check that there is a dimension and a hierachy - if not then we will try to put it in.
@@ -106,7 +106,7 @@ namespace pelroNix
 
                             if (nCol > 1 && bFoundPreviousMember)
                                 return false;
-                            sRow = sRow + oLocalMember.Serialize(false, true);
+                            sRow = sRow + oLocalMember.GetMemberTupleSyntax(false, true);
                             bSuccess = true;
                         }
                         else

@@ -62,7 +62,7 @@ namespace pelroNix
                         if (tempExpression != "")
                         {
                             tempMember = new dFMember();
-                            tempMember.SetPath(tempArrayIds[indexColumn] + ".[" + tempExpression + "]");
+                            tempMember.SetLabelAndHierarchy(tempArrayIds[indexColumn] + ".[" + tempExpression + "]");
 
                             if (oApp.dFDimensionInfo.ContainsKey(tempMember.Dimension))
                             {
@@ -88,7 +88,7 @@ namespace pelroNix
                             }
                             else
                             {
-                                name = name + tempMember.ToFormulaString(false, true);
+                                name = name + tempMember.GetMemberTupleSyntax(false, true);
                                 returnValue = false;
                             }
                         }

@@ -29,7 +29,7 @@ namespace pelroNix
             for (int i = 0; i < svdTemp.Length; i++)
             {
                 oMember = new dFMember();
-                oMember.Parse(svdTemp[i]);
+                oMember.SetLabelAndHierarchy(svdTemp[i]);
                 // Only the first cell may name the report model. A later cell whose label happens
                 // to match a model is handled as an ordinary member.
                 if (i == 0 && dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo.ContainsKey(oMember.Label) == true)
@@ -117,7 +117,7 @@ namespace pelroNix
                 // An empty hierarchy is allowed and is not checked against the hierarchy list.
                 if (svdMemberProps[1] != "")
                 {
-                    if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].mdDB.dFDimensionInformation("DIMHIERARCHYLIST", oS.Dimension).Rows.Find(svdMemberProps[1]) == null)
+                    if (dFGlobals.GetApplicationData("DIMHIERARCHYLIST", oS.Dimension).Rows.Find(svdMemberProps[1]) == null)
                     {
                         sReturnError = sSlicerName + ": Hierarchy '" + svdMemberProps[1] + "' in Variable does not exist for Dimension '" + oS.Dimension + "'!";
                         return false;
@@ -133,7 +133,7 @@ namespace pelroNix
         //-----------------------------------------------------------------------------------------------
         static public Dictionary<string, string> FindAllNamedRangesLike(string sLabel, string sScope)
         {
-            return dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].mdDB.dFNamedRangesLike(dFGlobals.dFCurrentApplication, sLabel, sScope);
+            return dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.dFNamedRangesLike(dFGlobals.dFCurrentApplication, sLabel, sScope);
         }
 
         //-----------------------------------------------------------------------------------------------
@@ -145,11 +145,11 @@ namespace pelroNix
             string sReturnValue = "";
             if (svdRangeParts[0].ToLower() == "@range")
             {
-                sReturnValue = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].mdDB.dFNamedRangesLikeSingle(dFGlobals.dFCurrentApplication, svdRangeParts[1]);
+                sReturnValue = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.dFNamedRangesLikeSingle(dFGlobals.dFCurrentApplication, svdRangeParts[1]);
             }
             else if (svdRangeParts[0].ToLower() == "@variable")
             {
-                DataRow drRow = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].mdDB.dFVariableInformation().Rows.Find(svdRangeParts[1]);
+                DataRow drRow = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.dFVariableInformation().Rows.Find(svdRangeParts[1]);
                 if (drRow == null)
                 {
                     DialogResult dr = System.Windows.Forms.MessageBox.Show("Variable not found in Application!\r\n\r\n" + sLabel, dFGlobals.ProductLabel,
@@ -175,13 +175,13 @@ namespace pelroNix
                         DialogResult dr = System.Windows.Forms.MessageBox.Show("Invalid Property Definition!", dFGlobals.ProductLabel, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
                         return "";
                     }
-                    DataRow[] drCheckDims = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].mdDB.dFDimensionInformation("DIMENSIONS", dFGlobals.dFCurrentApplication).Select("[Dimension] = '" + svdRangeParts1[0].Replace("'", "''") + "'");
+                    DataRow[] drCheckDims = dFGlobals.GetApplicationData("DIMENSIONS", dFGlobals.dFCurrentApplication).Select("[Dimension] = '" + svdRangeParts1[0].Replace("'", "''") + "'");
                     if (drCheckDims.Count() == 0)
                     {
                         DialogResult dr = System.Windows.Forms.MessageBox.Show("Invalid Property Definition: Dimension '" + svdRangeParts1[0] + "' not found!", dFGlobals.ProductLabel, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
                         return "";
                     }
-                    DataRow drRow = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].mdDB.dFDimensionInformation("DIMPROPERTIES", drCheckDims[0]["Dimension"].ToString()).Rows.Find(svdRangeParts1[1]);
+                    DataRow drRow = dFGlobals.GetApplicationData("DIMPROPERTIES", drCheckDims[0]["Dimension"].ToString()).Rows.Find(svdRangeParts1[1]);
                     if (drRow == null)
                     {
                         DialogResult dr = System.Windows.Forms.MessageBox.Show("Invalid Property Definition: Property '" + svdRangeParts1[1] + "' not found!", dFGlobals.ProductLabel, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
@@ -234,7 +234,7 @@ namespace pelroNix
                     oMember.HierarchyColumns = "Label";
                     // Member tables always come from the current application, even when
                     // sApplication names another one.
-                    dtMember = dFApplications[dFCurrentApplication].mdDB.dFDimensionInformation("DIMENSIONMEMBERS", oMember.Dimension);
+                    dtMember = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", oMember.Dimension);
                 }
                 else if (oDim.HierarchyColumns.ContainsKey(oMember.Hierarchy))
                 {
@@ -243,7 +243,7 @@ namespace pelroNix
                     // key of HierarchyColumns.
                     oMember.Hierarchy = oDim.HierarchyLabels[oMember.Hierarchy];
                     oMember.HierarchyColumns = oDim.HierarchyColumns[oMember.Hierarchy];
-                    dtMember = dFApplications[dFCurrentApplication].mdDB.dFDimensionInformation("DIMENSIONMEMBERS", oMember.Dimension + "." + oMember.Hierarchy);
+                    dtMember = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", oMember.Dimension + "." + oMember.Hierarchy);
                 }
                 else
                 {
@@ -253,7 +253,7 @@ namespace pelroNix
             else
             {
                 oMember.HierarchyColumns = "Label";
-                dtMember = dFApplications[dFCurrentApplication].mdDB.dFDimensionInformation("DIMENSIONMEMBERS", oMember.Dimension);
+                dtMember = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", oMember.Dimension);
             }
             if (!oMember.Label.StartsWith("{"))
             {

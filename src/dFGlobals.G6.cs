@@ -86,14 +86,6 @@ namespace pelroNix
         }
 
         /// <summary>
-        /// The user XML of the logged-on user for sApplication, as read by dFUser.
-        /// </summary>
-        public static string GetCurrentUser(string sApplication)
-        {
-            return dFWSActions.LogonUserAccess(sApplication);
-        }
-
-        /// <summary>
         /// Splits "[Dimension].[Hierarchy].[Label]" into its three parts without brackets. Text that
         /// is not in that form gives fewer or more parts.
         /// </summary>
@@ -205,12 +197,6 @@ namespace pelroNix
     /// </summary>
     public class dFUtilityFunctions
     {
-        // Sends a workflow sub-action (such as "Fetch") with its XML and returns the reply.
-        public string dFWebService(string sAction, string sXML)
-        {
-            return dFWSActions.WorkflowAction(sAction, sXML);
-        }
-
         public bool dFCompareNoCase(string sValue1, string sValue2)
         {
             return string.Equals(sValue1, sValue2, StringComparison.OrdinalIgnoreCase);

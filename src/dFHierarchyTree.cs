@@ -135,19 +135,19 @@ namespace pelroNix
             }
 
             // Get Datatable for Member Selection
-            dtMemberSelect = Helpers.InstanceHolder22.GetTable(
+            dtMemberSelect = dFGlobals.CreateDataTableStructures(
                 "MemberSelect", "MemberSelect");
 
             // Get Dimension Member Datatable
             if (Helpers.StringInequality.IsNotEqual(Hierarchy, ""))
             {
-                this.dtMembers = Helpers.SharedHolder119.BuildKey(
+                this.dtMembers = dFGlobals.GetApplicationData(
                     "DIMENSIONMEMBERS_PC",
                     Helpers.StringJoiner2.Concat2(Dimension, ".", Hierarchy));
             }
             else
             {
-                this.dtMembers = Helpers.SharedHolder119.BuildKey(
+                this.dtMembers = dFGlobals.GetApplicationData(
                     "DIMENSIONMEMBERS",
                     Dimension);
             }
@@ -260,7 +260,7 @@ namespace pelroNix
                 // The search starts at Nodes[0], so the tree must have been loaded with at least
                 // one node.
                 Helpers.TreeSearch.FindMatches(searchText, sProperty, this.treeViewHierarchy.Nodes[0],
-                    Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", p), searchMatches,
+                    dFGlobals.GetApplicationData("DIMENSIONMEMBERS", p), searchMatches,
                     searchIndex);
                 // Let the user know if no matches found
                 if (searchMatches.Count == 0)
@@ -397,7 +397,7 @@ namespace pelroNix
             if (Helpers.StringEquality.IsEqual(DimensionType, "Time"))
             {
                 // Obtain the DataTable with the Datetime values
-                DataTable dataTable = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS",
+                DataTable dataTable = dFGlobals.GetApplicationData("DIMENSIONMEMBERS",
                     Helpers.StringJoiner2.Concat2(Dimension, ".", Hierarchy));
 
                 // Add the selected members to the Members Tag(TM1 XML STRING) with the Datetime values as (dateValue) attribute's values
@@ -412,9 +412,9 @@ namespace pelroNix
                     // leaves="1".
                     if (OptionLeavesOnly == 0)
                     {
-                        stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                        stringBuilder.Append(string.Concat(
                             new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                Helpers.StateHolder115.FormatLabel(keyValuePair.Value.Label), "]\" datevalue=\"",
+                                Helpers.StateHolder115.Escape(keyValuePair.Value.Label), "]\" datevalue=\"",
                                 string.Format("{0:yyyy-MM-dd}",
                                     dataRow["DateValue"])
                                 , "\" dimensiontype=\"", DimensionType, "\" hierarchycolumns=\"",
@@ -428,7 +428,7 @@ namespace pelroNix
                     {
                         if (EnforceLeavesOnly)
                         {
-                            stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                            stringBuilder.Append(string.Concat(
                                 new string[]
                                 {
                                     "<member label=\"[",
@@ -436,7 +436,7 @@ namespace pelroNix
                                     "].[",
                                     Hierarchy,
                                     "].[",
-                                    Helpers.StateHolder115.FormatLabel(
+                                    Helpers.StateHolder115.Escape(
                                         keyValuePair.Value.Label),
                                     "]\" datevalue=\"",
                                     string.Format("{0:yyyy-MM-dd}",
@@ -451,7 +451,7 @@ namespace pelroNix
 
                         else
                         {
-                            stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                            stringBuilder.Append(string.Concat(
                                 new string[]
                                 {
                                     "<member label=\"[",
@@ -459,7 +459,7 @@ namespace pelroNix
                                     "].[",
                                     Hierarchy,
                                     "].[",
-                                    Helpers.StateHolder115.FormatLabel(
+                                    Helpers.StateHolder115.Escape(
                                         keyValuePair.Value.Label),
                                     "]\" datevalue=\"",
                                     string.Format("{0:yyyy-MM-dd}",
@@ -477,9 +477,9 @@ namespace pelroNix
 
                     if (OptionLeavesOnly == 2)
                     {
-                        stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                        stringBuilder.Append(string.Concat(
                             new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                Helpers.StateHolder115.FormatLabel(keyValuePair.Value.Label), "]\" datevalue=\"",
+                                Helpers.StateHolder115.Escape(keyValuePair.Value.Label), "]\" datevalue=\"",
                                 string.Format("{0:yyyy-MM-dd}",
                                     dataRow["DateValue"])
                                 , "\" dimensiontype=\"", DimensionType, "\" hierarchycolumns=\"",
@@ -500,9 +500,9 @@ namespace pelroNix
                     {
                         if (OptionLeavesOnly == 0)
                         {
-                            stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                            stringBuilder.Append(string.Concat(
                                 new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                    Helpers.StateHolder115.FormatLabel(
+                                    Helpers.StateHolder115.Escape(
                                         keyValuePair2.Value.Label), "]\" dimensiontype=\"",
                                     DimensionType, "\" hierarchycolumns=\"",
                                     columns[keyValuePair2.Value.LevelNumber - 1], "\"/>"
@@ -514,7 +514,7 @@ namespace pelroNix
                         {
                             if (EnforceLeavesOnly)
                             {
-                                stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                                stringBuilder.Append(string.Concat(
                                     new string[]
                                     {
                                         "<member label=\"[",
@@ -522,7 +522,7 @@ namespace pelroNix
                                         "].[",
                                         Hierarchy,
                                         "].[",
-                                        Helpers.StateHolder115.FormatLabel(
+                                        Helpers.StateHolder115.Escape(
                                             keyValuePair2.Value.Label),
                                         "]\" dimensiontype=\"",
                                         DimensionType,
@@ -534,7 +534,7 @@ namespace pelroNix
 
                             else
                             {
-                                stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                                stringBuilder.Append(string.Concat(
                                     new string[]
                                     {
                                         "<member label=\"[",
@@ -542,7 +542,7 @@ namespace pelroNix
                                         "].[",
                                         Hierarchy,
                                         "].[",
-                                        Helpers.StateHolder115.FormatLabel(
+                                        Helpers.StateHolder115.Escape(
                                             keyValuePair2.Value.Label),
                                         "]\" dimensiontype=\"",
                                         DimensionType,
@@ -557,9 +557,9 @@ namespace pelroNix
 
                         if (OptionLeavesOnly == 2)
                         {
-                            stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                            stringBuilder.Append(string.Concat(
                                 new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                    Helpers.StateHolder115.FormatLabel(
+                                    Helpers.StateHolder115.Escape(
                                         keyValuePair2.Value.Label), "]\" dimensiontype=\"",
                                     DimensionType, "\" hierarchycolumns=\"",
                                     columns[keyValuePair2.Value.LevelNumber - 1],
@@ -752,7 +752,7 @@ namespace pelroNix
 
                     // try to start searching before the selected node
                     TreeNode selectedNode =
-                        Helpers.JuniperToken.FindNode(treeViewHierarchy.SelectedNode,
+                        dFTreeViewFunctions.FindNextNode(treeViewHierarchy.SelectedNode,
                             searchIndex);
                     // A searchIndex value of 0 means there is no earlier match to back up to.
                     // Otherwise the position is set one lower, so the next Search call continues
@@ -766,7 +766,7 @@ namespace pelroNix
                     {
                         // Otherwise -- begin search from the top node
                         selectedNode =
-                            Helpers.JuniperToken.FindNode(this.treeViewHierarchy.Nodes[0],
+                            dFTreeViewFunctions.FindNextNode(this.treeViewHierarchy.Nodes[0],
                                 searchIndex);
                         if (selectedNode != null && searchIndex[selectedNode.Name] != 0)
                         {

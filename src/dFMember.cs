@@ -72,11 +72,6 @@ namespace pelroNix
             Parameters = sParameters;
         }
 
-        public void InitializeMember(string sDimension, string sHierarchy, string sLabel, string sMemberId, int nLevelNumber, int nIsLeafMember, string sHierarchyColumns, string sDimensionType, string sParameters)
-        {
-            Fill(sDimension, sHierarchy, sLabel, sMemberId, nLevelNumber, nIsLeafMember, sHierarchyColumns, sDimensionType, sParameters);
-        }
-
         #region Unique name syntax
 
         /// <summary>
@@ -120,16 +115,6 @@ namespace pelroNix
             return parts.ToArray();
         }
 
-        public string[] SplitMemberLabel(string sValue)
-        {
-            return SplitUniqueName(sValue);
-        }
-
-        public string[] SplitMemberTuple(string sValue)
-        {
-            return SplitUniqueName(sValue);
-        }
-
         /// <summary>
         /// Sets the member from a unique name read from its end: the last part is the label (or
         /// the member id for a key part), the one before it the hierarchy and the one before that
@@ -157,31 +142,6 @@ namespace pelroNix
             }
             Hierarchy = n >= 2 ? parts[n - 2] : "";
             if (n >= 3) { Dimension = parts[n - 3]; }
-        }
-
-        public void dFSetTupleFromLabel(string sValue)
-        {
-            SetLabelAndHierarchy(sValue);
-        }
-
-        public void MemberLabel2Parts(string sValue)
-        {
-            SetLabelAndHierarchy(sValue);
-        }
-
-        public void Parse(string sValue)
-        {
-            SetLabelAndHierarchy(sValue);
-        }
-
-        public void SetPath(string sValue)
-        {
-            SetLabelAndHierarchy(sValue);
-        }
-
-        public void AddMemberProperties(string sValue)
-        {
-            SetLabelAndHierarchy(sValue);
         }
 
         private static string Bracket(string sPart)
@@ -213,16 +173,6 @@ namespace pelroNix
                 sb.Append(Bracket(Label));
             }
             return sb.ToString();
-        }
-
-        public string Serialize(bool bUseMemberId, bool bIncludeDimension)
-        {
-            return GetMemberTupleSyntax(bUseMemberId, bIncludeDimension);
-        }
-
-        public string ToFormulaString(bool bUseMemberId, bool bIncludeDimension)
-        {
-            return GetMemberTupleSyntax(bUseMemberId, bIncludeDimension);
         }
 
         /// <summary>

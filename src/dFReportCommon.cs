@@ -235,7 +235,7 @@ namespace pelroNix
                 else
                 {
                     // Level names are looked up with a leading underscore.
-                    iLevel = oTimeInfo.TimeLevels.IndexOfName("_" + _sLevelName);
+                    iLevel = oTimeInfo.TimeLevels.FindTimeLevel("_" + _sLevelName);
                 }
 
                 // Guards against an unknown name, where the index does not give the requested
@@ -374,7 +374,7 @@ namespace pelroNix
         {
             try
             {
-                oMember.MemberLabel2Parts(sValue);
+                oMember.SetLabelAndHierarchy(sValue);
             }
             catch (Exception)
             {

@@ -30,16 +30,6 @@ namespace pelroNix
       get { return GetNextID(); }
     }
 
-    public int GetSectionIndex(List<clsReportSection> oSections, string sID, int nNotFoundReturnValue)
-    {
-      return FindReportSectionIndexByID(oSections, sID, nNotFoundReturnValue);
-    }
-
-    public void ReplaceDefinition(string sXML, bool bLoadAdditionalInfo, bool bLoadTuples)
-    {
-      LoadXMLReportDesign(sXML, bLoadAdditionalInfo, bLoadTuples);
-    }
-
     /// <summary>
     /// Rebuilds XML from the definition. With sTuples empty the tuples element is written from
     /// the Tuples (and, for an input template, Values) dictionaries, when the definition keeps a

@@ -357,7 +357,7 @@ namespace pelroNix
               try
               {
                 dFMember oDFMember = new dFMember();
-                oDFMember.InitializeMember(
+                oDFMember.Fill(
                   xnlMembers[k].Attributes.GetNamedItem("dimension").Value,
                   xnlMembers[k].Attributes.GetNamedItem("hierarchy").Value,
                   xnlMembers[k].Attributes.GetNamedItem("label").Value,
@@ -499,7 +499,7 @@ namespace pelroNix
 
             for (int i2 = 0; i2 < sRangeDims.Length; i2++ )
             {
-              sDH = oMember.SplitMemberLabel(sRangeDims[i2]);
+              sDH = oMember.SplitUniqueName(sRangeDims[i2]);
               sDimName = sDH[0];
               sHierarchy=sDH[1];
 

@@ -30,12 +30,6 @@ namespace pelroNix
     /// </summary>
     public static class Functions
     {
-        // The job activity of the model ("<requests pending=\"n\" .../>"); sRequestId "" covers all requests.
-        public static string ExecRun(string sModel, string sRequestId)
-        {
-            return dFWSActions.CheckJobActivity(sModel, sRequestId);
-        }
-
         public static void ShowFormDataManagerWizard(frmDataManager oForm, string sModel, string sAction, bool bProcessAutomaticRule)
         {
             oForm.dFLoad(sModel, sAction, bProcessAutomaticRule);
@@ -119,43 +113,6 @@ namespace pelroNix
         }
     }
 
-    /// <summary>
-    /// Workflow lists and workflow sub-actions (Fetch, Start, Stop, Pause, Resume, History, ...)
-    /// of the workflow monitor.
-    /// </summary>
-    public class dFPlusWorkflowClass
-    {
-        public DataTable dFxmlWorkflowsRtrv(string sApplication)
-        {
-            return dFWSActions.GetWorkflowList(sApplication);
-        }
-
-        public DataTable dFxmlTasksRtrv(string sApplication)
-        {
-            return dFWSActions.GetWorkflowTasks(sApplication);
-        }
-
-        public string dFRunWorkflow(string sAction, string sXML)
-        {
-            return dFWSActions.WorkflowAction(sAction, sXML);
-        }
-
-        // The instance list of a History reply.
-        public DataTable dFxmlInstanceHistoryRtrv(string sHistoryXML)
-        {
-            return dFWSActions.XMLLoadDT(sHistoryXML);
-        }
-    }
-
-    // Workflow sub-actions of the workflow status form (WorkflowDetails, Assignment, Approved, ...).
-    public static class dFX
-    {
-        public static string dFXml(string sAction, string sXML)
-        {
-            return dFWSActions.WorkflowAction(sAction, sXML);
-        }
-    }
-
     public static class dFGeneral
     {
         public static void SetMousePointer(Excel.XlMousePointer ePointer)
@@ -171,25 +128,10 @@ namespace pelroNix
             }
         }
 
-        // The applications the user may log on to; null when the request failed.
-        public static DataTable GetdFApplications()
-        {
-            return dFWSActions.GetApplicationList();
-        }
-
         // After logon: the server's settings (timeouts, batch sizes, ...) replace the defaults.
         public static void InitWebConnection()
         {
             dFGlobals.ServerSettings = dFServerSettings.GetWebService();
-        }
-    }
-
-    public static class ReportPublisher
-    {
-        // Downloads a library workbook to sLocalFolder\sFolder\sName and returns that path ("" on failure).
-        public static string DownloadWorkbook(string sApplication, string sFolder, string sName, string sLocalFolder, string sFileGUID)
-        {
-            return dFWSActions.OpenFileFromLibrary(sApplication, sFolder, sName, sLocalFolder, sFileGUID);
         }
     }
 

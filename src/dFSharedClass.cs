@@ -69,7 +69,7 @@ namespace pelroNix
             }
             else if ((sRequest1 == "checkjobactivity"))
             {
-                argc = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].wbLog.CheckJobActivity(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube, "");
+                argc = dFWSActions.CheckJobActivity(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube, "");
                 argd = new XmlDocument();
                 bool argComparison = string.IsNullOrEmpty(argc);
                 if ((argComparison == false))
@@ -163,11 +163,11 @@ namespace pelroNix
                     }
 
                     sTemp = wbCommon.DF_GetFileInfo(dFGlobals.dFCurrentApplication, sFolder, sName, sDomain, sOwner);
-                    b = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].XLApp.openWorkbook((bAutoRefresh ? "Open & Refresh Workbook" : "Open Workbook"), sTemp, sName, true);
+                    b = AddinHost.Wrapper.AddinRibbon.DF_OpenWorkbook((bAutoRefresh ? "Open & Refresh Workbook" : "Open Workbook"), sTemp, sName, true);
                 }
                 else
                 {
-                    b = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].XLApp.openWorkbook((bAutoRefresh ? "Open & Refresh Workbook" : "Open Workbook"), sTemp, sName, false);
+                    b = AddinHost.Wrapper.AddinRibbon.DF_OpenWorkbook((bAutoRefresh ? "Open & Refresh Workbook" : "Open Workbook"), sTemp, sName, false);
                 }
             }
             else
@@ -222,11 +222,11 @@ namespace pelroNix
                         }
 
                         sTemp = wbCommon.DF_GetFileInfo(dFGlobals.dFCurrentApplication, sFolder, sName, sDomain, sOwner);
-                        b = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].XLApp.openWorkbook("Open & Refresh Workbook", sTemp, sName, true);
+                        b = AddinHost.Wrapper.AddinRibbon.DF_OpenWorkbook("Open & Refresh Workbook", sTemp, sName, true);
                     }
                     else
                     {
-                        b = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].XLApp.openWorkbook("Open & Refresh Workbook", sTemp, sName, false);
+                        b = AddinHost.Wrapper.AddinRibbon.DF_OpenWorkbook("Open & Refresh Workbook", sTemp, sName, false);
                     }
 
                     if (b)
@@ -322,7 +322,7 @@ namespace pelroNix
             dFGlobals.dFInMacro = true;
             dFGlobals.dFMessage = "";
 
-            DataTable dt = (DataTable)dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].wbLog.DF_ExecuteQuery(sQueryorProc, "XML", sQuery);
+            DataTable dt = (DataTable)dFWSActions.ExecuteQuery(sQueryorProc, "XML", sQuery);
             string[,] values = new string[dt.Rows.Count + 1, dt.Columns.Count];
             for (i = 0; i < dt.Columns.Count; i++)
                 values[0, i] = dt.Columns[i].ColumnName;
@@ -585,7 +585,7 @@ namespace pelroNix
         {
             dFGlobals.dFInMacro = true;
             dFGlobals.dFMessage = "";
-            bool b = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].wbLog.DF_ProcessAllData();
+            bool b = Helpers.AddinHost.Wrapper.AddinRibbon.DF_Publish();
             dFGlobals.dFInMacro = false;
             return b;
         }
@@ -599,7 +599,7 @@ namespace pelroNix
             bool b = true;
             dFGlobals.dFInMacro = true;
             dFGlobals.dFMessage = "";
-            string argT = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].wbLog.SendMail(sFromEmail, sSendto, sSubject, sMessage, sAttachmentType, sFiles);
+            string argT = dFWSActions.SendEmail(sFromEmail, sSendto, sSubject, sMessage, sAttachmentType, sFiles);
             bool argComparison = string.IsNullOrEmpty(dFGlobals.dFMessage);
             if ((argComparison == false))
             {
@@ -634,7 +634,7 @@ namespace pelroNix
             string sFilters = "<requestmemberfilters>";
             for (int i = 0; (i < ctlMbrsExcelArray.Length); i++)
             {
-                if ((thisMember.SplitMemberTuple(ctlMbrsExcelArray[i]).Length == 3))
+                if ((thisMember.SplitUniqueName(ctlMbrsExcelArray[i]).Length == 3))
                 {
                     sFilters = (sFilters + ("<member label=\"" + (SecurityElement.Escape(ctlMbrsExcelArray[i]) + "\"/>")));
                 }
@@ -1423,7 +1423,7 @@ namespace pelroNix
 
                     }
 
-                    dynamic argo = oFunctionReference.CV.GetFunctionReferenceMemberList(dFGlobals.dFXMembers[strMbrName]);
+                    dynamic argo = oFunctionReference.CV.SetSlicer(dFGlobals.dFXMembers[strMbrName]);
                 }
 
             }
@@ -2410,7 +2410,7 @@ namespace pelroNix
                 {
                     // Only a value that both starts with "{{@" and ends with "}}" is resolved.
                     // Partial markers are kept as typed.
-                    FRlist[0] = wbCommon.DF_ResolveVariable(FRlist[0].Replace("{{@", "@variable:").Replace("}}", ""));
+                    FRlist[0] = dFGlobals.GetRangeorVariable(FRlist[0].Replace("{{@", "@variable:").Replace("}}", ""));
                 }
             }
 
@@ -2453,7 +2453,7 @@ namespace pelroNix
             {
                 if (strValue.EndsWith("}}"))
                 {
-                    strValue = wbCommon.DF_ResolveVariable(strValue.Replace("{{@", "@variable:").Replace("}}", ""));
+                    strValue = dFGlobals.GetRangeorVariable(strValue.Replace("{{@", "@variable:").Replace("}}", ""));
                 }
             }
 
@@ -2494,7 +2494,7 @@ namespace pelroNix
             {
                 if (strValue.EndsWith("}}"))
                 {
-                    strValue = wbCommon.DF_ResolveVariable(strValue.Replace("{{@", "@variable:").Replace("}}", ""));
+                    strValue = dFGlobals.GetRangeorVariable(strValue.Replace("{{@", "@variable:").Replace("}}", ""));
                 }
             }
 

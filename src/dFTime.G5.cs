@@ -5,16 +5,6 @@ namespace pelroNix
 {
     public partial class dFTime
     {
-        public String GetTimeInfoXML()
-        {
-            return GetTimeLevelsXML();
-        }
-
-        public void SetTimeInfoXML(String sXML)
-        {
-            SetTimeLevels(sXML);
-        }
-
         /// <summary>
         /// Whether a time data view member (RAWDATA, YTD, QTD, MTD, WTD ...) is available in this
         /// calendar, i.e. its to-date view fits the calendar's levels.
@@ -45,11 +35,6 @@ namespace pelroNix
                 }
             }
             return 1;
-        }
-
-        public static int IndexOfName(this Dictionary<int, dFTimeLevel> oTimeLevels, string sLevelName)
-        {
-            return FindTimeLevel(oTimeLevels, sLevelName);
         }
     }
 }

@@ -27,17 +27,6 @@ namespace pelroNix
             return SecurityElement.Escape(sValue ?? "") ?? "";
         }
 
-        // Makes a value safe to place between the tags of a SOAP request element.
-        public static string DoZapString(string sValue)
-        {
-            return XMLEscape(sValue);
-        }
-
-        public string dFXmlEncode(string sValue)
-        {
-            return XMLEscape(sValue);
-        }
-
         public bool dFCompareNoCase(string sValue1, string sValue2)
         {
             return string.Equals(sValue1 ?? "", sValue2 ?? "", StringComparison.OrdinalIgnoreCase);
@@ -48,12 +37,6 @@ namespace pelroNix
             if (oValue == null || oValue == DBNull.Value) return 0;
             int nValue;
             return int.TryParse(oValue.ToString(), out nValue) ? nValue : 0;
-        }
-
-        // Workflow sub-actions (Fetch, Completed, Reject, ...) sent through the WorkflowAction call.
-        public string dFWebService(string sAction, string sXML)
-        {
-            return dFWSActions.WorkflowAction(sAction, sXML);
         }
 
         #endregion

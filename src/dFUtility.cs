@@ -174,11 +174,6 @@ namespace pelroNix
             return "<tuple>" + oControl.GetRequestMemberFilters() + "</tuple>";
         }
 
-        public static string GetMemberSelections(XmlNodeList oMemberNodes, bool bBuildNodeListXML, out string sNodeListXML)
-        {
-            return dFCommonFunctions.BuildMemberList(oMemberNodes, bBuildNodeListXML, out sNodeListXML);
-        }
-
         // Enter runs the control's search.
         public static Button GetAcceptButton(dFDimensionSelect oControl)
         {
@@ -211,11 +206,6 @@ namespace pelroNix
 
         #region Strings
 
-        public static bool IsEqual(string sValue1, string sValue2)
-        {
-            return string.Equals(sValue1, sValue2);
-        }
-
         /// <summary>
         /// True when sValue holds only letters and digits, plus spaces when bAllowSpaces and
         /// underscores when bAllowUnderscore.
@@ -223,12 +213,6 @@ namespace pelroNix
         public static bool IsAlphanumeric(string sValue, bool bAllowSpaces, bool bAllowUnderscore)
         {
             return sValue.All(c => char.IsLetterOrDigit(c) || (bAllowSpaces && c == ' ') || (bAllowUnderscore && c == '_'));
-        }
-
-        // Escapes the XML special characters of a value written into an XML attribute.
-        public static string UntokeniseString(string sValue)
-        {
-            return System.Security.SecurityElement.Escape(sValue);
         }
 
         // The message of the innermost exception, which names the actual cause.

@@ -14,16 +14,6 @@ namespace pelroNix
             return SetKey(dFWSActions.GetModelList(sApplication), "Label");
         }
 
-        public static DataTable getDimensions(string sApplication)
-        {
-            return dFWSActions.GetDimensionList(sApplication);
-        }
-
-        public static DataTable getDimHierarchyList(string sApplication, string sDimension)
-        {
-            return dFWSActions.GetDimensionHierarchyList(sApplication, sDimension);
-        }
-
         // The time formats sent with member requests of a time hierarchy: its calendar's levels.
         public static string getTimePartition(dFTime oTimeInfo)
         {
@@ -82,57 +72,6 @@ namespace pelroNix
             dFFileFunctions.WriteCacheFile(dFGlobals.ProductPath,
                 dFGlobals.dFConnection.Server + "_" + dFGlobals.dFCurrentApplication + "_" + sDimensionHierarchy + "$PC", dtMembers, LastChangeDateTime);
             return dtMembers;
-        }
-
-        public static DataTable getDimMembersWrite(string sApplication, string sModel, string sDimension, string sDimensionType)
-        {
-            return dFWSActions.GetDimensionWriteMembers(sApplication, sModel, sDimension, sDimensionType);
-        }
-
-        public static DataTable getDataLocks(string sApplication, string sModel)
-        {
-            return dFWSActions.GetDataLocks(sApplication, sModel);
-        }
-
-        public static DataTable getDimProperties(string sApplication, string sDimension, string sDimensionType, string sCalendarInfoXML)
-        {
-            return dFWSActions.GetDimensionProperties(sApplication, sDimension, sDimensionType, sCalendarInfoXML);
-        }
-
-        public static DataTable getLists(string sApplication)
-        {
-            return dFWSActions.GetLists(sApplication);
-        }
-
-        public static DataTable getListAllMembers(string sApplication, string sList)
-        {
-            return dFWSActions.GetListMembers(sApplication, sList);
-        }
-
-        public static DataTable getModelBusinessRules(string sModel)
-        {
-            return dFWSActions.GetBusinessRuleList(sModel);
-        }
-
-        public static DataTable getVariables()
-        {
-            return dFWSActions.GetVariableList();
-        }
-
-        public static DataTable getApplicationUsers(string sApplication)
-        {
-            return dFWSActions.GetUsers(sApplication);
-        }
-
-        public static DataTable getSecurityRoleList(string sApplication)
-        {
-            return dFWSActions.GetSecurityRoleList(sApplication);
-        }
-
-        // The users a library file is shared with; sType is "U" for users.
-        public static DataTable getDFSharedLibrary(string sFileGUID, string sType)
-        {
-            return dFWSActions.GetFileSharedUsers(sFileGUID, sType);
         }
 
         private static DataTable SetKey(DataTable dtTable, string sColumn)

@@ -145,7 +145,7 @@ namespace pelroNix
             if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDataLocks.ContainsKey(sModel))
                 dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDataLocks.Remove(sModel);
 
-            oPermissions.DataLocks = Helpers.SharedHolder119.BuildKey("DATALOCKS", sModel);
+            oPermissions.DataLocks = dFGlobals.GetApplicationData("DATALOCKS", sModel);
             DataTable dtLocks = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[sModel].dFDimensions;
             oPermissions.LockedScenarios = dFCommonFunctions.LoadLockedScenarios(sModel, oPermissions.DataLocks, dtLocks);
             oPermissions.DimWrites = dFClientFunctions.LoadDimensionWrites(sModel, dtLocks, out oPermissions.ScenarioDimLabel);
@@ -403,8 +403,8 @@ namespace pelroNix
                     oCV.dFAccountDimension = oRptCV.dFAccountDimension;
                     oCV.dFTDVDimension = oRptCV.dFTDVDimension;
                     oCV.dFTimeDimension = oRptCV.dFTimeDimension;
-                    oCV.ParseSlicer(oRptCV.Slicer);
-                    oCV.ParseSlicer(oApplication.dFCV.Slicer);
+                    oCV.MergeSlicer(oRptCV.Slicer);
+                    oCV.MergeSlicer(oApplication.dFCV.Slicer);
                 }
                 else
                 {
@@ -502,11 +502,11 @@ namespace pelroNix
 
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
                    sXML += "<sFromEmail>" + sFromEmail + "</sFromEmail>";
-                   sXML += "<sSendto>" + dFUtil.DoZapString(sSendto) + "</sSendto>";
+                   sXML += "<sSendto>" + dFUtil.XMLEscape(sSendto) + "</sSendto>";
                    sXML += "<sSubject><![CDATA[" + sSubject + "]]></sSubject>";
                    sXML += "<sContent><![CDATA[" + sContent + "]]></sContent>";
                    sXML += "<sAttachmentType>" + sAttachmentType + "</sAttachmentType>";
-                   sXML += "<sFiles>" + dFUtil.DoZapString(sFiles) + "</sFiles>";
+                   sXML += "<sFiles>" + dFUtil.XMLEscape(sFiles) + "</sFiles>";
                    sXML += "<sZipBase64Contnent>" + sBase64Content + "</sZipBase64Contnent>";
 
             return WSExecuteRequest("SendEmail", sXML, "String");
@@ -522,7 +522,7 @@ namespace pelroNix
                 sXML += "<bExcludeCurrentMember>" + bExcludeCurrentMember.ToString().ToLower() + "</bExcludeCurrentMember>";
                 sXML += "<bIncludeParentLevelMembers>" + bIncludeParentLevelMembers.ToString().ToLower() + "</bIncludeParentLevelMembers>";
                 sXML += "<nExpLevels>" + nExpLevels + "</nExpLevels>";
-                sXML += "<sPropertyFilterExpression>" + dFUtil.DoZapString(sPropertyFilterExpression) + "</sPropertyFilterExpression>";
+                sXML += "<sPropertyFilterExpression>" + dFUtil.XMLEscape(sPropertyFilterExpression) + "</sPropertyFilterExpression>";
 
             return XMLLoadDT(WSExecuteRequest("GetExpansionMembers", sXML, "String"));
         }
@@ -790,7 +790,7 @@ namespace pelroNix
         public static string CreateDynamicMember(string sDynamicMember, string sXML)
         {
             string sModelXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
-                   sModelXML += "<sDynamicMember>" + dFUtil.DoZapString(sDynamicMember) + "</sDynamicMember>";
+                   sModelXML += "<sDynamicMember>" + dFUtil.XMLEscape(sDynamicMember) + "</sDynamicMember>";
                    sModelXML += "<sXML><![CDATA[" + sXML + "]]></sXML>";
 
             return WSExecuteRequest("CreateDynamicMember", sModelXML, "String");
@@ -799,7 +799,7 @@ namespace pelroNix
         public static string DeleteDynamicMember(string sDynamicMember)
         {
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
-                   sXML += "<sDynamicMember>" + dFUtil.DoZapString(sDynamicMember) + "</sDynamicMember>";
+                   sXML += "<sDynamicMember>" + dFUtil.XMLEscape(sDynamicMember) + "</sDynamicMember>";
 
             return WSExecuteRequest("DeleteDynamicMember", sXML, "String");
         }
@@ -1126,7 +1126,7 @@ namespace pelroNix
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
                    sXML += "<sAction>" + sAction + "</sAction>";
                    sXML += "<sFolder>" + sFolder + "</sFolder>";
-                   sXML += "<sFileName>" + dFUtil.DoZapString(sFileName) + "</sFileName>";
+                   sXML += "<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>";
                    sXML += "<sFileGUID>" + sFileGUID + "</sFileGUID>";
                    sXML += "<sParent>" + sParent + "</sParent>";
 
@@ -1168,7 +1168,7 @@ namespace pelroNix
 
             StringBuilder sBldr = bldrRetVal.Append("<sApplication>" + sApplication + "</sApplication>");
             sBldr = bldrRetVal.Append("<sFolder>" + sFolder + "</sFolder>");
-            sBldr = bldrRetVal.Append("<sFileName>" + dFUtil.DoZapString(sFileName) + "</sFileName>");
+            sBldr = bldrRetVal.Append("<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>");
             sBldr = bldrRetVal.Append("<sFileContents>");
             sBldr = bldrRetVal.Append(sFileContents);
             sBldr = bldrRetVal.Append("</sFileContents>");
@@ -1185,7 +1185,7 @@ namespace pelroNix
         {
             string sXML = "<sApplication>" + sApplication + "</sApplication>";
                    sXML += "<sFolder>" + sFolder + "</sFolder>";
-                   sXML += "<sFileName>" + dFUtil.DoZapString(sFileName) + "</sFileName>";
+                   sXML += "<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>";
                    sXML += "<sFileGUID>" + sFileGUID + "</sFileGUID>";
 
             return XMLLoadDT(WSExecuteRequest("DeleteFileFromLibrary", sXML, "String"));
@@ -1199,7 +1199,7 @@ namespace pelroNix
         {
             string sXML = "<sApplication>" + sApplication + "</sApplication>";
                    sXML += "<sFolder>" + sFolder + "</sFolder>";
-                   sXML += "<sFileName>" + dFUtil.DoZapString(sFileName) + "</sFileName>";
+                   sXML += "<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>";
                    sXML += "<sFileGUID>" + sFileGUID + "</sFileGUID>";
                    sXML += "<sFileType>Excel</sFileType>";
 
@@ -1316,7 +1316,7 @@ namespace pelroNix
                 if (sDrillThruRequest == "") return "";
             }
             string sDTXml = "<drillthru timedimension=\"" + dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.dFTimeDimension + "\">";
-            sDTXml += "<definition>" + dFUtil.DoZapString(sDrillThruRequest) + "</definition>"; 
+            sDTXml += "<definition>" + dFUtil.XMLEscape(sDrillThruRequest) + "</definition>"; 
             sDTXml += "<tuple>" + sTuple + "</tuple>";
             sDTXml += "<filters>" + sDimFiltersXML + "</filters>";
             sDTXml += "</drillthru>";

@@ -105,7 +105,7 @@ namespace pelroNix
                     if (LoadListWorkbooks() == false)
                         return false;
                 }
-                sw = AddinHost.Addin.AddinActions.StartTimer();
+                sw = AddinHost.Addin.AddinActions.ReFreshStart();
                 foreach (DictionaryEntry de in Workbooks)
                 {
                     aWorkbook = (dFBookWorkbook)de.Value;
@@ -180,7 +180,7 @@ namespace pelroNix
                         }
                     }
                 }
-                AddinHost.Addin.AddinActions.StopTimer(sw);
+                AddinHost.Addin.AddinActions.ReFreshStop(sw);
 
                 if (EmailReports == true)
                 {

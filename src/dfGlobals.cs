@@ -110,7 +110,7 @@ namespace pelroNix
                 return false;
             }
 
-            System.Data.DataTable dt = dFGeneral.GetdFApplications();
+            System.Data.DataTable dt = dFWSActions.GetApplicationList();
 
             // A null table means the application list could not be fetched, and no message is set
             // here.

@@ -30,14 +30,6 @@ namespace pelroNix
             this.Icon = dicon;
         }
 
-        /// <summary>
-        /// The name dFGlobals.ShowRuleActivityDetail uses for dFLoad.
-        /// </summary>
-        public void Initialize(string sRequestXML, string sStatus, string sMessage, string sModel, string sAction, string sUserId, string sBusinessRule)
-        {
-            dFLoad(sRequestXML, sStatus, sMessage, sModel, sAction, sUserId, sBusinessRule);
-        }
-
         public void dFLoad(string sRequestXML, string sStatus, string sMessage, string sModel, string sAction, string sUserId, string sBusinessRule)
         {
             this.Text = "Activity Details";
@@ -161,7 +153,7 @@ namespace pelroNix
         {
             // Closes with OK only when the resubmission dialog itself returns OK; otherwise this
             // form stays open.
-            if (Helpers.StateHolder145.RepopulateRequestXML (sOriginalAction, sModelId, sBusinessRuleName, sOriginalRequestXML) == DialogResult.OK) {
+            if (dFGlobals.ReSubmitBusinessRule (sOriginalAction, sModelId, sBusinessRuleName, sOriginalRequestXML) == DialogResult.OK) {
                 DialogResult = DialogResult.OK;
                 Close();
             }
@@ -193,7 +185,7 @@ namespace pelroNix
             if (tooSmall > 1)
             {
                 imgStatus.Left = lblStatus.Left + lblStatus.Width + (int)(5 * tooSmall);
-                Helpers.HazelToken.Scaler(imgStatus, relativeWidth);
+                Helpers.HazelToken.ScalePicture(imgStatus, relativeWidth);
                 lblActionBR.Left = imgStatus.Left + imgStatus.Width + (int)(5 * tooSmall);
             }
         }

@@ -445,7 +445,7 @@ namespace pelroNix
             }
             // The definition is stored under the book's GUID, and the returned GUID is kept so
             // later saves use the same entry.
-            currentBook.GUID = dFGlobals.dFXMLParts.fSetXML("", currentBook.GUID, currentBook.GetDefine());
+            currentBook.GUID = dFGlobals.dFXMLParts.fSetXML("", currentBook.GUID, currentBook.GetXML());
             return true;
         }
 
@@ -457,7 +457,7 @@ namespace pelroNix
             {
                 return tmpBook;
             }
-            tmpBook.fromString(dFGlobals.dFXMLParts.BookPublishGUID);
+            tmpBook.LoadDefinition(dFGlobals.dFXMLParts.BookPublishGUID);
             return tmpBook;
         }
     }

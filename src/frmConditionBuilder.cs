@@ -76,11 +76,11 @@ namespace pelroNix
 			{
 				if (bUseMetaData)
 				{
-					dtProps = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ProcessRequest("DIMPROPERTIES", sDimension);
+					dtProps = dFGlobals.GetApplicationData("DIMPROPERTIES", sDimension);
 				}
 				else
 				{
-					dtPropCalendar = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ProcessRequest("DIMPROPERTIES", sDimension);
+					dtPropCalendar = dFGlobals.GetApplicationData("DIMPROPERTIES", sDimension);
 
 					dtProps = dFUtility.DFTableCopyStructure(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFConnections[0].GetGenericData(dFConstants.dFCurrentCatalog, "Properties", "Properties"), "");
 					dtProps.Rows.Add("Label", "nvarchar", 0);
@@ -558,7 +558,7 @@ namespace pelroNix
 				{
 					// Only the operator and value go through UntokeniseString; the property and
 					// data type are written as they are.
-					XMLFilter += "<condition type=\"" + locFilterCondition.Type + "\" node=\"" + (parentNodes[x]).Name + "\" parent=\"" + sParentId + "\" property=\"" + locFilterCondition.Property + "\" operator=\"" + dFUtility.UntokeniseString(locFilterCondition.Operator) + "\" datatype=\"" + locFilterCondition.DataType + "\" value=\"" + dFUtility.UntokeniseString(locFilterCondition.Value) + "\"/>";
+					XMLFilter += "<condition type=\"" + locFilterCondition.Type + "\" node=\"" + (parentNodes[x]).Name + "\" parent=\"" + sParentId + "\" property=\"" + locFilterCondition.Property + "\" operator=\"" + System.Security.SecurityElement.Escape(locFilterCondition.Operator) + "\" datatype=\"" + locFilterCondition.DataType + "\" value=\"" + System.Security.SecurityElement.Escape(locFilterCondition.Value) + "\"/>";
 				}
 			}
 		}

@@ -26,31 +26,6 @@ namespace pelroNix
 
         private bool bWorkFieldsLoaded = false;
 
-        public void setRuleProperties(string sBusinessRule, XmlNodeList oMemberList, XmlNode oPropertyFilters)
-        {
-            setSelectionList(sBusinessRule, oMemberList, oPropertyFilters);
-        }
-
-        public void setProcessAction(string sModel, string sAction, bool bProcessAutomaticRule)
-        {
-            dFLoad(sModel, sAction, bProcessAutomaticRule);
-        }
-
-        public void setDataExtractType(string sValueOptions)
-        {
-            setClearOptions(sValueOptions);
-        }
-
-        public void setDataExtractOptions(string sValueOptions, bool bSuppressZeros, bool bSumValues, bool bUseAccountingSign, string sFromDate, string sToDate)
-        {
-            setExtractOptions(sValueOptions, bSuppressZeros, bSumValues, bUseAccountingSign, sFromDate, sToDate);
-        }
-
-        public string getModelTermsAndConditions(string sAction, string sXMLRequestFilters, string sXMLPropertyFilters)
-        {
-            return PrepareXMLRequest(sAction, sXMLRequestFilters, sXMLPropertyFilters);
-        }
-
         /// <summary>
         /// Sets the form up from the wk* fields once; a request without wkDPRequest is left to
         /// the caller's own dFLoad. For a business rule the form's Text carries the rule name.

@@ -82,7 +82,7 @@ namespace pelroNix
                         this.cboExtractType.DisplayMember = "Text";
                         this.cboExtractType.SelectedIndex = 0;
                         //
-                        this.dtDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("MODELDIMENSIONS", Model);
+                        this.dtDimensions = dFGlobals.GetApplicationData("MODELDIMENSIONS", Model);
                         this.dFDimensionSelector.dFLoad(Model, this.dtDimensions, true, 0, false, false, false);
                         // A caller code such as "CLEARDATA" means saved selections from
                         // setSelectionList should be restored; the plain "Clear" action starts
@@ -139,7 +139,7 @@ namespace pelroNix
                             this.chkUseSign.Enabled = false;
                         }
 
-                        this.dtDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("MODELDIMENSIONS", Model);
+                        this.dtDimensions = dFGlobals.GetApplicationData("MODELDIMENSIONS", Model);
                         this.dFDimensionSelector.dFLoad(Model, this.dtDimensions, true, 0, false, false, true);
 
                         // As in Clear, a caller code other than "Extract" restores saved member
@@ -183,12 +183,12 @@ namespace pelroNix
                         grbOptionsBR.BringToFront();
                         //Load rule names.
                         //MOD-003-S - BEGIN CHANGES
-                        this.BRDetails = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("MODELBUSINESSRULES", Model);
+                        this.BRDetails = dFGlobals.GetApplicationData("MODELBUSINESSRULES", Model);
                         // dtDimensions is replaced here with the model's business rule rows, not
                         // model dimensions; loadBusinessRuleDimensions filters these rows by the
                         // "Label" column, so it must be set before the tree view is loaded and a
                         // node selected.
-                        this.dtDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetModelBusinessRules(Model);
+                        this.dtDimensions = dFWSActions.GetBusinessRuleList(Model);
                         // Loading the tree selects a node, which raises AfterSelect and rebuilds
                         // the dimension selector from dtDimensions, so BRDetails and dtDimensions
                         // must both be assigned first.
@@ -641,7 +641,7 @@ namespace pelroNix
 
                 xmlRequest.Append("</members>");
 
-                DataTable dtDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("MODELDIMENSIONS", Model);
+                DataTable dtDimensions = dFGlobals.GetApplicationData("MODELDIMENSIONS", Model);
                 //Starting <Dimensions> block
                 xmlRequest.Append("<dimensions>");
                 foreach (DataRow drRow in dtDimensions.Rows)
@@ -710,7 +710,7 @@ namespace pelroNix
                BusinessRule = this.dtDimensions.Clone();
             }
             
-            DataTable dt = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("DIMENSIONS", "").Clone();
+            DataTable dt = dFGlobals.GetApplicationData("DIMENSIONS", "").Clone();
             //foreach dr in BusinessRule dt
             foreach (DataRow drBR in BusinessRule.Rows)
             {

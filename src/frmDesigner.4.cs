@@ -122,7 +122,7 @@ namespace pelroNix
                     // SendKeys goes to the focused control, so this assumes cellList still has
                     // focus. Skipped while loading so that building a saved layout does not move
                     // the selection.
-                    System.Windows.Forms.SendKeys.Send("{DOWN}".Repeat(gap));
+                    System.Windows.Forms.SendKeys.Send(dFGlobals.Repeat("{DOWN}", gap));
                 }
             }
         }
@@ -298,7 +298,7 @@ namespace pelroNix
             {
                 if (gap != 0)
                 {
-                    System.Windows.Forms.SendKeys.Send("{RIGHT}".Repeat(gap));
+                    System.Windows.Forms.SendKeys.Send(dFGlobals.Repeat("{RIGHT}", gap));
                 }
             }
 

@@ -301,11 +301,11 @@ namespace pelroNix
 								string[] memberParts = memberText.Split(memberSeparator);
 								if (memberParts[0] != "")
 								{
-									members = SharedHolder119.BuildKey("DIMENSIONMEMBERS", DefaultHolder90.Get(cell) + "." + memberParts[0]);
+									members = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", DefaultHolder90.Get(cell) + "." + memberParts[0]);
 								}
 								else
 								{
-									members = SharedHolder119.BuildKey("DIMENSIONMEMBERS", DefaultHolder90.Get(cell));
+									members = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", DefaultHolder90.Get(cell));
 								}
 								if (cell.dFDimType == "Time")
 								{
@@ -367,7 +367,7 @@ namespace pelroNix
 					StateHolder032.Set(cell, InstanceHolder41.Get(sourceSection.Cells[i]));
 					CellSettingWriter10.Set(cell, CellSettingReader10.Get(sourceSection.Cells[i]));
 					CellSettingWriter11.Set(cell, StateHolder121.Get(sourceSection.Cells[i]));
-					CellSettingWriter12.Set(cell, DictionaryConverter.Convert(DefaultHolder143.Get(sourceSection.Cells[i])));
+					CellSettingWriter12.Set(cell, DictionaryConverter.Clone(DefaultHolder143.Get(sourceSection.Cells[i])));
 					section.Cells.Add(cell);
 				}
 			}

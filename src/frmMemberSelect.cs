@@ -57,16 +57,6 @@ namespace pelroNix
             InitializeComponent();
         }
 
-        public void LoadMembers(string sDimension, Dictionary<string, string> oTimeHierarchies, string sClearAction, bool bAllSelect, bool bMultiSelect, bool bRangeVariableSelect, bool bClearCrossHierarchy, bool bCaptureTDVParameter)
-        {
-            dFLoad(sDimension, oTimeHierarchies, sClearAction, bAllSelect, bMultiSelect, bRangeVariableSelect, bClearCrossHierarchy, bCaptureTDVParameter);
-        }
-
-        public void InitializeProptertyGridFilter(string sDimension, Dictionary<string, string> oTimeHierarchies, string sClearAction, bool bAllSelect, bool bMultiSelect, bool bRangeVariableSelect, bool bClearCrossHierarchy, bool bCaptureTDVParameter)
-        {
-            dFLoad(sDimension, oTimeHierarchies, sClearAction, bAllSelect, bMultiSelect, bRangeVariableSelect, bClearCrossHierarchy, bCaptureTDVParameter);
-        }
-
         /// <summary>
         /// Set MembersSelected first. oTimeHierarchies is the TimeHierarchies of the model whose
         /// time hierarchies are offered (null for the selected model). In single-select mode a

@@ -57,7 +57,7 @@ namespace pelroNix
             Cursor.Current = Cursors.WaitCursor;
 
             // Get most recent 25 rules
-            this.dtstatus = Helpers.InstanceHolder18.GetRuleRequests("All", "25");
+            this.dtstatus = dFWSActions.RuleActivityMonitor("All", "25");
 
             if (this.dtstatus.TableName == "ErrorTable")
             {
@@ -178,7 +178,7 @@ namespace pelroNix
                 topN = "500";
             }
 
-            DataTable dt = Helpers.InstanceHolder18.GetRuleRequests(type, topN);
+            DataTable dt = dFWSActions.RuleActivityMonitor(type, topN);
 
             if (!(dt.TableName == "ErrorTable"))
             {
@@ -232,7 +232,7 @@ namespace pelroNix
 
                 if (this.baseFontSize > 1 && image != null)
                 {
-                    e.Value = Helpers.StateHolder044.ScaleImage(image, this.baseFontSize);
+                    e.Value = Helpers.DisplayScale.Resize(image, this.baseFontSize);
                 }
                 else
                 {
@@ -278,7 +278,7 @@ namespace pelroNix
 
                 if (this.baseFontSize > 1 && image != null)
                 {
-                    e.Value = Helpers.StateHolder044.ScaleImage(image, this.baseFontSize);
+                    e.Value = Helpers.DisplayScale.Resize(image, this.baseFontSize);
                 }
                 else
                 {
@@ -306,13 +306,13 @@ namespace pelroNix
 
                 if (favorite == "1")
                 {
-                    Helpers.FavoriteFlagger.SetFavorite(requestId, "0");
+                    dFWSActions.SetRuleFavorite(requestId, "0");
 
                     dr["Favorite"] = 0;
                 }
                 else
                 {
-                    Helpers.FavoriteFlagger.SetFavorite(requestId, "1");
+                    dFWSActions.SetRuleFavorite(requestId, "1");
 
                     dr["Favorite"] = 1;
                 }

@@ -64,7 +64,7 @@ namespace pelroNix
 
             if (_nSelectOptions != (int)enumUserOrRole.User)
             {
-                DataTable roles = Helpers.SharedHolder119.BuildKey("SECURITYROLES", "");
+                DataTable roles = dFGlobals.GetApplicationData("SECURITYROLES", "");
                 // Root nodes have no Tag key, so AfterCheck must never run for them. BeforeCheck
                 // cancels checks on "Roles" and "Users" for this reason.
                 TreeNode Roles = treeView.Nodes.Add("Roles");
@@ -79,7 +79,7 @@ namespace pelroNix
 
             if (_nSelectOptions != (int)enumUserOrRole.Role)
             {
-                DataTable users = Helpers.SharedHolder119.BuildKey("USERS", _sApplication);
+                DataTable users = dFGlobals.GetApplicationData("USERS", _sApplication);
                 TreeNode Users = treeView.Nodes.Add("Users");
                 Users.Tag = "{Users}";
 
@@ -194,7 +194,7 @@ namespace pelroNix
                     // Moves the find cursor to the match found from the newly selected node, so
                     // the next Find continues from there. A match with order 0 leaves _nFind at 0,
                     // which means start from the first match.
-                    TreeNode p = Helpers.JuniperToken.FindNode(treeView.SelectedNode, _FoundOrder);
+                    TreeNode p = dFTreeViewFunctions.FindNextNode(treeView.SelectedNode, _FoundOrder);
                     if (p != null)
                     {
                         if (_FoundOrder[p.Name] != 0)
@@ -204,7 +204,7 @@ namespace pelroNix
                         }
                     }
 
-                    p = Helpers.JuniperToken.FindNode(treeView.Nodes[0], _FoundOrder);
+                    p = dFTreeViewFunctions.FindNextNode(treeView.Nodes[0], _FoundOrder);
                     if (p != null)
                     {
                         if (_FoundOrder[p.Name] != 0)

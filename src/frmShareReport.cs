@@ -58,11 +58,11 @@ namespace pelroNix
             this.lvShared.HeaderStyle = ColumnHeaderStyle.None;
             lvShared.Update();
 
-            this.dtUsersTable = Helpers.SharedHolder119.BuildKey("USERS", "");
+            this.dtUsersTable = dFGlobals.GetApplicationData("USERS", "");
 
             // The key is the file GUID plus ".U", which selects the users this file is shared
             // with.
-            this.dtSharedUsers = Helpers.SharedHolder119.BuildKey("FILESHAREDLIBRARY", this.sGlobalParentGUID + ".U");
+            this.dtSharedUsers = dFGlobals.GetApplicationData("FILESHAREDLIBRARY", this.sGlobalParentGUID + ".U");
 
             // Add all of the users in the database except ourselves to the Users listview, unless they happen to correspond to users in the Shared list view
             foreach (DataRow dtUser in dtUsersTable.Rows)

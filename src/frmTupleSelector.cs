@@ -96,7 +96,7 @@ namespace pelroNix
 
 			string sFilter;
 
-			return dFUtility.GetMemberSelections(myNodeList, false, out sFilter);
+			return dFCommonFunctions.BuildMemberList(myNodeList, false, out sFilter);
 		}
 
 		public string GetTupleXML()
@@ -118,7 +118,7 @@ namespace pelroNix
 			// EnablePropertySelect with true.
 			chkPropertySelect.CheckStateChanged -= new System.EventHandler(chkPropertySelect_CheckStateChanged);
 
-			if (dFUtility.IsEqual(sValue, ""))
+			if (string.Equals(sValue, ""))
 			{
 				chkPropertySelect.Checked = false;
 				txtPropertySelect.ReadOnly = true;
@@ -154,7 +154,7 @@ namespace pelroNix
 				// instead.
 				if (dFUtility.IsAlphanumeric(txtOperand.Text.ToString(), true, false))
 				{
-					if (dFUtility.IsEqual(txtOperand.Text.ToString(), ""))
+					if (string.Equals(txtOperand.Text.ToString(), ""))
 					{
 						DialogResult dlgresult;
 

@@ -137,7 +137,7 @@ namespace pelroNix
         private bool dgvWorkflowsFill()
         {
             Cursor.Current = Cursors.WaitCursor;
-            DataTable dtWorkflow = new dFPlusWorkflowClass().dFxmlWorkflowsRtrv(dFGlobals.dFCurrentApplication);
+            DataTable dtWorkflow = dFWSActions.GetWorkflowList(dFGlobals.dFCurrentApplication);
             // The retrieval class signals failure by returning a table named "ErrorTable" rather
             // than by throwing.
             if (dtWorkflow.TableName == "ErrorTable")
@@ -153,7 +153,7 @@ namespace pelroNix
         private bool dgvTasksFill()
         {
             Cursor.Current = Cursors.WaitCursor;
-            DataTable dtTasks = new dFPlusWorkflowClass().dFxmlTasksRtrv(dFGlobals.dFCurrentApplication);
+            DataTable dtTasks = dFWSActions.GetWorkflowTasks(dFGlobals.dFCurrentApplication);
             // Logged before the error check, so the count of an error table is logged as well.
             System.Diagnostics.Trace.WriteLine(string.Format("Executing {0}, Rows # {1}.", "Task Fill", dtTasks.Rows.Count));
             if (dtTasks.TableName == "ErrorTable")
@@ -346,7 +346,7 @@ namespace pelroNix
             string _model = dgvWorkflows.SelectedRows[0].Cells["Model"].Value.ToString();
             //always needs to start at position 0
             string _runXml = string.Format("<workflow label=\"{0}\" task=\"{1}\"/>", _label, "PageStart");
-            string _response = new dFPlusWorkflowClass().dFRunWorkflow("Fetch", _runXml);
+            string _response = dFWSActions.WorkflowAction("Fetch", _runXml);
 
             if (_response != string.Empty)
             {
@@ -365,7 +365,7 @@ namespace pelroNix
 
                     _runXml = _runXml + "<requestmemberfilters>" + _frmRW.RequestFilters + "</requestmemberfilters>";
                     _runXml = _runXml + "</workflow>";
-                    _response = new dFPlusWorkflowClass().dFRunWorkflow("Start", _runXml);
+                    _response = dFWSActions.WorkflowAction("Start", _runXml);
 
                     //refresh
                     bool _wfSuccess = dgvWorkflowsFill();
@@ -380,7 +380,7 @@ namespace pelroNix
             // Stop targets the specific last run through LastInstanceId, whereas Pause and Resume
             // send only the label.
             string _runXml = string.Format("<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\"/> ", _label, _instanceId, "PageEnd");
-            if (new dFPlusWorkflowClass().dFRunWorkflow("Stop", _runXml) == "Success")
+            if (dFWSActions.WorkflowAction("Stop", _runXml) == "Success")
             {
                 //refresh
                 bool _wfSuccess = dgvWorkflowsFill();
@@ -391,7 +391,7 @@ namespace pelroNix
         {
             string _label = dgvWorkflows.SelectedRows[0].Cells["Label"].Value.ToString();
             string _runXml = string.Format("<workflow label=\"{0}\"/>", _label);
-            if (new dFPlusWorkflowClass().dFRunWorkflow("Pause", _runXml) == "Success")
+            if (dFWSActions.WorkflowAction("Pause", _runXml) == "Success")
             {
                 //refresh
                 bool _wfSuccess = dgvWorkflowsFill();
@@ -402,7 +402,7 @@ namespace pelroNix
         {
             string _label = dgvWorkflows.SelectedRows[0].Cells["Label"].Value.ToString();
             string _runXml = string.Format("<workflow label=\"{0}\"/>", _label);
-            if (new dFPlusWorkflowClass().dFRunWorkflow("Resume", _runXml) == "Success")
+            if (dFWSActions.WorkflowAction("Resume", _runXml) == "Success")
             {
                 //refresh
                 bool _wfSuccess = dgvWorkflowsFill();
@@ -439,11 +439,11 @@ namespace pelroNix
             //  Get history
             string _label = dgvWorkflows.SelectedRows[0].Cells["Label"].Value.ToString();
             string _runXml = string.Format("<workflow label=\"{0}\"/>", _label);     
-            string _historyXml = new dFPlusWorkflowClass().dFRunWorkflow("History", _runXml);
+            string _historyXml = dFWSActions.WorkflowAction("History", _runXml);
 
             if (_historyXml != string.Empty)
             {
-                DataTable _dtInstanceList = new dFPlusWorkflowClass().dFxmlInstanceHistoryRtrv(_historyXml);
+                DataTable _dtInstanceList = dFWSActions.XMLLoadDT(_historyXml);
 
                 // The grid is not placed on a form, so it gets its own BindingContext. Without it,
                 // binding the DataSource would produce no rows or columns.

@@ -152,7 +152,7 @@ namespace pelroNix
             // a DataSet; an "ErrorDataSet" reply leaves the tree empty, because the nodes are
             // cleared before the check.
             string dFXmlIn = string.Format("<workflow label=\"{0}\" instanceid=\"{1}\"/>", dFWorkflow, dFInstanceId);
-            DataSet dFDS = dFU.dFDataSet(dFX.dFXml("WorkflowDetails", dFXmlIn));
+            DataSet dFDS = dFWSActions.XMLLoadDS(dFWSActions.WorkflowAction("WorkflowDetails", dFXmlIn));
 
             tvWorkflow.Nodes.Clear();
 
@@ -206,7 +206,7 @@ namespace pelroNix
                     {
                         if (dFU.dFEquals(dFFilters, "") == false)
                         {
-                            dFFilters = dFU.dFConcat(dFFilters, "\r\n\r\n");
+                            dFFilters = string.Concat(dFFilters, "\r\n\r\n");
                         }
 
                         dFFilters = ("" + dFFilters + dFM.Dimension + ": {{" + dFM.Dimension + ":Label}}");
@@ -313,7 +313,7 @@ namespace pelroNix
                         TreeNode dFTVn2;
                         if (dFU.dFEquals(dFAssignmentType, "A0"))   // Assignment
                         {
-                            dFTVn2 = dFTVn.Nodes.Add(dFU.dFConcat(dFAssignmentLabel, " - Assigned to"));
+                            dFTVn2 = dFTVn.Nodes.Add(string.Concat(dFAssignmentLabel, " - Assigned to"));
                             dFTVn2.StateImageIndex = 5;
                         }
                         else
@@ -321,7 +321,7 @@ namespace pelroNix
                             // Approval levels come as "A1", "A2" and so on; replacing "A" gives a
                             // label like "Approval Level 2". The Replace call touches every "A" in
                             // the code, not just the first.
-                            dFTVn2 = dFTVn.Nodes.Add(dFU.dFConcat(dFAssignmentLabel, " - ", dFAssignmentType.Replace("A", "Approval Level ")));
+                            dFTVn2 = dFTVn.Nodes.Add(string.Concat(dFAssignmentLabel, " - ", dFAssignmentType.Replace("A", "Approval Level ")));
                             dFTVn2.StateImageIndex = 6;
                         }
                         // This Name format, "TaskGUID:AssignmentId:AssignmentType", is what the
@@ -398,7 +398,7 @@ namespace pelroNix
             if (dFOriginalHeight != 1.0f)
             {
                 tvWorkflow.ItemHeight = (int)(16 * dFOriginalWidth);
-                dFU.dFScaleButton(this.btnRefresh, dFOriginalHeight);
+                Helpers.ControlScaler.ScaleControl(this.btnRefresh, dFOriginalHeight);
 
                 imgWorkflow.ImageSize = new Size((int)(16 * dFScaling), (int)(16 * dFOriginalWidth));
 
@@ -468,7 +468,7 @@ namespace pelroNix
                 {
                     case "BusinessRule":
                         {
-                            lblLabel.Text = dFU.dFConcat("Business Rule: ", dFW.AssignmentTuple);
+                            lblLabel.Text = string.Concat("Business Rule: ", dFW.AssignmentTuple);
                             txtInstructions.Text = dFU.dFModelRecords(dFGlobals.dFCurrentApplication, "", dFW.Comments, dFCV.Slicer, dFTC, false);
                             grbInstructions.Visible = true;
                             break;
@@ -510,7 +510,7 @@ namespace pelroNix
                 {
                     case "BusinessRule":
                         {
-                            lblLabel.Text = dFU.dFConcat("Business Rule: ", dFW.AssignmentTuple);
+                            lblLabel.Text = string.Concat("Business Rule: ", dFW.AssignmentTuple);
                             break;
                         }
 
@@ -538,7 +538,7 @@ namespace pelroNix
                                       " AND [AssignmentType] = '",
                                       dFW.AssignmentType,
                                       "'"};
-                dFFilter.RowFilter = dFU.dFConcat(dFXs);
+                dFFilter.RowFilter = string.Concat(dFXs);
 
                 txtCompletedBy.Text = dFW.ExecutedBy;
                 txtCompletedOn.Text = dFW.ExecutedOn;
@@ -729,7 +729,7 @@ namespace pelroNix
                     }
                 }
 
-                oMenuItem = new ToolStripMenuItem(dFU.dFConcat("Add ", dFARemove, " Users"), Properties.Resources.running, new System.EventHandler(dFAddUser));
+                oMenuItem = new ToolStripMenuItem(string.Concat("Add ", dFARemove, " Users"), Properties.Resources.running, new System.EventHandler(dFAddUser));
                 oMenuItem.Tag = dFCurTask.AssignmentType;
                 {
                     int iMenuItemIndex = dFMM.Items.Add(oMenuItem);
@@ -737,7 +737,7 @@ namespace pelroNix
 
                 if (dgvUsers.Rows.Count > 0)
                 {
-                    oMenuItem = new ToolStripMenuItem(dFU.dFConcat("Remove ", dFARemove, " Users"), Properties.Resources.running, new System.EventHandler(dFRemoveUser));
+                    oMenuItem = new ToolStripMenuItem(string.Concat("Remove ", dFARemove, " Users"), Properties.Resources.running, new System.EventHandler(dFRemoveUser));
                     oMenuItem.Tag = dFCurTask.AssignmentType;
                     int iMenuItemIndex = dFMM.Items.Add(oMenuItem);
                 }
@@ -752,7 +752,7 @@ namespace pelroNix
                     if (dFU.dFEquals(dFCurTask.Type, "Assignment") == false && dFU.dFEquals(dFCurTask.AssignmentType, "A0") ||
                         dFU.dFEquals(dFCurTask.Type, "Assignment") && dFU.dFEquals(dFCurTask.AssignmentType, "A3") == false)
                     {
-                        oMenuItem = new ToolStripMenuItem(dFU.dFConcat("Add ", dFAssign), Properties.Resources.layer, new System.EventHandler(dFAddApproval));
+                        oMenuItem = new ToolStripMenuItem(string.Concat("Add ", dFAssign), Properties.Resources.layer, new System.EventHandler(dFAddApproval));
                         oMenuItem.Tag = dFAssignType;
                         int iMenuItemIndex = dFMM.Items.Add(oMenuItem);
                     }
@@ -794,7 +794,7 @@ namespace pelroNix
             dFWorkflowTask dFCurTask = ((dFWorkflowTask)(tvWorkflow.SelectedNode.Tag));
 
             string dFXmlIn = string.Format("<workflow label=\"{0}\" task=\"{1}\"/>", dFWorkflow, dFCurTask.TaskGUID);
-            string dFXmlOut = dFX.dFXml("Fetch", dFXmlIn);
+            string dFXmlOut = dFWSActions.WorkflowAction("Fetch", dFXmlIn);
 
             XmlDocument dFXD = new XmlDocument();
             dFXD.LoadXml(dFXmlOut);
@@ -817,7 +817,7 @@ namespace pelroNix
             dFDimensions = dFTaskAssignment.SelectNodes("dimensions/dimension");
             for (int d = 0; d < dFDimensions.Count; d++)
             {
-                dFSelectD.Add(dFU.dFConcat("'", dFDimensions[d].Attributes.GetNamedItem("label").Value, "'"));
+                dFSelectD.Add(string.Concat("'", dFDimensions[d].Attributes.GetNamedItem("label").Value, "'"));
             }
 
             frmTupleSelector dFTS = new frmTupleSelector();
@@ -825,7 +825,7 @@ namespace pelroNix
             // The dimension labels are quoted and joined into an IN filter, for example
             // "[Dimension] IN ('Entity','Account')". CopyToDataTable throws if no model dimension
             // matches.
-            DataTable dFDTD = Helpers.SharedHolder119.BuildKey("MODELDIMENSIONS", dFModel).Select(dFU.dFConcat("[Dimension] IN (", string.Join(",", dFSelectD.ToArray()), ")")).CopyToDataTable<DataRow>();
+            DataTable dFDTD = dFGlobals.GetApplicationData("MODELDIMENSIONS", dFModel).Select(string.Concat("[Dimension] IN (", string.Join(",", dFSelectD.ToArray()), ")")).CopyToDataTable<DataRow>();
 
             dFTS.dFLoad(dFDTD, dFModel, "", "", false, true, 0);
 
@@ -841,21 +841,21 @@ namespace pelroNix
                 dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\" state=\"{5}\">";
                 dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFCurTask.AssignmentType, dFCurTask.AssignmentId, dFCurTask.State);
 
-                dFXmlIn = dFU.dFConcat(dFXmlIn, "<tuples><tuple>");
+                dFXmlIn = string.Concat(dFXmlIn, "<tuples><tuple>");
 
                 dFTuple = dFU.dFAssignmentTuple(dFTS);
-                dFXmlIn = dFU.dFConcat(dFXmlIn, dFTuple);
+                dFXmlIn = string.Concat(dFXmlIn, dFTuple);
 
-                dFXmlIn = dFU.dFConcat(dFXmlIn, "</tuple></tuples>");
-                dFXmlIn = dFU.dFConcat(dFXmlIn, "</workflow>");
+                dFXmlIn = string.Concat(dFXmlIn, "</tuple></tuples>");
+                dFXmlIn = string.Concat(dFXmlIn, "</workflow>");
 
-                dFXmlOut = dFX.dFXml("Assignment", dFXmlIn);
+                dFXmlOut = dFWSActions.WorkflowAction("Assignment", dFXmlIn);
 
                 if (dFU.dFEquals(dFXmlOut, "Success"))
                 {
                     // Reselects the assignment node by the node-name format built in dFClear,
                     // using the A0 type.
-                    dFClear(dFU.dFConcat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":A0"));
+                    dFClear(string.Concat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":A0"));
                 }
             }
         }
@@ -871,7 +871,7 @@ namespace pelroNix
             dFWorkflowTask dFCurTask = ((dFWorkflowTask)(tvWorkflow.SelectedNode.Tag));
 
             DialogResult dFDR;
-            dFDR = MessageBox.Show(dFU.dFConcat("Are you sure you wish to remove the Assignment for\r\n", dFCurTask.AssignmentTuple, "?"), dFU.dFConcat("Warning: ", dFGlobals.dFCurrentApplication), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+            dFDR = MessageBox.Show(string.Concat("Are you sure you wish to remove the Assignment for\r\n", dFCurTask.AssignmentTuple, "?"), string.Concat("Warning: ", dFGlobals.dFCurrentApplication), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 
             if (dFDR == DialogResult.No)
             {
@@ -883,7 +883,7 @@ namespace pelroNix
                 string dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" id=\"{3}\"/>";
                 dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFCurTask.AssignmentId);
 
-                string dFXmlOut = dFX.dFXml("RemoveAssignment", dFXmlIn);
+                string dFXmlOut = dFWSActions.WorkflowAction("RemoveAssignment", dFXmlIn);
 
                 if (dFU.dFEquals(dFXmlOut, "Success"))
                 {
@@ -903,7 +903,7 @@ namespace pelroNix
             dFWorkflowTask dFCurTask = ((dFWorkflowTask)(tvWorkflow.SelectedNode.Tag));
 
             DialogResult dFDR;
-            dFDR = MessageBox.Show(dFU.dFConcat("Are you sure you wish to remove the Approval Level for\r\n", dFCurTask.AssignmentTuple, "?"), dFU.dFConcat("Warning: ", dFGlobals.dFCurrentApplication), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+            dFDR = MessageBox.Show(string.Concat("Are you sure you wish to remove the Approval Level for\r\n", dFCurTask.AssignmentTuple, "?"), string.Concat("Warning: ", dFGlobals.dFCurrentApplication), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 
             if (dFDR == DialogResult.No)
             {
@@ -915,11 +915,11 @@ namespace pelroNix
                 string dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" id=\"{3}\" assignmenttype=\"{4}\"/>";
                 dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFCurTask.AssignmentId, dFCurTask.AssignmentType);
 
-                string dFXmlOut = dFX.dFXml("RemoveApprovalLevel", dFXmlIn);
+                string dFXmlOut = dFWSActions.WorkflowAction("RemoveApprovalLevel", dFXmlIn);
 
                 if (dFU.dFEquals(dFXmlOut, "Success"))
                 {
-                    dFClear(dFU.dFConcat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":A0"));
+                    dFClear(string.Concat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":A0"));
                 }
             }
         }
@@ -952,7 +952,7 @@ namespace pelroNix
             dFSUR.StartPosition = FormStartPosition.CenterParent;
             dFSUR.UserSelected = new OrderedDictionary();
 
-            dFSUR.dFLoad(dFU.dFConcat("Add ", dFLabel, " Users"), true, true, 2, true, "MemberId");
+            dFSUR.dFLoad(string.Concat("Add ", dFLabel, " Users"), true, true, 2, true, "MemberId");
 
             DialogResult dFDR = dFSUR.ShowDialog();
 
@@ -963,26 +963,26 @@ namespace pelroNix
                 OrderedDictionary dFSelected = dFU.dFOrderedDictionaryClone(dFSUR.UserSelected);
 
                 string dFXmlIn = "";
-                dFXmlIn = dFU.dFConcat(dFXmlIn, string.Format("<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\" state=\"{5}\">",
+                dFXmlIn = string.Concat(dFXmlIn, string.Format("<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\" state=\"{5}\">",
                                                                       dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFAssignmentType, dFCurTask.AssignmentId, dFCurTask.State));
 
-                dFXmlIn = dFU.dFConcat(dFXmlIn, "<users>");
+                dFXmlIn = string.Concat(dFXmlIn, "<users>");
 
                 foreach (DictionaryEntry dFEntry in dFSelected)
                 {
                     dFS3 = ((dFUserOrRole)(dFEntry.Value));
 
-                    dFXmlIn = dFU.dFConcat(dFXmlIn, "<list type=\"", dFS3.Type, "\" value=\"", dFS3.Label, "\"/>");
+                    dFXmlIn = string.Concat(dFXmlIn, "<list type=\"", dFS3.Type, "\" value=\"", dFS3.Label, "\"/>");
                 }
 
-                dFXmlIn = dFU.dFConcat(dFXmlIn, "</users>");
-                dFXmlIn = dFU.dFConcat(dFXmlIn, "</workflow>");
+                dFXmlIn = string.Concat(dFXmlIn, "</users>");
+                dFXmlIn = string.Concat(dFXmlIn, "</workflow>");
 
-                string dFXmlOut = dFX.dFXml("userassignment", dFXmlIn);
+                string dFXmlOut = dFWSActions.WorkflowAction("userassignment", dFXmlIn);
 
                 if (dFU.dFEquals(dFXmlOut, "Success"))
                 {
-                    dFClear(dFU.dFConcat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":", dFAssignmentType));
+                    dFClear(string.Concat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":", dFAssignmentType));
                 }
             }
         }
@@ -1013,13 +1013,13 @@ namespace pelroNix
             dFLS.Location = this.Location;
             dFLS.StartPosition = FormStartPosition.CenterParent;
 
-            dFLS.dFLoad(dFU.dFConcat("Remove ", dFLabel, " Users"), dFDT, null, "UserId", "UserId", false, true, false, "");
+            dFLS.dFLoad(string.Concat("Remove ", dFLabel, " Users"), dFDT, null, "UserId", "UserId", false, true, false, "");
 
             DialogResult dFDR = dFLS.ShowDialog();
 
             if (dFLS.DialogResult == DialogResult.OK)
             {
-                dFDR = MessageBox.Show(dFU.dFConcat("Are you sure you wish to remove the selected ", dFLabel, " Users? "), dFU.dFConcat("Warning: ", dFGlobals.dFCurrentApplication), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+                dFDR = MessageBox.Show(string.Concat("Are you sure you wish to remove the selected ", dFLabel, " Users? "), string.Concat("Warning: ", dFGlobals.dFCurrentApplication), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 
                 if (dFDR == DialogResult.No)
                 {
@@ -1029,24 +1029,24 @@ namespace pelroNix
                 if (dFDR == DialogResult.Yes)
                 {
                     string dFXmlIn = "";
-                    dFXmlIn = dFU.dFConcat(dFXmlIn, string.Format("<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\" state=\"{5}\">",
+                    dFXmlIn = string.Concat(dFXmlIn, string.Format("<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\" state=\"{5}\">",
                                                                           dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFAssignmentType, dFCurTask.AssignmentId, dFCurTask.State));
 
-                    dFXmlIn = dFU.dFConcat(dFXmlIn, "<users>");
+                    dFXmlIn = string.Concat(dFXmlIn, "<users>");
                     for (int d = 0; d < dFLS.SelectedValues.Count; d++)
                     {
                         // Every removed entry is sent with type "U", so roles are removed as user
                         // ids.
-                        dFXmlIn = dFU.dFConcat(dFXmlIn, "<list type=\"U\" value=\"", dFLS.SelectedValues[d], "\"/>");
+                        dFXmlIn = string.Concat(dFXmlIn, "<list type=\"U\" value=\"", dFLS.SelectedValues[d], "\"/>");
                     }
-                    dFXmlIn = dFU.dFConcat(dFXmlIn, "</users>");
-                    dFXmlIn = dFU.dFConcat(dFXmlIn, "</workflow>");
+                    dFXmlIn = string.Concat(dFXmlIn, "</users>");
+                    dFXmlIn = string.Concat(dFXmlIn, "</workflow>");
 
-                    string dFXmlOut = dFX.dFXml("removeuserassignment", dFXmlIn);
+                    string dFXmlOut = dFWSActions.WorkflowAction("removeuserassignment", dFXmlIn);
 
                     if (dFU.dFEquals(dFXmlOut, "Success"))
                     {
-                        dFClear(dFU.dFConcat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":", dFAssignmentType));
+                        dFClear(string.Concat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":", dFAssignmentType));
                     }
                 }
             }
@@ -1069,11 +1069,11 @@ namespace pelroNix
             dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\" state=\"{5}\"/>";
             dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFAssignmentType, dFCurTask.AssignmentId, dFCurTask.State);
 
-            string dFXmlOut = dFX.dFXml("ApprovalLevel", dFXmlIn);
+            string dFXmlOut = dFWSActions.WorkflowAction("ApprovalLevel", dFXmlIn);
 
             if (dFU.dFEquals(dFXmlOut, "Success"))
             {
-                dFClear(dFU.dFConcat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":A0"));
+                dFClear(string.Concat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":A0"));
             }
         }
         #endregion dFAddApproval
@@ -1092,11 +1092,11 @@ namespace pelroNix
             dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\"/>";
             dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFCurTask.AssignmentType, dFCurTask.AssignmentId);
 
-            string dFXmlOut = dFX.dFXml("Approved", dFXmlIn);
+            string dFXmlOut = dFWSActions.WorkflowAction("Approved", dFXmlIn);
 
             if (dFU.dFEquals(dFXmlOut, "Success"))
             {
-                dFClear(dFU.dFConcat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":", dFCurTask.AssignmentType));
+                dFClear(string.Concat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":", dFCurTask.AssignmentType));
             }
         }
         #endregion dFApproveLevel
@@ -1111,11 +1111,11 @@ namespace pelroNix
             dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\"/>";
             dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFCurTask.AssignmentType, dFCurTask.AssignmentId);
 
-            string dFXmlOut = dFX.dFXml("Reject", dFXmlIn);
+            string dFXmlOut = dFWSActions.WorkflowAction("Reject", dFXmlIn);
 
             if (dFU.dFEquals(dFXmlOut, "Success"))
             {
-                dFClear(dFU.dFConcat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":", dFCurTask.AssignmentType));
+                dFClear(string.Concat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":", dFCurTask.AssignmentType));
             }
         }
         #endregion dFRejectLevel
@@ -1169,7 +1169,7 @@ namespace pelroNix
                 return;
             }
 
-            dFClear(dFU.dFConcat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":", dFCurTask.AssignmentType));
+            dFClear(string.Concat(dFCurTask.TaskGUID, ":", dFCurTask.AssignmentId.ToString(), ":", dFCurTask.AssignmentType));
         }
         #endregion btnRefresh_Click
 

@@ -131,7 +131,7 @@ namespace pelroNix
 			// concatenation; a quote or ampersand in a workflow name would otherwise produce
 			// malformed XML.
 			string xmlMessage = $"<workflow label=\"{System.Security.SecurityElement.Escape(sWorkflow)}\" instanceid=\"{System.Security.SecurityElement.Escape(sLastInstanceID)}\" task=\"{System.Security.SecurityElement.Escape(sTaskGUID)}\" id=\"{System.Security.SecurityElement.Escape(sAssignmentID)}\"/>";
-			string xmlString = dFGlobals.dFUtil.dFWebService("Fetch", xmlMessage);
+			string xmlString = dFWSActions.WorkflowAction("Fetch", xmlMessage);
 			xmlDocument = new XmlDocument();
 			xmlDocument.LoadXml(xmlString);
 			oTaskDef = xmlDocument.SelectSingleNode("//task");
@@ -206,7 +206,7 @@ namespace pelroNix
 						{
 							text2 = item2.Attributes.GetNamedItem("label").Value;
 							dFMember dFMember = new dFMember();
-							dFMember.dFSetTupleFromLabel(text2.Trim());
+							dFMember.SetLabelAndHierarchy(text2.Trim());
 							if (dFGlobals.dFUtil.dFCompareNoCase(dFMember.Dimension, value))
 							{
 								text += item2.OuterXml;
@@ -291,7 +291,7 @@ namespace pelroNix
 					// single member for its dimension.
 					orderedDictionary.Clear();
 					dFMember = new dFMember();
-					dFMember.dFSetTupleFromLabel(text.Trim());
+					dFMember.SetLabelAndHierarchy(text.Trim());
 					orderedDictionary.Add(dFMember.Hierarchy + "." + dFMember.Label, dFMember);
 					if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo.ContainsKey(dFMember.Dimension))
 					{
@@ -305,7 +305,7 @@ namespace pelroNix
 			{
 				orderedDictionary.Clear();
 				dFMember = new dFMember();
-				dFMember.dFSetTupleFromLabel(array[num].Trim());
+				dFMember.SetLabelAndHierarchy(array[num].Trim());
 				orderedDictionary.Add(dFMember.Hierarchy + "." + dFMember.Label, dFMember);
 				if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo.ContainsKey(dFMember.Dimension))
 				{
@@ -336,7 +336,7 @@ namespace pelroNix
 			string text2 = (text + "<comments>" + dFGlobals.dFUtil.dFXmlEncode(txtComment.Text.Replace("\r\n", "\n")) + "\n\n") + dFGlobals.dFUtil.dFXmlEncode(txtComments.Text.Replace("\r\n", "\n"));
 			text2 += "</comments>";
 			text2 += "</workflow>";
-			dFGlobals.dFUtil.dFWebService(sAction, text2);
+			dFWSActions.WorkflowAction(sAction, text2);
 		}
 
 		protected override void Dispose(bool disposing)

@@ -68,7 +68,7 @@ namespace pelroNix
                     {
                         // Time members are looked up by Label in the cached member table, to read
                         // their DateValue.
-                        mRow_ = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
+                        mRow_ = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
                         if (mRow_ == null)   // vis Time dimension - not relevant to UnitDimension
                         {
                             // Ends the whole build at once; any filter built so far is dropped.
@@ -132,7 +132,7 @@ namespace pelroNix
                     {
                         if (mDim == mCurrentView.dFTimeDimension)
                         {
-                            mRow_ = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
+                            mRow_ = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
                             if (mRow_ == null)   // vis Time dimension - not relevant to UnitDimension
                             {
                                 return "";
@@ -161,7 +161,7 @@ namespace pelroNix
             }
             // Dimensions on neither axis take the first member of the view's Slicer. Contains
             // checks dictionary keys, which are dimension names.
-            foreach (DataRow mRow__ in Helpers.SharedHolder119.BuildKey("MODELDIMENSIONS", mModel).Rows)
+            foreach (DataRow mRow__ in dFGlobals.GetApplicationData("MODELDIMENSIONS", mModel).Rows)
             {
                 mDim = mRow__["Dimension"].ToString();
                 if (!mPOVDimensions.Contains(mDim))
@@ -177,7 +177,7 @@ namespace pelroNix
                             {
                                 if (mDim == mCurrentView.dFTimeDimension)
                                 {
-                                    mRow_ = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
+                                    mRow_ = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", mDim + "." + mMemberQ.Hierarchy).Rows.Find(mMemberQ.Label);
                                     if (mRow_ == null)   // vis Time dimension - not relevant to UnitDimension
                                     {
                                         return "";

@@ -58,7 +58,7 @@ namespace pelroNix
                                 DataRow dr;
                                 // The lookup key joins the report member and the hierarchy, e.g.
                                 // "Period" and "Fiscal" give "Period.Fiscal".
-                                DataTable dt = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", reportMember + "." + tMember.Hierarchy);
+                                DataTable dt = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", reportMember + "." + tMember.Hierarchy);
 
                                 for (int iMember = 0; iMember < tSection.Cells[s].arrMembers.Count; iMember++)
                                 {

@@ -44,7 +44,7 @@ namespace pelroNix
 
             dFCurrentView dFCV = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV;
 
-            DataTable dt = dFCube.dfGetCubeInformation("DIMENSIONMEMBERS", ctrl.Tag.Split('~')[1] + "." + ctrl.Tag.Split('~')[2]);
+            DataTable dt = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", ctrl.Tag.Split('~')[1] + "." + ctrl.Tag.Split('~')[2]);
 
             DataRow[] dfr;
             if (dFCV.dFTimeDimension == ctrl.Tag.Split('~')[1])
@@ -80,11 +80,11 @@ namespace pelroNix
                     // The block is fixed on the first pass and spans all dfr.Length new columns,
                     // because later inserts land inside it at the same address.
                     if (j == 0)
-                        MemberString = "$" + dFCube.dfGetColNumber(R.Column) + "$" + TopLeft.Row + ":$" +
-                            dFCube.dfGetColNumber(R.Column + dfr.Length - 1) + "$" +
+                        MemberString = "$" + dFGlobals.ColumnLetter(R.Column) + "$" + TopLeft.Row + ":$" +
+                            dFGlobals.ColumnLetter(R.Column + dfr.Length - 1) + "$" +
                             (TopLeft.Row + TopLeft.Rows.Count - 1);
 
-                    string sColLetter = dFCube.dfGetColNumber(R.Column);
+                    string sColLetter = dFGlobals.ColumnLetter(R.Column);
                     string sLS = "$" + sColLetter + "$" + (TopLeft.Row + iCol - 1) + ":$" +
                         sColLetter + "$" + (TopLeft.Row + TopLeft.Rows.Count - 1);
 
@@ -106,11 +106,11 @@ namespace pelroNix
             }
             else
             {
-                sLDString = "$" + dFCube.dfGetColNumber(TopLeft.Column) + "$" + C[2];
+                sLDString = "$" + dFGlobals.ColumnLetter(TopLeft.Column) + "$" + C[2];
 
                 for (int j = 0; j < dfr.Length; j++)
                 {
-                    Object RC = dFSheet.get_Range(sLDString + ":" + dFCube.dfGetColNumber(TopLeft.Column + TopLeft.Columns.Count - 1) + C[2]).Copy(System.Type.Missing);
+                    Object RC = dFSheet.get_Range(sLDString + ":" + dFGlobals.ColumnLetter(TopLeft.Column + TopLeft.Columns.Count - 1) + C[2]).Copy(System.Type.Missing);
 
                     // Same scheme as the crosstab branch, but shifting down. The rows stay
                     // contiguous and the last child ends up topmost.
@@ -119,12 +119,12 @@ namespace pelroNix
                     (AddinHost.Addin.Application as Excel.Application).CutCopyMode = 0;
 
                     if (j == 0)
-                        MemberString = "$" + dFCube.dfGetColNumber(TopLeft.Column) + "$" + R.Row + ":$" +
-                              dFCube.dfGetColNumber(TopLeft.Column + TopLeft.Columns.Count - 1) + "$" + (R.Row + dfr.Length - 1);
+                        MemberString = "$" + dFGlobals.ColumnLetter(TopLeft.Column) + "$" + R.Row + ":$" +
+                              dFGlobals.ColumnLetter(TopLeft.Column + TopLeft.Columns.Count - 1) + "$" + (R.Row + dfr.Length - 1);
 
-                    string sRowString = dFCube.dfGetColNumber(TopLeft.Column + iRow - 1);
+                    string sRowString = dFGlobals.ColumnLetter(TopLeft.Column + iRow - 1);
 
-                    string sLS = "$" + sRowString + "$" + R.Row + ":$" + dFCube.dfGetColNumber(TopLeft.Column + TopLeft.Columns.Count - 1) + "$" + R.Row;
+                    string sLS = "$" + sRowString + "$" + R.Row + ":$" + dFGlobals.ColumnLetter(TopLeft.Column + TopLeft.Columns.Count - 1) + "$" + R.Row;
 
                     R = dFSheet.get_Range(sLS);
 
@@ -146,8 +146,8 @@ namespace pelroNix
             // refresh is skipped.
             if (dfr.Length != 0)
             {
-                Dictionary<string, string> recTemp = dFCube.dfGetRecordDetails(ctrl.Tag.Split('~')[0].ToUpper(), "WS");
-                AddinHost.Wrapper.AddinRibbon.Refresh_Refresh(dFCV, recTemp, dFSheet.get_Range(MemberString));
+                Dictionary<string, string> recTemp = AddinHost.Addin.FindAllNamedRangesLike(ctrl.Tag.Split('~')[0].ToUpper(), "WS");
+                AddinHost.Wrapper.AddinRibbon.RefreshGridRanges(dFCV, recTemp, dFSheet.get_Range(MemberString));
             }
 
             (AddinHost.Addin.Application as Excel.Application).ScreenUpdating = true;
@@ -214,7 +214,7 @@ namespace pelroNix
             }
 
             // A single refresh runs after all pending entries are applied, not one per entry.
-            AddinHost.Wrapper.AddinRibbon.Refresh_WorkbookPages(false, dFGlobals.CancelRefreshOption);
+            AddinHost.Wrapper.AddinRibbon.Refresh(false, dFGlobals.CancelRefreshOption);
         }
 
         /// <summary>

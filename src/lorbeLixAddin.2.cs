@@ -54,7 +54,7 @@ namespace pelroNix
             {
                 dModel = pReportDefinition.ReportModel;
             }
-            DataTable dDataLocks = SharedHolder119.dFGetTableFromCache("DATALOCKS", dModel);
+            DataTable dDataLocks = dFGlobals.GetApplicationData("DATALOCKS", dModel);
             DataTable dModelDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[dModel].dFDimensions;
             Dictionary<string, List<string>> dSecuredMembers = StateHolder050.dFDetermineSecuredMembers(dModel, dDataLocks, dModelDimensions);
             for (i = 0; i < dModelDimensions.Rows.Count; i++)
@@ -136,7 +136,7 @@ namespace pelroNix
                 string dDimension;
                 DataTable dDimensionMembers;
                 int dLeaf;
-                foreach (KeyValuePair<string, string> dKVP in StateHolder064.dFFilterStringToList(pTuple, ";"))
+                foreach (KeyValuePair<string, string> dKVP in dFCommonFunctions.TupleToDictionary(pTuple, ";"))
                 {
                     // The entry keyed by the time dimension itself is skipped; time members are
                     // checked through the "_Time_" entry, which is mapped onto the time dimension
@@ -159,11 +159,11 @@ namespace pelroNix
                     // hierarchy; with an empty prefix the whole dimension table is read.
                     if (dMemberParts[0] != "")
                     {
-                        dDimensionMembers = SharedHolder119.dFGetTableFromCache("DIMENSIONMEMBERS", dDimension + "." + dMemberParts[0]);
+                        dDimensionMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dDimension + "." + dMemberParts[0]);
                     }
                     else
                     {
-                        dDimensionMembers = SharedHolder119.dFGetTableFromCache("DIMENSIONMEMBERS", dDimension);
+                        dDimensionMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dDimension);
                     }
                     if (dDimension == pFilter)
                     {

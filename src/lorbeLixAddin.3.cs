@@ -76,7 +76,7 @@ namespace pelroNix
             for (int i = 0; i < validation.Dimensions.Count; i++)
             {
                 string strDimensionFolder = validation.Dimensions[i].Dimension + (validation.Dimensions[i].Hierarchy != "" ? "." + validation.Dimensions[i].Hierarchy : "");
-                DataRow drDim = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", strDimensionFolder).Rows.Find(strSplit[i]);
+                DataRow drDim = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", strDimensionFolder).Rows.Find(strSplit[i]);
                 if (drDim != null)
                 {
                     for (int j = 0; j < s.Cells.Count; j++)

@@ -37,7 +37,7 @@ namespace pelroNix
                 {
                     cubeName = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube;
                 }
-                writesTable = Helpers.SharedHolder119.BuildKey("DIMENSIONWRITES", cubeName + "." + dimensionName);
+                writesTable = dFGlobals.GetApplicationData("DIMENSIONWRITES", cubeName + "." + dimensionName);
                 // An empty writes table leaves the filter unused, so a secured dimension with no
                 // write rows shows every member instead of none.
                 if (writesTable.Rows.Count != 0)
@@ -90,7 +90,7 @@ namespace pelroNix
             }
             else if (selectionType == "Range" || selectionType == "List")
             {
-                memberTable = Helpers.InstanceHolder22.CreateTable("MemberDetailed", "MemberDetailed");
+                memberTable = dFGlobals.CreateDataTableStructures("MemberDetailed", "MemberDetailed");
                 System.Data.DataTable dimensionMembers;
                 DataRow memberRow;
 
@@ -107,11 +107,11 @@ namespace pelroNix
                     // table, so they pick up its description.
                     if (member.Hierarchy != "")
                     {
-                        dimensionMembers = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", dimensionName + "." + member.Hierarchy);
+                        dimensionMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimensionName + "." + member.Hierarchy);
                     }
                     else
                     {
-                        dimensionMembers = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", dimensionName);
+                        dimensionMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimensionName);
                     }
 
                     // The stored description is kept when the label is not found.

@@ -220,7 +220,7 @@ namespace pelroNix
                 wrkActiveCube = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube;
             }
             var wrkSectionDimensions = commandBarName;
-            DataTable wrkDPDimensions = SharedHolder119.BuildKey("MODELDIMENSIONS", wrkActiveCube);
+            DataTable wrkDPDimensions = dFGlobals.GetApplicationData("MODELDIMENSIONS", wrkActiveCube);
 
             // Slicers merge from the narrowest scope to the widest: column section, row section,
             // report view, application view. This matches the precedence in
@@ -242,7 +242,7 @@ namespace pelroNix
                     if (wrkSection.Cells[i].ApplyFiltersTo != "Expansion")
                     {
                         rowText += "<dimension label=\"" + wrkSection.Cells[i].ToString() + "\">" +
-                            StateHolder115.BuildKey(
+                            StateHolder115.Escape(
                                 ExpansionBuilder.BuildKey(
                                     dFGlobals.dFCurrentApplication,
                                     wrkActiveCube,
@@ -265,7 +265,7 @@ namespace pelroNix
                     if (wrkSection.Cells[i].ApplyFiltersTo != "Expansion")
                     {
                         rowText += "<dimension label=\"" + wrkSection.Cells[i].ToString() + "\">" +
-                            StateHolder115.BuildKey(
+                            StateHolder115.Escape(
                                 ExpansionBuilder.BuildKey(
                                     dFGlobals.dFCurrentApplication,
                                     wrkActiveCube,
@@ -293,7 +293,7 @@ namespace pelroNix
                 )
                 {
                     var wrkDimension = wrkCube["Dimension"].ToString();
-                    if (DimensionLookup.BuildKey(commandBarName, wrkDimension) == string.Empty)
+                    if (dFCommonFunctions.ExtractTupleValue(commandBarName, wrkDimension) == string.Empty)
                     {
                         var wrkParentList = BuildMemberQuery(rDef, wrkDimension, wrkDimType);
                         // An empty first part means the dimension adds nothing. Otherwise both

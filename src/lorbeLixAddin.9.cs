@@ -156,7 +156,7 @@ namespace pelroNix
                 DimensionMemberTdv = (TimeValue).Split('.');
                 // Single quotes are doubled so the id stays one literal inside the
                 // DataTable.Select filter.
-                DataRow[] TvRow = WSFunctions.GetDataTable("DIMENSIONMEMBERS", dFTdv).Select("[MemberId]='" + DimensionMemberTdv[1].Replace("'", "''") + "'");
+                DataRow[] TvRow = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dFTdv).Select("[MemberId]='" + DimensionMemberTdv[1].Replace("'", "''") + "'");
                 if (TvRow.Count() == 0) { return; }
                 Currency = TvRow[0]["Label"].ToString().ToUpper();
 
@@ -213,7 +213,7 @@ namespace pelroNix
             if (Currency.ToUpper() == "RAWDATA") strUseSign = "True";
 
             // At this stage we know we have the columns, rows and selected ranges - now we need the full dimension lists from the current model
-            foreach (DataRow modelRow in WSFunctions.GetDataTable("MODELDIMENSIONS", ModelName).Rows)
+            foreach (DataRow modelRow in dFGlobals.GetApplicationData("MODELDIMENSIONS", ModelName).Rows)
             {
                 ObjectDimension = modelRow["DimensionType"].ToString();
                 HierarchyObjectXML = null;
@@ -291,7 +291,7 @@ namespace pelroNix
                             if (String.IsNullOrEmpty(strWhere)) { return; }
 
                             // Need to turn the parents into leaves if selected with "ALL CHILDREN"
-                            dt = WSFunctions.GetDataTable("DIMENSIONMEMBERS", ModelDimensionName + "." + HierarchyName);
+                            dt = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", ModelDimensionName + "." + HierarchyName);
                             foundRows = dt.Select(strWhere);
                             if (foundRows.Count() == 0) { return; }
                             if (IncludeAllChildrenWhenSomeSelected.ContainsKey(ModelDimensionName))
@@ -330,11 +330,11 @@ namespace pelroNix
                         {
                             if (string.IsNullOrEmpty(HierarchyName))
                             {
-                                dt = WSFunctions.GetDataTable("DIMENSIONMEMBERS", ModelDimensionName);
+                                dt = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", ModelDimensionName);
                             }
                             else
                             {
-                                dt = WSFunctions.GetDataTable("DIMENSIONMEMBERS", (ModelDimensionName + "." + HierarchyName));
+                                dt = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", (ModelDimensionName + "." + HierarchyName));
                             }
                             // Pipe-separated ids become a comma list for IN, inserted without
                             // quotes.
@@ -411,7 +411,7 @@ namespace pelroNix
             System.Data.DataTable RetVal2 = null;
             // An error is signalled by the returned table's name "ErrorTable"; nothing is written
             // in that case.
-            RetVal = WSFunctions.UploadCurrencyTable(ModelName, strJobDescription + sbJobDescription.ToString());
+            RetVal = dFWSActions.ExtractData(ModelName, strJobDescription + sbJobDescription.ToString());
             if (RetVal.TableName == "ErrorTable") { return; }
 
             if (XType == "Both")
@@ -423,7 +423,7 @@ namespace pelroNix
                 strJobDescription = "<job label=\"" + fJobType + "\" model=\"" + ModelName + "\" timedimension=\"" + dFTime + "\" timehierarchy=\"" + dFHierarchy + "\" suppresszero=\"" + strSuppressZero +
                     "\" sumvalues=\"" + strSumValues + "\" usesign=\"" + strUseSign + "\" xtype=\"" + XType + "\" suppressrecord=\"" + strSuppressRecord + "\">";
 
-                RetVal2 = WSFunctions.UploadCurrencyTable(ModelName, strJobDescription + sbJobDescription.ToString());
+                RetVal2 = dFWSActions.ExtractData(ModelName, strJobDescription + sbJobDescription.ToString());
                 // If the comments job fails, the values already fetched are not written either.
                 if (RetVal2.TableName == "ErrorTable") { return; }
 

@@ -272,7 +272,7 @@ namespace pelroNix
                         "" : "." + SuppressedSection.Dimensions[rowOffset].Hierarchy);
                     // Labels that cannot be found in the dimension's member table make the whole
                     // combination empty, so it is counted as rejected and not inserted.
-                    DataRow dr = dFCommonFunctions.GetTable("DIMENSIONMEMBERS", Filter).Rows.Find(s);
+                    DataRow dr = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", Filter).Rows.Find(s);
                     if (dr == null)
                     {
                         MemberId = "";
@@ -322,8 +322,8 @@ namespace pelroNix
                     string[] memberList = MemberId.Split('~');
                     // The address depends on the running RowOffset, so it has to be read before
                     // RowOffset is incremented below.
-                    AddedRange = Helpers.AddinHost.Addin.AddinActions.GetSuppressedRowAddress(activeSh, reportRange, SuppressedSection.RowOffset);
-                    Helpers.AddinHost.Addin.AddinActions.FormatSuppressedRow(activeSh, dFRD, activeSh.Range[AddedRange], 16.5, false);
+                    AddedRange = Helpers.AddinHost.Addin.AddinActions.setCellRelativeReference(activeSh, reportRange, SuppressedSection.RowOffset);
+                    Helpers.AddinHost.Addin.AddinActions.DuplicateRow(activeSh, dFRD, activeSh.Range[AddedRange], 16.5, false);
 
                     WriteReportRow(activeSh, dFRD, TopLeft, SuppressedSection, SectionKey, SectionIndex, memberList, tKey);
 
@@ -331,7 +331,7 @@ namespace pelroNix
                     SuppressedSection.RowOffset++;
                     // RowOffset now points one row past the row just written, and RowOffset - 1 is
                     // the written row itself.
-                    Helpers.AddinHost.Addin.AddinActions.FillSuppressedRow(dFRD, TopLeft, SuppressedSection.Dimensions, SuppressedSection.SectionIndex,
+                    Helpers.AddinHost.Addin.AddinActions.InsertTupleRow(dFRD, TopLeft, SuppressedSection.Dimensions, SuppressedSection.SectionIndex,
                         SuppressedSection.RowOffset, SuppressedSection.RowOffset - 1, memberList);
                     ProcessReport(dFRD, TopLeft, SuppressedSection.RowOffset - 1);
 
@@ -353,9 +353,9 @@ namespace pelroNix
                 {
                     // The first new row is RowOffset minus the number of rows added, because
                     // RowOffset was advanced once for each added row.
-                    Helpers.AddinHost.Addin.AddinActions.DFRequestSuppressedRows(dFRD, TopLeft, SuppressedSection.RowOffset - AddedRecords, AddedRecords,
+                    Helpers.AddinHost.Addin.AddinActions.SetInputColor(dFRD, TopLeft, SuppressedSection.RowOffset - AddedRecords, AddedRecords,
                         activeSh.Range[dFRD.RangeName].Columns.Count, null);
-                    Helpers.AddinHost.Addin.AddinActions.BuildSuppressedToGridTable(activeSh, TopLeft, SuppressedSection);
+                    Helpers.AddinHost.Addin.AddinActions.AddSuppressedItemsHyperLinks(activeSh, TopLeft, SuppressedSection);
                     RewriteSuppressedFormulas(reportRange, dFRD, Axis);
                 }
 
@@ -367,12 +367,12 @@ namespace pelroNix
 
                 dFRD.RangeRSCS = dFGlobals.GetRangeNameRSCS(activeSh, dFRD.RangeName);
                 // XML is rebuilt with the added tuples before the part is saved again, and
-                // AddXMLPart returns the GUID to use from now on.
+                // fSetXML returns the GUID to use from now on.
                 dFRD.XML = "";
                 dFRD.WriteReportDefinitionToWB("");
 
                 // Update the report definition's GUID
-                dFRD.GUID = dFGlobals.dFXMLParts.AddXMLPart(dFRD.RangeName, dFRD.GUID, dFRD.XML);
+                dFRD.GUID = dFGlobals.dFXMLParts.fSetXML(dFRD.RangeName, dFRD.GUID, dFRD.XML);
             }
 
             // Protect the current sheet subsequent to the now completed changes

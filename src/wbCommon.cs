@@ -102,11 +102,5 @@ namespace pelroNix
         {
             Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(bRefreshWorkbook, bCancelRefreshOption);
         }
-
-        // "@variable:Name" (or "@range:Name") to the expression it stands for.
-        public static string DF_ResolveVariable(string sReference)
-        {
-            return dFGlobals.GetRangeorVariable(sReference);
-        }
     }
 }

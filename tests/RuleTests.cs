@@ -72,8 +72,8 @@ namespace pelroNix.Tests
             {
                 f.Host.Application.Workbooks.Add();
                 var parts = new clsXMLParts();
-                string first = parts.AddXMLPart("zallaNor_R1", "", "<report ver=\"1\"><range>zallaNor_R1</range></report>");
-                string second = parts.AddXMLPart("zallaNor_R1", first, "<report ver=\"2\"><range>zallaNor_R1</range></report>");
+                string first = parts.fSetXML("zallaNor_R1", "", "<report ver=\"1\"><range>zallaNor_R1</range></report>");
+                string second = parts.fSetXML("zallaNor_R1", first, "<report ver=\"2\"><range>zallaNor_R1</range></report>");
 
                 var reread = clsXMLParts.GetCustomXMLParts();
                 Assert.Equal(second, reread.XMLParts["zallaNor_R1"]);

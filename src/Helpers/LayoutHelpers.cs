@@ -115,18 +115,5 @@ namespace Helpers
                 picture.Size = picture.Image.Size;
             }
         }
-
-        internal static void Scaler(PictureBox picture, float factor)
-        {
-            ScalePicture(picture, factor);
-        }
-    }
-
-    internal static class StateHolder044
-    {
-        internal static Bitmap ScaleImage(Image image, float factor)
-        {
-            return DisplayScale.Resize(image, factor);
-        }
     }
 }

@@ -25,13 +25,6 @@ namespace Helpers
         internal static void Merge(dFCurrentView view, CloneableDictionary<string, CloneableList<dFMember>> slicer) => view.MergeSlicer(slicer);
     }
 
-    internal static class InstanceHolder22
-    {
-        internal static DataTable CreateTable(string objectType, string tableName) => dFGlobals.CreateDataTableStructures(objectType, tableName);
-
-        internal static DataTable GetTable(string objectType, string tableName) => dFGlobals.CreateDataTableStructures(objectType, tableName);
-    }
-
     internal static class StateHolder007
     {
         internal static Dictionary<string, object> FindModelDimensions(DataTable table, string keyField, string valueField) =>
@@ -42,11 +35,6 @@ namespace Helpers
     {
         internal static Dictionary<string, object> Build(DataTable table, int keyIndex, string valueField) =>
             dFCommonFunctions.GetDictionary(table, keyIndex, valueField);
-    }
-
-    internal static class StateHolder064
-    {
-        internal static Dictionary<string, string> dFFilterStringToList(string tuple, string delimiter) => dFCommonFunctions.TupleToDictionary(tuple, delimiter);
     }
 
     internal static class StateHolder050
@@ -61,13 +49,6 @@ namespace Helpers
             Dictionary<string, int> validatedDimWrites, string scenarioDimension, DataTable dataLocks, Dictionary<string, List<string>> lockedScenarios,
             Dictionary<string, int> validatedLockedDimWrites) =>
             dFClientFunctions.isTupleReadOnly(tuple, timeHierarchy, sign, memberIdIndex, dimWrites, validatedDimWrites, scenarioDimension, dataLocks, lockedScenarios, validatedLockedDimWrites);
-    }
-
-    // The member part ("hierarchy.id") of a dimension in a tuple such as "Entity=H1.42;Account=.7;",
-    // or "" when the tuple has no entry for the dimension.
-    internal static class DimensionLookup
-    {
-        internal static string BuildKey(string tuple, string dimension) => dFCommonFunctions.ExtractTupleValue(tuple, dimension);
     }
 
     internal static class StateHolder116
@@ -113,7 +94,7 @@ namespace Helpers
     // Stores a report definition's XML as a workbook XML part and returns the part's id.
     internal static class SaddleToken
     {
-        internal static string Invoke(clsXMLParts parts, string rangeName, string guid, string xml) => parts.AddXMLPart(rangeName, guid, xml);
+        internal static string Invoke(clsXMLParts parts, string rangeName, string guid, string xml) => parts.fSetXML(rangeName, guid, xml);
     }
 
     // The key under which a report range's XML part is kept: its range name.
@@ -149,11 +130,6 @@ namespace Helpers
         internal static bool PopulateDimensionsList(dFAddinRibbon ribbon, Microsoft.Office.Interop.Excel.Range gridRange, string model, OrderedDictionary rowDimensions,
             OrderedDictionary columnDimensions, Dictionary<string, Dictionary<string, dFMemberLite>> foundMembers, ref int rowStart, ref int columnStart) =>
             ribbon.GetGridRangeDefinition(gridRange, model, rowDimensions, columnDimensions, foundMembers, ref rowStart, ref columnStart);
-    }
-
-    internal static class LanternToken
-    {
-        internal static string GetLibraryFolder() => dFFileFunctions.CreateAppDataFolders();
     }
 
     internal static class ProcessActionDescriber

@@ -17,11 +17,6 @@ namespace Helpers
             dFTreeViewFunctions.SearchNodes(searchText, property, startNode, members, matches, matchKeys);
     }
 
-    internal static class JuniperToken
-    {
-        internal static TreeNode FindNode(TreeNode startNode, Dictionary<string, int> matchKeys) => dFTreeViewFunctions.FindNextNode(startNode, matchKeys);
-    }
-
     internal static class DataRowCast
     {
         internal static DataRow Cast(object tag) => (DataRow)tag;
