@@ -68,14 +68,6 @@ namespace pelroNix
         }
 
         /// <summary>
-        /// Fills the {{Dimension:Property}} placeholders of sText from the slicer's members.
-        /// </summary>
-        public static string dFModelRecords(string sApplication, string sModel, string sText, CloneableDictionary<string, CloneableList<dFMember>> oSlicer, dFTime oCalendar, bool bFullDetail)
-        {
-            return ExpansionBuilder.Expand("", "", sText, oSlicer, null, bFullDetail);
-        }
-
-        /// <summary>
         /// The member elements of the tuple picked in a tuple selector, without the tuple element.
         /// </summary>
         public static string dFAssignmentTuple(frmTupleSelector oTupleSelector)

@@ -219,7 +219,7 @@ namespace pelroNix
 
                 dFU.dFCopyCurrentViewFromSlicer(dFCV, dFView2.Slicer);
 
-                dFFilters = dFU.dFModelRecords(dFGlobals.dFCurrentApplication, "", dFFilters, dFCV.Slicer, dFTC, false);
+                dFFilters = dFReportCommon.HeaderStringEvaluate(dFGlobals.dFCurrentApplication, "", dFFilters, dFCV.Slicer, dFTC, false);
 
                 dgvUsers.DataSource = dFDS.Tables["DF_UserAssignments"];
                 this.dgvUsers.Columns["TaskGUID"].Visible = false;
@@ -469,7 +469,7 @@ namespace pelroNix
                     case "BusinessRule":
                         {
                             lblLabel.Text = string.Concat("Business Rule: ", dFW.AssignmentTuple);
-                            txtInstructions.Text = dFU.dFModelRecords(dFGlobals.dFCurrentApplication, "", dFW.Comments, dFCV.Slicer, dFTC, false);
+                            txtInstructions.Text = dFReportCommon.HeaderStringEvaluate(dFGlobals.dFCurrentApplication, "", dFW.Comments, dFCV.Slicer, dFTC, false);
                             grbInstructions.Visible = true;
                             break;
                         }
@@ -493,7 +493,7 @@ namespace pelroNix
                     default:
                         {
                             lblLabel.Text = tvWorkflow.SelectedNode.Text;
-                            txtInstructions.Text = dFU.dFModelRecords(dFGlobals.dFCurrentApplication, "", dFW.Comments, dFCV.Slicer, dFTC, false);
+                            txtInstructions.Text = dFReportCommon.HeaderStringEvaluate(dFGlobals.dFCurrentApplication, "", dFW.Comments, dFCV.Slicer, dFTC, false);
                             grbInstructions.Visible = true;
                             break;
                         }

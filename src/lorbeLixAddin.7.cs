@@ -243,7 +243,7 @@ namespace pelroNix
                     {
                         rowText += "<dimension label=\"" + wrkSection.Cells[i].ToString() + "\">" +
                             StateHolder115.Escape(
-                                ExpansionBuilder.BuildKey(
+                                dFReportCommon.HeaderStringEvaluate(
                                     dFGlobals.dFCurrentApplication,
                                     wrkActiveCube,
                                     wrkSection.Cells[i].ToString(),
@@ -266,7 +266,7 @@ namespace pelroNix
                     {
                         rowText += "<dimension label=\"" + wrkSection.Cells[i].ToString() + "\">" +
                             StateHolder115.Escape(
-                                ExpansionBuilder.BuildKey(
+                                dFReportCommon.HeaderStringEvaluate(
                                     dFGlobals.dFCurrentApplication,
                                     wrkActiveCube,
                                     wrkSection.Cells[i].ToString(),

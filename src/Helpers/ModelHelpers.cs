@@ -149,48 +149,6 @@ namespace Helpers
             actions.ExcelRenderResults(reportDefinition, results, workbookRefresh, bookPublishing);
     }
 
-    internal static class ExpansionBuilder
-    {
-        private static readonly Regex memberToken = new Regex(@"\{\{\s*([^:}]+?)\s*(?::\s*([^}]*?)\s*)?\}\}");
-
-        /// <summary>
-        /// Replaces each {{Dimension: Property}} in text with that property (Label when omitted) of
-        /// the slicer's first member of the dimension: Location_{{Entity:Description}} gives
-        /// Location_US East. A dimension with no member in the slicer gives an empty string. The
-        /// members are those of the current application; the other arguments are not used.
-        /// </summary>
-        internal static string Expand(string application, string model, string text, CloneableDictionary<string, CloneableList<dFMember>> slicer, object memberTables, bool flag)
-        {
-            return memberToken.Replace(text ?? "", match => MemberProperty(slicer, match.Groups[1].Value,
-                match.Groups[2].Success && match.Groups[2].Value != "" ? match.Groups[2].Value : "Label"));
-        }
-
-        internal static string BuildKey(string application, string model, string text, CloneableDictionary<string, CloneableList<dFMember>> slicer, object memberTables, bool flag)
-        {
-            return Expand(application, model, text, slicer, memberTables, flag);
-        }
-
-        private static string MemberProperty(CloneableDictionary<string, CloneableList<dFMember>> slicer, string dimension, string property)
-        {
-            if (slicer == null || !slicer.ContainsKey(dimension) || slicer[dimension].Count == 0)
-            {
-                return "";
-            }
-            dFMember member = slicer[dimension][0];
-            if (property.Equals("Label", StringComparison.OrdinalIgnoreCase))
-            {
-                return member.Label;
-            }
-            DataTable members = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", string.IsNullOrEmpty(member.Hierarchy) ? dimension : dimension + "." + member.Hierarchy);
-            if (members == null || !members.Columns.Contains(property))
-            {
-                return member.Label;
-            }
-            DataRow[] rows = members.Select("[Label] = '" + member.Label.Replace("'", "''") + "'");
-            return rows.Length == 0 ? member.Label : rows[0][property].ToString();
-        }
-    }
-
     // The query handed to the drill add-in: the cell's identifier, its tuple and the dimension
     // elements; empty when the cell has no identifier.
     internal static class InstanceHolder98
