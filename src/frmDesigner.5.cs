@@ -30,20 +30,20 @@ namespace pelroNix
                     {
                         if (dCell.Action == "Repeat")
                         {
-                            dCell.RepeatSection = 0;
+                            dCell.RepeatNext = 0;
                             dCell.Section.isRepeater = true;
                         }
                         else
                         {
                             dCell.Section.isRepeater = false;
-                            dCell.RepeatSection = -1;
+                            dCell.RepeatNext = -1;
                         }
                     }
 
                     if (dCell.Action != "Expand" && dCell.Action != "ExpandList")
                     {
-                        dCell.ExpandFunction = 0;
-                        dCell.ExpandReferenceFunction = 0;
+                        dCell.ExpandLevels = 0;
+                        dCell.Indent = 0;
                         dCell.MemberDisplay = "Current";
 
                         // Clear dimension properties if type is not member
@@ -65,11 +65,11 @@ namespace pelroNix
                         {
                             if ("Formula~Blank~Property~".Contains(dCell.Action))
                             {
-                                dCell.ParentSuppressZero = false;
+                                dCell.SuppressZero = false;
                             }
                             else
                             {
-                                dCell.ParentSuppressZero = true;
+                                dCell.SuppressZero = true;
                             }
                         }
                         this.SetPropertyBrowsable("ParentFormatting", false);
@@ -79,7 +79,7 @@ namespace pelroNix
                         dCell.MemberDisplay = "ParentAfter";
                         if (dCell.CellType == "Column")
                         {
-                            dCell.ExpandReferenceFunction = 0;
+                            dCell.Indent = 0;
                         }
                         this.SetPropertyBrowsable("ParentFormatting", true);
                     }
@@ -131,12 +131,12 @@ namespace pelroNix
                     {
                         if (dCell.Action != "List")
                         {
-                            dCell.ListLevelSelect = 0;
+                            dCell.AddItem = 0;
                         }
                     }
                     if ("Formula~Blank~Range~List~Member~".Contains(dCell.Action + "~"))
                     {
-                        dCell.ListDelay = "";
+                        dCell.RangeOptions = "";
                     }
 
                     if ("Formula~Blank~Property~Comment~".Contains(dCell.Action))
@@ -169,7 +169,7 @@ namespace pelroNix
                         this.SetPropertyBrowsable("ParentFormatting", false);
                         if (dCell.MemberDisplay == "Current")
                         {
-                            dCell.ExpandFunction = 0;
+                            dCell.ExpandLevels = 0;
                         }
                     }
                     else
