@@ -17,22 +17,6 @@ namespace pelroNix
       {
       }
 
-      /// <summary>
-      /// Builds a dictionary from a list of entries (such as a ToList() copy of another one); the
-      /// values are cloned as in Clone.
-      /// </summary>
-      public static implicit operator CloneableDictionary<TKey,TValue>(List<KeyValuePair<TKey,TValue>> entries)
-      {
-         CloneableDictionary<TKey,TValue> dictionary=new CloneableDictionary<TKey,TValue>();
-
-         foreach(KeyValuePair<TKey,TValue> entry in entries)
-         {
-            dictionary.Add(entry.Key,(TValue)entry.Value.Clone());
-         }
-
-         return dictionary;
-      }
-
       public CloneableDictionary<TKey,TValue> Clone()
       {
          CloneableDictionary<TKey,TValue> clone=new CloneableDictionary<TKey,TValue>(this.Comparer);

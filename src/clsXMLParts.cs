@@ -57,18 +57,6 @@ namespace pelroNix
         }
 
         /// <summary>
-        /// XML of the part with this id, "" when there is none.
-        /// </summary>
-        public string this[string sGUID]
-        {
-            get
-            {
-                string sXML;
-                return XMLParts.TryGetValue(sGUID, out sXML) ? sXML : "";
-            }
-        }
-
-        /// <summary>
         /// The next free report range name, "zallaNor_R" followed by one more than the highest
         /// number used by a report part or a workbook name.
         /// </summary>

@@ -28,11 +28,6 @@ namespace pelroNix
 
         public dFWorkbookActions wkAdd = new dFWorkbookActions();
 
-        public clsAddinActions AddinActions
-        {
-            get { return AddinHost.Addin.AddinActions; }
-        }
-
         /// <summary>
         /// Names of the applications offered at logon.
         /// </summary>

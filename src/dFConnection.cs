@@ -172,9 +172,4 @@ namespace pelroNix
         public string Guid = "";
         public string Type = "";
     }
-
-    // The connection class under its older name.
-    public class clsConnection : dFConnection
-    {
-    }
 }

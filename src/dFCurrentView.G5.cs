@@ -6,11 +6,6 @@ namespace pelroNix
 {
     public partial class dFCurrentView
     {
-        public static dFCurrentView New()
-        {
-            return new dFCurrentView();
-        }
-
         /// <summary>
         /// A copy whose slicer lists and members are cloned.
         /// </summary>

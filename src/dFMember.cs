@@ -49,11 +49,6 @@ namespace pelroNix
             Fill(sDimension, sHierarchy, sLabel, sMemberId, nLevelNumber, nIsLeafMember, sHierarchyColumns, sDimensionType, sParameters);
         }
 
-        public static dFMember New()
-        {
-            return new dFMember();
-        }
-
         public object Clone()
         {
             return MemberwiseClone();

@@ -15,28 +15,11 @@ namespace pelroNix
     /// </summary>
     public class dFUtil
     {
-        // Keyed member list handed between the workflow task form and the member selection.
-        public class OrderedDictionary : System.Collections.Specialized.OrderedDictionary
-        {
-        }
-
         #region XML values
 
         public static string XMLEscape(string sValue)
         {
             return SecurityElement.Escape(sValue ?? "") ?? "";
-        }
-
-        public bool dFCompareNoCase(string sValue1, string sValue2)
-        {
-            return string.Equals(sValue1 ?? "", sValue2 ?? "", StringComparison.OrdinalIgnoreCase);
-        }
-
-        public int dFNzInteger(object oValue)
-        {
-            if (oValue == null || oValue == DBNull.Value) return 0;
-            int nValue;
-            return int.TryParse(oValue.ToString(), out nValue) ? nValue : 0;
         }
 
         #endregion

@@ -26,13 +26,5 @@ namespace pelroNix
 			}
 			Cells[oCell] = oGridCell;
 		}
-
-		/// <summary>
-		/// The designer's copy of a report section, with its cells as grid objects.
-		/// </summary>
-		public static explicit operator dsgReportSection(clsReportSection oSect)
-		{
-			return new dsgReportSection(oSect);
-		}
 	}
 }

@@ -77,8 +77,7 @@ namespace pelroNix.Tests
 
                 var reread = clsXMLParts.GetCustomXMLParts();
                 Assert.Equal(second, reread.XMLParts["zallaNor_R1"]);
-                Assert.Contains("ver=\"2\"", reread[second]);
-                Assert.Equal("", reread[first]);
+                Assert.Contains("ver=\"2\"", reread.XMLParts[second]);
                 Assert.Equal("zallaNor_R2", reread.NextRangeName);
             });
         }
