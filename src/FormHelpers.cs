@@ -120,19 +120,6 @@ namespace pelroNix
         {
             return Icon.FromHandle(new Bitmap(32, 32).GetHicon());
         }
-
-        /// <summary>
-        /// A list item with a stored value and a display text.
-        /// </summary>
-        public static ComboBoxItem GetLabel(string sValue, string sText)
-        {
-            return new ComboBoxItem(sValue, sText);
-        }
-
-        public static frmNotifications NotifyForm(string sTitle, string sMessage, MessageBoxButtons oButtons)
-        {
-            return new frmNotifications(sTitle, sMessage, oButtons);
-        }
     }
 
     /// <summary>

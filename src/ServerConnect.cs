@@ -58,11 +58,6 @@ namespace pelroNix
             LastView = new dFCurrentView(oApplication.dFCV);
             return LastView;
         }
-
-        public static dFApplication CreateZallaNorApplication(string sApplication, string sCalendarsXML, string sLogonUserAccess)
-        {
-            return new dFApplication(sApplication, sCalendarsXML, sLogonUserAccess);
-        }
     }
 
     public static class ModZallaNor
@@ -97,21 +92,6 @@ namespace pelroNix
                 AddinStructure.LastView = null;
             }
             return wbCommon.DF_Login(oApplication, sModel);
-        }
-
-        // Fetches the extract chosen in the data manager and writes it into the workbook.
-        public static bool LoadHeaderData(Excel.Workbook oWorkbook)
-        {
-            return Helpers.AddinHost.Wrapper.AddinRibbon.ExtractData();
-        }
-    }
-
-    public static class JsonHelpers
-    {
-        // The calendars in the form an application is created from (its SpecialAttributes).
-        public static string SerializeObject(dFCalendars oCalendars)
-        {
-            return oCalendars.GetCalendarsXML();
         }
     }
 }

@@ -38,12 +38,6 @@ namespace pelroNix
             }
         }
 
-        // Adds the dimensions the view lacks; the view's own selections are kept.
-        public static void SlicerViewClone(dFCurrentView oCV, CloneableDictionary<string, CloneableList<dFMember>> oSlicer)
-        {
-            oCV.MergeSlicer(oSlicer);
-        }
-
         /// <summary>
         /// Reads the grid header into the row (POV) and column (axes) dimensions; nMinimum gets the
         /// first data row and nMaximum the first data column of the grid.
@@ -85,11 +79,6 @@ namespace pelroNix
         public static string dFURLDecodeDaxName(string sName)
         {
             return Uri.UnescapeDataString(sName ?? "");
-        }
-
-        public static void PopulateSelectedWorkBook(clsAddinActions oAddinActions, string sModel, DataTable oValues, DataTable oComments, string sStartCell)
-        {
-            oAddinActions.PopulateExcelRows(sModel, oValues, oComments, sStartCell);
         }
     }
 }

@@ -202,16 +202,6 @@ namespace pelroNix
             }
         }
 
-        public static void UpdateValue(clsConfig oConfig, string sKey, string sValue)
-        {
-            oConfig.DFWriteSetting(sKey, sValue);
-        }
-
-        public static void SaveConfig(clsConfig oConfig)
-        {
-            oConfig.Save();
-        }
-
         public static void DeleteServer(clsConfig oConfig, string sUrl)
         {
             XmlElement oServer = FindServer(oConfig, sUrl);

@@ -21,11 +21,6 @@ namespace pelroNix
         private Dictionary<string, string> _oParts;
         private string _sBookPublishGUID = "";
 
-        public static clsXMLParts GetCustomXMLParts()
-        {
-            return new clsXMLParts();
-        }
-
         private static Excel.Workbook ActiveWorkbook
         {
             get

@@ -57,9 +57,9 @@ namespace pelroNix
 
                 if (bRefreshWS)
                 {
-                    Stopwatch stopWatch1 = dFFunctions.StartStopwatch(AddinHost.Addin.AddinActions);
+                    Stopwatch stopWatch1 = AddinHost.Addin.AddinActions.ReFreshStart();
                     RefreshWorksheet("REFRESHWS", dFGlobals.CancelRefreshOption); // Refresh Current Worksheet
-                    dFFunctions.StopwatchIt(AddinHost.Addin.AddinActions, stopWatch1);
+                    AddinHost.Addin.AddinActions.ReFreshStop(stopWatch1);
                 }
             }
             else
@@ -226,7 +226,7 @@ namespace pelroNix
             string sWorksheet;
             Excel.XlSheetVisibility xlvisibility;
 
-            Stopwatch stopWatch = dFFunctions.StartStopwatch(AddinHost.Addin.AddinActions);
+            Stopwatch stopWatch = AddinHost.Addin.AddinActions.ReFreshStart();
 
             AddinHost.Addin.Application.DisplayAlerts = false; // false to turn off pop up messages
             foreach (dynamic value in oWorksheets.Keys)
@@ -273,7 +273,7 @@ namespace pelroNix
 
             //set active spreadsheet to the spreadsheet active when this function was intitiated
             oh_ActiveSheet.Activate();
-            dFFunctions.StopwatchIt(AddinHost.Addin.AddinActions, stopWatch);
+            AddinHost.Addin.AddinActions.ReFreshStop(stopWatch);
         }
 
         private partial class ExtractResult

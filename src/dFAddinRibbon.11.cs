@@ -20,7 +20,7 @@ namespace pelroNix
 			try
 			{
 				dFApplication dFApplication = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication];
-				Dictionary<string, object> obj = Helpers.StateHolder007.FindModelDimensions(dFGlobals.GetApplicationData("MODELDIMENSIONS", sReportModel), "Dimension", "Dimension");
+				Dictionary<string, object> obj = dFCommonFunctions.GetDictionary(dFGlobals.GetApplicationData("MODELDIMENSIONS", sReportModel), "Dimension", "Dimension");
 
 				// Each header cell must read "Dimension.Hierarchy", brackets optional, e.g.
 				// "[Time].[Year]" splits into {"Time","Year"}. The first empty cell ends the list

@@ -12,7 +12,7 @@ namespace pelroNix
         {
             // The ribbon's resource file is not shipped, so the GetObject calls below get blank
             // placeholder images ("rbtDim_2.Image" and so on).
-            global::System.ComponentModel.ComponentResourceManager resources = new BlankRibbonResources();
+            global::System.ComponentModel.ComponentResourceManager resources = new Properties.Resources.BlankFormResources();
             // Every control must be created through the ribbon Factory before any property is set
             // or any Items.Add call is made. The rest of this method assumes none of these fields
             // are null.

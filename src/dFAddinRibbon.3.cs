@@ -94,7 +94,7 @@ namespace pelroNix
                 string sShortFilename = Path.GetFileName(sDefaultWB);
                 // Only the file name is compared, so if the default workbook is already open from
                 // any folder it is not opened a second time.
-                if (!dFGlobals.dFGetActiveWorkbook().Name.Contains(sShortFilename))
+                if (!Helpers.AddinHost.Addin.Application.ActiveWorkbook.Name.Contains(sShortFilename))
                 {
                     string sDefaultWBPath = Path.GetDirectoryName(sDefaultWB);
                     string sLoginID = dFGlobals.dFConnection.FullyQualifiedUserId;
@@ -158,9 +158,9 @@ namespace pelroNix
             dFReportDefinition dFRpt = dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange];
 
             Excel.Range rng;
-            rng = dFGlobals.dFGetActiveCell().Worksheet.Range[dFRpt.RangeName];
+            rng = Helpers.AddinHost.Addin.Application.ActiveCell.Worksheet.Range[dFRpt.RangeName];
             Excel.Range rngActiveCell;
-            rngActiveCell = dFGlobals.dFGetActiveCell();
+            rngActiveCell = Helpers.AddinHost.Addin.Application.ActiveCell;
 
             // Columns to the left of the row headers and the report's last column count as outside
             // the column sections.
@@ -190,9 +190,9 @@ namespace pelroNix
 
             dFReportDefinition dFRpt = dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange];
             Excel.Range rng;
-            rng = dFGlobals.dFGetActiveCell().Worksheet.Range[dFRpt.RangeName];
+            rng = Helpers.AddinHost.Addin.Application.ActiveCell.Worksheet.Range[dFRpt.RangeName];
             Excel.Range rngActiveCell;
-            rngActiveCell = dFGlobals.dFGetActiveCell();
+            rngActiveCell = Helpers.AddinHost.Addin.Application.ActiveCell;
 
             // The report's last row is treated as outside, and so are the rows above the data.
             if (rngActiveCell.Row < rng.Row + 1 + dFRpt.ReportHeadings.Count + dFRpt.ColumnHeaderLines || rngActiveCell.Row >= rng.Row + rng.Rows.Count - 1)
@@ -216,7 +216,7 @@ namespace pelroNix
                 {
                     // A workbook with no worksheets is opened again by name before the designer
                     // reads sheet ranges.
-                    if (dFGlobals.dFGetActiveWorkbook().Worksheets.Count == 0)
+                    if (Helpers.AddinHost.Addin.Application.ActiveWorkbook.Worksheets.Count == 0)
                     {
                         Excel.Workbook argWb = dFGlobals.dFOpenWorkbook(dFGlobals.ActiveWorkbookName);
                     }
@@ -255,7 +255,7 @@ namespace pelroNix
             {
                 global::pelroNix.frmReportLibrary frmRptLib = new global::pelroNix.frmReportLibrary();
                 frmRptLib.StartPosition = FormStartPosition.CenterParent;
-                if (dFGlobals.dFGetActiveWorkbook().Worksheets.Count == 0)
+                if (Helpers.AddinHost.Addin.Application.ActiveWorkbook.Worksheets.Count == 0)
                 {
                     var wb = dFGlobals.dFOpenWorkbook(dFGlobals.ActiveWorkbookName);
                 }

@@ -127,8 +127,7 @@ namespace pelroNix
         private void ShowClearDataManager(object sender, RibbonControlEventArgs e)
         {
             frmDataManager frmDataForm = new frmDataManager();
-            Functions.ShowFormDataManagerWizard(frmDataForm,
-                dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube, "Clear", true);
+            frmDataForm.dFLoad(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube, "Clear", true);
             frmDataForm.StartPosition = FormStartPosition.CenterParent;
             DialogResult dlgResult = frmDataForm.ShowDialog();
         }
@@ -136,8 +135,7 @@ namespace pelroNix
         private void ShowRunBusinessRuleManager(object sender, RibbonControlEventArgs e)
         {
             frmDataManager frmDataForm = new frmDataManager();
-            Functions.ShowFormDataManagerWizard(frmDataForm,
-                dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube, "RunBusinessRule", true);
+            frmDataForm.dFLoad(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube, "RunBusinessRule", true);
             frmDataForm.StartPosition = FormStartPosition.CenterParent;
             DialogResult dlgResult = frmDataForm.ShowDialog();
         }
@@ -147,8 +145,7 @@ namespace pelroNix
             // This dialog is kept in a global, unlike the Clear and RunBusinessRule dialogs, so
             // other code can reach it while it is open; LogFormDataExit runs after it closes.
             dFGlobals.DataManagerForm = new frmDataManager();
-            Functions.ShowFormDataManagerWizard(dFGlobals.DataManagerForm,
-                dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube, "Extract", false);
+            dFGlobals.DataManagerForm.dFLoad(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube, "Extract", false);
             dFGlobals.DataManagerForm.StartPosition = FormStartPosition.CenterParent;
             DialogResult dlgResult = dFGlobals.DataManagerForm.ShowDialog();
             Functions.LogFormDataExit();
@@ -243,7 +240,7 @@ namespace pelroNix
             {
                 // The two refresh handlers differ only in the flag passed here, which turns the
                 // cancel option on or off for this refresh.
-                Functions.dFEnableCancel(this, true, dFGlobals.CancelRefreshOption);
+                this.Refresh(true, dFGlobals.CancelRefreshOption);
             }
         }
 
@@ -251,7 +248,7 @@ namespace pelroNix
         {
             if (!IsTrialExpired())
             {
-                Functions.dFEnableCancel(this, false, dFGlobals.CancelRefreshOption);
+                this.Refresh(false, dFGlobals.CancelRefreshOption);
             }
         }
     }

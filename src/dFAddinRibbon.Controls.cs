@@ -69,21 +69,7 @@ namespace pelroNix
         internal Microsoft.Office.Tools.Ribbon.RibbonButton rbtDim_21;
         internal Microsoft.Office.Tools.Ribbon.RibbonButton btnChatBot;
 
-        // Names other code uses for the same controls.
-        internal RibbonDropDown ddLogin => rddCatalog;
-        internal RibbonButton WorkflowButton => rbtWorkflowMonitor;
-
         // Polls the job activity (CheckStatus) until no request is pending.
         private System.Timers.Timer UpdateTimer;
-
-        // Stands in for the ribbon's resource file, which is not shipped: each image it is asked
-        // for is a blank 16x16 placeholder, the size of a regular ribbon button image.
-        private sealed class BlankRibbonResources : System.ComponentModel.ComponentResourceManager
-        {
-            public override object GetObject(string name)
-            {
-                return new System.Drawing.Bitmap(16, 16);
-            }
-        }
     }
 }

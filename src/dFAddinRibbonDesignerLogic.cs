@@ -19,7 +19,7 @@ namespace pelroNix {
             {
                 // The shared instance is created by the factory once per app domain, before the
                 // first use of the type.
-                Instance = global::Helpers.ConverterHolderFactory.Create();
+                Instance = new dFAddinRibbon.ConverterHolder();
             }
 
             public ConverterHolder()
@@ -111,10 +111,10 @@ namespace pelroNix {
             {
                 if (global::pelroNix.dFGlobals.ProcessActionForm != null)
                 {
-                    global::Helpers.ProcessActionDescriber.Invoke(global::pelroNix.dFGlobals.ProcessActionForm, "Rendering Extract Results", false);
+                    global::pelroNix.dFGlobals.ProcessActionForm.setDescription("Rendering Extract Results", false);
                 }
 
-                global::Helpers.ActionRunner.Invoke(global::Helpers.AddinHost.Addin.AddinActions, global::pelroNix.dFGlobals.DataManagerForm.Model, ValuesTable, CommentsTable, "A1");
+                global::Helpers.AddinHost.Addin.AddinActions.PopulateExcelRows(global::pelroNix.dFGlobals.DataManagerForm.Model, ValuesTable, CommentsTable, "A1");
             }
         }
 
@@ -183,7 +183,7 @@ namespace pelroNix {
 
                 // Rendering always runs, whether or not a progress form is open; only the status
                 // text depends on the form.
-                global::Helpers.WorksheetRenderer.Invoke(global::Helpers.AddinHost.Addin.AddinActions, model, range, options, refresh);
+                global::Helpers.AddinHost.Addin.AddinActions.ExcelRenderResults(model, range, options, refresh);
                 // The form is checked again after rendering instead of reusing the earlier check,
                 // so the refresh text is only sent if a form is still set at this point.
                 if (dFGlobals.ProcessActionForm != null)

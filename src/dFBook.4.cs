@@ -345,7 +345,7 @@ namespace pelroNix
                 oPWB.FixedFilters.Model = oNodeX.Attributes.GetNamedItem("model").Value;
                 oNodeX = oNode.SelectSingleNode("fixedfilters/cv");
                 string sX = oNodeX.OuterXml;
-                dFCurrentView.ImportXML(oPWB.FixedFilters.FilterView, sX, true);
+                oPWB.FixedFilters.FilterView.SetSlicerXML(sX, true);
 
                 oXNL = oNode.SelectNodes("dynfilters/dynfilter");
                 ReadDynamicFilters(oPWB.DynamicFilters, oXNL);

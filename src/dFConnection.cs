@@ -79,12 +79,6 @@ namespace pelroNix
             return dConnectionGuids[sName];
         }
 
-        // The connection the add-in starts with: no server yet, not connected.
-        public static dFConnection GetConnection()
-        {
-            return new dFConnection();
-        }
-
         /// <summary>
         /// Asks the server for its version and the user's identity (the logon call); the reply
         /// has one row when the server accepts the user and no rows otherwise (the reason is then

@@ -20,14 +20,6 @@ namespace pelroNix
         }
 
         /// <summary>
-        /// The calendars as the XML the server takes with member and property requests.
-        /// </summary>
-        public static string fromCalendarInfo(dFCalendars oCalendars)
-        {
-            return oCalendars.GetCalendarsXML();
-        }
-
-        /// <summary>
         /// A view can be used (copied, sent) when every dimension it holds has a member with a
         /// label.
         /// </summary>
@@ -47,11 +39,6 @@ namespace pelroNix
         public Boolean LoadFromXML(string sXML)
         {
             return SetSlicerXML(sXML, true);
-        }
-
-        public static Boolean ImportXML(dFCurrentView oCV, string sXML, Boolean bFullDetail)
-        {
-            return oCV.SetSlicerXML(sXML, bFullDetail);
         }
 
         /// <summary>

@@ -189,7 +189,7 @@ namespace pelroNix
 
                 foreach (dFHierarchyTree oHierarchyTree in ohierarchytrees)
                 {
-                    DimensionSelectCount[oTN.Name] += dFUtil.GetSelectedNodeCount(oHierarchyTree);
+                    DimensionSelectCount[oTN.Name] += oHierarchyTree.GetMemberCount();
                 }
             }
             else
@@ -222,7 +222,7 @@ namespace pelroNix
 
                 if (dictDefaultProperty[oTree.Dimension].Equals(""))
                 {
-                    sMember = dFUtil.GetRequestMembers(oTree);
+                    sMember = oTree.GetMembers();
                     sb.Append(sMember);
 
                     // TimeHierarchy ends up as the single time hierarchy that has selections. It
@@ -377,7 +377,7 @@ namespace pelroNix
                                     // entry.
                                     dictDefaultHierarchy.Add(sDimension, sHierarchy);
 
-                                    dFUtil.SetMemberSelect(oHierarchyTree, sName, iOptionLeavesOnly);
+                                    oHierarchyTree.SetMemberChecked(sName, iOptionLeavesOnly);
 
                                     oHierarchyTree.Dock = DockStyle.Fill;
 
@@ -500,7 +500,7 @@ namespace pelroNix
                             oTabPage.Controls.Add(oHierarchyTree);
                         }
 
-                        dFUtil.SetMemberSelect(oHierarchyTree, sName, "0");
+                        oHierarchyTree.SetMemberChecked(sName, "0");
                     }
                 }
             }
@@ -546,7 +546,7 @@ namespace pelroNix
                     {
                         dFHierarchyTree oHierarchyTree = (dFHierarchyTree)oTabPage.Controls[i];
 
-                        dFUtil.ClearHierarchySelected(oHierarchyTree, bReadOnly, bClearSelections);
+                        oHierarchyTree.ClearSelections(bReadOnly, bClearSelections);
                        
                         oHierarchyTree.isReadOnly = bReadOnly;
                     }
@@ -873,7 +873,7 @@ namespace pelroNix
 
             // Needs a selected tab. Searches that tab's tree by the text typed in the box, using
             // the chosen property.
-            dFUtil.MemberFind((dFHierarchyTree)tabHierarchy.SelectedTab.Controls[0], txtFind.Text, cboProperty.Text.ToString());
+            ((dFHierarchyTree)tabHierarchy.SelectedTab.Controls[0]).Search(txtFind.Text, cboProperty.Text.ToString());
         }
 
         private void dFDimensionSelect_Resize(object sender, EventArgs e)
@@ -893,7 +893,7 @@ namespace pelroNix
 
             frmConditionBuilder oFilterForm = new frmConditionBuilder();
 
-            dFUtil.SetFilterBuilder(oFilterForm, sDimension, dictionaryfilter[sDimension].XmlFilter, false);
+            oFilterForm.dFLoad(sDimension, dictionaryfilter[sDimension].XmlFilter, false);
 
             oFilterForm.StartPosition = FormStartPosition.CenterParent;
 

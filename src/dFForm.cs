@@ -17,13 +17,5 @@ namespace pelroNix
             return Helpers.AddinHost.Wrapper.AddinRibbon.MemberSelect(sDimension, oButton, oMembers, bSetCurrentView, sClearAction, bAllSelect, bMultiSelect,
                 bRangeVariableSelect, bClearCrossHierarchy, bCaptureTDVParameter, bCopyDownAcross, bShowDialog);
         }
-
-        /// <summary>
-        /// Logs on through the ribbon, with or without the logon dialog, and returns its result.
-        /// </summary>
-        public static string dFLogon(dFAddinRibbon oRibbon, bool bShowDialog)
-        {
-            return oRibbon.DFConnect(bShowDialog);
-        }
     }
 }

@@ -335,11 +335,11 @@ namespace pelroNix
             // the old values.
             string text3 = dFCurrentApplication;
             string sViewId = dFApplications[text3].SelectedCube;
-            string text4 = JsonHelpers.SerializeObject(dFApplications[text3].CalendarInfo);
+            string text4 = dFApplications[text3].CalendarInfo.GetCalendarsXML();
             AddinStructure.GetCurrentZallanor(dFApplications[dFCurrentApplication]);
             // Replacing the dictionary entry discards the previous application object; anything
             // read from it later in this method must already be captured above.
-            dFApplications[dFCurrentApplication] = AddinStructure.CreateZallaNorApplication(dFCurrentApplication, text4, "");
+            dFApplications[dFCurrentApplication] = new dFApplication(dFCurrentApplication, text4, "");
             ModZallaNor.SelectZallaNorView(Helpers.AddinHost.Addin.Application.ActiveWorkbook, text3, sViewId, text2);
         }
 
@@ -435,7 +435,7 @@ namespace pelroNix
                 else
                 {
                     ProcessActionForm = null;
-                    ModZallaNor.LoadHeaderData(Helpers.AddinHost.Addin.Application.ActiveWorkbook);
+                    Helpers.AddinHost.Wrapper.AddinRibbon.ExtractData();
                 }
             }
             DataManagerForm = null;
@@ -446,13 +446,13 @@ namespace pelroNix
             switch (sAction)
             {
                 case "REFRESHWBWS":
-                    LockScreen.SetLockScreen(Helpers.AddinHost.Addin.Application.ActiveWorkbook);
+                    Helpers.AddinHost.Wrapper.AddinRibbon.RefreshMenu(dFGlobals.ProcessActionForm, true);
                     break;
                 case "EXTRACT":
-                    ModZallaNor.LoadHeaderData(Helpers.AddinHost.Addin.Application.ActiveWorkbook);
+                    Helpers.AddinHost.Wrapper.AddinRibbon.ExtractData();
                     break;
                 case "REFRESHWS":
-                    LockScreen.ClearLockScreen(Helpers.AddinHost.Addin.Application.ActiveWorkbook, null);
+                    Helpers.AddinHost.Wrapper.AddinRibbon.RefreshMenu(dFGlobals.ProcessActionForm, false);
                     break;
             }
         }

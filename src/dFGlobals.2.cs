@@ -292,7 +292,7 @@ namespace pelroNix
                     {
                         // Only the dimension name indexes dFDimensionInfo here, so sObjectLabel
                         // must not carry a hierarchy suffix.
-                        oReturn = dFWSActions.GetDimensionProperties(dFCurrentApplication, sObjectLabel, dFApplications[dFCurrentApplication].dFDimensionInfo[sObjectLabel].Type, dFCurrentView.fromCalendarInfo(dFApplications[dFCurrentApplication].CalendarInfo));
+                        oReturn = dFWSActions.GetDimensionProperties(dFCurrentApplication, sObjectLabel, dFApplications[dFCurrentApplication].dFDimensionInfo[sObjectLabel].Type, dFApplications[dFCurrentApplication].CalendarInfo.GetCalendarsXML());
                         DataColumn[] oKeyColumnProperties = new DataColumn[1];
                         oKeyColumnProperties[0] = oReturn.Columns["Label"];
                         oReturn.PrimaryKey = oKeyColumnProperties;

@@ -153,7 +153,7 @@ namespace pelroNix
 
                     if (dm.Value[0].Label != "<Current View Member>")
                     {
-                        if (!Helpers.MemberValidation.ValidateMembers(sModel, dm.Value, out sMessage))
+                        if (!dFGlobals.ValidateMemberLabels(sModel, dm.Value, out sMessage))
                         {
                             sMessage = "Report Options Slicer: " + sMessage;
                             return false;

@@ -196,7 +196,7 @@ namespace pelroNix
                                 sError = oRS.CellType + " Section Slicer (" + oRS.ID + "): " + o.Value[0].Dimension + " '" + o.Value[0].Label + "' is not available in Model '" + sModel + "'!"; return false; 
                             }                            
                         }
-                        else if (!Helpers.MemberValidation.ValidateMembers(sModel, o.Value, out sError))
+                        else if (!dFGlobals.ValidateMemberLabels(sModel, o.Value, out sError))
                         { 
                             // The detail message from the tuple check is kept and prefixed with
                             // the section context.

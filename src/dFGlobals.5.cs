@@ -29,7 +29,7 @@ namespace pelroNix
             string[] sMemberKey;
             dFMember oLocalMember;
 
-            oRange = RangeHelper.GetNameRange(oRangeName);
+            oRange = oRangeName.RefersToRange;
 
             // The array gets one extra slot so that indexes match Excel's 1-based column numbers.
             // Slot 0 is never used.

@@ -31,16 +31,6 @@ namespace pelroNix
             }
         }
 
-        public static Excel.Range dFGetActiveCell()
-        {
-            return Helpers.AddinHost.Addin.Application.ActiveCell;
-        }
-
-        public static Excel.Workbook dFGetActiveWorkbook()
-        {
-            return Helpers.AddinHost.Addin.Application.ActiveWorkbook;
-        }
-
         /// <summary>
         /// Activates the workbook of that name when it is open, otherwise opens it from that path.
         /// </summary>

@@ -187,8 +187,7 @@ namespace pelroNix
 
                 // Load the tree recursively
                 TreeNode[] nodes =
-                    Helpers.TreeNodeBuilder.BuildNodes(dtMembers,
-                        Hierarchy, rows, dtMemberSelect, "MemberId");
+                    dFTreeViewFunctions.PopulateTreeView(dtMembers, Hierarchy, rows, dtMemberSelect, "MemberId");
                 treeViewHierarchy.Nodes.AddRange(nodes);
 
             }
@@ -222,7 +221,7 @@ namespace pelroNix
             // Clear previous selections
             if (bClearSelections)
             {
-                foreach (var kvp in Helpers.MemberDictionaryAccessor.GetDictionary(MembersSelected))
+                foreach (var kvp in new Dictionary<string, dFMember>(MembersSelected))
                 {
                     // Every selected member must still have a node with its MemberId. Setting
                     // Checked to false raises AfterCheck, which removes the member from
@@ -259,9 +258,7 @@ namespace pelroNix
                 }
                 // The search starts at Nodes[0], so the tree must have been loaded with at least
                 // one node.
-                Helpers.TreeSearch.FindMatches(searchText, sProperty, this.treeViewHierarchy.Nodes[0],
-                    dFGlobals.GetApplicationData("DIMENSIONMEMBERS", p), searchMatches,
-                    searchIndex);
+                dFTreeViewFunctions.SearchNodes(searchText, sProperty, this.treeViewHierarchy.Nodes[0], dFGlobals.GetApplicationData("DIMENSIONMEMBERS", p), searchMatches, searchIndex);
                 // Let the user know if no matches found
                 if (searchMatches.Count == 0)
                 {
@@ -469,7 +466,7 @@ namespace pelroNix
                                     "\" hierarchycolumns=\"",
                                     columns[keyValuePair.Value.LevelNumber - 1],
                                     "\" leaves=\"",
-                                    Helpers.InstanceHolder08.GetLeavesOnly(this),
+                                    this.IsLeavesOnly(),
                                     "\"/>"
                                 }));
                         }
@@ -549,7 +546,7 @@ namespace pelroNix
                                         "\" hierarchycolumns=\"",
                                         columns[keyValuePair2.Value.LevelNumber - 1],
                                         "\" leaves=\"",
-                                        Helpers.InstanceHolder08.GetLeavesOnly(this),
+                                        this.IsLeavesOnly(),
                                         "\"/>"
                                     }));
                             }
@@ -643,7 +640,7 @@ namespace pelroNix
                 else
                 {
                     // Load the selected member
-                    dFMember dFMember = Helpers.MemberFactory.Create();
+                    dFMember dFMember = new dFMember();
                     dFMember.Dimension = Dimension;
                     dFMember.Label = dataRow["Label"].ToString();
                     dFMember.MemberId = dataRow["Id"].ToString();
@@ -711,7 +708,7 @@ namespace pelroNix
                     }
 
                     // Load the selected member
-                    dFMember dFMember = Helpers.MemberFactory.Create();
+                    dFMember dFMember = new dFMember();
                     dFMember.Dimension = Dimension;
                     dFMember.Label = dataRow["Label"].ToString();
                     dFMember.MemberId = dataRow["Id"].ToString();

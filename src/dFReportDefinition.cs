@@ -303,7 +303,7 @@ namespace pelroNix
             dFCV.MergeSlicer(rs.dFCV.Slicer);
             // The section slicer is replaced by a copy of the merged slicer, so it gathers the
             // slicers of all its cells.
-            rs.dFCV.Slicer = dFUtil.CopySlicer(dFCV.Slicer);
+            rs.dFCV.Slicer = dFCV.Slicer.Clone();
           }
 
           xn = xnlCell[i].SelectSingleNode("expand");
@@ -402,7 +402,7 @@ namespace pelroNix
       if (FormattingOptions != "") { sb.Append(FormattingOptions); }
 
       // Add Curentview
-      sb.Append(dFUtil.CurrentViewToXml(CurrentView));
+      sb.Append(CurrentView.GetSlicerXML(true, false));
 
       // The range name is written as element text without escaping.
       sb.Append(@"<range rc=""").Append(RangeRC).Append(@""" rscs=""").Append(RangeRSCS).Append(@""">").Append(RangeName).Append("</range>");
@@ -580,7 +580,7 @@ namespace pelroNix
         if (oSections[i].ParentFormattingOptions != "") { sbs.Append(oSections[i].ParentFormattingOptions); }
         // The section view is written last so that it carries the slicer entries added while the
         // cells were written.
-        sbs.Append(dFUtil.CurrentViewToXml(oSections[i].dFCV));
+        sbs.Append(oSections[i].dFCV.GetSlicerXML(true, false));
         sbs.Append("</").Append(sNode).Append(">");
       }
       sbs.Append("</").Append(sNode).Append("s>");

@@ -30,11 +30,6 @@ namespace pelroNix
     /// </summary>
     public static class Functions
     {
-        public static void ShowFormDataManagerWizard(frmDataManager oForm, string sModel, string sAction, bool bProcessAutomaticRule)
-        {
-            oForm.dFLoad(sModel, sAction, bProcessAutomaticRule);
-        }
-
         /// <summary>
         /// Runs after the extract dialog closes: a confirmed extract is fetched and written to the
         /// workbook, and the dialog is released.
@@ -46,11 +41,6 @@ namespace pelroNix
                 bool bExtracted = Helpers.AddinHost.Wrapper.AddinRibbon.ExtractData();
             }
             dFGlobals.DataManagerForm = null;
-        }
-
-        public static void dFEnableCancel(dFAddinRibbon oRibbon, bool bRefreshWorkbook, bool bCancelRefreshOption)
-        {
-            oRibbon.Refresh(bRefreshWorkbook, bCancelRefreshOption);
         }
 
         /// <summary>
@@ -88,17 +78,6 @@ namespace pelroNix
 
     public static class dFFunctions
     {
-        public static Stopwatch StartStopwatch(clsAddinActions oAddinActions)
-        {
-            return oAddinActions.ReFreshStart();
-        }
-
-        // Stops the watch and shows the elapsed time in the status bar.
-        public static void StopwatchIt(clsAddinActions oAddinActions, Stopwatch oStopwatch)
-        {
-            oAddinActions.ReFreshStop(oStopwatch);
-        }
-
         public static DataTable ExtractData(string sModel, string sXML)
         {
             return dFWSActions.ExtractData(sModel, sXML);

@@ -42,7 +42,7 @@ namespace pelroNix
             }
 
             // The logon result string is passed straight back to the macro.
-            string s = dFForm.dFLogon(AddinHost.Wrapper.AddinRibbon, bShowDialog);
+            string s = AddinHost.Wrapper.AddinRibbon.DFConnect(bShowDialog);
 
             dFGlobals.dFInMacro = false;
 
@@ -348,11 +348,11 @@ namespace pelroNix
             dFGlobals.dFMessage = "";
             if ((dFGlobals.BookPublishingCV != null))
             {
-                wbCommon.DF_RefreshReport(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], dFGlobals.BookPublishingCV, false);
+                Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(false, false);
             }
             else
             {
-                wbCommon.DF_RefreshReport(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], bRefreshWorkbook, dFGlobals.CancelRefreshOption);
+                Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(bRefreshWorkbook, dFGlobals.CancelRefreshOption);
             }
 
             dFGlobals.dFInMacro = false;

@@ -26,32 +26,6 @@ namespace pelroNix
 
         #region Views
 
-        public static string SerializeXMLForWS(dFCalendars oCalendars)
-        {
-            return oCalendars.GetCalendarsXML();
-        }
-
-        // The application part of a request: the hierarchy columns of every dimension.
-        public static string SerializeXMLForWS(dFApplication oApplication)
-        {
-            return oApplication.GetAllHierarchiesXML();
-        }
-
-        public static string SerializeXMLForWS(dFCurrentView oCV, bool bFullDetail, bool bFetch)
-        {
-            return oCV.GetSlicerXML(bFullDetail, bFetch);
-        }
-
-        public static dFCurrentView CopyCV(dFCurrentView oCV)
-        {
-            return new dFCurrentView(oCV);
-        }
-
-        public static CloneableDictionary<string, CloneableList<dFMember>> CopySlicer(CloneableDictionary<string, CloneableList<dFMember>> oSlicer)
-        {
-            return oSlicer.Clone();
-        }
-
         /// <summary>
         /// Drops the slicer entries of dimensions that the model does not use.
         /// "&lt;Current Model&gt;" stands for the current application's selected model.
@@ -84,11 +58,6 @@ namespace pelroNix
             bool bLoaded = oCV.SetSlicerXML(sXML, true);
         }
 
-        public static string CurrentViewToXml(dFCurrentView oCV)
-        {
-            return oCV.GetSlicerXML(true, false);
-        }
-
         #endregion
 
         #region Hierarchy trees
@@ -97,31 +66,6 @@ namespace pelroNix
             bool bCheckBoxes, int iOptionLeavesOnly, bool bEnforceLeavesOnly)
         {
             oTree.dFLoad(sDimension, sHierarchy, bMultiSelect, bCheckBoxes, iOptionLeavesOnly, bEnforceLeavesOnly);
-        }
-
-        public static void SetMemberSelect(dFHierarchyTree oTree, string sLabel, string sLeavesOnly)
-        {
-            oTree.SetMemberChecked(sLabel, sLeavesOnly);
-        }
-
-        public static void ClearHierarchySelected(dFHierarchyTree oTree, bool bReadOnly, bool bClearSelections)
-        {
-            oTree.ClearSelections(bReadOnly, bClearSelections);
-        }
-
-        public static void MemberFind(dFHierarchyTree oTree, string sSearchText, string sProperty)
-        {
-            oTree.Search(sSearchText, sProperty);
-        }
-
-        public static int GetSelectedNodeCount(dFHierarchyTree oTree)
-        {
-            return oTree.GetMemberCount();
-        }
-
-        public static string GetRequestMembers(dFHierarchyTree oTree)
-        {
-            return oTree.GetMembers();
         }
 
         [DllImport("user32.dll")]
@@ -155,11 +99,6 @@ namespace pelroNix
         public static string GetItemText(ComboBoxItem oItem)
         {
             return oItem == null ? "" : oItem.Value;
-        }
-
-        public static void SetFilterBuilder(frmConditionBuilder oFilterForm, string sDimension, string sXMLFilter, bool bShowAppliesTo)
-        {
-            oFilterForm.dFLoad(sDimension, sXMLFilter, bShowAppliesTo);
         }
 
         // The dependent worksheet combo lists sheet names as they are stored.

@@ -98,12 +98,6 @@ namespace pelroNix
 
         #region Forms
 
-        // Index of the item whose text is sText, or -1.
-        public static int ItemIndex(ComboBox oCombo, string sText)
-        {
-            return oCombo.FindStringExact(sText);
-        }
-
         // Index of the item whose value (the ValueMember property, "Value" by default) is sValue, or -1.
         public static int GetItemIndexByValue(ComboBox oCombo, string sValue)
         {
@@ -163,32 +157,9 @@ namespace pelroNix
             oControl.dFLoad(sModel, dtDimensions, bMultiSelect, nOptionLeavesOnly, bEnforceLeavesOnly, bIncludeTDVMeasure, bEnableFiltering);
         }
 
-        // sTupleXML is <tuple><member label=…/>…</tuple>.
-        public static void LoadTupleXML(dFDimensionSelect oControl, string sTupleXML)
-        {
-            oControl.loadDimSelections(sTupleXML);
-        }
-
         public static string GetTupleXML(dFDimensionSelect oControl)
         {
             return "<tuple>" + oControl.GetRequestMemberFilters() + "</tuple>";
-        }
-
-        // Enter runs the control's search.
-        public static Button GetAcceptButton(dFDimensionSelect oControl)
-        {
-            return oControl.GetSearchButton();
-        }
-
-        // A property selection replaces the member selections of the dimension, so its trees are read-only while it is on.
-        public static void EnablePropertySelect(dFDimensionSelect oControl, bool bEnabled, bool bClearSelections)
-        {
-            oControl.setHierarchyReadOnly(bEnabled, bClearSelections);
-        }
-
-        public static void SetPropertySelect(dFDimensionSelect oControl, string sProperty)
-        {
-            oControl.SetPropertySelect(sProperty);
         }
 
         // An empty copy of the table's columns.

@@ -389,7 +389,7 @@ namespace pelroNix
             // Each Append returns the same builder, so all these variables point at sbldrCD; only
             // the order of the calls matters.
             StringBuilder sbldrFetchCD = sbldrCD.Append("<fetchcells>");
-            StringBuilder sbldrCalInfo = sbldrCD.Append(dFUtil.SerializeXMLForWS(oApplication.CalendarInfo));
+            StringBuilder sbldrCalInfo = sbldrCD.Append(oApplication.CalendarInfo.GetCalendarsXML());
 
             // View choice: a supplied view is copied; with only a report view, its three dimension
             // names are taken and its slicer is parsed before the application's slicer; with
@@ -416,8 +416,8 @@ namespace pelroNix
                 oCV = oBPCV.Copy();
             }
 
-            StringBuilder sbCurView = sbldrCD.Append(dFUtil.SerializeXMLForWS(oApplication));
-            StringBuilder sbldrCV = sbldrCD.Append(dFUtil.SerializeXMLForWS(oCV, true, true));
+            StringBuilder sbCurView = sbldrCD.Append(oApplication.GetAllHierarchiesXML());
+            StringBuilder sbldrCV = sbldrCD.Append(oCV.GetSlicerXML(true, true));
             StringBuilder sbldrxml = sbldrCD.Append(sXML);
             StringBuilder sbldrCloseFetchCD = sbldrCD.Append("</fetchcells>");
 
@@ -459,15 +459,15 @@ namespace pelroNix
             }
 
             StringBuilder sbldrWSXML = bldrRetVal.Append("<sXML><![CDATA[<runreport cdynmbrs=\"" + oApplication.dFModelInfo[sModel].ContainsDynamicMembers.ToString() + "\">");
-            StringBuilder sbldrCalInfo = bldrRetVal.Append(dFUtil.SerializeXMLForWS(oApplication.CalendarInfo));
-            StringBuilder sbldrCurView = bldrRetVal.Append(dFUtil.SerializeXMLForWS(oApplication));
+            StringBuilder sbldrCalInfo = bldrRetVal.Append(oApplication.CalendarInfo.GetCalendarsXML());
+            StringBuilder sbldrCurView = bldrRetVal.Append(oApplication.GetAllHierarchiesXML());
             // Works on a copy so that tailoring the view to the model does not change the caller's
             // view.
-            dFCurrentView oMyCV = dFUtil.CopyCV(oCV);
+            dFCurrentView oMyCV = new dFCurrentView(oCV);
             // Gets the raw report model name, so "<Current Model>" is passed here as it stands and
             // is not the resolved sModel.
             dFUtil.CustomizeCVForModel(sReportModel, ref oMyCV);          
-            StringBuilder sbldrCV = bldrRetVal.Append(dFUtil.SerializeXMLForWS(oMyCV, true, false));
+            StringBuilder sbldrCV = bldrRetVal.Append(oMyCV.GetSlicerXML(true, false));
             StringBuilder sbldrxml = bldrRetVal.Append(sXML);
             StringBuilder sbldrCloseWSXML = bldrRetVal.Append("</runreport>]]></sXML>");
 
@@ -518,7 +518,7 @@ namespace pelroNix
         {
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
                 sXML += "<sDimension>" + sDimension + "</sDimension>";
-                sXML += "<sCVXML><![CDATA[" + dFUtil.SerializeXMLForWS(oCV, true, false) + "]]></sCVXML>";
+                sXML += "<sCVXML><![CDATA[" + oCV.GetSlicerXML(true, false) + "]]></sCVXML>";
                 sXML += "<bExcludeCurrentMember>" + bExcludeCurrentMember.ToString().ToLower() + "</bExcludeCurrentMember>";
                 sXML += "<bIncludeParentLevelMembers>" + bIncludeParentLevelMembers.ToString().ToLower() + "</bIncludeParentLevelMembers>";
                 sXML += "<nExpLevels>" + nExpLevels + "</nExpLevels>";
@@ -1264,7 +1264,7 @@ namespace pelroNix
         /// </summary>
         public static string SaveUserCV(dFApplication oApplication, string sModel, string sCVLabel, string sPrevCVLabel)
         {
-            string sCHXml = dFUtil.SerializeXMLForWS(oApplication.dFCV, false, false);
+            string sCHXml = oApplication.dFCV.GetSlicerXML(false, false);
             sCHXml = sCHXml.Replace("<cv>", "<cv model=\"" + oApplication.SelectedCube + "\">");
             
             string sXML = "<sApplication>" + oApplication.Label + "</sApplication>";

@@ -37,7 +37,7 @@ namespace pelroNix
 
         public static string AuthChallenge = "Windows";
 
-        public static dFConnection dFConnection = dFConnection.GetConnection();
+        public static dFConnection dFConnection = new dFConnection();
         public static string dFCurrentApplication = "";
         public static Dictionary<string, dFApplication> dFApplications = new Dictionary<string, dFApplication>();
 
@@ -57,7 +57,7 @@ namespace pelroNix
         public static Dictionary<string, Dictionary<string, dFReportDefinition>> dFReportDefinition = new Dictionary<string, Dictionary<string, dFReportDefinition>>(StringComparer.OrdinalIgnoreCase);
         public static Dictionary<string, dFPermissions> dFModelPermissions = new Dictionary<string, dFPermissions>();
         public static dFCurrentView BookPublishingCV = null;
-        public static clsXMLParts dFXMLParts = clsXMLParts.GetCustomXMLParts();
+        public static clsXMLParts dFXMLParts = new clsXMLParts();
 
         public static XlCalculation SavedCalcMode;
         public static string ActiveSheetReportRange = "";
@@ -125,7 +125,7 @@ namespace pelroNix
 
             // The picker is rebuilt from scratch on every login, so stale entries from an earlier
             // server do not survive.
-            Ribbon.GetDefaultTabUC().ddLogin.Items.Clear();
+            Ribbon.GetDefaultTabUC().rddCatalog.Items.Clear();
 
             if (dt.Rows.Count == 0)
             {
@@ -172,13 +172,13 @@ namespace pelroNix
 							dFApplications.Add(ddItem.Label, new dFApplication(ddItem.Label, specialAttributes, ""));
 						}
 
-                        Ribbon.GetDefaultTabUC().ddLogin.Items.Add(ddItem);
+                        Ribbon.GetDefaultTabUC().rddCatalog.Items.Add(ddItem);
 
                         // This keeps the previously chosen application selected if it is still
                         // offered. The comparison is case-sensitive.
                         if (dFCurrentApplication.Equals(ddItem.Label))
                         {
-                            Ribbon.GetDefaultTabUC().ddLogin.SelectedItemIndex = Ribbon.GetDefaultTabUC().ddLogin.Items.Count - 1;
+                            Ribbon.GetDefaultTabUC().rddCatalog.SelectedItemIndex = Ribbon.GetDefaultTabUC().rddCatalog.Items.Count - 1;
                         }
                     }
                 }
@@ -186,7 +186,7 @@ namespace pelroNix
 
             // The table can have rows and still yield an empty picker when every application is
             // disabled or offline.
-            if (Ribbon.GetDefaultTabUC().ddLogin.Items.Count == 0)
+            if (Ribbon.GetDefaultTabUC().rddCatalog.Items.Count == 0)
             {
                 dFMessage = "Application is offline or Logins are temporarily disabled.\r\nPlease contact your system Administrator.";
                 if (!dFInMacro)
@@ -196,14 +196,14 @@ namespace pelroNix
                 dFGeneral.SetMousePointer(Excel.XlMousePointer.xlDefault);
                 return false;
             }
-            else if (Ribbon.GetDefaultTabUC().ddLogin.SelectedItemIndex == -1)
+            else if (Ribbon.GetDefaultTabUC().rddCatalog.SelectedItemIndex == -1)
             {
                 // When the earlier application is gone or none was chosen, the first offered one
                 // becomes current.
-                Ribbon.GetDefaultTabUC().ddLogin.SelectedItemIndex = 0;
+                Ribbon.GetDefaultTabUC().rddCatalog.SelectedItemIndex = 0;
             }
 
-            dFCurrentApplication = Ribbon.GetDefaultTabUC().ddLogin.SelectedItem.Label;
+            dFCurrentApplication = Ribbon.GetDefaultTabUC().rddCatalog.SelectedItem.Label;
 
             string spinWith = ConfigurationManager.AppSettings["SSOUserName"];
             // A missing SSOUserName setting is passed as an empty string rather than null.

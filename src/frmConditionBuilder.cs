@@ -224,7 +224,7 @@ namespace pelroNix
 			{
 				// A stored filter without an applyfiltersto attribute is shown as "Leaf".
 				ApplyFilterTo = root.Attributes["applyfiltersto"] != null ? root.Attributes.GetNamedItem("applyfiltersto").Value : "Leaf";
-				cboApplyFilterTo.SelectedIndex = dFUtility.ItemIndex(cboApplyFilterTo, ApplyFilterTo);
+				cboApplyFilterTo.SelectedIndex = cboApplyFilterTo.FindStringExact(ApplyFilterTo);
 			}
 
 			// Children are matched on their parent attribute. The root group is the node whose
@@ -340,8 +340,8 @@ namespace pelroNix
 		{
 			var selectedNode = treeViewConditions.SelectedNode;
 			var locFilterCondition = (dFFilterCondition)(selectedNode.Tag);
-			cboProperty.SelectedIndex = dFUtility.ItemIndex(cboProperty, locFilterCondition.Property);
-			cboOperator.SelectedIndex = dFUtility.ItemIndex(cboOperator, locFilterCondition.Operator);
+			cboProperty.SelectedIndex = cboProperty.FindStringExact(locFilterCondition.Property);
+			cboOperator.SelectedIndex = cboOperator.FindStringExact(locFilterCondition.Operator);
 			txtValue.Text = locFilterCondition.Value;
 			// Places the editor just below the selected node, with offsets scaled by the ratios
 			// from UpdateFormSizing.

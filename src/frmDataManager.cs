@@ -75,9 +75,9 @@ namespace pelroNix
                         this.cboExtractType.DropDownStyle = ComboBoxStyle.DropDownList;
                         this.cboExtractType.DrawMode = DrawMode.OwnerDrawFixed;
                         this.cboExtractType.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-                        int val = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Values", "Values"));
-                        int comments = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Comments", "Comments"));
-                        int both = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Both", "Values and Comments")); //Both options         
+                        int val = this.cboExtractType.Items.Add(new ComboBoxItem("Values", "Values"));
+                        int comments = this.cboExtractType.Items.Add(new ComboBoxItem("Comments", "Comments"));
+                        int both = this.cboExtractType.Items.Add(new ComboBoxItem("Both", "Values and Comments")); //Both options         
                         this.cboExtractType.ValueMember = "Value";
                         this.cboExtractType.DisplayMember = "Text";
                         this.cboExtractType.SelectedIndex = 0;
@@ -109,16 +109,16 @@ namespace pelroNix
                         this.cboExtractType.DropDownStyle = ComboBoxStyle.DropDownList;
                         this.cboExtractType.DrawMode = DrawMode.OwnerDrawFixed;
                         this.cboExtractType.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-                        int valO = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Values", "Values"));
-                        int commentsO = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Comments", "Comments"));
-                        int bothO = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Both", "Values and Comments")); //Both options 
+                        int valO = this.cboExtractType.Items.Add(new ComboBoxItem("Values", "Values"));
+                        int commentsO = this.cboExtractType.Items.Add(new ComboBoxItem("Comments", "Comments"));
+                        int bothO = this.cboExtractType.Items.Add(new ComboBoxItem("Both", "Values and Comments")); //Both options 
                         // Audit extract types are offered only when the model has audit logging
                         // enabled.
                         if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[Model].EnableAuditLog == 1)
                         {
-                            int values = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("AuditValues", "Audit Values"));
-                            int comments1 = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("AuditComments", "Audit Comments"));
-                            int both1 = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("AuditBoth", "Audit Values and Comments")); //Both options
+                            int values = this.cboExtractType.Items.Add(new ComboBoxItem("AuditValues", "Audit Values"));
+                            int comments1 = this.cboExtractType.Items.Add(new ComboBoxItem("AuditComments", "Audit Comments"));
+                            int both1 = this.cboExtractType.Items.Add(new ComboBoxItem("AuditBoth", "Audit Values and Comments")); //Both options
                         }
 
                         this.cboExtractType.ValueMember = "Value";
@@ -543,7 +543,7 @@ namespace pelroNix
                         {
                             message = message + "[" + row["Dimension"].ToString() + "].[" + row["Label"].ToString() + "]\r\n";
                         }
-                        frmNotifications notif = RibbonButtons.NotifyForm("Suppressed Dimension Members", message, MessageBoxButtons.YesNo);
+                        frmNotifications notif = new frmNotifications("Suppressed Dimension Members", message, MessageBoxButtons.YesNo);
                         notif.StartPosition = FormStartPosition.CenterParent;
                         DialogResult result = notif.ShowDialog();
                         notif.Close();
@@ -852,7 +852,7 @@ namespace pelroNix
                 this.iNum = 0;
                 // The search starts at the first root node only; with no rules in the tree
                 // Nodes[0] would throw.
-                BRHelper.findNode(sFind, "", this.trvBR.Nodes[0], null, nodeList, nodeDict);
+                dFTreeViewFunctions.SearchNodes(sFind, "", this.trvBR.Nodes[0], null, nodeList, nodeDict);
                 if ( this.nodeList.Count == 0 )
                 {
                     DialogResult notmatch = MessageBox.Show("No matches found!", "zallaNor: Find", MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -137,10 +137,10 @@ namespace pelroNix
                     dFUtil.CustomizeCVForModel(ReportDesign.ReportModel, ref ReportDesign.CurrentView);
 
                     layoutPanel.ColumnCount += 1;
-                    AddColumnControl(layoutPanel.ColumnCount - 1, null, null, InstanceHolder24.GetValue(ReportDesign));
+                    AddColumnControl(layoutPanel.ColumnCount - 1, null, null, ReportDesign.GetNextID());
 
                     layoutPanel.RowCount += 1;
-                    AddRowControl(layoutPanel.RowCount - 1, null, null, InstanceHolder24.GetValue(ReportDesign));
+                    AddRowControl(layoutPanel.RowCount - 1, null, null, ReportDesign.GetNextID());
                 }
                 else
                 {

@@ -80,7 +80,7 @@ namespace pelroNix
             int gap = cellList.Items.Count - cellList.SelectedIndices[0];
             if (i_CellDefinition == null)
             {
-                i_CellDefinition = cls_cellType.addDefinition(sectionsById[(string)cellList.Tag], "Column");
+                i_CellDefinition = new dsgCellDefinition(sectionsById[(string)cellList.Tag], "Column");
                 bool FirstItem = false;
                 // Only FirstItem is used here. When it is set, the new cell is typed "Blank" in
                 // both the definition and its label.
@@ -136,7 +136,7 @@ namespace pelroNix
             cellList.BeginUpdate();
             int index = cellList.SelectedIndices[0];
 
-            dsgCellDefinition itemToInsert = cls_cellType.addDefinition(sectionsById[(string)cellList.Tag], "Column");
+            dsgCellDefinition itemToInsert = new dsgCellDefinition(sectionsById[(string)cellList.Tag], "Column");
             System.Windows.Forms.ListViewItem item;
             bool FirstItem = false;
             bool result = verifyItemCanBeAdded(this, cellList, 0, ref FirstItem);
@@ -199,7 +199,7 @@ namespace pelroNix
                 sectionsById.Add(ListName, section);
                 if (i_ExistingListView == null)
                 {
-                    i_CellDefinition = cls_cellType.addDefinition(section, "Column");
+                    i_CellDefinition = new dsgCellDefinition(section, "Column");
                     System.Windows.Forms.ListViewItem item = Col_ListView.Items.Add(ExpandLabelText);
                 }
                 else
@@ -267,7 +267,7 @@ namespace pelroNix
             int gap = cellList.Items.Count - cellList.SelectedIndices[0];
             if (i_CellDefinition == null)
             {
-                i_CellDefinition = cls_cellType.addDefinition(sectionsById[(string)cellList.Tag], "Row");
+                i_CellDefinition = new dsgCellDefinition(sectionsById[(string)cellList.Tag], "Row");
                 bool FirstItem = false;
                 bool result = verifyItemCanBeAdded(this, cellList, 0, ref FirstItem);
                 if (FirstItem)
@@ -313,7 +313,7 @@ namespace pelroNix
             cellList.BeginUpdate();
             cellList.View = System.Windows.Forms.View.Details;
             int index = cellList.SelectedIndices[0];
-            dsgCellDefinition itemToInsert = cls_cellType.addDefinition(sectionsById[(string)cellList.Tag], "Row");
+            dsgCellDefinition itemToInsert = new dsgCellDefinition(sectionsById[(string)cellList.Tag], "Row");
 
             System.Windows.Forms.ListViewItem item;
             bool FirstItem = false;
@@ -380,7 +380,7 @@ namespace pelroNix
                     System.Windows.Forms.ListViewItem item = Row_ListView.Items.Add(ExpandLabelText);
                     // Unlike the column version, the item is added before the definition is
                     // created. Both exist before the Tag is assigned below.
-                    i_CellDefinition = cls_cellType.addDefinition(section, "Row");
+                    i_CellDefinition = new dsgCellDefinition(section, "Row");
                 }
                 else
                 {

@@ -15,7 +15,7 @@ namespace pelroNix
         return;
       string message;
       // On validation failure nothing is saved and the form stays open.
-      if (!InstanceHolder96.Validate(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], reportDefinition, true, out message))
+      if (!dFGlobals.ValidateReport(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], reportDefinition, true, out message))
       {
         System.Windows.Forms.MessageBox.Show("Report Definition for worksheet '" + ActiveSheetAccessor.Invoke(AddinHost.Addin.Application).Name + "'\r\n\r\n" + message, "Report Definition Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
       }
@@ -31,7 +31,7 @@ namespace pelroNix
         reportDefinition.GUID = this.ReportDesign.GUID;
         reportDefinition.LastID = this.ReportDesign.LastID;
         this.ReportDesign = reportDefinition;
-        if (!NameChecker.Invoke(AddinHost.Addin, this.ReportDesign.RangeName))
+        if (!AddinHost.Addin.NamedRangeExists(this.ReportDesign.RangeName))
         {
           // Only adds the name when it is not already defined. The range starts at R1C1. Its last
           // row is ColumnHeaderLines + ReportHeadings.Count + layout RowCount - 1, and its last
@@ -43,9 +43,9 @@ namespace pelroNix
         // Addresses are read back only after the name is sure to exist.
         this.ReportDesign.RangeRC = dFGlobals.GetRangeNameRC(ActiveSheetAccessor.Invoke(AddinHost.Addin.Application), this.ReportDesign.RangeName);
         this.ReportDesign.RangeRSCS = dFGlobals.GetRangeNameRSCS(ActiveSheetAccessor.Invoke(AddinHost.Addin.Application), this.ReportDesign.RangeName);
-        DefaultHolder131.Invoke(this.ReportDesign, "");
+        this.ReportDesign.BuildXML("");
         // Saving may return a different GUID, so the returned value replaces the old one.
-        this.ReportDesign.GUID = SaddleToken.Invoke(dFGlobals.dFXMLParts, this.ReportDesign.RangeName, this.ReportDesign.GUID, this.ReportDesign.XML);
+        this.ReportDesign.GUID = dFGlobals.dFXMLParts.fSetXML(this.ReportDesign.RangeName, this.ReportDesign.GUID, this.ReportDesign.XML);
         // The per-workbook dictionary is created the first time that workbook stores a definition.
         if (!dFGlobals.dFReportDefinition.ContainsKey(dFGlobals.ActiveWorkbookName))
           dFGlobals.dFReportDefinition.Add(dFGlobals.ActiveWorkbookName, new System.Collections.Generic.Dictionary<string, dFReportDefinition>());

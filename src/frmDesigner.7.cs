@@ -340,7 +340,7 @@ namespace pelroNix
             if (layoutPanel.RowCount == firstRowIndex)
             {
                 layoutPanel.RowCount++;
-                AddRowControl(layoutPanel.RowCount - 1, null, null, InstanceHolder24.GetValue(ReportDesign));
+                AddRowControl(layoutPanel.RowCount - 1, null, null, ReportDesign.GetNextID());
             }
             // Columns are also removed from last to first. The loop stops at the first
             // RemoveColumn that returns false, so marked columns to the left of it stay in place.
@@ -355,7 +355,7 @@ namespace pelroNix
             if (layoutPanel.ColumnCount == firstColumnIndex)
             {
                 layoutPanel.ColumnCount++;
-                AddColumnControl(layoutPanel.ColumnCount - 1, null, null, InstanceHolder24.GetValue(ReportDesign));
+                AddColumnControl(layoutPanel.ColumnCount - 1, null, null, ReportDesign.GetNextID());
             }
             // After the removals, (1, firstRowIndex) holds a row list, because the step above
             // re-adds a row when none are left.

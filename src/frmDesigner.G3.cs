@@ -44,14 +44,6 @@ namespace pelroNix
         {
             oCell.Action = sType;
         }
-
-        /// <summary>
-        /// A new cell of a section; sCellType is "Column" or "Row".
-        /// </summary>
-        public static dsgCellDefinition addDefinition(dsgReportSection oSection, string sCellType)
-        {
-            return new dsgCellDefinition(oSection, sCellType);
-        }
     }
 
     internal static class cls_formula

@@ -192,26 +192,26 @@ namespace pelroNix
 					// Every dimension name met in the investigated sections is recorded, even the
 					// composite "~" names, so the add-dimension dialog can leave them out. The
 					// OrderedDictionary throws on a duplicate key, hence the Contains check.
-					if (!usedDimensions.Contains(DefaultHolder90.Get(sourceSection.Cells[i])))
+					if (!usedDimensions.Contains(sourceSection.Cells[i].Dimension))
 					{
-						usedDimensions.Add(DefaultHolder90.Get(sourceSection.Cells[i]), DefaultHolder90.Get(sourceSection.Cells[i]));
+						usedDimensions.Add(sourceSection.Cells[i].Dimension, sourceSection.Cells[i].Dimension);
 					}
-					if (CellCommentReader.Get(sourceSection.Cells[i]) == "Blank" || CellCommentReader.Get(sourceSection.Cells[i]) == "Property")
+					if (sourceSection.Cells[i].Action == "Blank" || sourceSection.Cells[i].Action == "Property")
 					{
 						cell = new clsCellDefinition();
-						InstanceHolder114.Set(cell, CellCommentReader.Get(sourceSection.Cells[i]));
-						LabelSetter.Set(cell, DefaultHolder90.Get(sourceSection.Cells[i]));
-						FernToken.Set(cell, StateHolder052.Get(sourceSection.Cells[i]));
-						VioletToken.Set(cell, WalnutToken.Get(sourceSection.Cells[i]));
+						InstanceHolder114.Set(cell, sourceSection.Cells[i].Action);
+						LabelSetter.Set(cell, sourceSection.Cells[i].Dimension);
+						FernToken.Set(cell, sourceSection.Cells[i].CellText);
+						VioletToken.Set(cell, sourceSection.Cells[i].PropertyName);
 						cell.CellType = sourceSection.CellType;
-						nodeText = CellCommentReader.Get(cell);
-						if (CellCommentReader.Get(cell) == "Property")
+						nodeText = cell.Action;
+						if (cell.Action == "Property")
 						{
-							nodeText = nodeText + ": " + WalnutToken.Get(cell);
+							nodeText = nodeText + ": " + cell.PropertyName;
 						}
-						else if (StateHolder052.Get(cell) != "")
+						else if (cell.CellText != "")
 						{
-							nodeText = nodeText + ": " + StateHolder052.Get(cell);
+							nodeText = nodeText + ": " + cell.CellText;
 						}
 						// Root node keys are "Rows" and "Columns", so CellType plus "s" picks the
 						// matching root.
@@ -222,7 +222,7 @@ namespace pelroNix
 					{
 						// A cell can carry several dimensions joined by '~'. Each one becomes its
 						// own tree node and cell so it can be reordered or edited separately.
-						string dimensions = DefaultHolder90.Get(sourceSection.Cells[i]);
+						string dimensions = sourceSection.Cells[i].Dimension;
 						char[] dimensionSeparator = new char[1];
 						dimensionSeparator[0] = '~';
 						string[] dimensionNames = dimensions.Split(dimensionSeparator);
@@ -230,7 +230,7 @@ namespace pelroNix
 						{
 							cell = new clsCellDefinition();
 							LabelSetter.Set(cell, dimensionNames[j]);
-							cell.dFDimType = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo[DefaultHolder90.Get(cell)].Type;
+							cell.dFDimType = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo[cell.Dimension].Type;
 							if (cell.dFDimType == "Measure")
 							{
 								InstanceHolder114.Set(cell, "Property");
@@ -251,19 +251,19 @@ namespace pelroNix
 								QuarryToken.Set(cell, 0);
 								cell.DrillExpandLevels = 0;
 							}
-							InstanceHolder26.Set(cell, CellWidthReader.Get(sourceSection.Cells[i]));
+							InstanceHolder26.Set(cell, sourceSection.Cells[i].Indent);
 							// Member display is kept only from source cells whose type starts with
 							// "Expand". Any other type gets ParentAfter.
-							if (CellCommentReader.Get(sourceSection.Cells[i]).StartsWith("Expand"))
+							if (sourceSection.Cells[i].Action.StartsWith("Expand"))
 							{
-								InstanceHolder91.Set(cell, MemberDisplayReader.Get(sourceSection.Cells[i]));
+								InstanceHolder91.Set(cell, sourceSection.Cells[i].MemberDisplay);
 							}
 							else
 							{
 								InstanceHolder91.Set(cell, "ParentAfter");
 							}
-							ExpandSetter.Set(cell, SuppressZeroReader.Get(sourceSection.Cells[i]));
-							VioletToken.Set(cell, WalnutToken.Get(sourceSection.Cells[i]));
+							ExpandSetter.Set(cell, sourceSection.Cells[i].SuppressZero);
+							VioletToken.Set(cell, sourceSection.Cells[i].PropertyName);
 							cell.CellType = sourceSection.CellType;
 							DataTable members;
 							DataRow[] memberRows;
@@ -276,7 +276,7 @@ namespace pelroNix
 							}
 							else
 							{
-								tupleKey = DefaultHolder90.Get(cell);
+								tupleKey = cell.Dimension;
 							}
 							// A non-empty result is taken to be "hierarchy.memberId". For example,
 							// "H1.42" gives hierarchy "H1" and member 42. memberParts[1] must
@@ -287,13 +287,13 @@ namespace pelroNix
 								// The investigated cell's member replaces any existing slicer
 								// selection for this dimension in the section, so the drill is
 								// pinned to that member.
-								if (section.dFCV.Slicer.ContainsKey(DefaultHolder90.Get(cell)))
+								if (section.dFCV.Slicer.ContainsKey(cell.Dimension))
 								{
-									section.dFCV.Slicer[DefaultHolder90.Get(cell)].Clear();
+									section.dFCV.Slicer[cell.Dimension].Clear();
 								}
 								else
 								{
-									section.dFCV.Slicer.Add(DefaultHolder90.Get(cell), new CloneableList<dFMember>());
+									section.dFCV.Slicer.Add(cell.Dimension, new CloneableList<dFMember>());
 								}
 								string memberText = tupleMember;
 								char[] memberSeparator = new char[1];
@@ -301,11 +301,11 @@ namespace pelroNix
 								string[] memberParts = memberText.Split(memberSeparator);
 								if (memberParts[0] != "")
 								{
-									members = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", DefaultHolder90.Get(cell) + "." + memberParts[0]);
+									members = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", cell.Dimension + "." + memberParts[0]);
 								}
 								else
 								{
-									members = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", DefaultHolder90.Get(cell));
+									members = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", cell.Dimension);
 								}
 								if (cell.dFDimType == "Time")
 								{
@@ -322,18 +322,18 @@ namespace pelroNix
 								// The dimension's slicer entry was cleared or freshly created
 								// above, so the new member is always at index 0. memberRows[0]
 								// assumes the lookup found at least one row.
-								section.dFCV.Slicer[DefaultHolder90.Get(cell)].Add(new dFMember());
-								section.dFCV.Slicer[DefaultHolder90.Get(cell)][0].Dimension = DefaultHolder90.Get(cell);
-								section.dFCV.Slicer[DefaultHolder90.Get(cell)][0].DimensionType = cell.dFDimType;
-								section.dFCV.Slicer[DefaultHolder90.Get(cell)][0].Label = memberRows[0]["Label"].ToString();
-								section.dFCV.Slicer[DefaultHolder90.Get(cell)][0].Hierarchy = memberParts[0];
-								section.dFCV.Slicer[DefaultHolder90.Get(cell)][0].LevelNumber = Convert.ToInt32(memberRows[0]["LevelNumber"]);
-								section.dFCV.Slicer[DefaultHolder90.Get(cell)][0].MemberId = memberParts[1];
-								section.dFCV.Slicer[DefaultHolder90.Get(cell)][0].isLeafMember = Convert.ToInt32(memberRows[0]["isLeafMember"]);
-								section.dFCV.Slicer[DefaultHolder90.Get(cell)][0].RangeOrVariable = "";
+								section.dFCV.Slicer[cell.Dimension].Add(new dFMember());
+								section.dFCV.Slicer[cell.Dimension][0].Dimension = cell.Dimension;
+								section.dFCV.Slicer[cell.Dimension][0].DimensionType = cell.dFDimType;
+								section.dFCV.Slicer[cell.Dimension][0].Label = memberRows[0]["Label"].ToString();
+								section.dFCV.Slicer[cell.Dimension][0].Hierarchy = memberParts[0];
+								section.dFCV.Slicer[cell.Dimension][0].LevelNumber = Convert.ToInt32(memberRows[0]["LevelNumber"]);
+								section.dFCV.Slicer[cell.Dimension][0].MemberId = memberParts[1];
+								section.dFCV.Slicer[cell.Dimension][0].isLeafMember = Convert.ToInt32(memberRows[0]["isLeafMember"]);
+								section.dFCV.Slicer[cell.Dimension][0].RangeOrVariable = "";
 							}
 							TreeNodeCollection dimensionNodes = DimensionTreeView.Nodes[sourceSection.CellType + "s"].Nodes;
-							dimensionNodes.Add("0" + Guid.NewGuid().ToString(), DefaultHolder90.Get(cell)).Tag = cell;
+							dimensionNodes.Add("0" + Guid.NewGuid().ToString(), cell.Dimension).Tag = cell;
 						}
 					}
 				}
@@ -343,31 +343,31 @@ namespace pelroNix
 				for (int i = 0; i < sourceSection.Cells.Count; i++)
 				{
 					cell = new clsCellDefinition();
-					InstanceHolder114.Set(cell, CellCommentReader.Get(sourceSection.Cells[i]));
-					LabelSetter.Set(cell, DefaultHolder90.Get(sourceSection.Cells[i]));
-					FernToken.Set(cell, StateHolder052.Get(sourceSection.Cells[i]));
-					VioletToken.Set(cell, WalnutToken.Get(sourceSection.Cells[i]));
-					QuarryToken.Set(cell, ExpandLevelsReader.Get(sourceSection.Cells[i]));
+					InstanceHolder114.Set(cell, sourceSection.Cells[i].Action);
+					LabelSetter.Set(cell, sourceSection.Cells[i].Dimension);
+					FernToken.Set(cell, sourceSection.Cells[i].CellText);
+					VioletToken.Set(cell, sourceSection.Cells[i].PropertyName);
+					QuarryToken.Set(cell, sourceSection.Cells[i].ExpandLevels);
 					// Copied cells from non-investigated sections keep their expand levels but are
 					// not drilled.
 					cell.DrillExpandLevels = 0;
-					InstanceHolder26.Set(cell, CellWidthReader.Get(sourceSection.Cells[i]));
-					InstanceHolder91.Set(cell, MemberDisplayReader.Get(sourceSection.Cells[i]));
-					ExpandSetter.Set(cell, SuppressZeroReader.Get(sourceSection.Cells[i]));
-					VioletToken.Set(cell, WalnutToken.Get(sourceSection.Cells[i]));
+					InstanceHolder26.Set(cell, sourceSection.Cells[i].Indent);
+					InstanceHolder91.Set(cell, sourceSection.Cells[i].MemberDisplay);
+					ExpandSetter.Set(cell, sourceSection.Cells[i].SuppressZero);
+					VioletToken.Set(cell, sourceSection.Cells[i].PropertyName);
 					cell.CellType = sourceSection.CellType;
-					DefaultHolder63.Set(cell, CellSettingReader1.Get(sourceSection.Cells[i]));
-					CellSettingWriter2.Set(cell, InstanceHolder55.Get(sourceSection.Cells[i]));
-					CellSettingWriter3.Set(cell, CellSettingReader3.Get(sourceSection.Cells[i]));
+					DefaultHolder63.Set(cell, sourceSection.Cells[i].TimeOffset);
+					CellSettingWriter2.Set(cell, sourceSection.Cells[i].RangeName);
+					CellSettingWriter3.Set(cell, sourceSection.Cells[i].PropertyFilterExpression);
 					cell.PropertyFiltersXML = sourceSection.Cells[i].PropertyFiltersXML;
-					StateHolder106.Set(cell, AlderToken.Get(sourceSection.Cells[i]));
-					StateHolder010.Set(cell, DefaultHolder132.Get(sourceSection.Cells[i]));
-					QuillToken.Set(cell, CellSettingReader7.Get(sourceSection.Cells[i]));
-					CellSettingWriter8.Set(cell, DefaultHolder33.Get(sourceSection.Cells[i]));
-					StateHolder032.Set(cell, InstanceHolder41.Get(sourceSection.Cells[i]));
-					CellSettingWriter10.Set(cell, CellSettingReader10.Get(sourceSection.Cells[i]));
-					CellSettingWriter11.Set(cell, StateHolder121.Get(sourceSection.Cells[i]));
-					CellSettingWriter12.Set(cell, DictionaryConverter.Clone(DefaultHolder143.Get(sourceSection.Cells[i])));
+					StateHolder106.Set(cell, sourceSection.Cells[i].DrillThru);
+					StateHolder010.Set(cell, sourceSection.Cells[i].AddSuppressedItems);
+					QuillToken.Set(cell, sourceSection.Cells[i].AddItem);
+					CellSettingWriter8.Set(cell, sourceSection.Cells[i].Formula);
+					StateHolder032.Set(cell, sourceSection.Cells[i].RangeOptions);
+					CellSettingWriter10.Set(cell, sourceSection.Cells[i].SendTo);
+					CellSettingWriter11.Set(cell, sourceSection.Cells[i].RepeatNext);
+					CellSettingWriter12.Set(cell, DictionaryConverter.Clone(sourceSection.Cells[i].MemberList));
 					section.Cells.Add(cell);
 				}
 			}
@@ -380,18 +380,18 @@ namespace pelroNix
 		/// </summary>
 		private void SaveCellProperties(clsCellDefinition cell)
 		{
-			if (CellCommentReader.Get(cell) == "Blank" || CellCommentReader.Get(cell) == "Property")
+			if (cell.Action == "Blank" || cell.Action == "Property")
 			{
 				return;
 			}
 			// Convert.ToInt32 throws a FormatException if the expand levels or indent box is empty
 			// or not numeric. That exception surfaces from BeforeSelect or OK.
 			QuarryToken.Set(cell, Convert.ToInt32(txtExpandLevels.Text));
-			cell.DrillExpandLevels = ExpandLevelsReader.Get(cell);
+			cell.DrillExpandLevels = cell.ExpandLevels;
 			InstanceHolder26.Set(cell, Convert.ToInt32(txtIndent.Text));
-			InstanceHolder91.Set(cell, StateHolder135.Get(ComboBoxItemCast.Cast(cboMemberDisplay.SelectedItem)));
-			ExpandSetter.Set(cell, StateHolder135.Get(ComboBoxItemCast.Cast(cboSuppressZero.SelectedItem)) != "0");
-			VioletToken.Set(cell, StateHolder135.Get(ComboBoxItemCast.Cast(cboPropertyName.SelectedItem)));
+			InstanceHolder91.Set(cell, ComboBoxItemCast.Cast(cboMemberDisplay.SelectedItem).Value);
+			ExpandSetter.Set(cell, ComboBoxItemCast.Cast(cboSuppressZero.SelectedItem).Value != "0");
+			VioletToken.Set(cell, ComboBoxItemCast.Cast(cboPropertyName.SelectedItem).Value);
 		}
 
 		/// <summary>
@@ -421,18 +421,18 @@ namespace pelroNix
 				return;
 			}
 			clsCellDefinition cell = (clsCellDefinition)selectedNode.Tag;
-			if (CellCommentReader.Get(cell) == "Blank" || CellCommentReader.Get(cell) == "Property")
+			if (cell.Action == "Blank" || cell.Action == "Property")
 			{
 				grbProperties.Visible = false;
 			}
 			else
 			{
-				txtExpandLevels.Text = ExpandLevelsReader.Get(cell).ToString();
-				txtDimension.Text = DefaultHolder90.Get(cell);
-				txtIndent.Text = CellWidthReader.Get(cell).ToString();
-				cboMemberDisplay.SelectedIndex = SharedHolder123.FindIndex(cboMemberDisplay, MemberDisplayReader.Get(cell));
-				cboSuppressZero.SelectedIndex = SharedHolder123.FindIndex(cboSuppressZero, SuppressZeroReader.Get(cell) ? "1" : "0");
-				cboPropertyName.SelectedIndex = SharedHolder123.FindIndex(cboPropertyName, WalnutToken.Get(cell));
+				txtExpandLevels.Text = cell.ExpandLevels.ToString();
+				txtDimension.Text = cell.Dimension;
+				txtIndent.Text = cell.Indent.ToString();
+				cboMemberDisplay.SelectedIndex = SharedHolder123.FindIndex(cboMemberDisplay, cell.MemberDisplay);
+				cboSuppressZero.SelectedIndex = SharedHolder123.FindIndex(cboSuppressZero, cell.SuppressZero ? "1" : "0");
+				cboPropertyName.SelectedIndex = SharedHolder123.FindIndex(cboPropertyName, cell.PropertyName);
 				if (cell.CellType == "Row")
 				{
 					lblIndent.Visible = true;
@@ -615,11 +615,11 @@ namespace pelroNix
 			cell.CellType = cellType;
 			if (insert)
 			{
-				treeNode = DimensionTreeView.Nodes[section.CellType + "s"].Nodes.Insert(insertIndex, "1" + Guid.NewGuid().ToString(), DefaultHolder90.Get(cell));
+				treeNode = DimensionTreeView.Nodes[section.CellType + "s"].Nodes.Insert(insertIndex, "1" + Guid.NewGuid().ToString(), cell.Dimension);
 			}
 			else
 			{
-				treeNode = DimensionTreeView.Nodes[section.CellType + "s"].Nodes.Add("1" + Guid.NewGuid().ToString(), DefaultHolder90.Get(cell));
+				treeNode = DimensionTreeView.Nodes[section.CellType + "s"].Nodes.Add("1" + Guid.NewGuid().ToString(), cell.Dimension);
 			}
 			treeNode.Tag = cell;
 			DimensionTreeView.SelectedNode = treeNode;
@@ -629,9 +629,9 @@ namespace pelroNix
 		{
 			TreeNode selectedNode = DimensionTreeView.SelectedNode;
 			clsCellDefinition cell = (clsCellDefinition)selectedNode.Tag;
-			if (usedDimensions.Contains(DefaultHolder90.Get(cell)))
+			if (usedDimensions.Contains(cell.Dimension))
 			{
-				usedDimensions.Remove(DefaultHolder90.Get(cell));
+				usedDimensions.Remove(cell.Dimension);
 			}
 			TreeNode parent = selectedNode.Parent;
 			int index = parent.Nodes.IndexOf(selectedNode);

@@ -111,8 +111,8 @@ namespace pelroNix
             {
                 dFGlobals.dFCurrentApplication = dr["application"].ToString();
             }
-            XMLHandling.UpdateValue(dFGlobals.XMLConfig, "serverurl", dFGlobals.dFConnection.Server);
-            XMLHandling.SaveConfig(dFGlobals.XMLConfig);
+            dFGlobals.XMLConfig.DFWriteSetting("serverurl", dFGlobals.dFConnection.Server);
+            dFGlobals.XMLConfig.Save();
         }
 
         // Index of the authentication choice with the given value, -1 when there is none.
@@ -232,11 +232,11 @@ namespace pelroNix
             }
 
             // Update last server (use this to drive login on loading)
-            XMLHandling.UpdateValue(dFGlobals.XMLConfig, "serverurl", this.cboServerURL.Text);
+            dFGlobals.XMLConfig.DFWriteSetting("serverurl", this.cboServerURL.Text);
 
 
             // Write new XMLHandling file
-            XMLHandling.SaveConfig(dFGlobals.XMLConfig);
+            dFGlobals.XMLConfig.Save();
 
             Cursor.Current = Cursors.Default;
             this.Close();

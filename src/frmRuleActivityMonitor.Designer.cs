@@ -383,7 +383,7 @@ namespace pelroNix
             string userId = dr["UserId"].ToString();
             string businessRuleId = dr["BusinessRule"].ToString();
 
-            if (Helpers.DetailsDialog.Show(request, processed, message, model, action, userId, businessRuleId) == DialogResult.OK)
+            if (dFGlobals.ShowRuleActivityDetail(request, processed, message, model, action, userId, businessRuleId) == DialogResult.OK)
             {
                 if (action == "EXTRACT")
                 {

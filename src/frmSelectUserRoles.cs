@@ -221,7 +221,7 @@ namespace pelroNix
             if (String.IsNullOrEmpty(txtFind.Text.ToString()) == true)
                 return;
 
-            Helpers.InstanceHolder103.Highlight2(this, txtFind.Text, "Label");
+            this.Search(txtFind.Text, "Label");
 
             btnFind.Focus();
         }

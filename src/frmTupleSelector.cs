@@ -74,7 +74,7 @@ namespace pelroNix
 
 			// Saved selections are applied after the control is loaded, so they land on the items
 			// that were just loaded.
-			dFUtility.LoadTupleXML(dFDimensionSelectControl, sTupleXML);
+			dFDimensionSelectControl.loadDimSelections(sTupleXML);
 
 			m_sOperandLabel = sTupleLabel;
 			txtOperand.Text = m_sOperandLabel;
@@ -140,7 +140,7 @@ namespace pelroNix
 			txtPropertySelect.Validating += new System.ComponentModel.CancelEventHandler(txtPropertySelect_Validating);
 
 			// Called once here with false, in place of the handler call that was skipped.
-			dFUtility.EnablePropertySelect(dFDimensionSelectControl, chkPropertySelect.Checked, false);
+			dFDimensionSelectControl.setHierarchyReadOnly(chkPropertySelect.Checked, false);
 		}
 
 		#region private methods
@@ -198,7 +198,7 @@ namespace pelroNix
 			this.Icon = dFUtility.GetAppIcon();
 
 			//set the default buttons
-			this.AcceptButton = (IButtonControl) (dFUtility.GetAcceptButton(dFDimensionSelectControl));
+			this.AcceptButton = (IButtonControl) (dFDimensionSelectControl.GetSearchButton());
 		}
 
 		private void chkPropertySelect_CheckStateChanged(object sender, System.EventArgs e)
@@ -211,12 +211,12 @@ namespace pelroNix
 				txtPropertySelect.Text = "";
 			}
 
-			dFUtility.EnablePropertySelect(dFDimensionSelectControl, chkPropertySelect.Checked, true);
+			dFDimensionSelectControl.setHierarchyReadOnly(chkPropertySelect.Checked, true);
 		}
 
 		private void txtPropertySelect_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			dFUtility.SetPropertySelect(dFDimensionSelectControl, txtPropertySelect.Text);
+			dFDimensionSelectControl.SetPropertySelect(txtPropertySelect.Text);
 		}
 
 		#endregion

@@ -87,7 +87,7 @@ namespace pelroNix
                         // data; every definition still has its XML written below.
                         if (RD_Entry.Value.CreateTupleDictionary)
                         {
-                            oName = StateHolder110.Invoke(this, RD_Entry.Value.RangeName, "ALL");
+                            oName = this.FindNamedRange(RD_Entry.Value.RangeName, "ALL");
                             if (oName != null)
                             {
                                 Excel.Range oRange = oName.RefersToRange;
@@ -114,12 +114,12 @@ namespace pelroNix
                                     }
                                     sbXML.Append("</values>");
                                 };
-                                InstanceHolder33.Invoke(RD_Entry.Value, sbXML.ToString());
+                                RD_Entry.Value.UpdateOtherNodes(sbXML.ToString());
                             };
                         };
                         // The returned GUID is stored back, so the next save refers to the same
                         // part.
-                        RD_Entry.Value.GUID = SaddleToken.Invoke(dFGlobals.dFXMLParts, RD_Entry.Value.RangeName, RD_Entry.Value.GUID, RD_Entry.Value.XML);
+                        RD_Entry.Value.GUID = dFGlobals.dFXMLParts.fSetXML(RD_Entry.Value.RangeName, RD_Entry.Value.GUID, RD_Entry.Value.XML);
                     };
                 };
             };

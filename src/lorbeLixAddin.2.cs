@@ -56,7 +56,7 @@ namespace pelroNix
             }
             DataTable dDataLocks = dFGlobals.GetApplicationData("DATALOCKS", dModel);
             DataTable dModelDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[dModel].dFDimensions;
-            Dictionary<string, List<string>> dSecuredMembers = StateHolder050.dFDetermineSecuredMembers(dModel, dDataLocks, dModelDimensions);
+            Dictionary<string, List<string>> dSecuredMembers = dFCommonFunctions.LoadLockedScenarios(dModel, dDataLocks, dModelDimensions);
             for (i = 0; i < dModelDimensions.Rows.Count; i++)
             {
                 dDimension = dModelDimensions.Rows[i]["Dimension"].ToString();
@@ -103,7 +103,7 @@ namespace pelroNix
                             // A result of 1 means the tuple is locked and its value is dropped;
                             // fresh empty dictionaries are passed on each call, so nothing carries
                             // over between columns.
-                            dMember = InstanceHolder100.dFCheckMemberLock(dTupleElement.Value, "", dValue, 1, dWriteMemberList, new Dictionary<string, int>(),
+                            dMember = dFClientFunctions.isTupleReadOnly(dTupleElement.Value, "", dValue, 1, dWriteMemberList, new Dictionary<string, int>(),
                                                                dScenarioDimension, dDataLocks, dSecuredMembers, new Dictionary<string, int>());
                         }
                         else

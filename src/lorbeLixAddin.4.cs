@@ -43,7 +43,7 @@ namespace pelroNix
                 if (writesTable.Rows.Count != 0)
                 {
                     hasWrites = true;
-                    writableFilter.WritableMembers = Helpers.RowDictionaryBuilder.Build(writesTable, 0, "isLeafMember");
+                    writableFilter.WritableMembers = dFCommonFunctions.GetDictionary(writesTable, 0, "isLeafMember");
                 }
             }
 
@@ -55,20 +55,14 @@ namespace pelroNix
                 // The slicers are merged in a fixed order: section first, then the current view,
                 // then the application. Changing this order may change which slicer wins for a
                 // dimension.
-                Helpers.SlicerMerger.Merge(memberView, reportSection.dFCV.Slicer);
-                Helpers.SlicerMerger.Merge(memberView, currentView.Slicer);
-                Helpers.SlicerMerger.Merge(memberView, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
+                memberView.MergeSlicer(reportSection.dFCV.Slicer);
+                memberView.MergeSlicer(currentView.Slicer);
+                memberView.MergeSlicer(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
                 memberView.dFAccountDimension = currentView.dFAccountDimension;
                 memberView.dFTDVDimension = currentView.dFTDVDimension;
                 memberView.dFTimeDimension = currentView.dFTimeDimension;
 
-                memberTable = Helpers.StateHolder116.GetMembers(
-                    dimensionName
-                    , memberView
-                    , false
-                    , false
-                    , reportSection.Cells[cellIndex].DrillExpandLevels
-                    , reportSection.Cells[cellIndex].DrillLevel);
+                memberTable = dFWSActions.GetExpansionMembers(dimensionName, memberView, false, false, reportSection.Cells[cellIndex].DrillExpandLevels, reportSection.Cells[cellIndex].DrillLevel);
 
                 IEnumerable<DataRow> memberRows;
                 if (hasWrites)
@@ -214,7 +208,7 @@ namespace pelroNix
             // The view range shares the grid range's name, with "_G" replaced by "_V". The replace
             // changes every "_G" in the name, not only the suffix.
             viewRangeName = notHereNamedRange.Replace("_G", "_V");
-            viewName = Helpers.StateHolder110.FindName(Helpers.AddinHost.Addin, viewRangeName, "WS");
+            viewName = Helpers.AddinHost.Addin.FindNamedRange(viewRangeName, "WS");
             currentView = new dFCurrentView();
 
             if (viewName != null)

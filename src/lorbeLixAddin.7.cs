@@ -226,10 +226,10 @@ namespace pelroNix
             // report view, application view. This matches the precedence in
             // ResolveExpansionLevels.
             var wrkView = new dFCurrentView();
-            SlicerMerger.Merge(wrkView, rDef.ColumnSections[Convert.ToInt32(controlTag)].dFCV.Slicer);
-            SlicerMerger.Merge(wrkView, rDef.RowSections[Convert.ToInt32(controlCaption)].dFCV.Slicer);
-            SlicerMerger.Merge(wrkView, rDef.CurrentView.Slicer);
-            SlicerMerger.Merge(wrkView, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
+            wrkView.MergeSlicer(rDef.ColumnSections[Convert.ToInt32(controlTag)].dFCV.Slicer);
+            wrkView.MergeSlicer(rDef.RowSections[Convert.ToInt32(controlCaption)].dFCV.Slicer);
+            wrkView.MergeSlicer(rDef.CurrentView.Slicer);
+            wrkView.MergeSlicer(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
             var rowText = "";
 
             var wrkSection = rDef.RowSections[Convert.ToInt32(controlCaption)];

@@ -228,7 +228,7 @@ namespace pelroNix
                 data = data + "<tuples>" + tuplestr + "</tuples>";
                 data = data + "<comments>" + comments + "</comments>";
                 data = data + "</job>";
-                dFGlobals.dFRibbon.WorkflowButton.Image = dFGlobals.GetWorkflowImage();
+                dFGlobals.dFRibbon.rbtWorkflowMonitor.Image = dFGlobals.GetWorkflowImage();
                 dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ExecuteJob(model, "SENDDATA", "", data);
                 // The wait cursor set at the start is reset on both the send path and the message
                 // path.

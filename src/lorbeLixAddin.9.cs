@@ -111,7 +111,7 @@ namespace pelroNix
                 }
 
                 // Add the time, etc., to the main model views
-                WSFunctions.SlicerViewClone(dFCV, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
+                dFCV.MergeSlicer(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
                 // The time and TDV dimension names come from the application view, not from the
                 // extract sheet.
                 dFCV.dFTDVDimension = dFTdv;
@@ -161,10 +161,10 @@ namespace pelroNix
                 Currency = TvRow[0]["Label"].ToString().ToUpper();
 
                 // Transfer remaining slicers 
-                WSFunctions.SlicerViewClone(dFCV, ActiveReport.ColumnSections[Convert.ToInt32(controlTag)].dFCV.Slicer);
-                WSFunctions.SlicerViewClone(dFCV, ActiveReport.RowSections[Convert.ToInt32(controlCaption)].dFCV.Slicer);
-                WSFunctions.SlicerViewClone(dFCV, ActiveReport.dFCV.Slicer);
-                WSFunctions.SlicerViewClone(dFCV, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
+                dFCV.MergeSlicer(ActiveReport.ColumnSections[Convert.ToInt32(controlTag)].dFCV.Slicer);
+                dFCV.MergeSlicer(ActiveReport.RowSections[Convert.ToInt32(controlCaption)].dFCV.Slicer);
+                dFCV.MergeSlicer(ActiveReport.dFCV.Slicer);
+                dFCV.MergeSlicer(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
 
                 // Test for cell ranges with filters Apply To Expansion and record the filters in the conversion dictionary
 
@@ -431,7 +431,7 @@ namespace pelroNix
 
             // RetVal2 stays null when there is no comment column. Results are placed starting at
             // A1.
-            WSFunctions.PopulateSelectedWorkBook(this.AddinActions, ModelName, RetVal, RetVal2, "A1");
+            this.AddinActions.PopulateExcelRows(ModelName, RetVal, RetVal2, "A1");
         }
     }
 }

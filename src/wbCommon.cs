@@ -91,16 +91,5 @@ namespace pelroNix
             }
             return true;
         }
-
-        // Refreshes the active worksheet for book publishing; the view to use is dFGlobals.BookPublishingCV.
-        public static void DF_RefreshReport(dFApplication oApplication, dFCurrentView oBookCV, bool bCancelRefreshOption)
-        {
-            Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(false, bCancelRefreshOption);
-        }
-
-        public static void DF_RefreshReport(dFApplication oApplication, bool bRefreshWorkbook, bool bCancelRefreshOption)
-        {
-            Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(bRefreshWorkbook, bCancelRefreshOption);
-        }
     }
 }

@@ -75,7 +75,7 @@ namespace pelroNix.Tests
                 string first = parts.fSetXML("zallaNor_R1", "", "<report ver=\"1\"><range>zallaNor_R1</range></report>");
                 string second = parts.fSetXML("zallaNor_R1", first, "<report ver=\"2\"><range>zallaNor_R1</range></report>");
 
-                var reread = clsXMLParts.GetCustomXMLParts();
+                var reread = new clsXMLParts();
                 Assert.Equal(second, reread.XMLParts["zallaNor_R1"]);
                 Assert.Contains("ver=\"2\"", reread.XMLParts[second]);
                 Assert.Equal("zallaNor_R2", reread.NextRangeName);

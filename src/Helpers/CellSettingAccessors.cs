@@ -5,172 +5,77 @@ namespace Helpers
 {
     // Each pair reads or writes one setting of a report cell definition; the investigate dialog
     // copies a source cell into a new one setting by setting.
-
-    internal static class CellCommentReader
-    {
-        internal static string Get(clsCellDefinition cell) => cell.Action;
-    }
     internal static class InstanceHolder114
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.Action = value;
-    }
-
-    internal static class DefaultHolder90
-    {
-        internal static string Get(clsCellDefinition cell) => cell.Dimension;
     }
     internal static class LabelSetter
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.Dimension = value;
     }
-
-    internal static class StateHolder052
-    {
-        internal static string Get(clsCellDefinition cell) => cell.CellText;
-    }
     internal static class FernToken
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.CellText = value;
-    }
-
-    internal static class WalnutToken
-    {
-        internal static string Get(clsCellDefinition cell) => cell.PropertyName;
     }
     internal static class VioletToken
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.PropertyName = value;
     }
-
-    internal static class ExpandLevelsReader
-    {
-        internal static int Get(clsCellDefinition cell) => cell.ExpandLevels;
-    }
     internal static class QuarryToken
     {
         internal static void Set(clsCellDefinition cell, int value) => cell.ExpandLevels = value;
-    }
-
-    internal static class CellWidthReader
-    {
-        internal static int Get(clsCellDefinition cell) => cell.Indent;
     }
     internal static class InstanceHolder26
     {
         internal static void Set(clsCellDefinition cell, int value) => cell.Indent = value;
     }
-
-    internal static class MemberDisplayReader
-    {
-        internal static string Get(clsCellDefinition cell) => cell.MemberDisplay;
-    }
     internal static class InstanceHolder91
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.MemberDisplay = value;
-    }
-
-    internal static class SuppressZeroReader
-    {
-        internal static bool Get(clsCellDefinition cell) => cell.SuppressZero;
     }
     internal static class ExpandSetter
     {
         internal static void Set(clsCellDefinition cell, bool value) => cell.SuppressZero = value;
     }
-
-    internal static class CellSettingReader1
-    {
-        internal static string Get(clsCellDefinition cell) => cell.TimeOffset;
-    }
     internal static class DefaultHolder63
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.TimeOffset = value;
-    }
-
-    internal static class InstanceHolder55
-    {
-        internal static string Get(clsCellDefinition cell) => cell.RangeName;
     }
     internal static class CellSettingWriter2
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.RangeName = value;
     }
-
-    internal static class CellSettingReader3
-    {
-        internal static string Get(clsCellDefinition cell) => cell.PropertyFilterExpression;
-    }
     internal static class CellSettingWriter3
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.PropertyFilterExpression = value;
-    }
-
-    internal static class AlderToken
-    {
-        internal static string Get(clsCellDefinition cell) => cell.DrillThru;
     }
     internal static class StateHolder106
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.DrillThru = value;
     }
-
-    internal static class DefaultHolder132
-    {
-        internal static string Get(clsCellDefinition cell) => cell.AddSuppressedItems;
-    }
     internal static class StateHolder010
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.AddSuppressedItems = value;
-    }
-
-    internal static class CellSettingReader7
-    {
-        internal static int Get(clsCellDefinition cell) => cell.AddItem;
     }
     internal static class QuillToken
     {
         internal static void Set(clsCellDefinition cell, int value) => cell.AddItem = value;
     }
-
-    internal static class DefaultHolder33
-    {
-        internal static string Get(clsCellDefinition cell) => cell.Formula;
-    }
     internal static class CellSettingWriter8
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.Formula = value;
-    }
-
-    internal static class InstanceHolder41
-    {
-        internal static string Get(clsCellDefinition cell) => cell.RangeOptions;
     }
     internal static class StateHolder032
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.RangeOptions = value;
     }
-
-    internal static class CellSettingReader10
-    {
-        internal static string Get(clsCellDefinition cell) => cell.SendTo;
-    }
     internal static class CellSettingWriter10
     {
         internal static void Set(clsCellDefinition cell, string value) => cell.SendTo = value;
     }
-
-    internal static class StateHolder121
-    {
-        internal static int Get(clsCellDefinition cell) => cell.RepeatNext;
-    }
     internal static class CellSettingWriter11
     {
         internal static void Set(clsCellDefinition cell, int value) => cell.RepeatNext = value;
-    }
-
-    internal static class DefaultHolder143
-    {
-        internal static OrderedDictionary Get(clsCellDefinition cell) => cell.MemberList;
     }
     internal static class CellSettingWriter12
     {
@@ -181,10 +86,6 @@ namespace Helpers
     internal static class ComboBoxItemCast
     {
         internal static ComboBoxItem Cast(object item) => (ComboBoxItem)item;
-    }
-    internal static class StateHolder135
-    {
-        internal static string Get(ComboBoxItem item) => item.Value;
     }
     internal static class SharedHolder123
     {
