@@ -15,12 +15,6 @@ namespace pelroNix
         public int Position = 0;
         public int Span = 0;
 
-        public int sectionId { get { return SectionIndex; } set { SectionIndex = value; } }
-        public int Section_Id { get { return SectionIndex; } set { SectionIndex = value; } }
-        public int sectionStartRow { get { return Position; } set { Position = value; } }
-        public int GetTableStructure_Idx { get { return Position; } set { Position = value; } }
-        public int numberOfRows { get { return Span; } set { Span = value; } }
-        public int GetNumberOfTupleColumns { get { return Span; } set { Span = value; } }
     }
 
     /// <summary>

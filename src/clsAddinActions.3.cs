@@ -933,7 +933,7 @@ namespace pelroNix
 										// An empty header under a section whose first cell is
 										// "Blank" marks a blank column, and later columns copy
 										// formulas from it.
-										if (oRptDefn.ColumnSections[oRptDefn.FindReportSectionIndexByID(oRptDefn.ColumnSections, sCurrColID_Orig, 0)].Cells[0].Type == "Blank")
+										if (oRptDefn.ColumnSections[oRptDefn.FindReportSectionIndexByID(oRptDefn.ColumnSections, sCurrColID_Orig, 0)].Cells[0].Action == "Blank")
 											iBlankCol = iColIndex;
 									}
 

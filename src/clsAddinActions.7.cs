@@ -49,7 +49,7 @@ namespace pelroNix
                 rhdrUpdated = false;
                 cellUpdated = false;
 
-                if (r.RowSections[section.Value.sectionId].FormattingOptions != "")
+                if (r.RowSections[section.Value.SectionIndex].FormattingOptions != "")
                 {
                     // Works on a copy so the shared default cell settings are not changed by this
                     // section's attributes.
@@ -58,12 +58,12 @@ namespace pelroNix
                     // header styles from carrying into the next.
                     rhdr.Clear();
 
-                    sFormattingDefinition = XElement.Parse(r.RowSections[section.Value.sectionId].FormattingOptions);
+                    sFormattingDefinition = XElement.Parse(r.RowSections[section.Value.SectionIndex].FormattingOptions);
 
-                    rowOffset = section.Value.sectionStartRow;
+                    rowOffset = section.Value.Position;
 
                     sectionFirstCell = dFGlobals.ColumnLetter(startingCell.Column + 1 + 1) + (startingCell.Row + rowOffset).ToString();
-                    sectionLastCell = dFGlobals.ColumnLetter(startingCell.Column + 1 + maxColumnWidth) + (startingCell.Row + section.Value.sectionStartRow + section.Value.numberOfRows - 1).ToString();
+                    sectionLastCell = dFGlobals.ColumnLetter(startingCell.Column + 1 + maxColumnWidth) + (startingCell.Row + section.Value.Position + section.Value.Span - 1).ToString();
 
                     // Row header //
 
@@ -83,7 +83,7 @@ namespace pelroNix
                             return;
                         }
 
-                        setCell = ws.Range[sectionFirstCell + ":" + rhdrLastColumn + (startingCell.Row + section.Value.sectionStartRow + section.Value.numberOfRows - 1).ToString(), Type.Missing];
+                        setCell = ws.Range[sectionFirstCell + ":" + rhdrLastColumn + (startingCell.Row + section.Value.Position + section.Value.Span - 1).ToString(), Type.Missing];
                         rhdrUpdated = ApplyCellFormat(setCell, rhdr, "rhdr");
                     }
 
@@ -105,7 +105,7 @@ namespace pelroNix
                     }
                 }
 
-                if (r.RowSections[section.Value.sectionId].ParentFormattingOptions != "" & r.CreateTupleDictionary)
+                if (r.RowSections[section.Value.SectionIndex].ParentFormattingOptions != "" & r.CreateTupleDictionary)
                 {
                     // Reuses the section's cell style when there is one, so parent attributes are
                     // layered over it instead of over the defaults.
@@ -116,7 +116,7 @@ namespace pelroNix
 
                     rhdr.Clear();
 
-                    sFormattingDefinition = XElement.Parse(r.RowSections[section.Value.sectionId].ParentFormattingOptions);
+                    sFormattingDefinition = XElement.Parse(r.RowSections[section.Value.SectionIndex].ParentFormattingOptions);
 
                     bool cellParentFormatDefinitionLoaded = ReadStyleAttributes(cell, sFormattingDefinition, "cell");
                     bool rhdrParentFormatDefinitionLoaded = ReadStyleAttributes(rhdr, sFormattingDefinition, "rhdr");
@@ -126,7 +126,7 @@ namespace pelroNix
                     cellFirstColumn = dFGlobals.ColumnLetter(startingCell.Column + 1 + maxRowHeight + 1);
                     cellLastColumn = dFGlobals.ColumnLetter(startingCell.Column + 1 + maxColumnWidth);
 
-                    rowOffset = section.Value.sectionStartRow;
+                    rowOffset = section.Value.Position;
 
                     int columnIndex = maxRowHeight;
                     int tupleColumn = 0;

@@ -24,20 +24,20 @@ namespace pelroNix
             
             foreach (KeyValuePair<string, ColumnSpan> mosArrayDefinition in mosArrayDefinitions)
             {
-                if (mosReportDefinition.ColumnSections[mosArrayDefinition.Value.Section_Id].FormattingOptions != "")
+                if (mosReportDefinition.ColumnSections[mosArrayDefinition.Value.SectionIndex].FormattingOptions != "")
                 {
                     // Both dictionaries are reused across blocks, so they are cleared here to keep
                     // one block's style settings from carrying into the next.
                     mosCellTupleDictionary.Clear();
                     mosStructTupleDictionary.Clear();
                     
-                    mosFormattingOptionsElement = XElement.Parse(mosReportDefinition.ColumnSections[mosArrayDefinition.Value.Section_Id].FormattingOptions);
-                    mosCurrentColumnIndex = mosArrayDefinition.Value.GetTableStructure_Idx;
+                    mosFormattingOptionsElement = XElement.Parse(mosReportDefinition.ColumnSections[mosArrayDefinition.Value.SectionIndex].FormattingOptions);
+                    mosCurrentColumnIndex = mosArrayDefinition.Value.Position;
                     // GetTableStructure_Idx is a zero-based offset from the initial cell's column,
                     // so Cells[1, idx + 1] below refers to the same sheet column. The block covers
                     // GetNumberOfTupleColumns columns starting there.
                     mosFirstTupleStructName = dFGlobals.ColumnLetter(mosInitialCell.Column + mosCurrentColumnIndex);
-                    mosLastTupleStructName = dFGlobals.ColumnLetter(mosInitialCell.Column + mosCurrentColumnIndex + mosArrayDefinition.Value.GetNumberOfTupleColumns - 1);
+                    mosLastTupleStructName = dFGlobals.ColumnLetter(mosInitialCell.Column + mosCurrentColumnIndex + mosArrayDefinition.Value.Span - 1);
                     if (ReadStyleAttributes(mosStructTupleDictionary, mosFormattingOptionsElement, @"chdr"))
                     {
                         // The block is styled only if the first header cell still carries the
@@ -76,16 +76,16 @@ namespace pelroNix
                     }
                 }
 
-                if (mosReportDefinition.ColumnSections[mosArrayDefinition.Value.Section_Id].ParentFormattingOptions != "" && mosReportDefinition.CreateTupleDictionary)
+                if (mosReportDefinition.ColumnSections[mosArrayDefinition.Value.SectionIndex].ParentFormattingOptions != "" && mosReportDefinition.CreateTupleDictionary)
                 {
                     mosCellTupleDictionary.Clear();
                     mosStructTupleDictionary.Clear();
                     
-                    mosFormattingOptionsElement = XElement.Parse(mosReportDefinition.ColumnSections[mosArrayDefinition.Value.Section_Id].ParentFormattingOptions);
+                    mosFormattingOptionsElement = XElement.Parse(mosReportDefinition.ColumnSections[mosArrayDefinition.Value.SectionIndex].ParentFormattingOptions);
                     
                     bool cellsTupleSearchPresent = ReadStyleAttributes(mosCellTupleDictionary, mosFormattingOptionsElement, @"cell");
                     bool structTupleSearchPresent = ReadStyleAttributes(mosStructTupleDictionary, mosFormattingOptionsElement, @"chdr");
-                    mosCurrentColumnIndex = mosArrayDefinition.Value.GetTableStructure_Idx;
+                    mosCurrentColumnIndex = mosArrayDefinition.Value.Position;
                     int xTupleKey;
                     int xTableColumnStart;
                     int xTableColumnSearch = 0;

@@ -76,46 +76,6 @@ namespace pelroNix
         #endregion
 
         #region names used by the report code
-        [Browsable(false)] public string CellAction { get { return Action; } set { Action = value; } }
-        [Browsable(false)] public string Type { get { return Action; } set { Action = value; } }
-        [Browsable(false)] public string OptionType { get { return Action; } set { Action = value; } }
-        [Browsable(false)] public string Alias { get { return Dimension; } set { Dimension = value; } }
-        /// <summary>
-        /// The cell's dimension; a MultiRange cell joins several with '~'.
-        /// </summary>
-        [Browsable(false)] public string CellReference { get { return Dimension; } set { Dimension = value; } }
-        [Browsable(false)] public string AliasTransform { get { return PropertyName; } set { PropertyName = value; } }
-        [Browsable(false)] public int IndentPosition { get { return Indent; } set { Indent = value; } }
-        [Browsable(false)] public int HierarchicalIndent { get { return Indent; } set { Indent = value; } }
-        [Browsable(false)] public bool SuppressZeroRecords { get { return SuppressZero; } set { SuppressZero = value; } }
-        [Browsable(false)] public OrderedDictionary ListMembers { get { return MemberList; } set { MemberList = value; } }
-        [Browsable(false)] public OrderedDictionary Members { get { return MemberList; } set { MemberList = value; } }
-        [Browsable(false)] public int IncludeSupporting { get { return AddItem; } set { AddItem = value; } }
-        [Browsable(false)] public string ParentText { get { return CellText; } set { CellText = value; } }
-        [Browsable(false)] public string CustomFormula { get { return Formula; } set { Formula = value; } }
-        [Browsable(false)] public string SimplifiedPropertyFilter { get { return PropertyFilterExpression; } set { PropertyFilterExpression = value; } }
-        [Browsable(false)] public string DrillThruLinks { get { return DrillThru; } set { DrillThru = value; } }
-        /// <summary>
-        /// The predefined drill query of the cell, which the drill add-in is started with.
-        /// </summary>
-        [Browsable(false)] public string CellID { get { return DrillThru; } set { DrillThru = value; } }
-        [Browsable(false)] public string SelectionType { get { return Action; } set { Action = value; } }
-        /// <summary>
-        /// Number of sections that follow a Repeat cell and are repeated with it.
-        /// </summary>
-        [Browsable(false)] public int NextCellOffset { get { return RepeatNext; } set { RepeatNext = value; } }
-        [Browsable(false)] public string AddSuppressed { get { return AddSuppressedItems; } set { AddSuppressedItems = value; } }
-        [Browsable(false)] public string FormattingOptions { get { return Formatting; } set { Formatting = value; } }
-        [Browsable(false)] public string ParentFormattingOptions { get { return ParentFormatting; } set { ParentFormatting = value; } }
-        [Browsable(false)] public string sString { get { return Dimension; } }
-        /// <summary>
-        /// The dimension an Expand cell expands, matched against the drill entry.
-        /// </summary>
-        [Browsable(false)] public string ExpandRange { get { return Dimension; } }
-        /// <summary>
-        /// The property filter the members offered for an Expand cell are expanded with.
-        /// </summary>
-        [Browsable(false)] public string DrillLevel { get { return PropertyFilterExpression; } }
         /// <summary>
         /// 1 for a List or Range cell, whose members are fixed, else 0.
         /// </summary>

@@ -33,8 +33,8 @@ namespace pelroNix
             {
                 foreach (clsCellDefinition oCell in oSection.Cells)
                 {
-                    if (!oCell.CellAction.StartsWith("Expand")) { continue; }
-                    oEntries.Add(string.Join("~", sType, "L", oCell.Dimension, oCell.ExpandRange, oEntries.Count.ToString(), oCell.DrillExpandLevels.ToString()));
+                    if (!oCell.Action.StartsWith("Expand")) { continue; }
+                    oEntries.Add(string.Join("~", sType, "L", oCell.Dimension, oCell.Dimension, oEntries.Count.ToString(), oCell.DrillExpandLevels.ToString()));
                 }
             }
         }

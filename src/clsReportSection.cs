@@ -38,7 +38,7 @@ namespace pelroNix
 
         public string getCellType(clsCellDefinition oCell)
         {
-            return oCell.CellAction;
+            return oCell.Action;
         }
 
         public string getCellDimension(clsCellDefinition oCell)
@@ -64,22 +64,22 @@ namespace pelroNix
 
         public OrderedDictionary getCellMemberList(clsCellDefinition oCell)
         {
-            return oCell.ListMembers;
+            return oCell.MemberList;
         }
 
         public string getCellFormula(clsCellDefinition oCell)
         {
-            return oCell.CustomFormula;
+            return oCell.Formula;
         }
 
         public string getCellFormattingOption(clsCellDefinition oCell)
         {
-            return oCell.FormattingOptions;
+            return oCell.Formatting;
         }
 
         public string getCellParentFormattingOption(clsCellDefinition oCell)
         {
-            return oCell.ParentFormattingOptions;
+            return oCell.ParentFormatting;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace pelroNix
             // With fewer than two rows there is no value row, so nothing is applied.
             if (Rng.Rows.Count < 2) return;
 
-            String sOptionType = oSection.OptionType;
+            String sOptionType = oSection.Action;
 
             for (int i = 1; i <= Rng.Columns.Count; i++)
             {
@@ -38,7 +38,7 @@ namespace pelroNix
                         // indexer throws. An unknown dimension leaves Alias unchanged.
                         if (dFApplications[dFCurrentApplication].dFDimensionInfo.ContainsKey(sParameter))
                         {
-                            oSection.Alias = dFApplications[dFCurrentApplication].dFDimensionInfo[sParameter].Label;
+                            oSection.Dimension = dFApplications[dFCurrentApplication].dFDimensionInfo[sParameter].Label;
                         }
                         break;
 
@@ -117,7 +117,7 @@ namespace pelroNix
                             if (int.TryParse(sParameter, out iParem))
                             {
                                 if (iParem >= 0)
-                                    oSection.HierarchicalIndent = iParem;
+                                    oSection.Indent = iParem;
                             }
                         }
                         break;
@@ -131,15 +131,15 @@ namespace pelroNix
                         if (sVar.Equals("label"))
                         {
                             // Label normally means Alias
-                            oSection.AliasTransform = "Label";
+                            oSection.PropertyName = "Label";
                         }
                         else if (sVar.Equals("description"))
                         {
-                            oSection.AliasTransform = "Description";
+                            oSection.PropertyName = "Description";
                         }
                         else if (sOptionType.Equals("Property"))
                         {
-                            oSection.AliasTransform = sParameter;
+                            oSection.PropertyName = sParameter;
                         }
                         break;
                 }

@@ -277,20 +277,20 @@ namespace pelroNix
           oCell = new clsCellDefinition();
           oCell.CellType = Type;
           // A cell must have action, dimension and propertyname.
-          oCell.CellAction = xnlCell[i].Attributes.GetNamedItem("action").Value; 
+          oCell.Action = xnlCell[i].Attributes.GetNamedItem("action").Value; 
           oCell.Dimension = xnlCell[i].Attributes.GetNamedItem("dimension").Value;
           oCell.PropertyName = xnlCell[i].Attributes.GetNamedItem("propertyname").Value;
-          oCell.FormattingOptions = rs.FormattingOptions;
-          oCell.ParentFormattingOptions = rs.ParentFormattingOptions;
+          oCell.Formatting = rs.FormattingOptions;
+          oCell.ParentFormatting = rs.ParentFormattingOptions;
 
           if (rs.isRepeater)
           {
             if (xnlCell[i].Attributes["next"] != null)
             {
-              oCell.NextCellOffset = Convert.ToInt32(xnlCell[i].Attributes.GetNamedItem("next").Value);
+              oCell.RepeatNext = Convert.ToInt32(xnlCell[i].Attributes.GetNamedItem("next").Value);
               // The range end is set from the cell that has the offset; if several cells have one,
               // the last cell read sets the end.
-              nRepeaterEnd = j + oCell.NextCellOffset;
+              nRepeaterEnd = j + oCell.RepeatNext;
             }
           }
 
@@ -309,47 +309,47 @@ namespace pelroNix
           xn = xnlCell[i].SelectSingleNode("expand");
           // Every cell must have an expand element with levels and memberdisplay.
           oCell.ExpandLevels = Convert.ToInt32(xn.Attributes.GetNamedItem("levels").Value);
-          oCell.IndentPosition = xn.Attributes["indent"] == null ? oCell.IndentPosition : Convert.ToInt32(xn.Attributes.GetNamedItem("indent").Value);
+          oCell.Indent = xn.Attributes["indent"] == null ? oCell.Indent : Convert.ToInt32(xn.Attributes.GetNamedItem("indent").Value);
           // When drilllevels is absent it defaults to the expand level count.
           oCell.DrillExpandLevels = xn.Attributes["drilllevels"] == null ? oCell.ExpandLevels : Convert.ToInt32(xn.Attributes.GetNamedItem("drilllevels").Value);
           oCell.MemberDisplay = xn.Attributes.GetNamedItem("memberdisplay").Value;
 
           // A stored "Current" display on an Expand cell becomes Base on rows and ParentAfter on
           // columns, and the indent is reset to 0.
-          if (oCell.CellAction == "Expand") { if (oCell.MemberDisplay == "Current") { if (Type == "Row") { oCell.MemberDisplay = "Base"; } else { oCell.MemberDisplay = "ParentAfter"; } oCell.IndentPosition = 0; } }
-          if (oCell.CellAction == "ExpandList") { if (oCell.MemberDisplay == "Current") { oCell.MemberDisplay = "ParentBefore"; } }
+          if (oCell.Action == "Expand") { if (oCell.MemberDisplay == "Current") { if (Type == "Row") { oCell.MemberDisplay = "Base"; } else { oCell.MemberDisplay = "ParentAfter"; } oCell.Indent = 0; } }
+          if (oCell.Action == "ExpandList") { if (oCell.MemberDisplay == "Current") { oCell.MemberDisplay = "ParentBefore"; } }
           
           // Zero suppression defaults to on when the attribute is absent.
-          oCell.SuppressZeroRecords = xn.Attributes["suppresszero"] == null ? true : Convert.ToBoolean(xn.Attributes.GetNamedItem("suppresszero").Value);
+          oCell.SuppressZero = xn.Attributes["suppresszero"] == null ? true : Convert.ToBoolean(xn.Attributes.GetNamedItem("suppresszero").Value);
           oCell.TimeOffset = xn.Attributes["timeoffset"] == null ? "" : xn.Attributes.GetNamedItem("timeoffset").Value;
           oCell.RangeName = xn.Attributes["rangename"] == null ? "" : xn.Attributes.GetNamedItem("rangename").Value;
-          oCell.DrillThruLinks = xn.Attributes["drillthru"] == null ? "" : xn.Attributes.GetNamedItem("drillthru").Value;
-          oCell.AddSuppressed = xn.Attributes["addsuppressed"] == null ? "" : xn.Attributes.GetNamedItem("addsuppressed").Value;
-          oCell.IncludeSupporting = xn.Attributes["additem"] == null ? 0 : Convert.ToInt32(xn.Attributes.GetNamedItem("additem").Value);
-          oCell.ParentText = xn.Attributes["ctext"] == null ? "" : xn.Attributes.GetNamedItem("ctext").Value;
-          oCell.CustomFormula = xn.Attributes["formula"] == null ? "" : xn.Attributes.GetNamedItem("formula").Value;
+          oCell.DrillThru = xn.Attributes["drillthru"] == null ? "" : xn.Attributes.GetNamedItem("drillthru").Value;
+          oCell.AddSuppressedItems = xn.Attributes["addsuppressed"] == null ? "" : xn.Attributes.GetNamedItem("addsuppressed").Value;
+          oCell.AddItem = xn.Attributes["additem"] == null ? 0 : Convert.ToInt32(xn.Attributes.GetNamedItem("additem").Value);
+          oCell.CellText = xn.Attributes["ctext"] == null ? "" : xn.Attributes.GetNamedItem("ctext").Value;
+          oCell.Formula = xn.Attributes["formula"] == null ? "" : xn.Attributes.GetNamedItem("formula").Value;
           oCell.RangeOptions = xn.Attributes["rangeoptions"] == null ? "" : xn.Attributes.GetNamedItem("rangeoptions").Value;
           oCell.SendTo = xn.Attributes["sendto"] == null ? "" : xn.Attributes.GetNamedItem("sendto").Value;
 
-          if (oCell.AddSuppressed != "")
+          if (oCell.AddSuppressedItems != "")
           {
             // The offset adds the reserved cells ahead of the cell: i + 3 - 1, so the first cell
             // (i = 0) gets offset 2.
-            rs.AddSuppressedDimensions.Add(new AddSuppressedDimensionInfo() { Dimension = oCell.Dimension, Text = oCell.AddSuppressed, CellOffset = i + ReservedCellCount - ReservedCellsEndPosition });
+            rs.AddSuppressedDimensions.Add(new AddSuppressedDimensionInfo() { Dimension = oCell.Dimension, Text = oCell.AddSuppressedItems, CellOffset = i + ReservedCellCount - ReservedCellsEndPosition });
           }
 
           xn = xnlCell[i].SelectSingleNode("propertyfilterexpression");
-          if (xn != null) { oCell.SimplifiedPropertyFilter = xn.InnerText; }
+          if (xn != null) { oCell.PropertyFilterExpression = xn.InnerText; }
           xn = xnlCell[i].SelectSingleNode("propertyfilters");
           if (xn != null) { oCell.PropertyFiltersXML = xn.OuterXml; }
 
-          if (oCell.CellAction == "ExpandList")
+          if (oCell.Action == "ExpandList")
           {
             // xn is the propertyfilters node here; if it or its attribute is missing, filters
             // apply to "Leaf".
             oCell.ApplyFiltersTo = xn == null || xn.Attributes["applyfiltersto"] == null ? "Leaf" : xn.Attributes.GetNamedItem("applyfiltersto").Value;
           }
-          else if (oCell.CellAction == "List" || oCell.CellAction == "Range" || oCell.CellAction == "MultiRange")
+          else if (oCell.Action == "List" || oCell.Action == "Range" || oCell.Action == "MultiRange")
           {
             XmlNodeList xnlMembers = xnlCell[i].SelectNodes("members/member");
             for (int k = 0; k < xnlMembers.Count; k++)
@@ -371,7 +371,7 @@ namespace pelroNix
                 // Members are keyed by label. A member with a duplicate label or a missing
                 // required attribute throws and is skipped alone, so the rest of the list still
                 // loads.
-                oCell.ListMembers.Add(oDFMember.Label, oDFMember);
+                oCell.MemberList.Add(oDFMember.Label, oDFMember);
               }
               catch { }
             }
@@ -458,7 +458,7 @@ namespace pelroNix
           oRS = oSections[i];
           oCD = oSections[i].Cells[j];
           // update slicer
-          if (oCD.CellAction == "List" || oCD.CellAction == "Range")
+          if (oCD.Action == "List" || oCD.Action == "Range")
           {
             // Serializing also changes the section's view: every List or Range dimension gets a
             // single "{ALL}" slicer member.
@@ -472,18 +472,18 @@ namespace pelroNix
             oRS.dFCV.Slicer[oCD.Dimension][0].Label = "{ALL}";
 
             // The hierarchy is copied from the first list member only when the list has members.
-            if (oCD.ListMembers.Count != 0)
+            if (oCD.MemberList.Count != 0)
             {
-              oRS.dFCV.Slicer[oCD.Dimension][0].Hierarchy = ((dFMember)oCD.ListMembers[0]).Hierarchy;
-              oRS.dFCV.Slicer[oCD.Dimension][0].HierarchyColumns = ((dFMember)oCD.ListMembers[0]).HierarchyColumns;
+              oRS.dFCV.Slicer[oCD.Dimension][0].Hierarchy = ((dFMember)oCD.MemberList[0]).Hierarchy;
+              oRS.dFCV.Slicer[oCD.Dimension][0].HierarchyColumns = ((dFMember)oCD.MemberList[0]).HierarchyColumns;
             }
           }
-          else if (oCD.CellAction == "MultiRange")
+          else if (oCD.Action == "MultiRange")
           {
             string sLabel = "";
             // first look for a non-blank member to build list from
-            for(int i2=0;i2<=oCD.ListMembers.Count;i2++ ) {
-              sLabel = ((dFMember)oCD.ListMembers[i2]).Label;
+            for(int i2=0;i2<=oCD.MemberList.Count;i2++ ) {
+              sLabel = ((dFMember)oCD.MemberList[i2]).Label;
               if (!sLabel.StartsWith("Blank_")) { break; }
             }
 
@@ -533,34 +533,34 @@ namespace pelroNix
             oCD.Dimension = sDims;
           }
 
-          sbs.Append("<cell action=\"").Append(oCD.CellAction).Append("\" dimension=\"").Append(oCD.Dimension).Append("\" propertyname=\"").Append(oCD.PropertyName).Append("\"");
+          sbs.Append("<cell action=\"").Append(oCD.Action).Append("\" dimension=\"").Append(oCD.Dimension).Append("\" propertyname=\"").Append(oCD.PropertyName).Append("\"");
 
           // next is written only for Repeat cells, while the loader reads next from any cell of a
           // repeater section.
-          if (oCD.CellAction == "Repeat") {sbs.Append(" next=\"").Append(oCD.NextCellOffset.ToString()).Append("\"");}
+          if (oCD.Action == "Repeat") {sbs.Append(" next=\"").Append(oCD.RepeatNext.ToString()).Append("\"");}
           sbs.Append(">");
-          sbs.Append("<expand levels=\"").Append(oCD.ExpandLevels.ToString()).Append("\" indent=\"").Append(oCD.IndentPosition.ToString()).Append("\" drilllevels=\"").Append(oCD.DrillExpandLevels.ToString()).Append("\" memberdisplay=\"").Append(oCD.MemberDisplay).Append("\" suppresszero=\"").Append(oCD.SuppressZeroRecords.ToString()).Append("\"");
-          sbs.Append(" additem=\"").Append(oCD.IncludeSupporting.ToString()).Append("\"");
+          sbs.Append("<expand levels=\"").Append(oCD.ExpandLevels.ToString()).Append("\" indent=\"").Append(oCD.Indent.ToString()).Append("\" drilllevels=\"").Append(oCD.DrillExpandLevels.ToString()).Append("\" memberdisplay=\"").Append(oCD.MemberDisplay).Append("\" suppresszero=\"").Append(oCD.SuppressZero.ToString()).Append("\"");
+          sbs.Append(" additem=\"").Append(oCD.AddItem.ToString()).Append("\"");
           if (oCD.TimeOffset != "") { sbs.Append(" timeoffset=\"").Append(oCD.TimeOffset).Append("\""); }
           if (oCD.RangeName != "") { sbs.Append(" rangename=\"").Append(oCD.RangeName).Append("\""); }
-          if (oCD.DrillThruLinks != "") { sbs.Append(" drillthru=\"").Append(dFUtil.XMLEscape(oCD.DrillThruLinks)).Append("\""); }
-          if (oCD.AddSuppressed != "") { sbs.Append(" addsuppressed=\"").Append(dFUtil.XMLEscape(oCD.AddSuppressed)).Append("\""); }
-          if (oCD.ParentText != "") { sbs.Append(" ctext=\"").Append(dFUtil.XMLEscape(oCD.ParentText)).Append("\""); }
-          if (oCD.CustomFormula != "") { sbs.Append(" formula=\"").Append(dFUtil.XMLEscape(oCD.CustomFormula)).Append("\""); }
+          if (oCD.DrillThru != "") { sbs.Append(" drillthru=\"").Append(dFUtil.XMLEscape(oCD.DrillThru)).Append("\""); }
+          if (oCD.AddSuppressedItems != "") { sbs.Append(" addsuppressed=\"").Append(dFUtil.XMLEscape(oCD.AddSuppressedItems)).Append("\""); }
+          if (oCD.CellText != "") { sbs.Append(" ctext=\"").Append(dFUtil.XMLEscape(oCD.CellText)).Append("\""); }
+          if (oCD.Formula != "") { sbs.Append(" formula=\"").Append(dFUtil.XMLEscape(oCD.Formula)).Append("\""); }
           // This is a substring test against the joined text, so any action that is a substring of
           // "Expand~Property~MultiRange" qualifies.
-          if ("Expand~Property~MultiRange".Contains(oCD.CellAction)) { if (oCD.RangeOptions != "") { sbs.Append(" rangeoptions=\"").Append(oCD.RangeOptions).Append("\""); } }
+          if ("Expand~Property~MultiRange".Contains(oCD.Action)) { if (oCD.RangeOptions != "") { sbs.Append(" rangeoptions=\"").Append(oCD.RangeOptions).Append("\""); } }
           // sendto is kept only for input templates.
           if (Type == ReportTypes.InputTemplate) { if (oCD.SendTo != "") { sbs.Append(" sendto=\"").Append(oCD.SendTo).Append("\""); } }
           sbs.Append("/>");
 
           // Filter XML is written only together with a non-empty expression; filters stored
           // without an expression are dropped on save.
-          if (oCD.SimplifiedPropertyFilter != "") { sbs.Append("<propertyfilterexpression>").Append(dFUtil.XMLEscape(oCD.SimplifiedPropertyFilter)).Append("</propertyfilterexpression>"); sbs.Append(oCD.PropertyFiltersXML); }
-          if (oCD.CellAction == "List" || oCD.CellAction == "Range" || oCD.CellAction == "MultiRange")
+          if (oCD.PropertyFilterExpression != "") { sbs.Append("<propertyfilterexpression>").Append(dFUtil.XMLEscape(oCD.PropertyFilterExpression)).Append("</propertyfilterexpression>"); sbs.Append(oCD.PropertyFiltersXML); }
+          if (oCD.Action == "List" || oCD.Action == "Range" || oCD.Action == "MultiRange")
           {
             sbs.Append("<members>");
-            foreach (dFMember oMember in oCD.ListMembers.Values)
+            foreach (dFMember oMember in oCD.MemberList.Values)
             {
               sbs.Append("<member label=\"").Append(dFUtil.XMLEscape(oMember.Label)).Append("\" ");
               sbs.Append("id=\"").Append(oMember.MemberId).Append("\" ");

@@ -343,7 +343,7 @@ namespace pelroNix
         {
             // CellReference may name several variables joined by '~'. Each one that is a slicer
             // key is marked separately.
-            string[] asVariables = dsgCellDefinitionTo.CellReference.Split('~');
+            string[] asVariables = dsgCellDefinitionTo.Dimension.Split('~');
 
             for (int j = 0; j < asVariables.Length; j++)
             {

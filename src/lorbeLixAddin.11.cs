@@ -39,7 +39,7 @@ namespace pelroNix
 
             for (int s = 0; s < tSection.Cells.Count; s++)
             {
-                if (tSection.Cells[s].sString == reportMember)
+                if (tSection.Cells[s].Dimension == reportMember)
                 {
                     if (tSection.Cells[s].iListRange == 1)
                     {

@@ -187,9 +187,9 @@ namespace pelroNix
 
                 for (int j = 0; j < rSec.Cells.Count; j++)
                 {
-                    if (rSec.Cells[j].Type.StartsWith("Expand"))
+                    if (rSec.Cells[j].Action.StartsWith("Expand"))
                     {
-                        if (rSec.Cells[j].ExpandRange == pendingValues[3])
+                        if (rSec.Cells[j].Dimension == pendingValues[3])
                         {
                             string value = pendingValues[1];
 

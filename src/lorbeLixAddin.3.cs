@@ -83,7 +83,7 @@ namespace pelroNix
                     {
                         if (System.Convert.ToString(s.Cells[j]) == validation.Dimensions[i].Dimension)
                         {
-                            int indentspace = Math.Abs(s.Cells[j].IndentPosition) + 1;
+                            int indentspace = Math.Abs(s.Cells[j].Indent) + 1;
                             // The value 2 gives indentspace 3, which yields an apostrophe plus two
                             // spaces. The apostrophe keeps Excel from parsing the caption. The
                             // offset j+2 skips the description and id columns.

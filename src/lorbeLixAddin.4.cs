@@ -47,7 +47,7 @@ namespace pelroNix
                 }
             }
 
-            string selectionType = reportSection.Cells[cellIndex].SelectionType;
+            string selectionType = reportSection.Cells[cellIndex].Action;
 
             if (selectionType == "Expand" || selectionType == "ExpandList")
             {
@@ -62,7 +62,7 @@ namespace pelroNix
                 memberView.dFTDVDimension = currentView.dFTDVDimension;
                 memberView.dFTimeDimension = currentView.dFTimeDimension;
 
-                memberTable = dFWSActions.GetExpansionMembers(dimensionName, memberView, false, false, reportSection.Cells[cellIndex].DrillExpandLevels, reportSection.Cells[cellIndex].DrillLevel);
+                memberTable = dFWSActions.GetExpansionMembers(dimensionName, memberView, false, false, reportSection.Cells[cellIndex].DrillExpandLevels, reportSection.Cells[cellIndex].PropertyFilterExpression);
 
                 IEnumerable<DataRow> memberRows;
                 if (hasWrites)
@@ -88,7 +88,7 @@ namespace pelroNix
                 System.Data.DataTable dimensionMembers;
                 DataRow memberRow;
 
-                foreach (DictionaryEntry entry in reportSection.Cells[cellIndex].Members)
+                foreach (DictionaryEntry entry in reportSection.Cells[cellIndex].MemberList)
                 {
                     dFMember member = (dFMember)entry.Value;
                     // Members outside the writable set are skipped when write security applies.

@@ -48,15 +48,15 @@ namespace pelroNix
                  return;
             }
             for (int i = 0; (i < dfRepDef.RowSections[RowSectionNo].Cells.Count); i++) {
-                if (dfRepDef.RowSections[RowSectionNo].Cells[i].CellID != "") {
-                    this.sheetLabel = dfRepDef.RowSections[RowSectionNo].Cells[i].CellID;
+                if (dfRepDef.RowSections[RowSectionNo].Cells[i].DrillThru != "") {
+                    this.sheetLabel = dfRepDef.RowSections[RowSectionNo].Cells[i].DrillThru;
                 }
             }
             // Column sections run after row sections, so the last non-empty column cell identifier
             // wins over any row one.
             for (int i = 0; (i < dfRepDef.ColumnSections[ColSectionNo].Cells.Count); i++) {
-                if (dfRepDef.ColumnSections[ColSectionNo].Cells[i].CellID != "") {
-                    this.sheetLabel = dfRepDef.ColumnSections[ColSectionNo].Cells[i].CellID;
+                if (dfRepDef.ColumnSections[ColSectionNo].Cells[i].DrillThru != "") {
+                    this.sheetLabel = dfRepDef.ColumnSections[ColSectionNo].Cells[i].DrillThru;
                 }
             }
             if (this.sheetLabel != "") {

@@ -38,7 +38,7 @@ namespace pelroNix
             ReportRangeExpansion wrkExp;
             for (int j = 0; j < rDef.RowSections[sectionCounter].Cells.Count; j++)
             {
-                if (rDef.RowSections[sectionCounter].Cells[j].CellAction.StartsWith("Expand"))
+                if (rDef.RowSections[sectionCounter].Cells[j].Action.StartsWith("Expand"))
                 {
                     wrkExp = new ReportRangeExpansion
                     {
@@ -89,7 +89,7 @@ namespace pelroNix
 
             for (int j = 0; j < rDef.ColumnSections[columnSectionCounter].Cells.Count; j++)
             {
-                if (rDef.ColumnSections[columnSectionCounter].Cells[j].CellAction.StartsWith("Expand"))
+                if (rDef.ColumnSections[columnSectionCounter].Cells[j].Action.StartsWith("Expand"))
                 {
                     wrkExp = new ReportRangeExpansion
                     {

@@ -52,8 +52,8 @@ namespace pelroNix.Tests
             ws.Range["A1"].Value2 = "imported";
             ws.Names.Add("zallaNor_R1", RefersToR1C1: "=" + sheet + "!R1C1:R4C3");
             var report = new dFReportDefinition { RowSections = new List<clsReportSection>(), ColumnSections = new List<clsReportSection>(), RangeName = "zallaNor_R1", ReportModel = "Finance", RowHeaderLines = 1, ColumnHeaderLines = 1 };
-            report.RowSections.Add(new clsReportSection("Row") { ID = "1", Cells = { new clsCellDefinition { CellAction = "Expand", Dimension = "Account", ExpandLevels = 1 } } });
-            report.ColumnSections.Add(new clsReportSection("Column") { ID = "2", Cells = { new clsCellDefinition { CellAction = "Expand", Dimension = "Entity", ExpandLevels = 1 } } });
+            report.RowSections.Add(new clsReportSection("Row") { ID = "1", Cells = { new clsCellDefinition { Action = "Expand", Dimension = "Account", ExpandLevels = 1 } } });
+            report.ColumnSections.Add(new clsReportSection("Column") { ID = "2", Cells = { new clsCellDefinition { Action = "Expand", Dimension = "Entity", ExpandLevels = 1 } } });
             report.BuildXML("");
             wb.CustomXMLParts.Add(report.XML);
         }

@@ -48,9 +48,9 @@ namespace pelroNix.Tests
                 var report = new dFReportDefinition { RowSections = new List<clsReportSection>(), ColumnSections = new List<clsReportSection>(), RangeName = "zallaNor_R7", ReportModel = "Finance", RowHeaderLines = 1, ColumnHeaderLines = 1 };
                 report.ReportHeadings.Add(new[] { "Left & co", "Centre", "Right" });
                 var rows = new clsReportSection("Row") { ID = "1" };
-                rows.Cells.Add(new clsCellDefinition { CellAction = "Expand", Dimension = "Account", ExpandLevels = 2 });
+                rows.Cells.Add(new clsCellDefinition { Action = "Expand", Dimension = "Account", ExpandLevels = 2 });
                 var columns = new clsReportSection("Column") { ID = "2" };
-                columns.Cells.Add(new clsCellDefinition { CellAction = "Expand", Dimension = "Time", ExpandLevels = 1 });
+                columns.Cells.Add(new clsCellDefinition { Action = "Expand", Dimension = "Time", ExpandLevels = 1 });
                 report.RowSections.Add(rows);
                 report.ColumnSections.Add(columns);
                 report.BuildXML("");
@@ -60,8 +60,8 @@ namespace pelroNix.Tests
                 Assert.Equal("zallaNor_R7", loaded.RangeName);
                 Assert.Equal("Left & co", loaded.ReportHeadings[0][0]);
                 clsCellDefinition row = loaded.RowSections.Single().Cells.Single(), column = loaded.ColumnSections.Single().Cells.Single();
-                Assert.Equal(new object[] { "Expand", "Account", 2 }, new object[] { row.CellAction, row.Dimension, row.ExpandLevels });
-                Assert.Equal(new object[] { "Expand", "Time", 1 }, new object[] { column.CellAction, column.Dimension, column.ExpandLevels });
+                Assert.Equal(new object[] { "Expand", "Account", 2 }, new object[] { row.Action, row.Dimension, row.ExpandLevels });
+                Assert.Equal(new object[] { "Expand", "Time", 1 }, new object[] { column.Action, column.Dimension, column.ExpandLevels });
             });
         }
 
