@@ -17,23 +17,6 @@ namespace pelroNix
             oApplication = oApp;
         }
 
-        public DataTable dFVariableInformation()
-        {
-            return dFGlobals.GetApplicationData("VARIABLES", "");
-        }
-
-        // Named ranges of the active workbook whose name starts with sLabel, with their values.
-        public Dictionary<string, string> dFNamedRangesLike(string sApplication, string sLabel, string sScope)
-        {
-            return Helpers.AddinHost.Addin.FindAllNamedRangesLike(sLabel, sScope);
-        }
-
-        // The value of one named range of the active workbook.
-        public string dFNamedRangesLikeSingle(string sApplication, string sName)
-        {
-            return Helpers.AddinHost.Addin.GetRangeValue(sName);
-        }
-
         public string ClearData(string sModel, string sAction, string sBusinessRule, string sXML)
         {
             return dFWSActions.SubmitRequest(oApplication, sModel, sAction, sBusinessRule, sXML);

@@ -35,51 +35,5 @@ namespace pelroNix
         {
             CellType = sCellType;
         }
-
-        public string getCellType(clsCellDefinition oCell)
-        {
-            return oCell.Action;
-        }
-
-        public string getCellDimension(clsCellDefinition oCell)
-        {
-            return oCell.Dimension;
-        }
-
-        /// <summary>
-        /// Name of the workbook range holding the cell's ad hoc report options.
-        /// </summary>
-        public string getCellName(clsCellDefinition oCell)
-        {
-            return oCell.RangeOptions;
-        }
-
-        /// <summary>
-        /// Name of the workbook range holding the cell's member labels (Range and MultiRange).
-        /// </summary>
-        public string getCellNameRange(clsCellDefinition oCell)
-        {
-            return oCell.RangeName;
-        }
-
-        public OrderedDictionary getCellMemberList(clsCellDefinition oCell)
-        {
-            return oCell.MemberList;
-        }
-
-        public string getCellFormula(clsCellDefinition oCell)
-        {
-            return oCell.Formula;
-        }
-
-        public string getCellFormattingOption(clsCellDefinition oCell)
-        {
-            return oCell.Formatting;
-        }
-
-        public string getCellParentFormattingOption(clsCellDefinition oCell)
-        {
-            return oCell.ParentFormatting;
-        }
     }
 }

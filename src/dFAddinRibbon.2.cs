@@ -258,7 +258,7 @@ public partial class dFAddinRibbon : RibbonBase
   {
     ApplicationChange(dFUtility.dfuGetRibbonDropDownSelectedItemLabel(dFUtility.dfuGetRibbonDropDown(this.rddCatalog)));
     RefreshRibbon(this);
-    ResetApplicationList(this);
+    dFUtility.dfuSetRibbonDropDownLabel(this.rddCatalog, dFGlobals.dFCurrentApplication);
   }
 
   public void ApplicationChange(string sApplication)

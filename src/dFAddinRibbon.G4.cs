@@ -104,12 +104,6 @@ namespace pelroNix
             return true;
         }
 
-        // Switching applications leaves the catalog showing the application now current.
-        private void ResetApplicationList(dFAddinRibbon oRibbon)
-        {
-            dFUtility.dfuSetRibbonDropDownLabel(oRibbon.rddCatalog, dFGlobals.dFCurrentApplication);
-        }
-
         // Shows the loaded current view on the dimension buttons and redraws the ribbon.
         private void RefreshRibbon(dFAddinRibbon oRibbon)
         {

@@ -54,11 +54,5 @@ namespace pelroNix
         {
             return dFWSActions.SaveUserCV(this, sModel, sCVLabel, sPrevCVLabel);
         }
-
-        // The Current View button that shows sDimension.
-        public RibbonButton dFGetDFDimensionButton(string sApplication, string sDimension)
-        {
-            return dFGlobals.dFRibbon.getCurrentViewButton(sDimension);
-        }
     }
 }

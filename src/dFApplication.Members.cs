@@ -85,14 +85,6 @@ namespace pelroNix
         {
             oForm.setSelectionList(eType == MemberFilterTypeCodeLocator.BizRule ? sLabel : "", oMemberList, null);
         }
-
-        /// <summary>
-        /// Prepares the data manager for sAction ("BRP" runs business rules) on sModel.
-        /// </summary>
-        public void dFAppendBusinessRules(frmDataManager oForm, string sModel, string sAction)
-        {
-            oForm.dFLoad(sModel, sAction, false);
-        }
     }
 
     /// <summary>
@@ -131,11 +123,6 @@ namespace pelroNix
                 return AddinHost.Wrapper.AddinRibbon.SendDataWB();
             }
             return AddinHost.Wrapper.AddinRibbon.SendDataWS();
-        }
-
-        public bool DF_ProcessAllData(Excel.Workbook oWB, dFApplication oApp)
-        {
-            return AddinHost.Wrapper.AddinRibbon.SendDataWB();
         }
     }
 

@@ -28,16 +28,16 @@ namespace pelroNix
 
             for (i = 0; i < oRS.Cells.Count; i++)
             {
-                if (oRS.getCellName(oRS.Cells[i]) != "")
+                if (oRS.Cells[i].RangeOptions != "")
                 {
                     // This is a substring test on a tilde-joined list, so a type that is any part
                     // of it also matches, such as "Range" inside "MultiRange". An empty type
                     // matches too.
-                    if ("Expand~Property~MultiRange".Contains(oRS.getCellType(oRS.Cells[i])))
+                    if ("Expand~Property~MultiRange".Contains(oRS.Cells[i].Action))
                     {
                         // Re-resolves the cell's workbook name and binds it to the cell. If the
                         // name is missing, the cell keeps whatever it had and nothing fails here.
-                        nmr = AddinHost.Addin.FindNamedRange(oRS.getCellName(oRS.Cells[i]), "ALL");
+                        nmr = AddinHost.Addin.FindNamedRange(oRS.Cells[i].RangeOptions, "ALL");
                         if (nmr != null) { dFGlobals.LoadRangeOptions(oRS.Cells[i], (Name)nmr); }
                     }
                 }
@@ -45,84 +45,84 @@ namespace pelroNix
                 // is rejected.
                 if (oRS.Cells.Count == 1)
                 { 
-                    if (oRS.getCellType(oRS.Cells[i]) == "Property")
+                    if (oRS.Cells[i].Action == "Property")
                     { 
                         sError = oRS.CellType + " Section (" + oRS.ID + "): Invalid Property Definition - Property must be defined alongside one of the other Actions!"; 
                         return false; 
                     }
                 }
                 // check the dimension exists
-                if (!sDimensions.ContainsKey(oRS.getCellDimension(oRS.Cells[i])))
+                if (!sDimensions.ContainsKey(oRS.Cells[i].Dimension))
                 {                    
                     // The trailing "~" appended to the type gives whole-token matching, so "Range"
                     // does not match "MultiRange~". These types may name a dimension that is not
                     // in the model.
-                    if (!"Blank~Formula~MultiRange~Comment~Repeat~".Contains(oRS.getCellType(oRS.Cells[i]) + "~"))
+                    if (!"Blank~Formula~MultiRange~Comment~Repeat~".Contains(oRS.Cells[i].Action + "~"))
                     {
-                        sError = oRS.CellType + " Section (" + oRS.ID + "): Dimension '" + oRS.getCellDimension(oRS.Cells[i]) + "' not found in Model '" + sModel + "'!";
+                        sError = oRS.CellType + " Section (" + oRS.ID + "): Dimension '" + oRS.Cells[i].Dimension + "' not found in Model '" + sModel + "'!";
                         return false;
                     }
                 }
                 // determine the cells
-                if (oRS.getCellType(oRS.Cells[i]) == "Range" || oRS.getCellType(oRS.Cells[i]) == "MultiRange")
+                if (oRS.Cells[i].Action == "Range" || oRS.Cells[i].Action == "MultiRange")
                 {
                     // Range and MultiRange need a workbook name that resolves. Unlike the lookup
                     // above, a missing name fails the section.
-                    nmr = AddinHost.Addin.FindNamedRange(oRS.getCellNameRange(oRS.Cells[i]), "ALL");
+                    nmr = AddinHost.Addin.FindNamedRange(oRS.Cells[i].RangeName, "ALL");
                     if (nmr == null)
                     {
-                        sError = oRS.CellType + " Section (" + oRS.ID + "): " + oRS.getCellType(oRS.Cells[i]) + " Name '" + oRS.getCellNameRange(oRS.Cells[i]) + "' not found in Workbook!";
+                        sError = oRS.CellType + " Section (" + oRS.ID + "): " + oRS.Cells[i].Action + " Name '" + oRS.Cells[i].RangeName + "' not found in Workbook!";
                         return false;
                     }
-                    if (oRS.getCellType(oRS.Cells[i]) == "Range")
+                    if (oRS.Cells[i].Action == "Range")
                     {
                         // Row and Column checks can advance iLabelRow through the ref argument.
                         // The Range check takes the dimension and leaves iLabelRow untouched.
-                        blnDone =  LoadMemberListFromRange(dFApplication, oRS.getCellDimension(oRS.Cells[i]), nmr, oRS.getCellMemberList(oRS.Cells[i]));                         
+                        blnDone =  LoadMemberListFromRange(dFApplication, oRS.Cells[i].Dimension, nmr, oRS.Cells[i].MemberList);                         
                     }
                     else if (oRS.Cells[i].CellType == "Row")
                     {
-                        blnDone = LoadMemberListFromMultiRangeRow(dFApplication, nmr, oRS.getCellMemberList(oRS.Cells[i]), ref iLabelRow);
+                        blnDone = LoadMemberListFromMultiRangeRow(dFApplication, nmr, oRS.Cells[i].MemberList, ref iLabelRow);
                     }
                     else // column
                     {
-                        blnDone = LoadMemberListFromMultiRangeColumn(dFApplication, nmr, oRS.getCellMemberList(oRS.Cells[i]), ref iLabelRow);
+                        blnDone = LoadMemberListFromMultiRangeColumn(dFApplication, nmr, oRS.Cells[i].MemberList, ref iLabelRow);
                     }
                     if (!blnDone)
                     {
-                        sError = oRS.CellType + " Section (" + oRS.ID + "): " + oRS.getCellType(oRS.Cells[i]) + " Name '" + oRS.getCellNameRange(oRS.Cells[i]) + "' invalid definition!"; return false;
+                        sError = oRS.CellType + " Section (" + oRS.ID + "): " + oRS.Cells[i].Action + " Name '" + oRS.Cells[i].RangeName + "' invalid definition!"; return false;
                     }
                 }
-                else if (oRS.getCellType(oRS.Cells[i]) == "List")
+                else if (oRS.Cells[i].Action == "List")
                 {
                     // validate the values
                     dFMember m;
                     // Stamps each member with the cell's dimension before adding it to the label
                     // tuple. This mutates the shared member objects in place.
-                    foreach (DictionaryEntry kvp in oRS.getCellMemberList(oRS.Cells[i]))
+                    foreach (DictionaryEntry kvp in oRS.Cells[i].MemberList)
                     {
                         m = (dFMember)kvp.Value;
-                        m.Dimension = oRS.getCellDimension(oRS.Cells[i]);
+                        m.Dimension = oRS.Cells[i].Dimension;
                         GetMemberHierarchyAttributes(dFApplication.Label, m);
                     }
                 }
-                else if (oRS.getCellType(oRS.Cells[i]) == "Formula")
+                else if (oRS.Cells[i].Action == "Formula")
                 {
                     // On failure, sError has already been filled by ValidateFormula.
-                    if (!dFGlobals.ValidateFormula(dFReportDefinition, oRS.Cells[i].CellType, oRS.getCellFormula(oRS.Cells[i]), out sError))
+                    if (!dFGlobals.ValidateFormula(dFReportDefinition, oRS.Cells[i].CellType, oRS.Cells[i].Formula, out sError))
                     {
                         return false;
                     }
                 }
                 // check the range data is within any Member Lists specified
-                if (oRS.getCellType(oRS.Cells[i]) == "List" || (oRS.getCellType(oRS.Cells[i]) == "Range" || oRS.getCellType(oRS.Cells[i]) == "MultiRange"))
+                if (oRS.Cells[i].Action == "List" || (oRS.Cells[i].Action == "Range" || oRS.Cells[i].Action == "MultiRange"))
                 {
                     // An empty member list is an error unless blnFormulaAsComment is set. In that
                     // case sError keeps the message, the warning count rises and checking
                     // continues.
-                    if (oRS.getCellMemberList(oRS.Cells[i]).Count== 0) 
+                    if (oRS.Cells[i].MemberList.Count== 0) 
                     { 
-                        sError = oRS.CellType + " Section (" + oRS.ID + "): Dimension '" + oRS.getCellDimension(oRS.Cells[i]) + "' MemberList may not be empty!";
+                        sError = oRS.CellType + " Section (" + oRS.ID + "): Dimension '" + oRS.Cells[i].Dimension + "' MemberList may not be empty!";
                         if (!blnFormulaAsComment)
                         {
                             return false;
@@ -207,8 +207,8 @@ namespace pelroNix
                 }
                 // Formatting comes from the first cell every time, so each pass of the loop writes
                 // the same values.
-                oRS.FormattingOptions = oRS.getCellFormattingOption(oRS.Cells[0]); // get by type assumes has to be in the first cell!
-                oRS.ParentFormattingOptions = oRS.getCellParentFormattingOption(oRS.Cells[0]);
+                oRS.FormattingOptions = oRS.Cells[0].Formatting; // get by type assumes has to be in the first cell!
+                oRS.ParentFormattingOptions = oRS.Cells[0].ParentFormatting;
             }
             return true;
         }

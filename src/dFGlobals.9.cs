@@ -133,7 +133,7 @@ namespace pelroNix
         //-----------------------------------------------------------------------------------------------
         static public Dictionary<string, string> FindAllNamedRangesLike(string sLabel, string sScope)
         {
-            return dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.dFNamedRangesLike(dFGlobals.dFCurrentApplication, sLabel, sScope);
+            return Helpers.AddinHost.Addin.FindAllNamedRangesLike(sLabel, sScope);
         }
 
         //-----------------------------------------------------------------------------------------------
@@ -145,11 +145,11 @@ namespace pelroNix
             string sReturnValue = "";
             if (svdRangeParts[0].ToLower() == "@range")
             {
-                sReturnValue = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.dFNamedRangesLikeSingle(dFGlobals.dFCurrentApplication, svdRangeParts[1]);
+                sReturnValue = Helpers.AddinHost.Addin.GetRangeValue(svdRangeParts[1]);
             }
             else if (svdRangeParts[0].ToLower() == "@variable")
             {
-                DataRow drRow = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.dFVariableInformation().Rows.Find(svdRangeParts[1]);
+                DataRow drRow = dFGlobals.GetApplicationData("VARIABLES", "").Rows.Find(svdRangeParts[1]);
                 if (drRow == null)
                 {
                     DialogResult dr = System.Windows.Forms.MessageBox.Show("Variable not found in Application!\r\n\r\n" + sLabel, dFGlobals.ProductLabel,

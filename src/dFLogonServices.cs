@@ -47,11 +47,6 @@ namespace pelroNix
 
     public class dFLogonUI
     {
-        public void CloseTicket(dFConnection oConnection)
-        {
-            oConnection.Disconnect();
-        }
-
         /// <summary>
         /// Reads the display scaling for the form: fWidth and fHeightPct are the horizontal and
         /// vertical factors (1 at 96 dpi), fHeight the form height. The form is kept at least at

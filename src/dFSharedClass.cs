@@ -559,7 +559,7 @@ namespace pelroNix
             }
             else
             {
-                b = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].wkAdd.DF_ProcessAllData(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].XLApp.ActiveWorkbook, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication]);
+                b = AddinHost.Wrapper.AddinRibbon.SendDataWB();
             }
 
             dFGlobals.dFInMacro = false;

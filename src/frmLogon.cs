@@ -141,7 +141,7 @@ namespace pelroNix
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
-            dFGlobals.oApp.UL.CloseTicket(dFGlobals.dFConnection);
+            dFGlobals.dFConnection.Disconnect();
             this.Close();
         }
 
@@ -204,7 +204,7 @@ namespace pelroNix
             // Failed to connect - but there seems to be no errors returned which indicates access issue
             if (dt.Rows.Count == 0)
             {
-                dFGlobals.oApp.UL.CloseTicket(dFGlobals.dFConnection);
+                dFGlobals.dFConnection.Disconnect();
                 Cursor.Current = Cursors.Default;
                 if (dFGlobals.dFMessage == "")
                 {

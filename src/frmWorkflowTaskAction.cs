@@ -226,7 +226,7 @@ namespace pelroNix
 			xmlNodeList = xmlDocument.SelectNodes("//job/requestmemberfilters/member");
 			frmDataManager frmDataManager = new frmDataManager();
 			dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFAppendFilters(frmDataManager, txtWorkflow.Text, xmlNodeList, dFApplication.MemberFilterTypeCodeLocator.BizRule);
-			dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFAppendBusinessRules(frmDataManager, sModel, "BRP");
+			frmDataManager.dFLoad(sModel, "BRP", false);
 			frmDataManager.StartPosition = FormStartPosition.CenterScreen;
 			DialogResult dialogResult = frmDataManager.ShowDialog();
 			// Only an OK from the data manager closes this dialog, with Ignore so the caller can
@@ -295,7 +295,7 @@ namespace pelroNix
 					orderedDictionary.Add(dFMember.Hierarchy + "." + dFMember.Label, dFMember);
 					if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo.ContainsKey(dFMember.Dimension))
 					{
-						Microsoft.Office.Tools.Ribbon.RibbonButton dFDimensionButton = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFGetDFDimensionButton(dFGlobals.dFCurrentApplication, dFMember.Dimension);
+						Microsoft.Office.Tools.Ribbon.RibbonButton dFDimensionButton = dFGlobals.dFRibbon.getCurrentViewButton(dFMember.Dimension);
 						orderedDictionary = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFUserSelection(dFGlobals.dFCurrentApplication, dFMember.Dimension, dFDimensionButton, orderedDictionary, "Hidden", bValidateZeroSuppress: true, bRollUpData: false, bForceRedo: true, bCheckOnly: false, bSuppressMessages: true);
 					}
 				}
@@ -309,7 +309,7 @@ namespace pelroNix
 				orderedDictionary.Add(dFMember.Hierarchy + "." + dFMember.Label, dFMember);
 				if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo.ContainsKey(dFMember.Dimension))
 				{
-					Microsoft.Office.Tools.Ribbon.RibbonButton dFDimensionButton2 = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFGetDFDimensionButton(dFGlobals.dFCurrentApplication, dFMember.Dimension);
+					Microsoft.Office.Tools.Ribbon.RibbonButton dFDimensionButton2 = dFGlobals.dFRibbon.getCurrentViewButton(dFMember.Dimension);
 					orderedDictionary = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFUserSelection(dFGlobals.dFCurrentApplication, dFMember.Dimension, dFDimensionButton2, orderedDictionary, "Hidden", bValidateZeroSuppress: true, bRollUpData: false, bForceRedo: true, bCheckOnly: false, bSuppressMessages: true);
 				}
 				num++;
