@@ -1,12 +1,9 @@
-using System.Collections.Generic;
-using System.Data;
 using System.Xml;
 
 namespace pelroNix
 {
     /// <summary>
-    /// Data access of one application: the cached metadata tables and the data jobs sent to the
-    /// server (clear data, extract, business rules).
+    /// The extract jobs of one application, sent to the server.
     /// </summary>
     public class Databases
     {
@@ -15,16 +12,6 @@ namespace pelroNix
         public Databases(dFApplication oApp)
         {
             oApplication = oApp;
-        }
-
-        public string ClearData(string sModel, string sAction, string sBusinessRule, string sXML)
-        {
-            return dFWSActions.SubmitRequest(oApplication, sModel, sAction, sBusinessRule, sXML);
-        }
-
-        public string RunBusinessRule(string sModel, string sAction, string sBusinessRule, string sXML)
-        {
-            return dFWSActions.SubmitRequest(oApplication, sModel, sAction, sBusinessRule, sXML);
         }
 
         /// <summary>

@@ -394,7 +394,7 @@ namespace pelroNix
                                 Cursor.Current = Cursors.WaitCursor;
                                 // Once the user has confirmed, the clear is treated as done. The
                                 // string returned by ClearData is not checked.
-                                string ReturnError = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.ClearData(Model, "CLEARDATA", "", xMLExtractString);
+                                string ReturnError = dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], Model, "CLEARDATA", "", xMLExtractString);
                                 Cursor.Current = Cursors.Default;
                                 return true;
                             }
@@ -486,7 +486,7 @@ namespace pelroNix
                             if (RunActionConfirm("BRP", oNode.Text, oNode.Text, bShowDialog, xMLExtractString))
                             {
                                 // The repeat-by-time box chooses the TBRP command over BRP.
-                                string xMLString = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.RunBusinessRule(Model, this.chkRepeatRuleByTime.Checked? "TBRP" : "BRP", oNode.Text, xMLExtractString);
+                                string xMLString = dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], Model, this.chkRepeatRuleByTime.Checked? "TBRP" : "BRP", oNode.Text, xMLExtractString);
                                 
                                 return true;
                             }

@@ -229,7 +229,7 @@ namespace pelroNix
                 data = data + "<comments>" + comments + "</comments>";
                 data = data + "</job>";
                 dFGlobals.dFRibbon.rbtWorkflowMonitor.Image = dFGlobals.GetWorkflowImage();
-                dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ExecuteJob(model, "SENDDATA", "", data);
+                dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], model, "SENDDATA", "", data);
                 // The wait cursor set at the start is reset on both the send path and the message
                 // path.
                 this.Application.Cursor = Excel.XlMousePointer.xlDefault;
