@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using pelroNix;
 
