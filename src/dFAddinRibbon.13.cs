@@ -352,7 +352,7 @@ namespace pelroNix
 
                 if (bNewCV)
                 {
-                    sValid = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].saveUserCV(selectedCube, dlg.NewValue, "");
+                    sValid = dFWSActions.SaveUserCV(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], selectedCube, dlg.NewValue, "");
                 }
                 else
                 {
@@ -364,7 +364,7 @@ namespace pelroNix
                         return;
                     }
 
-                    sValid = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].saveUserCV(selectedCube, dlg.NewValue, dlg.OldValue);
+                    sValid = dFWSActions.SaveUserCV(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], selectedCube, dlg.NewValue, dlg.OldValue);
                 }
 
                 // The local list and the ribbon change only when saveUserCV reports "Success".

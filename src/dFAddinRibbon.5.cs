@@ -97,7 +97,7 @@ namespace pelroNix
                 // when the log is empty.
                 if (!string.Equals(L_StrLogString, "", StringComparison.CurrentCulture))
                 {
-                    ShowLogFile();
+                    ShowRuleActivityMonitor(this, null);
                     return true;
                 }
                 else
@@ -235,7 +235,7 @@ namespace pelroNix
                     // were shown just before it.
                     if (MadeChanges != 0)
                     {
-                        ShowLogFile();
+                        ShowRuleActivityMonitor(this, null);
                         return true;
                     }
                     else

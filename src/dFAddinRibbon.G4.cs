@@ -115,12 +115,6 @@ namespace pelroNix
             oRibbon.Invalidate();
         }
 
-        // After a send, the submitted requests are listed in the rule activity monitor.
-        private void ShowLogFile()
-        {
-            ShowRuleActivityMonitor(this, null);
-        }
-
         // The saved view a menu button stands for: its label, when the cube lists it, else "".
         private string extractCVDetailsFromButton(string sCube, string sLabel)
         {

@@ -48,11 +48,5 @@ namespace pelroNix
                 SetUserCV(sCVXml);
             }
         }
-
-        // Saves the current view under sCVLabel (replacing sPrevCVLabel); returns "Success" when saved.
-        public string saveUserCV(string sModel, string sCVLabel, string sPrevCVLabel)
-        {
-            return dFWSActions.SaveUserCV(this, sModel, sCVLabel, sPrevCVLabel);
-        }
     }
 }

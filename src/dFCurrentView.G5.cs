@@ -34,14 +34,6 @@ namespace pelroNix
         }
 
         /// <summary>
-        /// Reads a stored cv element with all member details.
-        /// </summary>
-        public Boolean LoadFromXML(string sXML)
-        {
-            return SetSlicerXML(sXML, true);
-        }
-
-        /// <summary>
         /// Puts the list itself (not a copy) in the slicer for the dimension.
         /// </summary>
         public void setSlice(string sDimension, CloneableList<dFMember> oMembers)

@@ -65,7 +65,7 @@ namespace pelroNix
                 wsNode = pubNode.SelectSingleNode("fixedfilters/cv");
                 // The first cv element under fixedfilters becomes the book-wide filter view, which
                 // later merges into every email subject and message.
-                bool ffOK = FixedFilters.FilterView.LoadFromXML(wsNode.OuterXml);
+                bool ffOK = FixedFilters.FilterView.SetSlicerXML(wsNode.OuterXml, true);
                 XmlNodeList wbNodes;
                 //Populate Reports
                 wbNodes = X.SelectNodes("//dfbookpublisher/reports/ws");
