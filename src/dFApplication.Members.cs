@@ -13,8 +13,7 @@ namespace pelroNix
         // How a member filter set handed to the data manager was built.
         public enum MemberFilterTypeCodeLocator
         {
-            BizRule,
-            Workflow
+            BizRule
         }
 
         // Index and name of the application chosen by a macro through DF_SelectApplication.
