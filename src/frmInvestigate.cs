@@ -199,10 +199,10 @@ namespace pelroNix
 					if (sourceSection.Cells[i].Action == "Blank" || sourceSection.Cells[i].Action == "Property")
 					{
 						cell = new clsCellDefinition();
-						InstanceHolder114.Set(cell, sourceSection.Cells[i].Action);
-						LabelSetter.Set(cell, sourceSection.Cells[i].Dimension);
-						FernToken.Set(cell, sourceSection.Cells[i].CellText);
-						VioletToken.Set(cell, sourceSection.Cells[i].PropertyName);
+						cell.Action = sourceSection.Cells[i].Action;
+						cell.Dimension = sourceSection.Cells[i].Dimension;
+						cell.CellText = sourceSection.Cells[i].CellText;
+						cell.PropertyName = sourceSection.Cells[i].PropertyName;
 						cell.CellType = sourceSection.CellType;
 						nodeText = cell.Action;
 						if (cell.Action == "Property")
@@ -229,41 +229,41 @@ namespace pelroNix
 						for (int j = 0; j < dimensionNames.Length; j++)
 						{
 							cell = new clsCellDefinition();
-							LabelSetter.Set(cell, dimensionNames[j]);
+							cell.Dimension = dimensionNames[j];
 							cell.dFDimType = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo[cell.Dimension].Type;
 							if (cell.dFDimType == "Measure")
 							{
-								InstanceHolder114.Set(cell, "Property");
+								cell.Action = "Property";
 							}
 							else
 							{
-								InstanceHolder114.Set(cell, "Expand");
+								cell.Action = "Expand";
 							}
 							// Row dimensions start expanded one level and column dimensions start
 							// at zero.
 							if (sourceSection.CellType == "Row")
 							{
-								QuarryToken.Set(cell, 1);
+								cell.ExpandLevels = 1;
 								cell.DrillExpandLevels = 1;
 							}
 							else
 							{
-								QuarryToken.Set(cell, 0);
+								cell.ExpandLevels = 0;
 								cell.DrillExpandLevels = 0;
 							}
-							InstanceHolder26.Set(cell, sourceSection.Cells[i].Indent);
+							cell.Indent = sourceSection.Cells[i].Indent;
 							// Member display is kept only from source cells whose type starts with
 							// "Expand". Any other type gets ParentAfter.
 							if (sourceSection.Cells[i].Action.StartsWith("Expand"))
 							{
-								InstanceHolder91.Set(cell, sourceSection.Cells[i].MemberDisplay);
+								cell.MemberDisplay = sourceSection.Cells[i].MemberDisplay;
 							}
 							else
 							{
-								InstanceHolder91.Set(cell, "ParentAfter");
+								cell.MemberDisplay = "ParentAfter";
 							}
-							ExpandSetter.Set(cell, sourceSection.Cells[i].SuppressZero);
-							VioletToken.Set(cell, sourceSection.Cells[i].PropertyName);
+							cell.SuppressZero = sourceSection.Cells[i].SuppressZero;
+							cell.PropertyName = sourceSection.Cells[i].PropertyName;
 							cell.CellType = sourceSection.CellType;
 							DataTable members;
 							DataRow[] memberRows;
@@ -343,31 +343,31 @@ namespace pelroNix
 				for (int i = 0; i < sourceSection.Cells.Count; i++)
 				{
 					cell = new clsCellDefinition();
-					InstanceHolder114.Set(cell, sourceSection.Cells[i].Action);
-					LabelSetter.Set(cell, sourceSection.Cells[i].Dimension);
-					FernToken.Set(cell, sourceSection.Cells[i].CellText);
-					VioletToken.Set(cell, sourceSection.Cells[i].PropertyName);
-					QuarryToken.Set(cell, sourceSection.Cells[i].ExpandLevels);
+					cell.Action = sourceSection.Cells[i].Action;
+					cell.Dimension = sourceSection.Cells[i].Dimension;
+					cell.CellText = sourceSection.Cells[i].CellText;
+					cell.PropertyName = sourceSection.Cells[i].PropertyName;
+					cell.ExpandLevels = sourceSection.Cells[i].ExpandLevels;
 					// Copied cells from non-investigated sections keep their expand levels but are
 					// not drilled.
 					cell.DrillExpandLevels = 0;
-					InstanceHolder26.Set(cell, sourceSection.Cells[i].Indent);
-					InstanceHolder91.Set(cell, sourceSection.Cells[i].MemberDisplay);
-					ExpandSetter.Set(cell, sourceSection.Cells[i].SuppressZero);
-					VioletToken.Set(cell, sourceSection.Cells[i].PropertyName);
+					cell.Indent = sourceSection.Cells[i].Indent;
+					cell.MemberDisplay = sourceSection.Cells[i].MemberDisplay;
+					cell.SuppressZero = sourceSection.Cells[i].SuppressZero;
+					cell.PropertyName = sourceSection.Cells[i].PropertyName;
 					cell.CellType = sourceSection.CellType;
-					DefaultHolder63.Set(cell, sourceSection.Cells[i].TimeOffset);
-					CellSettingWriter2.Set(cell, sourceSection.Cells[i].RangeName);
-					CellSettingWriter3.Set(cell, sourceSection.Cells[i].PropertyFilterExpression);
+					cell.TimeOffset = sourceSection.Cells[i].TimeOffset;
+					cell.RangeName = sourceSection.Cells[i].RangeName;
+					cell.PropertyFilterExpression = sourceSection.Cells[i].PropertyFilterExpression;
 					cell.PropertyFiltersXML = sourceSection.Cells[i].PropertyFiltersXML;
-					StateHolder106.Set(cell, sourceSection.Cells[i].DrillThru);
-					StateHolder010.Set(cell, sourceSection.Cells[i].AddSuppressedItems);
-					QuillToken.Set(cell, sourceSection.Cells[i].AddItem);
-					CellSettingWriter8.Set(cell, sourceSection.Cells[i].Formula);
-					StateHolder032.Set(cell, sourceSection.Cells[i].RangeOptions);
-					CellSettingWriter10.Set(cell, sourceSection.Cells[i].SendTo);
-					CellSettingWriter11.Set(cell, sourceSection.Cells[i].RepeatNext);
-					CellSettingWriter12.Set(cell, DictionaryConverter.Clone(sourceSection.Cells[i].MemberList));
+					cell.DrillThru = sourceSection.Cells[i].DrillThru;
+					cell.AddSuppressedItems = sourceSection.Cells[i].AddSuppressedItems;
+					cell.AddItem = sourceSection.Cells[i].AddItem;
+					cell.Formula = sourceSection.Cells[i].Formula;
+					cell.RangeOptions = sourceSection.Cells[i].RangeOptions;
+					cell.SendTo = sourceSection.Cells[i].SendTo;
+					cell.RepeatNext = sourceSection.Cells[i].RepeatNext;
+					cell.MemberList = DictionaryConverter.Clone(sourceSection.Cells[i].MemberList);
 					section.Cells.Add(cell);
 				}
 			}
@@ -386,12 +386,12 @@ namespace pelroNix
 			}
 			// Convert.ToInt32 throws a FormatException if the expand levels or indent box is empty
 			// or not numeric. That exception surfaces from BeforeSelect or OK.
-			QuarryToken.Set(cell, Convert.ToInt32(txtExpandLevels.Text));
+			cell.ExpandLevels = Convert.ToInt32(txtExpandLevels.Text);
 			cell.DrillExpandLevels = cell.ExpandLevels;
-			InstanceHolder26.Set(cell, Convert.ToInt32(txtIndent.Text));
-			InstanceHolder91.Set(cell, ComboBoxItemCast.Cast(cboMemberDisplay.SelectedItem).Value);
-			ExpandSetter.Set(cell, ComboBoxItemCast.Cast(cboSuppressZero.SelectedItem).Value != "0");
-			VioletToken.Set(cell, ComboBoxItemCast.Cast(cboPropertyName.SelectedItem).Value);
+			cell.Indent = Convert.ToInt32(txtIndent.Text);
+			cell.MemberDisplay = ComboBoxItemCast.Cast(cboMemberDisplay.SelectedItem).Value;
+			cell.SuppressZero = (ComboBoxItemCast.Cast(cboSuppressZero.SelectedItem).Value != "0");
+			cell.PropertyName = ComboBoxItemCast.Cast(cboPropertyName.SelectedItem).Value;
 		}
 
 		/// <summary>
@@ -603,15 +603,15 @@ namespace pelroNix
 				insertIndex = treeNode.Parent.Nodes.IndexOf(treeNode);
 			}
 			clsCellDefinition cell = new clsCellDefinition();
-			InstanceHolder114.Set(cell, "Expand");
-			LabelSetter.Set(cell, dimension);
+			cell.Action = "Expand";
+			cell.Dimension = dimension;
 			cell.dFDimType = dimensionType;
-			QuarryToken.Set(cell, 1);
+			cell.ExpandLevels = 1;
 			cell.DrillExpandLevels = 1;
-			InstanceHolder26.Set(cell, 4);
-			InstanceHolder91.Set(cell, "ParentAfter");
-			ExpandSetter.Set(cell, true);
-			VioletToken.Set(cell, "Label");
+			cell.Indent = 4;
+			cell.MemberDisplay = "ParentAfter";
+			cell.SuppressZero = true;
+			cell.PropertyName = "Label";
 			cell.CellType = cellType;
 			if (insert)
 			{
