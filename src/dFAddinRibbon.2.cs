@@ -80,7 +80,7 @@ public partial class dFAddinRibbon : RibbonBase
 
     // Labels longer than 25 characters are cut to 21 plus "... " so the result is exactly 25
     // characters long, e.g. a 30-character label becomes 21 characters and the ellipsis.
-    dFUtility.dfuSetRibbonButtonLabel(rbThis, sSetText.Length > 25 ? sSetText.Substring(0, 21) + "... " : sSetText);
+    rbThis.Label = sSetText.Length > 25 ? sSetText.Substring(0, 21) + "... " : sSetText;
   }
 
   /// <summary>
@@ -130,8 +130,8 @@ public partial class dFAddinRibbon : RibbonBase
     for (int i = 0; i <= dFGlobals.dFCurrentRibbonButtonGroupList.Count - 1; i++)
     {
       RibbonButton bi = dFUtility.dfuGetRibbonButton(dFGlobals.dFCurrentRibbonButtonGroupList[i]);
-      dFUtility.dfuSetRibbonButtonTooltips(bi, sToolTip);
-      dFUtility.dfuSetRibbonButtonDescription(bi, sLinefeed);
+      bi.ScreenTip = sToolTip;
+      bi.SuperTip = sLinefeed;
     }
   }
 
@@ -335,7 +335,7 @@ public partial class dFAddinRibbon : RibbonBase
 
   public void setWorkflowTaskCount(int nCount)
   {
-    dFUtility.dfuSetRibbonButtonLabel(this.rbtWorkflowMonitor, string.Concat("Workflow (", nCount.ToString(), ")"));
+    this.rbtWorkflowMonitor.Label = string.Concat("Workflow (", nCount.ToString(), ")");
 
     // Any positive count switches to the tasks image; zero or a negative count uses the plain one.
     if (nCount > 0)

@@ -47,11 +47,6 @@ namespace pelroNix
             }
         }
 
-        public static void dfuSetRibbonButtonLabel(RibbonComponent oControl, string sLabel)
-        {
-            oControl.Label = sLabel;
-        }
-
         public static void dfuSetRibbonButtonImage(RibbonControl oControl, Image oImage)
         {
             if (oControl is RibbonButton)
@@ -66,18 +61,6 @@ namespace pelroNix
             {
                 ((RibbonMenu)oControl).Image = oImage;
             }
-        }
-
-        // The tooltip title.
-        public static void dfuSetRibbonButtonTooltips(RibbonButton oButton, string sToolTip)
-        {
-            oButton.ScreenTip = sToolTip;
-        }
-
-        // The text shown under the tooltip title.
-        public static void dfuSetRibbonButtonDescription(RibbonButton oButton, string sDescription)
-        {
-            oButton.SuperTip = sDescription;
         }
 
         /// <summary>

@@ -87,7 +87,7 @@ namespace pelroNix
                 bool result = verifyItemCanBeAdded(this, cellList, 0, ref FirstItem);
                 if (FirstItem)
                 {
-                    cls_cellType.setDefinition(i_CellDefinition, "Blank");
+                    i_CellDefinition.Action = "Blank";
                     System.Windows.Forms.ListViewItem item = cellList.Items.Add("Blank:");
                 }
                 else
@@ -97,8 +97,8 @@ namespace pelroNix
 
                 // The new cell copies the description and comment of the selected cell. With "as",
                 // a Tag that is not a definition gives null to getText.
-                cls_description.setDescription(i_CellDefinition, cls_description.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition));
-                cls_comment.setComment(i_CellDefinition, cls_comment.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition));
+                i_CellDefinition.CellText = cls_description.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition);
+                i_CellDefinition.Formatting = cls_comment.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition);
             }
             else
             {
@@ -142,7 +142,7 @@ namespace pelroNix
             bool result = verifyItemCanBeAdded(this, cellList, 0, ref FirstItem);
             if (FirstItem)
             {
-                cls_cellType.setDefinition(itemToInsert, "Blank");
+                itemToInsert.Action = "Blank";
                 item = cellList.Items.Insert(index, "Blank:");
             }
             else
@@ -153,8 +153,8 @@ namespace pelroNix
             // new item without its definition.
             cellList.EndUpdate();
 
-            cls_description.setDescription(itemToInsert, cls_description.getText(cellList.Items[index + 1].Tag as dsgCellDefinition));
-            cls_comment.setComment(itemToInsert, cls_comment.getText(cellList.Items[index + 1].Tag as dsgCellDefinition));
+            itemToInsert.CellText = cls_description.getText(cellList.Items[index + 1].Tag as dsgCellDefinition);
+            itemToInsert.Formatting = cls_comment.getText(cellList.Items[index + 1].Tag as dsgCellDefinition);
             item.Tag = itemToInsert;
 
             if (cellList.Items.Count > maxColumnItems)
@@ -272,15 +272,15 @@ namespace pelroNix
                 bool result = verifyItemCanBeAdded(this, cellList, 0, ref FirstItem);
                 if (FirstItem)
                 {
-                    cls_cellType.setDefinition(i_CellDefinition, "Blank");
+                    i_CellDefinition.Action = "Blank";
                     System.Windows.Forms.ListViewItem item = cellList.Items.Add("Blank:");
                 }
                 else
                 {
                     System.Windows.Forms.ListViewItem item = cellList.Items.Add(ExpandLabelText);
                 }
-                cls_description.setDescription(i_CellDefinition, cls_description.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition));
-                cls_comment.setComment(i_CellDefinition, cls_comment.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition));
+                i_CellDefinition.CellText = cls_description.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition);
+                i_CellDefinition.Formatting = cls_comment.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition);
             }
             else
             {
@@ -320,7 +320,7 @@ namespace pelroNix
             bool result = verifyItemCanBeAdded(this, cellList, 0, ref FirstItem);
             if (FirstItem)
             {
-                cls_cellType.setDefinition(itemToInsert, "Blank");
+                itemToInsert.Action = "Blank";
                 item = cellList.Items.Insert(index, "Blank:");
             }
             else
@@ -332,8 +332,8 @@ namespace pelroNix
             cellList.EndUpdate();
             // After the insert, the item that was selected sits at index + 1. The new cell takes
             // its description and comment.
-            cls_description.setDescription(itemToInsert, cls_description.getText(cellList.Items[index + 1].Tag as dsgCellDefinition));
-            cls_comment.setComment(itemToInsert, cls_comment.getText(cellList.Items[index + 1].Tag as dsgCellDefinition));
+            itemToInsert.CellText = cls_description.getText(cellList.Items[index + 1].Tag as dsgCellDefinition);
+            itemToInsert.Formatting = cls_comment.getText(cellList.Items[index + 1].Tag as dsgCellDefinition);
 
             item.Tag = itemToInsert;
             if (cellList.Items.Count > maxRowItems)

@@ -39,11 +39,6 @@ namespace pelroNix
         {
             return oCell == null ? "" : oCell.Action;
         }
-
-        public static void setDefinition(dsgCellDefinition oCell, string sType)
-        {
-            oCell.Action = sType;
-        }
     }
 
     internal static class cls_formula
@@ -98,11 +93,6 @@ namespace pelroNix
         {
             return oCell == null ? "" : oCell.CellText;
         }
-
-        public static void setDescription(dsgCellDefinition oCell, string sText)
-        {
-            oCell.CellText = sText;
-        }
     }
 
     /// <summary>
@@ -114,11 +104,6 @@ namespace pelroNix
         public static string getText(dsgCellDefinition oCell)
         {
             return oCell == null ? "" : oCell.Formatting;
-        }
-
-        public static void setComment(dsgCellDefinition oCell, string sText)
-        {
-            oCell.Formatting = sText;
         }
     }
 
