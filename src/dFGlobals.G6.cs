@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Linq;
-using System.Security;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
@@ -207,11 +206,6 @@ namespace pelroNix
         {
             int n;
             return oValue != null && int.TryParse(oValue.ToString(), out n) ? n : 0;
-        }
-
-        public string dFXmlEncode(string sValue)
-        {
-            return SecurityElement.Escape(sValue ?? "");
         }
     }
 

@@ -411,7 +411,7 @@ namespace pelroNix
                     {
                         stringBuilder.Append(string.Concat(
                             new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                Helpers.StateHolder115.Escape(keyValuePair.Value.Label), "]\" datevalue=\"",
+                                dFUtil.XMLEscape(keyValuePair.Value.Label), "]\" datevalue=\"",
                                 string.Format("{0:yyyy-MM-dd}",
                                     dataRow["DateValue"])
                                 , "\" dimensiontype=\"", DimensionType, "\" hierarchycolumns=\"",
@@ -433,7 +433,7 @@ namespace pelroNix
                                     "].[",
                                     Hierarchy,
                                     "].[",
-                                    Helpers.StateHolder115.Escape(
+                                    dFUtil.XMLEscape(
                                         keyValuePair.Value.Label),
                                     "]\" datevalue=\"",
                                     string.Format("{0:yyyy-MM-dd}",
@@ -456,7 +456,7 @@ namespace pelroNix
                                     "].[",
                                     Hierarchy,
                                     "].[",
-                                    Helpers.StateHolder115.Escape(
+                                    dFUtil.XMLEscape(
                                         keyValuePair.Value.Label),
                                     "]\" datevalue=\"",
                                     string.Format("{0:yyyy-MM-dd}",
@@ -476,7 +476,7 @@ namespace pelroNix
                     {
                         stringBuilder.Append(string.Concat(
                             new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                Helpers.StateHolder115.Escape(keyValuePair.Value.Label), "]\" datevalue=\"",
+                                dFUtil.XMLEscape(keyValuePair.Value.Label), "]\" datevalue=\"",
                                 string.Format("{0:yyyy-MM-dd}",
                                     dataRow["DateValue"])
                                 , "\" dimensiontype=\"", DimensionType, "\" hierarchycolumns=\"",
@@ -499,7 +499,7 @@ namespace pelroNix
                         {
                             stringBuilder.Append(string.Concat(
                                 new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                    Helpers.StateHolder115.Escape(
+                                    dFUtil.XMLEscape(
                                         keyValuePair2.Value.Label), "]\" dimensiontype=\"",
                                     DimensionType, "\" hierarchycolumns=\"",
                                     columns[keyValuePair2.Value.LevelNumber - 1], "\"/>"
@@ -519,7 +519,7 @@ namespace pelroNix
                                         "].[",
                                         Hierarchy,
                                         "].[",
-                                        Helpers.StateHolder115.Escape(
+                                        dFUtil.XMLEscape(
                                             keyValuePair2.Value.Label),
                                         "]\" dimensiontype=\"",
                                         DimensionType,
@@ -539,7 +539,7 @@ namespace pelroNix
                                         "].[",
                                         Hierarchy,
                                         "].[",
-                                        Helpers.StateHolder115.Escape(
+                                        dFUtil.XMLEscape(
                                             keyValuePair2.Value.Label),
                                         "]\" dimensiontype=\"",
                                         DimensionType,
@@ -556,7 +556,7 @@ namespace pelroNix
                         {
                             stringBuilder.Append(string.Concat(
                                 new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                    Helpers.StateHolder115.Escape(
+                                    dFUtil.XMLEscape(
                                         keyValuePair2.Value.Label), "]\" dimensiontype=\"",
                                     DimensionType, "\" hierarchycolumns=\"",
                                     columns[keyValuePair2.Value.LevelNumber - 1],

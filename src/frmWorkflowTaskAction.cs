@@ -333,7 +333,7 @@ namespace pelroNix
 			// The new comment is placed ahead of the existing history, separated by a blank line,
 			// so the server receives the whole thread each time; CRLF is folded to LF to match how
 			// the history arrived, which dFLoad expanded to CRLF for display.
-			string text2 = (text + "<comments>" + dFGlobals.dFUtil.dFXmlEncode(txtComment.Text.Replace("\r\n", "\n")) + "\n\n") + dFGlobals.dFUtil.dFXmlEncode(txtComments.Text.Replace("\r\n", "\n"));
+			string text2 = (text + "<comments>" + dFUtil.XMLEscape(txtComment.Text.Replace("\r\n", "\n")) + "\n\n") + dFUtil.XMLEscape(txtComments.Text.Replace("\r\n", "\n"));
 			text2 += "</comments>";
 			text2 += "</workflow>";
 			dFWSActions.WorkflowAction(sAction, text2);

@@ -42,7 +42,7 @@ namespace Helpers
             {
                 return "";
             }
-            return "<query id=\"" + StateHolder115.Escape(cellId) + "\" tuple=\"" + StateHolder115.Escape(tuple) + "\">" + dimensionsXml + "</query>";
+            return "<query id=\"" + dFUtil.XMLEscape(cellId) + "\" tuple=\"" + dFUtil.XMLEscape(tuple) + "\">" + dimensionsXml + "</query>";
         }
     }
 }

@@ -20,12 +20,6 @@ namespace Helpers
         internal static string Concat2(string first, string second, string third) => first + second + third;
     }
 
-    // Escapes text for an XML attribute value or element content.
-    internal static class StateHolder115
-    {
-        internal static string Escape(string text) => System.Security.SecurityElement.Escape(text ?? "");
-    }
-
     internal static class XmlNodeCaster
     {
         internal static System.Xml.XmlElement ToElement(System.Xml.XmlNode node) => (System.Xml.XmlElement)node;
