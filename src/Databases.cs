@@ -1,12 +1,9 @@
-using System.Collections.Generic;
-using System.Data;
 using System.Xml;
 
 namespace pelroNix
 {
     /// <summary>
-    /// Data access of one application: the cached metadata tables and the data jobs sent to the
-    /// server (clear data, extract, business rules).
+    /// The extract jobs of one application, sent to the server.
     /// </summary>
     public class Databases
     {
@@ -15,49 +12,6 @@ namespace pelroNix
         public Databases(dFApplication oApp)
         {
             oApplication = oApp;
-        }
-
-        public DataTable GetDataTable(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
-        public DataTable dFDimensionInformation(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
-        public DataTable dFVariableInformation()
-        {
-            return dFGlobals.GetApplicationData("VARIABLES", "");
-        }
-
-        // The model's business rules, one row per rule with its comma-separated dimensions.
-        public DataTable GetModelBusinessRules(string sModel)
-        {
-            return dFWSActions.GetBusinessRuleList(sModel);
-        }
-
-        // Named ranges of the active workbook whose name starts with sLabel, with their values.
-        public Dictionary<string, string> dFNamedRangesLike(string sApplication, string sLabel, string sScope)
-        {
-            return Helpers.AddinHost.Addin.FindAllNamedRangesLike(sLabel, sScope);
-        }
-
-        // The value of one named range of the active workbook.
-        public string dFNamedRangesLikeSingle(string sApplication, string sName)
-        {
-            return Helpers.AddinHost.Addin.GetRangeValue(sName);
-        }
-
-        public string ClearData(string sModel, string sAction, string sBusinessRule, string sXML)
-        {
-            return dFWSActions.SubmitRequest(oApplication, sModel, sAction, sBusinessRule, sXML);
-        }
-
-        public string RunBusinessRule(string sModel, string sAction, string sBusinessRule, string sXML)
-        {
-            return dFWSActions.SubmitRequest(oApplication, sModel, sAction, sBusinessRule, sXML);
         }
 
         /// <summary>

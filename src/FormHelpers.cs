@@ -36,25 +36,12 @@ namespace pelroNix
     /// </summary>
     public static class dFU
     {
-        public static string dFConcat(params string[] sParts)
-        {
-            return string.Concat(sParts);
-        }
-
         /// <summary>
         /// Case-insensitive; null counts as "".
         /// </summary>
         public static bool dFEquals(string sFirst, string sSecond)
         {
             return string.Equals(sFirst ?? "", sSecond ?? "", StringComparison.OrdinalIgnoreCase);
-        }
-
-        /// <summary>
-        /// A server reply as a DataSet; an empty reply gives a DataSet named "ErrorDataSet".
-        /// </summary>
-        public static DataSet dFDataSet(string sXml)
-        {
-            return dFWSActions.XMLLoadDS(sXml);
         }
 
         /// <summary>
@@ -78,14 +65,6 @@ namespace pelroNix
         public static void dFCopyCurrentViewFromSlicer(dFCurrentView oCurrentView, CloneableDictionary<string, CloneableList<dFMember>> oSlicer)
         {
             oCurrentView.Slicer = oSlicer.Clone();
-        }
-
-        /// <summary>
-        /// Fills the {{Dimension:Property}} placeholders of sText from the slicer's members.
-        /// </summary>
-        public static string dFModelRecords(string sApplication, string sModel, string sText, CloneableDictionary<string, CloneableList<dFMember>> oSlicer, dFTime oCalendar, bool bFullDetail)
-        {
-            return ExpansionBuilder.Expand("", "", sText, oSlicer, null, bFullDetail);
         }
 
         /// <summary>
@@ -114,11 +93,6 @@ namespace pelroNix
             return oCopy;
         }
 
-        public static void dFScaleButton(Button oButton, float fScale)
-        {
-            ControlScaler.ScaleControl(oButton, fScale);
-        }
-
         /// <summary>
         /// The form's scale factors (see clsCommonOperations.fCalculateFactorSize); the form is
         /// then kept within the screen's working area but not below its minimum size.
@@ -145,19 +119,6 @@ namespace pelroNix
         public static Icon GetRibbonImage(string sResource)
         {
             return Icon.FromHandle(new Bitmap(32, 32).GetHicon());
-        }
-
-        /// <summary>
-        /// A list item with a stored value and a display text.
-        /// </summary>
-        public static ComboBoxItem GetLabel(string sValue, string sText)
-        {
-            return new ComboBoxItem(sValue, sText);
-        }
-
-        public static frmNotifications NotifyForm(string sTitle, string sMessage, MessageBoxButtons oButtons)
-        {
-            return new frmNotifications(sTitle, sMessage, oButtons);
         }
     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using Microsoft.Office.Interop.Excel;
 
 namespace pelroNix
@@ -34,60 +33,6 @@ namespace pelroNix
         public clsReportSection(string sCellType)
         {
             CellType = sCellType;
-        }
-
-        public string getCellType(clsCellDefinition oCell)
-        {
-            return oCell.CellAction;
-        }
-
-        public string getCellDimension(clsCellDefinition oCell)
-        {
-            return oCell.Dimension;
-        }
-
-        /// <summary>
-        /// Name of the workbook range holding the cell's ad hoc report options.
-        /// </summary>
-        public string getCellName(clsCellDefinition oCell)
-        {
-            return oCell.RangeOptions;
-        }
-
-        /// <summary>
-        /// Name of the workbook range holding the cell's member labels (Range and MultiRange).
-        /// </summary>
-        public string getCellNameRange(clsCellDefinition oCell)
-        {
-            return oCell.RangeName;
-        }
-
-        public OrderedDictionary getCellMemberList(clsCellDefinition oCell)
-        {
-            return oCell.ListMembers;
-        }
-
-        public string getCellFormula(clsCellDefinition oCell)
-        {
-            return oCell.CustomFormula;
-        }
-
-        public string getCellFormattingOption(clsCellDefinition oCell)
-        {
-            return oCell.FormattingOptions;
-        }
-
-        public string getCellParentFormattingOption(clsCellDefinition oCell)
-        {
-            return oCell.ParentFormattingOptions;
-        }
-
-        /// <summary>
-        /// Applies the options held in the cell's ad hoc options range to the cell.
-        /// </summary>
-        public void setCell(clsCellDefinition oCell, Name oRangeName)
-        {
-            dFGlobals.LoadRangeOptions(oCell, oRangeName);
         }
     }
 }

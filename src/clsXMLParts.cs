@@ -21,11 +21,6 @@ namespace pelroNix
         private Dictionary<string, string> _oParts;
         private string _sBookPublishGUID = "";
 
-        public static clsXMLParts GetCustomXMLParts()
-        {
-            return new clsXMLParts();
-        }
-
         private static Excel.Workbook ActiveWorkbook
         {
             get
@@ -53,18 +48,6 @@ namespace pelroNix
             {
                 Load();
                 return _sBookPublishGUID;
-            }
-        }
-
-        /// <summary>
-        /// XML of the part with this id, "" when there is none.
-        /// </summary>
-        public string this[string sGUID]
-        {
-            get
-            {
-                string sXML;
-                return XMLParts.TryGetValue(sGUID, out sXML) ? sXML : "";
             }
         }
 
@@ -158,21 +141,6 @@ namespace pelroNix
             Office.CustomXMLPart oPart = oWB.CustomXMLParts.Add(sXML, Type.Missing);
             Register(oPart.Id, sXML, sRangeName ?? "");
             return oPart.Id;
-        }
-
-        public string Add(string sRangeName, string sGUID, string sXML)
-        {
-            return fSetXML(sRangeName, sGUID, sXML);
-        }
-
-        public string AddXMLPart(string sRangeName, string sGUID, string sXML)
-        {
-            return fSetXML(sRangeName, sGUID, sXML);
-        }
-
-        public string AssignReportPartID(string sRangeName, string sGUID, string sXML)
-        {
-            return fSetXML(sRangeName, sGUID, sXML);
         }
 
         /// <summary>

@@ -49,11 +49,11 @@ public partial class dFAddinRibbon : RibbonBase
       DataTable dtDimMembers;
       if ("".Equals(oSliceMember.Hierarchy, StringComparison.OrdinalIgnoreCase))
       {
-        dtDimMembers = dFGlLib.dfblGetDimMemberTable("DIMENSIONMEMBERS", oSliceMember.Dimension);
+        dtDimMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", oSliceMember.Dimension);
       }
       else
       {
-        dtDimMembers = dFGlLib.dfblGetDimMemberTable("DIMENSIONMEMBERS", oSliceMember.Dimension + "." + oSliceMember.Hierarchy);
+        dtDimMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", oSliceMember.Dimension + "." + oSliceMember.Hierarchy);
       }
 
       // When the RibbonDisplay column is missing from the member table, or the member is not found
@@ -80,7 +80,7 @@ public partial class dFAddinRibbon : RibbonBase
 
     // Labels longer than 25 characters are cut to 21 plus "... " so the result is exactly 25
     // characters long, e.g. a 30-character label becomes 21 characters and the ellipsis.
-    dFUtility.dfuSetRibbonButtonLabel(rbThis, sSetText.Length > 25 ? sSetText.Substring(0, 21) + "... " : sSetText);
+    rbThis.Label = sSetText.Length > 25 ? sSetText.Substring(0, 21) + "... " : sSetText;
   }
 
   /// <summary>
@@ -130,8 +130,8 @@ public partial class dFAddinRibbon : RibbonBase
     for (int i = 0; i <= dFGlobals.dFCurrentRibbonButtonGroupList.Count - 1; i++)
     {
       RibbonButton bi = dFUtility.dfuGetRibbonButton(dFGlobals.dFCurrentRibbonButtonGroupList[i]);
-      dFUtility.dfuSetRibbonButtonTooltips(bi, sToolTip);
-      dFUtility.dfuSetRibbonButtonDescription(bi, sLinefeed);
+      bi.ScreenTip = sToolTip;
+      bi.SuperTip = sLinefeed;
     }
   }
 
@@ -151,7 +151,7 @@ public partial class dFAddinRibbon : RibbonBase
     };
 
     OrderedDictionary oMembers = new OrderedDictionary();
-    oMembers.Add(dFGlLib.dfblUtilityJoin(o1.Hierarchy, ".", o1.Label), o1);
+    oMembers.Add(string.Concat(o1.Hierarchy, ".", o1.Label), o1);
     MemberSelect(o1.Dimension, rb0, oMembers, true, "Hidden", true, false, false, true, true, true, true);
   }
 
@@ -168,7 +168,7 @@ public partial class dFAddinRibbon : RibbonBase
     memberList.ShowDialogForm = bShowDialog;
     memberList.CopyDownAcross = bCopyDownAcross;
 
-    memberList.LoadMembers(sDimension, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube].TimeHierarchies, sClearAction, bAllSelect, bMultiSelect, bRangeVariableSelect, bClearCrossHierarchy, bCaptureTDVParameter);
+    memberList.dFLoad(sDimension, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube].TimeHierarchies, sClearAction, bAllSelect, bMultiSelect, bRangeVariableSelect, bClearCrossHierarchy, bCaptureTDVParameter);
 
     if (bShowDialog)
     {
@@ -258,7 +258,7 @@ public partial class dFAddinRibbon : RibbonBase
   {
     ApplicationChange(dFUtility.dfuGetRibbonDropDownSelectedItemLabel(dFUtility.dfuGetRibbonDropDown(this.rddCatalog)));
     RefreshRibbon(this);
-    ResetApplicationList(this);
+    dFUtility.dfuSetRibbonDropDownLabel(this.rddCatalog, dFGlobals.dFCurrentApplication);
   }
 
   public void ApplicationChange(string sApplication)
@@ -270,7 +270,7 @@ public partial class dFAddinRibbon : RibbonBase
 
     dFGlobals.dFCurrentApplication = sApplication;
 
-    string sCVSXML = dFGlLib.dfblReadClientControlVariables("", "");
+    string sCVSXML = dFWSActions.GetUserCV("", "");
     Helpers.AddinHost.Wrapper.AddinRibbon.LoadApplicationModels(sLast, "", sCVSXML);
   }
 
@@ -335,7 +335,7 @@ public partial class dFAddinRibbon : RibbonBase
 
   public void setWorkflowTaskCount(int nCount)
   {
-    dFUtility.dfuSetRibbonButtonLabel(this.rbtWorkflowMonitor, dFGlLib.dfblUtilityJoin("Workflow (", nCount.ToString(), ")"));
+    this.rbtWorkflowMonitor.Label = string.Concat("Workflow (", nCount.ToString(), ")");
 
     // Any positive count switches to the tasks image; zero or a negative count uses the plain one.
     if (nCount > 0)

@@ -74,22 +74,6 @@ namespace pelroNix
 
         #region Names the ribbon's other users call it by
 
-        // Empty results only reset the report area below its headings.
-        public void InitialiseExcelWorkSheet(Excel._Worksheet oWS, int nColumnHeaderLines, int nReportHeadingsCount)
-        {
-            ClearWSReportRangeContents(oWS, nColumnHeaderLines, nReportHeadingsCount);
-        }
-
-        public void Refresh_WorkbookPages(bool bRefreshWB, bool bCancelRefreshOption)
-        {
-            Refresh(bRefreshWB, bCancelRefreshOption);
-        }
-
-        public void Refresh_Refresh(dFCurrentView oCV, Dictionary<string, string> oRangeNames, Excel.Range oPartialGridRange)
-        {
-            RefreshGridRanges(oCV, oRangeNames, oPartialGridRange);
-        }
-
         /// <summary>
         /// Refreshes the active sheet (or its workbook) with oCV as the view, as book publishing
         /// does for each sheet; the caller clears dFGlobals.BookPublishingCV afterwards.
@@ -120,12 +104,6 @@ namespace pelroNix
             return true;
         }
 
-        // Switching applications leaves the catalog showing the application now current.
-        private void ResetApplicationList(dFAddinRibbon oRibbon)
-        {
-            dFUtility.dfuSetRibbonDropDownLabel(oRibbon.rddCatalog, dFGlobals.dFCurrentApplication);
-        }
-
         // Shows the loaded current view on the dimension buttons and redraws the ribbon.
         private void RefreshRibbon(dFAddinRibbon oRibbon)
         {
@@ -137,22 +115,10 @@ namespace pelroNix
             oRibbon.Invalidate();
         }
 
-        // After a send, the submitted requests are listed in the rule activity monitor.
-        private void ShowLogFile()
-        {
-            ShowRuleActivityMonitor(this, null);
-        }
-
         // The saved view a menu button stands for: its label, when the cube lists it, else "".
         private string extractCVDetailsFromButton(string sCube, string sLabel)
         {
             return dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[sCube].dFCVList.Contains(sLabel) ? sLabel : "";
-        }
-
-        // The local folder of the current application's library ({Personal}, {Public}, {Shared}).
-        private string zallaNorDirectory()
-        {
-            return dFFileFunctions.CreateAppDataFolders();
         }
 
         /// <summary>
@@ -192,7 +158,7 @@ namespace pelroNix
                     }
 
                     dFMember oMember = new dFMember();
-                    oMember.dFSetTupleFromLabel(sText);
+                    oMember.SetLabelAndHierarchy(sText);
                     dFMemberLite oFound = new dFMemberLite();
                     oFound.Label = oMember.Label;
                     if (!oApplication.dFDimensionInfo.ContainsKey(oMember.Dimension) || !dFGlobals.GetMemberLiteHierarchyAttributes(oMember.Dimension, oMember.Hierarchy, oFound))

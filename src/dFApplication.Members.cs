@@ -13,8 +13,7 @@ namespace pelroNix
         // How a member filter set handed to the data manager was built.
         public enum MemberFilterTypeCodeLocator
         {
-            BizRule,
-            Workflow
+            BizRule
         }
 
         // Index and name of the application chosen by a macro through DF_SelectApplication.
@@ -27,11 +26,6 @@ namespace pelroNix
         public dFXLApp XLApp = new dFXLApp();
 
         public dFWorkbookActions wkAdd = new dFWorkbookActions();
-
-        public clsAddinActions AddinActions
-        {
-            get { return AddinHost.Addin.AddinActions; }
-        }
 
         /// <summary>
         /// Names of the applications offered at logon.
@@ -54,11 +48,6 @@ namespace pelroNix
             return null;
         }
 
-        public DataTable ProcessRequest(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
         /// <summary>
         /// True when the user is a system administrator or holds every add-in right in the
         /// privilege mask (an AddinAction value).
@@ -71,14 +60,6 @@ namespace pelroNix
             }
             long nMask = Convert.ToInt64(oPrivilege);
             return dFUserInfo != null && (dFUserInfo.AddinAccess & nMask) == nMask;
-        }
-
-        /// <summary>
-        /// Loads the data locks and write permissions of sModel into oPermissions.
-        /// </summary>
-        public static void AppsModelPermissionsSetForCube(string sModel, dFPermissions oPermissions)
-        {
-            dFWSActions.ForceReloadWritePermissions(sModel, oPermissions);
         }
 
         /// <summary>
@@ -103,37 +84,6 @@ namespace pelroNix
         {
             oForm.setSelectionList(eType == MemberFilterTypeCodeLocator.BizRule ? sLabel : "", oMemberList, null);
         }
-
-        /// <summary>
-        /// Prepares the data manager for sAction ("BRP" runs business rules) on sModel.
-        /// </summary>
-        public void dFAppendBusinessRules(frmDataManager oForm, string sModel, string sAction)
-        {
-            oForm.dFLoad(sModel, sAction, false);
-        }
-    }
-
-    public partial class dFCube
-    {
-        public static string dfGetColNumber(int nColumnNumber)
-        {
-            return dFGlobals.ColumnLetter(nColumnNumber);
-        }
-
-        public static DataTable dfGetCubeInformation(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
-        }
-
-        /// <summary>
-        /// The named ranges of the active sheet (sRecordType "WS") whose names start with sAddress
-        /// (upper case), with their values, as the add-in's FindAllNamedRangesLike gives them: the
-        /// grid range a drill-down refreshes.
-        /// </summary>
-        public static Dictionary<string, string> dfGetRecordDetails(string sAddress, string sRecordType)
-        {
-            return AddinHost.Addin.FindAllNamedRangesLike(sAddress, sRecordType);
-        }
     }
 
     /// <summary>
@@ -157,15 +107,6 @@ namespace pelroNix
         {
             get { return (Excel.Range)Application.Caller; }
         }
-
-        /// <summary>
-        /// Opens the workbook and runs sAction on it ("Open Workbook", "Open & Refresh Workbook",
-        /// "Open & Refresh Worksheet"). Returns false when it could not be opened.
-        /// </summary>
-        public bool openWorkbook(string sAction, string sFilePathName, string sFileName, bool bOpenedFromLibrary)
-        {
-            return AddinHost.Wrapper.AddinRibbon.DF_OpenWorkbook(sAction, sFilePathName, sFileName, bOpenedFromLibrary);
-        }
     }
 
     /// <summary>
@@ -181,11 +122,6 @@ namespace pelroNix
                 return AddinHost.Wrapper.AddinRibbon.SendDataWB();
             }
             return AddinHost.Wrapper.AddinRibbon.SendDataWS();
-        }
-
-        public bool DF_ProcessAllData(Excel.Workbook oWB, dFApplication oApp)
-        {
-            return AddinHost.Wrapper.AddinRibbon.SendDataWB();
         }
     }
 

@@ -79,12 +79,6 @@ namespace pelroNix
             return dConnectionGuids[sName];
         }
 
-        // The connection the add-in starts with: no server yet, not connected.
-        public static dFConnection GetConnection()
-        {
-            return new dFConnection();
-        }
-
         /// <summary>
         /// Asks the server for its version and the user's identity (the logon call); the reply
         /// has one row when the server accepts the user and no rows otherwise (the reason is then
@@ -105,12 +99,6 @@ namespace pelroNix
         {
             dFWebService.CloseConnection(dFGlobals.dFCurrentApplication, "", "");
             Close();
-        }
-
-        // A cached application table (see dFGlobals.GetApplicationData).
-        public static DataTable GetDataTable(string sObjectType, string sObjectLabel)
-        {
-            return dFGlobals.GetApplicationData(sObjectType, sObjectLabel);
         }
 
         /// <summary>
@@ -177,10 +165,5 @@ namespace pelroNix
         public string Name = "";
         public string Guid = "";
         public string Type = "";
-    }
-
-    // The connection class under its older name.
-    public class clsConnection : dFConnection
-    {
     }
 }

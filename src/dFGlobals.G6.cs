@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Linq;
-using System.Security;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
@@ -83,14 +82,6 @@ namespace pelroNix
         public static Image GetWorkflowImage()
         {
             return new Bitmap(32, 32);
-        }
-
-        /// <summary>
-        /// The user XML of the logged-on user for sApplication, as read by dFUser.
-        /// </summary>
-        public static string GetCurrentUser(string sApplication)
-        {
-            return dFWSActions.LogonUserAccess(sApplication);
         }
 
         /// <summary>
@@ -205,12 +196,6 @@ namespace pelroNix
     /// </summary>
     public class dFUtilityFunctions
     {
-        // Sends a workflow sub-action (such as "Fetch") with its XML and returns the reply.
-        public string dFWebService(string sAction, string sXML)
-        {
-            return dFWSActions.WorkflowAction(sAction, sXML);
-        }
-
         public bool dFCompareNoCase(string sValue1, string sValue2)
         {
             return string.Equals(sValue1, sValue2, StringComparison.OrdinalIgnoreCase);
@@ -221,11 +206,6 @@ namespace pelroNix
         {
             int n;
             return oValue != null && int.TryParse(oValue.ToString(), out n) ? n : 0;
-        }
-
-        public string dFXmlEncode(string sValue)
-        {
-            return SecurityElement.Escape(sValue ?? "");
         }
     }
 

@@ -135,19 +135,19 @@ namespace pelroNix
             }
 
             // Get Datatable for Member Selection
-            dtMemberSelect = Helpers.InstanceHolder22.GetTable(
+            dtMemberSelect = dFGlobals.CreateDataTableStructures(
                 "MemberSelect", "MemberSelect");
 
             // Get Dimension Member Datatable
             if (Helpers.StringInequality.IsNotEqual(Hierarchy, ""))
             {
-                this.dtMembers = Helpers.SharedHolder119.BuildKey(
+                this.dtMembers = dFGlobals.GetApplicationData(
                     "DIMENSIONMEMBERS_PC",
                     Helpers.StringJoiner2.Concat2(Dimension, ".", Hierarchy));
             }
             else
             {
-                this.dtMembers = Helpers.SharedHolder119.BuildKey(
+                this.dtMembers = dFGlobals.GetApplicationData(
                     "DIMENSIONMEMBERS",
                     Dimension);
             }
@@ -187,8 +187,7 @@ namespace pelroNix
 
                 // Load the tree recursively
                 TreeNode[] nodes =
-                    Helpers.TreeNodeBuilder.BuildNodes(dtMembers,
-                        Hierarchy, rows, dtMemberSelect, "MemberId");
+                    dFTreeViewFunctions.PopulateTreeView(dtMembers, Hierarchy, rows, dtMemberSelect, "MemberId");
                 treeViewHierarchy.Nodes.AddRange(nodes);
 
             }
@@ -222,7 +221,7 @@ namespace pelroNix
             // Clear previous selections
             if (bClearSelections)
             {
-                foreach (var kvp in Helpers.MemberDictionaryAccessor.GetDictionary(MembersSelected))
+                foreach (var kvp in new Dictionary<string, dFMember>(MembersSelected))
                 {
                     // Every selected member must still have a node with its MemberId. Setting
                     // Checked to false raises AfterCheck, which removes the member from
@@ -259,9 +258,7 @@ namespace pelroNix
                 }
                 // The search starts at Nodes[0], so the tree must have been loaded with at least
                 // one node.
-                Helpers.TreeSearch.FindMatches(searchText, sProperty, this.treeViewHierarchy.Nodes[0],
-                    Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", p), searchMatches,
-                    searchIndex);
+                dFTreeViewFunctions.SearchNodes(searchText, sProperty, this.treeViewHierarchy.Nodes[0], dFGlobals.GetApplicationData("DIMENSIONMEMBERS", p), searchMatches, searchIndex);
                 // Let the user know if no matches found
                 if (searchMatches.Count == 0)
                 {
@@ -397,7 +394,7 @@ namespace pelroNix
             if (Helpers.StringEquality.IsEqual(DimensionType, "Time"))
             {
                 // Obtain the DataTable with the Datetime values
-                DataTable dataTable = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS",
+                DataTable dataTable = dFGlobals.GetApplicationData("DIMENSIONMEMBERS",
                     Helpers.StringJoiner2.Concat2(Dimension, ".", Hierarchy));
 
                 // Add the selected members to the Members Tag(TM1 XML STRING) with the Datetime values as (dateValue) attribute's values
@@ -412,9 +409,9 @@ namespace pelroNix
                     // leaves="1".
                     if (OptionLeavesOnly == 0)
                     {
-                        stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                        stringBuilder.Append(string.Concat(
                             new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                Helpers.StateHolder115.FormatLabel(keyValuePair.Value.Label), "]\" datevalue=\"",
+                                dFUtil.XMLEscape(keyValuePair.Value.Label), "]\" datevalue=\"",
                                 string.Format("{0:yyyy-MM-dd}",
                                     dataRow["DateValue"])
                                 , "\" dimensiontype=\"", DimensionType, "\" hierarchycolumns=\"",
@@ -428,7 +425,7 @@ namespace pelroNix
                     {
                         if (EnforceLeavesOnly)
                         {
-                            stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                            stringBuilder.Append(string.Concat(
                                 new string[]
                                 {
                                     "<member label=\"[",
@@ -436,7 +433,7 @@ namespace pelroNix
                                     "].[",
                                     Hierarchy,
                                     "].[",
-                                    Helpers.StateHolder115.FormatLabel(
+                                    dFUtil.XMLEscape(
                                         keyValuePair.Value.Label),
                                     "]\" datevalue=\"",
                                     string.Format("{0:yyyy-MM-dd}",
@@ -451,7 +448,7 @@ namespace pelroNix
 
                         else
                         {
-                            stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                            stringBuilder.Append(string.Concat(
                                 new string[]
                                 {
                                     "<member label=\"[",
@@ -459,7 +456,7 @@ namespace pelroNix
                                     "].[",
                                     Hierarchy,
                                     "].[",
-                                    Helpers.StateHolder115.FormatLabel(
+                                    dFUtil.XMLEscape(
                                         keyValuePair.Value.Label),
                                     "]\" datevalue=\"",
                                     string.Format("{0:yyyy-MM-dd}",
@@ -469,7 +466,7 @@ namespace pelroNix
                                     "\" hierarchycolumns=\"",
                                     columns[keyValuePair.Value.LevelNumber - 1],
                                     "\" leaves=\"",
-                                    Helpers.InstanceHolder08.GetLeavesOnly(this),
+                                    this.IsLeavesOnly(),
                                     "\"/>"
                                 }));
                         }
@@ -477,9 +474,9 @@ namespace pelroNix
 
                     if (OptionLeavesOnly == 2)
                     {
-                        stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                        stringBuilder.Append(string.Concat(
                             new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                Helpers.StateHolder115.FormatLabel(keyValuePair.Value.Label), "]\" datevalue=\"",
+                                dFUtil.XMLEscape(keyValuePair.Value.Label), "]\" datevalue=\"",
                                 string.Format("{0:yyyy-MM-dd}",
                                     dataRow["DateValue"])
                                 , "\" dimensiontype=\"", DimensionType, "\" hierarchycolumns=\"",
@@ -500,9 +497,9 @@ namespace pelroNix
                     {
                         if (OptionLeavesOnly == 0)
                         {
-                            stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                            stringBuilder.Append(string.Concat(
                                 new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                    Helpers.StateHolder115.FormatLabel(
+                                    dFUtil.XMLEscape(
                                         keyValuePair2.Value.Label), "]\" dimensiontype=\"",
                                     DimensionType, "\" hierarchycolumns=\"",
                                     columns[keyValuePair2.Value.LevelNumber - 1], "\"/>"
@@ -514,7 +511,7 @@ namespace pelroNix
                         {
                             if (EnforceLeavesOnly)
                             {
-                                stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                                stringBuilder.Append(string.Concat(
                                     new string[]
                                     {
                                         "<member label=\"[",
@@ -522,7 +519,7 @@ namespace pelroNix
                                         "].[",
                                         Hierarchy,
                                         "].[",
-                                        Helpers.StateHolder115.FormatLabel(
+                                        dFUtil.XMLEscape(
                                             keyValuePair2.Value.Label),
                                         "]\" dimensiontype=\"",
                                         DimensionType,
@@ -534,7 +531,7 @@ namespace pelroNix
 
                             else
                             {
-                                stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                                stringBuilder.Append(string.Concat(
                                     new string[]
                                     {
                                         "<member label=\"[",
@@ -542,14 +539,14 @@ namespace pelroNix
                                         "].[",
                                         Hierarchy,
                                         "].[",
-                                        Helpers.StateHolder115.FormatLabel(
+                                        dFUtil.XMLEscape(
                                             keyValuePair2.Value.Label),
                                         "]\" dimensiontype=\"",
                                         DimensionType,
                                         "\" hierarchycolumns=\"",
                                         columns[keyValuePair2.Value.LevelNumber - 1],
                                         "\" leaves=\"",
-                                        Helpers.InstanceHolder08.GetLeavesOnly(this),
+                                        this.IsLeavesOnly(),
                                         "\"/>"
                                     }));
                             }
@@ -557,9 +554,9 @@ namespace pelroNix
 
                         if (OptionLeavesOnly == 2)
                         {
-                            stringBuilder.Append(Helpers.StringJoiner.JoinLines(
+                            stringBuilder.Append(string.Concat(
                                 new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                    Helpers.StateHolder115.FormatLabel(
+                                    dFUtil.XMLEscape(
                                         keyValuePair2.Value.Label), "]\" dimensiontype=\"",
                                     DimensionType, "\" hierarchycolumns=\"",
                                     columns[keyValuePair2.Value.LevelNumber - 1],
@@ -643,7 +640,7 @@ namespace pelroNix
                 else
                 {
                     // Load the selected member
-                    dFMember dFMember = Helpers.MemberFactory.Create();
+                    dFMember dFMember = new dFMember();
                     dFMember.Dimension = Dimension;
                     dFMember.Label = dataRow["Label"].ToString();
                     dFMember.MemberId = dataRow["Id"].ToString();
@@ -711,7 +708,7 @@ namespace pelroNix
                     }
 
                     // Load the selected member
-                    dFMember dFMember = Helpers.MemberFactory.Create();
+                    dFMember dFMember = new dFMember();
                     dFMember.Dimension = Dimension;
                     dFMember.Label = dataRow["Label"].ToString();
                     dFMember.MemberId = dataRow["Id"].ToString();
@@ -752,7 +749,7 @@ namespace pelroNix
 
                     // try to start searching before the selected node
                     TreeNode selectedNode =
-                        Helpers.JuniperToken.FindNode(treeViewHierarchy.SelectedNode,
+                        dFTreeViewFunctions.FindNextNode(treeViewHierarchy.SelectedNode,
                             searchIndex);
                     // A searchIndex value of 0 means there is no earlier match to back up to.
                     // Otherwise the position is set one lower, so the next Search call continues
@@ -766,7 +763,7 @@ namespace pelroNix
                     {
                         // Otherwise -- begin search from the top node
                         selectedNode =
-                            Helpers.JuniperToken.FindNode(this.treeViewHierarchy.Nodes[0],
+                            dFTreeViewFunctions.FindNextNode(this.treeViewHierarchy.Nodes[0],
                                 searchIndex);
                         if (selectedNode != null && searchIndex[selectedNode.Name] != 0)
                         {

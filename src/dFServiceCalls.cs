@@ -30,17 +30,6 @@ namespace pelroNix
     /// </summary>
     public static class Functions
     {
-        // The job activity of the model ("<requests pending=\"n\" .../>"); sRequestId "" covers all requests.
-        public static string ExecRun(string sModel, string sRequestId)
-        {
-            return dFWSActions.CheckJobActivity(sModel, sRequestId);
-        }
-
-        public static void ShowFormDataManagerWizard(frmDataManager oForm, string sModel, string sAction, bool bProcessAutomaticRule)
-        {
-            oForm.dFLoad(sModel, sAction, bProcessAutomaticRule);
-        }
-
         /// <summary>
         /// Runs after the extract dialog closes (its OK has already extracted): the dialog is
         /// released.
@@ -48,11 +37,6 @@ namespace pelroNix
         public static void LogFormDataExit()
         {
             dFGlobals.DataManagerForm = null;
-        }
-
-        public static void dFEnableCancel(dFAddinRibbon oRibbon, bool bRefreshWorkbook, bool bCancelRefreshOption)
-        {
-            oRibbon.Refresh(bRefreshWorkbook, bCancelRefreshOption);
         }
 
         /// <summary>
@@ -90,17 +74,6 @@ namespace pelroNix
 
     public static class dFFunctions
     {
-        public static Stopwatch StartStopwatch(clsAddinActions oAddinActions)
-        {
-            return oAddinActions.ReFreshStart();
-        }
-
-        // Stops the watch and shows the elapsed time in the status bar.
-        public static void StopwatchIt(clsAddinActions oAddinActions, Stopwatch oStopwatch)
-        {
-            oAddinActions.ReFreshStop(oStopwatch);
-        }
-
         public static DataTable ExtractData(string sModel, string sXML)
         {
             return dFWSActions.ExtractData(sModel, sXML);
@@ -112,43 +85,6 @@ namespace pelroNix
         public static string RunReport(dFApplication oApplication, string sReportModel, dFCurrentView oCV, string sXML, string sDescription)
         {
             return dFWSActions.RunReport(oApplication, sReportModel, oCV, sXML, sDescription);
-        }
-    }
-
-    /// <summary>
-    /// Workflow lists and workflow sub-actions (Fetch, Start, Stop, Pause, Resume, History, ...)
-    /// of the workflow monitor.
-    /// </summary>
-    public class dFPlusWorkflowClass
-    {
-        public DataTable dFxmlWorkflowsRtrv(string sApplication)
-        {
-            return dFWSActions.GetWorkflowList(sApplication);
-        }
-
-        public DataTable dFxmlTasksRtrv(string sApplication)
-        {
-            return dFWSActions.GetWorkflowTasks(sApplication);
-        }
-
-        public string dFRunWorkflow(string sAction, string sXML)
-        {
-            return dFWSActions.WorkflowAction(sAction, sXML);
-        }
-
-        // The instance list of a History reply.
-        public DataTable dFxmlInstanceHistoryRtrv(string sHistoryXML)
-        {
-            return dFWSActions.XMLLoadDT(sHistoryXML);
-        }
-    }
-
-    // Workflow sub-actions of the workflow status form (WorkflowDetails, Assignment, Approved, ...).
-    public static class dFX
-    {
-        public static string dFXml(string sAction, string sXML)
-        {
-            return dFWSActions.WorkflowAction(sAction, sXML);
         }
     }
 
@@ -167,25 +103,10 @@ namespace pelroNix
             }
         }
 
-        // The applications the user may log on to; null when the request failed.
-        public static DataTable GetdFApplications()
-        {
-            return dFWSActions.GetApplicationList();
-        }
-
         // After logon: the server's settings (timeouts, batch sizes, ...) replace the defaults.
         public static void InitWebConnection()
         {
             dFGlobals.ServerSettings = dFServerSettings.GetWebService();
-        }
-    }
-
-    public static class ReportPublisher
-    {
-        // Downloads a library workbook to sLocalFolder\sFolder\sName and returns that path ("" on failure).
-        public static string DownloadWorkbook(string sApplication, string sFolder, string sName, string sLocalFolder, string sFileGUID)
-        {
-            return dFWSActions.OpenFileFromLibrary(sApplication, sFolder, sName, sLocalFolder, sFileGUID);
         }
     }
 

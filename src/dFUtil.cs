@@ -15,11 +15,6 @@ namespace pelroNix
     /// </summary>
     public class dFUtil
     {
-        // Keyed member list handed between the workflow task form and the member selection.
-        public class OrderedDictionary : System.Collections.Specialized.OrderedDictionary
-        {
-        }
-
         #region XML values
 
         public static string XMLEscape(string sValue)
@@ -27,64 +22,9 @@ namespace pelroNix
             return SecurityElement.Escape(sValue ?? "") ?? "";
         }
 
-        // Makes a value safe to place between the tags of a SOAP request element.
-        public static string DoZapString(string sValue)
-        {
-            return XMLEscape(sValue);
-        }
-
-        public string dFXmlEncode(string sValue)
-        {
-            return XMLEscape(sValue);
-        }
-
-        public bool dFCompareNoCase(string sValue1, string sValue2)
-        {
-            return string.Equals(sValue1 ?? "", sValue2 ?? "", StringComparison.OrdinalIgnoreCase);
-        }
-
-        public int dFNzInteger(object oValue)
-        {
-            if (oValue == null || oValue == DBNull.Value) return 0;
-            int nValue;
-            return int.TryParse(oValue.ToString(), out nValue) ? nValue : 0;
-        }
-
-        // Workflow sub-actions (Fetch, Completed, Reject, ...) sent through the WorkflowAction call.
-        public string dFWebService(string sAction, string sXML)
-        {
-            return dFWSActions.WorkflowAction(sAction, sXML);
-        }
-
         #endregion
 
         #region Views
-
-        public static string SerializeXMLForWS(dFCalendars oCalendars)
-        {
-            return oCalendars.GetCalendarsXML();
-        }
-
-        // The application part of a request: the hierarchy columns of every dimension.
-        public static string SerializeXMLForWS(dFApplication oApplication)
-        {
-            return oApplication.GetAllHierarchiesXML();
-        }
-
-        public static string SerializeXMLForWS(dFCurrentView oCV, bool bFullDetail, bool bFetch)
-        {
-            return oCV.GetSlicerXML(bFullDetail, bFetch);
-        }
-
-        public static dFCurrentView CopyCV(dFCurrentView oCV)
-        {
-            return new dFCurrentView(oCV);
-        }
-
-        public static CloneableDictionary<string, CloneableList<dFMember>> CopySlicer(CloneableDictionary<string, CloneableList<dFMember>> oSlicer)
-        {
-            return oSlicer.Clone();
-        }
 
         /// <summary>
         /// Drops the slicer entries of dimensions that the model does not use.
@@ -118,11 +58,6 @@ namespace pelroNix
             bool bLoaded = oCV.SetSlicerXML(sXML, true);
         }
 
-        public static string CurrentViewToXml(dFCurrentView oCV)
-        {
-            return oCV.GetSlicerXML(true, false);
-        }
-
         #endregion
 
         #region Hierarchy trees
@@ -131,31 +66,6 @@ namespace pelroNix
             bool bCheckBoxes, int iOptionLeavesOnly, bool bEnforceLeavesOnly)
         {
             oTree.dFLoad(sDimension, sHierarchy, bMultiSelect, bCheckBoxes, iOptionLeavesOnly, bEnforceLeavesOnly);
-        }
-
-        public static void SetMemberSelect(dFHierarchyTree oTree, string sLabel, string sLeavesOnly)
-        {
-            oTree.SetMemberChecked(sLabel, sLeavesOnly);
-        }
-
-        public static void ClearHierarchySelected(dFHierarchyTree oTree, bool bReadOnly, bool bClearSelections)
-        {
-            oTree.ClearSelections(bReadOnly, bClearSelections);
-        }
-
-        public static void MemberFind(dFHierarchyTree oTree, string sSearchText, string sProperty)
-        {
-            oTree.Search(sSearchText, sProperty);
-        }
-
-        public static int GetSelectedNodeCount(dFHierarchyTree oTree)
-        {
-            return oTree.GetMemberCount();
-        }
-
-        public static string GetRequestMembers(dFHierarchyTree oTree)
-        {
-            return oTree.GetMembers();
         }
 
         [DllImport("user32.dll")]
@@ -189,11 +99,6 @@ namespace pelroNix
         public static string GetItemText(ComboBoxItem oItem)
         {
             return oItem == null ? "" : oItem.Value;
-        }
-
-        public static void SetFilterBuilder(frmConditionBuilder oFilterForm, string sDimension, string sXMLFilter, bool bShowAppliesTo)
-        {
-            oFilterForm.dFLoad(sDimension, sXMLFilter, bShowAppliesTo);
         }
 
         // The dependent worksheet combo lists sheet names as they are stored.

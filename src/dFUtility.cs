@@ -47,11 +47,6 @@ namespace pelroNix
             }
         }
 
-        public static void dfuSetRibbonButtonLabel(RibbonComponent oControl, string sLabel)
-        {
-            oControl.Label = sLabel;
-        }
-
         public static void dfuSetRibbonButtonImage(RibbonControl oControl, Image oImage)
         {
             if (oControl is RibbonButton)
@@ -66,18 +61,6 @@ namespace pelroNix
             {
                 ((RibbonMenu)oControl).Image = oImage;
             }
-        }
-
-        // The tooltip title.
-        public static void dfuSetRibbonButtonTooltips(RibbonButton oButton, string sToolTip)
-        {
-            oButton.ScreenTip = sToolTip;
-        }
-
-        // The text shown under the tooltip title.
-        public static void dfuSetRibbonButtonDescription(RibbonButton oButton, string sDescription)
-        {
-            oButton.SuperTip = sDescription;
         }
 
         /// <summary>
@@ -97,12 +80,6 @@ namespace pelroNix
         #endregion
 
         #region Forms
-
-        // Index of the item whose text is sText, or -1.
-        public static int ItemIndex(ComboBox oCombo, string sText)
-        {
-            return oCombo.FindStringExact(sText);
-        }
 
         // Index of the item whose value (the ValueMember property, "Value" by default) is sValue, or -1.
         public static int GetItemIndexByValue(ComboBox oCombo, string sValue)
@@ -163,37 +140,9 @@ namespace pelroNix
             oControl.dFLoad(sModel, dtDimensions, bMultiSelect, nOptionLeavesOnly, bEnforceLeavesOnly, bIncludeTDVMeasure, bEnableFiltering);
         }
 
-        // sTupleXML is <tuple><member label=…/>…</tuple>.
-        public static void LoadTupleXML(dFDimensionSelect oControl, string sTupleXML)
-        {
-            oControl.loadDimSelections(sTupleXML);
-        }
-
         public static string GetTupleXML(dFDimensionSelect oControl)
         {
             return "<tuple>" + oControl.GetRequestMemberFilters() + "</tuple>";
-        }
-
-        public static string GetMemberSelections(XmlNodeList oMemberNodes, bool bBuildNodeListXML, out string sNodeListXML)
-        {
-            return dFCommonFunctions.BuildMemberList(oMemberNodes, bBuildNodeListXML, out sNodeListXML);
-        }
-
-        // Enter runs the control's search.
-        public static Button GetAcceptButton(dFDimensionSelect oControl)
-        {
-            return oControl.GetSearchButton();
-        }
-
-        // A property selection replaces the member selections of the dimension, so its trees are read-only while it is on.
-        public static void EnablePropertySelect(dFDimensionSelect oControl, bool bEnabled, bool bClearSelections)
-        {
-            oControl.setHierarchyReadOnly(bEnabled, bClearSelections);
-        }
-
-        public static void SetPropertySelect(dFDimensionSelect oControl, string sProperty)
-        {
-            oControl.SetPropertySelect(sProperty);
         }
 
         // An empty copy of the table's columns.
@@ -211,11 +160,6 @@ namespace pelroNix
 
         #region Strings
 
-        public static bool IsEqual(string sValue1, string sValue2)
-        {
-            return string.Equals(sValue1, sValue2);
-        }
-
         /// <summary>
         /// True when sValue holds only letters and digits, plus spaces when bAllowSpaces and
         /// underscores when bAllowUnderscore.
@@ -223,12 +167,6 @@ namespace pelroNix
         public static bool IsAlphanumeric(string sValue, bool bAllowSpaces, bool bAllowUnderscore)
         {
             return sValue.All(c => char.IsLetterOrDigit(c) || (bAllowSpaces && c == ' ') || (bAllowUnderscore && c == '_'));
-        }
-
-        // Escapes the XML special characters of a value written into an XML attribute.
-        public static string UntokeniseString(string sValue)
-        {
-            return System.Security.SecurityElement.Escape(sValue);
         }
 
         // The message of the innermost exception, which names the actual cause.

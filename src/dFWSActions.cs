@@ -145,7 +145,7 @@ namespace pelroNix
             if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDataLocks.ContainsKey(sModel))
                 dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDataLocks.Remove(sModel);
 
-            oPermissions.DataLocks = Helpers.SharedHolder119.BuildKey("DATALOCKS", sModel);
+            oPermissions.DataLocks = dFGlobals.GetApplicationData("DATALOCKS", sModel);
             DataTable dtLocks = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[sModel].dFDimensions;
             oPermissions.LockedScenarios = dFCommonFunctions.LoadLockedScenarios(sModel, oPermissions.DataLocks, dtLocks);
             oPermissions.DimWrites = dFClientFunctions.LoadDimensionWrites(sModel, dtLocks, out oPermissions.ScenarioDimLabel);
@@ -389,7 +389,7 @@ namespace pelroNix
             // Each Append returns the same builder, so all these variables point at sbldrCD; only
             // the order of the calls matters.
             StringBuilder sbldrFetchCD = sbldrCD.Append("<fetchcells>");
-            StringBuilder sbldrCalInfo = sbldrCD.Append(dFUtil.SerializeXMLForWS(oApplication.CalendarInfo));
+            StringBuilder sbldrCalInfo = sbldrCD.Append(oApplication.CalendarInfo.GetCalendarsXML());
 
             // View choice: a supplied view is copied; with only a report view, its three dimension
             // names are taken and its slicer is parsed before the application's slicer; with
@@ -403,8 +403,8 @@ namespace pelroNix
                     oCV.dFAccountDimension = oRptCV.dFAccountDimension;
                     oCV.dFTDVDimension = oRptCV.dFTDVDimension;
                     oCV.dFTimeDimension = oRptCV.dFTimeDimension;
-                    oCV.ParseSlicer(oRptCV.Slicer);
-                    oCV.ParseSlicer(oApplication.dFCV.Slicer);
+                    oCV.MergeSlicer(oRptCV.Slicer);
+                    oCV.MergeSlicer(oApplication.dFCV.Slicer);
                 }
                 else
                 {
@@ -416,8 +416,8 @@ namespace pelroNix
                 oCV = oBPCV.Copy();
             }
 
-            StringBuilder sbCurView = sbldrCD.Append(dFUtil.SerializeXMLForWS(oApplication));
-            StringBuilder sbldrCV = sbldrCD.Append(dFUtil.SerializeXMLForWS(oCV, true, true));
+            StringBuilder sbCurView = sbldrCD.Append(oApplication.GetAllHierarchiesXML());
+            StringBuilder sbldrCV = sbldrCD.Append(oCV.GetSlicerXML(true, true));
             StringBuilder sbldrxml = sbldrCD.Append(sXML);
             StringBuilder sbldrCloseFetchCD = sbldrCD.Append("</fetchcells>");
 
@@ -459,15 +459,15 @@ namespace pelroNix
             }
 
             StringBuilder sbldrWSXML = bldrRetVal.Append("<sXML><![CDATA[<runreport cdynmbrs=\"" + oApplication.dFModelInfo[sModel].ContainsDynamicMembers.ToString() + "\">");
-            StringBuilder sbldrCalInfo = bldrRetVal.Append(dFUtil.SerializeXMLForWS(oApplication.CalendarInfo));
-            StringBuilder sbldrCurView = bldrRetVal.Append(dFUtil.SerializeXMLForWS(oApplication));
+            StringBuilder sbldrCalInfo = bldrRetVal.Append(oApplication.CalendarInfo.GetCalendarsXML());
+            StringBuilder sbldrCurView = bldrRetVal.Append(oApplication.GetAllHierarchiesXML());
             // Works on a copy so that tailoring the view to the model does not change the caller's
             // view.
-            dFCurrentView oMyCV = dFUtil.CopyCV(oCV);
+            dFCurrentView oMyCV = new dFCurrentView(oCV);
             // Gets the raw report model name, so "<Current Model>" is passed here as it stands and
             // is not the resolved sModel.
             dFUtil.CustomizeCVForModel(sReportModel, ref oMyCV);          
-            StringBuilder sbldrCV = bldrRetVal.Append(dFUtil.SerializeXMLForWS(oMyCV, true, false));
+            StringBuilder sbldrCV = bldrRetVal.Append(oMyCV.GetSlicerXML(true, false));
             StringBuilder sbldrxml = bldrRetVal.Append(sXML);
             StringBuilder sbldrCloseWSXML = bldrRetVal.Append("</runreport>]]></sXML>");
 
@@ -502,11 +502,11 @@ namespace pelroNix
 
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
                    sXML += "<sFromEmail>" + sFromEmail + "</sFromEmail>";
-                   sXML += "<sSendto>" + dFUtil.DoZapString(sSendto) + "</sSendto>";
+                   sXML += "<sSendto>" + dFUtil.XMLEscape(sSendto) + "</sSendto>";
                    sXML += "<sSubject><![CDATA[" + sSubject + "]]></sSubject>";
                    sXML += "<sContent><![CDATA[" + sContent + "]]></sContent>";
                    sXML += "<sAttachmentType>" + sAttachmentType + "</sAttachmentType>";
-                   sXML += "<sFiles>" + dFUtil.DoZapString(sFiles) + "</sFiles>";
+                   sXML += "<sFiles>" + dFUtil.XMLEscape(sFiles) + "</sFiles>";
                    sXML += "<sZipBase64Contnent>" + sBase64Content + "</sZipBase64Contnent>";
 
             return WSExecuteRequest("SendEmail", sXML, "String");
@@ -518,11 +518,11 @@ namespace pelroNix
         {
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
                 sXML += "<sDimension>" + sDimension + "</sDimension>";
-                sXML += "<sCVXML><![CDATA[" + dFUtil.SerializeXMLForWS(oCV, true, false) + "]]></sCVXML>";
+                sXML += "<sCVXML><![CDATA[" + oCV.GetSlicerXML(true, false) + "]]></sCVXML>";
                 sXML += "<bExcludeCurrentMember>" + bExcludeCurrentMember.ToString().ToLower() + "</bExcludeCurrentMember>";
                 sXML += "<bIncludeParentLevelMembers>" + bIncludeParentLevelMembers.ToString().ToLower() + "</bIncludeParentLevelMembers>";
                 sXML += "<nExpLevels>" + nExpLevels + "</nExpLevels>";
-                sXML += "<sPropertyFilterExpression>" + dFUtil.DoZapString(sPropertyFilterExpression) + "</sPropertyFilterExpression>";
+                sXML += "<sPropertyFilterExpression>" + dFUtil.XMLEscape(sPropertyFilterExpression) + "</sPropertyFilterExpression>";
 
             return XMLLoadDT(WSExecuteRequest("GetExpansionMembers", sXML, "String"));
         }
@@ -790,7 +790,7 @@ namespace pelroNix
         public static string CreateDynamicMember(string sDynamicMember, string sXML)
         {
             string sModelXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
-                   sModelXML += "<sDynamicMember>" + dFUtil.DoZapString(sDynamicMember) + "</sDynamicMember>";
+                   sModelXML += "<sDynamicMember>" + dFUtil.XMLEscape(sDynamicMember) + "</sDynamicMember>";
                    sModelXML += "<sXML><![CDATA[" + sXML + "]]></sXML>";
 
             return WSExecuteRequest("CreateDynamicMember", sModelXML, "String");
@@ -799,7 +799,7 @@ namespace pelroNix
         public static string DeleteDynamicMember(string sDynamicMember)
         {
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
-                   sXML += "<sDynamicMember>" + dFUtil.DoZapString(sDynamicMember) + "</sDynamicMember>";
+                   sXML += "<sDynamicMember>" + dFUtil.XMLEscape(sDynamicMember) + "</sDynamicMember>";
 
             return WSExecuteRequest("DeleteDynamicMember", sXML, "String");
         }
@@ -1126,7 +1126,7 @@ namespace pelroNix
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
                    sXML += "<sAction>" + sAction + "</sAction>";
                    sXML += "<sFolder>" + sFolder + "</sFolder>";
-                   sXML += "<sFileName>" + dFUtil.DoZapString(sFileName) + "</sFileName>";
+                   sXML += "<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>";
                    sXML += "<sFileGUID>" + sFileGUID + "</sFileGUID>";
                    sXML += "<sParent>" + sParent + "</sParent>";
 
@@ -1168,7 +1168,7 @@ namespace pelroNix
 
             StringBuilder sBldr = bldrRetVal.Append("<sApplication>" + sApplication + "</sApplication>");
             sBldr = bldrRetVal.Append("<sFolder>" + sFolder + "</sFolder>");
-            sBldr = bldrRetVal.Append("<sFileName>" + dFUtil.DoZapString(sFileName) + "</sFileName>");
+            sBldr = bldrRetVal.Append("<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>");
             sBldr = bldrRetVal.Append("<sFileContents>");
             sBldr = bldrRetVal.Append(sFileContents);
             sBldr = bldrRetVal.Append("</sFileContents>");
@@ -1185,7 +1185,7 @@ namespace pelroNix
         {
             string sXML = "<sApplication>" + sApplication + "</sApplication>";
                    sXML += "<sFolder>" + sFolder + "</sFolder>";
-                   sXML += "<sFileName>" + dFUtil.DoZapString(sFileName) + "</sFileName>";
+                   sXML += "<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>";
                    sXML += "<sFileGUID>" + sFileGUID + "</sFileGUID>";
 
             return XMLLoadDT(WSExecuteRequest("DeleteFileFromLibrary", sXML, "String"));
@@ -1199,7 +1199,7 @@ namespace pelroNix
         {
             string sXML = "<sApplication>" + sApplication + "</sApplication>";
                    sXML += "<sFolder>" + sFolder + "</sFolder>";
-                   sXML += "<sFileName>" + dFUtil.DoZapString(sFileName) + "</sFileName>";
+                   sXML += "<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>";
                    sXML += "<sFileGUID>" + sFileGUID + "</sFileGUID>";
                    sXML += "<sFileType>Excel</sFileType>";
 
@@ -1264,7 +1264,7 @@ namespace pelroNix
         /// </summary>
         public static string SaveUserCV(dFApplication oApplication, string sModel, string sCVLabel, string sPrevCVLabel)
         {
-            string sCHXml = dFUtil.SerializeXMLForWS(oApplication.dFCV, false, false);
+            string sCHXml = oApplication.dFCV.GetSlicerXML(false, false);
             sCHXml = sCHXml.Replace("<cv>", "<cv model=\"" + oApplication.SelectedCube + "\">");
             
             string sXML = "<sApplication>" + oApplication.Label + "</sApplication>";
@@ -1316,7 +1316,7 @@ namespace pelroNix
                 if (sDrillThruRequest == "") return "";
             }
             string sDTXml = "<drillthru timedimension=\"" + dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.dFTimeDimension + "\">";
-            sDTXml += "<definition>" + dFUtil.DoZapString(sDrillThruRequest) + "</definition>"; 
+            sDTXml += "<definition>" + dFUtil.XMLEscape(sDrillThruRequest) + "</definition>"; 
             sDTXml += "<tuple>" + sTuple + "</tuple>";
             sDTXml += "<filters>" + sDimFiltersXML + "</filters>";
             sDTXml += "</drillthru>";

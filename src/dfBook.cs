@@ -65,7 +65,7 @@ namespace pelroNix
                 wsNode = pubNode.SelectSingleNode("fixedfilters/cv");
                 // The first cv element under fixedfilters becomes the book-wide filter view, which
                 // later merges into every email subject and message.
-                bool ffOK = FixedFilters.FilterView.LoadFromXML(wsNode.OuterXml);
+                bool ffOK = FixedFilters.FilterView.SetSlicerXML(wsNode.OuterXml, true);
                 XmlNodeList wbNodes;
                 //Populate Reports
                 wbNodes = X.SelectNodes("//dfbookpublisher/reports/ws");
@@ -105,7 +105,7 @@ namespace pelroNix
                     if (LoadListWorkbooks() == false)
                         return false;
                 }
-                sw = AddinHost.Addin.AddinActions.StartTimer();
+                sw = AddinHost.Addin.AddinActions.ReFreshStart();
                 foreach (DictionaryEntry de in Workbooks)
                 {
                     aWorkbook = (dFBookWorkbook)de.Value;
@@ -180,7 +180,7 @@ namespace pelroNix
                         }
                     }
                 }
-                AddinHost.Addin.AddinActions.StopTimer(sw);
+                AddinHost.Addin.AddinActions.ReFreshStop(sw);
 
                 if (EmailReports == true)
                 {

@@ -76,11 +76,11 @@ namespace pelroNix
 			{
 				if (bUseMetaData)
 				{
-					dtProps = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ProcessRequest("DIMPROPERTIES", sDimension);
+					dtProps = dFGlobals.GetApplicationData("DIMPROPERTIES", sDimension);
 				}
 				else
 				{
-					dtPropCalendar = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].ProcessRequest("DIMPROPERTIES", sDimension);
+					dtPropCalendar = dFGlobals.GetApplicationData("DIMPROPERTIES", sDimension);
 
 					dtProps = dFUtility.DFTableCopyStructure(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFConnections[0].GetGenericData(dFConstants.dFCurrentCatalog, "Properties", "Properties"), "");
 					dtProps.Rows.Add("Label", "nvarchar", 0);
@@ -224,7 +224,7 @@ namespace pelroNix
 			{
 				// A stored filter without an applyfiltersto attribute is shown as "Leaf".
 				ApplyFilterTo = root.Attributes["applyfiltersto"] != null ? root.Attributes.GetNamedItem("applyfiltersto").Value : "Leaf";
-				cboApplyFilterTo.SelectedIndex = dFUtility.ItemIndex(cboApplyFilterTo, ApplyFilterTo);
+				cboApplyFilterTo.SelectedIndex = cboApplyFilterTo.FindStringExact(ApplyFilterTo);
 			}
 
 			// Children are matched on their parent attribute. The root group is the node whose
@@ -340,8 +340,8 @@ namespace pelroNix
 		{
 			var selectedNode = treeViewConditions.SelectedNode;
 			var locFilterCondition = (dFFilterCondition)(selectedNode.Tag);
-			cboProperty.SelectedIndex = dFUtility.ItemIndex(cboProperty, locFilterCondition.Property);
-			cboOperator.SelectedIndex = dFUtility.ItemIndex(cboOperator, locFilterCondition.Operator);
+			cboProperty.SelectedIndex = cboProperty.FindStringExact(locFilterCondition.Property);
+			cboOperator.SelectedIndex = cboOperator.FindStringExact(locFilterCondition.Operator);
 			txtValue.Text = locFilterCondition.Value;
 			// Places the editor just below the selected node, with offsets scaled by the ratios
 			// from UpdateFormSizing.
@@ -558,7 +558,7 @@ namespace pelroNix
 				{
 					// Only the operator and value go through UntokeniseString; the property and
 					// data type are written as they are.
-					XMLFilter += "<condition type=\"" + locFilterCondition.Type + "\" node=\"" + (parentNodes[x]).Name + "\" parent=\"" + sParentId + "\" property=\"" + locFilterCondition.Property + "\" operator=\"" + dFUtility.UntokeniseString(locFilterCondition.Operator) + "\" datatype=\"" + locFilterCondition.DataType + "\" value=\"" + dFUtility.UntokeniseString(locFilterCondition.Value) + "\"/>";
+					XMLFilter += "<condition type=\"" + locFilterCondition.Type + "\" node=\"" + (parentNodes[x]).Name + "\" parent=\"" + sParentId + "\" property=\"" + locFilterCondition.Property + "\" operator=\"" + System.Security.SecurityElement.Escape(locFilterCondition.Operator) + "\" datatype=\"" + locFilterCondition.DataType + "\" value=\"" + System.Security.SecurityElement.Escape(locFilterCondition.Value) + "\"/>";
 				}
 			}
 		}

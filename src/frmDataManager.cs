@@ -75,14 +75,14 @@ namespace pelroNix
                         this.cboExtractType.DropDownStyle = ComboBoxStyle.DropDownList;
                         this.cboExtractType.DrawMode = DrawMode.OwnerDrawFixed;
                         this.cboExtractType.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-                        int val = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Values", "Values"));
-                        int comments = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Comments", "Comments"));
-                        int both = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Both", "Values and Comments")); //Both options         
+                        int val = this.cboExtractType.Items.Add(new ComboBoxItem("Values", "Values"));
+                        int comments = this.cboExtractType.Items.Add(new ComboBoxItem("Comments", "Comments"));
+                        int both = this.cboExtractType.Items.Add(new ComboBoxItem("Both", "Values and Comments")); //Both options         
                         this.cboExtractType.ValueMember = "Value";
                         this.cboExtractType.DisplayMember = "Text";
                         this.cboExtractType.SelectedIndex = 0;
                         //
-                        this.dtDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("MODELDIMENSIONS", Model);
+                        this.dtDimensions = dFGlobals.GetApplicationData("MODELDIMENSIONS", Model);
                         this.dFDimensionSelector.dFLoad(Model, this.dtDimensions, true, 0, false, false, false);
                         // A caller code such as "CLEARDATA" means saved selections from
                         // setSelectionList should be restored; the plain "Clear" action starts
@@ -109,16 +109,16 @@ namespace pelroNix
                         this.cboExtractType.DropDownStyle = ComboBoxStyle.DropDownList;
                         this.cboExtractType.DrawMode = DrawMode.OwnerDrawFixed;
                         this.cboExtractType.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-                        int valO = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Values", "Values"));
-                        int commentsO = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Comments", "Comments"));
-                        int bothO = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("Both", "Values and Comments")); //Both options 
+                        int valO = this.cboExtractType.Items.Add(new ComboBoxItem("Values", "Values"));
+                        int commentsO = this.cboExtractType.Items.Add(new ComboBoxItem("Comments", "Comments"));
+                        int bothO = this.cboExtractType.Items.Add(new ComboBoxItem("Both", "Values and Comments")); //Both options 
                         // Audit extract types are offered only when the model has audit logging
                         // enabled.
                         if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[Model].EnableAuditLog == 1)
                         {
-                            int values = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("AuditValues", "Audit Values"));
-                            int comments1 = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("AuditComments", "Audit Comments"));
-                            int both1 = this.cboExtractType.Items.Add(RibbonButtons.GetLabel("AuditBoth", "Audit Values and Comments")); //Both options
+                            int values = this.cboExtractType.Items.Add(new ComboBoxItem("AuditValues", "Audit Values"));
+                            int comments1 = this.cboExtractType.Items.Add(new ComboBoxItem("AuditComments", "Audit Comments"));
+                            int both1 = this.cboExtractType.Items.Add(new ComboBoxItem("AuditBoth", "Audit Values and Comments")); //Both options
                         }
 
                         this.cboExtractType.ValueMember = "Value";
@@ -139,7 +139,7 @@ namespace pelroNix
                             this.chkUseSign.Enabled = false;
                         }
 
-                        this.dtDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("MODELDIMENSIONS", Model);
+                        this.dtDimensions = dFGlobals.GetApplicationData("MODELDIMENSIONS", Model);
                         this.dFDimensionSelector.dFLoad(Model, this.dtDimensions, true, 0, false, false, true);
 
                         // As in Clear, a caller code other than "Extract" restores saved member
@@ -183,12 +183,12 @@ namespace pelroNix
                         grbOptionsBR.BringToFront();
                         //Load rule names.
                         //MOD-003-S - BEGIN CHANGES
-                        this.BRDetails = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("MODELBUSINESSRULES", Model);
+                        this.BRDetails = dFGlobals.GetApplicationData("MODELBUSINESSRULES", Model);
                         // dtDimensions is replaced here with the model's business rule rows, not
                         // model dimensions; loadBusinessRuleDimensions filters these rows by the
                         // "Label" column, so it must be set before the tree view is loaded and a
                         // node selected.
-                        this.dtDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetModelBusinessRules(Model);
+                        this.dtDimensions = dFWSActions.GetBusinessRuleList(Model);
                         // Loading the tree selects a node, which raises AfterSelect and rebuilds
                         // the dimension selector from dtDimensions, so BRDetails and dtDimensions
                         // must both be assigned first.
@@ -394,7 +394,7 @@ namespace pelroNix
                                 Cursor.Current = Cursors.WaitCursor;
                                 // Once the user has confirmed, the clear is treated as done. The
                                 // string returned by ClearData is not checked.
-                                string ReturnError = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.ClearData(Model, "CLEARDATA", "", xMLExtractString);
+                                string ReturnError = dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], Model, "CLEARDATA", "", xMLExtractString);
                                 Cursor.Current = Cursors.Default;
                                 return true;
                             }
@@ -486,7 +486,7 @@ namespace pelroNix
                             if (RunActionConfirm("BRP", oNode.Text, oNode.Text, bShowDialog, xMLExtractString))
                             {
                                 // The repeat-by-time box chooses the TBRP command over BRP.
-                                string xMLString = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.RunBusinessRule(Model, this.chkRepeatRuleByTime.Checked? "TBRP" : "BRP", oNode.Text, xMLExtractString);
+                                string xMLString = dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], Model, this.chkRepeatRuleByTime.Checked? "TBRP" : "BRP", oNode.Text, xMLExtractString);
                                 
                                 return true;
                             }
@@ -543,7 +543,7 @@ namespace pelroNix
                         {
                             message = message + "[" + row["Dimension"].ToString() + "].[" + row["Label"].ToString() + "]\r\n";
                         }
-                        frmNotifications notif = RibbonButtons.NotifyForm("Suppressed Dimension Members", message, MessageBoxButtons.YesNo);
+                        frmNotifications notif = new frmNotifications("Suppressed Dimension Members", message, MessageBoxButtons.YesNo);
                         notif.StartPosition = FormStartPosition.CenterParent;
                         DialogResult result = notif.ShowDialog();
                         notif.Close();
@@ -641,7 +641,7 @@ namespace pelroNix
 
                 xmlRequest.Append("</members>");
 
-                DataTable dtDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("MODELDIMENSIONS", Model);
+                DataTable dtDimensions = dFGlobals.GetApplicationData("MODELDIMENSIONS", Model);
                 //Starting <Dimensions> block
                 xmlRequest.Append("<dimensions>");
                 foreach (DataRow drRow in dtDimensions.Rows)
@@ -710,7 +710,7 @@ namespace pelroNix
                BusinessRule = this.dtDimensions.Clone();
             }
             
-            DataTable dt = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].Databases.GetDataTable("DIMENSIONS", "").Clone();
+            DataTable dt = dFGlobals.GetApplicationData("DIMENSIONS", "").Clone();
             //foreach dr in BusinessRule dt
             foreach (DataRow drBR in BusinessRule.Rows)
             {
@@ -852,7 +852,7 @@ namespace pelroNix
                 this.iNum = 0;
                 // The search starts at the first root node only; with no rules in the tree
                 // Nodes[0] would throw.
-                BRHelper.findNode(sFind, "", this.trvBR.Nodes[0], null, nodeList, nodeDict);
+                dFTreeViewFunctions.SearchNodes(sFind, "", this.trvBR.Nodes[0], null, nodeList, nodeDict);
                 if ( this.nodeList.Count == 0 )
                 {
                     DialogResult notmatch = MessageBox.Show("No matches found!", "zallaNor: Find", MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -80,14 +80,14 @@ namespace pelroNix
             int gap = cellList.Items.Count - cellList.SelectedIndices[0];
             if (i_CellDefinition == null)
             {
-                i_CellDefinition = cls_cellType.addDefinition(sectionsById[(string)cellList.Tag], "Column");
+                i_CellDefinition = new dsgCellDefinition(sectionsById[(string)cellList.Tag], "Column");
                 bool FirstItem = false;
                 // Only FirstItem is used here. When it is set, the new cell is typed "Blank" in
                 // both the definition and its label.
                 bool result = verifyItemCanBeAdded(this, cellList, 0, ref FirstItem);
                 if (FirstItem)
                 {
-                    cls_cellType.setDefinition(i_CellDefinition, "Blank");
+                    i_CellDefinition.Action = "Blank";
                     System.Windows.Forms.ListViewItem item = cellList.Items.Add("Blank:");
                 }
                 else
@@ -97,8 +97,8 @@ namespace pelroNix
 
                 // The new cell copies the description and comment of the selected cell. With "as",
                 // a Tag that is not a definition gives null to getText.
-                cls_description.setDescription(i_CellDefinition, cls_description.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition));
-                cls_comment.setComment(i_CellDefinition, cls_comment.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition));
+                i_CellDefinition.CellText = cls_description.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition);
+                i_CellDefinition.Formatting = cls_comment.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition);
             }
             else
             {
@@ -122,7 +122,7 @@ namespace pelroNix
                     // SendKeys goes to the focused control, so this assumes cellList still has
                     // focus. Skipped while loading so that building a saved layout does not move
                     // the selection.
-                    System.Windows.Forms.SendKeys.Send("{DOWN}".Repeat(gap));
+                    System.Windows.Forms.SendKeys.Send(dFGlobals.Repeat("{DOWN}", gap));
                 }
             }
         }
@@ -136,13 +136,13 @@ namespace pelroNix
             cellList.BeginUpdate();
             int index = cellList.SelectedIndices[0];
 
-            dsgCellDefinition itemToInsert = cls_cellType.addDefinition(sectionsById[(string)cellList.Tag], "Column");
+            dsgCellDefinition itemToInsert = new dsgCellDefinition(sectionsById[(string)cellList.Tag], "Column");
             System.Windows.Forms.ListViewItem item;
             bool FirstItem = false;
             bool result = verifyItemCanBeAdded(this, cellList, 0, ref FirstItem);
             if (FirstItem)
             {
-                cls_cellType.setDefinition(itemToInsert, "Blank");
+                itemToInsert.Action = "Blank";
                 item = cellList.Items.Insert(index, "Blank:");
             }
             else
@@ -153,8 +153,8 @@ namespace pelroNix
             // new item without its definition.
             cellList.EndUpdate();
 
-            cls_description.setDescription(itemToInsert, cls_description.getText(cellList.Items[index + 1].Tag as dsgCellDefinition));
-            cls_comment.setComment(itemToInsert, cls_comment.getText(cellList.Items[index + 1].Tag as dsgCellDefinition));
+            itemToInsert.CellText = cls_description.getText(cellList.Items[index + 1].Tag as dsgCellDefinition);
+            itemToInsert.Formatting = cls_comment.getText(cellList.Items[index + 1].Tag as dsgCellDefinition);
             item.Tag = itemToInsert;
 
             if (cellList.Items.Count > maxColumnItems)
@@ -199,7 +199,7 @@ namespace pelroNix
                 sectionsById.Add(ListName, section);
                 if (i_ExistingListView == null)
                 {
-                    i_CellDefinition = cls_cellType.addDefinition(section, "Column");
+                    i_CellDefinition = new dsgCellDefinition(section, "Column");
                     System.Windows.Forms.ListViewItem item = Col_ListView.Items.Add(ExpandLabelText);
                 }
                 else
@@ -267,20 +267,20 @@ namespace pelroNix
             int gap = cellList.Items.Count - cellList.SelectedIndices[0];
             if (i_CellDefinition == null)
             {
-                i_CellDefinition = cls_cellType.addDefinition(sectionsById[(string)cellList.Tag], "Row");
+                i_CellDefinition = new dsgCellDefinition(sectionsById[(string)cellList.Tag], "Row");
                 bool FirstItem = false;
                 bool result = verifyItemCanBeAdded(this, cellList, 0, ref FirstItem);
                 if (FirstItem)
                 {
-                    cls_cellType.setDefinition(i_CellDefinition, "Blank");
+                    i_CellDefinition.Action = "Blank";
                     System.Windows.Forms.ListViewItem item = cellList.Items.Add("Blank:");
                 }
                 else
                 {
                     System.Windows.Forms.ListViewItem item = cellList.Items.Add(ExpandLabelText);
                 }
-                cls_description.setDescription(i_CellDefinition, cls_description.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition));
-                cls_comment.setComment(i_CellDefinition, cls_comment.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition));
+                i_CellDefinition.CellText = cls_description.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition);
+                i_CellDefinition.Formatting = cls_comment.getText(cellList.Items[cellList.SelectedIndices[0]].Tag as dsgCellDefinition);
             }
             else
             {
@@ -298,7 +298,7 @@ namespace pelroNix
             {
                 if (gap != 0)
                 {
-                    System.Windows.Forms.SendKeys.Send("{RIGHT}".Repeat(gap));
+                    System.Windows.Forms.SendKeys.Send(dFGlobals.Repeat("{RIGHT}", gap));
                 }
             }
 
@@ -313,14 +313,14 @@ namespace pelroNix
             cellList.BeginUpdate();
             cellList.View = System.Windows.Forms.View.Details;
             int index = cellList.SelectedIndices[0];
-            dsgCellDefinition itemToInsert = cls_cellType.addDefinition(sectionsById[(string)cellList.Tag], "Row");
+            dsgCellDefinition itemToInsert = new dsgCellDefinition(sectionsById[(string)cellList.Tag], "Row");
 
             System.Windows.Forms.ListViewItem item;
             bool FirstItem = false;
             bool result = verifyItemCanBeAdded(this, cellList, 0, ref FirstItem);
             if (FirstItem)
             {
-                cls_cellType.setDefinition(itemToInsert, "Blank");
+                itemToInsert.Action = "Blank";
                 item = cellList.Items.Insert(index, "Blank:");
             }
             else
@@ -332,8 +332,8 @@ namespace pelroNix
             cellList.EndUpdate();
             // After the insert, the item that was selected sits at index + 1. The new cell takes
             // its description and comment.
-            cls_description.setDescription(itemToInsert, cls_description.getText(cellList.Items[index + 1].Tag as dsgCellDefinition));
-            cls_comment.setComment(itemToInsert, cls_comment.getText(cellList.Items[index + 1].Tag as dsgCellDefinition));
+            itemToInsert.CellText = cls_description.getText(cellList.Items[index + 1].Tag as dsgCellDefinition);
+            itemToInsert.Formatting = cls_comment.getText(cellList.Items[index + 1].Tag as dsgCellDefinition);
 
             item.Tag = itemToInsert;
             if (cellList.Items.Count > maxRowItems)
@@ -380,7 +380,7 @@ namespace pelroNix
                     System.Windows.Forms.ListViewItem item = Row_ListView.Items.Add(ExpandLabelText);
                     // Unlike the column version, the item is added before the definition is
                     // created. Both exist before the Tag is assigned below.
-                    i_CellDefinition = cls_cellType.addDefinition(section, "Row");
+                    i_CellDefinition = new dsgCellDefinition(section, "Row");
                 }
                 else
                 {

@@ -39,19 +39,6 @@ namespace pelroNix
         {
             return oCell == null ? "" : oCell.Action;
         }
-
-        public static void setDefinition(dsgCellDefinition oCell, string sType)
-        {
-            oCell.Action = sType;
-        }
-
-        /// <summary>
-        /// A new cell of a section; sCellType is "Column" or "Row".
-        /// </summary>
-        public static dsgCellDefinition addDefinition(dsgReportSection oSection, string sCellType)
-        {
-            return new dsgCellDefinition(oSection, sCellType);
-        }
     }
 
     internal static class cls_formula
@@ -106,11 +93,6 @@ namespace pelroNix
         {
             return oCell == null ? "" : oCell.CellText;
         }
-
-        public static void setDescription(dsgCellDefinition oCell, string sText)
-        {
-            oCell.CellText = sText;
-        }
     }
 
     /// <summary>
@@ -122,11 +104,6 @@ namespace pelroNix
         public static string getText(dsgCellDefinition oCell)
         {
             return oCell == null ? "" : oCell.Formatting;
-        }
-
-        public static void setComment(dsgCellDefinition oCell, string sText)
-        {
-            oCell.Formatting = sText;
         }
     }
 

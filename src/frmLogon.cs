@@ -111,8 +111,8 @@ namespace pelroNix
             {
                 dFGlobals.dFCurrentApplication = dr["application"].ToString();
             }
-            XMLHandling.UpdateValue(dFGlobals.XMLConfig, "serverurl", dFGlobals.dFConnection.Server);
-            XMLHandling.SaveConfig(dFGlobals.XMLConfig);
+            dFGlobals.XMLConfig.DFWriteSetting("serverurl", dFGlobals.dFConnection.Server);
+            dFGlobals.XMLConfig.Save();
         }
 
         // Index of the authentication choice with the given value, -1 when there is none.
@@ -141,7 +141,7 @@ namespace pelroNix
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
-            dFGlobals.oApp.UL.CloseTicket(dFGlobals.dFConnection);
+            dFGlobals.dFConnection.Disconnect();
             this.Close();
         }
 
@@ -206,7 +206,7 @@ namespace pelroNix
             // Failed to connect - but there seems to be no errors returned which indicates access issue
             if (dt.Rows.Count == 0)
             {
-                dFGlobals.oApp.UL.CloseTicket(dFGlobals.dFConnection);
+                dFGlobals.dFConnection.Disconnect();
                 Cursor.Current = Cursors.Default;
                 if (dFGlobals.dFMessage == "")
                 {
@@ -237,11 +237,11 @@ namespace pelroNix
             }
 
             // Update last server (use this to drive login on loading)
-            XMLHandling.UpdateValue(dFGlobals.XMLConfig, "serverurl", this.cboServerURL.Text);
+            dFGlobals.XMLConfig.DFWriteSetting("serverurl", this.cboServerURL.Text);
 
 
             // Write new XMLHandling file
-            XMLHandling.SaveConfig(dFGlobals.XMLConfig);
+            dFGlobals.XMLConfig.Save();
 
             Cursor.Current = Cursors.Default;
             this.Close();

@@ -131,7 +131,7 @@ namespace pelroNix
 			// concatenation; a quote or ampersand in a workflow name would otherwise produce
 			// malformed XML.
 			string xmlMessage = $"<workflow label=\"{System.Security.SecurityElement.Escape(sWorkflow)}\" instanceid=\"{System.Security.SecurityElement.Escape(sLastInstanceID)}\" task=\"{System.Security.SecurityElement.Escape(sTaskGUID)}\" id=\"{System.Security.SecurityElement.Escape(sAssignmentID)}\"/>";
-			string xmlString = dFGlobals.dFUtil.dFWebService("Fetch", xmlMessage);
+			string xmlString = dFWSActions.WorkflowAction("Fetch", xmlMessage);
 			xmlDocument = new XmlDocument();
 			xmlDocument.LoadXml(xmlString);
 			oTaskDef = xmlDocument.SelectSingleNode("//task");
@@ -206,7 +206,7 @@ namespace pelroNix
 						{
 							text2 = item2.Attributes.GetNamedItem("label").Value;
 							dFMember dFMember = new dFMember();
-							dFMember.dFSetTupleFromLabel(text2.Trim());
+							dFMember.SetLabelAndHierarchy(text2.Trim());
 							if (dFGlobals.dFUtil.dFCompareNoCase(dFMember.Dimension, value))
 							{
 								text += item2.OuterXml;
@@ -226,7 +226,7 @@ namespace pelroNix
 			xmlNodeList = xmlDocument.SelectNodes("//job/requestmemberfilters/member");
 			frmDataManager frmDataManager = new frmDataManager();
 			dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFAppendFilters(frmDataManager, txtWorkflow.Text, xmlNodeList, dFApplication.MemberFilterTypeCodeLocator.BizRule);
-			dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFAppendBusinessRules(frmDataManager, sModel, "BRP");
+			frmDataManager.dFLoad(sModel, "BRP", false);
 			frmDataManager.StartPosition = FormStartPosition.CenterScreen;
 			DialogResult dialogResult = frmDataManager.ShowDialog();
 			// Only an OK from the data manager closes this dialog, with Ignore so the caller can
@@ -291,11 +291,11 @@ namespace pelroNix
 					// single member for its dimension.
 					orderedDictionary.Clear();
 					dFMember = new dFMember();
-					dFMember.dFSetTupleFromLabel(text.Trim());
+					dFMember.SetLabelAndHierarchy(text.Trim());
 					orderedDictionary.Add(dFMember.Hierarchy + "." + dFMember.Label, dFMember);
 					if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo.ContainsKey(dFMember.Dimension))
 					{
-						Microsoft.Office.Tools.Ribbon.RibbonButton dFDimensionButton = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFGetDFDimensionButton(dFGlobals.dFCurrentApplication, dFMember.Dimension);
+						Microsoft.Office.Tools.Ribbon.RibbonButton dFDimensionButton = dFGlobals.dFRibbon.getCurrentViewButton(dFMember.Dimension);
 						orderedDictionary = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFUserSelection(dFGlobals.dFCurrentApplication, dFMember.Dimension, dFDimensionButton, orderedDictionary, "Hidden", bValidateZeroSuppress: true, bRollUpData: false, bForceRedo: true, bCheckOnly: false, bSuppressMessages: true);
 					}
 				}
@@ -305,11 +305,11 @@ namespace pelroNix
 			{
 				orderedDictionary.Clear();
 				dFMember = new dFMember();
-				dFMember.dFSetTupleFromLabel(array[num].Trim());
+				dFMember.SetLabelAndHierarchy(array[num].Trim());
 				orderedDictionary.Add(dFMember.Hierarchy + "." + dFMember.Label, dFMember);
 				if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo.ContainsKey(dFMember.Dimension))
 				{
-					Microsoft.Office.Tools.Ribbon.RibbonButton dFDimensionButton2 = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFGetDFDimensionButton(dFGlobals.dFCurrentApplication, dFMember.Dimension);
+					Microsoft.Office.Tools.Ribbon.RibbonButton dFDimensionButton2 = dFGlobals.dFRibbon.getCurrentViewButton(dFMember.Dimension);
 					orderedDictionary = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFUserSelection(dFGlobals.dFCurrentApplication, dFMember.Dimension, dFDimensionButton2, orderedDictionary, "Hidden", bValidateZeroSuppress: true, bRollUpData: false, bForceRedo: true, bCheckOnly: false, bSuppressMessages: true);
 				}
 				num++;
@@ -333,10 +333,10 @@ namespace pelroNix
 			// The new comment is placed ahead of the existing history, separated by a blank line,
 			// so the server receives the whole thread each time; CRLF is folded to LF to match how
 			// the history arrived, which dFLoad expanded to CRLF for display.
-			string text2 = (text + "<comments>" + dFGlobals.dFUtil.dFXmlEncode(txtComment.Text.Replace("\r\n", "\n")) + "\n\n") + dFGlobals.dFUtil.dFXmlEncode(txtComments.Text.Replace("\r\n", "\n"));
+			string text2 = (text + "<comments>" + dFUtil.XMLEscape(txtComment.Text.Replace("\r\n", "\n")) + "\n\n") + dFUtil.XMLEscape(txtComments.Text.Replace("\r\n", "\n"));
 			text2 += "</comments>";
 			text2 += "</workflow>";
-			dFGlobals.dFUtil.dFWebService(sAction, text2);
+			dFWSActions.WorkflowAction(sAction, text2);
 		}
 
 		protected override void Dispose(bool disposing)

@@ -54,9 +54,9 @@ namespace pelroNix
             {
                 dModel = pReportDefinition.ReportModel;
             }
-            DataTable dDataLocks = SharedHolder119.dFGetTableFromCache("DATALOCKS", dModel);
+            DataTable dDataLocks = dFGlobals.GetApplicationData("DATALOCKS", dModel);
             DataTable dModelDimensions = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[dModel].dFDimensions;
-            Dictionary<string, List<string>> dSecuredMembers = StateHolder050.dFDetermineSecuredMembers(dModel, dDataLocks, dModelDimensions);
+            Dictionary<string, List<string>> dSecuredMembers = dFCommonFunctions.LoadLockedScenarios(dModel, dDataLocks, dModelDimensions);
             for (i = 0; i < dModelDimensions.Rows.Count; i++)
             {
                 dDimension = dModelDimensions.Rows[i]["Dimension"].ToString();
@@ -103,7 +103,7 @@ namespace pelroNix
                             // A result of 1 means the tuple is locked and its value is dropped;
                             // fresh empty dictionaries are passed on each call, so nothing carries
                             // over between columns.
-                            dMember = InstanceHolder100.dFCheckMemberLock(dTupleElement.Value, "", dValue, 1, dWriteMemberList, new Dictionary<string, int>(),
+                            dMember = dFClientFunctions.isTupleReadOnly(dTupleElement.Value, "", dValue, 1, dWriteMemberList, new Dictionary<string, int>(),
                                                                dScenarioDimension, dDataLocks, dSecuredMembers, new Dictionary<string, int>());
                         }
                         else
@@ -136,7 +136,7 @@ namespace pelroNix
                 string dDimension;
                 DataTable dDimensionMembers;
                 int dLeaf;
-                foreach (KeyValuePair<string, string> dKVP in StateHolder064.dFFilterStringToList(pTuple, ";"))
+                foreach (KeyValuePair<string, string> dKVP in dFCommonFunctions.TupleToDictionary(pTuple, ";"))
                 {
                     // The entry keyed by the time dimension itself is skipped; time members are
                     // checked through the "_Time_" entry, which is mapped onto the time dimension
@@ -159,11 +159,11 @@ namespace pelroNix
                     // hierarchy; with an empty prefix the whole dimension table is read.
                     if (dMemberParts[0] != "")
                     {
-                        dDimensionMembers = SharedHolder119.dFGetTableFromCache("DIMENSIONMEMBERS", dDimension + "." + dMemberParts[0]);
+                        dDimensionMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dDimension + "." + dMemberParts[0]);
                     }
                     else
                     {
-                        dDimensionMembers = SharedHolder119.dFGetTableFromCache("DIMENSIONMEMBERS", dDimension);
+                        dDimensionMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dDimension);
                     }
                     if (dDimension == pFilter)
                     {

@@ -76,14 +76,14 @@ namespace pelroNix
             for (int i = 0; i < validation.Dimensions.Count; i++)
             {
                 string strDimensionFolder = validation.Dimensions[i].Dimension + (validation.Dimensions[i].Hierarchy != "" ? "." + validation.Dimensions[i].Hierarchy : "");
-                DataRow drDim = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", strDimensionFolder).Rows.Find(strSplit[i]);
+                DataRow drDim = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", strDimensionFolder).Rows.Find(strSplit[i]);
                 if (drDim != null)
                 {
                     for (int j = 0; j < s.Cells.Count; j++)
                     {
                         if (System.Convert.ToString(s.Cells[j]) == validation.Dimensions[i].Dimension)
                         {
-                            int indentspace = Math.Abs(s.Cells[j].IndentPosition) + 1;
+                            int indentspace = Math.Abs(s.Cells[j].Indent) + 1;
                             // The value 2 gives indentspace 3, which yields an apostrophe plus two
                             // spaces. The apostrophe keeps Excel from parsing the caption. The
                             // offset j+2 skips the description and id columns.

@@ -37,17 +37,17 @@ namespace pelroNix
                 {
                     cubeName = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube;
                 }
-                writesTable = Helpers.SharedHolder119.BuildKey("DIMENSIONWRITES", cubeName + "." + dimensionName);
+                writesTable = dFGlobals.GetApplicationData("DIMENSIONWRITES", cubeName + "." + dimensionName);
                 // An empty writes table leaves the filter unused, so a secured dimension with no
                 // write rows shows every member instead of none.
                 if (writesTable.Rows.Count != 0)
                 {
                     hasWrites = true;
-                    writableFilter.WritableMembers = Helpers.RowDictionaryBuilder.Build(writesTable, 0, "isLeafMember");
+                    writableFilter.WritableMembers = dFCommonFunctions.GetDictionary(writesTable, 0, "isLeafMember");
                 }
             }
 
-            string selectionType = reportSection.Cells[cellIndex].SelectionType;
+            string selectionType = reportSection.Cells[cellIndex].Action;
 
             if (selectionType == "Expand" || selectionType == "ExpandList")
             {
@@ -55,20 +55,14 @@ namespace pelroNix
                 // The slicers are merged in a fixed order: section first, then the current view,
                 // then the application. Changing this order may change which slicer wins for a
                 // dimension.
-                Helpers.SlicerMerger.Merge(memberView, reportSection.dFCV.Slicer);
-                Helpers.SlicerMerger.Merge(memberView, currentView.Slicer);
-                Helpers.SlicerMerger.Merge(memberView, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
+                memberView.MergeSlicer(reportSection.dFCV.Slicer);
+                memberView.MergeSlicer(currentView.Slicer);
+                memberView.MergeSlicer(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
                 memberView.dFAccountDimension = currentView.dFAccountDimension;
                 memberView.dFTDVDimension = currentView.dFTDVDimension;
                 memberView.dFTimeDimension = currentView.dFTimeDimension;
 
-                memberTable = Helpers.StateHolder116.GetMembers(
-                    dimensionName
-                    , memberView
-                    , false
-                    , false
-                    , reportSection.Cells[cellIndex].DrillExpandLevels
-                    , reportSection.Cells[cellIndex].DrillLevel);
+                memberTable = dFWSActions.GetExpansionMembers(dimensionName, memberView, false, false, reportSection.Cells[cellIndex].DrillExpandLevels, reportSection.Cells[cellIndex].PropertyFilterExpression);
 
                 IEnumerable<DataRow> memberRows;
                 if (hasWrites)
@@ -90,11 +84,11 @@ namespace pelroNix
             }
             else if (selectionType == "Range" || selectionType == "List")
             {
-                memberTable = Helpers.InstanceHolder22.CreateTable("MemberDetailed", "MemberDetailed");
+                memberTable = dFGlobals.CreateDataTableStructures("MemberDetailed", "MemberDetailed");
                 System.Data.DataTable dimensionMembers;
                 DataRow memberRow;
 
-                foreach (DictionaryEntry entry in reportSection.Cells[cellIndex].Members)
+                foreach (DictionaryEntry entry in reportSection.Cells[cellIndex].MemberList)
                 {
                     dFMember member = (dFMember)entry.Value;
                     // Members outside the writable set are skipped when write security applies.
@@ -107,11 +101,11 @@ namespace pelroNix
                     // table, so they pick up its description.
                     if (member.Hierarchy != "")
                     {
-                        dimensionMembers = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", dimensionName + "." + member.Hierarchy);
+                        dimensionMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimensionName + "." + member.Hierarchy);
                     }
                     else
                     {
-                        dimensionMembers = Helpers.SharedHolder119.BuildKey("DIMENSIONMEMBERS", dimensionName);
+                        dimensionMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimensionName);
                     }
 
                     // The stored description is kept when the label is not found.
@@ -214,7 +208,7 @@ namespace pelroNix
             // The view range shares the grid range's name, with "_G" replaced by "_V". The replace
             // changes every "_G" in the name, not only the suffix.
             viewRangeName = notHereNamedRange.Replace("_G", "_V");
-            viewName = Helpers.StateHolder110.FindName(Helpers.AddinHost.Addin, viewRangeName, "WS");
+            viewName = Helpers.AddinHost.Addin.FindNamedRange(viewRangeName, "WS");
             currentView = new dFCurrentView();
 
             if (viewName != null)

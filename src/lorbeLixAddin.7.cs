@@ -38,7 +38,7 @@ namespace pelroNix
             ReportRangeExpansion wrkExp;
             for (int j = 0; j < rDef.RowSections[sectionCounter].Cells.Count; j++)
             {
-                if (rDef.RowSections[sectionCounter].Cells[j].CellAction.StartsWith("Expand"))
+                if (rDef.RowSections[sectionCounter].Cells[j].Action.StartsWith("Expand"))
                 {
                     wrkExp = new ReportRangeExpansion
                     {
@@ -89,7 +89,7 @@ namespace pelroNix
 
             for (int j = 0; j < rDef.ColumnSections[columnSectionCounter].Cells.Count; j++)
             {
-                if (rDef.ColumnSections[columnSectionCounter].Cells[j].CellAction.StartsWith("Expand"))
+                if (rDef.ColumnSections[columnSectionCounter].Cells[j].Action.StartsWith("Expand"))
                 {
                     wrkExp = new ReportRangeExpansion
                     {
@@ -220,16 +220,16 @@ namespace pelroNix
                 wrkActiveCube = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube;
             }
             var wrkSectionDimensions = commandBarName;
-            DataTable wrkDPDimensions = SharedHolder119.BuildKey("MODELDIMENSIONS", wrkActiveCube);
+            DataTable wrkDPDimensions = dFGlobals.GetApplicationData("MODELDIMENSIONS", wrkActiveCube);
 
             // Slicers merge from the narrowest scope to the widest: column section, row section,
             // report view, application view. This matches the precedence in
             // ResolveExpansionLevels.
             var wrkView = new dFCurrentView();
-            SlicerMerger.Merge(wrkView, rDef.ColumnSections[Convert.ToInt32(controlTag)].dFCV.Slicer);
-            SlicerMerger.Merge(wrkView, rDef.RowSections[Convert.ToInt32(controlCaption)].dFCV.Slicer);
-            SlicerMerger.Merge(wrkView, rDef.CurrentView.Slicer);
-            SlicerMerger.Merge(wrkView, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
+            wrkView.MergeSlicer(rDef.ColumnSections[Convert.ToInt32(controlTag)].dFCV.Slicer);
+            wrkView.MergeSlicer(rDef.RowSections[Convert.ToInt32(controlCaption)].dFCV.Slicer);
+            wrkView.MergeSlicer(rDef.CurrentView.Slicer);
+            wrkView.MergeSlicer(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
             var rowText = "";
 
             var wrkSection = rDef.RowSections[Convert.ToInt32(controlCaption)];
@@ -242,8 +242,8 @@ namespace pelroNix
                     if (wrkSection.Cells[i].ApplyFiltersTo != "Expansion")
                     {
                         rowText += "<dimension label=\"" + wrkSection.Cells[i].ToString() + "\">" +
-                            StateHolder115.BuildKey(
-                                ExpansionBuilder.BuildKey(
+                            dFUtil.XMLEscape(
+                                dFReportCommon.HeaderStringEvaluate(
                                     dFGlobals.dFCurrentApplication,
                                     wrkActiveCube,
                                     wrkSection.Cells[i].ToString(),
@@ -265,8 +265,8 @@ namespace pelroNix
                     if (wrkSection.Cells[i].ApplyFiltersTo != "Expansion")
                     {
                         rowText += "<dimension label=\"" + wrkSection.Cells[i].ToString() + "\">" +
-                            StateHolder115.BuildKey(
-                                ExpansionBuilder.BuildKey(
+                            dFUtil.XMLEscape(
+                                dFReportCommon.HeaderStringEvaluate(
                                     dFGlobals.dFCurrentApplication,
                                     wrkActiveCube,
                                     wrkSection.Cells[i].ToString(),
@@ -293,7 +293,7 @@ namespace pelroNix
                 )
                 {
                     var wrkDimension = wrkCube["Dimension"].ToString();
-                    if (DimensionLookup.BuildKey(commandBarName, wrkDimension) == string.Empty)
+                    if (dFCommonFunctions.ExtractTupleValue(commandBarName, wrkDimension) == string.Empty)
                     {
                         var wrkParentList = BuildMemberQuery(rDef, wrkDimension, wrkDimType);
                         // An empty first part means the dimension adds nothing. Otherwise both

@@ -111,7 +111,7 @@ namespace pelroNix
                 }
 
                 // Add the time, etc., to the main model views
-                WSFunctions.SlicerViewClone(dFCV, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
+                dFCV.MergeSlicer(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
                 // The time and TDV dimension names come from the application view, not from the
                 // extract sheet.
                 dFCV.dFTDVDimension = dFTdv;
@@ -156,15 +156,15 @@ namespace pelroNix
                 DimensionMemberTdv = (TimeValue).Split('.');
                 // Single quotes are doubled so the id stays one literal inside the
                 // DataTable.Select filter.
-                DataRow[] TvRow = WSFunctions.GetDataTable("DIMENSIONMEMBERS", dFTdv).Select("[MemberId]='" + DimensionMemberTdv[1].Replace("'", "''") + "'");
+                DataRow[] TvRow = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dFTdv).Select("[MemberId]='" + DimensionMemberTdv[1].Replace("'", "''") + "'");
                 if (TvRow.Count() == 0) { return; }
                 Currency = TvRow[0]["Label"].ToString().ToUpper();
 
                 // Transfer remaining slicers 
-                WSFunctions.SlicerViewClone(dFCV, ActiveReport.ColumnSections[Convert.ToInt32(controlTag)].dFCV.Slicer);
-                WSFunctions.SlicerViewClone(dFCV, ActiveReport.RowSections[Convert.ToInt32(controlCaption)].dFCV.Slicer);
-                WSFunctions.SlicerViewClone(dFCV, ActiveReport.dFCV.Slicer);
-                WSFunctions.SlicerViewClone(dFCV, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
+                dFCV.MergeSlicer(ActiveReport.ColumnSections[Convert.ToInt32(controlTag)].dFCV.Slicer);
+                dFCV.MergeSlicer(ActiveReport.RowSections[Convert.ToInt32(controlCaption)].dFCV.Slicer);
+                dFCV.MergeSlicer(ActiveReport.dFCV.Slicer);
+                dFCV.MergeSlicer(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer);
 
                 // Test for cell ranges with filters Apply To Expansion and record the filters in the conversion dictionary
 
@@ -213,7 +213,7 @@ namespace pelroNix
             if (Currency.ToUpper() == "RAWDATA") strUseSign = "True";
 
             // At this stage we know we have the columns, rows and selected ranges - now we need the full dimension lists from the current model
-            foreach (DataRow modelRow in WSFunctions.GetDataTable("MODELDIMENSIONS", ModelName).Rows)
+            foreach (DataRow modelRow in dFGlobals.GetApplicationData("MODELDIMENSIONS", ModelName).Rows)
             {
                 ObjectDimension = modelRow["DimensionType"].ToString();
                 HierarchyObjectXML = null;
@@ -291,7 +291,7 @@ namespace pelroNix
                             if (String.IsNullOrEmpty(strWhere)) { return; }
 
                             // Need to turn the parents into leaves if selected with "ALL CHILDREN"
-                            dt = WSFunctions.GetDataTable("DIMENSIONMEMBERS", ModelDimensionName + "." + HierarchyName);
+                            dt = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", ModelDimensionName + "." + HierarchyName);
                             foundRows = dt.Select(strWhere);
                             if (foundRows.Count() == 0) { return; }
                             if (IncludeAllChildrenWhenSomeSelected.ContainsKey(ModelDimensionName))
@@ -330,11 +330,11 @@ namespace pelroNix
                         {
                             if (string.IsNullOrEmpty(HierarchyName))
                             {
-                                dt = WSFunctions.GetDataTable("DIMENSIONMEMBERS", ModelDimensionName);
+                                dt = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", ModelDimensionName);
                             }
                             else
                             {
-                                dt = WSFunctions.GetDataTable("DIMENSIONMEMBERS", (ModelDimensionName + "." + HierarchyName));
+                                dt = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", (ModelDimensionName + "." + HierarchyName));
                             }
                             // Pipe-separated ids become a comma list for IN, inserted without
                             // quotes.
@@ -411,7 +411,7 @@ namespace pelroNix
             System.Data.DataTable RetVal2 = null;
             // An error is signalled by the returned table's name "ErrorTable"; nothing is written
             // in that case.
-            RetVal = WSFunctions.UploadCurrencyTable(ModelName, strJobDescription + sbJobDescription.ToString());
+            RetVal = dFWSActions.ExtractData(ModelName, strJobDescription + sbJobDescription.ToString());
             if (RetVal.TableName == "ErrorTable") { return; }
 
             if (XType == "Both")
@@ -423,7 +423,7 @@ namespace pelroNix
                 strJobDescription = "<job label=\"" + fJobType + "\" model=\"" + ModelName + "\" timedimension=\"" + dFTime + "\" timehierarchy=\"" + dFHierarchy + "\" suppresszero=\"" + strSuppressZero +
                     "\" sumvalues=\"" + strSumValues + "\" usesign=\"" + strUseSign + "\" xtype=\"" + XType + "\" suppressrecord=\"" + strSuppressRecord + "\">";
 
-                RetVal2 = WSFunctions.UploadCurrencyTable(ModelName, strJobDescription + sbJobDescription.ToString());
+                RetVal2 = dFWSActions.ExtractData(ModelName, strJobDescription + sbJobDescription.ToString());
                 // If the comments job fails, the values already fetched are not written either.
                 if (RetVal2.TableName == "ErrorTable") { return; }
 
@@ -431,7 +431,7 @@ namespace pelroNix
 
             // RetVal2 stays null when there is no comment column. Results are placed starting at
             // A1.
-            WSFunctions.PopulateSelectedWorkBook(this.AddinActions, ModelName, RetVal, RetVal2, "A1");
+            this.AddinActions.PopulateExcelRows(ModelName, RetVal, RetVal2, "A1");
         }
     }
 }

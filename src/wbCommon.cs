@@ -92,22 +92,5 @@ namespace pelroNix
             }
             return true;
         }
-
-        // Refreshes the active worksheet for book publishing; the view to use is dFGlobals.BookPublishingCV.
-        public static void DF_RefreshReport(dFApplication oApplication, dFCurrentView oBookCV, bool bCancelRefreshOption)
-        {
-            Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(false, bCancelRefreshOption);
-        }
-
-        public static void DF_RefreshReport(dFApplication oApplication, bool bRefreshWorkbook, bool bCancelRefreshOption)
-        {
-            Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(bRefreshWorkbook, bCancelRefreshOption);
-        }
-
-        // "@variable:Name" (or "@range:Name") to the expression it stands for.
-        public static string DF_ResolveVariable(string sReference)
-        {
-            return dFGlobals.GetRangeorVariable(sReference);
-        }
     }
 }
