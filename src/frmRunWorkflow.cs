@@ -119,7 +119,7 @@ namespace pelroNix
             {
                 dfm = new dFMember();
                 sMemberLabel = xnlMembers[i].Attributes.GetNamedItem("label").Value;
-                dfm.dFSetTupleFromLabel(sMemberLabel);
+                dfm.SetLabelAndHierarchy(sMemberLabel);
                 if (dtUnlocked.Rows.Find(dfm.Label) != null)
                 {
                     if (sLockWarnings != "") { sLockWarnings = sLockWarnings + "\r\n"; }
