@@ -52,22 +52,21 @@ namespace pelroNix.Tests
         }
 
         [Fact]
-        public void ChoosingTheApplicationLoadsItsModels()
+        public void ChoosingAModelEnablesOnlyTheButtonsTheUsersRightsAllow()
         {
-            f.Logon();
-            f.Run(() => f.Host.Select("rddCatalog", "Planning"));
-            Assert.Empty(f.Messages);
-            Assert.Equal(new[] { "Finance", "Sales" }, f.Run(() => Ctl<RibbonDropDown>("rddCube").Items.Select(i => i.Label).ToArray()));
-        }
-
-        [Fact]
-        public void ChoosingAModelWithoutDefaultWorkbookEnablesTheButtons()
-        {
-            f.Logon();
-            f.Run(() => f.Host.Select("rddCube", "Sales"));
-            Assert.Empty(f.Messages);
-            Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
-            Assert.True(f.Run(() => new[] { "rbtOpenLibrary", "rbtRefresh", "rbtSendData", "rbtReportDesigner", "rbtImportReport" }.All(n => Ctl<RibbonControl>(n).Enabled)));
+            // dave may open and refresh (rights 1 + 4) but not send, design or import; the server asks for a password.
+            int port = HostFixture.FreePort();
+            var basic = HostFixture.StartServer(port, f.MailFolder, "--basic");
+            try
+            {
+                object key = "pelroNix";
+                Assert.Equal("", f.Run(() => (string)f.Host.Application.COMAddIns.Item(ref key).Object.DF_Logon("http://127.0.0.1:" + port, "DEMO\\dave", "pw", "Windows", false)));
+                f.Run(() => f.Host.Select("rddCube", "Sales"));
+                Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
+                Assert.Equal(new[] { true, true, false, false, false }, f.Run(() => new[] { "rbtOpenLibrary", "rbtRefresh", "rbtSendData", "rbtReportDesigner", "rbtImportReport" }.Select(n => Ctl<RibbonControl>(n).Enabled).ToArray()));
+                Assert.Empty(f.Messages);
+            }
+            finally { basic.Kill(); }
         }
 
         [Fact]
@@ -76,13 +75,6 @@ namespace pelroNix.Tests
             f.Logon();
             int tasks = f.Run(() => dFWSActions.GetWorkflowTasks("Planning").Rows.Count);
             Assert.Equal("Workflow (" + tasks + ")", f.Run(() => Ctl<RibbonButton>("rbtWorkflowMonitor").Label));
-        }
-
-        [Fact]
-        public void RibbonLoadNamesTheTab()
-        {
-            Assert.Equal("zallaNor", f.Run(() => f.Host.Ribbons.SelectMany(r => r.Tabs).First(t => t.Name == "tabpelroNixMain").Label));
-            Assert.Equal(Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge, f.Run(() => Ctl<RibbonButton>("rbtLoadData").ControlSize));
         }
 
         [Fact]

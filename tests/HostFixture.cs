@@ -27,16 +27,10 @@ namespace pelroNix.Tests
 
         public HostFixture()
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
             int port = FreePort();
             MailFolder = Path.Combine(Path.GetTempPath(), "pelroNix-mail-" + port);
-            server = Process.Start(new ProcessStartInfo(Type.GetType("Mono.Runtime") != null ? "mono" : Path.Combine(dir, "Server.exe"),
-                (Type.GetType("Mono.Runtime") != null ? "\"" + Path.Combine(dir, "Server.exe") + "\" " : "") + "--port " + port + " --mail \"" + MailFolder + "\" --seed \"" + Path.Combine(dir, "seed.xml") + "\"")
-            { UseShellExecute = false, RedirectStandardOutput = true, CreateNoWindow = true });
-            server.OutputDataReceived += (s, e) => { if (e.Data != null) File.AppendAllText(Path.Combine(Path.GetTempPath(), "pelroNix-server.log"), e.Data + "\n"); };
-            server.BeginOutputReadLine();
+            server = StartServer(port, MailFolder);
             ServerUrl = "http://127.0.0.1:" + port;
-            WaitForServer(port);
 
             // The worksheet-function add-in is registered with Excel, as after the first start.
             using (var options = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Office\16.0\Excel\Options"))
@@ -130,7 +124,20 @@ namespace pelroNix.Tests
             return string.Join(" ", texts);
         }
 
-        static int FreePort()
+        /// <summary>Starts a server stand-in on port with the seed beside the tests (extra: e.g. "--basic") and waits for it.</summary>
+        public static Process StartServer(int port, string mail, string extra = "")
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            var server = Process.Start(new ProcessStartInfo(Type.GetType("Mono.Runtime") != null ? "mono" : Path.Combine(dir, "Server.exe"),
+                (Type.GetType("Mono.Runtime") != null ? "\"" + Path.Combine(dir, "Server.exe") + "\" " : "") + "--port " + port + " --mail \"" + mail + "\" --seed \"" + Path.Combine(dir, "seed.xml") + "\" " + extra)
+            { UseShellExecute = false, RedirectStandardOutput = true, CreateNoWindow = true });
+            server.OutputDataReceived += (s, e) => { if (e.Data != null) File.AppendAllText(Path.Combine(Path.GetTempPath(), "pelroNix-server.log"), e.Data + "\n"); };
+            server.BeginOutputReadLine();
+            WaitForServer(port);
+            return server;
+        }
+
+        public static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();

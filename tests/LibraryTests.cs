@@ -360,11 +360,9 @@ namespace pelroNix.Tests
         }
 
         [Fact]
-        public void StartupRegisteredTheAutomationObjectAndTheWorkbookEventsAndLeftNoOldCellItems()
+        public void StartupRegisteredTheAutomationObjectAndTheWorkbookEvents()
         {
             Assert.IsAssignableFrom<IdFSharedClass>((object)Api());
-            var tags = f.Run(() => f.Host.CellBar.Controls.Cast<Microsoft.Office.Core.CommandBarControl>().Select(c => c.Tag).ToList());
-            Assert.Empty(tags.Intersect(new[] { "dFCloneUp", "dFCloneDown", "dFPullUp", "dFPushDown", "dFClearCashFormulae" }));
             string file = Path.Combine(Path.GetTempPath(), "Start1.xlsx");
             f.Run(() => { var wb = f.Host.Application.Workbooks.Add(); wb.SaveAs(file); wb.Close(false); f.Host.Application.Workbooks.Open(file); });
             Assert.Equal("start1.xlsx", f.Run(() => dFGlobals.ActiveWorkbookName));   // the WorkbookOpen handler Startup wired

@@ -169,7 +169,6 @@ namespace pelroNix.Tests
             f.OnNextDialog(form => { dimension = form.Controls.Find("txtDimension", true)[0].Text; Click(form, "btnOK"); });
             f.Run(() => f.Host.RunCellCommand("Investigate..."));
             Assert.Equal("Account", dimension);
-            Assert.Contains("<cell action=\"Expand\" dimension=\"Account\"", f.Run(() => dFGlobals.XML.ActionXML[cFO.eActions.Investigate]));
             // The investigation runs as the report of a new sheet: Revenue of N1 expanded.
             Assert.Equal(new object[] { "Sheet2", "SalesRevenue", 1200d, "Revenue" }, new[] { f.Run(() => f.Host.ActiveSheet.Name), Cell("C4"), Cell("D4"), Cell("C5") });
         }

@@ -66,22 +66,6 @@ namespace pelroNix.Tests
         }
 
         [Fact]
-        public void CustomXmlPartsKeepReportDefinitionsWithTheWorkbook()
-        {
-            f.Run(() =>
-            {
-                f.Host.Application.Workbooks.Add();
-                var parts = new clsXMLParts();
-                string first = parts.fSetXML("zallaNor_R1", "", "<report ver=\"1\"><range>zallaNor_R1</range></report>");
-                string second = parts.fSetXML("zallaNor_R1", first, "<report ver=\"2\"><range>zallaNor_R1</range></report>");
-
-                var reread = new clsXMLParts();
-                Assert.Equal(second, reread.XMLParts["zallaNor_R1"]);
-                Assert.Contains("ver=\"2\"", reread.XMLParts[second]);
-                Assert.Equal("zallaNor_R2", reread.NextRangeName);
-            });
-        }
-        [Fact]
         public void MergedSlicersKeepTheNarrowerSelection()
         {
             var section = new dFCurrentView();

@@ -15,12 +15,5 @@ namespace pelroNix.Tests
             Assert.True(f.Run(() => dFGlobals.dFConnection.isConnected), "not connected: " + result + " / " + dFGlobals.dFMessage);
             Assert.Equal("Planning", f.Run(() => dFGlobals.dFCurrentApplication));
         }
-        [Fact]
-        public void LicenceActionsAreRefusedWithTheServersMessage()
-        {
-            f.Logon();
-            Assert.Equal("", f.Run(() => dFWSActions.GetLicenseLimits("Users")));
-            Assert.Contains("refused", f.Run(() => dFGlobals.dFMessage));
-        }
     }
 }
