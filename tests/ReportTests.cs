@@ -70,9 +70,14 @@ namespace pelroNix.Tests
         {
             NewReport();
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pelroNix-report-" + Guid.NewGuid().ToString("N") + ".xlsx");
-            f.Run(() => { Book.SaveAs(file); Book.Close(); f.Host.Application.Workbooks.Add(); });
+            // a cell clicked, then the only workbook closed and the sheet drawn again, as the host's Workbook > Close does
+            var grid = f.Host.SheetView.Grid;
+            f.Run(() => { Book.SaveAs(file); grid.CurrentCell = grid[4, 5]; foreach (var wb in f.Host.Application.Workbooks.Cast<Excel.Workbook>().ToList()) wb.Close(false); f.Host.RefreshView(); f.Host.Application.Workbooks.Add(); });
             Assert.DoesNotContain(System.IO.Path.GetFileName(file).ToLower(), f.Run(() => dFGlobals.dFReportDefinition.Keys.ToList()));
             f.Run(() => { f.Host.Application.Workbooks.Open(file); f.Host.Edit("D6", ""); });
+            // the report's id columns and rows stay hidden, as in an Excel file
+            Assert.Equal(new object[] { true, true, true, true, false }, f.Run(() => new[] { "A:A", "B:B", "1:1", "2:2", "C:C" }.Select(a => f.Host.ActiveSheet.get_Range(a).Hidden).ToArray()));
+            f.Run(() => grid.CurrentCell = grid[4, 5]);   // the sheet takes clicks again
             Assert.Equal("zallaNor_R1", f.Run(() => dFGlobals.ActiveSheetReportRange));
             Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
             Assert.Equal(750d, Cell("D6"));

@@ -88,7 +88,7 @@ namespace ExcelHost
                 if (ws != shown) selection = default;
                 shown = ws;
                 RefreshTabs();
-                if (ws == null) { Grid.RowCount = 0; Grid.Columns.Clear(); return; }
+                if (ws == null) { Grid.CurrentCell = null; Grid.RowCount = 0; Grid.Columns.Clear(); return; }
                 Excel.Range used = ws.UsedRange;
                 var u = Extent(used);
                 int rows = Math.Min(MaxRows, Math.Max(MinRows, u.Item3 + 5)), cols = Math.Min(MaxCols, Math.Max(MinCols, u.Item4 + 2));

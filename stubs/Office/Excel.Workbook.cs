@@ -254,6 +254,7 @@ namespace Microsoft.Office.Interop.Excel
             {
                 var sheet = new XElement("sheet", new XAttribute("name", ws.Name), new XAttribute("visible", (int)ws.Visible));
                 if (wb.ActiveSheetObj == ws) sheet.Add(new XAttribute("active", "1"));
+                sheet.Add(new XAttribute("hiddenRows", string.Join(" ", ws.HiddenRows)), new XAttribute("hiddenCols", string.Join(" ", ws.HiddenCols)));
                 foreach (var kv in ws.Store.OrderBy(k => k.Key))
                 {
                     var cell = kv.Value;
@@ -293,6 +294,8 @@ namespace Microsoft.Office.Interop.Excel
                 var ws = new Worksheet(wb, (string)s.Attribute("name")) { Visible = (XlSheetVisibility)((int?)s.Attribute("visible") ?? -1) };
                 wb.SheetList.Add(ws);
                 if ((string)s.Attribute("active") == "1") wb.ActiveSheetObj = ws;
+                foreach (var (set, attribute) in new[] { (ws.HiddenRows, "hiddenRows"), (ws.HiddenCols, "hiddenCols") })
+                    set.UnionWith(((string)s.Attribute(attribute) ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse));
                 foreach (var c in s.Elements("c"))
                 {
                     var cell = ws.Ensure((int)c.Attribute("r"), (int)c.Attribute("c"));
