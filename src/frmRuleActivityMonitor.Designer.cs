@@ -70,10 +70,8 @@ namespace pelroNix
             keys[0] = this.dtstatus.Columns["RequestId"];
             this.dtstatus.PrimaryKey = keys;
 
-            // The grid's window is made before it is bound: Mono's grid binds again when its window
-            // is made, and that drops the column setup below.
-            IntPtr gridHandle = dgvSubmissions.Handle;
             dgvSubmissions.DataSource = this.dtstatus;
+            Helpers.GridColumns.Keep(dgvSubmissions);
 
             // Status icon column
             var processImage = new DataGridViewImageColumn(false);

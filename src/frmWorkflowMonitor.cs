@@ -147,6 +147,7 @@ namespace pelroNix
             }
 
             dgvWorkflows.DataSource = dtWorkflow;
+            Helpers.GridColumns.Keep(dgvWorkflows);
             return true;       
         }
 
@@ -163,6 +164,7 @@ namespace pelroNix
             }
 
             dgvTasks.DataSource = dtTasks;
+            Helpers.GridColumns.Keep(dgvTasks);
             return true;        
         }
         
@@ -224,8 +226,7 @@ namespace pelroNix
             string _colName = dgvWorkflows.Columns[e.ColumnIndex].Name;
             Bitmap _bmp = null;
 
-            // A rebind (dgvWorkflowsFill, or the grid's window being made) may format the old rows after their bound columns are gone.
-            if (_colName == "StateImage" && dgvWorkflows.Columns.Contains("State"))
+            if (_colName == "StateImage")
             {
                 //  dynamically resizes the image (so that the graphic and its parent datagrid scale in response to the main form, see: dFformResizeControls())
                 switch ((WorkflowState)Convert.ToInt32(dgvWorkflows.Rows[e.RowIndex].Cells["State"].Value.ToString())) //From xml-returned
@@ -449,6 +450,7 @@ namespace pelroNix
                 // binding the DataSource would produce no rows or columns.
                 _dgvInstanceList.BindingContext = new BindingContext();
                 _dgvInstanceList.DataSource = _dtInstanceList;
+                Helpers.GridColumns.Keep(_dgvInstanceList);
                 // These columns are hidden but still read by the double-click handler to open a
                 // run.
                 _dgvInstanceList.Columns["Workflow"].Visible = false;
@@ -463,6 +465,8 @@ namespace pelroNix
             int _htHeader = dgvWorkflows.GetCellDisplayRectangle(0, dgvWorkflows.SelectedRows[0].Index, true).Location.Y;
             Point _pt = new Point(dgvWorkflows.Location.X + _dgvInstanceList.RowHeadersWidth, dgvWorkflows.Location.Y + _htHeader + dgvWorkflows.SelectedRows[0].Height);
             _tsdd.Show(tpWorkflows, _pt);
+            // Mono leaves the drop-down open after its form has closed.
+            FormClosed += (s, a) => _tsdd.Close();
         }
 
         private void frmWFStatusUpdate_HistoryList_CellClick(object sender, DataGridViewCellEventArgs e)
@@ -511,9 +515,6 @@ namespace pelroNix
         {
             string _colName = dgvTasks.Columns[e.ColumnIndex].Name;
             Bitmap _bmp = null;
-
-            // A rebind (dgvTasksFill, or the grid's window being made) may format the old rows after their bound columns are gone.
-            if (!dgvTasks.Columns.Contains("AssignmentType")) return;
 
             if (_colName == "TaskLabel")
             {

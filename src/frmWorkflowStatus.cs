@@ -222,6 +222,7 @@ namespace pelroNix
                 dFFilters = dFU.dFModelRecords(dFGlobals.dFCurrentApplication, "", dFFilters, dFCV.Slicer, dFTC, false);
 
                 dgvUsers.DataSource = dFDS.Tables["DF_UserAssignments"];
+                Helpers.GridColumns.Keep(dgvUsers);
                 this.dgvUsers.Columns["TaskGUID"].Visible = false;
                 this.dgvUsers.Columns["AssignmentId"].Visible = false;
                 this.dgvUsers.Columns["AssignmentType"].Visible = false;

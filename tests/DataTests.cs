@@ -126,30 +126,51 @@ namespace pelroNix.Tests
         }
 
         [Fact]
-        public void CheckStatusListsTheRequestsFlagsAFavouriteAndShowsTheDetail()
+        public void CheckStatusListsTheRequestsFlagsAFavouriteShowsTheDetailAndResubmits()
         {
             f.Logon();
             Assert.True(f.Run(() => (bool)Api().DF_RunBusinessRule("CopyActualToForecast", "Sales", false, false, "[Scenario].[Scenario].[Actual],[Time].[Calendar].[Q2 2024],[Product].[Product].[Hardware]")));
             long id = (long)LastRequest()["RequestId"];
             string listed = null, detail = null;
+            var columns = new System.Collections.Generic.List<string>();
+            Exception error = null;
             f.OnNextDialog(monitor =>
             {
                 var grid = (DataGridView)monitor.Controls.Find("dgvSubmissions", true)[0];
+                Action shown = () => columns.Add(FormSteps.Shown(grid));   // each time the grid is listed
+                shown();
                 listed = grid.Rows[0].Cells["RequestId"].Value + " " + grid.Rows[0].Cells["BusinessRule"].Value;
-                // a click on the row's flag, then a double-click on the row
+                // a click on the row's flag, then a double-click on the row: its detail, Re-submit, OK in the data manager
                 Raise(grid, "OnCellMouseDown", new DataGridViewCellMouseEventArgs(grid.Columns["FavoriteImage"].Index, 0, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
-                monitor.BeginInvoke(new Action(() => Raise(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(grid.Columns["BusinessRule"].Index, 0))));
                 f.OnNextDialog(form =>
                 {
                     var tree = (TreeView)form.Controls.Find("treeViewActivityDetail", true)[0];
                     detail = form.Controls.Find("lblActionBR", true)[0].Text + ": " + string.Join(",", tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                    form.Close();
-                    monitor.BeginInvoke(new Action(monitor.Close));
+                    f.OnNextDialog(manager => manager.BeginInvoke(new Action(((Button)manager.Controls.Find("btnOK", true)[0]).PerformClick)));
+                    form.BeginInvoke(new Action(((Button)form.Controls.Find("btnResubmit", true)[0]).PerformClick));
                 });
+                monitor.BeginInvoke(new Action(() =>
+                {
+                    try
+                    {
+                        Raise(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(grid.Columns["BusinessRule"].Index, 0));
+                        shown();
+                        ((RadioButton)monitor.Controls.Find("rdoFavorites", true)[0]).PerformClick();
+                        shown();
+                        ((Button)monitor.Controls.Find("btnRefresh", true)[0]).PerformClick();
+                        shown();
+                    }
+                    catch (Exception e) { error = e; }
+                    monitor.Close();
+                }));
             });
             f.Run(() => f.Host.Click("rbtRuleActivityMonitor"));
+            Assert.Null(error);
             Assert.Equal(id + " CopyActualToForecast", listed);
             Assert.Equal("CopyActualToForecast: Scenario,Time,Product", detail);
+            Assert.True((long)LastRequest()["RequestId"] > id, "Re-submit sent no request");
+            Assert.Equal(4, columns.Count);
+            Assert.All(columns, c => Assert.Equal(",BusinessRule,CreateDateTime,Duration,EndDateTime,Model,RunDateTime,Status,UserId", c));
             Assert.Contains(id, f.Run(() => dFWSActions.RuleActivityMonitor("Favorites", "25").Rows.Cast<DataRow>().Select(r => (long)r["RequestId"]).ToList()));
         }
 

@@ -57,8 +57,21 @@ namespace pelroNix.Tests
         {
             f.Logon();
             string state = null;
-            Monitor(monitor => { Start(monitor, "Start37"); state = State(monitor); });
+            var columns = new System.Collections.Generic.List<string>();
+            Monitor(monitor =>
+            {
+                System.Action shown = () => columns.Add(FormSteps.Shown(Ctl<DataGridView>(monitor, "dgvTasks")) + " | " + FormSteps.Shown(Ctl<DataGridView>(monitor, "dgvWorkflows")));
+                shown();
+                Start(monitor, "Start37");
+                state = State(monitor);
+                // Refresh on the My Tasks tab, then on the Workflows tab
+                Ctl<Button>(monitor, "btnRefresh").PerformClick();
+                Ctl<TabControl>(monitor, "tbcWorkflowMonitor").SelectedIndex = 1;
+                Ctl<Button>(monitor, "btnRefresh").PerformClick();
+                shown();
+            });
             Assert.Equal("1", state);   // in progress
+            Assert.All(columns, c => Assert.Equal("Assignment,State,Task,Type,Workflow | Description,Label,Model,State", c));
             Assert.Empty(f.Messages);
         }
 
@@ -102,18 +115,21 @@ namespace pelroNix.Tests
         {
             f.Logon();
             string[] instances = null;
-            string shown = null;
+            string shown = null, columns = null;
             Monitor(monitor =>
             {
                 Start(monitor, "History37");
                 Handler(monitor, "frmWFStatusUpdate_History_Workflow", null, System.EventArgs.Empty);
                 var history = HistoryGrid();
                 instances = history.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["InstanceName"].Value).ToArray();
+                columns = FormSteps.Shown(history);
                 f.OnNextDialog(status => { shown = Ctl<TextBox>(status, "txtInstance").Text + ": " + string.Join(",", Ctl<TreeView>(status, "tvWorkflow").Nodes.Cast<TreeNode>().Select(n => n.Text)); status.Close(); });
                 var row = history.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["InstanceName"].Value == "History37");
                 typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(history, CellArgs(row).Skip(1).ToArray());
             });
             Assert.Contains("History37", instances);
+            Assert.Equal("Initiated On,InstanceName,StartedBy,State", columns);
+            Assert.Empty(f.Run(() => Popups().ToList()));   // the history closes with the monitor
             Assert.StartsWith("History37: ", shown);
             Assert.Contains("Enter budget", shown);
             Assert.Empty(f.Messages);
@@ -152,8 +168,10 @@ namespace pelroNix.Tests
         {
             f.Logon();
             string[] users = null;
+            var columns = new System.Collections.Generic.List<string>();
             Status("Users37", status =>
             {
+                columns.Add(FormSteps.Shown(Ctl<DataGridView>(status, "dgvUsers")));
                 var task = EnterBudget(status);
                 task.Expand();
                 var north = task.Nodes.Cast<TreeNode>().First(n => n.Text.StartsWith("[Entity].[Region].[North]"));
@@ -164,8 +182,10 @@ namespace pelroNix.Tests
                 });
                 Menu(status, north, "Add Assigned To Users");
                 users = Ctl<DataGridView>(status, "dgvUsers").Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["UserId"].Value).ToArray();
+                columns.Add(FormSteps.Shown(Ctl<DataGridView>(status, "dgvUsers")));
             });
             Assert.Equal(new[] { "DEMO\\bob", "DEMO\\alice" }, users);   // the North assignment's users
+            Assert.All(columns, c => Assert.Equal("Type,UserId", c));
             Assert.Empty(f.Messages);
         }
 

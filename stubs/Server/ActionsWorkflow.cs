@@ -84,9 +84,9 @@ namespace PlanningStandIn
         {
             var a = Ap(r);
             var t = Soap.Table("Table", "Workflow", "Task", "Type", "Assignment", "AssignmentId:long", "AssignmentType", "TaskGUID", "InstanceName",
-                "TargetEndDate", "Comments", "Filters", "Workbook", "Model", "LastInstanceId:long", "State:int");
+                "TargetEndDate", "Comments", "Filters", "Workbook", "Model", "LastInstanceId:long");
             foreach (var (i, task, x) in MyTasks(a, r.User, r["sWorkflow"]))
-                t.Add(i.Workflow, task.Label, task.Type, x.Tuple, x.Id, x.Type, task.Guid, i.Name, i.TargetEndDate, x.Comments, i.Filters, task.Workbook, i.Model, i.Id, x.State);
+                t.Add(i.Workflow, task.Label, task.Type, x.Tuple, x.Id, x.Type, task.Guid, i.Name, i.TargetEndDate, x.Comments, i.Filters, task.Workbook, i.Model, i.Id);
             return Soap.Xml(t);
         }
 
