@@ -39,6 +39,9 @@ namespace pelroNix {
 		public frmFormatOptions()
 		{
 			InitializeComponent();
+			// Made before any edit: Mono's grids bind again, ending the edit, when the form first makes its
+			// BindingContext, which the first drop-down cell's combo box otherwise does as it opens.
+			this.BindingContext = new BindingContext();
 
 			this.Icon = StateHolder136.GetImage();
 		}

@@ -120,9 +120,14 @@ namespace pelroNix.Tests
                 SetCell(form, "Row_ListView_1");
                 f.OnNextDialog(options =>
                 {
+                    // Font Weight of the row headers, picked from its drop-down
+                    var rows = (DataGridView)options.Controls.Find("dgvRHdrFormatOptions", true)[0];
+                    rows.CurrentCell = rows[2, 6];
+                    rows.BeginEdit(true);
+                    ((ComboBox)rows.EditingControl).SelectedItem = "Italic";
+                    rows.EndEdit();
                     var grid = (DataGridView)options.Controls.Find("dgvCellFormatOptions", true)[0];
-                    grid.Rows[6].Cells[2].Value = "Bold";   // Font Weight of the values
-                    ((DataGridView)options.Controls.Find("dgvRHdrFormatOptions", true)[0]).Rows[6].Cells[2].Value = "Italic";   // of the row headers
+                    grid.Rows[6].Cells[2].Value = "Bold";   // of the values
                     f.OnNextDialog(format =>
                     {
                         var numeric = (DataGridView)format.Controls.Find("dgvNumericOptions", true)[0];
