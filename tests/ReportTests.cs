@@ -81,6 +81,7 @@ namespace pelroNix.Tests
             Assert.Equal("zallaNor_R1", f.Run(() => dFGlobals.ActiveSheetReportRange));
             Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
             Assert.Equal(750d, Cell("D6"));
+            f.Run(() => grid.CurrentCell = grid[5, 6]);   // and after a refresh
             System.IO.File.Delete(file);
         }
 
