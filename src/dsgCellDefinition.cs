@@ -18,7 +18,7 @@ using System.Xml;
 namespace pelroNix
 {
     /// <summary>
-    /// Property-grid wrapper around a cell definition; each override stores into a private field,
+    /// Property-grid wrapper around a cell definition; each override stores into the base's field,
     /// and the attributes control what the grid shows, how it converts values and which modal
     /// editor it opens.
     /// </summary>
@@ -29,37 +29,9 @@ namespace pelroNix
         /// with a null section throws in those setters and getters.
         /// </summary>
         public dsgReportSection Section;
-        private int _iAddItem = 0;
-        /// <summary>
-        /// Defaults for a new cell: Expand action, one expansion level, indent 4, parent shown
-        /// after children, Label property, zero rows suppressed.
-        /// </summary>
-        private string _sAction = "Expand";
-        private string _sDimension = "";
-        private int _iExpandLevels = 1;
-        /// <summary>
-        /// -1 is the default; the grid never shows this value because RepeatNext is hidden.
-        /// </summary>
-        private int _iRepeatNext = -1;
-        private int _iIndent = 4;
-        private string _sMemberDisplay = "ParentAfter";
-        private string _sPropertyName = "Label";
-        private bool _bSuppressZero = true;
-        private string _sRangeName = "";
-        private OrderedDictionary _oMemberList = new OrderedDictionary();
-        private string _sTimeOffset = "";
-        private string _sPropertyFilter = "";
-        private string _sDrillThru = "";
-        private string _sRangeOptions = "";
-        private string _sSuppressedMbrInput = "";
-        private string _sCellText = "";
-        private string _sFormula = "";
-        private string _sFormattingOptions = "";
-        private string _sParentFormattingOptions = "";
-        private string _sSendToProperty = "";
 
         /// <summary>
-        /// A new cell only sets its type; every other setting keeps the field defaults above.
+        /// A new cell only sets its type; every other setting keeps the field defaults of clsCellDefinition.
         /// </summary>
         public dsgCellDefinition(dsgReportSection oSect, string sCellType)
         {

@@ -52,6 +52,9 @@ namespace pelroNix.Tests
             Assert.Equal("Revenue\r\nExpenses", listed);
             Assert.Contains("<member label=\"Revenue\" id=\"1100\"", Definition);
             Assert.Equal(new object[] { "Revenue", "Expenses" }, new[] { "C4", "C5" }.Select(Cell));
+            f.OnNextDialog(form => form.BeginInvoke((Action)(() => Click(form, "btnOK"))));   // designed again as it stands
+            Assert.True(f.Run(() => f.Host.Click("rbtReportDesigner")));
+            Assert.Equal(new object[] { "Revenue", "Expenses", "North" }, new[] { "C4", "C5", "E3" }.Select(Cell));
         }
 
         [Fact]
