@@ -19,8 +19,7 @@ namespace pelroNix
       Excel.Workbook oWB = Helpers.AddinHost.Addin.AddinActions.oWorkbook;
       string sSheetName = oWB.ActiveSheet.Name;
       Excel.Worksheet wsSheetWhereReportIs = (Excel.Worksheet)oWB.Worksheets[sSheetName];
-      // A reference to the report range (on the copy, its own copied name), not a text constant.
-      string sAddressOfRepoRng = "=" + dFGlobals.ActiveSheetReportRange;
+      string sAddressOfRepoRng = dFGlobals.ActiveSheetReportRange;
 
       // Copying after the last sheet makes the copy the active sheet, which the next line relies
       // on to find the new sheet.
@@ -28,6 +27,11 @@ namespace pelroNix
 
       Excel.Worksheet ws = (Excel.Worksheet)oWB.ActiveSheet;
       string NewSheetName = ws.Name;
+      // The copy holds the report's name, copied with the sheet as Excel does: its own name below
+      // takes that name's cells, and the copied one goes, so the copy holds its own report only.
+      Excel.Name oCopiedName = ws.Names.Item(sAddressOfRepoRng);
+      sAddressOfRepoRng = oCopiedName.RefersTo;
+      oCopiedName.Delete();
 
       string sRangeName = dFGlobals.dFXMLParts.NextRangeName;
       // The name is workbook-level but prefixed with the new sheet's name. Its R1C1 form is read

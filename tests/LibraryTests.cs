@@ -26,13 +26,13 @@ namespace pelroNix.Tests
         static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes) =>
             nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
 
-        // A workbook filled by fill, saved under a name of its own, then saved to {Personal} through the library form.
-        void SaveToLibrary(string name, System.Action<Excel.Workbook, Excel.Worksheet> fill)
+        // A workbook filled by fill (without fill, the active one), saved under a name of its own, then saved to {Personal} through the library form.
+        void SaveToLibrary(string name, System.Action<Excel.Workbook, Excel.Worksheet> fill = null)
         {
             f.Run(() =>
             {
-                var wb = f.Host.Application.Workbooks.Add();
-                fill(wb, f.Host.ActiveSheet);
+                var wb = fill == null ? f.Host.Application.ActiveWorkbook : f.Host.Application.Workbooks.Add();
+                fill?.Invoke(wb, f.Host.ActiveSheet);
                 wb.SaveAs(Path.Combine(Path.GetTempPath(), name));
             });
             f.OnNextDialog(form =>
@@ -81,21 +81,45 @@ namespace pelroNix.Tests
             f.Logon();
             SaveToLibrary("Imp23.xlsx", (wb, ws) => Report(wb, ws, "Sales23"));
             var target = f.Run(() => f.Host.Application.Workbooks.Add());
+            Assert.Equal(new[] { "Sales23" }, Import("Imp23.xlsx"));
+            Assert.Empty(f.Messages);
+            Assert.Equal("imported", f.Run(() => (string)target.Worksheets["Sales23"].Range["A1"].Value2));
+            Assert.Contains("zallaNor_R1", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+        }
+
+        // Imports every report of a library workbook into the active workbook (Import Report); the sheets listed.
+        string[] Import(string file)
+        {
+            string[] listed = null;
             f.OnNextDialog(form =>
             {
                 Assert.Equal("Import Reports", form.Text);
-                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Imp23.xlsx");
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, file);
                 Click(form, "btnOK");
             });
             f.OnNextDialog(copy =>
             {
-                Ctl<ListView>(copy, "lstReports").Items[0].Checked = true;
+                var reports = Ctl<ListView>(copy, "lstReports").Items.Cast<ListViewItem>().ToList();
+                listed = reports.Select(i => i.Text).ToArray();
+                reports.ForEach(i => i.Checked = true);
                 Ctl<Button>(copy, "btnOK").PerformClick();
             });
             f.Run(() => f.Host.Click("rbtImportReport"), 20);
+            return listed;
+        }
+
+        [Fact]
+        public void ImportReportTakesACopiedReportAndItsOriginal()
+        {
+            f.Logon();
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            DesignerSteps.Design(f);
+            f.Run(() => f.Host.Click("rbtCopyReport"));
+            SaveToLibrary("Cpy24.xlsx");
+            var target = f.Run(() => f.Host.Application.Workbooks.Add());
+            Assert.Equal(new[] { "Sheet1", "Sheet1 (2)" }, Import("Cpy24.xlsx"));
             Assert.Empty(f.Messages);
-            Assert.Equal("imported", f.Run(() => (string)target.Worksheets["Sales23"].Range["A1"].Value2));
-            Assert.Contains("zallaNor_R1", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Equal(2, f.Run(() => target.CustomXMLParts.Count));
         }
 
         // A workbook of an old version in the library: its report sheet (named Callisto_R0) and the definition in CALLISTO_DEFS.
