@@ -450,6 +450,8 @@ namespace pelroNix
                 bOpened = true;
             }
             oSource.Activate();
+            // The parts map is of the workbook that was active: it is read again from the source.
+            dFGlobals.dFXMLParts.Clear();
 
             frmCopyReport oCopy = new frmCopyReport();
             oCopy.DestinationWB = oDestination;
@@ -464,6 +466,7 @@ namespace pelroNix
                 oSource.Close(false);
             }
             oDestination.Activate();
+            dFGlobals.dFXMLParts.Clear();
 
             return oResult == DialogResult.OK;
         }

@@ -122,6 +122,31 @@ namespace pelroNix.Tests
             Assert.Equal(2, f.Run(() => target.CustomXMLParts.Count));
         }
 
+        [Fact]
+        public void CopyReportsListsTheReportsOfAWorkbookAlreadyOpen()
+        {
+            f.Logon();
+            SaveToLibrary("Opn25.xlsx", (wb, ws) => Report(wb, ws, "Sales25"));
+            f.Run(() => f.Host.Application.Workbooks.Open(Path.Combine(Path.GetTempPath(), "Opn25.xlsx")));
+            var target = f.Run(() => f.Host.Application.Workbooks.Add());
+            string[] listed = null;
+            f.OnNextDialog(form =>
+            {
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Opn25.xlsx");
+                form.BeginInvoke((System.Action)(() => { Ctl<TreeView>(form, "tvLibrary").ContextMenuStrip.Items["tsmCopyReports"].PerformClick(); form.Close(); }));
+            });
+            f.OnNextDialog(copy =>
+            {
+                var reports = Ctl<ListView>(copy, "lstReports").Items.Cast<ListViewItem>().ToList();
+                listed = reports.Select(i => i.Text).ToArray();
+                reports.ForEach(i => i.Checked = true);
+                Click(copy, listed.Length > 0 ? "btnOK" : "btnCancel");
+            });
+            f.Run(() => f.Host.Click("rbtOpenLibrary"), 20);
+            Assert.Equal(new[] { "Sales25" }, listed);
+            Assert.Equal("imported", f.Run(() => (string)target.Worksheets["Sales25"].Range["A1"].Value2));
+        }
+
         // A workbook of an old version in the library: its report sheet (named Callisto_R0) and the definition in CALLISTO_DEFS.
         void SaveOldStyle(string sheet, string definition) => SaveToLibrary(sheet + ".xlsx", (wb, ws) =>
         {
