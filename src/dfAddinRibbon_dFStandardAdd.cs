@@ -51,6 +51,14 @@ namespace pelroNix
                         System.IO.File.WriteAllText(dFGlobals.dFCaptureReportInfo[1] + ".out", newRefreshCellQuery);
                     }
 
+                    // The render writes only into blank cells, which keeps the formulas among the
+                    // data cells (nRows, nColumns: the first, 1-based); so their constants are
+                    // cleared first, as a drill clears the cells it inserts before it refreshes them.
+                    if (oPartialGridRange == null)
+                    {
+                        try { gridRange.get_Offset(nRows - 1, nColumns - 1).get_Resize(gridRange.Rows.Count - nRows + 1, gridRange.Columns.Count - nColumns + 1).SpecialCells(Excel.XlCellType.xlCellTypeConstants).ClearContents(); }
+                        catch { }   // no constants: nothing to clear
+                    }
                     // Worksheet writes are marshalled onto the UI thread.
                     Helpers.AddinHost.Addin.Dispatcher.Invoke(new Action(() =>
                         Helpers.AddinHost.Addin.AddinActions.ExcelRenderGridResults(gridRange, oPartialGridRange, newRefreshCellQuery, nRows, nColumns)));

@@ -213,6 +213,9 @@ namespace pelroNix.Tests
             f.OnNextDialog(Ok);   // the only grid is preselected
             f.Run(() => { f.Host.ActiveSheet.get_Range("E1:E2").Select(); f.Host.Click("rbtCreateGridRangeView"); });
             Assert.Equal("='Grid Names'!$E$1:$E$2", f.Run(() => NameOf(f.Host.ActiveSheet, "zallaNor_V0")));
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Edit("C3", "5"); f.Host.Click("rbtRefreshWS"); });   // a value of an earlier view
+            Assert.Equal(1200d, f.Run(() => (object)f.Host.ActiveSheet.get_Range("C3").Value2));   // N1, SalesRevenue, Actual, Jan 2024
+            Assert.Equal("SalesRevenue", f.Run(() => (object)f.Host.ActiveSheet.get_Range("C2").Value2));
         }
 
         [Fact]
