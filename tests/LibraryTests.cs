@@ -293,7 +293,8 @@ namespace pelroNix.Tests
         string DefineBook(string name, string button)
         {
             f.Logon();
-            SaveToLibrary("Rpt" + name + ".xlsx", (wb, ws) => { ws.Name = "Sales"; ws.Range["A1"].Value2 = "North plan"; });
+            SaveToLibrary("Rpt" + name + ".xlsx", (wb, ws) => Report(wb, ws, "Sales"));
+            f.Run(() => f.Host.Application.Workbooks.Open(Path.Combine(Path.GetTempPath(), "Rpt" + name + ".xlsx")));   // the book's workbook open
             string folder = Path.Combine(Path.GetTempPath(), name + "-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
@@ -326,7 +327,9 @@ namespace pelroNix.Tests
         void AssertPublished(string name, string folder)
         {
             Assert.Equal(new string[0], f.Messages);
-            Assert.Equal("North plan", f.Run(() => (string)f.Host.Application.Workbooks.Open(folder + "\\" + name + ".xlsx").Worksheets["Sales"].Range["A1"].Value2));
+            // the report of the book's open workbook run for the publish: NetIncome of N1 in the view (North)
+            var published = f.Run(() => f.Host.Application.Workbooks.Open(folder + "\\" + name + ".xlsx").Worksheets["Sales"]);
+            Assert.Equal(new object[] { "N1", 750d }, f.Run(() => new object[] { published.Range["D3"].Value2, published.Range["D4"].Value2 }));
             string mail = Directory.GetFiles(f.MailFolder, "*.txt").Select(File.ReadAllText).Single(m => m.Contains("Subject: " + name));
             Assert.Contains("To: bob@example.com", mail);
         }
