@@ -26,13 +26,13 @@ namespace pelroNix.Tests
         static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes) =>
             nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
 
-        // A workbook filled by fill, saved under a name of its own, then saved to {Personal} through the library form.
-        void SaveToLibrary(string name, System.Action<Excel.Workbook, Excel.Worksheet> fill)
+        // A workbook filled by fill (without fill, the active one), saved under a name of its own, then saved to {Personal} through the library form.
+        void SaveToLibrary(string name, System.Action<Excel.Workbook, Excel.Worksheet> fill = null)
         {
             f.Run(() =>
             {
-                var wb = f.Host.Application.Workbooks.Add();
-                fill(wb, f.Host.ActiveSheet);
+                var wb = fill == null ? f.Host.Application.ActiveWorkbook : f.Host.Application.Workbooks.Add();
+                fill?.Invoke(wb, f.Host.ActiveSheet);
                 wb.SaveAs(Path.Combine(Path.GetTempPath(), name));
             });
             f.OnNextDialog(form =>
@@ -81,21 +81,70 @@ namespace pelroNix.Tests
             f.Logon();
             SaveToLibrary("Imp23.xlsx", (wb, ws) => Report(wb, ws, "Sales23"));
             var target = f.Run(() => f.Host.Application.Workbooks.Add());
+            Assert.Equal(new[] { "Sales23" }, Import("Imp23.xlsx"));
+            Assert.Empty(f.Messages);
+            Assert.Equal("imported", f.Run(() => (string)target.Worksheets["Sales23"].Range["A1"].Value2));
+            Assert.Contains("zallaNor_R1", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+        }
+
+        // Imports every report of a library workbook into the active workbook (Import Report); the sheets listed.
+        string[] Import(string file)
+        {
+            string[] listed = null;
             f.OnNextDialog(form =>
             {
                 Assert.Equal("Import Reports", form.Text);
-                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Imp23.xlsx");
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, file);
                 Click(form, "btnOK");
             });
             f.OnNextDialog(copy =>
             {
-                Ctl<ListView>(copy, "lstReports").Items[0].Checked = true;
+                var reports = Ctl<ListView>(copy, "lstReports").Items.Cast<ListViewItem>().ToList();
+                listed = reports.Select(i => i.Text).ToArray();
+                reports.ForEach(i => i.Checked = true);
                 Ctl<Button>(copy, "btnOK").PerformClick();
             });
             f.Run(() => f.Host.Click("rbtImportReport"), 20);
+            return listed;
+        }
+
+        [Fact]
+        public void ImportReportTakesACopiedReportAndItsOriginal()
+        {
+            f.Logon();
+            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            DesignerSteps.Design(f);
+            f.Run(() => f.Host.Click("rbtCopyReport"));
+            SaveToLibrary("Cpy24.xlsx");
+            var target = f.Run(() => f.Host.Application.Workbooks.Add());
+            Assert.Equal(new[] { "Sheet1", "Sheet1 (2)" }, Import("Cpy24.xlsx"));
             Assert.Empty(f.Messages);
-            Assert.Equal("imported", f.Run(() => (string)target.Worksheets["Sales23"].Range["A1"].Value2));
-            Assert.Contains("zallaNor_R1", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Equal(2, f.Run(() => target.CustomXMLParts.Count));
+        }
+
+        [Fact]
+        public void CopyReportsListsTheReportsOfAWorkbookAlreadyOpen()
+        {
+            f.Logon();
+            SaveToLibrary("Opn25.xlsx", (wb, ws) => Report(wb, ws, "Sales25"));
+            f.Run(() => f.Host.Application.Workbooks.Open(Path.Combine(Path.GetTempPath(), "Opn25.xlsx")));
+            var target = f.Run(() => f.Host.Application.Workbooks.Add());
+            string[] listed = null;
+            f.OnNextDialog(form =>
+            {
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "Opn25.xlsx");
+                form.BeginInvoke((System.Action)(() => { Ctl<TreeView>(form, "tvLibrary").ContextMenuStrip.Items["tsmCopyReports"].PerformClick(); form.Close(); }));
+            });
+            f.OnNextDialog(copy =>
+            {
+                var reports = Ctl<ListView>(copy, "lstReports").Items.Cast<ListViewItem>().ToList();
+                listed = reports.Select(i => i.Text).ToArray();
+                reports.ForEach(i => i.Checked = true);
+                Click(copy, listed.Length > 0 ? "btnOK" : "btnCancel");
+            });
+            f.Run(() => f.Host.Click("rbtOpenLibrary"), 20);
+            Assert.Equal(new[] { "Sales25" }, listed);
+            Assert.Equal("imported", f.Run(() => (string)target.Worksheets["Sales25"].Range["A1"].Value2));
         }
 
         // A workbook of an old version in the library: its report sheet (named Callisto_R0) and the definition in CALLISTO_DEFS.
@@ -253,7 +302,8 @@ namespace pelroNix.Tests
         string DefineBook(string name, string button)
         {
             f.Logon();
-            SaveToLibrary("Rpt" + name + ".xlsx", (wb, ws) => { ws.Name = "Sales"; ws.Range["A1"].Value2 = "North plan"; });
+            SaveToLibrary("Rpt" + name + ".xlsx", (wb, ws) => Report(wb, ws, "Sales"));
+            f.Run(() => f.Host.Application.Workbooks.Open(Path.Combine(Path.GetTempPath(), "Rpt" + name + ".xlsx")));   // the book's workbook open
             string folder = Path.Combine(Path.GetTempPath(), name + "-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
@@ -286,7 +336,9 @@ namespace pelroNix.Tests
         void AssertPublished(string name, string folder)
         {
             Assert.Equal(new string[0], f.Messages);
-            Assert.Equal("North plan", f.Run(() => (string)f.Host.Application.Workbooks.Open(folder + "\\" + name + ".xlsx").Worksheets["Sales"].Range["A1"].Value2));
+            // the report of the book's open workbook run for the publish: NetIncome of N1 in the view (North)
+            var published = f.Run(() => f.Host.Application.Workbooks.Open(folder + "\\" + name + ".xlsx").Worksheets["Sales"]);
+            Assert.Equal(new object[] { "N1", 750d }, f.Run(() => new object[] { published.Range["D3"].Value2, published.Range["D4"].Value2 }));
             string mail = Directory.GetFiles(f.MailFolder, "*.txt").Select(File.ReadAllText).Single(m => m.Contains("Subject: " + name));
             Assert.Contains("To: bob@example.com", mail);
         }
