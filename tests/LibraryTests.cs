@@ -336,9 +336,9 @@ namespace pelroNix.Tests
         void AssertPublished(string name, string folder)
         {
             Assert.Equal(new string[0], f.Messages);
-            // the report of the book's open workbook run for the publish: NetIncome of N1 in the view (North)
+            // the report of the book's open workbook run for the publish: Revenue of N1 in the view (North)
             var published = f.Run(() => f.Host.Application.Workbooks.Open(folder + "\\" + name + ".xlsx").Worksheets["Sales"]);
-            Assert.Equal(new object[] { "N1", 750d }, f.Run(() => new object[] { published.Range["D3"].Value2, published.Range["D4"].Value2 }));
+            Assert.Equal(new object[] { "N1", 1200d }, f.Run(() => new object[] { published.Range["D3"].Value2, published.Range["D4"].Value2 }));
             string mail = Directory.GetFiles(f.MailFolder, "*.txt").Select(File.ReadAllText).Single(m => m.Contains("Subject: " + name));
             Assert.Contains("To: bob@example.com", mail);
         }
