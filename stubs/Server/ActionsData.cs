@@ -171,31 +171,6 @@ namespace PlanningStandIn
             a.Audit.Add(new Cell { Model = c.Model, Tuple = c.Tuple, User = u.Id, Value = isComment ? null : value, Comment = isComment ? comment : null, From = before });
         }
 
-        public string PreviewRequest(Req r)
-        {
-            var a = Ap(r);
-            var m = Md(a, r["sModel"]);
-            var job = Soap.Doc(r["sXML"], "job").DocumentElement;
-            var dims = m.Dims.Select(a.Dim).Where(d => d != null).ToList();
-            var t = Soap.Table("Table", dims.Select(d => d.Label).Concat(new[] { "Value:double", "Previous:double", "Comment" }).ToArray());
-            object lbl(Dimension d, SortedDictionary<string, string> tup) => tup.TryGetValue(d.Label, out var id) ? d.ById(id)?.Label ?? id : "";
-            var data = job.SelectNodes("tuples/data");
-            if (data.Count > 0)
-                foreach (XmlNode n in data)
-                {
-                    var tup = a.ParseTuple(n.Attr("tuple"));
-                    a.Cells.TryGetValue(new Cell { Model = m.Label, Tuple = tup }.Key, out var old);
-                    t.Add(dims.Select(d => lbl(d, tup)).Concat(new object[] { (object)ParseNumber(n.InnerText) ?? DBNull.Value, (object)old?.Value ?? DBNull.Value, old?.Comment ?? "" }).ToArray());
-                }
-            else
-            {
-                var where = Filters(a, job.SelectNodes("requestmemberfilters/member|members/member"));
-                foreach (var c in a.Cells.Values.Where(c => Store.Eq(c.Model, m.Label) && App.Matches(c, where)))
-                    t.Add(dims.Select(d => lbl(d, c.Tuple)).Concat(new object[] { (object)c.Value ?? DBNull.Value, (object)c.Value ?? DBNull.Value, c.Comment ?? "" }).ToArray());
-            }
-            return Soap.Xml(t);
-        }
-
         /// <summary>Requests are carried out when they arrive, so none is ever pending.</summary>
         public string CheckJobActivity(Req r)
         {
@@ -498,21 +473,6 @@ namespace PlanningStandIn
             return Soap.Xml(t);
         }
 
-        /// <summary>The stored cells inside the drilled tuple, in every model that has them.</summary>
-        public string EvaluateDrillThru(Req r)
-        {
-            var a = Ap(r);
-            var dt = Soap.Doc(r["sDrillThruXML"], "drillthru").DocumentElement;
-            var tuple = a.ParseTuple(dt.SelectSingleNode("tuple")?.InnerText ?? "");
-            var where = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
-            foreach (var kv in tuple)
-                if (a.Dim(kv.Key) is Dimension d && d.ById(kv.Value) is Member m) where[d.Label] = d.Ids(d.HierOf(m), m);
-            var t = Soap.Table("Table", "Model", "Tuple", "Value:double", "Comment", "UserId", "ChangeDateTime:date");
-            foreach (var c in a.Cells.Values.Where(c => App.Matches(c, where)))
-                t.Add(c.Model, string.Concat(c.Tuple.Select(kv => kv.Key + "=" + (a.Dim(kv.Key)?.ById(kv.Value)?.Label ?? kv.Value) + ";")), (object)c.Value ?? DBNull.Value, c.Comment ?? "", c.User, c.Changed);
-            return Soap.Xml(t);
-        }
-
         /// <summary>
         /// Runs the query on an in-memory SQLite database filled from the application's current data:
         /// a table per dimension (MemberId, Label, Description, Parent, then its properties) and a table
@@ -569,19 +529,6 @@ namespace PlanningStandIn
                 t.Add(scen?.ByLabel(l.Scenario)?.Id ?? l.Scenario, l.Dimension, l.Hierarchy, d?.ByLabel(l.Member)?.Id ?? "0");
             }
             return Soap.Xml(t);
-        }
-
-        public string GetDataLocksInfo(Req r)
-        {
-            var a = Ap(r);
-            Md(a, r["sModel"]);
-            var scen = a.Dim(r["sScenarioDimension"]) ?? a.Dims.FirstOrDefault(d => d.Type == "Scenario") ?? throw new Fail("The application has no scenario dimension");
-            var locks = a.Locks.Where(l => Store.Eq(l.Model, r["sModel"])).ToList();
-            var s = Soap.Table("Scenarios", "MemberId", "Label", "Description", "Locked:int").Key("MemberId");
-            foreach (var m in scen.Members) s.Add(m.Id, m.Label, m.Description, locks.Any(l => Store.Eq(l.Scenario, m.Label)) ? 1 : 0);
-            var t = Soap.Table("Locks", "Scenario", "Dimension", "Hierarchy", "Member", "MemberId");
-            foreach (var l in locks) t.Add(l.Scenario, l.Dimension, l.Hierarchy, l.Member, a.Dim(l.Dimension)?.ByLabel(l.Member)?.Id ?? "0");
-            return Soap.Xml(s, t);
         }
 
         // ---------------------------------------------------------------- saved views

@@ -1,11 +1,10 @@
 // Stand-in for the planning server: logon, licence, metadata (models, dimensions, members,
-// lists, variables, rules, users, roles) and the administrative actions of the stand-in server.
+// lists, variables, rules, users, roles).
 // Each public method taking a Req is the SOAP action of the same name (see Program.Run).
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Xml;
 using System.Xml.Linq;
 
 namespace PlanningStandIn
@@ -16,10 +15,7 @@ namespace PlanningStandIn
         readonly string MailDir;
         public Actions(Store store, string mailDir) { S = store; MailDir = mailDir; }
 
-        const string NotSupportedText = "Not supported by the stand-in server";
         const string LicenceRefusal = "No licence server is available: licensing is refused by this stand-in";
-
-        static string NotSupported() => throw new Fail(NotSupportedText);
 
         App Ap(Req r) => S.App(r["sApplication"]) ?? (r["sApplication"] == "" && S.Apps.Count == 1 ? S.Apps[0] : throw new Fail($"Unknown application '{r["sApplication"]}'"));
         static Model Md(App a, string m) => a.Mod(m) ?? throw new Fail($"Unknown model '{m}' in application {a.Label}");
@@ -31,13 +27,6 @@ namespace PlanningStandIn
             var allowed = S.Roles.Where(x => u.Roles.Any(y => Store.Eq(x.Label, y))).SelectMany(x => x.Models).ToList();
             return u.Admin == 1 || allowed.Count == 0 ? a.Models : a.Models.Where(m => allowed.Any(x => Store.Eq(x, m.Label)));
         }
-
-        XmlElement DefinitionXml(Req r, bool required = true)
-        {
-            if (r["sXML"].Trim() == "") return required ? throw new Fail("The request carries no definition (sXML)") : null;
-            return Soap.Doc(r["sXML"], "definition").DocumentElement;
-        }
-        static XElement X(XmlElement e) => e == null ? new XElement("definition") : XElement.Parse(e.OuterXml);
 
         // ---------------------------------------------------------------- logon / session
 
@@ -83,21 +72,9 @@ namespace PlanningStandIn
             return Soap.Xml(t);
         }
 
-        public string SaveServerSettings(Req r)
-        {
-            if (r.User.Admin != 1) throw new Fail("Only an administrator may change the server settings");
-            var e = DefinitionXml(r);
-            int n = 0;
-            foreach (XmlAttribute a in e.Attributes) { S.Settings[a.Name] = a.Value; n++; }
-            foreach (var c in e.ChildNodes.OfType<XmlElement>()) { S.Settings[c.Name] = c.InnerText; n++; }
-            return n == 0 ? throw new Fail("The settings XML names no setting") : "Success";
-        }
-
         // ---------------------------------------------------------------- licence: always refused
 
         public string GetLicenseLimits(Req r) => throw new Fail(LicenceRefusal);
-        public string GetProductLicenseInfo(Req r) => throw new Fail(LicenceRefusal);
-        public string SaveProductLicense(Req r) => throw new Fail(LicenceRefusal);
 
         // ---------------------------------------------------------------- models and dimensions
 
@@ -202,7 +179,6 @@ namespace PlanningStandIn
         }
 
         public string GetDimensionMembers(Req r) => Members(r, "sDimension");
-        public string GetDeployedDimensionMembers(Req r) => Members(r, "sDimension");   // every definition here is live
         public string GetDimensionHierarchyMembers(Req r) => Members(r, "sDimensionHierarchy");
 
         public string GetDimensionProperties(Req r)
@@ -262,7 +238,7 @@ namespace PlanningStandIn
             return Soap.Xml(t);
         }
 
-        // ---------------------------------------------------------------- lists, variables, measures, objects
+        // ---------------------------------------------------------------- lists and variables
 
         public string GetLists(Req r)
         {
@@ -283,46 +259,10 @@ namespace PlanningStandIn
             return Soap.Xml(t);
         }
 
-        public string GetListFields(Req r)
-        {
-            var a = Ap(r);
-            var members = MemberTable(a, List(a, r["sList"]).Dimension, "");
-            var t = Soap.Table("Table", "Label", "DataType").Key("Label");
-            foreach (DataColumn c in members.Columns) t.Add(c.ColumnName, c.DataType.Name);
-            return Soap.Xml(t);
-        }
-
         public string GetVariableList(Req r)
         {
             var t = Soap.Table("Table", "Label", "Expression", "Description").Key("Label");
             foreach (var v in Ap(r).Variables) t.Add(v.Label, v.Expression, v.Description);
-            return Soap.Xml(t);
-        }
-
-        public string GetCustomMeasures(Req r)
-        {
-            Md(Ap(r), r["sModel"]);
-            return Soap.Xml(Soap.Table("Table", "Label", "Expression", "Description").Key("Label"));   // the seed defines none
-        }
-
-        public string GetDynamicMemberList(Req r) { Ap(r); return Soap.Xml(Soap.Table("Table", "Label", "Dimension", "Expression")); }
-
-        /// <summary>Nothing can be checked out of the stand-in, so the list is always empty.</summary>
-        public string GetCheckoutList(Req r) { Ap(r); return Soap.Xml(Soap.Table("Table", "Label", "ObjectType", "UserId", "CheckoutDateTime:date")); }
-
-        public string GetObjectList(Req r)
-        {
-            var a = Ap(r);
-            var t = Soap.Table("Table", "Label", "ObjectType", "Description");
-            string type = r["sObjectType"];
-            void add(string kind, IEnumerable<(string, string)> items) { if (type == "" || Store.Eq(type, kind)) foreach (var (l, d) in items) t.Add(l, kind, d); }
-            add("Model", a.Models.Select(m => (m.Label, m.Description)));
-            add("Dimension", a.Dims.Select(d => (d.Label, d.Description)));
-            add("List", a.Lists.Select(l => (l.Label, l.Description)));
-            add("Variable", a.Variables.Select(v => (v.Label, v.Description)));
-            add("BusinessRule", a.Rules.Select(x => (x.Model + "." + x.Label, x.Description)));
-            add("Workflow", a.Workflows.Select(w => (w.Label, w.Description)));
-            add("SecurityRole", S.Roles.Select(x => (x.Label, x.Description)));
             return Soap.Xml(t);
         }
 
@@ -337,35 +277,6 @@ namespace PlanningStandIn
             return Soap.Xml(t);
         }
 
-        Rule FindRule(App a, string modelRule)
-        {
-            var parts = modelRule.Split('.', '~', '|');
-            var rule = a.Rules.FirstOrDefault(x => Store.Eq(x.Label, parts.Last()) && (parts.Length == 1 || Store.Eq(x.Model, parts[0])));
-            return rule ?? throw new Fail($"Unknown business rule '{modelRule}'");
-        }
-
-        public string GetBusinessRuleDimFilters(Req r)
-        {
-            var a = Ap(r);
-            var rule = FindRule(a, r["sModelRule"]);
-            var t = Soap.Table("Table", "Dimension", "DimensionType", "Model", "BusinessRule");
-            foreach (var d in rule.Dims.Split(',').Select(a.Dim).Where(d => d != null)) t.Add(d.Label, d.Type, rule.Model, rule.Label);
-            return Soap.Xml(t);
-        }
-
-        public string GetBusinessRuleSteps(Req r)
-        {
-            var rule = FindRule(Ap(r), r["sTag"]);
-            var t = Soap.Table("Table", "Step:int", "Label", "BusinessRule");
-            int i = 0;
-            foreach (var s in rule.Steps.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)) t.Add(++i, s, rule.Label);
-            return Soap.Xml(t);
-        }
-
-        /// <summary>The stand-in has no rule library; the tables are empty.</summary>
-        public string GetLibraryBusinessRuleList(Req r) { Ap(r); return Soap.Xml(Soap.Table("Table", "Label", "Description", "Tag")); }
-        public string GetLibraryBusinessRuleParameters(Req r) => Soap.Xml(Soap.Table("Table", "Label", "DataType", "Value"));
-
         // ---------------------------------------------------------------- users and roles
 
         public string GetUsers(Req r)
@@ -376,8 +287,6 @@ namespace PlanningStandIn
             return Soap.Xml(t);
         }
 
-        Role FindRole(string label) => S.Roles.FirstOrDefault(x => Store.Eq(x.Label, label)) ?? throw new Fail($"Unknown security role '{label}'");
-
         public string GetSecurityRoleList(Req r)
         {
             Ap(r);
@@ -386,190 +295,6 @@ namespace PlanningStandIn
             return Soap.Xml(t);
         }
 
-        public string GetSecurityRoleMembers(Req r)
-        {
-            Ap(r);
-            var role = FindRole(r["sSecurityRole"]);
-            var t = Soap.Table("Table", "UserId", "DisplayName", "Email").Key("UserId");
-            foreach (var u in S.Users.Where(u => u.Roles.Any(x => Store.Eq(x, role.Label)))) t.Add(u.Id, u.Name, u.Email);
-            return Soap.Xml(t);
-        }
-
-        public string GetSecurityRoleModelAccess(Req r)
-        {
-            var a = Ap(r);
-            var role = FindRole(r["sSecurityRole"]);
-            var t = Soap.Table("Table", "Model", "Access", "WriteFilter");
-            foreach (var m in a.Models.Where(m => role.Models.Any(x => Store.Eq(x, m.Label))))
-                t.Add(m.Label, "ReadWrite", string.Join(";", role.Writes.Select(w => w.Key + "=" + string.Join(",", w.Value))));
-            return Soap.Xml(t);
-        }
-
-        public string GetSecurityRoleBusinessRuleAccess(Req r)
-        {
-            var a = Ap(r);
-            var role = FindRole(r["sSecurityRole"]);
-            var t = Soap.Table("Table", "Model", "BusinessRule");
-            foreach (var x in a.Rules.Where(x => role.Models.Any(m => Store.Eq(m, x.Model)))) t.Add(x.Model, x.Label);
-            return Soap.Xml(t);
-        }
-
-        public string GetApplicationModelAccess(Req r)
-        {
-            var u = S.Identify(r["sUserId"] == "" ? r.User.Id : r["sUserId"]);
-            var t = Soap.Table("Table", "Application", "Model", "UserId");
-            foreach (var a in S.Apps) foreach (var m in Visible(a, u)) t.Add(a.Label, m.Label, u.Id);
-            return Soap.Xml(t);
-        }
-
-        // ---------------------------------------------------------------- administration on the in-memory seed
-        // Create* read sXML in the element format of seed.xml (the root element's attributes and
-        // children); an existing object of the same label is replaced.
-
-        void Admin(Req r) { if (r.User.Admin != 1 && r.User.Modeler == 0) throw new Fail($"{r.User.Id} has no modeler rights"); }
         static string Done(bool ok, string what) => ok ? "Success" : throw new Fail($"Unknown {what}");
-        static void Put<T>(List<T> list, Func<T, bool> same, T item) { list.RemoveAll(x => same(x)); list.Add(item); }
-
-        public string CreateModel(Req r)
-        {
-            Admin(r);
-            var a = Ap(r);
-            var e = X(DefinitionXml(r, false));
-            string label = r["sModel"];
-            var dims = ((string)e.Attribute("dimensions") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim())
-                .Concat(e.Descendants("dimension").Select(x => (string)x.Attribute("label") ?? x.Value)).Where(x => x != "").ToList();
-            if (dims.Count == 0) throw new Fail("The model definition names no dimensions");
-            foreach (var d in dims) Dm(a, d);
-            var time = a.Dims.FirstOrDefault(d => d.Type == "Time" && dims.Any(x => Store.Eq(x, d.Label)));
-            Put(a.Models, m => Store.Eq(m.Label, label), new Model
-            {
-                Label = label, Description = (string)e.Attribute("description") ?? "", Type = (string)e.Attribute("type") ?? "Generic",
-                DefaultWB = (string)e.Attribute("defaultwb") ?? "", Dims = dims,
-                TimeHierarchies = ((string)e.Attribute("timehierarchies"))?.Split(',').ToList() ?? time?.Hierarchies.Select(h => h.Label).ToList() ?? new List<string>()
-            });
-            return "Success";
-        }
-
-        public string DeleteModel(Req r) { Admin(r); var a = Ap(r); return Done(a.Models.RemoveAll(m => Store.Eq(m.Label, r["sModel"])) > 0, "model " + r["sModel"]); }
-
-        public string CreateDimension(Req r)
-        {
-            Admin(r);
-            var a = Ap(r);
-            var d = Store.ParseDimension(X(DefinitionXml(r)), r["sDimension"]);
-            Put(a.Dims, x => Store.Eq(x.Label, d.Label), d);
-            return "Success";
-        }
-
-        public string DeleteDimension(Req r)
-        {
-            Admin(r);
-            var a = Ap(r);
-            var used = a.Models.Where(m => m.Dims.Any(x => Store.Eq(x, r["sDimension"]))).Select(m => m.Label).ToList();
-            if (used.Count > 0) throw new Fail($"Dimension {r["sDimension"]} is used by model(s) {string.Join(", ", used)}");
-            return Done(a.Dims.RemoveAll(d => Store.Eq(d.Label, r["sDimension"])) > 0, "dimension " + r["sDimension"]);
-        }
-
-        public string CreateList(Req r)
-        {
-            Admin(r);
-            var a = Ap(r);
-            var e = X(DefinitionXml(r));
-            var l = new ListDef
-            {
-                Label = r["sList"], Dimension = (string)e.Attribute("dimension") ?? "", Description = (string)e.Attribute("description") ?? "",
-                Members = ((string)e.Attribute("members") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim())
-                    .Concat(e.Descendants("member").Select(m => (string)m.Attribute("label") ?? "")).Where(x => x != "").ToList()
-            };
-            var d = Dm(a, l.Dimension);
-            var missing = l.Members.Where(m => d.ByLabel(m) == null).ToList();
-            if (missing.Count > 0) throw new Fail($"Not members of {d.Label}: {string.Join(", ", missing)}");
-            Put(a.Lists, x => Store.Eq(x.Label, l.Label), l);
-            return "Success";
-        }
-
-        public string DeleteList(Req r) { Admin(r); return Done(Ap(r).Lists.RemoveAll(l => Store.Eq(l.Label, r["sList"])) > 0, "list " + r["sList"]); }
-
-        public string CreateVariable(Req r)
-        {
-            Admin(r);
-            var e = X(DefinitionXml(r));
-            string expr = (string)e.Attribute("expression") ?? e.Value;
-            if (expr.Trim() == "") throw new Fail("The variable definition has no expression");
-            Put(Ap(r).Variables, v => Store.Eq(v.Label, r["sVariable"]), new Variable { Label = r["sVariable"], Expression = expr, Description = (string)e.Attribute("description") ?? "" });
-            return "Success";
-        }
-
-        public string DeleteVariable(Req r) { Admin(r); return Done(Ap(r).Variables.RemoveAll(v => Store.Eq(v.Label, r["sVariable"])) > 0, "variable " + r["sVariable"]); }
-
-        public string CreateSecurityRole(Req r)
-        {
-            Admin(r);
-            Ap(r);
-            Put(S.Roles, x => Store.Eq(x.Label, r["sSecurityRole"]), Store.ParseRole(X(DefinitionXml(r, false)), r["sSecurityRole"]));
-            return "Success";
-        }
-
-        public string DeleteSecurityRole(Req r) { Admin(r); Ap(r); return Done(S.Roles.RemoveAll(x => Store.Eq(x.Label, r["sSecurityRole"])) > 0, "security role " + r["sSecurityRole"]); }
-
-        public string CreateBusinessRule(Req r)
-        {
-            Admin(r);
-            var a = Ap(r);
-            Md(a, r["sModel"]);
-            var e = X(DefinitionXml(r, false));
-            Put(a.Rules, x => Store.Eq(x.Model, r["sModel"]) && Store.Eq(x.Label, r["sBusinessRule"]), new Rule
-            {
-                Model = r["sModel"], Label = r["sBusinessRule"], Description = (string)e.Attribute("description") ?? "",
-                Type = (string)e.Attribute("type") ?? "", Dims = (string)e.Attribute("dimensions") ?? "", Steps = (string)e.Attribute("steps") ?? ""
-            });
-            return "Success";
-        }
-
-        public string DeleteBusinessRule(Req r)
-        {
-            Admin(r);
-            return Done(Ap(r).Rules.RemoveAll(x => Store.Eq(x.Model, r["sModel"]) && Store.Eq(x.Label, r["sBusinessRule"])) > 0, "business rule " + r["sBusinessRule"]);
-        }
-
-        public string CreateWorkflow(Req r)
-        {
-            Admin(r);
-            var a = Ap(r);
-            var w = Store.ParseWorkflow(X(DefinitionXml(r)), r["sWorkflow"]);
-            Md(a, w.Model);
-            if (!w.Definition.Elements("task").Any()) throw new Fail("The workflow definition has no tasks");
-            Put(a.Workflows, x => Store.Eq(x.Label, w.Label), w);
-            return "Success";
-        }
-
-        public string DeleteWorkflow(Req r)
-        {
-            Admin(r);
-            var a = Ap(r);
-            a.Instances.RemoveAll(i => Store.Eq(i.Workflow, r["sWorkflow"]));
-            return Done(a.Workflows.RemoveAll(w => Store.Eq(w.Label, r["sWorkflow"])) > 0, "workflow " + r["sWorkflow"]);
-        }
-
-        // ---------------------------------------------------------------- no meaningful effect here
-
-        public string CreateApplication(Req r) => NotSupported();
-        public string DeleteApplication(Req r) => NotSupported();
-        public string GetOLAPApplicationList(Req r) => NotSupported();
-        public string GetOLAPDimensionProperties(Req r) => NotSupported();
-        public string CreateDynamicMember(Req r) => NotSupported();
-        public string DeleteDynamicMember(Req r) => NotSupported();
-        public string GetPartitionsInfo(Req r) => NotSupported();
-        public string DeletePartition(Req r) => NotSupported();
-        public string Import(Req r) => NotSupported();
-        public string ProcessModelData(Req r) => NotSupported();
-        public string DeployDimension(Req r) => NotSupported();
-        public string DeployList(Req r) => NotSupported();
-        public string DeployVariable(Req r) => NotSupported();
-        public string DeployRoles(Req r) => NotSupported();
-        public string DeployDataLocks(Req r) => NotSupported();
-        public string DeployCustomMeasure(Req r) => NotSupported();
-        public string DeployBusinessRule(Req r) => NotSupported();
-        public string DeployObject(Req r) => NotSupported();
     }
 }

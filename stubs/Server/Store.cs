@@ -96,7 +96,6 @@ namespace PlanningStandIn
         public string Id = "", Name = "", Email = "";
         public int Admin, Addin, Modeler;
         public List<string> Roles = new List<string>();
-        public bool Known;
     }
 
     sealed class Role
@@ -106,7 +105,7 @@ namespace PlanningStandIn
         public Dictionary<string, List<string>> Writes = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
     }
 
-    sealed class Rule { public string Model = "", Label = "", Description = "", Type = "", Dims = "", Steps = ""; }
+    sealed class Rule { public string Model = "", Label = "", Description = "", Type = "", Dims = ""; }
     sealed class ListDef { public string Label = "", Dimension = "", Description = ""; public List<string> Members = new List<string>(); }
     sealed class Variable { public string Label = "", Expression = "", Description = ""; }
     sealed class Lock { public string Model = "", Scenario = "", Dimension = "", Hierarchy = "", Member = ""; }
@@ -194,7 +193,6 @@ namespace PlanningStandIn
 
         public Dimension Dim(string l) => Dims.FirstOrDefault(d => Store.Eq(d.Label, l));
         public Model Mod(string l) => Models.FirstOrDefault(m => Store.Eq(m.Label, l));
-        public Dimension DimOfType(Model m, string type) => m?.Dims.Select(Dim).FirstOrDefault(d => d != null && d.Type == type);
 
         /// <summary>Turns a sent tuple ("Dim=Hier.id;_Time_=Hier.id;...") into dimension => member id.</summary>
         public SortedDictionary<string, string> ParseTuple(string tuple)
@@ -273,7 +271,7 @@ namespace PlanningStandIn
                 s.Users.Add(new User
                 {
                     Id = A(u, "id"), Name = A(u, "name"), Email = A(u, "email"), Admin = int.Parse(A(u, "admin", "0")),
-                    Addin = int.Parse(A(u, "addin", "0")), Modeler = int.Parse(A(u, "modeler", "0")), Roles = Csv(A(u, "roles")), Known = true
+                    Addin = int.Parse(A(u, "addin", "0")), Modeler = int.Parse(A(u, "modeler", "0")), Roles = Csv(A(u, "roles"))
                 });
             if (s.Users.Count == 0) throw new InvalidOperationException("the seed names no users");
             foreach (var r in x.Element("roles")?.Elements("role") ?? Enumerable.Empty<XElement>())
@@ -375,7 +373,7 @@ namespace PlanningStandIn
                     AuditLog = int.Parse(A(m, "auditlog", "0")), Dims = Csv(A(m, "dimensions")), TimeHierarchies = Csv(A(m, "timehierarchies"))
                 });
             foreach (var r in a.Elements("rule"))
-                app.Rules.Add(new Rule { Model = A(r, "model"), Label = A(r, "label"), Description = A(r, "description"), Type = A(r, "type"), Dims = A(r, "dimensions"), Steps = A(r, "steps") });
+                app.Rules.Add(new Rule { Model = A(r, "model"), Label = A(r, "label"), Description = A(r, "description"), Type = A(r, "type"), Dims = A(r, "dimensions") });
             foreach (var l in a.Elements("list"))
                 app.Lists.Add(new ListDef { Label = A(l, "label"), Dimension = A(l, "dimension"), Description = A(l, "description"), Members = Csv(A(l, "members")) });
             foreach (var v in a.Elements("variable"))
