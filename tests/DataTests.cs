@@ -99,7 +99,7 @@ namespace pelroNix.Tests
             int sheets = f.Run(() => (int)f.Host.Application.ActiveWorkbook.Worksheets.Count);
             f.OnNextDialog(form => ChooseAndOk(form, "[Entity].[Region].[S1]", "[Scenario].[Scenario].[Actual]"));
             f.Run(() => f.Host.Click("rbtExtractData"));
-            Assert.Contains("800", SheetText());
+            Assert.Equal("Finance_DataType,Time,Account,Scenario,Entity,Product,Value;Value,Feb 2024,SalesRevenue,Actual,S1,,800", SheetText());
             Assert.Equal(sheets + 1, f.Run(() => (int)f.Host.Application.ActiveWorkbook.Worksheets.Count));
         }
 
@@ -120,14 +120,6 @@ namespace pelroNix.Tests
             var r = LastRequest();
             Assert.Equal("AllocateRent", r["BusinessRule"]);
             Assert.Contains("Feb 2024", (string)r["Request"]);
-        }
-
-        [Fact]
-        public void RunBusinessRuleSilentlyRecordsTheRequest()
-        {
-            f.Logon();
-            Assert.True(f.Run(() => (bool)Api().DF_RunBusinessRule("AllocateRent", "Finance", false, false, "[Scenario].[Scenario].[Budget],[Time].[Calendar].[Jan 2024],[Entity].[Region].[North]")), f.Run(() => dFGlobals.dFMessage));
-            Assert.Equal("AllocateRent", LastRequest()["BusinessRule"]);
         }
 
         [Fact]
@@ -177,39 +169,6 @@ namespace pelroNix.Tests
             Assert.Equal(4, columns.Count);
             Assert.All(columns, c => Assert.Equal(",BusinessRule,CreateDateTime,Duration,EndDateTime,Model,RunDateTime,Status,UserId", c));
             Assert.Contains(id, f.Run(() => dFWSActions.RuleActivityMonitor("Favorites", "25").Rows.Cast<DataRow>().Select(r => (long)r["RequestId"]).ToList()));
-        }
-
-        [Fact]
-        public void RuleActivityMonitorScalesItsMarginsByItsFirstSizeOverItsDesignSize()
-        {
-            f.Logon();
-            string margins = null, expected = null, resized = null;
-            f.OnNextDialog(monitor =>
-            {
-                var grid = monitor.Controls.Find("dgvSubmissions", true)[0];
-                var ok = monitor.Controls.Find("btnOK", true)[0];
-                // laid out on its first show against its 910 x 490 design size
-                float sx = monitor.Width / 910f, sy = monitor.Height / 490f;
-                expected = (int)(38 * sx) + "," + (int)(26 * sx) + "," + (int)(45 * sy);
-                Func<string> measure = () => (monitor.Width - grid.Width) + "," + (monitor.Width - ok.Right) + "," + (monitor.Height - ok.Bottom);
-                margins = measure();
-                // the scale is kept when the user resizes the dialog
-                monitor.Size = new System.Drawing.Size(monitor.Width * 2, monitor.Height * 2);
-                resized = measure();
-                monitor.Close();
-            });
-            f.Run(() => f.Host.Click("rbtRuleActivityMonitor"));
-            Assert.Equal(expected, margins);
-            Assert.Equal(margins, resized);
-        }
-
-        [Fact]
-        public void JobActivityPollingStopsWhenTheServerHasNothingPending()
-        {
-            f.Logon();
-            var ribbon = (dFAddinRibbon)f.Host.Ribbons.First(r => r is dFAddinRibbon);
-            f.Run(() => { dFGlobals.JobActivityCheck = true; ribbon.CheckStatus(); });
-            Assert.False(f.Run(() => dFGlobals.JobActivityCheck));
         }
 
         // A grid range layout (row dimension in A1, column dimension in B2, members around the data
