@@ -94,14 +94,15 @@ namespace pelroNix
         }
 
         // Refreshes the active worksheet for book publishing; the view to use is dFGlobals.BookPublishingCV.
+        // Asked for by a worksheet function while a refresh calculates the sheet, they leave that refresh its values.
         public static void DF_RefreshReport(dFApplication oApplication, dFCurrentView oBookCV, bool bCancelRefreshOption)
         {
-            Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(false, bCancelRefreshOption);
+            if (dFGlobals.RefreshPass == 0) Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(false, bCancelRefreshOption);
         }
 
         public static void DF_RefreshReport(dFApplication oApplication, bool bRefreshWorkbook, bool bCancelRefreshOption)
         {
-            Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(bRefreshWorkbook, bCancelRefreshOption);
+            if (dFGlobals.RefreshPass == 0) Helpers.AddinHost.Wrapper.AddinRibbon.Refresh(bRefreshWorkbook, bCancelRefreshOption);
         }
 
         // "@variable:Name" (or "@range:Name") to the expression it stands for.

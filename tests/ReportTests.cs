@@ -96,9 +96,11 @@ namespace pelroNix.Tests
         public void RefreshWorksheetFunctionInACellRefreshesTheReportWhenTheSheetCalculates()
         {
             NewReport();
-            f.Run(() => { f.Host.Edit("H1", "=DFXRefreshWorksheet()"); f.Host.Edit("D6", ""); });
+            f.Run(() => { f.Host.Edit("H2", "=DFXValue(\"Finance\",\"[Entity].[Region].[N1]\",\"[Account].[Account].[SalesRevenue]\",\"[Scenario].[Scenario].[Actual]\",\"[Time].[Calendar].[Jan 2024]\")"); f.Host.Edit("H1", "=DFXRefreshWorksheet()"); f.Host.Edit("D6", ""); });
             f.Run(() => f.Host.ActiveSheet.Calculate());   // the refresh's own calculations are ignored, as in Excel
             Assert.Equal(new object[] { 750d, true }, new[] { "D6", "H1" }.Select(Cell));
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));   // the cell's refresh inside the ribbon's leaves the DFXValue cell its value
+            Assert.Equal(new object[] { 750d, true, 1200d }, new[] { "D6", "H1", "H2" }.Select(Cell));
         }
 
         [Fact]
