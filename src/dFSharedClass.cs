@@ -567,9 +567,10 @@ namespace pelroNix
             return b;
         }
 
+        // Asked for by a worksheet function while a refresh calculates the sheet, it leaves that refresh its values.
         public bool DFXRefreshWorksheet(bool bRefreshWorkbook, bool bRefreshInputSchedules)
         {
-            return DF_RefreshReports(bRefreshWorkbook, bRefreshInputSchedules);
+            return dFGlobals.RefreshPass != 0 || DF_RefreshReports(bRefreshWorkbook, bRefreshInputSchedules);
         }
 
         public bool DFXSend(bool bSendWorkbook)
