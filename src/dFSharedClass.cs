@@ -573,9 +573,10 @@ namespace pelroNix
             return dFGlobals.RefreshPass != 0 || DF_RefreshReports(bRefreshWorkbook, bRefreshInputSchedules);
         }
 
+        // Asked for by a worksheet function while a send calculates the sheet, it leaves that send its values.
         public bool DFXSend(bool bSendWorkbook)
         {
-            return DF_SendData(bSendWorkbook);
+            return dFGlobals.SendDataPass != 0 || DF_SendData(bSendWorkbook);
         }
 
         public bool DFXPublishBook()

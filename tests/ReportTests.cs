@@ -249,7 +249,10 @@ namespace pelroNix.Tests
             f.Run(() => { f.Host.Edit("H1", ""); f.Host.Edit("D4", ""); });
             Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
             Assert.Equal(444d, Cell("D4"));
-            SendByFunction("1200");   // the seed's value back, for the other tests
+            f.Run(() => { f.Host.Edit("H1", "=DFXSendWorksheet()"); f.Host.Edit("D4", "1200"); });   // the seed's value back, for the other tests
+            f.OnNextDialog(log => log.Close());
+            Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));   // the cell's send inside the ribbon's leaves that send its values
+            Assert.Empty(f.Messages);
         }
 
         [Fact]
