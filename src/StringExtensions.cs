@@ -14,11 +14,12 @@ namespace pelroNix
         }
 
         /// <summary>
-        /// A combo box item that stores sValue and shows sLabel.
+        /// A combo box item that shows and stores sValue: the book publisher finds its items by the
+        /// stored model or list label ("&lt;Current Model&gt;", "" for none) and reads the shown text back.
         /// </summary>
         public static ComboBoxItem Fixlabel(this string sValue, string sLabel)
         {
-            return new ComboBoxItem(sValue, sLabel);
+            return new ComboBoxItem(sValue, sValue);
         }
 
         /// <summary>

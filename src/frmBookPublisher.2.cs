@@ -282,7 +282,7 @@ namespace pelroNix
                     pBook.EmailReports = attachPdfCheck.Checked;
                     if (emailFormatCombo.SelectedItem != null)
                     {
-                        pBook.ZallaNorListLabel = ((KeyValuePair<string, string>)emailFormatCombo.SelectedItem).Value.ToString();
+                        pBook.ZallaNorListLabel = ((ComboBoxItem)emailFormatCombo.SelectedItem).Value.ToString();
                     }
                     pBook.UseCachedReports = cacheEnabledCheck.Checked;
                     break;
@@ -340,7 +340,7 @@ namespace pelroNix
                     dFBookFilters pWSF=(dFBookFilters)sBN.Node;
                     // This cast runs without a null check, unlike the other combos, so it needs an
                     // item to be selected.
-                    pWSF.Model = ((KeyValuePair<string, string>)formatCombo.SelectedItem).Value.ToString();
+                    pWSF.Model = ((ComboBoxItem)formatCombo.SelectedItem).Value.ToString();
                     pWSF.FilterView = (dFCurrentView)filtersGrid.Tag;
                     break;
                 case "WBDynamicFilter":
@@ -348,7 +348,7 @@ namespace pelroNix
                     pWS.IterateToSheets = iterateSheetsRadio.Checked;
                     if (dimensionCombo.SelectedItem != null)
                     {
-                        pWS.Dimension = ((KeyValuePair<string, string>)dimensionCombo.SelectedItem).Value.ToString();
+                        pWS.Dimension = ((ComboBoxItem)dimensionCombo.SelectedItem).Value.ToString();
                     }
                     SelectedNode.Text = pWS.Dimension;
                     // Text that is not a whole number stores 1 as the expand level.
@@ -377,7 +377,7 @@ namespace pelroNix
                     {
                         pWS.Type = "Range";
                         pWS.MemberList = new OrderedDictionary();
-                        pWS.NamedRange = ((KeyValuePair<string, string>)listCombo.SelectedItem).Value.ToString();
+                        pWS.NamedRange = ((ComboBoxItem)listCombo.SelectedItem).Value.ToString();
                         pWS.CacheExcludeLeafMembers = false; 
                     }
                     break;

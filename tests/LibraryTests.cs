@@ -314,6 +314,7 @@ namespace pelroNix.Tests
                 tree.SelectedNode = node("Book");
                 Ctl<TextBox>(form, "txtPublishPath").Text = folder;
                 Ctl<CheckBox>(form, "chkEmailReports").Checked = true;
+                tree.SelectedNode = node("BookFixedFilters");   // the book's model filter, left as it is
                 tree.SelectedNode = node("BookEmail");
                 Ctl<TextBox>(form, "txtBookEmailSendto").Text = "bob@example.com";
                 Ctl<TextBox>(form, "txtBookEmailSubject").Text = name;
