@@ -54,8 +54,7 @@ namespace pelroNix
 
             dFCube oCube = oApplication.dFModelInfo[sModel];
             oApplication.SelectedCube = oCube.Label;
-            oCube.LoadCube(oApplication);
-            dFGlobals.dFRibbon.SelectCube(oCube.Label);
+            dFGlobals.dFRibbon.LoadCubes(oCube.Label);
             return true;
         }
 

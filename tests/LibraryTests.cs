@@ -386,7 +386,10 @@ namespace pelroNix.Tests
             Assert.NotSame(before, after);
             Assert.True(f.Run(() => dFGlobals.dFConnection.isConnected));
             Assert.Equal(model, f.Run(() => after.SelectedCube));
+            f.Run(() => f.Host.Select("rddCube", "Sales"));   // the other model, picked in the rebuilt application
+            Assert.Equal("Sales", f.Run(() => after.SelectedCube));
             Assert.Equal(new string[0], f.Messages);
+            f.Run(() => f.Host.Select("rddCube", model));
         }
 
         [Fact]
