@@ -314,6 +314,7 @@ namespace pelroNix.Tests
                 tree.SelectedNode = node("Book");
                 Ctl<TextBox>(form, "txtPublishPath").Text = folder;
                 Ctl<CheckBox>(form, "chkEmailReports").Checked = true;
+                tree.SelectedNode = node("BookFixedFilters");   // the book's model filter, left as it is
                 tree.SelectedNode = node("BookEmail");
                 Ctl<TextBox>(form, "txtBookEmailSendto").Text = "bob@example.com";
                 Ctl<TextBox>(form, "txtBookEmailSubject").Text = name;
@@ -385,7 +386,10 @@ namespace pelroNix.Tests
             Assert.NotSame(before, after);
             Assert.True(f.Run(() => dFGlobals.dFConnection.isConnected));
             Assert.Equal(model, f.Run(() => after.SelectedCube));
+            f.Run(() => f.Host.Select("rddCube", "Sales"));   // the other model, picked in the rebuilt application
+            Assert.Equal("Sales", f.Run(() => after.SelectedCube));
             Assert.Equal(new string[0], f.Messages);
+            f.Run(() => f.Host.Select("rddCube", model));
         }
 
         [Fact]
