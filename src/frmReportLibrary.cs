@@ -458,7 +458,12 @@ namespace pelroNix
             oCopy.NextRangeName = sNextRangeName;
             oCopy.dFLoad(sLocalPath);
             oCopy.StartPosition = FormStartPosition.CenterParent;
+            // Without events while copying: a copy made active before its definition part is added
+            // would lose its report name (a name with no part is dropped), and the copy re-activates
+            // the destination unannounced, so the destination is set up again below.
+            oApp.EnableEvents = false;
             DialogResult oResult = oCopy.ShowDialog(this);
+            oApp.EnableEvents = true;
             oCopy.Close();
 
             if (bOpened)
@@ -466,7 +471,9 @@ namespace pelroNix
                 oSource.Close(false);
             }
             oDestination.Activate();
+            dFGlobals.ActiveWorkbookName = oDestination.Name.ToLower();
             dFGlobals.dFXMLParts.Clear();
+            Helpers.AddinHost.Addin.AddinActions.ActiveSheetSettings();
 
             return oResult == DialogResult.OK;
         }

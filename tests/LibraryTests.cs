@@ -120,6 +120,7 @@ namespace pelroNix.Tests
             Assert.Equal(new[] { "Sheet1", "Sheet1 (2)" }, Import("Cpy24.xlsx"));
             Assert.Empty(f.Messages);
             Assert.Equal(2, f.Run(() => target.CustomXMLParts.Count));
+            Assert.Equal(new[] { "", "zallaNor_R1", "zallaNor_R2" }, f.Run(() => target.Worksheets.Cast<Excel.Worksheet>().Select(ws => { ws.Activate(); return dFGlobals.ActiveSheetReportRange; }).ToArray()));
         }
 
         [Fact]
