@@ -99,7 +99,7 @@ namespace pelroNix.Tests
             int sheets = f.Run(() => (int)f.Host.Application.ActiveWorkbook.Worksheets.Count);
             f.OnNextDialog(form => ChooseAndOk(form, "[Entity].[Region].[S1]", "[Scenario].[Scenario].[Actual]"));
             f.Run(() => f.Host.Click("rbtExtractData"));
-            Assert.Equal("Finance_DataType,Time,Account,Scenario,Entity,Product,Value;Value,Feb 2024,SalesRevenue,Actual,S1,,800", SheetText());
+            Assert.Equal("Finance_DataType,Time,Account,Scenario,Entity,Product,Value;Value,Feb 2024,SalesRevenue,Actual,S1,AllProducts,800", SheetText());
             Assert.Equal(sheets + 1, f.Run(() => (int)f.Host.Application.ActiveWorkbook.Worksheets.Count));
         }
 
@@ -229,8 +229,8 @@ namespace pelroNix.Tests
         public void RollbackOnAnAuditSheetSendsTheFromValues()
         {
             f.Logon();
-            Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;Product=AllProducts;", 10);
-            Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;Product=AllProducts;", 20);
+            Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;", 10);   // as a Finance report sends it: no Product
+            Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;", 20);
             string[] cell = { "[Entity].[Region].[N2]", "[Account].[Account].[Travel]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Feb 2024]" };
             Assert.Equal("20", Stored("Finance", cell));
             // the audit extract of the cell: data type, dimensions, from, to, when, who; the last row is the change 10 -> 20

@@ -163,6 +163,7 @@ namespace PlanningStandIn
         void Keep(App a, string model, string tuple, User u, double? value, string comment, bool isComment)
         {
             var c = new Cell { Model = a.Mod(model).Label, Tuple = a.ParseTuple(tuple), User = u.Id };
+            foreach (var k in c.Tuple.Keys.Where(k => a.Dim(k) != null && !a.Mod(model).Dims.Contains(k, StringComparer.OrdinalIgnoreCase)).ToList()) c.Tuple.Remove(k);   // the model's dimensions only
             if (c.Tuple.Count == 0) throw new Fail($"The tuple '{tuple}' names no dimension");
             if (a.Cells.TryGetValue(c.Key, out var old)) { c.Value = old.Value; c.Comment = old.Comment; }
             object before = isComment ? (object)c.Comment : c.Value;
@@ -446,7 +447,8 @@ namespace PlanningStandIn
             DateTime to = DateTime.TryParse(job.SelectSingleNode("daterange").Attr("to"), out var tt) ? tt.AddDays(1) : DateTime.MaxValue;
             var src = (audit ? a.Audit : a.Cells.Values.ToList()).Where(c => Store.Eq(c.Model, model.Label) && App.Matches(c, where) && c.Changed >= from && c.Changed < to)
                 .Where(c => comments ? c.Comment != null : audit ? c.Comment == null : c.Value != null).ToList();   // audit: a null value is a clear
-            string label(Dimension d, Cell c) => c.Tuple.TryGetValue(d.Label, out var id) ? d.ById(id)?.Label ?? id : "";
+            // A dimension the cell's model lacks gives its top member, so every row names a member of each dimension.
+            string label(Dimension d, Cell c) => c.Tuple.TryGetValue(d.Label, out var id) ? d.ById(id)?.Label ?? id : d.Hier(null)?.Children("").FirstOrDefault() ?? "";
             double signed(Cell c)
             {
                 var acc = dims.FirstOrDefault(d => d.Type == "Account");
