@@ -163,7 +163,8 @@ namespace PlanningStandIn
         void Keep(App a, string model, string tuple, User u, double? value, string comment, bool isComment)
         {
             var c = new Cell { Model = a.Mod(model).Label, Tuple = a.ParseTuple(tuple), User = u.Id };
-            foreach (var k in c.Tuple.Keys.Where(k => a.Dim(k) != null && !a.Mod(model).Dims.Contains(k, StringComparer.OrdinalIgnoreCase)).ToList()) c.Tuple.Remove(k);   // the model's dimensions only
+            // A cell is kept by its model's dimensions; the time data view is a view of it (RAWDATA), not a part of its key.
+            foreach (var k in c.Tuple.Keys.Where(k => a.Dim(k) is Dimension d && (d.Type == "TimeDataView" || !a.Mod(model).Dims.Contains(d.Label, StringComparer.OrdinalIgnoreCase))).ToList()) c.Tuple.Remove(k);
             if (c.Tuple.Count == 0) throw new Fail($"The tuple '{tuple}' names no dimension");
             if (a.Cells.TryGetValue(c.Key, out var old)) { c.Value = old.Value; c.Comment = old.Comment; }
             object before = isComment ? (object)c.Comment : c.Value;
