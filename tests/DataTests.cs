@@ -229,8 +229,8 @@ namespace pelroNix.Tests
         public void RollbackOnAnAuditSheetSendsTheFromValues()
         {
             f.Logon();
-            Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;View=RAWDATA;", 10);   // as a Finance report sends it: no Product, its view
-            Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;View=RAWDATA;", 20);
+            Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;View=RAWDATA;Measures=Amount;", 10);   // as a Finance report sends it: no Product, its view and measure
+            Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;View=RAWDATA;Measures=Amount;", 20);
             string[] cell = { "[Entity].[Region].[N2]", "[Account].[Account].[Travel]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Feb 2024]" };
             Assert.Equal("20", Stored("Finance", cell));
             // the audit extract of the cell: data type, dimensions, from, to, when, who; the last row is the change 10 -> 20
