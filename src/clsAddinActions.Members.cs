@@ -38,10 +38,6 @@ namespace pelroNix
                 if (string.Equals(oOpenWB.Name, sFileName, StringComparison.OrdinalIgnoreCase))
                 {
                     oOpenWB.Activate();
-                    // The add-in's state follows it, as when a workbook is opened (OnWorkbookOpen).
-                    dFGlobals.ActiveWorkbookName = oOpenWB.Name.ToLower();
-                    dFGlobals.dFXMLParts.Clear();
-                    ActiveSheetSettings();
                     return oOpenWB;
                 }
             }

@@ -450,8 +450,6 @@ namespace pelroNix
                 bOpened = true;
             }
             oSource.Activate();
-            // The parts map is of the workbook that was active: it is read again from the source.
-            dFGlobals.dFXMLParts.Clear();
 
             frmCopyReport oCopy = new frmCopyReport();
             oCopy.DestinationWB = oDestination;
@@ -471,9 +469,7 @@ namespace pelroNix
                 oSource.Close(false);
             }
             oDestination.Activate();
-            dFGlobals.ActiveWorkbookName = oDestination.Name.ToLower();
-            dFGlobals.dFXMLParts.Clear();
-            Helpers.AddinHost.Addin.AddinActions.ActiveSheetSettings();
+            Helpers.AddinHost.Addin.OnWorkbookOpen(oDestination);
 
             return oResult == DialogResult.OK;
         }

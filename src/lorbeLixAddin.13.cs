@@ -24,7 +24,7 @@ namespace pelroNix
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class lorbeLixAddin : Microsoft.Office.Tools.AddInBase
     {
-        private void OnWorkbookOpen(Excel.Workbook Wb)
+        internal void OnWorkbookOpen(Excel.Workbook Wb)
         {
             // Definitions are only cleaned up when a workbook has been closed since the last open.
             if (bRemoveOldReportDefinitions)
