@@ -162,12 +162,14 @@ namespace PlanningStandIn
 
         void Keep(App a, string model, string tuple, User u, double? value, string comment, bool isComment)
         {
-            var c = new Cell { Model = a.Mod(model).Label, Tuple = a.ParseTuple(tuple), User = u.Id };
+            var m = a.Mod(model);
+            var c = new Cell { Model = m.Label, Tuple = a.ParseTuple(tuple), User = u.Id };
+            var dims = m.Dims.Select(a.Dim).ToList();
             // A cell is kept by its model's dimensions; the time data view is a view of it (RAWDATA), not a part of its key.
-            foreach (var k in c.Tuple.Keys.Where(k => a.Dim(k) is Dimension d && (d.Type == "TimeDataView" || !a.Mod(model).Dims.Contains(d.Label, StringComparer.OrdinalIgnoreCase))).ToList()) c.Tuple.Remove(k);
+            foreach (var k in c.Tuple.Keys.Where(k => a.Dim(k) is Dimension d && (d.Type == "TimeDataView" || !dims.Contains(d))).ToList()) c.Tuple.Remove(k);
             // A tuple without a measure (as Rollback Selected Cells sends it) is of the model's own measure.
-            if (a.Dims.FirstOrDefault(d => d.Type == "Measure" && a.Mod(model).Dims.Contains(d.Label, StringComparer.OrdinalIgnoreCase)) is Dimension msr && !c.Tuple.ContainsKey(msr.Label)
-                && msr.Members.FirstOrDefault(m => Store.Eq(m.Model, c.Model)) is Member own) c.Tuple[msr.Label] = own.Id;
+            if (dims.FirstOrDefault(d => d?.Type == "Measure") is Dimension msr && !c.Tuple.ContainsKey(msr.Label)
+                && msr.Members.FirstOrDefault(x => Store.Eq(x.Model, c.Model)) is Member own) c.Tuple[msr.Label] = own.Id;
             if (c.Tuple.Count == 0) throw new Fail($"The tuple '{tuple}' names no dimension");
             if (a.Cells.TryGetValue(c.Key, out var old)) { c.Value = old.Value; c.Comment = old.Comment; }
             object before = isComment ? (object)c.Comment : c.Value;
