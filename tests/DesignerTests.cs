@@ -18,19 +18,13 @@ namespace pelroNix.Tests
         readonly HostFixture f;
         public DesignerTests(HostFixture f) { this.f = f; f.Messages.Clear(); }
 
-        void NewBook()
-        {
-            f.Logon();
-            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
-        }
-
         string Definition => f.Run(() => string.Concat(f.Host.Application.ActiveWorkbook.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Select(p => p.XML)));
         object Cell(string address) => f.Run(() => (object)f.Host.ActiveSheet.get_Range(address).Value2);
 
         [Fact]
         public void MemberListEditorPicksTheMembersOfAListCell()
         {
-            NewBook();
+            NewBook(f);
             string dimension = null, listed = null;
             Design(f, form =>
             {
@@ -60,7 +54,7 @@ namespace pelroNix.Tests
         [Fact]
         public void SortOptionsEditorSortsTheRowSectionByAColumn()
         {
-            NewBook();
+            NewBook(f);
             string[] columns = null;
             Design(f, form =>
             {
@@ -85,7 +79,7 @@ namespace pelroNix.Tests
         [Fact]
         public void PropertyFilterEditorSavesAFilterOnAMemberPropertyInTheCell()
         {
-            NewBook();
+            NewBook(f);
             string[] properties = null;
             Design(f, form =>
             {
@@ -116,7 +110,7 @@ namespace pelroNix.Tests
         [Fact]
         public void FormattingEditorFormatsTheRenderedCellsOfTheSection()
         {
-            NewBook();
+            NewBook(f);
             Design(f, form =>
             {
                 ((CheckBox)form.Controls.Find("chkUseExcelFormatting", true)[0]).Checked = false;   // the report's own formats
@@ -157,7 +151,7 @@ namespace pelroNix.Tests
         [Fact]
         public void InvestigateAddsADimensionOfTheModelToTheRows()
         {
-            NewBook();
+            NewBook(f);
             Design(f);
             f.Run(() => f.Host.RightClick("D4"));
             string[] offered = null;

@@ -111,8 +111,7 @@ namespace pelroNix.Tests
         [Fact]
         public void ImportReportTakesACopiedReportAndItsOriginal()
         {
-            f.Logon();
-            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            DesignerSteps.NewBook(f);
             DesignerSteps.Design(f);
             f.Run(() => f.Host.Click("rbtCopyReport"));
             SaveToLibrary("Cpy24.xlsx");

@@ -25,8 +25,7 @@ namespace pelroNix.Tests
 
         void NewReport()
         {
-            f.Logon();
-            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            NewBook(f);
             Design();
         }
 
@@ -125,8 +124,7 @@ namespace pelroNix.Tests
         [Fact]
         public void TimeOffsetEditorOfTheDesignerGridSetsTheCellsOffset()
         {
-            f.Logon();
-            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            NewBook(f);
             Design(form =>
             {
                 f.OnNextDialog(editor => { ((TextBox)editor.Controls.Find("txtPeriods", true)[0]).Text = "-1"; Click(editor, "btnOK"); });
@@ -194,8 +192,7 @@ namespace pelroNix.Tests
         [Fact]
         public void AddLinkOfAnInputTemplateInsertsTheChosenSuppressedAccount()
         {
-            f.Logon();
-            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            NewBook(f);
             Design(form =>
             {
                 ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
@@ -224,8 +221,7 @@ namespace pelroNix.Tests
         // An input report of Account rows three levels deep: D4 (SalesRevenue) and D6 (Salaries) of N1 are input cells.
         void InputReport()
         {
-            f.Logon();
-            f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
+            NewBook(f);
             Design(form =>
             {
                 ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
