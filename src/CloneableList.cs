@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace pelroNix
 {
-   public partial class CloneableList<T>:List<T>,ICloneable<CloneableList<T>>,ICloneable where T:ICloneable
+   public class CloneableList<T>:List<T>,ICloneable<CloneableList<T>>,ICloneable where T:ICloneable
    {
       public CloneableList()
       {

@@ -44,24 +44,6 @@ namespace pelroNix
             return string.Equals(sFirst ?? "", sSecond ?? "", StringComparison.OrdinalIgnoreCase);
         }
 
-        /// <summary>
-        /// Fills Dimension, Hierarchy and Label of a member from "[Dimension].[Hierarchy].[Label]".
-        /// </summary>
-        public static void dFParseDimensionLabel(dFMember oMember, string sLabel)
-        {
-            MatchCollection oParts = Regex.Matches(sLabel, @"\[(.*?)\]");
-            if (oParts.Count >= 3)
-            {
-                oMember.Dimension = oParts[0].Groups[1].Value;
-                oMember.Hierarchy = oParts[1].Groups[1].Value;
-                oMember.Label = oParts[2].Groups[1].Value;
-            }
-            else
-            {
-                oMember.Label = sLabel;
-            }
-        }
-
         public static void dFCopyCurrentViewFromSlicer(dFCurrentView oCurrentView, CloneableDictionary<string, CloneableList<dFMember>> oSlicer)
         {
             oCurrentView.Slicer = oSlicer.Clone();

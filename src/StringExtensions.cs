@@ -8,11 +8,6 @@ namespace pelroNix
     /// </summary>
     public static class StringExtensions
     {
-        public static bool EqualsIgnoreCase(this string sValue, string sOther)
-        {
-            return string.Equals(sValue, sOther, StringComparison.OrdinalIgnoreCase);
-        }
-
         /// <summary>
         /// A combo box item that shows and stores sValue: the book publisher finds its items by the
         /// stored model or list label ("&lt;Current Model&gt;", "" for none) and reads the shown text back.

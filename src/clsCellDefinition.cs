@@ -8,8 +8,7 @@ namespace pelroNix
 {
     /// <summary>
     /// One cell (attribute) of a row or column section in a report definition. The property grid
-    /// edits it through dsgCellDefinition, which overrides the virtual properties; the other
-    /// names used by the report code are aliases that go through those virtual properties.
+    /// edits it through dsgCellDefinition, which overrides the virtual properties.
     /// </summary>
     public class clsCellDefinition
     {

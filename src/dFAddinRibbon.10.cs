@@ -157,7 +157,7 @@ namespace pelroNix
             if (String.Equals(dFGlobals.DataManagerForm.ExtractType, "Both") ||
                 String.Equals(dFGlobals.DataManagerForm.ExtractType, "Values"))
             {
-                oResult.ValuesTable = dFFunctions.ExtractData(dFGlobals.DataManagerForm.Model,
+                oResult.ValuesTable = dFWSActions.ExtractData(dFGlobals.DataManagerForm.Model,
                     dFGlobals.DataManagerForm.PrepareXMLRequest("extractdata", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
                 // A table named "ErrorTable" marks a failed request; the extract stops and
                 // DataManagerForm is left set, so the form is kept when the call returns false.
@@ -170,7 +170,7 @@ namespace pelroNix
             if (String.Equals(dFGlobals.DataManagerForm.ExtractType, "Both") ||
                 String.Equals(dFGlobals.DataManagerForm.ExtractType, "Comments"))
             {
-                oResult.CommentsTable = dFFunctions.ExtractData(dFGlobals.DataManagerForm.Model,
+                oResult.CommentsTable = dFWSActions.ExtractData(dFGlobals.DataManagerForm.Model,
                     dFGlobals.DataManagerForm.PrepareXMLRequest("extractcomments", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
                 if (String.Equals(oResult.CommentsTable.TableName, "ErrorTable"))
                 {
@@ -181,7 +181,7 @@ namespace pelroNix
             if (String.Equals(dFGlobals.DataManagerForm.ExtractType, "AuditBoth") ||
                 String.Equals(dFGlobals.DataManagerForm.ExtractType, "AuditValues"))
             {
-                oResult.ValuesTable = dFFunctions.ExtractData(dFGlobals.DataManagerForm.Model,
+                oResult.ValuesTable = dFWSActions.ExtractData(dFGlobals.DataManagerForm.Model,
                     dFGlobals.DataManagerForm.PrepareXMLRequest("auditvalues", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
                 if (String.Equals(oResult.ValuesTable.TableName, "ErrorTable"))
                 {
@@ -192,7 +192,7 @@ namespace pelroNix
             if (String.Equals(dFGlobals.DataManagerForm.ExtractType, "AuditBoth") ||
                 String.Equals(dFGlobals.DataManagerForm.ExtractType, "AuditComments"))
             {
-                oResult.CommentsTable = dFFunctions.ExtractData(dFGlobals.DataManagerForm.Model,
+                oResult.CommentsTable = dFWSActions.ExtractData(dFGlobals.DataManagerForm.Model,
                     dFGlobals.DataManagerForm.PrepareXMLRequest("auditcomments", dFGlobals.DataManagerForm.XMLRequestFilters, dFGlobals.DataManagerForm.XMLPropertyFilters));
                 if (String.Equals(oResult.CommentsTable.TableName, "ErrorTable"))
                 {
@@ -205,7 +205,7 @@ namespace pelroNix
             AddinHost.Addin.Dispatcher.Invoke(new System.Action(oResult.RenderExtractResults));
 
             // The form reference is cleared only on success.
-            dFGlobals.DataManagerForm = (DataManager)null;
+            dFGlobals.DataManagerForm = (frmDataManager)null;
             return true;
         }
 

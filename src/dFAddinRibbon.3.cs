@@ -220,7 +220,7 @@ namespace pelroNix
                     {
                         Excel.Workbook argWb = dFGlobals.dFOpenWorkbook(dFGlobals.ActiveWorkbookName);
                     }
-                    dFGlobals.ReportDesignerForm = new ReportManagerForm();
+                    dFGlobals.ReportDesignerForm = new frmDesigner();
                     dFGlobals.ReportDesignerForm.CurrentCol = GetReportColumn();
                     // The row is only looked up when the cursor is not on a column section, so the
                     // designer gets one starting position.

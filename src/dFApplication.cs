@@ -249,7 +249,7 @@ namespace pelroNix
         
     }
 
-    public partial class dFCube
+    public class dFCube
     {
         #region Public Variables
 
@@ -471,7 +471,7 @@ namespace pelroNix
         #endregion
     }
 
-    public partial class dFPermissions
+    public class dFPermissions
     {
         #region Public Variables
 

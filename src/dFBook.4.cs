@@ -212,7 +212,7 @@ namespace pelroNix
                     }
 
                     string sX = "";
-                    foreach (DataRow dRow in dFSmgIntegration.GetXLMemberList(
+                    foreach (DataRow dRow in dFWSActions.GetExpansionMembers(
                         DF.Dimension, 
                         oCVx,
                         DF.ExcludeCurrentMember,

@@ -116,18 +116,18 @@ namespace pelroNix
             // Booleans are written with their default ToString ("True"/"False"), which
             // Convert.ToBoolean reads back on load.
             s.AppendFormat("<dfbookpublisher publishpath=\"{0}\" outline=\"{1}\" fileindex=\"{2}\" clearfolder=\"{3}\" email=\"{4}\" dflist=\"{5}\" cache=\"{6}\">",
-                dFUtil.XMLEscape(this.PublishPath),
+                dFGlobals.XMLValue(this.PublishPath),
                 this.CreateOutline,
                 this.CreatePublishedFileIndex,
                 this.ClearFolder,
                 this.EmailReports,
-                dFUtil.XMLEscape(this.ZallaNorListLabel),
+                dFGlobals.XMLValue(this.ZallaNorListLabel),
                 this.UseCachedReports
                 );
             s.Append(FormatEmailXml(this.Email));
             // Fixed filters are written as the view's own <cv> XML (GetSlicerXML), not the
             // dynamic-filter format below, so they are read back as a current view.
-            s.AppendFormat("<fixedfilters model=\"{0}\">", dFUtil.XMLEscape(this.FixedFilters.Model));
+            s.AppendFormat("<fixedfilters model=\"{0}\">", dFGlobals.XMLValue(this.FixedFilters.Model));
             s.Append(this.FixedFilters.FilterView.GetSlicerXML(false, false));
             s.Append("</fixedfilters>");
 
@@ -144,7 +144,7 @@ namespace pelroNix
         string FormatEmailXml(dFBookEmail x)
         {
             return string.Format("<email sendto=\"{0}\" subject=\"{1}\">{2}</email>",
-                dFUtil.XMLEscape(x.Sendto), dFUtil.XMLEscape(x.Subject), dFUtil.XMLEscape(x.Message));
+                dFGlobals.XMLValue(x.Sendto), dFGlobals.XMLValue(x.Subject), dFGlobals.XMLValue(x.Message));
         }
 
         string BuildWorkbooksXml(OrderedDictionary x)
@@ -163,9 +163,9 @@ namespace pelroNix
         {
             StringBuilder s = new StringBuilder();
             s.AppendFormat("<wb pfilename=\"{0}\" guid=\"{1}\" output=\"{2}\" disabled=\"{3}\" createindexpublishedws=\"{4}\" sortwstabs=\"{5}\">",
-                dFUtil.XMLEscape(x.PublishFileName), x.GUID, x.OutputFormat, x.Disabled, x.CreateIndexPublishedWS, x.SortWSTabs);
+                dFGlobals.XMLValue(x.PublishFileName), x.GUID, x.OutputFormat, x.Disabled, x.CreateIndexPublishedWS, x.SortWSTabs);
             s.Append(FormatEmailXml(x.Email));
-            s.AppendFormat("<fixedfilters model=\"{0}\">", dFUtil.XMLEscape(x.FixedFilters.Model));
+            s.AppendFormat("<fixedfilters model=\"{0}\">", dFGlobals.XMLValue(x.FixedFilters.Model));
             s.Append(x.FixedFilters.FilterView.GetSlicerXML(false, false));
             s.Append("</fixedfilters>");
 
@@ -202,7 +202,7 @@ namespace pelroNix
             // Only Dimension is escaped; GUID, Type and NamedRange go out raw and must not contain
             // XML special characters.
             s.Append(string.Format("<dynfilter guid=\"{0}\" dimension=\"{1}\" type=\"{2}\" namedrange=\"{3}\" tosheets=\"{4}\" expandlevels=\"{5}\" excurrmbr=\"{6}\" incparentmbrs=\"{7}\" xleaf=\"{8}\">",
-                df.GUID, dFUtil.XMLEscape(df.Dimension), df.Type, df.NamedRange, df.IterateToSheets, df.ExpandLevels, df.ExcludeCurrentMember, df.IncludeParentLevelMembers, df.CacheExcludeLeafMembers));
+                df.GUID, dFGlobals.XMLValue(df.Dimension), df.Type, df.NamedRange, df.IterateToSheets, df.ExpandLevels, df.ExcludeCurrentMember, df.IncludeParentLevelMembers, df.CacheExcludeLeafMembers));
 
             s.Append("<members>");
             foreach (System.Collections.DictionaryEntry o in df.MemberList)
@@ -211,7 +211,7 @@ namespace pelroNix
                 // Only the label is escaped; the other member attributes are written raw, so they
                 // must hold no quotes, ampersands or angle brackets or the saved XML will not
                 // parse.
-                s.Append("<member label=\"" + dFUtil.XMLEscape(m.Label) + "\" ");
+                s.Append("<member label=\"" + dFGlobals.XMLValue(m.Label) + "\" ");
                 s.Append("id=\"" + m.MemberId + "\" ");
                 s.Append("levelnumber=\"" + m.LevelNumber + "\" ");
                 s.Append("isleafmember=\"" + m.isLeafMember + "\" ");
@@ -237,8 +237,8 @@ namespace pelroNix
                 // Entries follow the OrderedDictionary insertion order, so report order survives a
                 // save and reload through ReadReports.
                 s += string.Format("<ws srcwbpath=\"{0}\" srcwb=\"{1}\" srcws=\"{2}\" guid=\"{3}\" wstemplate=\"{4}\" lib=\"{5}\" disabled=\"{6}\"/>",
-                    dFUtil.XMLEscape(y.WorkbookPath), dFUtil.XMLEscape(y.WorkbookName), dFUtil.XMLEscape(y.SheetName), y.FileGUID,
-                    dFUtil.XMLEscape(y.WorksheetNameTemplate), y.OpenFromLibrary, y.Disabled);
+                    dFGlobals.XMLValue(y.WorkbookPath), dFGlobals.XMLValue(y.WorkbookName), dFGlobals.XMLValue(y.SheetName), y.FileGUID,
+                    dFGlobals.XMLValue(y.WorksheetNameTemplate), y.OpenFromLibrary, y.Disabled);
             }
             s += "</reports>";
             return s;

@@ -14,11 +14,6 @@ namespace pelroNix
             return new dFCurrentView(this);
         }
 
-        public dFCurrentView Copy()
-        {
-            return new dFCurrentView(this);
-        }
-
         /// <summary>
         /// A view can be used (copied, sent) when every dimension it holds has a member with a
         /// label.

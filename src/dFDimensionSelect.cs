@@ -363,7 +363,7 @@ namespace pelroNix
 
                                     oHierarchyTree.Parent = this;
 
-                                    dFUtil.InitHierarchy(oHierarchyTree, sDimension, sHierarchy, MultiSelect, true, OptionLeavesOnly, bEnforceLeavesOnly);
+                                    oHierarchyTree.dFLoad(sDimension, sHierarchy, MultiSelect, true, OptionLeavesOnly, bEnforceLeavesOnly);
 
                                     if (!DimensionHierarchyTrees.ContainsKey(sDimension))
                                     {
@@ -485,7 +485,7 @@ namespace pelroNix
                             oHierarchyTree.Parent = this;
                             oHierarchyTree.Name = sHierarchy;
                             
-                            dFUtil.InitHierarchy(oHierarchyTree, sDimension, sHierarchy, MultiSelect, true, OptionLeavesOnly, bEnforceLeavesOnly);
+                            oHierarchyTree.dFLoad(sDimension, sHierarchy, MultiSelect, true, OptionLeavesOnly, bEnforceLeavesOnly);
 
                             if (!DimensionHierarchyTrees.ContainsKey(sDimension))
                             {
@@ -788,7 +788,7 @@ namespace pelroNix
 
                     dFHierarchyTree oHierarchyTree = new dFHierarchyTree();
                     oHierarchyTree.Parent = this;
-                    dFUtil.InitHierarchy(oHierarchyTree, sDimension, sHierarchy, MultiSelect, true, OptionLeavesOnly, bEnforceLeavesOnly);
+                    oHierarchyTree.dFLoad(sDimension, sHierarchy, MultiSelect, true, OptionLeavesOnly, bEnforceLeavesOnly);
                     oHierarchyTree.Dock = DockStyle.Fill;
 
                     if (!DimensionHierarchyTrees.ContainsKey(sDimension))
@@ -842,7 +842,7 @@ namespace pelroNix
 
                     dFHierarchyTree oHierarchyTree = new dFHierarchyTree();
                     oHierarchyTree.Parent = this;
-                    dFUtil.InitHierarchy(oHierarchyTree, sDimension, sHierarchy, MultiSelect, true, OptionLeavesOnly, bEnforceLeavesOnly);
+                    oHierarchyTree.dFLoad(sDimension, sHierarchy, MultiSelect, true, OptionLeavesOnly, bEnforceLeavesOnly);
                     oHierarchyTree.Dock = DockStyle.Fill;
 
                     if (!DimensionHierarchyTrees.ContainsKey(sDimension))

@@ -17,11 +17,11 @@ namespace pelroNix
             // "Dimension.Hierarchy", for example "Account.Main".
             if (sHierarchy == "")
             {
-                dataTable = LibraryData.GetData("DIMENSIONMEMBERS", sDimension);
+                dataTable = GetApplicationData("DIMENSIONMEMBERS", sDimension);
             }
             else
             {
-                dataTable = LibraryData.GetData("DIMENSIONMEMBERS", $"{sDimension}.{sHierarchy}");
+                dataTable = GetApplicationData("DIMENSIONMEMBERS", $"{sDimension}.{sHierarchy}");
             }
             if (dataTable.TableName != "ErrorTable")
             {
@@ -59,14 +59,14 @@ namespace pelroNix
             {
                 text = $"{text}.{dFDimensionSlicer[0].Hierarchy}";
             }
-            DataTable dataTable = LibraryData.GetData("DIMENSIONMEMBERS", text);
+            DataTable dataTable = GetApplicationData("DIMENSIONMEMBERS", text);
             // For a Measure dimension, the member lookup above is discarded and the measure list
             // for the model is used instead.
             if (dFDimensionSlicer[0].DimensionType == "Measure")
             {
-                dataTable = LibraryData.GetData("MEASURES", sModel, text);
+                dataTable = dFWSAPI.getMeasureDimMembers(sModel, text);
             }
-            // LibraryData signals failure by returning a table named "ErrorTable". In that case
+            // The lookups signal failure by returning a table named "ErrorTable". In that case
             // the reason is taken from dFMessage.
             if (dataTable.TableName == "ErrorTable")
             {

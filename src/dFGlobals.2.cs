@@ -103,7 +103,7 @@ namespace pelroNix
 
                             
                             // CALL THE SERVER
-                            oReturn = dFWSAPI.getDimMembers(dFApplications[dFCurrentApplication].SelectedCube, sObjectLabel,
+                            oReturn = dFWSActions.GetDimensionMembers(dFApplications[dFCurrentApplication].SelectedCube, sObjectLabel,
                                 dFApplications[dFCurrentApplication].dFDimensionInfo[dimHierList[0]].Type, sTimePartition, sObjectLabel, LastChangeDateTime, nSecured);
 
 

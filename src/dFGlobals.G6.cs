@@ -196,11 +196,6 @@ namespace pelroNix
     /// </summary>
     public class dFUtilityFunctions
     {
-        public bool dFCompareNoCase(string sValue1, string sValue2)
-        {
-            return string.Equals(sValue1, sValue2, StringComparison.OrdinalIgnoreCase);
-        }
-
         // A null or non-numeric value counts as 0.
         public int dFNzInteger(object oValue)
         {

@@ -83,7 +83,7 @@ namespace pelroNix
         {
             // Get the Dimension Member Select Dialog
             this.dimensionSelect =
-                Helpers.DimensionSelectCaster.Cast(Parent);
+                Parent as dFDimensionSelect;
 
             // Set control memeber variables
             Dimension = sDimension;
@@ -411,7 +411,7 @@ namespace pelroNix
                     {
                         stringBuilder.Append(string.Concat(
                             new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                dFUtil.XMLEscape(keyValuePair.Value.Label), "]\" datevalue=\"",
+                                dFGlobals.XMLValue(keyValuePair.Value.Label), "]\" datevalue=\"",
                                 string.Format("{0:yyyy-MM-dd}",
                                     dataRow["DateValue"])
                                 , "\" dimensiontype=\"", DimensionType, "\" hierarchycolumns=\"",
@@ -433,7 +433,7 @@ namespace pelroNix
                                     "].[",
                                     Hierarchy,
                                     "].[",
-                                    dFUtil.XMLEscape(
+                                    dFGlobals.XMLValue(
                                         keyValuePair.Value.Label),
                                     "]\" datevalue=\"",
                                     string.Format("{0:yyyy-MM-dd}",
@@ -456,7 +456,7 @@ namespace pelroNix
                                     "].[",
                                     Hierarchy,
                                     "].[",
-                                    dFUtil.XMLEscape(
+                                    dFGlobals.XMLValue(
                                         keyValuePair.Value.Label),
                                     "]\" datevalue=\"",
                                     string.Format("{0:yyyy-MM-dd}",
@@ -476,7 +476,7 @@ namespace pelroNix
                     {
                         stringBuilder.Append(string.Concat(
                             new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                dFUtil.XMLEscape(keyValuePair.Value.Label), "]\" datevalue=\"",
+                                dFGlobals.XMLValue(keyValuePair.Value.Label), "]\" datevalue=\"",
                                 string.Format("{0:yyyy-MM-dd}",
                                     dataRow["DateValue"])
                                 , "\" dimensiontype=\"", DimensionType, "\" hierarchycolumns=\"",
@@ -499,7 +499,7 @@ namespace pelroNix
                         {
                             stringBuilder.Append(string.Concat(
                                 new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                    dFUtil.XMLEscape(
+                                    dFGlobals.XMLValue(
                                         keyValuePair2.Value.Label), "]\" dimensiontype=\"",
                                     DimensionType, "\" hierarchycolumns=\"",
                                     columns[keyValuePair2.Value.LevelNumber - 1], "\"/>"
@@ -519,7 +519,7 @@ namespace pelroNix
                                         "].[",
                                         Hierarchy,
                                         "].[",
-                                        dFUtil.XMLEscape(
+                                        dFGlobals.XMLValue(
                                             keyValuePair2.Value.Label),
                                         "]\" dimensiontype=\"",
                                         DimensionType,
@@ -539,7 +539,7 @@ namespace pelroNix
                                         "].[",
                                         Hierarchy,
                                         "].[",
-                                        dFUtil.XMLEscape(
+                                        dFGlobals.XMLValue(
                                             keyValuePair2.Value.Label),
                                         "]\" dimensiontype=\"",
                                         DimensionType,
@@ -556,7 +556,7 @@ namespace pelroNix
                         {
                             stringBuilder.Append(string.Concat(
                                 new string[] { "<member label=\"[", Dimension, "].[", Hierarchy, "].[",
-                                    dFUtil.XMLEscape(
+                                    dFGlobals.XMLValue(
                                         keyValuePair2.Value.Label), "]\" dimensiontype=\"",
                                     DimensionType, "\" hierarchycolumns=\"",
                                     columns[keyValuePair2.Value.LevelNumber - 1],
@@ -606,7 +606,7 @@ namespace pelroNix
                 return;
             }
 
-            DataRow dataRow = Helpers.DataRowCast.Cast(e.Node.Tag);
+            DataRow dataRow = (DataRow)e.Node.Tag;
             // With OptionLeavesOnly 2, only childless nodes may be checked. GetMembers relies on
             // this when it writes leaves="1" for that option.
             if (OptionLeavesOnly == 2 && e.Node.Nodes.Count != 0)
@@ -728,7 +728,7 @@ namespace pelroNix
             }
 
             // Update the member control
-            Helpers.InstanceHolder13.RefreshMembers(this.dimensionSelect, Dimension);
+            this.dimensionSelect?.UpdateMemberCount(Dimension);
 
         }
 

@@ -282,9 +282,9 @@ namespace pelroNix
                 pubStrBld.Append("<header");
                 // Header text is passed through stringWrap before being written into the
                 // attribute.
-                pubStrBld.Append(" left=\"" + dFUtil.XMLEscape(getAttr(hrow.Attributes["left"], "")) + "\"");
-                pubStrBld.Append(" right=\"" + dFUtil.XMLEscape(getAttr(hrow.Attributes["right"], "")) + "\"");
-                pubStrBld.Append(" center=\"" + dFUtil.XMLEscape(getAttr(hrow.Attributes["center"], "")) + "\"");
+                pubStrBld.Append(" left=\"" + dFGlobals.XMLValue(getAttr(hrow.Attributes["left"], "")) + "\"");
+                pubStrBld.Append(" right=\"" + dFGlobals.XMLValue(getAttr(hrow.Attributes["right"], "")) + "\"");
+                pubStrBld.Append(" center=\"" + dFGlobals.XMLValue(getAttr(hrow.Attributes["center"], "")) + "\"");
                 pubStrBld.Append("/>");
             }
             // An empty header is always appended after the converted ones.

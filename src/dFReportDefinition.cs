@@ -116,7 +116,7 @@ namespace pelroNix
         xnS = xn.SelectSingleNode("//report/cv");
         // The report element must have a cv child; without one this line throws and the outer
         // catch ends the load here.
-        dFUtil.XmlToCurrentView(CurrentView, xnS.OuterXml);
+        CurrentView.SetSlicerXML(xnS.OuterXml, true);
 
         xnS = xn.SelectSingleNode("//report/range");
         if (xnS != null)
@@ -267,7 +267,7 @@ namespace pelroNix
         }
 
         xn = xnl[j].SelectSingleNode("cv");
-        if (xn != null) { dFUtil.XmlToCurrentView(rs.dFCV, xn.OuterXml); }
+        if (xn != null) { rs.dFCV.SetSlicerXML(xn.OuterXml, true); }
 
         sections.Add(rs);
 
@@ -297,7 +297,7 @@ namespace pelroNix
           xn = xnlCell[i].SelectSingleNode("cv");
           if (xn != null)
           {
-            dFUtil.XmlToCurrentView(dFCV, xn.OuterXml);
+            dFCV.SetSlicerXML(xn.OuterXml, true);
 
             // merge the cell's slicer into the section's slicer
             dFCV.MergeSlicer(rs.dFCV.Slicer);
@@ -397,7 +397,7 @@ namespace pelroNix
       if (InputBackColor != 0) { sb.Append(" inputbackcolor=\"").Append(InputBackColor.ToString()).Append("\""); }
       // Booleans are written with bool.ToString ("True" or "False"), which Convert.ToBoolean reads
       // back on load.
-      sb.Append(" reportmodel=\"").Append(dFUtil.XMLEscape(ReportModel)).Append("\" lastid=\"").Append(LastID.ToString()).Append("\" mcf=\"").Append(MergeConditionalFormatting.ToString()).Append("\" legacy=\"").Append(UseExcelFormatting.ToString()).Append("\" createtupledictionary=\"").Append(CreateTupleDictionary.ToString()).Append("\" hld=\"").Append(HideLockedDimensions.ToString()).Append("\" depws=\"").Append(DependentWS).Append("\">");
+      sb.Append(" reportmodel=\"").Append(dFGlobals.XMLValue(ReportModel)).Append("\" lastid=\"").Append(LastID.ToString()).Append("\" mcf=\"").Append(MergeConditionalFormatting.ToString()).Append("\" legacy=\"").Append(UseExcelFormatting.ToString()).Append("\" createtupledictionary=\"").Append(CreateTupleDictionary.ToString()).Append("\" hld=\"").Append(HideLockedDimensions.ToString()).Append("\" depws=\"").Append(DependentWS).Append("\">");
 
       if (FormattingOptions != "") { sb.Append(FormattingOptions); }
 
@@ -408,7 +408,7 @@ namespace pelroNix
       sb.Append(@"<range rc=""").Append(RangeRC).Append(@""" rscs=""").Append(RangeRSCS).Append(@""">").Append(RangeName).Append("</range>");
 
       sb.Append("<headings>");
-      for (int i=0; i < ReportHeadings.Count; i++) { sb.Append("<header left=\"").Append(dFUtil.XMLEscape(ReportHeadings[i][0])).Append("\" center=\"").Append(dFUtil.XMLEscape(ReportHeadings[i][1])).Append("\" right=\"").Append(dFUtil.XMLEscape(ReportHeadings[i][2])).Append("\"/>"); }
+      for (int i=0; i < ReportHeadings.Count; i++) { sb.Append("<header left=\"").Append(dFGlobals.XMLValue(ReportHeadings[i][0])).Append("\" center=\"").Append(dFGlobals.XMLValue(ReportHeadings[i][1])).Append("\" right=\"").Append(dFGlobals.XMLValue(ReportHeadings[i][2])).Append("\"/>"); }
       sb.Append("</headings>");
 
       sb.Append("<macros>");
@@ -543,10 +543,10 @@ namespace pelroNix
           sbs.Append(" additem=\"").Append(oCD.AddItem.ToString()).Append("\"");
           if (oCD.TimeOffset != "") { sbs.Append(" timeoffset=\"").Append(oCD.TimeOffset).Append("\""); }
           if (oCD.RangeName != "") { sbs.Append(" rangename=\"").Append(oCD.RangeName).Append("\""); }
-          if (oCD.DrillThru != "") { sbs.Append(" drillthru=\"").Append(dFUtil.XMLEscape(oCD.DrillThru)).Append("\""); }
-          if (oCD.AddSuppressedItems != "") { sbs.Append(" addsuppressed=\"").Append(dFUtil.XMLEscape(oCD.AddSuppressedItems)).Append("\""); }
-          if (oCD.CellText != "") { sbs.Append(" ctext=\"").Append(dFUtil.XMLEscape(oCD.CellText)).Append("\""); }
-          if (oCD.Formula != "") { sbs.Append(" formula=\"").Append(dFUtil.XMLEscape(oCD.Formula)).Append("\""); }
+          if (oCD.DrillThru != "") { sbs.Append(" drillthru=\"").Append(dFGlobals.XMLValue(oCD.DrillThru)).Append("\""); }
+          if (oCD.AddSuppressedItems != "") { sbs.Append(" addsuppressed=\"").Append(dFGlobals.XMLValue(oCD.AddSuppressedItems)).Append("\""); }
+          if (oCD.CellText != "") { sbs.Append(" ctext=\"").Append(dFGlobals.XMLValue(oCD.CellText)).Append("\""); }
+          if (oCD.Formula != "") { sbs.Append(" formula=\"").Append(dFGlobals.XMLValue(oCD.Formula)).Append("\""); }
           // This is a substring test against the joined text, so any action that is a substring of
           // "Expand~Property~MultiRange" qualifies.
           if ("Expand~Property~MultiRange".Contains(oCD.Action)) { if (oCD.RangeOptions != "") { sbs.Append(" rangeoptions=\"").Append(oCD.RangeOptions).Append("\""); } }
@@ -556,13 +556,13 @@ namespace pelroNix
 
           // Filter XML is written only together with a non-empty expression; filters stored
           // without an expression are dropped on save.
-          if (oCD.PropertyFilterExpression != "") { sbs.Append("<propertyfilterexpression>").Append(dFUtil.XMLEscape(oCD.PropertyFilterExpression)).Append("</propertyfilterexpression>"); sbs.Append(oCD.PropertyFiltersXML); }
+          if (oCD.PropertyFilterExpression != "") { sbs.Append("<propertyfilterexpression>").Append(dFGlobals.XMLValue(oCD.PropertyFilterExpression)).Append("</propertyfilterexpression>"); sbs.Append(oCD.PropertyFiltersXML); }
           if (oCD.Action == "List" || oCD.Action == "Range" || oCD.Action == "MultiRange")
           {
             sbs.Append("<members>");
             foreach (dFMember oMember in oCD.MemberList.Values)
             {
-              sbs.Append("<member label=\"").Append(dFUtil.XMLEscape(oMember.Label)).Append("\" ");
+              sbs.Append("<member label=\"").Append(dFGlobals.XMLValue(oMember.Label)).Append("\" ");
               sbs.Append("id=\"").Append(oMember.MemberId).Append("\" ");
               sbs.Append("levelnumber=\"").Append(oMember.LevelNumber.ToString()).Append("\" ");
               sbs.Append("isleafmember=\"").Append(oMember.isLeafMember.ToString()).Append("\" ");

@@ -72,22 +72,6 @@ namespace pelroNix
         }
     }
 
-    public static class dFFunctions
-    {
-        public static DataTable ExtractData(string sModel, string sXML)
-        {
-            return dFWSActions.ExtractData(sModel, sXML);
-        }
-    }
-
-    public static class dFRefreshApplication
-    {
-        public static string RunReport(dFApplication oApplication, string sReportModel, dFCurrentView oCV, string sXML, string sDescription)
-        {
-            return dFWSActions.RunReport(oApplication, sReportModel, oCV, sXML, sDescription);
-        }
-    }
-
     public static class dFGeneral
     {
         public static void SetMousePointer(Excel.XlMousePointer ePointer)
@@ -107,16 +91,6 @@ namespace pelroNix
         public static void InitWebConnection()
         {
             dFGlobals.ServerSettings = dFServerSettings.GetWebService();
-        }
-    }
-
-    public static class dFSmgIntegration
-    {
-        // The members a dimension expands to around the view's member (one row per member).
-        public static DataTable GetXLMemberList(string sDimension, dFCurrentView oCV, bool bExcludeCurrentMember,
-            bool bIncludeParentLevelMembers, int nExpandLevels, string sPropertyFilterExpression)
-        {
-            return dFWSActions.GetExpansionMembers(sDimension, oCV, bExcludeCurrentMember, bIncludeParentLevelMembers, nExpandLevels, sPropertyFilterExpression);
         }
     }
 

@@ -3,27 +3,17 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Security;
 using System.Windows.Forms;
 
 namespace pelroNix
 {
     /// <summary>
-    /// Helpers shared by the service layer and the dialogs: XML escaping of values sent to the
-    /// server, serialization of views for requests, and thin operations on dFHierarchyTree.
+    /// Helpers shared by the service layer and the dialogs: views trimmed to a model, and thin
+    /// operations on dFHierarchyTree.
     /// The instance members are the ones reached through dFGlobals.dFUtil.
     /// </summary>
     public class dFUtil
     {
-        #region XML values
-
-        public static string XMLEscape(string sValue)
-        {
-            return SecurityElement.Escape(sValue ?? "") ?? "";
-        }
-
-        #endregion
-
         #region Views
 
         /// <summary>
@@ -53,20 +43,9 @@ namespace pelroNix
             }
         }
 
-        public static void XmlToCurrentView(dFCurrentView oCV, string sXML)
-        {
-            bool bLoaded = oCV.SetSlicerXML(sXML, true);
-        }
-
         #endregion
 
         #region Hierarchy trees
-
-        public static void InitHierarchy(dFHierarchyTree oTree, string sDimension, string sHierarchy, bool bMultiSelect,
-            bool bCheckBoxes, int iOptionLeavesOnly, bool bEnforceLeavesOnly)
-        {
-            oTree.dFLoad(sDimension, sHierarchy, bMultiSelect, bCheckBoxes, iOptionLeavesOnly, bEnforceLeavesOnly);
-        }
 
         [DllImport("user32.dll")]
         private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);

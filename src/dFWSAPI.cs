@@ -20,12 +20,6 @@ namespace pelroNix
             return oTimeInfo == null ? "" : oTimeInfo.GetTimeLevelsXML();
         }
 
-        public static DataTable getDimMembers(string sModel, string sDimension, string sDimensionType, string sTimeFormatsXML,
-            string sCacheLabel, DateTime FileCreationTime, int nIsSecured)
-        {
-            return dFWSActions.GetDimensionMembers(sModel, sDimension, sDimensionType, sTimeFormatsXML, sCacheLabel, FileCreationTime, nIsSecured);
-        }
-
         // Members of a measure dimension, limited by the server to the ones of the model.
         public static DataTable getMeasureDimMembers(string sModel, string sDimension)
         {

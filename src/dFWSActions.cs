@@ -408,12 +408,12 @@ namespace pelroNix
                 }
                 else
                 {
-                    oCV = oApplication.dFCV.Copy();
+                    oCV = oApplication.dFCV.Clone();
                 }
             }
             else
             {
-                oCV = oBPCV.Copy();
+                oCV = oBPCV.Clone();
             }
 
             StringBuilder sbCurView = sbldrCD.Append(oApplication.GetAllHierarchiesXML());
@@ -502,11 +502,11 @@ namespace pelroNix
 
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
                    sXML += "<sFromEmail>" + sFromEmail + "</sFromEmail>";
-                   sXML += "<sSendto>" + dFUtil.XMLEscape(sSendto) + "</sSendto>";
+                   sXML += "<sSendto>" + dFGlobals.XMLValue(sSendto) + "</sSendto>";
                    sXML += "<sSubject><![CDATA[" + sSubject + "]]></sSubject>";
                    sXML += "<sContent><![CDATA[" + sContent + "]]></sContent>";
                    sXML += "<sAttachmentType>" + sAttachmentType + "</sAttachmentType>";
-                   sXML += "<sFiles>" + dFUtil.XMLEscape(sFiles) + "</sFiles>";
+                   sXML += "<sFiles>" + dFGlobals.XMLValue(sFiles) + "</sFiles>";
                    sXML += "<sZipBase64Contnent>" + sBase64Content + "</sZipBase64Contnent>";
 
             return WSExecuteRequest("SendEmail", sXML, "String");
@@ -522,7 +522,7 @@ namespace pelroNix
                 sXML += "<bExcludeCurrentMember>" + bExcludeCurrentMember.ToString().ToLower() + "</bExcludeCurrentMember>";
                 sXML += "<bIncludeParentLevelMembers>" + bIncludeParentLevelMembers.ToString().ToLower() + "</bIncludeParentLevelMembers>";
                 sXML += "<nExpLevels>" + nExpLevels + "</nExpLevels>";
-                sXML += "<sPropertyFilterExpression>" + dFUtil.XMLEscape(sPropertyFilterExpression) + "</sPropertyFilterExpression>";
+                sXML += "<sPropertyFilterExpression>" + dFGlobals.XMLValue(sPropertyFilterExpression) + "</sPropertyFilterExpression>";
 
             return XMLLoadDT(WSExecuteRequest("GetExpansionMembers", sXML, "String"));
         }
@@ -790,7 +790,7 @@ namespace pelroNix
         public static string CreateDynamicMember(string sDynamicMember, string sXML)
         {
             string sModelXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
-                   sModelXML += "<sDynamicMember>" + dFUtil.XMLEscape(sDynamicMember) + "</sDynamicMember>";
+                   sModelXML += "<sDynamicMember>" + dFGlobals.XMLValue(sDynamicMember) + "</sDynamicMember>";
                    sModelXML += "<sXML><![CDATA[" + sXML + "]]></sXML>";
 
             return WSExecuteRequest("CreateDynamicMember", sModelXML, "String");
@@ -799,7 +799,7 @@ namespace pelroNix
         public static string DeleteDynamicMember(string sDynamicMember)
         {
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
-                   sXML += "<sDynamicMember>" + dFUtil.XMLEscape(sDynamicMember) + "</sDynamicMember>";
+                   sXML += "<sDynamicMember>" + dFGlobals.XMLValue(sDynamicMember) + "</sDynamicMember>";
 
             return WSExecuteRequest("DeleteDynamicMember", sXML, "String");
         }
@@ -1126,7 +1126,7 @@ namespace pelroNix
             string sXML = "<sApplication>" + dFGlobals.dFCurrentApplication + "</sApplication>";
                    sXML += "<sAction>" + sAction + "</sAction>";
                    sXML += "<sFolder>" + sFolder + "</sFolder>";
-                   sXML += "<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>";
+                   sXML += "<sFileName>" + dFGlobals.XMLValue(sFileName) + "</sFileName>";
                    sXML += "<sFileGUID>" + sFileGUID + "</sFileGUID>";
                    sXML += "<sParent>" + sParent + "</sParent>";
 
@@ -1168,7 +1168,7 @@ namespace pelroNix
 
             StringBuilder sBldr = bldrRetVal.Append("<sApplication>" + sApplication + "</sApplication>");
             sBldr = bldrRetVal.Append("<sFolder>" + sFolder + "</sFolder>");
-            sBldr = bldrRetVal.Append("<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>");
+            sBldr = bldrRetVal.Append("<sFileName>" + dFGlobals.XMLValue(sFileName) + "</sFileName>");
             sBldr = bldrRetVal.Append("<sFileContents>");
             sBldr = bldrRetVal.Append(sFileContents);
             sBldr = bldrRetVal.Append("</sFileContents>");
@@ -1185,7 +1185,7 @@ namespace pelroNix
         {
             string sXML = "<sApplication>" + sApplication + "</sApplication>";
                    sXML += "<sFolder>" + sFolder + "</sFolder>";
-                   sXML += "<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>";
+                   sXML += "<sFileName>" + dFGlobals.XMLValue(sFileName) + "</sFileName>";
                    sXML += "<sFileGUID>" + sFileGUID + "</sFileGUID>";
 
             return XMLLoadDT(WSExecuteRequest("DeleteFileFromLibrary", sXML, "String"));
@@ -1199,7 +1199,7 @@ namespace pelroNix
         {
             string sXML = "<sApplication>" + sApplication + "</sApplication>";
                    sXML += "<sFolder>" + sFolder + "</sFolder>";
-                   sXML += "<sFileName>" + dFUtil.XMLEscape(sFileName) + "</sFileName>";
+                   sXML += "<sFileName>" + dFGlobals.XMLValue(sFileName) + "</sFileName>";
                    sXML += "<sFileGUID>" + sFileGUID + "</sFileGUID>";
                    sXML += "<sFileType>Excel</sFileType>";
 
@@ -1316,7 +1316,7 @@ namespace pelroNix
                 if (sDrillThruRequest == "") return "";
             }
             string sDTXml = "<drillthru timedimension=\"" + dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.dFTimeDimension + "\">";
-            sDTXml += "<definition>" + dFUtil.XMLEscape(sDrillThruRequest) + "</definition>"; 
+            sDTXml += "<definition>" + dFGlobals.XMLValue(sDrillThruRequest) + "</definition>"; 
             sDTXml += "<tuple>" + sTuple + "</tuple>";
             sDTXml += "<filters>" + sDimFiltersXML + "</filters>";
             sDTXml += "</drillthru>";

@@ -44,7 +44,7 @@ namespace pelroNix
                 // An empty query means nothing to run, so the grid is left unchanged.
                 if( modTuplesQuery != "" )
                 {
-                    string newRefreshCellQuery = dFRefreshApplication.RunReport(dFApp, cubeName, oCVValue, modTuplesQuery,
+                    string newRefreshCellQuery = dFWSActions.RunReport(dFApp, cubeName, oCVValue, modTuplesQuery,
                         "Refreshing Worksheet " + Helpers.AddinHost.Addin.Application.ActiveSheet.Name);
                     if (dFGlobals.dFCaptureReportInfo[0] == "gridrange")
                     {

@@ -11,7 +11,6 @@ using Microsoft.Office.Interop.Excel;
 using System.Globalization;
 using System.Security.Cryptography;
 using Excel1 = Microsoft.Office.Interop.Excel;
-using Ribbon = pelroNix.ExcelRibbon;
 using Microsoft.Office.Tools.Ribbon;
 
 namespace pelroNix
@@ -125,7 +124,7 @@ namespace pelroNix
 
             // The picker is rebuilt from scratch on every login, so stale entries from an earlier
             // server do not survive.
-            Ribbon.GetDefaultTabUC().rddCatalog.Items.Clear();
+            Helpers.AddinHost.Wrapper.AddinRibbon.rddCatalog.Items.Clear();
 
             if (dt.Rows.Count == 0)
             {
@@ -151,7 +150,7 @@ namespace pelroNix
                     {
                         //Add to Available Applications drop down
 
-                        RibbonDropDownItem ddItem = Ribbon.GetDefaultTabUC().Factory.CreateRibbonDropDownItem();
+                        RibbonDropDownItem ddItem = Helpers.AddinHost.Wrapper.AddinRibbon.Factory.CreateRibbonDropDownItem();
                        
                         ddItem.Label = dt.Rows[intX]["Label"].ToString();
 
@@ -172,13 +171,13 @@ namespace pelroNix
 							dFApplications.Add(ddItem.Label, new dFApplication(ddItem.Label, specialAttributes, ""));
 						}
 
-                        Ribbon.GetDefaultTabUC().rddCatalog.Items.Add(ddItem);
+                        Helpers.AddinHost.Wrapper.AddinRibbon.rddCatalog.Items.Add(ddItem);
 
                         // This keeps the previously chosen application selected if it is still
                         // offered. The comparison is case-sensitive.
                         if (dFCurrentApplication.Equals(ddItem.Label))
                         {
-                            Ribbon.GetDefaultTabUC().rddCatalog.SelectedItemIndex = Ribbon.GetDefaultTabUC().rddCatalog.Items.Count - 1;
+                            Helpers.AddinHost.Wrapper.AddinRibbon.rddCatalog.SelectedItemIndex = Helpers.AddinHost.Wrapper.AddinRibbon.rddCatalog.Items.Count - 1;
                         }
                     }
                 }
@@ -186,7 +185,7 @@ namespace pelroNix
 
             // The table can have rows and still yield an empty picker when every application is
             // disabled or offline.
-            if (Ribbon.GetDefaultTabUC().rddCatalog.Items.Count == 0)
+            if (Helpers.AddinHost.Wrapper.AddinRibbon.rddCatalog.Items.Count == 0)
             {
                 dFMessage = "Application is offline or Logins are temporarily disabled.\r\nPlease contact your system Administrator.";
                 if (!dFInMacro)
@@ -196,14 +195,14 @@ namespace pelroNix
                 dFGeneral.SetMousePointer(Excel.XlMousePointer.xlDefault);
                 return false;
             }
-            else if (Ribbon.GetDefaultTabUC().rddCatalog.SelectedItemIndex == -1)
+            else if (Helpers.AddinHost.Wrapper.AddinRibbon.rddCatalog.SelectedItemIndex == -1)
             {
                 // When the earlier application is gone or none was chosen, the first offered one
                 // becomes current.
-                Ribbon.GetDefaultTabUC().rddCatalog.SelectedItemIndex = 0;
+                Helpers.AddinHost.Wrapper.AddinRibbon.rddCatalog.SelectedItemIndex = 0;
             }
 
-            dFCurrentApplication = Ribbon.GetDefaultTabUC().rddCatalog.SelectedItem.Label;
+            dFCurrentApplication = Helpers.AddinHost.Wrapper.AddinRibbon.rddCatalog.SelectedItem.Label;
 
             string spinWith = ConfigurationManager.AppSettings["SSOUserName"];
             // A missing SSOUserName setting is passed as an empty string rather than null.

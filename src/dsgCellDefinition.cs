@@ -22,7 +22,7 @@ namespace pelroNix
     /// and the attributes control what the grid shows, how it converts values and which modal
     /// editor it opens.
     /// </summary>
-    public partial class dsgCellDefinition : clsCellDefinition
+    public class dsgCellDefinition : clsCellDefinition
     {
         /// <summary>
         /// Owning section; Action, SortOptions and the copy constructor rely on it, so a cell built

@@ -257,12 +257,12 @@ namespace pelroNix
             {
                 this.chkUseSign.Checked = bUseAccountingSign;
             }
-            if (sFromDate.EqualsIgnoreCase("") == false)
+            if (dFU.dFEquals(sFromDate, "") == false)
             {
                 this.dtpFrom.Text = sFromDate;
                 this.dtpFrom.Checked = true;
             } // if
-            if (sToDate.EqualsIgnoreCase("") == false)
+            if (dFU.dFEquals(sToDate, "") == false)
             {
                 this.dtpTo.Text = sToDate;
                 this.dtpTo.Checked = true;
@@ -349,7 +349,7 @@ namespace pelroNix
             this.XMLRequestFilters = dFDimensionSelector.GetRequestMemberFilters();
             // The selector reports "{ERROR}" when time members come from more than one hierarchy;
             // it is cleared so the next attempt recomputes it.
-            if (this.dFDimensionSelector.TimeHierarchy.EqualsIgnoreCase("{ERROR}"))
+            if (dFU.dFEquals(this.dFDimensionSelector.TimeHierarchy, "{ERROR}"))
             {
                 dFGlobals.dFMessage = "Time Member selections accross multiple Hierarchies is not permitted!";
                 if(bShowDialog)
@@ -361,7 +361,7 @@ namespace pelroNix
                 return false;
             }
             this.TimeHierarchy = this.dFDimensionSelector.TimeHierarchy;
-            if (this.XMLRequestFilters.EqualsIgnoreCase("") == false)
+            if (dFU.dFEquals(this.XMLRequestFilters, "") == false)
             {
                 switch (Action.ToUpper())
                 {
@@ -375,7 +375,7 @@ namespace pelroNix
                             string dimensionName = this.dFDimensionSelector.DimensionSelectCount.Keys.ElementAt<string>(i);
                             if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo[dimensionName].Secured == 1)
                             {
-                                if (secureDimensions.EqualsIgnoreCase("") == false)
+                                if (dFU.dFEquals(secureDimensions, "") == false)
                                 {
                                     secureDimensions = secureDimensions + "\r\n";
                                 }
@@ -433,7 +433,7 @@ namespace pelroNix
                         }
                         // With no property filters the extract goes through the ribbon's extract;
                         // with filters an explicit XML request is built and sent.
-                        if (this.XMLPropertyFilters.EqualsIgnoreCase(""))
+                        if (dFU.dFEquals(this.XMLPropertyFilters, ""))
                         {
                             if (RunActionConfirm("Extract", "", "Extract Data", bShowDialog))//MOD-005-S/E//O91-4574 - S/E - Extract Confirmation 
                             {
@@ -582,7 +582,7 @@ namespace pelroNix
             string TimeDimension = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.dFTimeDimension;
             // With no time selection the first slicer member's hierarchy for the time dimension is
             // used. The value is stored in TimeHierarchy and kept for later calls.
-            if(this.TimeHierarchy.EqualsIgnoreCase(""))
+            if(dFU.dFEquals(this.TimeHierarchy, ""))
             {
                  this.TimeHierarchy = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer[TimeDimension][0].Hierarchy;
             }            
@@ -605,7 +605,7 @@ namespace pelroNix
         {
             StringBuilder xmlRequest = new StringBuilder();
             string TimeDimension = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.dFTimeDimension;
-            if (this.TimeHierarchy.EqualsIgnoreCase(""))
+            if (dFU.dFEquals(this.TimeHierarchy, ""))
             {
                 this.TimeHierarchy = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.Slicer[TimeDimension][0].Hierarchy;
             }
@@ -632,7 +632,7 @@ namespace pelroNix
                         xmlRequest.AppendFormat(@"<daterange from=""{0}"" to=""{1}""/>", dateFrom, dateTo);
                     }
                 }
-                if (sXMLPropertyFilters.EqualsIgnoreCase("") == false)
+                if (dFU.dFEquals(sXMLPropertyFilters, "") == false)
                 {
                     xmlRequest.Append(sXMLPropertyFilters);
                 }

@@ -71,7 +71,7 @@ namespace pelroNix
                             if (ReportDesign.GUID != "")
 
                                 {
-                                    dFGlobals.dFXMLParts.Remove(ReportDesign.GUID, XMLHelper.RangeXMLFilter(dFXMLObjects.ReportDefinitionRange, ReportDesign.RangeName, "ALL"));
+                                    dFGlobals.dFXMLParts.Remove(ReportDesign.GUID, ReportDesign.RangeName);
                                 }
 
                             dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName].Remove(ReportDesign.RangeName);

@@ -83,7 +83,7 @@ namespace pelroNix
 		public void LoadFrmInvestigateSelections(dFReportDefinition oRptDefn, clsReportSection oRowSection, clsReportSection oColumnSection, string sCellTuple)
 		{
 			// The combo items use a Value/Text pair. The Value is what gets written to the cell,
-			// and SharedHolder123.FindIndex selects by it in AfterSelect.
+			// and dFUtility.GetItemIndexByValue selects by it in AfterSelect.
 			cboMemberDisplay.DropDownStyle = ComboBoxStyle.DropDownList;
 			cboMemberDisplay.DrawMode = DrawMode.OwnerDrawFixed;
 			cboMemberDisplay.DrawItem += dFGlobals.Combobox_DrawItem;
@@ -430,9 +430,9 @@ namespace pelroNix
 				txtExpandLevels.Text = cell.ExpandLevels.ToString();
 				txtDimension.Text = cell.Dimension;
 				txtIndent.Text = cell.Indent.ToString();
-				cboMemberDisplay.SelectedIndex = SharedHolder123.FindIndex(cboMemberDisplay, cell.MemberDisplay);
-				cboSuppressZero.SelectedIndex = SharedHolder123.FindIndex(cboSuppressZero, cell.SuppressZero ? "1" : "0");
-				cboPropertyName.SelectedIndex = SharedHolder123.FindIndex(cboPropertyName, cell.PropertyName);
+				cboMemberDisplay.SelectedIndex = dFUtility.GetItemIndexByValue(cboMemberDisplay, cell.MemberDisplay);
+				cboSuppressZero.SelectedIndex = dFUtility.GetItemIndexByValue(cboSuppressZero, cell.SuppressZero ? "1" : "0");
+				cboPropertyName.SelectedIndex = dFUtility.GetItemIndexByValue(cboPropertyName, cell.PropertyName);
 				if (cell.CellType == "Row")
 				{
 					lblIndent.Visible = true;

@@ -85,7 +85,7 @@ namespace pelroNix
                 // Or default to last URL logged in with
                 this.cboServerURL.Text = dFGlobals.dFConnection.Server;
                 this.txtUserId.Text = sDFUser;
-                this.cboAuthentication.SelectedIndex = AuthenticationIndex("Windows");
+                this.cboAuthentication.SelectedIndex = dFUtility.GetItemIndexByValue(this.cboAuthentication, "Windows");
             }
         }
 
@@ -113,19 +113,6 @@ namespace pelroNix
             }
             dFGlobals.XMLConfig.DFWriteSetting("serverurl", dFGlobals.dFConnection.Server);
             dFGlobals.XMLConfig.Save();
-        }
-
-        // Index of the authentication choice with the given value, -1 when there is none.
-        private int AuthenticationIndex(string sValue)
-        {
-            for (int i = 0; i < this.cboAuthentication.Items.Count; i++)
-            {
-                if (string.Equals(((ComboBoxItem)this.cboAuthentication.Items[i]).Value, sValue, StringComparison.OrdinalIgnoreCase))
-                {
-                    return i;
-                }
-            }
-            return -1;
         }
 
         // Applies the dialog frame and the caption "title | product", centred on the screen.
@@ -275,12 +262,12 @@ namespace pelroNix
             {
                 txtUserId.Text = dr["userid"].ToString();
                 // The saved authentication is the item value ("Windows", "AAD", ...).
-                this.cboAuthentication.SelectedIndex = AuthenticationIndex(dr["authentication"].ToString());
+                this.cboAuthentication.SelectedIndex = dFUtility.GetItemIndexByValue(this.cboAuthentication, dr["authentication"].ToString());
             }
             else
             {
                 txtUserId.Text = sDFUser;
-                this.cboAuthentication.SelectedIndex = AuthenticationIndex("Windows");
+                this.cboAuthentication.SelectedIndex = dFUtility.GetItemIndexByValue(this.cboAuthentication, "Windows");
             }
             this.txtPassword.Text = "";
         }

@@ -184,7 +184,7 @@ namespace pelroNix
 
                     string dFLabel = dFSM[i].Attributes.GetNamedItem("label").Value;
 
-                    dFU.dFParseDimensionLabel(dFM, dFLabel);
+                    dFM.SetLabelAndHierarchy(dFLabel);
 
                     // Only the first time member fixes the calendar (dFTC). Later time members
                     // from other hierarchies are still added to the slicer but do not change the

@@ -184,7 +184,7 @@ namespace pelroNix
 		/// </summary>
 		private void btnRun_Click(object sender, EventArgs e)
 		{
-			if (dFGlobals.dFUtil.dFCompareNoCase(sModel, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube))
+			if (dFU.dFEquals(sModel, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube))
 			{
 				bool flag = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFApplyDefaultSlice("", sModel);
 			}
@@ -207,7 +207,7 @@ namespace pelroNix
 							text2 = item2.Attributes.GetNamedItem("label").Value;
 							dFMember dFMember = new dFMember();
 							dFMember.SetLabelAndHierarchy(text2.Trim());
-							if (dFGlobals.dFUtil.dFCompareNoCase(dFMember.Dimension, value))
+							if (dFU.dFEquals(dFMember.Dimension, value))
 							{
 								text += item2.OuterXml;
 							}
@@ -272,7 +272,7 @@ namespace pelroNix
 		/// </summary>
 		private void btnOpen_Click(object sender, EventArgs e)
 		{
-			if (dFGlobals.dFUtil.dFCompareNoCase(sModel, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube))
+			if (dFU.dFEquals(sModel, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube))
 			{
 				bool flag = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFApplyDefaultSlice("", sModel);
 			}
@@ -285,7 +285,7 @@ namespace pelroNix
 			foreach (XmlNode item in oXmlNodeList2)
 			{
 				string text = item.Attributes.GetNamedItem("label").Value.ToString();
-				if (dFGlobals.dFUtil.dFCompareNoCase(item.Attributes.GetNamedItem("dimensiontype").Value.ToString(), "Time"))
+				if (dFU.dFEquals(item.Attributes.GetNamedItem("dimensiontype").Value.ToString(), "Time"))
 				{
 					// The dictionary is cleared per member so each dFUserSelection call sets a
 					// single member for its dimension.
@@ -333,7 +333,7 @@ namespace pelroNix
 			// The new comment is placed ahead of the existing history, separated by a blank line,
 			// so the server receives the whole thread each time; CRLF is folded to LF to match how
 			// the history arrived, which dFLoad expanded to CRLF for display.
-			string text2 = (text + "<comments>" + dFUtil.XMLEscape(txtComment.Text.Replace("\r\n", "\n")) + "\n\n") + dFUtil.XMLEscape(txtComments.Text.Replace("\r\n", "\n"));
+			string text2 = (text + "<comments>" + dFGlobals.XMLValue(txtComment.Text.Replace("\r\n", "\n")) + "\n\n") + dFGlobals.XMLValue(txtComments.Text.Replace("\r\n", "\n"));
 			text2 += "</comments>";
 			text2 += "</workflow>";
 			dFWSActions.WorkflowAction(sAction, text2);

@@ -140,7 +140,7 @@ namespace pelroNix
 
             for (int i = 0; i < suppressedDims.Count; i++)
             {
-                dimensionName = SqlQuery.ReplaceParam(udaTypeName, suppressedDims[i].Dimension);
+                dimensionName = dFCommonFunctions.ExtractTupleValue(udaTypeName, suppressedDims[i].Dimension);
                 // One dimension that fails to resolve drops the whole key, so the caller gets an
                 // empty string instead of a partial join.
                 if (dimensionName == "") { return ""; };
@@ -214,7 +214,7 @@ namespace pelroNix
             if (viewName != null)
             {
                 // Validation may replace cubeName with the model named by the view.
-                if (!Helpers.SelectionValidator.Validate(viewRangeName, currentView, viewName.RefersTo, ref cubeName))
+                if (!Helpers.AddinHost.Wrapper.AddinRibbon.Fill_TuplesCurrentView(viewRangeName, currentView, viewName.RefersToRange, ref cubeName))
                 {
                     return;
                 }
@@ -228,9 +228,8 @@ namespace pelroNix
             dCount = 0;
             cCount = 0;
 
-            if (!Helpers.CubeMembersLoader.PopulateDimensionsList(
-                Helpers.AddinHost.Wrapper.AddinRibbon
-                , myNamedRange
+            if (!Helpers.AddinHost.Wrapper.AddinRibbon.GetGridRangeDefinition(
+                myNamedRange
                 , cubeName
                 , rowMembers
                 , columnMembers
@@ -281,14 +280,14 @@ namespace pelroNix
                 return;
             }
 
-            int iXOffSet = ReportExtensions.GetBandColumnOffset(this, myTopCell, myCurrentCell);
+            int iXOffSet = GetRowCellID(myTopCell, myCurrentCell);
             // A zero offset means the cell falls outside a band, so no tuple can match.
             if (iXOffSet == 0)
             {
                 return;
             }
 
-            int iYOffSet = ReportExtensions.GetBandRowOffset(this, myTopCell, myCurrentCell);
+            int iYOffSet = GetColCellID(myTopCell, myCurrentCell);
 
             if (iYOffSet == 0)
             {

@@ -242,7 +242,7 @@ namespace pelroNix
                     if (wrkSection.Cells[i].ApplyFiltersTo != "Expansion")
                     {
                         rowText += "<dimension label=\"" + wrkSection.Cells[i].ToString() + "\">" +
-                            dFUtil.XMLEscape(
+                            dFGlobals.XMLValue(
                                 dFReportCommon.HeaderStringEvaluate(
                                     dFGlobals.dFCurrentApplication,
                                     wrkActiveCube,
@@ -265,7 +265,7 @@ namespace pelroNix
                     if (wrkSection.Cells[i].ApplyFiltersTo != "Expansion")
                     {
                         rowText += "<dimension label=\"" + wrkSection.Cells[i].ToString() + "\">" +
-                            dFUtil.XMLEscape(
+                            dFGlobals.XMLValue(
                                 dFReportCommon.HeaderStringEvaluate(
                                     dFGlobals.dFCurrentApplication,
                                     wrkActiveCube,

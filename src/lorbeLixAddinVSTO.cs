@@ -45,7 +45,7 @@ namespace pelroNix
 
         private void OnStartup2(object sender, System.EventArgs e)
         {
-            Helpers.SharedHolder72.Invoke(this, Helpers.StartupArgs.Value);
+            LoadUDFAddin(Helpers.StartupArgs.Value[0], Helpers.StartupArgs.Value[1]);
             // Registration runs first; menu cleanup and the cache refresh follow it.
             UpdateAddinRegistration();
             RemoveCellMenuItems();

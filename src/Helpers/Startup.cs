@@ -9,9 +9,4 @@ namespace Helpers
     {
         internal static readonly string[] Value = { typeof(pelroNix.DFXFunctions).FullName, typeof(pelroNix.DFXFunctions).GUID.ToString("B").ToUpperInvariant() };
     }
-
-    internal static class SharedHolder72
-    {
-        internal static bool Invoke(pelroNix.lorbeLixAddin addin, string[] udfAddin) => addin.LoadUDFAddin(udfAddin[0], udfAddin[1]);
-    }
 }
