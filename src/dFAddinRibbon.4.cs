@@ -60,7 +60,7 @@ namespace pelroNix
       {
         string sNewRC = dFGlobals.GetRangeNameRC(ws, sRangeName);
         Int32 iRE = sXML.IndexOf("</range>");
-        sXML = sXML.Substring(0, iRptRng) + "<range rc=\"" + sNewRC + "\">" + sRangeName + sXML.Substring(iRE);
+        sXML = sXML.Substring(0, iRptRng) + "<range rc=\"" + sNewRC + "\" rscs=\"" + dFGlobals.GetRangeNameRSCS(ws, sRangeName) + "\">" + sRangeName + sXML.Substring(iRE);
         string sReportRngDefinition = 
           dFGlobals.dFXMLParts.fSetXML(sRangeName, "", sXML);
       }

@@ -272,6 +272,22 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void SendWorkbookSendsACopiedInputReportAndItsOriginal()
+        {
+            InputReport();
+            f.Run(() => { f.Host.Click("rbtCopyReport"); f.Host.Edit("D4", "333"); Book.Worksheets["Sheet1"].Activate(); f.Host.Edit("D6", "210"); });
+            f.OnNextDialog(log => log.Close());   // the request log the send shows
+            Assert.True(f.Run(() => f.Host.Click("rbtSendDataWB")));
+            f.Run(() => f.Host.Edit("D4", ""));
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(new object[] { 333d, 210d }, new[] { "D4", "D6" }.Select(Cell));   // the copy's D4 and the original's D6
+            f.Run(() => { f.Host.Edit("D4", "1200"); f.Host.Edit("D6", "-450"); });   // the seed's values back, for the other tests
+            f.OnNextDialog(log => log.Close());
+            Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
         public void TeamsMessageOfTheCellMenuSendsTheCellToTheChannel()
         {
             NewReport();
