@@ -70,14 +70,6 @@ namespace pelroNix.Tests
         }
 
         [Fact]
-        public void RibbonShowsTheWorkflowTaskCount()
-        {
-            f.Logon();
-            int tasks = f.Run(() => dFWSActions.GetWorkflowTasks("Planning").Rows.Count);
-            Assert.Equal("Workflow (" + tasks + ")", f.Run(() => Ctl<RibbonButton>("rbtWorkflowMonitor").Label));
-        }
-
-        [Fact]
         public void AutomationLogonInfoAndSelectApplication()
         {
             Assert.Equal("", f.Logon());
@@ -85,7 +77,7 @@ namespace pelroNix.Tests
             dynamic api = f.Run(() => f.Host.Application.COMAddIns.Item(ref key).Object);
             Assert.Equal("Planning", f.Run(() => (string)api.DF_Info("application")));
             Assert.Contains("Entity", f.Run(() => (string[])api.DF_Info("dimensions")));
-            Assert.InRange(f.Run(() => (int)api.DF_Info("checkjobactivity")), 0, 1000);
+            Assert.Equal(0, f.Run(() => (int)api.DF_Info("checkjobactivity")));   // the stand-in runs each request as it comes
             Assert.True(f.Run(() => (bool)api.DF_SelectApplication("Planning", "Sales")));
             Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
             Assert.Equal("Sales", f.Run(() => Ctl<RibbonDropDown>("rddCube").SelectedItem.Label));

@@ -10,7 +10,7 @@ namespace pelroNix.Tests
     public class DataTests
     {
         readonly HostFixture f;
-        public DataTests(HostFixture f) { this.f = f; }
+        public DataTests(HostFixture f) { this.f = f; f.Messages.Clear(); }
 
         // The automation object a macro reaches through COMAddIns("pelroNix").Object (call inside f.Run).
         dynamic Api() { object key = "pelroNix"; return f.Host.Application.COMAddIns.Item(ref key).Object; }

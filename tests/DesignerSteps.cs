@@ -54,8 +54,6 @@ namespace pelroNix.Tests
             }));
         }
 
-        // Opens the designer on the active sheet, defines the report (Account rows one level below its root by
-        // Entity columns; `more` changes it and OKs it) and OKs it.
         // Logged on, in a new workbook whose reports refresh without asking.
         public static void NewBook(HostFixture f)
         {
@@ -63,6 +61,8 @@ namespace pelroNix.Tests
             f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Application.Workbooks.Add(); });
         }
 
+        // Opens the designer on the active sheet, defines the report (Account rows one level below its root by
+        // Entity columns; `more` changes it and OKs it) and OKs it.
         public static void Design(HostFixture f, Action<Form> more = null)
         {
             f.OnNextDialog(form =>

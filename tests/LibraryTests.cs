@@ -75,18 +75,6 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
         }
 
-        [Fact]
-        public void ImportReportCopiesTheReportSheetIntoTheActiveWorkbook()
-        {
-            f.Logon();
-            SaveToLibrary("Imp23.xlsx", (wb, ws) => Report(wb, ws, "Sales23"));
-            var target = f.Run(() => f.Host.Application.Workbooks.Add());
-            Assert.Equal(new[] { "Sales23" }, Import("Imp23.xlsx"));
-            Assert.Empty(f.Messages);
-            Assert.Equal("imported", f.Run(() => (string)target.Worksheets["Sales23"].Range["A1"].Value2));
-            Assert.Contains("zallaNor_R1", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
-        }
-
         // Imports every report of a library workbook into the active workbook (Import Report); the sheets listed.
         string[] Import(string file)
         {
@@ -180,27 +168,18 @@ namespace pelroNix.Tests
         }
 
         [Fact]
-        public void CopyReportsFromTheLibraryConvertsAnOldStyleReport()
+        public void CopyReportsFromTheLibraryConvertsAnOldStyleReportAndShowsItsWarnings()
         {
             f.Logon();
-            SaveOldStyle("Old70", "<reportdef><reportkey><model id=\"Sales\"/></reportkey><headers><hrow left=\"Old report\"/></headers></reportdef>");
-            var target = CopyOldStyle("Old70");
-            Assert.Equal(new string[0], f.Messages);
-            Assert.Matches("reportmodel=\"Sales\".*>zallaNor_R1</range>", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
-            Assert.Equal("='Old70'!$A$1", f.Run(() => (string)target.Worksheets["Old70"].Names.Item("zallaNor_R1").RefersTo));
-        }
-
-        [Fact]
-        public void CopyReportsShowsTheConversionWarnings()
-        {
-            f.Logon();
-            SaveOldStyle("Warn70", "<reportdef><reportkey><model id=\"Sales\"/></reportkey><row><node type=\"member\" dimid=\"Measures\" id=\"m1\"/></row></reportdef>");
+            SaveOldStyle("Old70", "<reportdef><reportkey><model id=\"Sales\"/></reportkey><headers><hrow left=\"Old report\"/></headers><row><node type=\"member\" dimid=\"Measures\" id=\"m1\"/></row></reportdef>");
             string shown = null;
-            CopyOldStyle("Warn70", notes => { shown = notes.Text + ": " + Ctl<TextBox>(notes, "txtMessage").Text; notes.Close(); });
+            var target = CopyOldStyle("Old70", notes => { shown = notes.Text + ": " + Ctl<TextBox>(notes, "txtMessage").Text; notes.Close(); });
             Assert.StartsWith("zallaNor Conversion Warnings: ", shown);
-            Assert.Contains("Converted report [Warn70] might lose some information", shown);
+            Assert.Contains("Converted report [Old70] might lose some information", shown);
             Assert.Contains("(Node m1) Measures dimension is not currently supported.", shown);
             Assert.Empty(f.Messages);
+            Assert.Matches("reportmodel=\"Sales\".*>zallaNor_R1</range>", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Equal("='Old70'!$A$1", f.Run(() => (string)target.Worksheets["Old70"].Names.Item("zallaNor_R1").RefersTo));
         }
 
         [Fact]

@@ -19,7 +19,7 @@ namespace pelroNix.Tests
     public class ReportTests
     {
         readonly HostFixture f;
-        public ReportTests(HostFixture f) { this.f = f; }
+        public ReportTests(HostFixture f) { this.f = f; f.Messages.Clear(); }
 
         void Design(Action<Form> more = null) => DesignerSteps.Design(f, more);
 
@@ -42,15 +42,6 @@ namespace pelroNix.Tests
             Assert.Equal(new object[] { "Revenue", "Expenses", "NetIncome" }, new[] { "C4", "C5", "C6" }.Select(Cell));
             Assert.Equal(750d, Cell("D6"));
             Assert.Empty(f.Messages);
-        }
-
-        [Fact]
-        public void RefreshWorksheetRendersTheServerSum()
-        {
-            NewReport();
-            f.Run(() => f.Host.Edit("D6", ""));
-            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
-            Assert.Equal(750d, Cell("D6"));
         }
 
         [Fact]

@@ -9,7 +9,7 @@ namespace pelroNix.Tests
     public class RuleTests
     {
         readonly HostFixture f;
-        public RuleTests(HostFixture f) { this.f = f; }
+        public RuleTests(HostFixture f) { this.f = f; f.Messages.Clear(); }
 
         [Fact]
         public void CurrentViewXmlKeepsEachMemberKey()

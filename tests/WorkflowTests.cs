@@ -79,6 +79,15 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
         }
 
+        [Fact]
+        public void RibbonShowsTheWorkflowTaskCount()
+        {
+            f.Logon();
+            Monitor(monitor => Start(monitor, "Count37"));   // a new instance: alice enters South
+            f.Logon();
+            Assert.Equal("Workflow (1)", f.Run(() => ((Microsoft.Office.Tools.Ribbon.RibbonControl)f.Host.FindControl("rbtWorkflowMonitor")).Label));
+        }
+
         static object[] CellArgs(DataGridViewRow row) => new object[] { row.DataGridView, new DataGridViewCellEventArgs(1, row.Index) };
 
         [Fact]
