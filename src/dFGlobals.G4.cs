@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Office.Tools.Ribbon;
@@ -73,8 +72,8 @@ namespace pelroNix
         }
 
         /// <summary>
-        /// Runs the script sCommand that performs sMacroString on workbook sWBName. Returns false,
-        /// with the reason in dFMessage, when it cannot be started.
+        /// Opens workbook sCommand ("{Folder}\Name" from the report library) and performs
+        /// sMacroString on it. Returns false, with the reason in dFMessage, when it cannot be opened.
         /// </summary>
         public static bool dFRunMacro(string sAppString, string sMacroString, string sCommand, string sWBName, bool bOpenWB)
         {
@@ -84,20 +83,16 @@ namespace pelroNix
                 return false;
             }
 
-            try
+            if (new dFSharedClass().DF_OpenWorkbook(sCommand, sMacroString == "Open & Refresh Workbook", ""))
             {
-                Process.Start(new ProcessStartInfo(sCommand) { UseShellExecute = true });
                 return true;
             }
-            catch (Exception ex)
+            dFMessage = sMacroString + " '" + sWBName + "': " + dFMessage;
+            if (!dFInMacro)
             {
-                dFMessage = sMacroString + " '" + sWBName + "': " + ex.Message;
-                if (!dFInMacro)
-                {
-                    MessageBox.Show(dFMessage, ProductLabel, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                }
-                return false;
+                MessageBox.Show(dFMessage, ProductLabel, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
+            return false;
         }
     }
 }

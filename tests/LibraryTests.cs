@@ -376,6 +376,19 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void ChoosingFinanceOpensItsDefaultWorkbookFromTheLibraryOnce()
+        {
+            DesignerSteps.NewBook(f);
+            var book = f.Run(() => f.Host.Application.ActiveWorkbook);
+            System.Func<object> choose = () => { f.Host.Select("rddCube", "Sales"); f.Host.Select("rddCube", "Finance"); return f.Host.ActiveSheet.Range["D6"].Value2; };
+            Assert.Equal(750d, f.Run(choose));   // NetIncome of N1 in the view (Actual, North, Jan 2024), refreshed into the library's empty report
+            f.Run(() => book.Activate());
+            Assert.Equal(750d, f.Run(choose));
+            Assert.Single(f.Run(() => f.Host.Application.Workbooks.Cast<Excel.Workbook>().Where(w => w.Name == "Finance.xlsx").ToList()));
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
         public void ReloadApplicationRebuildsTheApplicationWithItsModel()
         {
             f.Logon();

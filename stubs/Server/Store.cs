@@ -276,7 +276,7 @@ namespace PlanningStandIn
             if (s.Users.Count == 0) throw new InvalidOperationException("the seed names no users");
             foreach (var r in x.Element("roles")?.Elements("role") ?? Enumerable.Empty<XElement>())
                 s.Roles.Add(ParseRole(r, A(r, "label")));
-            foreach (var a in x.Elements("application")) s.Apps.Add(s.LoadApp(a));
+            foreach (var a in x.Elements("application")) s.Apps.Add(s.LoadApp(a, System.IO.Path.GetDirectoryName(path)));
             return s;
         }
 
@@ -358,7 +358,7 @@ namespace PlanningStandIn
             return r;
         }
 
-        App LoadApp(XElement a)
+        App LoadApp(XElement a, string dir)
         {
             var app = new App
             {
@@ -389,6 +389,8 @@ namespace PlanningStandIn
             }
             foreach (var v in a.Elements("view"))
                 app.Views.Add(new SavedView { User = A(v, "user"), Model = A(v, "model"), Label = A(v, "label"), Xml = v.Element("cv")?.ToString(SaveOptions.DisableFormatting) ?? "" });
+            foreach (var f in a.Elements("file"))
+                app.Files.Add(new LibFile { Folder = A(f, "folder"), Name = A(f, "name"), Owner = A(f, "owner"), Content = Convert.ToBase64String(System.IO.File.ReadAllBytes(System.IO.Path.Combine(dir, A(f, "name")))) });
             return app;
         }
     }
