@@ -189,32 +189,77 @@ namespace pelroNix.Tests
             Assert.Equal(750d, Cell("D6"));
         }
 
-        [Fact]
-        public void AddLinkOfAnInputTemplateInsertsTheChosenSuppressedAccount()
+        // Sets the view's scenario as a macro does.
+        void Scenario(string label)
+        {
+            object key = "pelroNix";
+            f.Run(() => ((dynamic)f.Host.Application.COMAddIns.Item(ref key).Object).DF_MemberSelect("Scenario", false, true, false, "[Scenario].[Scenario].[" + label + "]"));
+        }
+
+        // An input report of Account rows three levels deep with the "[ add ]" link, for the scenario.
+        void AddLineReport(string scenario = "Actual")
         {
             NewBook(f);
+            Scenario(scenario);
             Design(form =>
             {
                 ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
                 SetCell(form, "Row_ListView_1", ("ExpandLevels", 3), ("AddSuppressedItems", "add"));
                 form.BeginInvoke((Action)(() => Click(form, "btnOK")));
             });
-            Assert.Equal("[ add ]", Cell("C9"));   // below NetIncome; the zero accounts are suppressed
-            f.Run(() => dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange].ProtectSheet = true);
+        }
+
+        // Follows the add link in `address`, picks the offered account `pick` and gives back the offered accounts.
+        string AddLine(string address, int pick)
+        {
             string offered = null;
             f.OnNextDialog(form =>
             {
                 var list = (CheckedListBox)form.Controls.Find("chkListBox", true)[0];
                 offered = string.Join(",", list.Items.Cast<object>().Select(list.GetItemText));
-                list.SetItemChecked(1, true);
+                list.SetItemChecked(pick, true);
                 Click(form, "btnOK");
             });
-            f.Run(() => f.Host.FollowHyperlink("C9"));
-            Assert.Equal("OtherRevenue - Other revenue,Rent - Office rent,Travel - Travel", offered);
+            f.Run(() => f.Host.FollowHyperlink(address));
+            return offered;
+        }
+
+        [Fact]
+        public void AddLinkOfAnInputTemplateInsertsTheChosenSuppressedAccount()
+        {
+            AddLineReport();
+            Assert.Equal("[ add ]", Cell("C9"));   // below NetIncome; the zero accounts are suppressed
+            f.Run(() => dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange].ProtectSheet = true);
+            Assert.Equal("OtherRevenue - Other revenue,Rent - Office rent,Travel - Travel", AddLine("C9", 1));
             Assert.Equal(new object[] { "    Rent", "[ add ]" }, new[] { "C9", "C10" }.Select(Cell));
             Assert.False(f.Run(() => (bool)f.Host.ActiveSheet.get_Range("D9").Locked));   // the new input cell
             Assert.True(f.Run(() => f.Host.ActiveSheet.ProtectContents));
             Assert.Contains("Account=Account.1220;Scenario=Scenario.1;Entity=Region.111;", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void AddLinkAfterADrillOffersTheSuppressedAccounts()
+        {
+            AddLineReport();
+            foreach (var drill in new[] { "Drill Up Account", "Drill Down Account" })   // levels 3, 1, 2
+                f.Run(() => { f.Host.RightClick("D4"); f.Host.RunCellCommand(drill); });
+            Assert.Equal("OtherRevenue - Other revenue,Rent - Office rent,Travel - Travel", AddLine("C9", 1));
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void InputTemplateWithoutValuesShowsItsHeadersAndAddLink()
+        {
+            AddLineReport("Budget");   // the seed holds no Budget value
+            Assert.Equal(new object[] { "Account", "N1", "N2", "North", "SalesRevenue", "[ add ]" }, new[] { "C3", "D3", "E3", "F3", "C4", "C5" }.Select(Cell));
+            AddLine("C5", 2);   // Rent
+            f.Run(() => f.Host.Edit("D5", "321"));
+            f.OnNextDialog(log => log.Close());
+            Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(new object[] { "Rent", 321d }, new[] { "C6", "D6" }.Select(Cell));
+            Scenario("Actual");   // back, for the other tests
             Assert.Empty(f.Messages);
         }
 

@@ -323,7 +323,10 @@ namespace PlanningStandIn
                     values[i, j] = Value(a, model.Label, Where(sels.Values), "");
                 }
             var keepRow = Enumerable.Range(0, rowLines.Count).Where(i => !rowLines[i].Sec.Suppress || Enumerable.Range(0, colLines.Count).Any(j => values[i, j] != "")).ToList();
-            var keepCol = Enumerable.Range(0, colLines.Count).Where(j => !colLines[j].Sec.Suppress || keepRow.Any(i => values[i, j] != "")).ToList();
+            // An input template without any value keeps its first row and every column, to type a plan into.
+            bool plan = Store.Eq(rep.Attr("type"), "Input Template") && !values.Cast<string>().Any(v => v != "");
+            if (plan && keepRow.Count == 0 && rowLines.Count > 0) keepRow.Add(0);
+            var keepCol = Enumerable.Range(0, colLines.Count).Where(j => plan || !colLines[j].Sec.Suppress || keepRow.Any(i => values[i, j] != "")).ToList();
 
             var headings = rep.SelectNodes("headings/header");
             var sb = new StringBuilder();
