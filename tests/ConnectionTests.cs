@@ -70,6 +70,20 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void AUserTheServerDoesNotKnowIsRefused()
+        {
+            int port = HostFixture.FreePort();
+            var basic = HostFixture.StartServer(port, f.MailFolder, "--basic");
+            try
+            {
+                object key = "pelroNix";
+                Assert.Contains("401", f.Run(() => (string)f.Host.Application.COMAddIns.Item(ref key).Object.DF_Logon("http://127.0.0.1:" + port, "DEMO\\zed", "pw", "Windows", false)));
+                Assert.False(f.Run(() => dFGlobals.dFConnection.isConnected));
+            }
+            finally { basic.Kill(); }
+        }
+
+        [Fact]
         public void RibbonShowsTheWorkflowTaskCount()
         {
             f.Logon();

@@ -29,6 +29,9 @@ namespace pelroNix.Tests
             Design();
         }
 
+        // Sets a member of the current view, as a macro does; the next logon loads the saved view again.
+        void View(string member) => f.Run(() => { object key = "pelroNix"; ((dynamic)f.Host.Application.COMAddIns.Item(ref key).Object).DF_MemberSelect(member.Substring(1, member.IndexOf(']') - 1), false, true, false, member); });
+
         object Cell(string address) => f.Run(() => (object)f.Host.ActiveSheet.get_Range(address).Value2);
         Excel.Workbook Book => f.Host.Application.ActiveWorkbook;
 
@@ -42,6 +45,16 @@ namespace pelroNix.Tests
             Assert.Equal(new object[] { "Revenue", "Expenses", "NetIncome" }, new[] { "C4", "C5", "C6" }.Select(Cell));
             Assert.Equal(750d, Cell("D6"));
             Assert.Empty(f.Messages);
+        }
+
+        [Fact]
+        public void HeadingPlaceholdersShowTheViewsMember()
+        {
+            NewBook(f);
+            Design(form => { ((DataGridView)form.Controls.Find("dgvReportHeadings", true)[0]).Rows.Add("Accounts for {{Entity:Description}}", "", ""); form.BeginInvoke((Action)(() => Click(form, "btnOK"))); });
+            object Heading(string entity) { View("[Entity].[Region].[" + entity + "]"); f.Run(() => f.Host.Click("rbtRefreshWS")); return Cell("C3"); }
+            Assert.Equal("Accounts for South region", Heading("South"));
+            Assert.Equal("Accounts for North region", Heading("North"));
         }
 
         [Fact]
@@ -218,10 +231,12 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
         }
 
-        // An input report of Account rows three levels deep: D4 (SalesRevenue) and D6 (Salaries) of N1 are input cells.
+        // An input report of Account rows three levels deep in Feb 2024 of S1 (Jan 2024 of Actual is locked): D4 (SalesRevenue) is an input cell.
         void InputReport()
         {
             NewBook(f);
+            View("[Entity].[Region].[S1]");
+            View("[Time].[Calendar].[Feb 2024]");
             Design(form =>
             {
                 ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
@@ -245,7 +260,7 @@ namespace pelroNix.Tests
             f.Run(() => { f.Host.Edit("H1", ""); f.Host.Edit("D4", ""); });
             Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
             Assert.Equal(444d, Cell("D4"));
-            f.Run(() => { f.Host.Edit("H1", "=DFXSendWorksheet()"); f.Host.Edit("D4", "1200"); });   // the seed's value back, for the other tests
+            f.Run(() => { f.Host.Edit("H1", "=DFXSendWorksheet()"); f.Host.Edit("D4", "800"); });   // the seed's value back, for the other tests
             f.OnNextDialog(log => log.Close());
             Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));   // the cell's send inside the ribbon's leaves that send its values
             Assert.Empty(f.Messages);
@@ -255,19 +270,19 @@ namespace pelroNix.Tests
         public void SendWorksheetOfAnInputReportSendsTheTypedValues()
         {
             InputReport();
-            void SendInputs(string d4, string d6)
+            void SendInput(string d4)
             {
-                f.Run(() => { f.Host.Edit("D4", d4); f.Host.Edit("D6", d6); });
+                f.Run(() => f.Host.Edit("D4", d4));
                 f.OnNextDialog(log => log.Close());   // the request log the send shows
                 Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));
             }
             var report = f.Run(() => Book);
             f.Run(() => { f.Host.Application.Workbooks.Add(); report.Activate(); });   // another workbook in between, as an extract opens one
-            SendInputs("333", "210");
-            f.Run(() => { f.Host.Edit("D4", ""); f.Host.Edit("D6", ""); });
+            SendInput("333");
+            f.Run(() => f.Host.Edit("D4", ""));
             Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
-            Assert.Equal(new object[] { 333d, 210d }, new[] { "D4", "D6" }.Select(Cell));
-            SendInputs("1200", "-450");   // the seed's values back, for the other tests
+            Assert.Equal(333d, Cell("D4"));
+            SendInput("800");   // the seed's value back, for the other tests
             Assert.Empty(f.Messages);
         }
 

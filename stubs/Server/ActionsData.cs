@@ -7,6 +7,7 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 using Microsoft.Data.Sqlite;
 
@@ -22,9 +23,9 @@ namespace PlanningStandIn
         public string Raw = "";
         public string Tuple => M == null ? "" : D.Label + "=" + H.Label + "." + M.Id + ";";
         public bool Leaf => M != null && H.Contains(M.Label) && H.IsLeaf(M.Label);
-        public string Text(string property) => M == null ? (All ? "All" : Raw)
+        public string Text(string property, string unknown = null) => M == null ? (All ? "All" : Raw)
             : Store.Eq(property, "Description") ? M.Description : Store.Eq(property, "MemberId") ? M.Id
-            : Store.Eq(property, "Label") || property == "" ? M.Label : M.Props.TryGetValue(property, out var v) ? v : M.Label;
+            : Store.Eq(property, "Label") || property == "" ? M.Label : M.Props.TryGetValue(property, out var v) ? v : unknown ?? M.Label;
     }
 
     sealed partial class Actions
@@ -123,10 +124,10 @@ namespace PlanningStandIn
                 case "LOADDATA":
                 {
                     if (job == null) throw new Fail("The request carries no job");
-                    int values = 0, comments = 0;
-                    foreach (XmlNode d in job.SelectNodes("tuples/data")) { Keep(a, model, d.Attr("tuple"), r.User, ParseNumber(d.InnerText), null, false); values++; }
-                    foreach (XmlNode d in job.SelectNodes("comments/data")) { Keep(a, model, d.Attr("tuple"), r.User, null, d.InnerText, true); comments++; }
-                    return Record(a, r, action, model, $"{values} value(s) and {comments} comment(s) stored").Id.ToString();
+                    int values = 0, comments = 0, refused = 0;
+                    foreach (XmlNode d in job.SelectNodes("tuples/data")) { if (Keep(a, model, d.Attr("tuple"), r.User, ParseNumber(d.InnerText), null, false)) values++; else refused++; }
+                    foreach (XmlNode d in job.SelectNodes("comments/data")) { if (Keep(a, model, d.Attr("tuple"), r.User, null, d.InnerText, true)) comments++; else refused++; }
+                    return Record(a, r, action, model, $"{values} value(s) and {comments} comment(s) stored" + (refused > 0 ? $", {refused} refused: data locked" : "")).Id.ToString();
                 }
                 case "CLEARDATA":
                 {
@@ -160,7 +161,8 @@ namespace PlanningStandIn
             }
         }
 
-        void Keep(App a, string model, string tuple, User u, double? value, string comment, bool isComment)
+        /// <summary>Stores a value or comment; false for a cell under a data lock (of its scenario, or of a member of it and the member's descendants).</summary>
+        bool Keep(App a, string model, string tuple, User u, double? value, string comment, bool isComment)
         {
             var m = a.Mod(model);
             var c = new Cell { Model = m.Label, Tuple = a.ParseTuple(tuple), User = u.Id };
@@ -171,11 +173,14 @@ namespace PlanningStandIn
             if (dims.FirstOrDefault(d => d?.Type == "Measure") is Dimension msr && !c.Tuple.ContainsKey(msr.Label)
                 && msr.Members.FirstOrDefault(x => Store.Eq(x.Model, c.Model)) is Member own) c.Tuple[msr.Label] = own.Id;
             if (c.Tuple.Count == 0) throw new Fail($"The tuple '{tuple}' names no dimension");
+            if (a.Locks.Any(l => Store.Eq(l.Model, m.Label) && a.Dims.FirstOrDefault(d => d.Type == "Scenario") is Dimension sd && c.Tuple.TryGetValue(sd.Label, out var sid) && sd.ByLabel(l.Scenario)?.Id == sid
+                && (l.Member == "" || a.Dim(l.Dimension) is Dimension ld && ld.ByLabel(l.Member) is Member lm && c.Tuple.TryGetValue(ld.Label, out var id) && ld.Ids(ld.Hier(l.Hierarchy), lm).Contains(id)))) return false;
             if (a.Cells.TryGetValue(c.Key, out var old)) { c.Value = old.Value; c.Comment = old.Comment; }
             object before = isComment ? (object)c.Comment : c.Value;
             if (isComment) c.Comment = comment == "" ? null : comment; else c.Value = value;
             if (c.Value == null && c.Comment == null) a.Cells.Remove(c.Key); else a.Cells[c.Key] = c;
             a.Audit.Add(new Cell { Model = c.Model, Tuple = c.Tuple, User = u.Id, Value = isComment ? null : value, Comment = isComment ? comment : null, From = before });
+            return true;
         }
 
         /// <summary>Requests are carried out when they arrive, so none is ever pending.</summary>
@@ -328,10 +333,12 @@ namespace PlanningStandIn
             var headings = rep.SelectNodes("headings/header");
             var sb = new StringBuilder();
             string E(string s) => Soap.Esc(s);
+            // A heading's {{Dimension:Property}} is that property of the view's member of the dimension.
+            string H(string s) => E(Regex.Replace(s, @"\{\{([^{}:]+):([^{}:]+)\}\}", m => slicer.TryGetValue(m.Groups[1].Value, out var sel) ? sel.Text(m.Groups[2].Value, sel.D.PropNames.Contains(m.Groups[2].Value, StringComparer.OrdinalIgnoreCase) ? "" : m.Value) : m.Value));
             sb.Append($"<report totalrows=\"{headings.Count + colHdr + keepRow.Count}\" columns=\"{rowHdr + keepCol.Count}\">");
             sb.Append($"<heading rows=\"{headings.Count}\">");
             foreach (XmlNode h in headings)
-                sb.Append($"<hdgrow><hdgcol>{E(h.Attr("left"))}</hdgcol><hdgcol>{E(h.Attr("center"))}</hdgcol><hdgcol>{E(h.Attr("right"))}</hdgcol></hdgrow>");
+                sb.Append($"<hdgrow><hdgcol>{H(h.Attr("left"))}</hdgcol><hdgcol>{H(h.Attr("center"))}</hdgcol><hdgcol>{H(h.Attr("right"))}</hdgcol></hdgrow>");
             sb.Append($"</heading><header rows=\"{colHdr}\">");
             for (int line = 0; line < colHdr; line++)
             {

@@ -34,7 +34,7 @@ namespace PlanningStandIn
         }
 
         bool Assigned(Assignment x, User u) =>
-            x.Users.Any(p => Store.Eq(p.Type, "R") ? u.Roles.Any(r => Store.Eq(r, p.Value)) : Store.Eq(S.Identify(p.Value).Id, u.Id));
+            x.Users.Any(p => Store.Eq(p.Type, "R") ? u.Roles.Any(r => Store.Eq(r, p.Value)) : Store.Eq(S.Identify(p.Value)?.Id, u.Id));
 
         /// <summary>What a user has to act on: open assignments (A0) and approvals pending at their level.</summary>
         List<(Instance I, WTask T, Assignment A)> MyTasks(App a, User u, string workflow) =>
@@ -281,7 +281,7 @@ namespace PlanningStandIn
         // Folders are paths such as "{Shared}\Budgets". A user sees their own files, files shared
         // with them and everything under {Shared}.
 
-        bool Sees(LibFile f, User u) => Store.Eq(f.Owner, u.Id) || f.Shared.Any(s => Store.Eq(S.Identify(s).Id, u.Id)) || f.Folder.StartsWith("{Shared}", StringComparison.OrdinalIgnoreCase);
+        bool Sees(LibFile f, User u) => Store.Eq(f.Owner, u.Id) || f.Shared.Any(s => Store.Eq(S.Identify(s)?.Id, u.Id)) || f.Folder.StartsWith("{Shared}", StringComparison.OrdinalIgnoreCase);
 
         LibFile FindFile(App a, Req r, bool folders = false) =>
             a.Files.FirstOrDefault(f => r["sFileGUID"] != "" && Store.Eq(f.Guid, r["sFileGUID"]) && Sees(f, r.User))
@@ -364,7 +364,7 @@ namespace PlanningStandIn
         public string GetFileSharedUsers(Req r)
         {
             var t = Soap.Table("Table", "UserId", "DisplayName", "Type").Key("UserId");
-            foreach (var s in SharedFile(r).Shared) t.Add(s, S.Identify(s).Name, r["sType"] == "" ? "U" : r["sType"]);
+            foreach (var s in SharedFile(r).Shared) t.Add(s, S.Identify(s)?.Name ?? s, r["sType"] == "" ? "U" : r["sType"]);
             return Soap.Xml(t);
         }
 

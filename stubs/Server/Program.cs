@@ -70,6 +70,11 @@ namespace PlanningStandIn
                     status = 404;
                     result = "Stand-in planning server: POST SOAP 1.1 requests to /dFService/dFService.asmx";
                 }
+                else if (store.Identify(Identity(ctx)) == null)
+                {
+                    status = 401;
+                    result = "Unknown user " + Identity(ctx);
+                }
                 else
                 {
                     string body;

@@ -252,13 +252,12 @@ namespace PlanningStandIn
 
         public App App(string label) => Apps.FirstOrDefault(a => Eq(a.Label, label));
 
-        /// <summary>The user behind an identity; an unknown identity is a plain user of that name.</summary>
+        /// <summary>The user behind an identity; null for an identity the seed does not know.</summary>
         public User Identify(string id)
         {
             if (string.IsNullOrEmpty(id)) return Users.First();
             string bare(string s) => s.Contains('\\') ? s.Substring(s.LastIndexOf('\\') + 1) : s.Split('@')[0];
-            return Users.FirstOrDefault(u => Eq(u.Id, id)) ?? Users.FirstOrDefault(u => Eq(bare(u.Id), bare(id)) || Eq(u.Email, id))
-                ?? new User { Id = id, Name = bare(id), Addin = 65535 };
+            return Users.FirstOrDefault(u => Eq(u.Id, id)) ?? Users.FirstOrDefault(u => Eq(bare(u.Id), bare(id)) || Eq(u.Email, id));
         }
 
         public static Store Load(string path)
