@@ -54,24 +54,8 @@ namespace pelroNix.Tests
         [Fact]
         public void ChoosingAModelEnablesOnlyTheButtonsTheUsersRightsAllow()
         {
-            // dave may open and refresh (rights 1 + 4) but not send, design or import; the server asks for a password.
-            int port = HostFixture.FreePort();
-            var basic = HostFixture.StartServer(port, f.MailFolder, "--basic");
-            try
-            {
-                object key = "pelroNix";
-                Assert.Equal("", f.Run(() => (string)f.Host.Application.COMAddIns.Item(ref key).Object.DF_Logon("http://127.0.0.1:" + port, "DEMO\\dave", "pw", "Windows", false)));
-                f.Run(() => f.Host.Select("rddCube", "Sales"));
-                Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
-                Assert.Equal(new[] { true, true, false, false, false }, f.Run(() => new[] { "rbtOpenLibrary", "rbtRefresh", "rbtSendData", "rbtReportDesigner", "rbtImportReport" }.Select(n => Ctl<RibbonControl>(n).Enabled).ToArray()));
-                Assert.Empty(f.Messages);
-            }
-            finally { basic.Kill(); }
-        }
-
-        [Fact]
-        public void AUserTheServerDoesNotKnowIsRefused()
-        {
+            // dave may open and refresh (rights 1 + 4) but not send, design or import; the server asks for a password
+            // and refuses a user it does not know.
             int port = HostFixture.FreePort();
             var basic = HostFixture.StartServer(port, f.MailFolder, "--basic");
             try
@@ -79,6 +63,11 @@ namespace pelroNix.Tests
                 object key = "pelroNix";
                 Assert.Contains("401", f.Run(() => (string)f.Host.Application.COMAddIns.Item(ref key).Object.DF_Logon("http://127.0.0.1:" + port, "DEMO\\zed", "pw", "Windows", false)));
                 Assert.False(f.Run(() => dFGlobals.dFConnection.isConnected));
+                Assert.Equal("", f.Run(() => (string)f.Host.Application.COMAddIns.Item(ref key).Object.DF_Logon("http://127.0.0.1:" + port, "DEMO\\dave", "pw", "Windows", false)));
+                f.Run(() => f.Host.Select("rddCube", "Sales"));
+                Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
+                Assert.Equal(new[] { true, true, false, false, false }, f.Run(() => new[] { "rbtOpenLibrary", "rbtRefresh", "rbtSendData", "rbtReportDesigner", "rbtImportReport" }.Select(n => Ctl<RibbonControl>(n).Enabled).ToArray()));
+                Assert.Empty(f.Messages);
             }
             finally { basic.Kill(); }
         }
