@@ -6,14 +6,14 @@ using System.Diagnostics;
 namespace pelroNix
 {
     /// <summary>
-    /// Application-level lookups used by the ribbon: cached member tables, hierarchy labels, the
+    /// Application-level lookups used by the ribbon: cached member tables, hierarchy columns, the
     /// start-up view document and the event log.
     /// </summary>
     public static class dFGlLib
     {
         /// <summary>
         /// The hierarchies of a dimension of the current application, keyed by hierarchy, with the
-        /// label the ribbon shows for each; null when the dimension is unknown.
+        /// columns of its levels for each; null when the dimension is unknown.
         /// </summary>
         public static Dictionary<string, string> dfblXDimensionHierarchies(string sDimension)
         {
@@ -22,7 +22,7 @@ namespace pelroNix
             {
                 return null;
             }
-            return oApplication.dFDimensionInfo[sDimension].HierarchyLabels;
+            return oApplication.dFDimensionInfo[sDimension].HierarchyColumns;
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace pelroNix
 
                 for (int i = 1; i <= dFWorksheet.UsedRange.Columns.Count; i++)
                 {
-                    foreach (Microsoft.Office.Interop.Excel.Range cell in dFWorksheet.Columns[i].Cells)
+                    foreach (Microsoft.Office.Interop.Excel.Range cell in dFCell.Columns[i].Cells)
                     {
                         if (cell.Column <= DimensionsDictionary.Count + 3)
                         {

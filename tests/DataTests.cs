@@ -229,14 +229,17 @@ namespace pelroNix.Tests
         public void RollbackOnAnAuditSheetSendsTheFromValues()
         {
             f.Logon();
+            Send("Finance", "Time=Feb 2024;Account=Rent;Scenario=Forecast;Entity=N2;View=RAWDATA;Measures=Amount;", 5);   // rows of the extract left unselected
+            Send("Finance", "Time=Feb 2024;Account=Rent;Scenario=Forecast;Entity=N2;View=RAWDATA;Measures=Amount;", 6);
             Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;View=RAWDATA;Measures=Amount;", 10);   // as a Finance report sends it: no Product, its view and measure
             Send("Finance", "Time=Feb 2024;Account=Travel;Scenario=Forecast;Entity=N2;View=RAWDATA;Measures=Amount;", 20);
             string[] cell = { "[Entity].[Region].[N2]", "[Account].[Account].[Travel]", "[Scenario].[Scenario].[Forecast]", "[Time].[Calendar].[Feb 2024]" };
             Assert.Equal("20", Stored("Finance", cell));
-            // the audit extract of the cell: data type, dimensions, from, to, when, who; the last row is the change 10 -> 20
-            Assert.True(f.Run(() => (bool)Api().DF_ExtractData("Finance", "AuditValues", false, false, false, false, string.Join(",", cell))));
+            // the audit extract of N2's accounts: data type, dimensions, from, to, when, who; the last row is Travel's 10 -> 20, the only one selected
+            Assert.True(f.Run(() => (bool)Api().DF_ExtractData("Finance", "AuditValues", false, false, false, false, string.Join(",", cell.Where(m => !m.Contains("Travel"))))));
             f.Run(() => { f.Host.RightClick("G" + f.Host.ActiveSheet.UsedRange.Rows.Count); f.Host.RunCellCommand("Rollback Selected Cells"); });
             Assert.Equal("10", Stored("Finance", cell));
+            Assert.Equal("6", Stored("Finance", cell.Select(m => m.Replace("Travel", "Rent")).ToArray()));
         }
 
         // Logs on and runs steps with Sales current (its Units measure can be written), then makes Finance current again.

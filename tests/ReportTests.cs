@@ -167,6 +167,24 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void DrillDownFromLevelZeroOfAViewMemberPickedOnTheRibbonShowsItsChildren()
+        {
+            NewBook(f);
+            string button = f.Run(() => f.Host.AllControls().First(c => (c.Tag as dFMember)?.Dimension == "Entity").Name);
+            f.OnNextDialog(form =>
+            {
+                FormSteps.All(form).OfType<TreeView>().SelectMany(t => FormSteps.Nodes(t.Nodes)).First(n => ((System.Data.DataRow)n.Tag)["Label"].ToString() == "North").Checked = true;
+                Click(form, "btnOK");
+            });
+            f.Run(() => f.Host.Click(button));
+            Design();
+            f.Run(() => { f.Host.RightClick("D6"); f.Host.RunCellCommand("Drill Up Entity"); });
+            Assert.Equal(new object[] { "North", null }, new[] { "D3", "E3" }.Select(Cell));
+            f.Run(() => { f.Host.RightClick("D6"); f.Host.RunCellCommand("Drill Down Entity"); });
+            Assert.Equal(new object[] { "N1", "North" }, new[] { "D3", "E3" }.Select(Cell));
+        }
+
+        [Fact]
         public void InvestigateRunsTheInvestigationOfTheCellOnANewSheet()
         {
             NewReport();
