@@ -279,9 +279,9 @@ namespace PlanningStandIn
 
         // ---------------------------------------------------------------- file library
         // Folders are paths such as "{Shared}\Budgets". A user sees their own files, files shared
-        // with them and everything under {Shared}.
+        // with them and everything under {Shared} and {Public}.
 
-        bool Sees(LibFile f, User u) => Store.Eq(f.Owner, u.Id) || f.Shared.Any(s => Store.Eq(S.Identify(s)?.Id, u.Id)) || f.Folder.StartsWith("{Shared}", StringComparison.OrdinalIgnoreCase);
+        bool Sees(LibFile f, User u) => Store.Eq(f.Owner, u.Id) || f.Shared.Any(s => Store.Eq(S.Identify(s)?.Id, u.Id)) || f.Folder.StartsWith("{Shared}", StringComparison.OrdinalIgnoreCase) || f.Folder.StartsWith("{Public}", StringComparison.OrdinalIgnoreCase);
 
         LibFile FindFile(App a, Req r, bool folders = false) =>
             a.Files.FirstOrDefault(f => r["sFileGUID"] != "" && Store.Eq(f.Guid, r["sFileGUID"]) && Sees(f, r.User))
