@@ -43,7 +43,7 @@ namespace pelroNix
             }
             if (!File.Exists(sFilePathName))
             {
-                dFGlobals.dFMessage = "Workbook not found: " + sFilePathName;
+                if (sFilePathName != "") dFGlobals.dFMessage = "Workbook not found: " + sFilePathName;   // else the download's reason stays
                 return null;
             }
             return oApp.Workbooks.Open(sFilePathName, AddToMru: !bOpenedFromLibrary);

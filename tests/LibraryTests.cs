@@ -365,6 +365,12 @@ namespace pelroNix.Tests
             Assert.Equal(750d, f.Run(choose));
             Assert.Single(f.Run(() => f.Host.Application.Workbooks.Cast<Excel.Workbook>().Where(w => w.Name == "Finance.xlsx").ToList()));
             Assert.Empty(f.Messages);
+            // a default workbook the library does not hold
+            var model = f.Run(() => dFGlobals.dFApplications["Planning"].dFModelInfo["Finance"]);
+            model.DefaultWB = "{Public}\\Gone.xlsx";
+            try { f.Run(choose); }
+            finally { model.DefaultWB = "{Public}\\Finance.xlsx"; }
+            Assert.Equal(new[] { "Open & Refresh Workbook 'Gone.xlsx': No file {Public}\\Gone.xlsx in the library" }, f.Messages);
         }
 
         [Fact]
