@@ -200,11 +200,12 @@ namespace pelroNix.Tests
             f.Run(() => ((dynamic)f.Host.Application.COMAddIns.Item(ref key).Object).DF_MemberSelect("Scenario", false, true, false, "[Scenario].[Scenario].[" + label + "]"));
         }
 
-        // An input report of Account rows three levels deep with the "[ add ]" link, for the scenario.
-        void AddLineReport(string scenario = "Actual")
+        // An input report of Account rows three levels deep with the "[ add ]" link, for the scenario (and members of the view).
+        void AddLineReport(string scenario = "Actual", params string[] view)
         {
             NewBook(f);
             Scenario(scenario);
+            foreach (var member in view) View(member);
             Design(form =>
             {
                 ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
@@ -231,14 +232,14 @@ namespace pelroNix.Tests
         [Fact]
         public void AddLinkOfAnInputTemplateInsertsTheChosenSuppressedAccount()
         {
-            AddLineReport();
-            Assert.Equal("[ add ]", Cell("C9"));   // below NetIncome; the zero accounts are suppressed
+            AddLineReport("Actual", "[Entity].[Region].[S1]", "[Time].[Calendar].[Feb 2024]");   // Jan 2024 of Actual is locked
+            Assert.Equal("[ add ]", Cell("C7"));   // below NetIncome; the zero accounts are suppressed
             f.Run(() => dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange].ProtectSheet = true);
-            Assert.Equal("OtherRevenue - Other revenue,Rent - Office rent,Travel - Travel", AddLine("C9", 1));
-            Assert.Equal(new object[] { "    Rent", "[ add ]" }, new[] { "C9", "C10" }.Select(Cell));
-            Assert.False(f.Run(() => (bool)f.Host.ActiveSheet.get_Range("D9").Locked));   // the new input cell
+            Assert.Equal("OtherRevenue - Other revenue,Salaries - Salaries and wages,Rent - Office rent,Travel - Travel", AddLine("C7", 2));
+            Assert.Equal(new object[] { "    Rent", "[ add ]" }, new[] { "C7", "C8" }.Select(Cell));
+            Assert.False(f.Run(() => (bool)f.Host.ActiveSheet.get_Range("D7").Locked));   // the new input cell
             Assert.True(f.Run(() => f.Host.ActiveSheet.ProtectContents));
-            Assert.Contains("Account=Account.1220;Scenario=Scenario.1;Entity=Region.111;", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            Assert.Contains("Account=Account.1220;Scenario=Scenario.1;Entity=Region.121;", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
             Assert.Empty(f.Messages);
         }
 
@@ -267,18 +268,26 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
         }
 
-        // An input report of Account rows three levels deep in Feb 2024 of S1 (Jan 2024 of Actual is locked): D4 (SalesRevenue) is an input cell.
-        void InputReport()
+        // An input report of Account rows three levels deep in `month` of S1: D4 (SalesRevenue) is an input cell, but in Jan 2024 (of Actual, locked).
+        void InputReport(string month = "Feb 2024")
         {
             NewBook(f);
             View("[Entity].[Region].[S1]");
-            View("[Time].[Calendar].[Feb 2024]");
+            View("[Time].[Calendar].[" + month + "]");
             Design(form =>
             {
                 ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
                 SetCell(form, "Row_ListView_1", ("ExpandLevels", 3));
                 form.BeginInvoke((Action)(() => Click(form, "btnOK")));
             });
+        }
+
+        [Fact]
+        public void InputReportInALockedPeriodHasNoInputCells()
+        {
+            InputReport("Jan 2024");
+            Assert.True(f.Run(() => (bool)f.Host.ActiveSheet.get_Range("D4").Locked));
+            Assert.Empty(f.Messages);
         }
 
         [Fact]

@@ -173,8 +173,7 @@ namespace PlanningStandIn
             if (dims.FirstOrDefault(d => d?.Type == "Measure") is Dimension msr && !c.Tuple.ContainsKey(msr.Label)
                 && msr.Members.FirstOrDefault(x => Store.Eq(x.Model, c.Model)) is Member own) c.Tuple[msr.Label] = own.Id;
             if (c.Tuple.Count == 0) throw new Fail($"The tuple '{tuple}' names no dimension");
-            if (a.Locks.Any(l => Store.Eq(l.Model, m.Label) && a.Dims.FirstOrDefault(d => d.Type == "Scenario") is Dimension sd && c.Tuple.TryGetValue(sd.Label, out var sid) && sd.ByLabel(l.Scenario)?.Id == sid
-                && (l.Member == "" || a.Dim(l.Dimension) is Dimension ld && ld.ByLabel(l.Member) is Member lm && c.Tuple.TryGetValue(ld.Label, out var id) && ld.Ids(ld.Hier(l.Hierarchy), lm).Contains(id)))) return false;
+            if (Locks(a, m.Label).Any(l => c.Tuple.TryGetValue(l.Sd.Label, out var sid) && l.Scen == sid && (l.D == null || c.Tuple.TryGetValue(l.D.Label, out var id) && l.Ids.Contains(id)))) return false;
             if (a.Cells.TryGetValue(c.Key, out var old)) { c.Value = old.Value; c.Comment = old.Comment; }
             object before = isComment ? (object)c.Comment : c.Value;
             if (isComment) c.Comment = comment == "" ? null : comment; else c.Value = value;
@@ -539,14 +538,29 @@ namespace PlanningStandIn
         {
             var a = Ap(r);
             Md(a, r["sModel"]);
-            var t = Soap.Table("Table", "ScenarioMemberId", "Dimension", "Hierarchy", "MemberId").Key("ScenarioMemberId", "Dimension", "Hierarchy", "MemberId");
-            var scen = a.Dims.FirstOrDefault(d => d.Type == "Scenario");
-            foreach (var l in a.Locks.Where(l => Store.Eq(l.Model, r["sModel"])))
+            var t = Soap.Table("Table", "ScenarioMemberId", "Dimension", "Hierarchy", "MemberId", "isLeafMember").Key("ScenarioMemberId", "Dimension", "Hierarchy", "MemberId");
+            // A locked scenario: a row of member '0'; unless locked as a whole, a row for each member its locked dimensions leave open (the time dimension's by hierarchy).
+            foreach (var s in Locks(a, r["sModel"]).GroupBy(l => l.Scen))
             {
-                var d = a.Dim(l.Dimension);
-                t.Add(scen?.ByLabel(l.Scenario)?.Id ?? l.Scenario, l.Dimension, l.Hierarchy, d?.ByLabel(l.Member)?.Id ?? "0");
+                t.Add(s.Key, "", "", "0", "0");
+                if (s.Any(l => l.D == null)) continue;
+                foreach (var d in s.GroupBy(l => l.D))
+                    foreach (var h in d.Key.Type == "Time" ? d.Key.Hierarchies : new List<Hierarchy> { null })
+                        foreach (var mb in d.Key.Members.Where(x => (h == null || h.Contains(x.Label)) && !d.Any(l => l.Ids.Contains(x.Id))))
+                            t.Add(s.Key, d.Key.Label, h?.Label ?? "", mb.Id, (h ?? d.Key.HierOf(mb))?.IsLeaf(mb.Label) == false ? "0" : "1");
             }
             return Soap.Xml(t);
+        }
+
+        /// <summary>The model's data locks: the scenario's id and, for a lock of a member, its dimension and the ids it covers (the member and its descendants).</summary>
+        static IEnumerable<(Dimension Sd, string Scen, Dimension D, HashSet<string> Ids)> Locks(App a, string model)
+        {
+            var sd = a.Dims.FirstOrDefault(d => d.Type == "Scenario");
+            foreach (var l in a.Locks.Where(l => sd != null && Store.Eq(l.Model, model)))
+            {
+                var d = l.Member == "" ? null : a.Dim(l.Dimension);
+                yield return (sd, sd.ByLabel(l.Scenario)?.Id ?? l.Scenario, d, d?.ByLabel(l.Member) is Member m ? d.Ids(d.Hier(l.Hierarchy), m) : new HashSet<string>());
+            }
         }
 
         // ---------------------------------------------------------------- saved views
