@@ -21,7 +21,7 @@ namespace PlanningStandIn
         public Member M;
         public bool All;
         public string Raw = "";
-        public string Tuple => M == null ? "" : D.Label + "=" + H.Label + "." + M.Id + ";";
+        public string Tuple => M == null ? "" : D.Label + "=" + H.Label + "." + M.Id + ";" + (D.Type == "Time" ? "_Time_=" + H.Label + "." + M.Id + ";" : "");
         public bool Leaf => M != null && H.Contains(M.Label) && H.IsLeaf(M.Label);
         public string Text(string property, string unknown = null) => M == null ? (All ? "All" : Raw)
             : Store.Eq(property, "Description") ? M.Description : Store.Eq(property, "MemberId") ? M.Id
@@ -366,7 +366,7 @@ namespace PlanningStandIn
                     var account = rl.Sels.Concat(cl.Sels).Concat(slicer.Values).FirstOrDefault(s => s.D.Type == "Account" && s.M != null);
                     // the cell's own members beyond the row's: the column's, the sections' and the slicer's
                     var rest = Over(Over(Over(slicer, rs.Cv.Values, true), cs.Cv.Values, true), cl.Sels).Values.Where(s => s.M != null && !rl.Sels.Any(x => x.D == s.D));
-                    string ct = Tup(cl) == "" ? "" : string.Concat(rest.Select(s => s.Tuple + (s.D.Type == "Time" ? "_Time_=" + s.H.Label + "." + s.M.Id + ";" : "")));
+                    string ct = Tup(cl) == "" ? "" : string.Concat(rest.Select(s => s.Tuple));
                     sb.Append($"<col tuple=\"{E(ct)}\" stuple=\"\" isallleaf=\"{AllLeaf(cl)}\" sign=\"{account?.M.Sign ?? 1}\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{values[i, j]}</col>");
                 }
                 sb.Append("</row>");
