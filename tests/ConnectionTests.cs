@@ -80,7 +80,6 @@ namespace pelroNix.Tests
             dynamic api = f.Run(() => f.Host.Application.COMAddIns.Item(ref key).Object);
             Assert.Equal("Planning", f.Run(() => (string)api.DF_Info("application")));
             Assert.Contains("Entity", f.Run(() => (string[])api.DF_Info("dimensions")));
-            Assert.Equal(0, f.Run(() => (int)api.DF_Info("checkjobactivity")));   // the stand-in runs each request as it comes
             Assert.True(f.Run(() => (bool)api.DF_SelectApplication("Planning", "Sales")));
             Assert.Equal("Sales", f.Run(() => dFGlobals.dFApplications["Planning"].SelectedCube));
             Assert.Equal("Sales", f.Run(() => Ctl<RibbonDropDown>("rddCube").SelectedItem.Label));

@@ -211,18 +211,10 @@ namespace pelroNix.Tests
             Assert.Equal(750d, Cell("D6"));
         }
 
-        // Sets the view's scenario as a macro does.
-        void Scenario(string label)
-        {
-            object key = "pelroNix";
-            f.Run(() => ((dynamic)f.Host.Application.COMAddIns.Item(ref key).Object).DF_MemberSelect("Scenario", false, true, false, "[Scenario].[Scenario].[" + label + "]"));
-        }
-
-        // An input report of Account rows three levels deep with the "[ add ]" link, for the scenario (and members of the view).
-        void AddLineReport(string scenario = "Actual", params string[] view)
+        // An input report of Account rows three levels deep with the "[ add ]" link, for the members of the view.
+        void AddLineReport(params string[] view)
         {
             NewBook(f);
-            Scenario(scenario);
             foreach (var member in view) View(member);
             Design(form =>
             {
@@ -250,7 +242,7 @@ namespace pelroNix.Tests
         [Fact]
         public void AddLinkOfAnInputTemplateInsertsTheChosenSuppressedAccount()
         {
-            AddLineReport("Actual", "[Entity].[Region].[S1]", "[Time].[Calendar].[Feb 2024]");   // Jan 2024 of Actual is locked
+            AddLineReport("[Entity].[Region].[S1]", "[Time].[Calendar].[Feb 2024]");   // Jan 2024 of Actual is locked
             Assert.Equal("[ add ]", Cell("C7"));   // below NetIncome; the zero accounts are suppressed
             f.Run(() => dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange].ProtectSheet = true);
             Assert.Equal("OtherRevenue - Other revenue,Salaries - Salaries and wages,Rent - Office rent,Travel - Travel", AddLine("C7", 2));
@@ -274,7 +266,7 @@ namespace pelroNix.Tests
         [Fact]
         public void InputTemplateWithoutValuesShowsItsHeadersAndAddLink()
         {
-            AddLineReport("Budget");   // the seed holds no Budget value
+            AddLineReport("[Scenario].[Scenario].[Budget]");   // the seed holds no Budget value
             Assert.Equal(new object[] { "Account", "N1", "N2", "North", "SalesRevenue", "[ add ]" }, new[] { "C3", "D3", "E3", "F3", "C4", "C5" }.Select(Cell));
             AddLine("C5", 2);   // Rent
             f.Run(() => f.Host.Edit("D5", "321"));
@@ -282,7 +274,7 @@ namespace pelroNix.Tests
             Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));
             Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
             Assert.Equal(new object[] { "Rent", 321d }, new[] { "C6", "D6" }.Select(Cell));
-            Scenario("Actual");   // back, for the other tests
+            View("[Scenario].[Scenario].[Actual]");   // back, for the other tests
             Assert.Empty(f.Messages);
         }
 
@@ -304,6 +296,7 @@ namespace pelroNix.Tests
         public void InputReportInALockedPeriodHasNoInputCells()
         {
             InputReport("Jan 2024");
+            Assert.Equal("SalesRevenue", Cell("C4"));
             Assert.True(f.Run(() => (bool)f.Host.ActiveSheet.get_Range("D4").Locked));
             Assert.Empty(f.Messages);
         }
@@ -350,7 +343,7 @@ namespace pelroNix.Tests
         }
 
         [Fact]
-        public void SendWorkbookSendsACopiedInputReportAndItsOriginal()
+        public void SendWorkbookSendsACopiedInputReport()
         {
             InputReport();
             f.Run(() => { f.Host.Click("rbtCopyReport"); f.Host.Edit("D4", "333"); Book.Worksheets["Sheet1"].Activate(); f.Host.Edit("D4", "210"); });

@@ -207,8 +207,9 @@ namespace PlanningStandIn
             var found = new List<(string Label, int Depth)>();
             if (sel?.M != null) { if (!exclude) found.Add((sel.M.Label, 0)); found.AddRange(h.Descendants(sel.M.Label, levels)); }
             else foreach (var root in h.Labels.Where(l => h.Parent[l] == "")) { found.Add((root, 0)); found.AddRange(h.Descendants(root, levels)); }
-            // Without parent levels only the current member, the deepest requested level and leaves above it remain.
-            if (!parents) found = found.Where(f => f.Depth == 0 || (levels > 0 && f.Depth == levels) || h.IsLeaf(f.Label)).ToList();
+            // Without parent levels only the current member, the deepest requested level and leaves above it remain
+            // (the roots of an {ALL} expansion are its level 0, not a current member).
+            if (!parents) found = found.Where(f => (f.Depth == 0 && (sel?.M != null || levels == 0)) || (levels > 0 && f.Depth == levels) || h.IsLeaf(f.Label)).ToList();
             var all = MemberTable(a, d.Label + "." + h.Label, "");
             var t = all.Clone();
             foreach (var f in found) t.ImportRow(all.Rows.Find(f.Label));
