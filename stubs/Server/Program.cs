@@ -70,7 +70,7 @@ namespace PlanningStandIn
                     status = 404;
                     result = "Stand-in planning server: POST SOAP 1.1 requests to /dFService/dFService.asmx";
                 }
-                else if (store.Identify(Identity(ctx)) == null)
+                else if (!(store.Identify(Identity(ctx)) is User user))
                 {
                     status = 401;
                     result = "Unknown user " + Identity(ctx);
@@ -79,7 +79,7 @@ namespace PlanningStandIn
                 {
                     string body;
                     using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
-                    result = Run(Identity(ctx), body, out action);
+                    result = Run(user, body, out action);
                     result = Soap.Envelope(action == "-" ? "Unknown" : action, result);
                 }
             }
@@ -104,14 +104,14 @@ namespace PlanningStandIn
         }
 
         /// <summary>Parses one SOAP body and runs its action; every failure becomes an &lt;error&gt; result.</summary>
-        static string Run(string identity, string body, out string action)
+        static string Run(User user, string body, out string action)
         {
             action = "-";
             try
             {
                 var req = Soap.Parse(body);
                 action = req.Action;
-                req.User = store.Identify(identity);
+                req.User = user;
                 if (!actions.TryGetValue(req.Action, out var m)) return Soap.Error("Unknown action " + req.Action);
                 lock (store)
                     return (string)m.Invoke(new Actions(store, mailDir), new object[] { req });
