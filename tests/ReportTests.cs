@@ -211,18 +211,20 @@ namespace pelroNix.Tests
             Assert.Equal(750d, Cell("D6"));
         }
 
-        // An input report of Account rows three levels deep with the "[ add ]" link, for the members of the view.
-        void AddLineReport(params string[] view)
+        // An input report of Account rows three levels deep (with the link `add` for suppressed accounts), for the members of the view.
+        void DesignInputReport(string add, params string[] view)
         {
             NewBook(f);
             foreach (var member in view) View(member);
             Design(form =>
             {
                 ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
-                SetCell(form, "Row_ListView_1", ("ExpandLevels", 3), ("AddSuppressedItems", "add"));
+                SetCell(form, "Row_ListView_1", ("ExpandLevels", 3), ("AddSuppressedItems", add));
                 form.BeginInvoke((Action)(() => Click(form, "btnOK")));
             });
         }
+
+        void AddLineReport(params string[] view) => DesignInputReport("add", view);
 
         // Follows the add link in `address`, picks the offered account `pick` and gives back the offered accounts.
         string AddLine(string address, int pick)
@@ -279,18 +281,7 @@ namespace pelroNix.Tests
         }
 
         // An input report of Account rows three levels deep in `month` of S1: D4 (SalesRevenue) is an input cell, but in Jan 2024 (of Actual, locked).
-        void InputReport(string month = "Feb 2024")
-        {
-            NewBook(f);
-            View("[Entity].[Region].[S1]");
-            View("[Time].[Calendar].[" + month + "]");
-            Design(form =>
-            {
-                ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
-                SetCell(form, "Row_ListView_1", ("ExpandLevels", 3));
-                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
-            });
-        }
+        void InputReport(string month = "Feb 2024") => DesignInputReport("", "[Entity].[Region].[S1]", "[Time].[Calendar].[" + month + "]");
 
         [Fact]
         public void InputReportInALockedPeriodHasNoInputCells()
