@@ -32,7 +32,7 @@ namespace pelroNix
     }
 
     /// <summary>
-    /// The helpers of frmWorkflowStatus.
+    /// Helpers shared by the workflow, data manager and task action dialogs.
     /// </summary>
     public static class dFU
     {

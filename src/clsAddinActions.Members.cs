@@ -43,7 +43,11 @@ namespace pelroNix
             }
             if (!File.Exists(sFilePathName))
             {
-                if (sFilePathName != "") dFGlobals.dFMessage = "Workbook not found: " + sFilePathName;   // else the download's reason stays
+                // Without a path the download's reason stays the message.
+                if (sFilePathName != "")
+                {
+                    dFGlobals.dFMessage = "Workbook not found: " + sFilePathName;
+                }
                 return null;
             }
             return oApp.Workbooks.Open(sFilePathName, AddToMru: !bOpenedFromLibrary);

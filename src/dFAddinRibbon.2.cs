@@ -197,7 +197,7 @@ public partial class dFAddinRibbon : RibbonBase
 
         UpdateButtonLabel(oButton, o, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo[o.Dimension].ShortLabel, dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo[o.Dimension].RibbonDisplay);
 
-        Dictionary<string, string> dicHierarchyShortLabel = dFGlLib.dfblXDimensionHierarchies(o.Dimension);
+        Dictionary<string, string> dicHierarchyShortLabel = dFGlobals.getDimensionHierarchyInfo(o.Dimension);
         if (dicHierarchyShortLabel != null)
         {
           if (dicHierarchyShortLabel.ContainsKey(o.Hierarchy))

@@ -1,30 +1,13 @@
 using System;
-using System.Collections.Generic;
-using System.Data;
 using System.Diagnostics;
 
 namespace pelroNix
 {
     /// <summary>
-    /// Application-level lookups used by the ribbon: cached member tables, hierarchy columns, the
-    /// start-up view document and the event log.
+    /// The ribbon's event log.
     /// </summary>
     public static class dFGlLib
     {
-        /// <summary>
-        /// The hierarchies of a dimension of the current application, keyed by hierarchy, with the
-        /// columns of its levels for each; null when the dimension is unknown.
-        /// </summary>
-        public static Dictionary<string, string> dfblXDimensionHierarchies(string sDimension)
-        {
-            dFApplication oApplication = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication];
-            if (!oApplication.dFDimensionInfo.ContainsKey(sDimension))
-            {
-                return null;
-            }
-            return oApplication.dFDimensionInfo[sDimension].HierarchyColumns;
-        }
-
         /// <summary>
         /// Writes an entry for the application (its selected model and the given details) to the
         /// trace log and returns it.

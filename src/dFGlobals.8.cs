@@ -45,10 +45,10 @@ namespace pelroNix
                             dfMember.Dimension = sDimension;
                             string str3 = strArray[index];
                             string str4 = str3.Trim();
-                            // The label is never empty at this point because the prefix and
-                            // brackets are always present, e.g. parent "A" and entry " x " give
-                            // "A.[x]".
-                            dfMember.Label = str1 + ".[" + str4 + "]";
+                            // The unique name gives the member its hierarchy and label, e.g. parent
+                            // "[Account]" and entry " Rent " give hierarchy Account and label Rent;
+                            // an empty entry gives an empty label.
+                            dfMember.SetLabelAndHierarchy(str1 + ".[" + str4 + "]");
                             if (!(dfMember.Label == ""))
                             {
                                 dfMember.HierarchyColumns = oApp.dFDimensionInfo[dfMember.Dimension].HierarchyColumns[dfMember.Hierarchy];
@@ -82,7 +82,7 @@ namespace pelroNix
                             dfMember.Dimension = sDimension;
                             // Concatenating with "" turns an empty cell into "" instead of null.
                             string str = "" + rangeFromName.Cells[Index1, Index2].Value2;
-                            dfMember.Label = str1 + ".[" + str.Trim() + "]";
+                            dfMember.SetLabelAndHierarchy(str1 + ".[" + str.Trim() + "]");
                             if (!(dfMember.Label == ""))
                             {
                                 dfMember.HierarchyColumns = oApp.dFDimensionInfo[dfMember.Dimension].HierarchyColumns[dfMember.Hierarchy];

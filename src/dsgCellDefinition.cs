@@ -29,6 +29,8 @@ namespace pelroNix
         /// with a null section throws in those setters and getters.
         /// </summary>
         public dsgReportSection Section;
+        [Browsable(false)] public string ListPrefix { get; set; } = "";
+        [Browsable(false)] public string DimensionMemberName { get; set; } = "";
 
         /// <summary>
         /// A new cell only sets its type; every other setting keeps the field defaults of clsCellDefinition.

@@ -51,6 +51,7 @@ namespace pelroNix
                         {
                             dCell.PropertyFilterExpression = "";
                             dCell.PropertyFiltersXML = "";
+                            dCell.DimensionMemberName = "";
                         }
                         // clear conflicting properties
                         if ("Formula~Blank~MultiRange~Comment~".Contains(dCell.Action + "~"))
@@ -117,6 +118,13 @@ namespace pelroNix
                         if (dCell.RangeName.Contains("~"))
                         {
                             dCell.RangeName = "";
+                        }
+                    }
+                    if (dCell.Action != "Range")
+                    {
+                        if (dCell.Action != "MultiRange")
+                        {
+                            dCell.ListPrefix = "";
                         }
                     }
                     if (dCell.Action != "Range")

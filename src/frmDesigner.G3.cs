@@ -139,15 +139,4 @@ namespace pelroNix
             }
         }
     }
-
-    /// <summary>
-    /// Names of the elements of a report definition's XML.
-    /// </summary>
-    public static class dFXMLObjects
-    {
-        /// <summary>
-        /// The element that holds the report's range name, e.g. &lt;range rc="..."&gt;zallaNor_R1&lt;/range&gt;.
-        /// </summary>
-        public const string ReportDefinitionRange = "range";
-    }
 }

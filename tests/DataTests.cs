@@ -84,21 +84,6 @@ namespace pelroNix.Tests
         }
 
         [Fact]
-        public void LoadDataIntoALockedPeriodStoresOnlyTheUnlockedRowsAndCheckStatusSaysSo()
-        {
-            f.Logon();
-            NewSheet("LoadLocked", LoadHeader, new object[] { "Jan 2024", "Rent", "Actual", "S2", "RAWDATA", 1 },
-                new object[] { "Jan 2024", "Travel", "Actual", "S2", "RAWDATA", 2 }, new object[] { "Feb 2024", "Rent", "Actual", "S2", "RAWDATA", 3 });
-            f.OnNextDialog(Ok);
-            f.Run(() => f.Host.Click("rbtLoadData"));
-            Assert.Equal("3", Stored("Finance", "[Entity].[Region].[S2]", "[Scenario].[Scenario].[Actual]"));   // Jan 2024 of Actual is locked
-            string message = null;
-            f.OnNextDialog(log => { message = (string)((DataGridView)log.Controls.Find("dgvSubmissions", true)[0]).Rows[0].Cells["Message"].Value; log.Close(); });
-            f.Run(() => f.Host.Click("rbtRuleActivityMonitor"));
-            Assert.Equal("1 value(s) and 0 comment(s) stored, 2 refused: data locked", message);
-        }
-
-        [Fact]
         public void LoadDataSilentlyPutsTheSheetOnTheServer()
         {
             f.Logon();

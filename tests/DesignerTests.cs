@@ -52,6 +52,20 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void RangeCellListsTheMembersNamedInAWorkbookRange()
+        {
+            NewBook(f);
+            f.Run(() => { f.Host.ActiveSheet.get_Range("Z1").Value2 = "[Account],Rent,Travel"; f.Host.Application.ActiveWorkbook.Names.Add("Accts", "=Sheet1!$Z$1"); });
+            Design(f, form =>
+            {
+                SetCell(form, "Row_ListView_1", ("Action", "Range"), ("RangeName", "Accts"), ("SuppressZero", false));
+                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+            Assert.Empty(f.Messages);
+            Assert.Equal(new object[] { "Rent", "Travel" }, new[] { "C4", "C5" }.Select(Cell));
+        }
+
+        [Fact]
         public void SortOptionsEditorSortsTheRowSectionByAColumn()
         {
             NewBook(f);

@@ -224,8 +224,6 @@ namespace pelroNix.Tests
             });
         }
 
-        void AddLineReport(params string[] view) => DesignInputReport("add", view);
-
         // Follows the add link in `address`, picks the offered account `pick` and gives back the offered accounts.
         string AddLine(string address, int pick)
         {
@@ -244,7 +242,7 @@ namespace pelroNix.Tests
         [Fact]
         public void AddLinkOfAnInputTemplateInsertsTheChosenSuppressedAccount()
         {
-            AddLineReport("[Entity].[Region].[S1]", "[Time].[Calendar].[Feb 2024]");   // Jan 2024 of Actual is locked
+            DesignInputReport("add", "[Entity].[Region].[S1]", "[Time].[Calendar].[Feb 2024]");   // Jan 2024 of Actual is locked
             Assert.Equal("[ add ]", Cell("C7"));   // below NetIncome; the zero accounts are suppressed
             f.Run(() => dFGlobals.dFReportDefinition[dFGlobals.ActiveWorkbookName][dFGlobals.ActiveSheetReportRange].ProtectSheet = true);
             Assert.Equal("OtherRevenue - Other revenue,Salaries - Salaries and wages,Rent - Office rent,Travel - Travel", AddLine("C7", 2));
@@ -258,7 +256,7 @@ namespace pelroNix.Tests
         [Fact]
         public void AddLinkAfterADrillOffersTheSuppressedAccounts()
         {
-            AddLineReport();
+            DesignInputReport("add");
             foreach (var drill in new[] { "Drill Up Account", "Drill Down Account" })   // levels 3, 1, 2
                 f.Run(() => { f.Host.RightClick("D4"); f.Host.RunCellCommand(drill); });
             Assert.Equal("OtherRevenue - Other revenue,Rent - Office rent,Travel - Travel", AddLine("C9", 1));
@@ -268,7 +266,7 @@ namespace pelroNix.Tests
         [Fact]
         public void InputTemplateWithoutValuesShowsItsHeadersAndAddLink()
         {
-            AddLineReport("[Scenario].[Scenario].[Budget]");   // the seed holds no Budget value
+            DesignInputReport("add", "[Scenario].[Scenario].[Budget]");   // the seed holds no Budget value
             Assert.Equal(new object[] { "Account", "N1", "N2", "North", "SalesRevenue", "[ add ]" }, new[] { "C3", "D3", "E3", "F3", "C4", "C5" }.Select(Cell));
             AddLine("C5", 2);   // Rent
             f.Run(() => f.Host.Edit("D5", "321"));

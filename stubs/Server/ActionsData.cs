@@ -124,10 +124,11 @@ namespace PlanningStandIn
                 case "LOADDATA":
                 {
                     if (job == null) throw new Fail("The request carries no job");
-                    int values = 0, comments = 0, refused = 0;
-                    foreach (XmlNode d in job.SelectNodes("tuples/data")) { if (Keep(a, model, d.Attr("tuple"), r.User, ParseNumber(d.InnerText), null, false)) values++; else refused++; }
-                    foreach (XmlNode d in job.SelectNodes("comments/data")) { if (Keep(a, model, d.Attr("tuple"), r.User, null, d.InnerText, true)) comments++; else refused++; }
-                    return Record(a, r, action, model, $"{values} value(s) and {comments} comment(s) stored" + (refused > 0 ? $", {refused} refused: data locked" : "")).Id.ToString();
+                    int values = 0, comments = 0;
+                    var refused = new List<string>();
+                    foreach (XmlNode d in job.SelectNodes("tuples/data")) { if (Keep(a, model, d.Attr("tuple"), r.User, ParseNumber(d.InnerText), null, false) is string why) refused.Add(why); else values++; }
+                    foreach (XmlNode d in job.SelectNodes("comments/data")) { if (Keep(a, model, d.Attr("tuple"), r.User, null, d.InnerText, true) is string why) refused.Add(why); else comments++; }
+                    return Record(a, r, action, model, $"{values} value(s) and {comments} comment(s) stored" + string.Concat(refused.GroupBy(x => x).Select(g => $", {g.Count()} refused: {g.Key}"))).Id.ToString();
                 }
                 case "CLEARDATA":
                 {
@@ -161,8 +162,9 @@ namespace PlanningStandIn
             }
         }
 
-        /// <summary>Stores a value or comment; false for a cell under a data lock (of its scenario, or of a member of it and the member's descendants).</summary>
-        bool Keep(App a, string model, string tuple, User u, double? value, string comment, bool isComment)
+        /// <summary>Stores a value or comment; else gives the reason: a dimension of the model the tuple names no member of,
+        /// or a data lock (of its scenario, or of a member of it and the member's descendants).</summary>
+        string Keep(App a, string model, string tuple, User u, double? value, string comment, bool isComment)
         {
             var m = a.Mod(model);
             var c = new Cell { Model = m.Label, Tuple = a.ParseTuple(tuple), User = u.Id };
@@ -173,13 +175,14 @@ namespace PlanningStandIn
             if (dims.FirstOrDefault(d => d?.Type == "Measure") is Dimension msr && !c.Tuple.ContainsKey(msr.Label)
                 && msr.Members.FirstOrDefault(x => Store.Eq(x.Model, c.Model)) is Member own) c.Tuple[msr.Label] = own.Id;
             if (c.Tuple.Count == 0) throw new Fail($"The tuple '{tuple}' names no dimension");
-            if (Locks(a, m.Label).Any(l => c.Tuple.TryGetValue(l.Sd.Label, out var sid) && l.Scen == sid && (l.D == null || c.Tuple.TryGetValue(l.D.Label, out var id) && l.Ids.Contains(id)))) return false;
+            if (dims.FirstOrDefault(d => d != null && d.Type != "TimeDataView" && !c.Tuple.ContainsKey(d.Label)) is Dimension none) return $"no {none.Label} member";
+            if (Locks(a, m.Label).Any(l => c.Tuple.TryGetValue(l.Sd.Label, out var sid) && l.Scen == sid && (l.D == null || c.Tuple.TryGetValue(l.D.Label, out var id) && l.Ids.Contains(id)))) return "data locked";
             if (a.Cells.TryGetValue(c.Key, out var old)) { c.Value = old.Value; c.Comment = old.Comment; }
             object before = isComment ? (object)c.Comment : c.Value;
             if (isComment) c.Comment = comment == "" ? null : comment; else c.Value = value;
             if (c.Value == null && c.Comment == null) a.Cells.Remove(c.Key); else a.Cells[c.Key] = c;
             a.Audit.Add(new Cell { Model = c.Model, Tuple = c.Tuple, User = u.Id, Value = isComment ? null : value, Comment = isComment ? comment : null, From = before });
-            return true;
+            return null;
         }
 
         /// <summary>Requests are carried out when they arrive, so none is ever pending.</summary>

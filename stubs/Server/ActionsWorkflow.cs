@@ -312,7 +312,6 @@ namespace PlanningStandIn
             f.Folder = r["sFolder"];
             f.Name = r["sFileName"];
             f.Content = r["sFileContents"];
-            f.ReportDefinition = r["sReportDefinition"];
             f.Changed = DateTime.Now;
             return f.Guid;
         }

@@ -167,7 +167,7 @@ namespace PlanningStandIn
 
     sealed class LibFile
     {
-        public string Guid = System.Guid.NewGuid().ToString(), Folder = "", Name = "", Owner = "", Content = "", ReportDefinition = "";
+        public string Guid = System.Guid.NewGuid().ToString(), Folder = "", Name = "", Owner = "", Content = "";
         public bool IsFolder;
         public DateTime Changed = DateTime.Now;
         public List<string> Shared = new List<string>();
