@@ -168,14 +168,14 @@ namespace PlanningStandIn
         {
             var m = a.Mod(model);
             var c = new Cell { Model = m.Label, Tuple = a.ParseTuple(tuple), User = u.Id };
-            var dims = m.Dims.Select(a.Dim).ToList();
             // A cell is kept by its model's dimensions; the time data view is a view of it (RAWDATA), not a part of its key.
-            foreach (var k in c.Tuple.Keys.Where(k => a.Dim(k) is Dimension d && (d.Type == "TimeDataView" || !dims.Contains(d))).ToList()) c.Tuple.Remove(k);
+            var dims = m.Dims.Select(a.Dim).Where(d => d != null && d.Type != "TimeDataView").ToList();
+            foreach (var k in c.Tuple.Keys.Where(k => a.Dim(k) is Dimension d && !dims.Contains(d)).ToList()) c.Tuple.Remove(k);
             // A tuple without a measure (as Rollback Selected Cells sends it) is of the model's own measure.
-            if (dims.FirstOrDefault(d => d?.Type == "Measure") is Dimension msr && !c.Tuple.ContainsKey(msr.Label)
+            if (dims.FirstOrDefault(d => d.Type == "Measure") is Dimension msr && !c.Tuple.ContainsKey(msr.Label)
                 && msr.Members.FirstOrDefault(x => Store.Eq(x.Model, c.Model)) is Member own) c.Tuple[msr.Label] = own.Id;
             if (c.Tuple.Count == 0) throw new Fail($"The tuple '{tuple}' names no dimension");
-            if (dims.FirstOrDefault(d => d != null && d.Type != "TimeDataView" && !c.Tuple.ContainsKey(d.Label)) is Dimension none) return $"no {none.Label} member";
+            if (dims.FirstOrDefault(d => !c.Tuple.ContainsKey(d.Label)) is Dimension none) return $"no {none.Label} member";
             if (Locks(a, m.Label).Any(l => c.Tuple.TryGetValue(l.Sd.Label, out var sid) && l.Scen == sid && (l.D == null || c.Tuple.TryGetValue(l.D.Label, out var id) && l.Ids.Contains(id)))) return "data locked";
             if (a.Cells.TryGetValue(c.Key, out var old)) { c.Value = old.Value; c.Comment = old.Comment; }
             object before = isComment ? (object)c.Comment : c.Value;
