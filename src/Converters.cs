@@ -90,7 +90,7 @@ namespace pelroNix
     {
         protected override List<string> GetChoices(dsgCellDefinition oCell)
         {
-            List<string> oActions = new List<string> { "Expand", "ExpandList", "List", "Range", "MultiRange", "Property", "Formula", "Blank" };
+            List<string> oActions = new List<string> { "Expand", "ExpandList", "Member", "List", "Range", "MultiRange", "Property", "Formula", "Blank" };
             if (oCell == null || oCell.CellType == "Row") { oActions.Add("Repeat"); }
             if (oCell == null || oCell.CellType == "Column") { oActions.Add("Comment"); }
             return oActions;

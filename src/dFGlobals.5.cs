@@ -92,8 +92,8 @@ namespace pelroNix
                             if (oApp.dFDimensionInfo.ContainsKey(oLocalMember.Dimension))
                             {
                                 oLocalMember.Dimension = dFApplications[dFCurrentApplication].dFDimensionInfo[oLocalMember.Dimension].Label;
-                                // The hierarchy is replaced by the one whose flag value is "true".
-                                oLocalMember.Hierarchy = oApp.dFDimensionInfo[oLocalMember.Dimension].HierarchyColumns.First(kv => kv.Value == "true").Key;
+                                // A hierarchy the dimension does not have is replaced by its default one.
+                                oLocalMember.Hierarchy = oApp.dFDimensionInfo[oLocalMember.Dimension].HierarchyColumns.ContainsKey(oLocalMember.Hierarchy) ? oLocalMember.Hierarchy : oApp.dFDimensionInfo[oLocalMember.Dimension].DefaultHierarchy;
                             }
                             oLocalMember.HierarchyColumns = oApp.dFDimensionInfo[oLocalMember.Dimension].HierarchyColumns[oLocalMember.Hierarchy];
 

@@ -134,7 +134,7 @@ namespace pelroNix
                         Version = 1
                     };
                     
-                    dFUtil.CustomizeCVForModel(ReportDesign.ReportModel, ref ReportDesign.CurrentView);
+                    dFGlobals.SetSlicertoCVMember(ReportDesign.ReportModel, ref ReportDesign.CurrentView);
 
                     layoutPanel.ColumnCount += 1;
                     AddColumnControl(layoutPanel.ColumnCount - 1, null, null, ReportDesign.GetNextID());

@@ -209,7 +209,7 @@ namespace pelroNix
                 dsgReportSectionTo = new dsgReportSection(ReportDesign.ColumnSections[i]);
                 // The section's CurrentView is refreshed by reference before its cells are read,
                 // so ApplyCurrentViewLabel edits the refreshed view.
-                dFUtil.CustomizeCVForModel(ReportDesign.ReportModel, ref dsgReportSectionTo.CurrentView);
+                dFGlobals.SetSlicertoCVMember(ReportDesign.ReportModel, ref dsgReportSectionTo.CurrentView);
                 // Dictionary.Add throws ArgumentException on a repeated key. Column and row
                 // sections share this one dictionary, so an ID must be unique across both.
                 sectionsById.Add(dsgReportSectionTo.ID, dsgReportSectionTo);
@@ -243,7 +243,7 @@ namespace pelroNix
             for (int i = 0; i < ReportDesign.RowSections.Count; i++)
             {
                 dsgReportSectionTo = new dsgReportSection(ReportDesign.RowSections[i]);
-                dFUtil.CustomizeCVForModel(ReportDesign.ReportModel, ref dsgReportSectionTo.CurrentView);
+                dFGlobals.SetSlicertoCVMember(ReportDesign.ReportModel, ref dsgReportSectionTo.CurrentView);
                 sectionsById.Add(dsgReportSectionTo.ID, dsgReportSectionTo);
 
                 for (int j = 0; j < ReportDesign.RowSections[i].Cells.Count; j++)
@@ -369,7 +369,7 @@ namespace pelroNix
             string sMembers = "";
 
             // The view is refreshed by reference before the grid is rebuilt from it.
-            dFUtil.CustomizeCVForModel(ReportDesign.ReportModel, ref dataFactoryCurrentView);
+            dFGlobals.SetSlicertoCVMember(ReportDesign.ReportModel, ref dataFactoryCurrentView);
 
             dgvCurrentView.Rows.Clear();
             foreach (var oKeyPair in dataFactoryCurrentView.Slicer)

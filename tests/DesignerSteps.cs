@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -38,6 +39,14 @@ namespace pelroNix.Tests
             return root.GridItems.Cast<GridItem>().ToArray();
         }
 
+        // Runs an item of a designer list's context menu ("Append Row" of HandleRowMenuClick) and gives back the name of the
+        // section list added last.
+        public static string Menu(Form form, string handler, string item)
+        {
+            form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new ToolStripMenuItem(item), EventArgs.Empty });
+            return FormSteps.All(form).OfType<ListView>().Last(l => l.Name.StartsWith(handler.Contains("Row") ? "Row_" : "Col_")).Name;
+        }
+
         public static void Click(Form form, string button) => ((Button)form.Controls.Find(button, true)[0]).PerformClick();
 
         // Clicks the "..." button of a property in the designer's grid after the current dialog handler
@@ -50,6 +59,24 @@ namespace pelroNix.Tests
             form.BeginInvoke((Action)(() =>
             {
                 view.GetType().GetMethod("DialogButtonClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { null, EventArgs.Empty });
+                then();
+            }));
+        }
+
+        // Double-clicks the dimension's row of a designer slicer grid, checks the members in the member picker that opens
+        // (after the current dialog handler returns), then runs `then`.
+        public static void PickSlicer(HostFixture f, Form form, string grid, string dimension, string[] members, Action then)
+        {
+            var slicer = (DataGridView)form.Controls.Find(grid, true)[0];
+            slicer.CurrentCell = slicer.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == dimension).Cells[0];
+            f.OnNextDialog(select =>
+            {
+                foreach (var node in FormSteps.All(select).OfType<TreeView>().SelectMany(t => FormSteps.Nodes(t.Nodes)).Where(n => members.Contains((n.Tag as DataRow)?["Label"].ToString()))) node.Checked = true;
+                Click(select, "btnOK");
+            });
+            form.BeginInvoke((Action)(() =>
+            {
+                typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(slicer, new object[] { EventArgs.Empty });
                 then();
             }));
         }

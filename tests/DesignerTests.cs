@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -63,6 +64,81 @@ namespace pelroNix.Tests
             });
             Assert.Empty(f.Messages);
             Assert.Equal(new object[] { "Rent", "Travel" }, new[] { "C4", "C5" }.Select(Cell));
+        }
+
+        [Fact]
+        public void ReportSlicerFixesAMemberOfTheReportOverTheRibbonsView()
+        {
+            NewBook(f);
+            string[] dimensions = null;
+            Design(f, form =>
+            {
+                dimensions = ((DataGridView)form.Controls.Find("dgvReportSlicer", true)[0]).Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value).ToArray();
+                PickSlicer(f, form, "dgvReportSlicer", "Entity", new[] { "Total" }, () => Click(form, "btnOK"));
+            });
+            Assert.Empty(f.Messages);
+            Assert.Subset(new HashSet<string>(dimensions), new HashSet<string> { "Time", "Account", "Scenario", "Entity", "View", "Measures" });
+            Assert.Contains("<cv><member label=\"[Entity].[Region].[Total]\"", Definition);
+            // Entity Total expanded (South has no value) where the ribbon's North would give N1 and North
+            Assert.Equal(new object[] { "North", "Total", "Revenue", 1200.0 }, new[] { "D3", "E3", "C4", "E4" }.Select(Cell));
+        }
+
+        [Fact]
+        public void RepeatRowRepeatsTheSectionsItCoversForEachMemberOfItsSlicer()
+        {
+            NewBook(f);
+            Design(f, form =>
+            {
+                SetCell(form, "Row_ListView_1", ("Action", "Repeat"), ("RepeatNext", 1));
+                PickSlicer(f, form, "dgvCellSlicer", "Entity", new[] { "N1", "S1" }, () =>
+                {
+                    SetCell(form, Menu(form, "HandleRowMenuClick", "Append Row"), ("Dimension", "Account"), ("ExpandLevels", 1), ("SuppressZero", false));
+                    SetCell(form, "Col_ListView_1", ("Dimension", "Scenario"), ("Action", "Member"));
+                    Click(form, "btnOK");
+                });
+            });
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Empty(f.Messages);
+            Assert.Equal(new object[] { "N1", "Revenue", "NetIncome", "S1", "Revenue", "NetIncome" }, new[] { "C4", "C5", "C7", "C8", "C9", "C11" }.Select(Cell));
+            Assert.Equal(new object[] { 1200.0, 750.0, null, null }, new[] { "D5", "D7", "D9", "D11" }.Select(Cell));   // S1 has no value in Jan 2024
+        }
+
+        [Fact]
+        public void FormulaRowAndColumnCalculateOverTheRenderedCells()
+        {
+            NewBook(f);
+            Design(f, form =>
+            {
+                SetCell(form, Menu(form, "HandleRowMenuClick", "Append Row"), ("Action", "Formula"), ("Formula", "{{R2:SUM}}"), ("CellText", "Total"));
+                SetCell(form, Menu(form, "HandleColumnMenuClick", "Append Column"), ("Action", "Formula"), ("Formula", "={{C1}}*2"), ("CellText", "Twice"));
+                SetCell(form, "Col_ListView_1", ("Action", "Member"));
+                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Empty(f.Messages);
+            // Revenue, Expenses, NetIncome and Total by North and Twice
+            Assert.Equal(new object[] { "North", "Twice", "Total", 1200.0, 2400.0, 1500.0, 3000.0 }, new[] { "D3", "E3", "C7", "D4", "E4", "D7", "E7" }.Select(Cell));
+            Assert.Equal(new[] { "=D4*2", "=SUM(D4:D6)" }, new[] { "E4", "D7" }.Select(a => f.Run(() => (string)f.Host.ActiveSheet.get_Range(a).Formula)));
+        }
+
+        [Fact]
+        public void MultiRangeRowTakesTheMembersOfEachRowOfTheName()
+        {
+            NewBook(f);
+            f.Run(() =>
+            {
+                var sheet = f.Host.ActiveSheet;
+                sheet.get_Range("Z1:AA3").Value2 = new object[,] { { "[Entity].[Region]", "[Account].[Account]" }, { "N1", "Revenue" }, { "North", "Expenses" } };
+                f.Host.Application.ActiveWorkbook.Names.Add("Pairs", "=Sheet1!$Z$1:$AA$3");
+            });
+            Design(f, form =>
+            {
+                SetCell(form, "Row_ListView_1", ("Action", "MultiRange"), ("RangeName", "Pairs"));
+                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+            Assert.Empty(f.Messages);
+            Assert.Contains("<member label=\"[Entity].[Region].[N1]~[Account].[Account].[Revenue]\"", Definition);
+            Assert.Contains("<member label=\"[Entity].[Region].[North]~[Account].[Account].[Expenses]\"", Definition);
         }
 
         [Fact]

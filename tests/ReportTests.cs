@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Excel = Microsoft.Office.Interop.Excel;
 using Xunit;
 using static pelroNix.Tests.DesignerSteps;
+using static pelroNix.Tests.FormSteps;
 
 namespace pelroNix.Tests
 {
@@ -280,6 +281,39 @@ namespace pelroNix.Tests
 
         // An input report of Account rows three levels deep in `month` of S1: D4 (SalesRevenue) is an input cell, but in Jan 2024 (of Actual, locked).
         void InputReport(string month = "Feb 2024") => DesignInputReport("", "[Entity].[Region].[S1]", "[Time].[Calendar].[" + month + "]");
+
+        [Fact]
+        public void CommentColumnOfAnInputTemplateSendsAndShowsTheTypedComments()
+        {
+            NewBook(f);
+            View("[Entity].[Region].[S1]");
+            View("[Time].[Calendar].[Feb 2024]");
+            Design(form =>
+            {
+                ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
+                SetCell(form, "Row_ListView_1", ("ExpandLevels", 3));
+                SetCell(form, Menu(form, "HandleColumnMenuClick", "Append Column"), ("Action", "Comment"));
+                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+            string Send(string d4, string e4, string e5)
+            {
+                string message = null;
+                f.Run(() => { f.Host.Edit("D4", d4); f.Host.Edit("E4", e4); f.Host.Edit("E5", e5); });
+                f.OnNextDialog(log => { message = (string)All(log).OfType<DataGridView>().First().Rows[0].Cells["Message"].Value; log.Close(); });
+                Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));
+                return message;
+            }
+            // SalesRevenue (800 in the seed) and Revenue by S1 and the comment column
+            Assert.Equal(new object[] { "SalesRevenue", "Revenue", 800.0, null }, new[] { "C4", "C5", "D4", "E4" }.Select(Cell));
+            Assert.Equal("1 value(s) and 2 comment(s) stored", Send("900", "Price rise", "On plan"));
+            f.Run(() => { f.Host.Edit("E4", ""); f.Host.Edit("E5", ""); });
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(new object[] { 900.0, "Price rise", "On plan" }, new[] { "D4", "E4", "E5" }.Select(Cell));
+            Assert.Equal(new[] { "On plan", "Price rise" }, f.Run(() => dFWSActions.ExtractData("Finance", "<extractcomments><members><member label=\"[Entity].[Region].[S1]\"/><member label=\"[Time].[Calendar].[Feb 2024]\"/></members></extractcomments>")
+                .Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Comment"]).OrderBy(c => c).ToArray()));
+            Send("800", "", "");   // the seed's value back, for the other tests
+            Assert.Empty(f.Messages);
+        }
 
         [Fact]
         public void InputReportInALockedPeriodHasNoInputCells()

@@ -213,8 +213,9 @@ namespace Microsoft.Office.Interop.Excel
 
         internal static readonly object NoValue = new object();
 
-        // No calculation engine: a formula that is a constant or a plain reference gets its value (and on a
-        // recalculation, a registered worksheet function its result, see Udf); others keep the last value.
+        // No calculation engine: a formula that is a constant, a plain reference, or arithmetic (+ - * /) over numbers,
+        // references of this sheet and SUM, AVERAGE, MIN, MAX or COUNT of them gets its value (and on a recalculation, a
+        // registered worksheet function its result, see Udf); others keep the last value.
         internal object EvalSimple(string formula)
         {
             string f = formula.TrimStart('=').Trim();
@@ -222,9 +223,34 @@ namespace Microsoft.Office.Interop.Excel
             if (f.Length >= 2 && f[0] == '"' && f[f.Length - 1] == '"') return f.Substring(1, f.Length - 2).Replace("\"\"", "\"");
             if (f.Equals("TRUE", StringComparison.OrdinalIgnoreCase) || f.Equals("FALSE", StringComparison.OrdinalIgnoreCase)) return f.Length == 4;
             var parsed = Ref.Parse(f);
-            if (parsed == null || parsed.Areas.Count != 1 || parsed.Areas[0].Size != 1) return NoValue;
+            if (parsed == null || parsed.Areas.Count != 1 || parsed.Areas[0].Size != 1) return Arithmetic(f);
             var sheet = parsed.Sheet == null ? Self : Workbook.FindSheet(parsed.Sheet);
             return sheet == null ? NoValue : sheet.Get(parsed.Areas[0].R1, parsed.Areas[0].C1)?.Value;
+        }
+
+        object Arithmetic(string f)
+        {
+            // the numbers of the cells of a reference (or the number itself)
+            IEnumerable<double> numbers(string a) => Ref.ParseA1Area(a.Trim().Replace("$", "")) is Area x
+                ? Enumerable.Range(x.R1, x.Rows).SelectMany(r => Enumerable.Range(x.C1, x.Cols).Select(c => Get(r, c)?.Value)).OfType<double>()
+                : double.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out double n) ? new[] { n } : new double[0];
+            string text(double n) => n.ToString("R", CultureInfo.InvariantCulture);
+            f = System.Text.RegularExpressions.Regex.Replace(f, @"\b(SUM|AVERAGE|MIN|MAX|COUNT)\(([^()]*)\)", m =>
+            {
+                var all = m.Groups[2].Value.Split(',').SelectMany(numbers).DefaultIfEmpty().ToList();
+                switch (m.Groups[1].Value.ToUpperInvariant())
+                {
+                    case "SUM": return text(all.Sum());
+                    case "AVERAGE": return text(all.Average());
+                    case "MIN": return text(all.Min());
+                    case "MAX": return text(all.Max());
+                    default: return text(m.Groups[2].Value.Split(',').SelectMany(numbers).Count());
+                }
+            }, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            f = System.Text.RegularExpressions.Regex.Replace(f, @"\$?[A-Za-z]{1,3}\$?\d+", m => text(numbers(m.Value).FirstOrDefault()));
+            if (!System.Text.RegularExpressions.Regex.IsMatch(f, @"^[\d.\sE+\-*/()]+$")) return NoValue;
+            try { return Convert.ToDouble(new System.Data.DataTable().Compute(f, ""), CultureInfo.InvariantCulture); }
+            catch (Exception) { return NoValue; }
         }
 
         // Excel ignores a calculation asked for while it calculates, e.g. by a worksheet function that refreshes.

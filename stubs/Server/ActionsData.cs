@@ -175,7 +175,7 @@ namespace PlanningStandIn
             if (dims.FirstOrDefault(d => d.Type == "Measure") is Dimension msr && !c.Tuple.ContainsKey(msr.Label)
                 && msr.Members.FirstOrDefault(x => Store.Eq(x.Model, c.Model)) is Member own) c.Tuple[msr.Label] = own.Id;
             if (c.Tuple.Count == 0) throw new Fail($"The tuple '{tuple}' names no dimension");
-            if (dims.FirstOrDefault(d => !c.Tuple.ContainsKey(d.Label)) is Dimension none) return $"no {none.Label} member";
+            if (dims.FirstOrDefault(d => !c.Tuple.TryGetValue(d.Label, out var id) || d.ById(id) == null) is Dimension none) return $"no {none.Label} member";
             if (Locks(a, m.Label).Any(l => c.Tuple.TryGetValue(l.Sd.Label, out var sid) && l.Scen == sid && (l.D == null || c.Tuple.TryGetValue(l.D.Label, out var id) && l.Ids.Contains(id)))) return "data locked";
             if (a.Cells.TryGetValue(c.Key, out var old)) { c.Value = old.Value; c.Comment = old.Comment; }
             object before = isComment ? (object)c.Comment : c.Value;
@@ -221,12 +221,15 @@ namespace PlanningStandIn
 
         sealed class Section
         {
-            public string Id = "";
+            public string Id = "", Base = "";
             public int Index;
+            public Sel Repeat;   // the member of the repeat this section is in
             public bool Suppress;
             public List<XmlNode> Cells = new List<XmlNode>();
             public Dictionary<string, Sel> Cv;
             public List<Line> Lines = new List<Line>();
+            public XmlNode Formula => Cells.FirstOrDefault(c => c.Attr("action") == "Formula")?.SelectSingleNode("expand");
+            public bool Comment => Cells.Any(c => c.Attr("action") == "Comment");
         }
 
         /// <summary>The members a definition cell stands for, in display order; null for a cell without members.</summary>
@@ -234,7 +237,7 @@ namespace PlanningStandIn
         {
             string action = cell.Attr("action"), dim = cell.Attr("dimension");
             var d = a.Dim(dim);
-            if (d == null || action == "Blank" || action == "Property" || action == "Formula" || action == "Repeat") return null;
+            if (d == null || action == "Blank" || action == "Property" || action == "Formula" || action == "Repeat" || action == "Comment") return null;
             var own = CvSels(a, cell.SelectSingleNode("cv"));
             if (action == "List" || action == "Range" || action == "MultiRange")
                 return cell.SelectNodes("members/member").Cast<XmlNode>().Where(n => !n.Attr("label").StartsWith("Blank_"))
@@ -269,20 +272,36 @@ namespace PlanningStandIn
         static List<Section> Sections(App a, XmlNode container, string node, Dictionary<string, Sel> slicer)
         {
             var r = new List<Section>();
-            foreach (XmlNode s in container?.SelectNodes(node) ?? new XmlDocument().SelectNodes("x"))
+            var nodes = container?.SelectNodes(node).Cast<XmlNode>().ToList() ?? new List<XmlNode>();
+            for (int j = 0; j < nodes.Count; j++)
             {
-                var sec = new Section { Id = s.Attr("id", (r.Count + 1).ToString()), Index = r.Count, Cells = s.SelectNodes("cell").Cast<XmlNode>().ToList(), Cv = CvSels(a, s.SelectSingleNode("cv")) };
-                var context = Over(slicer, sec.Cv.Values, true);
-                var lists = sec.Cells.Select(c => CellMembers(a, c, Over(context, sec.Cv.Values))).ToList();
-                sec.Suppress = sec.Cells.Any(c => Store.Eq(c.SelectSingleNode("expand").Attr("suppresszero", "True"), "True") && lists[sec.Cells.IndexOf(c)] != null);
-                IEnumerable<Line> lines = new[] { new Line() };
-                foreach (var l in lists)
-                    lines = l == null ? lines.Select(x => new Line { Cells = x.Cells.Concat(new Sel[] { null }).ToList() })
-                        : lines.SelectMany(x => l.Select(m => new Line { Cells = x.Cells.Concat(new[] { m }).ToList() }));
-                sec.Lines = lines.ToList();
-                r.Add(sec);
+                // A repeater section (its Repeat cell's next: how many of the following sections it covers) gives itself and
+                // those sections once for each member of its own slicer, with that member in their context.
+                var repeat = Store.Eq(nodes[j].Attr("repeater"), "True") ? nodes[j].SelectSingleNode("cell[@action='Repeat']") : null;
+                if (repeat == null) { r.Add(Build(a, nodes[j], j, slicer, null, "")); continue; }
+                int next = Math.Min(int.TryParse(repeat.Attr("next"), out var n) ? Math.Max(n, 0) : 0, nodes.Count - j - 1);
+                var members = nodes[j].SelectNodes("cv/member").Cast<XmlNode>().Select(m => Resolve(a, m)).Where(m => m?.M != null).ToList();
+                for (int k = 0; k < members.Count; k++)
+                    for (int i = 0; i <= next; i++) r.Add(Build(a, nodes[j + i], j + i, slicer, members[k], "_" + (k + 1)));
+                j += next;
             }
             return r;
+        }
+
+        static Section Build(App a, XmlNode s, int index, Dictionary<string, Sel> slicer, Sel repeat, string suffix)
+        {
+            string id = s.Attr("id", (index + 1).ToString());
+            var sec = new Section { Id = id + suffix, Base = id, Index = index, Repeat = repeat, Cells = s.SelectNodes("cell").Cast<XmlNode>().ToList(), Cv = CvSels(a, s.SelectSingleNode("cv")) };
+            if (repeat != null) sec.Cv[repeat.D.Label] = repeat;
+            var context = Over(slicer, sec.Cv.Values, true);
+            var lists = sec.Cells.Select(c => CellMembers(a, c, Over(context, sec.Cv.Values))).ToList();
+            sec.Suppress = sec.Cells.Any(c => Store.Eq(c.SelectSingleNode("expand").Attr("suppresszero", "True"), "True") && lists[sec.Cells.IndexOf(c)] != null);
+            IEnumerable<Line> lines = new[] { new Line() };
+            foreach (var l in lists)
+                lines = l == null ? lines.Select(x => new Line { Cells = x.Cells.Concat(new Sel[] { null }).ToList() })
+                    : lines.SelectMany(x => l.Select(m => new Line { Cells = x.Cells.Concat(new[] { m }).ToList() }));
+            sec.Lines = lines.ToList();
+            return sec;
         }
 
         static string LineText(Section sec, Line line, int i)
@@ -290,6 +309,9 @@ namespace PlanningStandIn
             if (i >= sec.Cells.Count) return "";
             var cell = sec.Cells[i];
             string prop = cell.Attr("propertyname", "Label");
+            // a Repeat line is headed by its repeat's member, a Formula line by its CellText
+            if (cell.Attr("action") == "Repeat") return sec.Repeat?.Text(prop) ?? "";
+            if (cell.Attr("action") == "Formula") return cell.SelectSingleNode("expand").Attr("ctext");
             var sel = line.Cells[i] ?? line.Sels.FirstOrDefault(s => Store.Eq(s.D.Label, cell.Attr("dimension")));
             return sel?.Text(prop) ?? "";
         }
@@ -358,19 +380,50 @@ namespace PlanningStandIn
                 sb.Append("</hrow>");
             }
             sb.Append($"</header><datagrid rows=\"{keepRow.Count}\">");
+            // A Formula line's cells: its formula, each {{R<id>…}} ({{C<id>…}}) token the cells of that section in the same
+            // column (row) as a range, its n-th line (:<n>) or a function over the range (:<FUNC>), {{HC<n>}} ({{HR<n>}}) header
+            // line n of the same column (row), in A1 references to where the add-in writes the grid: two rows and columns
+            // below and right of the report's range (rc, its row:column).
+            var rc = rep.SelectSingleNode("range").Attr("rc", "1:1").Split(':').Select(x => int.TryParse(x, out var v) ? v : 1).ToArray();
+            string Col(int n) => n <= 0 ? "" : Col((n - 1) / 26) + (char)('A' + (n - 1) % 26);
+            string A1(int line, int col) => Col(rc[rc.Length - 1] + 2 + col) + (rc[0] + 2 + line);
+            int dataTop = headings.Count + colHdr;
+            string Formula(string f, bool inRow, Section own, int line, int col) => f == "" ? "" : (f.StartsWith("=") ? "" : "=") + Regex.Replace(f, @"\{\{(HC|HR|R|C)([^{}:]+)(?::([^{}]+))?\}\}", m =>
+            {
+                string kind = m.Groups[1].Value.ToUpperInvariant(), part = m.Groups[3].Value;
+                if (kind.StartsWith("H")) return int.TryParse(m.Groups[2].Value, out var h) ? inRow ? A1(headings.Count + h - 1, col) : A1(line, h - 1) : m.Value;
+                var lines = inRow ? keepRow.Select(x => rowLines[x].Sec) : keepCol.Select(x => colLines[x].Sec);
+                // within a repeat, that section's lines of the same repeat
+                var at = lines.Select((sec, p) => (sec, p)).Where(t => t.sec.Base == m.Groups[2].Value).ToList();
+                if (at.Any(t => t.sec.Repeat == own.Repeat)) at = at.Where(t => t.sec.Repeat == own.Repeat).ToList();
+                var cells = at.Select(t => inRow ? A1(dataTop + t.p, col) : A1(line, rowHdr + t.p)).ToList();
+                if (cells.Count == 0) return "#REF!";
+                if (int.TryParse(part, out var nth)) return nth >= 1 && nth <= cells.Count ? cells[nth - 1] : "#REF!";
+                string range = cells.Count == 1 ? cells[0] : cells[0] + ":" + cells.Last();
+                return part == "" ? range : part + "(" + range + ")";
+            }, RegexOptions.IgnoreCase);
             foreach (var i in keepRow)
             {
                 var (rs, rl) = rowLines[i];
+                int line = dataTop + keepRow.IndexOf(i);
                 sb.Append($"<row tuple=\"{E(Tup(rl))}\" stuple=\"\" isallleaf=\"{AllLeaf(rl)}\" rs=\"{rs.Index}\" pf=\"0\" id=\"{E(rs.Id)}\" rc=\"{keepRow.Count(x => rowLines[x].Sec == rs)}\">");
                 for (int k = 0; k < rowHdr; k++) sb.Append($"<col tuple=\"\" id=\"\">{E(LineText(rs, rl, k))}</col>");
                 foreach (var j in keepCol)
                 {
                     var (cs, cl) = colLines[j];
+                    int col = rowHdr + keepCol.IndexOf(j);
                     var account = rl.Sels.Concat(cl.Sels).Concat(slicer.Values).FirstOrDefault(s => s.D.Type == "Account" && s.M != null);
                     // the cell's own members beyond the row's: the column's, the sections' and the slicer's
-                    var rest = Over(Over(Over(slicer, rs.Cv.Values, true), cs.Cv.Values, true), cl.Sels).Values.Where(s => s.M != null && !rl.Sels.Any(x => x.D == s.D));
-                    string ct = Tup(cl) == "" ? "" : string.Concat(rest.Select(s => s.Tuple));
-                    sb.Append($"<col tuple=\"{E(ct)}\" stuple=\"\" isallleaf=\"{AllLeaf(cl)}\" sign=\"{account?.M.Sign ?? 1}\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{values[i, j]}</col>");
+                    var all = Over(Over(Over(slicer, rs.Cv.Values, true), cs.Cv.Values, true), cl.Sels);
+                    var rest = all.Values.Where(s => s.M != null && !rl.Sels.Any(x => x.D == s.D));
+                    string ct = Tup(cl) == "" && !cs.Comment ? "" : string.Concat(rest.Select(s => s.Tuple));
+                    if (rs.Formula != null && !cs.Comment || cs.Formula != null)
+                        sb.Append($"<col tuple=\"{{F}}\" stuple=\"\" isallleaf=\"0\" sign=\"1\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{E(rs.Formula != null ? Formula(rs.Formula.Attr("formula"), true, rs, line, col) : Formula(cs.Formula.Attr("formula"), false, cs, line, col))}</col>");
+                    // a Comment column's cell: sign 0, the comment stored at its very members as its text
+                    else if (cs.Comment && Tup(rl) != "")
+                        sb.Append($"<col tuple=\"{E(ct)}\" stuple=\"\" isallleaf=\"0\" sign=\"0\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{E(string.Join("; ", a.Cells.Values.Where(c => Store.Eq(c.Model, model.Label) && c.Comment != null && App.Matches(c, Over(all, rl.Sels).Values.Where(x => x.M != null).ToDictionary(x => x.D.Label, x => new HashSet<string> { x.M.Id }, StringComparer.OrdinalIgnoreCase))).Select(c => c.Comment)))}</col>");
+                    else
+                        sb.Append($"<col tuple=\"{E(ct)}\" stuple=\"\" isallleaf=\"{AllLeaf(cl)}\" sign=\"{account?.M.Sign ?? 1}\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{values[i, j]}</col>");
                 }
                 sb.Append("</row>");
             }
