@@ -80,7 +80,7 @@ namespace pelroNix.Tests
             Assert.Subset(new HashSet<string>(dimensions), new HashSet<string> { "Time", "Account", "Scenario", "Entity", "View", "Measures" });
             Assert.Contains("<cv><member label=\"[Entity].[Region].[Total]\"", Definition);
             // Entity Total expanded (South has no value) where the ribbon's North would give N1 and North
-            Assert.Equal(new object[] { "North", "Total", "Revenue", 1200.0 }, new[] { "D3", "E3", "C4", "E4" }.Select(Cell));
+            Assert.Equal(new object[] { "North", "Total", "    Revenue", 1200.0 }, new[] { "D3", "E3", "C4", "E4" }.Select(Cell));
         }
 
         [Fact]
@@ -99,7 +99,7 @@ namespace pelroNix.Tests
             });
             Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
             Assert.Empty(f.Messages);
-            Assert.Equal(new object[] { "N1", "Revenue", "NetIncome", "S1", "Revenue", "NetIncome" }, new[] { "C4", "C5", "C7", "C8", "C9", "C11" }.Select(Cell));
+            Assert.Equal(new object[] { "N1", "    Revenue", "NetIncome", "S1", "    Revenue", "NetIncome" }, new[] { "C4", "C5", "C7", "C8", "C9", "C11" }.Select(Cell));
             Assert.Equal(new object[] { 1200.0, 750.0, null, null }, new[] { "D5", "D7", "D9", "D11" }.Select(Cell));   // S1 has no value in Jan 2024
         }
 
@@ -163,7 +163,7 @@ namespace pelroNix.Tests
             Assert.Equal(new[] { "<None>", "Column 1" }, columns);
             Assert.Contains("<row id=\"2\" sort=\"Descending:1\">", Definition);
             // Revenue, Expenses, NetIncome unsorted: by the N1 column, descending.
-            Assert.Equal(new object[] { "Revenue", "NetIncome", "Expenses" }, new[] { "C4", "C5", "C6" }.Select(Cell));
+            Assert.Equal(new object[] { "    Revenue", "NetIncome", "    Expenses" }, new[] { "C4", "C5", "C6" }.Select(Cell));
         }
 
         [Fact]
@@ -192,7 +192,7 @@ namespace pelroNix.Tests
                 OpenEditor(form, "PropertyFilterExpression", () => Click(form, "btnOK"));
             });
             Assert.Empty(f.Messages);
-            Assert.Equal(new[] { "Label", "Description", "category" }, properties);
+            Assert.Equal(new[] { "Label", "Description", "category", "alternate" }, properties);
             Assert.Contains("<propertyfilterexpression>[category] = &apos;Operating&apos;</propertyfilterexpression><propertyfilters>", Definition);
             Assert.Contains("property=\"category\" operator=\"=\" datatype=\"nvarchar\" value=\"Operating\"/></propertyfilters></cell>", Definition);
         }

@@ -43,7 +43,7 @@ namespace pelroNix.Tests
             Assert.Equal("=Sheet1!$A$1:$F$7", f.Run(() => (string)Book.Names.Item("Sheet1!zallaNor_R1").RefersTo));
             Assert.Contains("dimension=\"Account\"", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
             Assert.Equal(new object[] { "Account", "N1", "North" }, new[] { "C3", "D3", "E3" }.Select(Cell));
-            Assert.Equal(new object[] { "Revenue", "Expenses", "NetIncome" }, new[] { "C4", "C5", "C6" }.Select(Cell));
+            Assert.Equal(new object[] { "    Revenue", "    Expenses", "NetIncome" }, new[] { "C4", "C5", "C6" }.Select(Cell));
             Assert.Equal(750d, Cell("D6"));
             Assert.Empty(f.Messages);
         }
@@ -147,9 +147,9 @@ namespace pelroNix.Tests
                 menu.Select(c => c.Caption));
             Assert.False(menu.Single(c => c.Caption == "DrillAnywhere").Enabled);   // no DrillAnywhere add-in: the entry stays off
             f.Run(() => f.Host.RunCellCommand("Drill Down Account"));
-            Assert.Equal(new object[] { "SalesRevenue", "Revenue", "Salaries", "Expenses", "NetIncome" }, new[] { "C4", "C5", "C6", "C7", "C8" }.Select(Cell));
+            Assert.Equal(new object[] { "        SalesRevenue", "    Revenue", "        Salaries", "    Expenses", "NetIncome" }, new[] { "C4", "C5", "C6", "C7", "C8" }.Select(Cell));
             f.Run(() => { f.Host.RightClick("E6"); f.Host.RunCellCommand("Drill Up Account"); });
-            Assert.Equal(new object[] { "Revenue", "Expenses", "NetIncome", null }, new[] { "C4", "C5", "C6", "C7" }.Select(Cell));
+            Assert.Equal(new object[] { "    Revenue", "    Expenses", "NetIncome", null }, new[] { "C4", "C5", "C6", "C7" }.Select(Cell));
         }
 
         [Fact]
@@ -167,7 +167,7 @@ namespace pelroNix.Tests
             });
             f.Run(() => f.Host.RunCellCommand("Drill Options..."));
             Assert.Equal("Account", range);
-            Assert.Equal("SalesRevenue", Cell("C4"));
+            Assert.Equal("        SalesRevenue", Cell("C4"));
             Assert.Equal(750d, Cell("D8"));
         }
 
@@ -199,7 +199,7 @@ namespace pelroNix.Tests
             f.Run(() => f.Host.RunCellCommand("Investigate..."));
             Assert.Equal("Account", dimension);
             // The investigation runs as the report of a new sheet: Revenue of N1 expanded.
-            Assert.Equal(new object[] { "Sheet2", "SalesRevenue", 1200d, "Revenue" }, new[] { f.Run(() => f.Host.ActiveSheet.Name), Cell("C4"), Cell("D4"), Cell("C5") });
+            Assert.Equal(new object[] { "Sheet2", "    SalesRevenue", 1200d, "Revenue" }, new[] { f.Run(() => f.Host.ActiveSheet.Name), Cell("C4"), Cell("D4"), Cell("C5") });
         }
 
         [Fact]
@@ -268,13 +268,13 @@ namespace pelroNix.Tests
         public void InputTemplateWithoutValuesShowsItsHeadersAndAddLink()
         {
             DesignInputReport("add", "[Scenario].[Scenario].[Budget]");   // the seed holds no Budget value
-            Assert.Equal(new object[] { "Account", "N1", "N2", "North", "SalesRevenue", "[ add ]" }, new[] { "C3", "D3", "E3", "F3", "C4", "C5" }.Select(Cell));
+            Assert.Equal(new object[] { "Account", "N1", "N2", "North", "        SalesRevenue", "[ add ]" }, new[] { "C3", "D3", "E3", "F3", "C4", "C5" }.Select(Cell));
             AddLine("C5", 2);   // Rent
             f.Run(() => f.Host.Edit("D5", "321"));
             f.OnNextDialog(log => log.Close());
             Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));
             Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
-            Assert.Equal(new object[] { "Rent", 321d }, new[] { "C6", "D6" }.Select(Cell));
+            Assert.Equal(new object[] { "        Rent", 321d }, new[] { "C6", "D6" }.Select(Cell));
             View("[Scenario].[Scenario].[Actual]");   // back, for the other tests
             Assert.Empty(f.Messages);
         }
@@ -304,7 +304,7 @@ namespace pelroNix.Tests
                 return message;
             }
             // SalesRevenue (800 in the seed) and Revenue by S1 and the comment column
-            Assert.Equal(new object[] { "SalesRevenue", "Revenue", 800.0, null }, new[] { "C4", "C5", "D4", "E4" }.Select(Cell));
+            Assert.Equal(new object[] { "        SalesRevenue", "    Revenue", 800.0, null }, new[] { "C4", "C5", "D4", "E4" }.Select(Cell));
             Assert.Equal("1 value(s) and 2 comment(s) stored", Send("900", "Price rise", "On plan"));
             f.Run(() => { f.Host.Edit("E4", ""); f.Host.Edit("E5", ""); });
             Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
@@ -316,10 +316,34 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void SendToPropertySendsTheRowsValueToItsAlternateMember()
+        {
+            NewBook(f);
+            View("[Entity].[Region].[S1]");
+            View("[Time].[Calendar].[Mar 2024]");
+            f.Run(() => { f.Host.ActiveSheet.get_Range("Z1").Value2 = "[Account],Rent"; Book.Names.Add("Accts", "=Sheet1!$Z$1"); });
+            Design(form =>
+            {
+                ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
+                SetCell(form, "Row_ListView_1", ("Action", "Range"), ("RangeName", "Accts"), ("SuppressZero", false), ("SendTo", "alternate"));
+                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+            f.Run(() => f.Host.Edit("D4", "55"));
+            f.OnNextDialog(log => log.Close());
+            Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(new object[] { "Rent", null }, new[] { "C4", "D4" }.Select(Cell));
+            // stored under Travel, Rent's alternate in the seed
+            Assert.Equal("55", f.Run(() => Convert.ToString(dFWSActions.ExtractData("Finance", "<extractdata><members>" + string.Concat(new[] { "[Account].[Account].[Travel]", "[Entity].[Region].[S1]", "[Time].[Calendar].[Mar 2024]", "[Scenario].[Scenario].[Actual]" }
+                .Select(m => "<member label=\"" + m + "\"/>")) + "</members></extractdata>").Rows[0]["Value"], System.Globalization.CultureInfo.InvariantCulture)));
+            Assert.Empty(f.Messages);
+        }
+
+        [Fact]
         public void InputReportInALockedPeriodHasNoInputCells()
         {
             InputReport("Jan 2024");
-            Assert.Equal("SalesRevenue", Cell("C4"));
+            Assert.Equal("        SalesRevenue", Cell("C4"));
             Assert.True(f.Run(() => (bool)f.Host.ActiveSheet.get_Range("D4").Locked));
             Assert.Empty(f.Messages);
         }

@@ -21,6 +21,8 @@ namespace PlanningStandIn
         public Member M;
         public bool All;
         public string Raw = "";
+        public int Depth;        // below the top member of its expansion
+        public List<Sel> Of;     // a total line's members
         public string Tuple => M == null ? "" : D.Label + "=" + H.Label + "." + M.Id + ";" + (D.Type == "Time" ? "_Time_=" + H.Label + "." + M.Id + ";" : "");
         public bool Leaf => M != null && H.Contains(M.Label) && H.IsLeaf(M.Label);
         public string Text(string property, string unknown = null) => M == null ? (All ? "All" : Raw)
@@ -69,7 +71,8 @@ namespace PlanningStandIn
         static Dictionary<string, HashSet<string>> Where(IEnumerable<Sel> sels)
         {
             var r = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
-            foreach (var s in sels.Where(s => !s.All)) r[s.D.Label] = s.M == null ? new HashSet<string>() : s.D.Ids(s.H, s.M);
+            foreach (var s in sels.Where(s => !s.All))
+                r[s.D.Label] = s.Of != null ? new HashSet<string>(s.Of.SelectMany(x => x.D.Ids(x.H, x.M))) : s.M == null ? new HashSet<string>() : s.D.Ids(s.H, s.M);
             return r;
         }
 
@@ -239,12 +242,19 @@ namespace PlanningStandIn
             var d = a.Dim(dim);
             if (d == null || action == "Blank" || action == "Property" || action == "Formula" || action == "Repeat" || action == "Comment") return null;
             var own = CvSels(a, cell.SelectSingleNode("cv"));
-            if (action == "List" || action == "Range" || action == "MultiRange")
-                return cell.SelectNodes("members/member").Cast<XmlNode>().Where(n => !n.Attr("label").StartsWith("Blank_"))
-                    .Select(n => Resolve(a, n, d.Label)).Where(s => s != null).ToList();
-            var baseSel = own.TryGetValue(d.Label, out var o) ? o : context.TryGetValue(d.Label, out var c) ? c : new Sel { D = d, H = d.Hier(null), All = true };
-            if (action != "Expand" && action != "ExpandList") return new List<Sel> { baseSel };
             var expand = cell.SelectSingleNode("expand");
+            if (action == "List" || action == "Range" || action == "MultiRange")
+            {
+                var list = Filter(a, cell, cell.SelectNodes("members/member").Cast<XmlNode>().Where(n => !n.Attr("label").StartsWith("Blank_"))
+                    .Select(n => Resolve(a, n, d.Label)).Where(s => s != null).ToList());
+                // AddItem: a Total line of the members after them (1), or in their place (2)
+                int add = int.TryParse(expand.Attr("additem"), out var ai) ? ai : 0;
+                if (add <= 0) return list;
+                return (add == 1 ? list : new List<Sel>()).Concat(new[] { new Sel { D = d, H = d.Hier(null), Raw = "Total", Of = list.Where(s => s.M != null).ToList() } }).ToList();
+            }
+            var baseSel = own.TryGetValue(d.Label, out var o) ? o : context.TryGetValue(d.Label, out var c) ? c : new Sel { D = d, H = d.Hier(null), All = true };
+            if (d.Type == "Time" && baseSel.M != null && expand.Attr("timeoffset") != "") baseSel = Offset(baseSel, expand.Attr("timeoffset"));
+            if (action != "Expand" && action != "ExpandList") return Filter(a, cell, new List<Sel> { baseSel });
             // The levels the user drilled to (drilllevels) over the designed ones.
             int levels = int.TryParse(expand.Attr("drilllevels", expand.Attr("levels")), out var n2) ? n2 : 1;
             string display = expand.Attr("memberdisplay", "ParentBefore");
@@ -252,7 +262,7 @@ namespace PlanningStandIn
             // (0 or less: none; the add-in marks an undrilled cell with 0). Base: only the bottom
             // of the expansion; ...ParentBefore/After: parents before/after their children;
             // Exclude...: without the base member; Current: it alone.
-            if (display == "Current" || !baseSel.All && baseSel.M == null) return new List<Sel> { baseSel };
+            if (display == "Current" || !baseSel.All && baseSel.M == null) return Filter(a, cell, new List<Sel> { baseSel });
             var h = baseSel.H;
             bool after = display.EndsWith("ParentAfter"), bottomOnly = display == "Base", withBase = !display.StartsWith("Exclude");
             var r = new List<Sel>();
@@ -260,13 +270,50 @@ namespace PlanningStandIn
             {
                 var kids = depth < levels ? h.Children(l).ToList() : new List<string>();
                 bool show = bottomOnly ? kids.Count == 0 : depth > 0 || withBase;
-                if (show && !after) r.Add(new Sel { D = d, H = h, M = d.ByLabel(l) });
+                if (show && !after) r.Add(new Sel { D = d, H = h, M = d.ByLabel(l), Depth = depth });
                 foreach (var k in kids) walk(k, depth + 1);
-                if (show && after) r.Add(new Sel { D = d, H = h, M = d.ByLabel(l) });
+                if (show && after) r.Add(new Sel { D = d, H = h, M = d.ByLabel(l), Depth = depth });
             }
             if (baseSel.M != null) walk(baseSel.M.Label, 0);
             else foreach (var root in h.Labels.Where(l => h.Parent[l] == "")) walk(root, 0);
-            return r;
+            return Filter(a, cell, r);
+        }
+
+        /// <summary>The cell's PropertyFilterExpression: only the members whose properties meet it (as GetExpansionMembers applies it).</summary>
+        static List<Sel> Filter(App a, XmlNode cell, List<Sel> list)
+        {
+            string filter = cell.SelectSingleNode("propertyfilterexpression")?.InnerText.Trim() ?? "";
+            if (filter == "") return list;
+            var keep = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var h in list.Where(s => s.M != null).Select(s => s.H).Distinct())
+            {
+                try { keep.UnionWith(new DataView(MemberTable(a, list[0].D.Label + "." + h.Label, ""), filter, "", DataViewRowState.CurrentRows).ToTable().Rows.Cast<DataRow>().Select(x => h.Label + "|" + x["Label"])); }
+                catch (Exception e) { throw new Fail("The property filter cannot be applied: " + e.Message); }
+            }
+            return list.Where(s => s.M == null || keep.Contains(s.H.Label + "|" + s.M.Label)).ToList();
+        }
+
+        /// <summary>
+        /// A TimeOffset, "Period(n)" or "&lt;level&gt;(n)": the member n members on along its own level, or its ancestor at that
+        /// level (a column of the hierarchy, Calendar_Year: Year) moved n members along that level with the member at the same
+        /// place below it; no member past the calendar's ends.
+        /// </summary>
+        static Sel Offset(Sel s, string offset)
+        {
+            var m = Regex.Match(offset, @"^\s*(\w+)\s*\(\s*(-?\d+)\s*\)\s*$");
+            if (!m.Success) return s;
+            var h = s.H;
+            int level = h.Level(s.M.Label), n = int.Parse(m.Groups[2].Value);
+            int at = h.Columns.Split(',').Select(x => x.Trim()).ToList().FindIndex(x => Store.Eq(x, m.Groups[1].Value) || x.EndsWith("_" + m.Groups[1].Value, StringComparison.OrdinalIgnoreCase)) + 1;
+            if (at < 1 || at > level) at = level;
+            var path = new List<int>();
+            string top = s.M.Label;
+            for (int i = level; i > at; i--) { string p = h.Parent[top]; path.Insert(0, h.Children(p).ToList().IndexOf(top)); top = p; }
+            var along = h.Labels.Where(l => h.Level(l) == at).ToList();
+            int k = along.IndexOf(top) + n;
+            string target = k >= 0 && k < along.Count ? along[k] : null;
+            foreach (var i in path) target = target == null ? null : h.Children(target).ElementAtOrDefault(i);
+            return new Sel { D = s.D, H = h, M = target == null ? null : s.D.ByLabel(target) };
         }
 
         static List<Section> Sections(App a, XmlNode container, string node, Dictionary<string, Sel> slicer)
@@ -317,6 +364,16 @@ namespace PlanningStandIn
         }
 
         static string Tup(Line l) => string.Concat(l.Sels.Where(s => s.M != null).Select(s => s.Tuple));
+        static bool Empty(Line l) => !l.Sels.Any(s => s.M != null || s.Of != null);
+
+        /// <summary>SendTo: the alternate members that the line's members name in their cell's sendto property.</summary>
+        static string STup(Section sec, Line l) => string.Concat(sec.Cells.Select((c, i) => (Send: c.SelectSingleNode("expand").Attr("sendto"), S: l.Cells[i]))
+            .Where(x => x.Send != "" && x.S?.M != null && x.S.M.Props.TryGetValue(x.Send, out var alt) && x.S.D.ByLabel(alt) != null)
+            .Select(x => { var alt = x.S.D.ByLabel(x.S.M.Props[x.Send]); return new Sel { D = x.S.D, H = x.S.D.HierOf(alt, x.S.H.Label), M = alt }.Tuple; }));
+
+        /// <summary>A row label's indent: the cell's Indent spaces for each level below its expansion's top member (once for other actions).</summary>
+        static string Indent(Section sec, Line l, int i) => i >= sec.Cells.Count ? "" : new string(' ', Math.Max(0, int.TryParse(sec.Cells[i].SelectSingleNode("expand").Attr("indent"), out var n) ? n : 0)
+            * (sec.Cells[i].Attr("action").StartsWith("Expand") ? l.Cells[i]?.Depth ?? 0 : 1));
         static int AllLeaf(Line l) => l.Sels.Any() && l.Sels.All(s => s.Leaf) ? 1 : 0;
 
         /// <summary>
@@ -347,7 +404,7 @@ namespace PlanningStandIn
                 {
                     var (rs, rl) = rowLines[i];
                     var (cs, cl) = colLines[j];
-                    if (Tup(rl) == "" || Tup(cl) == "") { values[i, j] = ""; continue; }
+                    if (Empty(rl) || Empty(cl)) { values[i, j] = ""; continue; }
                     var sels = Over(Over(Over(slicer, rs.Cv.Values, true), cs.Cv.Values, true), rl.Sels.Concat(cl.Sels));
                     values[i, j] = Value(a, model.Label, Where(sels.Values), "");
                 }
@@ -406,8 +463,8 @@ namespace PlanningStandIn
             {
                 var (rs, rl) = rowLines[i];
                 int line = dataTop + keepRow.IndexOf(i);
-                sb.Append($"<row tuple=\"{E(Tup(rl))}\" stuple=\"\" isallleaf=\"{AllLeaf(rl)}\" rs=\"{rs.Index}\" pf=\"0\" id=\"{E(rs.Id)}\" rc=\"{keepRow.Count(x => rowLines[x].Sec == rs)}\">");
-                for (int k = 0; k < rowHdr; k++) sb.Append($"<col tuple=\"\" id=\"\">{E(LineText(rs, rl, k))}</col>");
+                sb.Append($"<row tuple=\"{E(Tup(rl))}\" stuple=\"{E(STup(rs, rl))}\" isallleaf=\"{AllLeaf(rl)}\" rs=\"{rs.Index}\" pf=\"0\" id=\"{E(rs.Id)}\" rc=\"{keepRow.Count(x => rowLines[x].Sec == rs)}\">");
+                for (int k = 0; k < rowHdr; k++) sb.Append($"<col tuple=\"\" id=\"\">{E(Indent(rs, rl, k) + LineText(rs, rl, k))}</col>");
                 foreach (var j in keepCol)
                 {
                     var (cs, cl) = colLines[j];
@@ -423,7 +480,7 @@ namespace PlanningStandIn
                     else if (cs.Comment && Tup(rl) != "")
                         sb.Append($"<col tuple=\"{E(ct)}\" stuple=\"\" isallleaf=\"0\" sign=\"0\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{E(string.Join("; ", a.Cells.Values.Where(c => Store.Eq(c.Model, model.Label) && c.Comment != null && App.Matches(c, Over(all, rl.Sels).Values.Where(x => x.M != null).ToDictionary(x => x.D.Label, x => new HashSet<string> { x.M.Id }, StringComparer.OrdinalIgnoreCase))).Select(c => c.Comment)))}</col>");
                     else
-                        sb.Append($"<col tuple=\"{E(ct)}\" stuple=\"\" isallleaf=\"{AllLeaf(cl)}\" sign=\"{account?.M.Sign ?? 1}\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{values[i, j]}</col>");
+                        sb.Append($"<col tuple=\"{E(ct)}\" stuple=\"{E(STup(cs, cl))}\" isallleaf=\"{AllLeaf(cl)}\" sign=\"{account?.M.Sign ?? 1}\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{values[i, j]}</col>");
                 }
                 sb.Append("</row>");
             }

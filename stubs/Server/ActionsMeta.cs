@@ -190,7 +190,9 @@ namespace PlanningStandIn
             foreach (DataColumn c in t.Columns)
             {
                 bool parent = c.ColumnName.StartsWith("HL_") && c.ColumnName.EndsWith("_Parent");
-                string type = parent ? "member" : c.DataType == typeof(string) ? "nvarchar" : c.DataType == typeof(int) || c.DataType == typeof(long) ? "int" : c.DataType.Name;
+                // a property whose values all name members of the dimension (a SendTo property) is of type member too
+                bool member = parent || d.PropNames.Contains(c.ColumnName) && t.Rows.Cast<DataRow>().All(x => x[c].ToString() == "" || d.ByLabel(x[c].ToString()) != null);
+                string type = member ? "member" : c.DataType == typeof(string) ? "nvarchar" : c.DataType == typeof(int) || c.DataType == typeof(long) ? "int" : c.DataType.Name;
                 p.Add(c.ColumnName, type, parent ? c.ColumnName.Substring(3, c.ColumnName.Length - 10) : "", d.PropNames.Contains(c.ColumnName) ? 1 : 0);
             }
             return Soap.Xml(p);
