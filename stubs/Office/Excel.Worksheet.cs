@@ -237,14 +237,15 @@ namespace Microsoft.Office.Interop.Excel
             string text(double n) => n.ToString("R", CultureInfo.InvariantCulture);
             f = System.Text.RegularExpressions.Regex.Replace(f, @"\b(SUM|AVERAGE|MIN|MAX|COUNT)\(([^()]*)\)", m =>
             {
-                var all = m.Groups[2].Value.Split(',').SelectMany(numbers).DefaultIfEmpty().ToList();
+                var found = m.Groups[2].Value.Split(',').SelectMany(numbers).ToList();
+                var all = found.DefaultIfEmpty().ToList();   // 0 where no number is found
                 switch (m.Groups[1].Value.ToUpperInvariant())
                 {
                     case "SUM": return text(all.Sum());
                     case "AVERAGE": return text(all.Average());
                     case "MIN": return text(all.Min());
                     case "MAX": return text(all.Max());
-                    default: return text(m.Groups[2].Value.Split(',').SelectMany(numbers).Count());
+                    default: return text(found.Count);
                 }
             }, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             f = System.Text.RegularExpressions.Regex.Replace(f, @"\$?[A-Za-z]{1,3}\$?\d+", m => text(numbers(m.Value).FirstOrDefault()));

@@ -286,10 +286,7 @@ namespace PlanningStandIn
             if (filter == "") return list;
             var keep = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (var h in list.Where(s => s.M != null).Select(s => s.H).Distinct())
-            {
-                try { keep.UnionWith(new DataView(MemberTable(a, list[0].D.Label + "." + h.Label, ""), filter, "", DataViewRowState.CurrentRows).ToTable().Rows.Cast<DataRow>().Select(x => h.Label + "|" + x["Label"])); }
-                catch (Exception e) { throw new Fail("The property filter cannot be applied: " + e.Message); }
-            }
+                keep.UnionWith(PropertyFilter(MemberTable(a, list[0].D.Label + "." + h.Label, ""), filter).Rows.Cast<DataRow>().Select(x => h.Label + "|" + x["Label"]));
             return list.Where(s => s.M == null || keep.Contains(s.H.Label + "|" + s.M.Label)).ToList();
         }
 
@@ -374,6 +371,13 @@ namespace PlanningStandIn
         /// <summary>A row label's indent: the cell's Indent spaces for each level below its expansion's top member (once for other actions).</summary>
         static string Indent(Section sec, Line l, int i) => i >= sec.Cells.Count ? "" : new string(' ', Math.Max(0, int.TryParse(sec.Cells[i].SelectSingleNode("expand").Attr("indent"), out var n) ? n : 0)
             * (sec.Cells[i].Attr("action").StartsWith("Expand") ? l.Cells[i]?.Depth ?? 0 : 1));
+        /// <summary>The comments stored at exactly these members (no descendants).</summary>
+        static string Comments(App a, string model, IEnumerable<Sel> sels)
+        {
+            var at = sels.Where(x => x.M != null).ToDictionary(x => x.D.Label, x => new HashSet<string> { x.M.Id }, StringComparer.OrdinalIgnoreCase);
+            return string.Join("; ", a.Cells.Values.Where(c => Store.Eq(c.Model, model) && c.Comment != null && App.Matches(c, at)).Select(c => c.Comment));
+        }
+
         static int AllLeaf(Line l) => l.Sels.Any() && l.Sels.All(s => s.Leaf) ? 1 : 0;
 
         /// <summary>
@@ -459,16 +463,16 @@ namespace PlanningStandIn
                 string range = cells.Count == 1 ? cells[0] : cells[0] + ":" + cells.Last();
                 return part == "" ? range : part + "(" + range + ")";
             }, RegexOptions.IgnoreCase);
-            foreach (var i in keepRow)
+            for (int p = 0; p < keepRow.Count; p++)
             {
+                int i = keepRow[p], line = dataTop + p;
                 var (rs, rl) = rowLines[i];
-                int line = dataTop + keepRow.IndexOf(i);
                 sb.Append($"<row tuple=\"{E(Tup(rl))}\" stuple=\"{E(STup(rs, rl))}\" isallleaf=\"{AllLeaf(rl)}\" rs=\"{rs.Index}\" pf=\"0\" id=\"{E(rs.Id)}\" rc=\"{keepRow.Count(x => rowLines[x].Sec == rs)}\">");
                 for (int k = 0; k < rowHdr; k++) sb.Append($"<col tuple=\"\" id=\"\">{E(Indent(rs, rl, k) + LineText(rs, rl, k))}</col>");
-                foreach (var j in keepCol)
+                for (int q = 0; q < keepCol.Count; q++)
                 {
+                    int j = keepCol[q], col = rowHdr + q;
                     var (cs, cl) = colLines[j];
-                    int col = rowHdr + keepCol.IndexOf(j);
                     var account = rl.Sels.Concat(cl.Sels).Concat(slicer.Values).FirstOrDefault(s => s.D.Type == "Account" && s.M != null);
                     // the cell's own members beyond the row's: the column's, the sections' and the slicer's
                     var all = Over(Over(Over(slicer, rs.Cv.Values, true), cs.Cv.Values, true), cl.Sels);
@@ -478,7 +482,7 @@ namespace PlanningStandIn
                         sb.Append($"<col tuple=\"{{F}}\" stuple=\"\" isallleaf=\"0\" sign=\"1\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{E(rs.Formula != null ? Formula(rs.Formula.Attr("formula"), true, rs, line, col) : Formula(cs.Formula.Attr("formula"), false, cs, line, col))}</col>");
                     // a Comment column's cell: sign 0, the comment stored at its very members as its text
                     else if (cs.Comment && Tup(rl) != "")
-                        sb.Append($"<col tuple=\"{E(ct)}\" stuple=\"\" isallleaf=\"0\" sign=\"0\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{E(string.Join("; ", a.Cells.Values.Where(c => Store.Eq(c.Model, model.Label) && c.Comment != null && App.Matches(c, Over(all, rl.Sels).Values.Where(x => x.M != null).ToDictionary(x => x.D.Label, x => new HashSet<string> { x.M.Id }, StringComparer.OrdinalIgnoreCase))).Select(c => c.Comment)))}</col>");
+                        sb.Append($"<col tuple=\"{E(ct)}\" stuple=\"\" isallleaf=\"0\" sign=\"0\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{E(Comments(a, model.Label, Over(all, rl.Sels).Values))}</col>");
                     else
                         sb.Append($"<col tuple=\"{E(ct)}\" stuple=\"{E(STup(cs, cl))}\" isallleaf=\"{AllLeaf(cl)}\" sign=\"{account?.M.Sign ?? 1}\" cs=\"{cs.Index}\" pf=\"0\" id=\"{E(cs.Id)}\">{values[i, j]}</col>");
                 }

@@ -187,13 +187,14 @@ namespace PlanningStandIn
             var t = MemberTable(a, r["sDimension"], "");
             var p = Soap.Table("Table", "Label", "DataType", "MemberHierarchy", "UserDefined:int").Key("Label");
             var d = Dm(a, r["sDimension"].Split('.')[0]);
+            var props = d.PropNames;
             foreach (DataColumn c in t.Columns)
             {
                 bool parent = c.ColumnName.StartsWith("HL_") && c.ColumnName.EndsWith("_Parent");
                 // a property whose values all name members of the dimension (a SendTo property) is of type member too
-                bool member = parent || d.PropNames.Contains(c.ColumnName) && t.Rows.Cast<DataRow>().All(x => x[c].ToString() == "" || d.ByLabel(x[c].ToString()) != null);
+                bool member = parent || props.Contains(c.ColumnName) && t.Rows.Cast<DataRow>().All(x => x[c].ToString() == "" || d.ByLabel(x[c].ToString()) != null);
                 string type = member ? "member" : c.DataType == typeof(string) ? "nvarchar" : c.DataType == typeof(int) || c.DataType == typeof(long) ? "int" : c.DataType.Name;
-                p.Add(c.ColumnName, type, parent ? c.ColumnName.Substring(3, c.ColumnName.Length - 10) : "", d.PropNames.Contains(c.ColumnName) ? 1 : 0);
+                p.Add(c.ColumnName, type, parent ? c.ColumnName.Substring(3, c.ColumnName.Length - 10) : "", props.Contains(c.ColumnName) ? 1 : 0);
             }
             return Soap.Xml(p);
         }
@@ -215,12 +216,15 @@ namespace PlanningStandIn
             var all = MemberTable(a, d.Label + "." + h.Label, "");
             var t = all.Clone();
             foreach (var f in found) t.ImportRow(all.Rows.Find(f.Label));
-            if (r["sPropertyFilterExpression"].Trim() != "")
-            {
-                try { t = new DataView(t, r["sPropertyFilterExpression"], "", DataViewRowState.CurrentRows).ToTable(d.Label); }
-                catch (Exception e) { throw new Fail("The property filter cannot be applied: " + e.Message); }
-            }
+            if (r["sPropertyFilterExpression"].Trim() != "") t = PropertyFilter(t, r["sPropertyFilterExpression"]);
             return Soap.Xml(t);
+        }
+
+        /// <summary>The rows of a member table that meet a property filter expression.</summary>
+        static DataTable PropertyFilter(DataTable t, string filter)
+        {
+            try { return new DataView(t, filter, "", DataViewRowState.CurrentRows).ToTable(t.TableName); }
+            catch (Exception e) { throw new Fail("The property filter cannot be applied: " + e.Message); }
         }
 
         public string GetDimensionWriteMembers(Req r)
