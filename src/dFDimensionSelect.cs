@@ -21,7 +21,7 @@ namespace pelroNix
         public Dictionary<string, int> DimensionSelectCount = new Dictionary<string, int>();
         public Dictionary<string, List<dFHierarchyTree>> DimensionHierarchyTrees = new Dictionary<string, List<dFHierarchyTree>>();
         public String TimeHierarchy = "";
-        String ModelName = "";
+        internal String ModelName = "";
         Dictionary<string, string> dictDefaultHierarchy = new Dictionary<string, string>();
         Dictionary<string, string> dictDefaultProperty = new Dictionary<string, string>();
 

@@ -19,7 +19,7 @@ namespace pelroNix
     public sealed partial class dFGlobals
     {
 
-        public static DataTable GetApplicationData(string dFObjectType, string sObjectLabel)
+        public static DataTable GetApplicationData(string dFObjectType, string sObjectLabel, string sModel = "")
         {
             // Put all application objects in one dflabels tables
             DataTable oReturn = null;
@@ -128,8 +128,9 @@ namespace pelroNix
                     if (dFApplications[dFCurrentApplication].dFDimensionInfo[dimHierList[0]].Type == "Measure")
                     {
                         // Measure members are fetched from the server on every call. The table
-                        // stored above only serves as a has-been-loaded marker for this branch.
-                        oReturn = dFWSAPI.getMeasureDimMembers(dFApplications[dFCurrentApplication].SelectedCube, sObjectLabel);
+                        // stored above only serves as a has-been-loaded marker for this branch. They are
+                        // sModel's (a member picker's model) when given, else the selected cube's.
+                        oReturn = dFWSAPI.getMeasureDimMembers(string.IsNullOrEmpty(sModel) ? dFApplications[dFCurrentApplication].SelectedCube : sModel, sObjectLabel);
                     }
                     else
                     {
@@ -167,7 +168,9 @@ namespace pelroNix
                     // Since this is part of an exported model (the members may not be in memory yet
                     // explicitly check to see if it is in memory
 
-                    string sObjectLabelPC = sObjectLabel + "$PC";
+                    // Measure members are a model's: they are kept under the model's name as well.
+                    string sObjectLabelPC = sObjectLabel + "$PC" + (dFApplications[dFCurrentApplication].dFDimensionInfo[sObjectLabel.Split('.')[0]].Type == "Measure"
+                        ? (string.IsNullOrEmpty(sModel) ? dFApplications[dFCurrentApplication].SelectedCube : sModel) : "");
 
                     if (!dFApplications[dFCurrentApplication].dFDimMembers.ContainsKey(sObjectLabelPC))
                     {
@@ -207,7 +210,7 @@ namespace pelroNix
                             }
                             else
                             {
-                                oReturn = dFWSAPI.getModelDimsAlt(sObjectLabel, dimHierListPC[0], dimHierListPC[1]);
+                                oReturn = dFWSAPI.getModelDimsAlt(sObjectLabel, dimHierListPC[0], dimHierListPC[1], sModel);
                             }
                         }
                     

@@ -143,13 +143,13 @@ namespace pelroNix
             {
                 this.dtMembers = dFGlobals.GetApplicationData(
                     "DIMENSIONMEMBERS_PC",
-                    Helpers.StringJoiner2.Concat2(Dimension, ".", Hierarchy));
+                    Helpers.StringJoiner2.Concat2(Dimension, ".", Hierarchy), dimensionSelect?.ModelName);
             }
             else
             {
                 this.dtMembers = dFGlobals.GetApplicationData(
                     "DIMENSIONMEMBERS",
-                    Dimension);
+                    Dimension, dimensionSelect?.ModelName);
             }
 
             // Populate the Tree

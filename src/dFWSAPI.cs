@@ -53,9 +53,9 @@ namespace pelroNix
         /// (the HL_{Hierarchy}_Parent column becomes ParentLabel); used for dimensions that are
         /// neither secured nor time, and kept in the local member cache.
         /// </summary>
-        public static DataTable getModelDimsAlt(string sDimensionHierarchy, string sDimension, string sHierarchy)
+        public static DataTable getModelDimsAlt(string sDimensionHierarchy, string sDimension, string sHierarchy, string sModel = "")
         {
-            DataTable dtSource = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", sDimensionHierarchy);
+            DataTable dtSource = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", sDimensionHierarchy, sModel);
             if (dtSource == null) return new DataTable("ErrorTable");
             if (dtSource.TableName == "ErrorTable") return dtSource;
 

@@ -311,8 +311,8 @@ namespace pelroNix
 
                 StringBuilder sbMembers = new StringBuilder("<members>");
                 DataTable dtMembers = oTree.Hierarchy == ""
-                    ? dFWSActions.GetDimensionMembers(ModelOfTimeHierarchies(null), sDimension, sDimensionType, "", "", DateTime.Now, 0)
-                    : dFWSActions.GetDimensionHierarchyMembers(ModelOfTimeHierarchies(null), sDimension + "." + oTree.Hierarchy, sDimensionType, "", "", DateTime.Now, 0);
+                    ? dFWSActions.GetDimensionMembers(dFMemberSelector.ModelName, sDimension, sDimensionType, "", "", DateTime.Now, 0)
+                    : dFWSActions.GetDimensionHierarchyMembers(dFMemberSelector.ModelName, sDimension + "." + oTree.Hierarchy, sDimensionType, "", "", DateTime.Now, 0);
                 if (dtMembers.Columns.Contains("Label"))
                 {
                     foreach (DataRow oRow in dtMembers.Rows)

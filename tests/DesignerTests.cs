@@ -84,6 +84,22 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void ReportOfAnotherModelPicksThatModelsMeasureInItsSlicer()
+        {
+            NewBook(f);
+            Design(f, form =>
+            {
+                var model = (ComboBox)form.Controls.Find("cboModel", true)[0];
+                model.SelectedIndex = model.Items.Cast<object>().Select(model.GetItemText).ToList().IndexOf("Sales");
+                PickSlicer(f, form, "dgvReportSlicer", "Measures", new[] { "Units" }, () => Click(form, "btnOK"));
+            });
+            Assert.Empty(f.Messages);
+            Assert.Contains("[Measures].[Measures].[Units]", Definition);
+            // the ribbon is on Finance; Sales' Units in Jan 2024 (N1 SalesRevenue 300)
+            Assert.Equal(new object[] { "N1", "    Revenue", 300.0 }, new[] { "D3", "C4", "D4" }.Select(Cell));
+        }
+
+        [Fact]
         public void RepeatRowRepeatsTheSectionsItCoversForEachMemberOfItsSlicer()
         {
             NewBook(f);
@@ -139,6 +155,8 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
             Assert.Contains("<member label=\"[Entity].[Region].[N1]~[Account].[Account].[Revenue]\"", Definition);
             Assert.Contains("<member label=\"[Entity].[Region].[North]~[Account].[Account].[Expenses]\"", Definition);
+            // a line for each row of the name, at both of its members
+            Assert.Equal(new object[] { "N1~Revenue", "North~Expenses", 1200.0, -450.0 }, new[] { "C4", "C5", "D4", "D5" }.Select(Cell));
         }
 
         [Fact]

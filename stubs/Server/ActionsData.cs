@@ -23,9 +23,10 @@ namespace PlanningStandIn
         public string Raw = "";
         public int Depth;        // below the top member of its expansion
         public List<Sel> Of;     // a total line's members
+        public List<Sel> Parts;  // a MultiRange line's members, one of each of its dimensions
         public string Tuple => M == null ? "" : D.Label + "=" + H.Label + "." + M.Id + ";" + (D.Type == "Time" ? "_Time_=" + H.Label + "." + M.Id + ";" : "");
         public bool Leaf => M != null && H.Contains(M.Label) && H.IsLeaf(M.Label);
-        public string Text(string property, string unknown = null) => M == null ? (All ? "All" : Raw)
+        public string Text(string property, string unknown = null) => Parts != null ? string.Join("~", Parts.Select(p => p.Text(property, unknown))) : M == null ? (All ? "All" : Raw)
             : Store.Eq(property, "Description") ? M.Description : Store.Eq(property, "MemberId") ? M.Id
             : Store.Eq(property, "Label") || property == "" ? M.Label : M.Props.TryGetValue(property, out var v) ? v : unknown ?? M.Label;
     }
@@ -39,13 +40,15 @@ namespace PlanningStandIn
         }
 
         /// <summary>A &lt;member label="[Dim].[Hier].[Member]" id=".."/&gt; (dimension/hierarchy attributes win over the label).</summary>
-        static Sel Resolve(App a, XmlNode n, string dimension = null)
+        static Sel Resolve(App a, XmlNode n, string dimension = null) => Resolve(a, n.Attr("label"), n.Attr("id"), n.Attributes?["dimension"]?.Value ?? dimension, n.Attributes?["hierarchy"]?.Value);
+
+        static Sel Resolve(App a, string name, string id = "", string dimension = null, string hierarchy = null)
         {
-            var parts = SplitLabel(n.Attr("label"));
-            var d = a.Dim(n.Attr("dimension", dimension ?? (parts.Length > 1 ? parts[0] : "")));
+            var parts = SplitLabel(name);
+            var d = a.Dim(dimension ?? (parts.Length > 1 ? parts[0] : ""));
             if (d == null) return null;
-            var h = d.Hier(n.Attr("hierarchy", parts.Length > 2 ? parts[1] : ""));
-            string label = parts[parts.Length - 1], id = n.Attr("id");
+            var h = d.Hier(hierarchy ?? (parts.Length > 2 ? parts[1] : ""));
+            string label = parts[parts.Length - 1];
             if (label == "{ALL}" || label == "NONE" || label == "<Current View Member>" || label == "") return new Sel { D = d, H = h, All = true };
             var m = d.ByLabel(label) ?? (id != "" ? d.ById(id) : null);
             if (m == null && (id == "0" || id == "-1")) return new Sel { D = d, H = h, All = true };
@@ -220,7 +223,7 @@ namespace PlanningStandIn
         // ---------------------------------------------------------------- reports
 
         /// <summary>One row or column of a report: the member of each cell (null for cells without one).</summary>
-        sealed class Line { public List<Sel> Cells = new List<Sel>(); public IEnumerable<Sel> Sels => Cells.Where(c => c != null); }
+        sealed class Line { public List<Sel> Cells = new List<Sel>(); public IEnumerable<Sel> Sels => Cells.Where(c => c != null).SelectMany(c => c.Parts ?? new List<Sel> { c }); }
 
         sealed class Section
         {
@@ -239,11 +242,15 @@ namespace PlanningStandIn
         static List<Sel> CellMembers(App a, XmlNode cell, Dictionary<string, Sel> context)
         {
             string action = cell.Attr("action"), dim = cell.Attr("dimension");
+            // a MultiRange member ("[Entity].[Region].[N1]~[Account].[Account].[Rent]") stands at a member of each of its dimensions
+            if (action == "MultiRange")
+                return cell.SelectNodes("members/member").Cast<XmlNode>().Where(n => !n.Attr("label").StartsWith("Blank_"))
+                    .Select(n => new Sel { Parts = n.Attr("label").Split('~').Select(x => Resolve(a, x)).Where(x => x != null).ToList() }).ToList();
             var d = a.Dim(dim);
             if (d == null || action == "Blank" || action == "Property" || action == "Formula" || action == "Repeat" || action == "Comment") return null;
             var own = CvSels(a, cell.SelectSingleNode("cv"));
             var expand = cell.SelectSingleNode("expand");
-            if (action == "List" || action == "Range" || action == "MultiRange")
+            if (action == "List" || action == "Range")
             {
                 var list = Filter(a, cell, cell.SelectNodes("members/member").Cast<XmlNode>().Where(n => !n.Attr("label").StartsWith("Blank_"))
                     .Select(n => Resolve(a, n, d.Label)).Where(s => s != null).ToList());
