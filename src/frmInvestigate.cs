@@ -307,18 +307,9 @@ namespace pelroNix
 								{
 									members = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", cell.Dimension);
 								}
-								if (cell.dFDimType == "Time")
-								{
-									// Time member ids are quoted as strings in the DataTable
-									// filter, while other dimensions are compared unquoted. A
-									// non-numeric id outside Time would make the Select expression
-									// fail.
-									memberRows = members.Select("[MemberId] = '" + memberParts[1] + "'");
-								}
-								else
-								{
-									memberRows = members.Select("[MemberId] = " + memberParts[1]);
-								}
+								// Member ids are quoted as text in the DataTable filter for every dimension: an
+								// unquoted id is compared as a number against text ids and misses them.
+								memberRows = members.Select("[MemberId] = '" + memberParts[1] + "'");
 								// The dimension's slicer entry was cleared or freshly created
 								// above, so the new member is always at index 0. memberRows[0]
 								// assumes the lookup found at least one row.

@@ -165,16 +165,8 @@ namespace pelroNix
                     {
                         dDimensionMembers = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dDimension);
                     }
-                    if (dDimension == pFilter)
-                    {
-                        // Time member ids are quoted in the row filter as text, while members of
-                        // other dimensions are compared unquoted as numbers.
-                        dLeaf = Convert.ToInt32(dDimensionMembers.Select("[MemberId] = '" + dMemberParts[1] + "'")[0]["isLeafMember"]);
-                    }
-                    else
-                    {
-                        dLeaf = Convert.ToInt32(dDimensionMembers.Select("[MemberId] = " + dMemberParts[1])[0]["isLeafMember"]);
-                    }
+                    // Member ids are quoted in the row filter as text for every dimension, Time or not.
+                    dLeaf = Convert.ToInt32(dDimensionMembers.Select("[MemberId] = '" + dMemberParts[1] + "'")[0]["isLeafMember"]);
                     // One non-leaf member is enough to reject the whole tuple.
                     if (dLeaf == 0)
                     {

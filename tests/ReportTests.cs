@@ -203,6 +203,26 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void InvestigateOfAProductRowFindsItsMemberByItsId()
+        {
+            NewBook(f);
+            Design(form =>
+            {
+                var model = (ComboBox)form.Controls.Find("cboModel", true)[0];
+                model.SelectedIndex = model.Items.Cast<object>().Select(model.GetItemText).ToList().IndexOf("Sales");
+                SetCell(form, "Row_ListView_1", ("Dimension", "Product"), ("ExpandLevels", 3));
+                PickSlicer(f, form, "dgvReportSlicer", "Measures", new[] { "Units" }, () => Click(form, "btnOK"));
+            });
+            Assert.Equal(new object[] { "        Laptops", "North", 300d }, new[] { "C4", "E3", "E4" }.Select(Cell));
+            // Product ids (10, 11, 111, 12, ...) sort differently as text and as numbers.
+            f.Run(() => f.Host.RightClick("E4"));
+            f.OnNextDialog(form => Click(form, "btnOK"));
+            f.Run(() => f.Host.RunCellCommand("Investigate..."));
+            Assert.Empty(f.Messages);
+            Assert.Equal(new object[] { "Sheet2", "Laptops", "North", 300d }, new[] { f.Run(() => f.Host.ActiveSheet.Name), Cell("C4"), Cell("D3"), Cell("D4") });
+        }
+
+        [Fact]
         public void MacroRefreshReportsRefreshesTheWorkbook()
         {
             NewReport();
