@@ -11,6 +11,13 @@ namespace pelroNix.Tests
     /// <summary>Steps in the report designer (frmDesigner) shared by the report and designer tests.</summary>
     static class DesignerSteps
     {
+        // Picks the model `name` in the designer's Options.
+        public static void Model(Form form, string name)
+        {
+            var model = (ComboBox)form.Controls.Find("cboModel", true)[0];
+            model.SelectedIndex = model.Items.Cast<object>().Select(model.GetItemText).ToList().IndexOf(name);
+        }
+
         // Picks the first cell of a designer list and sets its properties as in the property grid
         // (a property the grid does not show is set alike).
         public static void SetCell(Form form, string list, params (string, object)[] values)

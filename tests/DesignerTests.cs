@@ -89,8 +89,7 @@ namespace pelroNix.Tests
             NewBook(f);
             Design(f, form =>
             {
-                var model = (ComboBox)form.Controls.Find("cboModel", true)[0];
-                model.SelectedIndex = model.Items.Cast<object>().Select(model.GetItemText).ToList().IndexOf("Sales");
+                Model(form, "Sales");
                 PickSlicer(f, form, "dgvReportSlicer", "Measures", new[] { "Units" }, () => Click(form, "btnOK"));
             });
             Assert.Empty(f.Messages);

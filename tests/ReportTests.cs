@@ -208,8 +208,7 @@ namespace pelroNix.Tests
             NewBook(f);
             Design(form =>
             {
-                var model = (ComboBox)form.Controls.Find("cboModel", true)[0];
-                model.SelectedIndex = model.Items.Cast<object>().Select(model.GetItemText).ToList().IndexOf("Sales");
+                Model(form, "Sales");
                 SetCell(form, "Row_ListView_1", ("Dimension", "Product"), ("ExpandLevels", 3));
                 PickSlicer(f, form, "dgvReportSlicer", "Measures", new[] { "Units" }, () => Click(form, "btnOK"));
             });
