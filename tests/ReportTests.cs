@@ -298,6 +298,28 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
         }
 
+        [Fact]
+        public void AddLinkOnEntityRowsAddsTheChosenWritableEntity()
+        {
+            NewBook(f);
+            foreach (var member in new[] { "[Scenario].[Scenario].[Budget]", "[Time].[Calendar].[Apr 2024]", "[Account].[Account].[OtherRevenue]" }) View(member);
+            Design(form =>
+            {
+                ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
+                SetCell(form, "Row_ListView_1", ("Dimension", "Entity"), ("ExpandLevels", 3), ("AddSuppressedItems", "add"));
+                SetCell(form, "Col_ListView_1", ("Dimension", "Account"));
+                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+            Assert.Equal(new object[] { "Entity", "OtherRevenue", "    N1", "[ add ]" }, new[] { "C3", "D3", "C4", "C5" }.Select(Cell));
+            Assert.Equal("N2 - North office 2", AddLine("C5", 0));   // the view's North expanded, less the rendered N1
+            f.Run(() => f.Host.Edit("D5", "321"));
+            f.OnNextDialog(log => log.Close());
+            Assert.True(f.Run(() => f.Host.Click("rbtSendDataWS")));
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(new object[] { "    N2", 321d, "North", 321d }, new[] { "C5", "D5", "C6", "D6" }.Select(Cell));   // stored, and rolled up into North
+            Assert.Empty(f.Messages);
+        }
+
         // An input report of Account rows three levels deep in `month` of S1: D4 (SalesRevenue) is an input cell, but in Jan 2024 (of Actual, locked).
         void InputReport(string month = "Feb 2024") => DesignInputReport("", "[Entity].[Region].[S1]", "[Time].[Calendar].[" + month + "]");
 

@@ -240,7 +240,7 @@ namespace PlanningStandIn
                 foreach (var w in writes.Select(d.ByLabel).Where(m => m != null))
                     foreach (var h in d.Hierarchies.Where(h => h.Contains(w.Label))) ids.UnionWith(d.Ids(h, w));
             }
-            var t = Soap.Table("Table", "MemberId", "Label", "isLeafMember:int", "Dimension").Key("MemberId");
+            var t = Soap.Table("Table", "MemberId:long", "Label", "isLeafMember:int", "Dimension").Key("MemberId");
             foreach (var m in d.Members.Where(m => ids == null || ids.Contains(m.Id))) t.Add(m.Id, m.Label, d.HierOf(m).IsLeaf(m.Label) ? 1 : 0, d.Label);
             return Soap.Xml(t);
         }
