@@ -232,13 +232,17 @@ namespace pelroNix.Tests
         }
 
         // An input report of Account rows three levels deep (with the link `add` for suppressed accounts), for the members of the view.
-        void DesignInputReport(string add, params string[] view)
+        void DesignInputReport(string add, params string[] view) => DesignInputReport(add, null, view);
+
+        // The same, with the row and column cells first changed by `more`.
+        void DesignInputReport(string add, Action<Form> more, params string[] view)
         {
             NewBook(f);
             foreach (var member in view) View(member);
             Design(form =>
             {
                 ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
+                more?.Invoke(form);
                 SetCell(form, "Row_ListView_1", ("ExpandLevels", 3), ("AddSuppressedItems", add));
                 form.BeginInvoke((Action)(() => Click(form, "btnOK")));
             });
@@ -301,15 +305,11 @@ namespace pelroNix.Tests
         [Fact]
         public void AddLinkOnEntityRowsAddsTheChosenWritableEntity()
         {
-            NewBook(f);
-            foreach (var member in new[] { "[Scenario].[Scenario].[Budget]", "[Time].[Calendar].[Apr 2024]", "[Account].[Account].[OtherRevenue]" }) View(member);
-            Design(form =>
+            DesignInputReport("add", form =>
             {
-                ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
-                SetCell(form, "Row_ListView_1", ("Dimension", "Entity"), ("ExpandLevels", 3), ("AddSuppressedItems", "add"));
+                SetCell(form, "Row_ListView_1", ("Dimension", "Entity"));
                 SetCell(form, "Col_ListView_1", ("Dimension", "Account"));
-                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
-            });
+            }, "[Scenario].[Scenario].[Budget]", "[Time].[Calendar].[Apr 2024]", "[Account].[Account].[OtherRevenue]");
             Assert.Equal(new object[] { "Entity", "OtherRevenue", "    N1", "[ add ]" }, new[] { "C3", "D3", "C4", "C5" }.Select(Cell));
             Assert.Equal("N2 - North office 2", AddLine("C5", 0));   // the view's North expanded, less the rendered N1
             f.Run(() => f.Host.Edit("D5", "321"));
@@ -326,16 +326,7 @@ namespace pelroNix.Tests
         [Fact]
         public void CommentColumnOfAnInputTemplateSendsAndShowsTheTypedComments()
         {
-            NewBook(f);
-            View("[Entity].[Region].[S1]");
-            View("[Time].[Calendar].[Feb 2024]");
-            Design(form =>
-            {
-                ((RadioButton)form.Controls.Find("rbInput", true)[0]).Checked = true;
-                SetCell(form, "Row_ListView_1", ("ExpandLevels", 3));
-                SetCell(form, Menu(form, "HandleColumnMenuClick", "Append Column"), ("Action", "Comment"));
-                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
-            });
+            DesignInputReport("", form => SetCell(form, Menu(form, "HandleColumnMenuClick", "Append Column"), ("Action", "Comment")), "[Entity].[Region].[S1]", "[Time].[Calendar].[Feb 2024]");
             string Send(string d4, string e4, string e5)
             {
                 string message = null;
