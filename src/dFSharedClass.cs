@@ -129,7 +129,7 @@ namespace pelroNix
 
         /// <summary>
         /// Opens a workbook by path. A path starting with "{" is a server folder path. For the
-        /// "{Shared}" folder, the owner's file GUID is looked up in the models table. An empty path
+        /// "{Shared}" folder, the owner's file GUID is looked up in that folder's library table. An empty path
         /// opens through the default workbook dialog.
         /// </summary>
         public bool DF_OpenWorkbook(string sWorkbook, bool bAutoRefresh, string sOwnerId)
@@ -155,7 +155,7 @@ namespace pelroNix
                                     + (sFolder + ("\' AND [Label] = \'" 
                                     + (sName + ("\' AND [OwnerId] = \'" 
                                     + (sOwnerId + "\'")))))));
-                        DataRow[] argrows = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModels.Select(argsFilter);
+                        DataRow[] argrows = dFWSActions.GetFileLibrary(dFGlobals.dFCurrentApplication, sFolder).Select(argsFilter);
                         if ((argrows.Length != 0))
                         {
                             sOwner = argrows[0]["FileGUID"].ToString();
@@ -214,7 +214,7 @@ namespace pelroNix
                                         + (sFolder + ("\' AND [Label] = \'" 
                                         + (sName + ("\' AND [OwnerId] = \'" 
                                         + (sOwnerId + "\'")))))));
-                            DataRow[] argrows = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModels.Select(argsFilter);
+                            DataRow[] argrows = dFWSActions.GetFileLibrary(dFGlobals.dFCurrentApplication, sFolder).Select(argsFilter);
                             if ((argrows.Length != 0))
                             {
                                 sOwner = argrows[0]["FileGUID"].ToString();

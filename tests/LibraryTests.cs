@@ -26,8 +26,8 @@ namespace pelroNix.Tests
         static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes) =>
             nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
 
-        // A workbook filled by fill (without fill, the active one), saved under a name of its own, then saved to {Personal} through the library form.
-        void SaveToLibrary(string name, System.Action<Excel.Workbook, Excel.Worksheet> fill = null)
+        // A workbook filled by fill (without fill, the active one), saved under a name of its own, then saved to folder through the library form.
+        void SaveToLibrary(string name, System.Action<Excel.Workbook, Excel.Worksheet> fill = null, string folder = "{Personal}")
         {
             f.Run(() =>
             {
@@ -37,7 +37,7 @@ namespace pelroNix.Tests
             });
             f.OnNextDialog(form =>
             {
-                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, "{Personal}");
+                Ctl<TreeView>(form, "tvLibrary").SelectedNode = Node(form, folder);
                 Ctl<Button>(form, "btnSaveWorkbook").PerformClick();
                 form.Close();
             });
@@ -254,6 +254,16 @@ namespace pelroNix.Tests
             dynamic api = Api();
             Assert.True(f.Run(() => (bool)api.DF_OpenWorkbook("{Personal}/Lib53.xlsx", true, "")), f.Run(() => (string)api.DF_GetLastError()));
             Assert.Equal("macro opened", f.Run(() => (string)f.Host.Application.Workbooks["Lib53.xlsx"].ActiveSheet.Range["A1"].Value2));
+        }
+
+        [Fact]
+        public void OpenWorkbookMacroOpensAWorkbookOfTheSharedFolder()
+        {
+            f.Logon();
+            SaveToLibrary("Shared41.xlsx", (wb, ws) => ws.Range["A1"].Value2 = "shared opened", "{Shared}");
+            dynamic api = Api();
+            Assert.True(f.Run(() => (bool)api.DF_OpenWorkbook("{Shared}/Shared41.xlsx", true, "DEMO\\alice")), f.Run(() => (string)api.DF_GetLastError()));
+            Assert.Equal("shared opened", f.Run(() => (string)f.Host.Application.Workbooks["Shared41.xlsx"].ActiveSheet.Range["A1"].Value2));
         }
 
         [Fact]
