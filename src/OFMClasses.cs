@@ -82,7 +82,7 @@ namespace pelroNix
 
 			// The switch matches on this string, and any value without a case falls to the plain
 			// text compare.
-			string cellType = this.ColumnType.Name;
+			string cellType = this.ColumnType?.FullName;
 			switch (cellType)
 			{
 				case "System.DateTime":
