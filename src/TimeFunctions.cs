@@ -64,7 +64,7 @@ namespace pelroNix
             currentYearMasks.Add("{YYYY}.{MM}.{DD}", new dFTimeMask(4, "Day", "{YYYY}.{MM}.{DD}", "2019.03.31", bDefaultMask: false));
             currentYearMasks.Add("{YYYY}.{MMM}.{DD}", new dFTimeMask(4, "Day", "{YYYY}.{MMM}.{DD}", "2019.Mar.31", bDefaultMask: false));
             currentYearMasks.Add("{YYYY}-{MM}-{DD}", new dFTimeMask(4, "Day", "{YYYY}-{MM}-{DD}", "2019-03-31", bDefaultMask: false));
-            currentYearMasks.Add("{YYYY}-{MMM}.{DD}", new dFTimeMask(4, "Day", "{YYYY}-{MMM}-{DD}", "2019-Mar-31", bDefaultMask: false));
+            currentYearMasks.Add("{YYYY}-{MMM}-{DD}", new dFTimeMask(4, "Day", "{YYYY}-{MMM}-{DD}", "2019-Mar-31", bDefaultMask: false));
             // For days, the opt-out entry is the default.
             currentYearMasks.Add("No Days", new dFTimeMask(4, "Day", "No Days", "", bDefaultMask: true));
             return currentYearMasks;
