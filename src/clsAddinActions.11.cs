@@ -40,8 +40,8 @@ namespace pelroNix
 			if (!((nParserInputType == 1 || nParserInputType == 3) && oWS.Range[(oResultRng.Row + nNameStartRow).ToString() + ":" + (oResultRng.Row + nNameStartRow).ToString(), System.Type.Missing].EntireRow.Hidden))
 			{
 
-				string sStartCol = oWS.Range[sColumn, System.Type.Missing].Column.ToString();
-				string sEndCol = (oWS.Range[sColumn, System.Type.Missing].Column + oWS.Range[sColumn, System.Type.Missing].Columns.Count - 1).ToString();
+				string sStartCol = dFGlobals.ColumnLetter(oWS.Range[sColumn, System.Type.Missing].Column);
+				string sEndCol = dFGlobals.ColumnLetter(oWS.Range[sColumn, System.Type.Missing].Column + oWS.Range[sColumn, System.Type.Missing].Columns.Count - 1);
 				if (nRowStartOffset == 0)
 				{
 					nRowStartOffset = nNameStartCol;
