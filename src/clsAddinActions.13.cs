@@ -17,13 +17,15 @@ namespace pelroNix
 			InstanceHolder80.Invoke(AddinHost.Addin.Application, false);
 			EnableEventsSetter.Invoke(AddinHost.Addin.Application, false);
 			((dynamic)ActiveSheetAccessor.Invoke(AddinHost.Addin.Application)).EnableCalculation = false;
+			try
+			{
 			HashSet<string> values = new HashSet<string>();
 			values.Add(StringConcat.Concatenate(sModel, "_Value"));
 			values.Add("From_Value");
 			values.Add("To_Value");
 			values.Add("ChangeDateTime");
-			// This return runs after updating, events and calculation were switched off above, so
-			// they stay off.
+			// This return runs after updating, events and calculation were switched off above; the
+			// finally block switches them back on.
 			if (oDTValues == null && oDTComments == null)
 			{
 				return;
@@ -65,7 +67,7 @@ namespace pelroNix
 				dataReader = oDTValues.CreateDataReader();
 				if (dataReader == null)
 				{
-					// Returning here also leaves updating, events and calculation switched off.
+					// Returning here also passes through the finally block that switches them back on.
 					return;
 				}
 				while (dataReader.Read())
@@ -125,10 +127,14 @@ namespace pelroNix
 			// Shades only the header row, from column A through the last written column.
 			StateHolder118.Invoke(StateHolder062.Invoke(DefaultHolder114.Invoke(worksheet, "A1", StringConcat.Concatenate(pelroNix.dFGlobals.ColumnLetter(num3), "1"))), 15);
 			object value = RangeActionHolder.Invoke(DefaultHolder52.Invoke(worksheet));
+			}
+			finally
+			{
 			InstanceHolder80.Invoke(AddinHost.Addin.Application, true);
 			EnableEventsSetter.Invoke(AddinHost.Addin.Application, true);
 			((dynamic)ActiveSheetAccessor.Invoke(AddinHost.Addin.Application)).EnableCalculation = true;
 			PineToken.Invoke(AddinHost.Addin.Application, XlMousePointer.xlDefault);
+			}
 		}
 
 		private void InsertCopiedRows(Worksheet worksheet, Range target, int numCols)
