@@ -32,7 +32,7 @@ namespace pelroNix
 			// Reports below version 1 get a column and a row inserted first, which gives them the
 			// 3-line margin that later versions use. The version is then set to 1 after a
 			// successful render, so this conversion runs once.
-			if (oRptDefn.Version < 1 && oRptDefn.Version < 1)
+			if (oRptDefn.Version < 1 && !string.IsNullOrEmpty(sResults))
 			{
 				// The report area is the range minus its margin lines: 2 for the older layout, 3
 				// afterwards. For example, a 12-row range holds 10 data rows before conversion and
