@@ -155,9 +155,9 @@ namespace pelroNix
                             string ThousandSeperator = "#0";
                             string NegativeNumbers = "";
                             string ZeroFormat = "";
-                            // A missing "dec" means no decimal places. An empty or non-numeric
+                            // A missing or empty "dec" means no decimal places. A non-numeric
                             // "dec" makes Convert throw.
-                            int Decimals = prmThisColumn.ContainsKey("dec") ? Convert.ToInt32(prmThisColumn["dec"]) : 0;
+                            int Decimals = prmThisColumn.ContainsKey("dec") && prmThisColumn["dec"] != "" ? Convert.ToInt32(prmThisColumn["dec"]) : 0;
                             if (prmThisColumn.ContainsKey("tsp")) {
                                 if (prmThisColumn["tsp"] != "") {
                                     // With tsp "," the pattern becomes "#,##0". Decimals and scale
