@@ -41,19 +41,19 @@ namespace pelroNix
             string top_left_cell_id_right = dFGlobals.ColumnLetter(master_range.Column + 1 + import_cells_count);
 
             Excel.Range hhdr = master_table.Range[
-                        top_left_cell_id_left + (master_range.Column + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Column + sp_updates_col_count + 1).ToString(), System.Type.Missing];
+                        top_left_cell_id_left + (master_range.Row + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Row + sp_updates_col_count + 1).ToString(), System.Type.Missing];
             // Each key looked up in headers must be present, or the indexer throws
             // KeyNotFoundException.
             bool h_done = ApplyCellFormat(hhdr, headers["hhdr"], "hhdr");
             Excel.Range hhdr2 = master_table.Range[
-                        top_left_cell_id_left + (master_range.Column + sp_updates_col_count + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Column + sp_updates_col_count + p21_dod_col_count + 1).ToString(), System.Type.Missing];
+                        top_left_cell_id_left + (master_range.Row + sp_updates_col_count + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Row + sp_updates_col_count + p21_dod_col_count + 1).ToString(), System.Type.Missing];
             bool h_done2 = ApplyCellFormat(hhdr2, headers["chdr"], "chdr");
 
             // The rhdr block spans only the existing columns.
             top_left_cell_id_right = dFGlobals.ColumnLetter(master_range.Column + 1 + sp_existing_col_count);
 
             Excel.Range rhdr = master_table.Range[
-                top_left_cell_id_left + (master_range.Column + sp_updates_col_count + p21_dod_col_count + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Column + sp_updates_col_count + p21_dod_col_count + p21_swe_col_count + 1).ToString(), System.Type.Missing];
+                top_left_cell_id_left + (master_range.Row + sp_updates_col_count + p21_dod_col_count + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Row + sp_updates_col_count + p21_dod_col_count + p21_swe_col_count + 1).ToString(), System.Type.Missing];
             bool h_done3 = ApplyCellFormat(rhdr, headers["rhdr"], "rhdr");
 
 
@@ -63,7 +63,7 @@ namespace pelroNix
             top_left_cell_id_right = dFGlobals.ColumnLetter(master_range.Column + 1 + import_cells_count);
 
             Excel.Range cell = master_table.Range
-                [top_left_cell_id_left + (master_range.Column + sp_updates_col_count + p21_dod_col_count + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Column + sp_updates_col_count + p21_dod_col_count + p21_swe_col_count + 1).ToString(), System.Type.Missing];
+                [top_left_cell_id_left + (master_range.Row + sp_updates_col_count + p21_dod_col_count + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Row + sp_updates_col_count + p21_dod_col_count + p21_swe_col_count + 1).ToString(), System.Type.Missing];
             bool h_done4 = ApplyCellFormat(cell, headers["cell"], "cell");
 
         }
