@@ -253,7 +253,7 @@ namespace pelroNix
                         // The fetch key is the dictionary key plus "~" plus the entry index, e.g.
                         // "Sheet1~3"; loadResultsToDictionary splits on "~" to find the same entry
                         // again, so the format must match there.
-                        buildFetchCells.Append("<fetch key=\"").Append(oKV.Key).Append("~").Append(i).Append("\" model=\"").Append(oDFV.Model);
+                        buildFetchCells.Append("<fetch key=\"").Append(System.Security.SecurityElement.Escape(oKV.Key)).Append("~").Append(i).Append("\" model=\"").Append(System.Security.SecurityElement.Escape(Convert.ToString(oDFV.Model)));
                         buildFetchCells.Append("\">").Append(oDFV.CV.GetSlicerXML(true, true)).Append("</fetch>");
                         nBatch++;
                         // A batch is closed only after more than DFXValueBatchSize fetches and
@@ -306,7 +306,7 @@ namespace pelroNix
                             string[] key = oXmlReader.GetAttribute("key").Split('~');
                             // Moves onto the text node of the fetch element so that Value holds
                             // the returned value.
-                            var readText = oXmlReader.Read();
+                            var readText = oXmlReader.IsEmptyElement ? false : oXmlReader.Read();
                             ((clsFunctionReference)dFGlobals.dFXValues[key[0]][Convert.ToInt32(key[1])]).StringValue = oXmlReader.Value;
                         }
                     }
