@@ -425,10 +425,10 @@ namespace pelroNix
             {
                 // When sScenarioDimLabel is empty, the pattern matches any "=" in the tuple, so
                 // the first assigned dimension is read as the scenario.
-                iM = Regex.Match(sTuple, sScenarioDimLabel + @"=(?<" + sScenarioDimLabel + @">.*);");
+                iM = Regex.Match(sTuple, sScenarioDimLabel + @"=(?<Scenario>.*);");
                 if (iM.Success)
                 {
-                    sLockedScenario = iM.Groups[sScenarioDimLabel].Value.Split(new char[] { ';' })[0].Split(new char[] { '.' })[nMemberIdIndex];
+                    sLockedScenario = iM.Groups["Scenario"].Value.Split(new char[] { ';' })[0].Split(new char[] { '.' })[nMemberIdIndex];
                     if (oLockedScenarios.ContainsKey(sLockedScenario) )
                     {
                         // A locked scenario with an empty dimension list is locked as a whole.
