@@ -172,8 +172,8 @@ namespace pelroNix
 
             if (rngActiveCell.Row <= rng.Row + 1 + dFRpt.ReportHeadings.Count + dFRpt.RowHeaderLines)
             {
-                // If the active cell is empty, Value is null, and ToString then throws.
-                string sCellValue = rngActiveCell.get_Offset(0,0).Value.ToString();
+                // If the active cell is empty, Value is null, and an empty string is used.
+                string sCellValue = Convert.ToString((object)rngActiveCell.get_Offset(0,0).Value);
                 iColumn = dFRpt.FindReportSectionIndexByID(dFRpt.ColumnSections, sCellValue, 0) + 2;
             }
 
@@ -200,7 +200,7 @@ namespace pelroNix
                 return iRow;
             }
 
-            string sCellValue = ((Excel.Range)rng.Worksheet.Cells[rngActiveCell.Row, rng.Column]).Value.ToString();
+            string sCellValue = Convert.ToString((object)((Excel.Range)rng.Worksheet.Cells[rngActiveCell.Row, rng.Column]).Value);
             iRow = dFRpt.FindReportSectionIndexByID(dFRpt.RowSections, sCellValue, 0) + 3;
 
             return iRow;

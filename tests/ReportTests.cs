@@ -136,6 +136,16 @@ namespace pelroNix.Tests
                 OpenEditor(form, "TimeOffset", () => Click(form, "btnOK"));
             });
             Assert.Contains("timeoffset=\"Period(-1)\"/></cell><cv></cv></column>", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
+            f.Run(() => f.Host.ActiveSheet.get_Range("C2").Select());   // the designer opens again from an empty cell of the column headers
+            f.OnNextDialog(form =>
+            {
+                SetCell(form, "Col_ListView_1");
+                f.OnNextDialog(editor => { ((ComboBox)editor.Controls.Find("cboTimeInterval", true)[0]).SelectedIndex = 0; Click(editor, "btnOK"); });   // None
+                OpenEditor(form, "TimeOffset", () => Click(form, "btnOK"));
+            });
+            Assert.True(f.Run(() => f.Host.Click("rbtReportDesigner")));
+            Assert.Empty(f.Messages);
+            Assert.Contains("additem=\"0\"/></cell><cv></cv></column>", f.Run(() => Book.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));   // None takes the offset away
         }
 
         [Fact]
