@@ -365,8 +365,8 @@ namespace pelroNix
                             this.UpdateButtonLabel(button, member, sShortLabel, sRibbonDisplay);
                             button.Tag = member;
                             button.Visible = true;
-                            // The row index advances only on success, so after an exception the
-                            // next button retries the same row.
+                            // The row index also advances after an exception (see the catch
+                            // below), so the next button moves on to the next row.
                             i++;
                         }
                         else
@@ -378,6 +378,10 @@ namespace pelroNix
                     }
                     catch (Exception ex)
                     {
+                        button.Visible = false;
+                        button.Label = "";
+                        button.Tag = String.Empty;
+                        i++;
                     }
                 }
                 // Invalidate makes the ribbon redraw the changed labels and visibility.
