@@ -105,9 +105,9 @@ namespace pelroNix
             }
             else
             {
-                // When appending, the existing file is kept and the workbook is saved in place
-                // instead of SaveAs to the publish path.
-                if (!bAppendtoFile)
+                // When appending, the existing file is kept and a workbook that already has a file
+                // is saved in place; a never-saved workbook is saved to the publish path.
+                if (!bAppendtoFile || string.IsNullOrEmpty(oPWB.Path))
                 { oPWB.SaveAs(PWBFile); }
                 else
                 { oPWB.Save(); }
