@@ -232,6 +232,13 @@ namespace pelroNix
                 }
             }
 
+            if (i == oLevelRows.Count())
+            {
+                _sMemberId = "";
+                nIndex = 0;
+                return "#NAME?";
+            }
+
             //check boundaries
             if (i + nOffset < 0)
             {
@@ -430,9 +437,9 @@ namespace pelroNix
                         _sOperator = "";
                     }
 
-                    // Skips the operator and the " 0" after it, so the whole comparison is removed
+                    // Moves to the final "0" of the operator and " 0" after it, so the whole comparison is removed
                     // from the string.
-                    nEndIndex = nEndIndex + 3;
+                    nEndIndex = nEndIndex + 2;
                     _sFirstHalf = _sValue.Substring(0, nStartIndex);
                     _sSecondHalf = _sValue.Substring(nEndIndex + 1);
                     _sCompareValue = _sValue.Substring(nStartIndex, nEndIndex - nStartIndex + 1);
