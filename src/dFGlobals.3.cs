@@ -113,6 +113,11 @@ namespace pelroNix
                             if (oApp.dFDimensionInfo[dm.Value[0].Dimension].DefaultHierarchy != "")
                             {
                                 dm.Value[0].Hierarchy = oApp.dFDimensionInfo[dm.Value[0].Dimension].DefaultHierarchy;
+
+                                if (sHierarchies.ContainsKey(dm.Value[0].Hierarchy))
+                                {
+                                    dm.Value[0].HierarchyColumns = sHierarchies[dm.Value[0].Hierarchy];
+                                }
                             }
                         }
 
