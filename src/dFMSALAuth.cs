@@ -146,10 +146,12 @@ namespace pelroNix
             {
                 Message = "";
                 // A guest lookup filters the user list, so an unknown mail still returns 200 with
-                // an empty list and this yields true; only a direct lookup by id or principal name
-                // fails with 404. Any non-success status throws HttpRequestException and yields
-                // false.
-                await oHttpClient.GetStringAsync(bExternal ? $"https://graph.microsoft.com/v1.0/users?$filter=userType eq 'Guest' and mail eq '{sUser}'" : $"https://graph.microsoft.com/v1.0/users/{sUser}");
+                // an empty list, which is checked below and yields false; only a direct lookup by
+                // id or principal name fails with 404. Any non-success status throws
+                // HttpRequestException and yields false.
+                string sResponse = await oHttpClient.GetStringAsync(bExternal ? $"https://graph.microsoft.com/v1.0/users?$filter=userType eq 'Guest' and mail eq '{sUser}'" : $"https://graph.microsoft.com/v1.0/users/{sUser}");
+                if (bExternal && sResponse.Replace(" ", "").Contains("\"value\":[]"))
+                    return false;
                 return true;
 
             }
