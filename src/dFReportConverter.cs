@@ -4,6 +4,7 @@ using System.Text;
 using System.Xml;
 using System.Data;
 using System.Text.RegularExpressions;
+using System.Security;
 using Helpers;
 
 namespace pelroNix
@@ -76,7 +77,7 @@ namespace pelroNix
             setup(oldXML, hasformula, ref conversionwarnings);
 
             // Start report output
-            pubStrBld.Append(string.Format("<report ver=\"{0}\" type=\"Report\" reportmodel=\"{1}\">", 1, pubModel));
+            pubStrBld.Append(string.Format("<report ver=\"{0}\" type=\"Report\" reportmodel=\"{1}\">", 1, SecurityElement.Escape(pubModel)));
 
             // Extract reportKey
             pubStrBld.Append(getReportKey(pubXMLdoc.SelectNodes("//reportdef/reportkey/mbr")));
@@ -631,8 +632,8 @@ namespace pelroNix
                         pubWarnings.Add("(List node " + nodeId + ") Could not find list member [" + m + "] in dimension [" + dimension + "]");
                         continue;
                     }
-                    label = getval(S1, d_memberRow, "Label");
-                    id = getval(S1, d_memberRow, "MemberId");
+                    label = SecurityElement.Escape(getval(S1, d_memberRow, "Label"));
+                    id = SecurityElement.Escape(getval(S1, d_memberRow, "MemberId"));
                     isleafmember = getval(S1, d_memberRow, "isLeafMember");
                     string levelnumber = getval(S1, d_memberRow, "LevelNumber");
                     sb1.Append("<member");
@@ -839,7 +840,7 @@ namespace pelroNix
                 // Insert the prepared but awaiting node at the right index. E.g. just above another row is pushed down, or just left of another column is pushed right.
                 XmlNode awaitingNode = rowcolnodes.Item(measure.Index);
                 XmlNode newNode = newxml.ImportNode((XmlNode)fauxMeasure.DocumentElement, true);
-                XmlNode measureCell1_inserted = awaitingNode.ParentNode.InsertBefore(newNode, awaitingNode);
+                XmlNode measureCell1_inserted = (awaitingNode != null) ? awaitingNode.ParentNode.InsertBefore(newNode, awaitingNode) : newxml.SelectSingleNode(xpath.Substring(0, xpath.LastIndexOf('/'))).AppendChild(newNode);
             }
         }
 
