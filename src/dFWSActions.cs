@@ -985,7 +985,7 @@ namespace pelroNix
             DataColumn[] oDCs = new DataColumn[2];
             oDCs[0] = dtRetVal.Columns["Label"];
             oDCs[1] = dtRetVal.Columns["ObjectType"];
-            dtRetVal.PrimaryKey = oDCs;
+            if (dtRetVal.TableName != "ErrorTable") dtRetVal.PrimaryKey = oDCs;
 
             return dtRetVal;
         }
