@@ -420,7 +420,8 @@ namespace pelroNix
                 // Read the next chunk of the response and keep reading until it is exhausted.
                 if (read > 0)
                 {
-                    string szHtmlChunk = Encoding.UTF8.GetString(oRequestState.bufferRead, 0, read);
+                    char[] aChars = new char[oRequestState.decoder.GetCharCount(oRequestState.bufferRead, 0, read)];
+                    string szHtmlChunk = new string(aChars, 0, oRequestState.decoder.GetChars(oRequestState.bufferRead, 0, read, aChars, 0));
 
                     //strip \r\n from the buffer when we are w/d-Copilot
                     if (dFGlobals.dFConnection.CustomerId != "")
@@ -472,6 +473,7 @@ namespace pelroNix
         public dFWebService WebService;
         public bool AllDone = false;
         public int BUFFER_SIZE = 1024;
+        public Decoder decoder = Encoding.UTF8.GetDecoder();
         
         public RequestState(int nBufferSize)
         {
