@@ -32,8 +32,8 @@ namespace pelroNix
         /// <summary>
         /// Reads the stored XML part under sGUID and fills publish settings, fixed filters, default
         /// reports and workbooks. The publisher attributes other than cache must all be present, or
-        /// the read stops part way and the remaining fields keep their earlier values, because the
-        /// catch discards the exception.
+        /// the read stops part way and the remaining fields keep their earlier values, with the
+        /// exception's message left in ErrorMessage.
         /// </summary>
         public void LoadDefinition(string sGUID)
         {
@@ -75,7 +75,9 @@ namespace pelroNix
                 LoadBooks(Workbooks, wbNodes);
             }
             catch (Exception E)
-            { }
+            {
+                ErrorMessage = E.Message;
+            }
         }
 
         /// <summary>
