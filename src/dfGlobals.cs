@@ -142,11 +142,11 @@ namespace pelroNix
             for (int intX = 0; intX < dt.Rows.Count; intX++)
             {
                 // Only rows with EnableLogon = 1 and Offline = 0 are offered. A DBNull in either
-                // column makes Convert.ToInt32 return 0, so such rows are skipped for EnableLogon
+                // column is treated as 0, so such rows are skipped for EnableLogon
                 // but counted as online for Offline.
-                if (Convert.ToInt32(dt.Rows[intX]["EnableLogon"]) == 1)
+                if ((dt.Rows[intX].IsNull("EnableLogon") ? 0 : Convert.ToInt32(dt.Rows[intX]["EnableLogon"])) == 1)
                 {
-                    if (Convert.ToInt32(dt.Rows[intX]["Offline"]) == 0)
+                    if ((dt.Rows[intX].IsNull("Offline") ? 0 : Convert.ToInt32(dt.Rows[intX]["Offline"])) == 0)
                     {
                         //Add to Available Applications drop down
 
