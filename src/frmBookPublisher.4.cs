@@ -273,8 +273,8 @@ namespace pelroNix
         private void OnMoveDownClicked(object sender, EventArgs e)
         {
             int i = listMembersBox.SelectedIndex;
-            // A SelectedIndex of -1 (nothing selected) passes this check when the list has items.
-            if (listMembersBox.Items.Count == 0 || i == listMembersBox.Items.Count - 1)
+            // Also returns when the bottom item is selected or nothing is selected (-1).
+            if (listMembersBox.Items.Count == 0 || i < 0 || i == listMembersBox.Items.Count - 1)
             {
                 return;
             }
