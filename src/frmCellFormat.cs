@@ -507,8 +507,9 @@ namespace pelroNix
                     case "decimals":
                         // Text that does not parse becomes 0, and the parsed number is written
                         // back so the grid shows what the sample uses. NumberDecimalDigits accepts
-                        // only 0 to 99, so a value outside that range throws in dFFormatNumber.
+                        // only 0 to 99, so a value outside that range is clamped to it.
                         Int32.TryParse(dgvNumericOptions.Rows[iRowIndex].Cells[2].Value.ToString(), out oFormat.DecimalPlaces);
+                        oFormat.DecimalPlaces = Math.Max(0, Math.Min(99, oFormat.DecimalPlaces));
                         dgvNumericOptions.Rows[iRowIndex].Cells[2].Value = oFormat.DecimalPlaces;
                         break;
                     case "thousandseperator":
