@@ -30,7 +30,7 @@ namespace pelroNix
                 // This must run first so that ScaleFactorX is set before the HTML uses it.
                 Resize_ChatBot();
                 StringBuilder str = new StringBuilder();
-                string strScale = "scale(" + ScaleFactorX + ")";
+                string strScale = "scale(" + ScaleFactorX.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")";
                 // The percentages are divided by the scale so that, after the CSS transform
                 // enlarges the iframe, it still fits the window. For example, a scale of 1.5 gives
                 // 64%, which shows as about 96%.
