@@ -220,6 +220,8 @@ namespace pelroNix
         private void swapCells(string cellType, int curCell, int newCell)
         {
             ListViewItem cell = CellList.SelectedItems[0];
+            if (curCell + newCell < 0 || curCell + newCell >= CellList.Items.Count)
+                return;
             // isLoading stays true only while the items are being rearranged. It is cleared before
             // SelectListItem, so the final selection runs with it false.
             isLoading = true;
