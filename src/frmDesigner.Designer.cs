@@ -19,7 +19,10 @@ namespace pelroNix
             // The attribute's private field (Mono keeps it as the backing field of its property).
             var field = attribute.GetType().GetField("browsable",
                               BindingFlags.NonPublic | BindingFlags.Instance) ?? attribute.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-            if (field != null)
+            if (field != null
+                && !ReferenceEquals(attribute, BrowsableAttribute.Default)
+                && !ReferenceEquals(attribute, BrowsableAttribute.Yes)
+                && !ReferenceEquals(attribute, BrowsableAttribute.No))
             {
                 field.SetValue(attribute, browsable);
             }
