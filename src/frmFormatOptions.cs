@@ -144,8 +144,9 @@ namespace pelroNix {
 			this.dgvRHdrFormatOptions.Columns["Label"].SortMode = DataGridViewColumnSortMode.NotSortable;
 			this.dgvRHdrFormatOptions.Columns["Value"].SortMode = DataGridViewColumnSortMode.NotSortable;
 			dgvRHdrFormatOptions.Rows.Add(lstReportHeaders.Count);
-			this.dgvRHdrFormatOptions.Visible = (sScope != "Column");
-			this.lblRHeaders.Visible = (sScope != "Column");
+			this.dgvRHdrFormatOptions.Visible = (sScope == "Row");
+			this.lblRHeaders.Visible = (sScope == "Row");
+			this.btnClearRowHeaders.Visible = (sScope == "Row");
 
 			dgvCHdrFormatOptions.Columns.Add("Property", "Property");
 			dgvCHdrFormatOptions.Columns.Add("Label", "Options");
@@ -155,8 +156,9 @@ namespace pelroNix {
 			this.dgvCHdrFormatOptions.Columns["Label"].SortMode = DataGridViewColumnSortMode.NotSortable;
 			this.dgvCHdrFormatOptions.Columns["Value"].SortMode = DataGridViewColumnSortMode.NotSortable;
 			dgvCHdrFormatOptions.Rows.Add(lstReportHeaders.Count);
-			this.dgvCHdrFormatOptions.Visible = (sScope != "Row");
-			this.lblCHeaders.Visible = (sScope != "Row");
+			this.dgvCHdrFormatOptions.Visible = (sScope == "Column");
+			this.lblCHeaders.Visible = (sScope == "Column");
+			this.btnClearColumnHeaders.Visible = (sScope == "Column");
 
 			// Only the grid that matches the scope is populated. The header grids for other scopes
 			// keep blank rows, which are hidden or never read.
@@ -415,10 +417,9 @@ namespace pelroNix {
 			}
 			cCellFormatOptions = subCreateFormattingOptionXML(dgvCellFormatOptions, lstCellFormats, "cell");
 
-			// A parent-level result is wrapped in pfmt only when the column, row or cell fragment
-			// is non-empty. A report-header fragment on its own falls through to the fmt wrapper
-			// below.
-			if (ParentLevel && (cColumnFormatOptions != "" || (cRowFormatOptions != "" || cCellFormatOptions != "")))
+			// A parent-level result is wrapped in pfmt whenever any fragment is non-empty, so
+			// parent-level loading finds it again.
+			if (ParentLevel && (cReportFormatOptions != "" || (cColumnFormatOptions != "" || (cRowFormatOptions != "" || cCellFormatOptions != ""))))
 			{
 				FormattingOptions = "<pfmt>" + cReportFormatOptions + cColumnFormatOptions + cRowFormatOptions + cCellFormatOptions + "</pfmt>";
 			}
@@ -533,10 +534,9 @@ namespace pelroNix {
 							{
 								if (sScope == "cell")
 								{
-									// This assumes the format cell's Tag is set whenever its Value
-									// is non-empty. Both the load path and the cell-format dialog
-									// set the two together.
-									cCellFmt = dtgGrid.Rows[i].Cells[2].Tag.ToString();
+									// The format cell's Tag may be unset when the loaded section
+									// had no cfmt child, and then no cfmt is written.
+									cCellFmt = dtgGrid.Rows[i].Cells[2].Tag == null ? "" : dtgGrid.Rows[i].Cells[2].Tag.ToString();
 								}
 							}
 							// Values are concatenated without escaping, so a quote or angle
