@@ -180,13 +180,12 @@ namespace pelroNix
 
             if (!(dt.TableName == "ErrorTable"))
             {
-                dtstatus = dt;
+                dtstatus.Clear();
+                dtstatus.Merge(dt);
 
                 DataColumn[] keys = new DataColumn[1];
                 keys[0] = dtstatus.Columns["RequestId"];
                 dtstatus.PrimaryKey = keys;
-
-                dgvSubmissions.DataSource = dt;
             }
 
             Cursor.Current = Cursors.Default;
