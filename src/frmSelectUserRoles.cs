@@ -107,6 +107,10 @@ namespace pelroNix
                     }
                 }
             }
+            else
+            {
+                treeView.EndUpdate();
+            }
 
             if (treeView.CheckBoxes)
             {
@@ -167,7 +171,8 @@ namespace pelroNix
                 // Single-select mode stores plain strings as values, not dFUserOrRole.
                 // GetUserRolesDisplay casts each value to dFUserOrRole, so it suits only
                 // multi-select results. With no selected node, SelectedNode is null here.
-                UserSelected.Add(treeView.SelectedNode.Text, treeView.SelectedNode.Text);
+                if (treeView.SelectedNode != null)
+                    UserSelected.Add(treeView.SelectedNode.Text, treeView.SelectedNode.Text);
             }
             DialogResult = DialogResult.OK;
             Close();
@@ -394,10 +399,11 @@ namespace pelroNix
                     string searchText1 = searchText.Remove(0, 1);
                     if (Display.ToLower().EndsWith(searchText1.ToLower()))
                     {
-                        // FoundOrderList is keyed by node.Name, so two matching nodes with the
-                        // same Name throw on Add. For example, a role and a user whose MemberId
-                        // equals that role's label.
-                        FoundOrderList.Add(node.Name, FoundOrderList.Count);
+                        // FoundOrderList is keyed by node.Name, so of two matching nodes with the
+                        // same Name only the first gets an order entry. For example, a role and a
+                        // user whose MemberId equals that role's label.
+                        if (!FoundOrderList.ContainsKey(node.Name))
+                            FoundOrderList.Add(node.Name, Found.Count);
                         Found.Add(node);
                     }
 
@@ -413,7 +419,8 @@ namespace pelroNix
                     string searchText1 = searchText.Remove(searchText.Length - 1, 1);
                     if (Display.ToLower().StartsWith(searchText1.ToLower()))
                     {
-                        FoundOrderList.Add(node.Name, FoundOrderList.Count);
+                        if (!FoundOrderList.ContainsKey(node.Name))
+                            FoundOrderList.Add(node.Name, Found.Count);
                         Found.Add(node);
                     }
 
@@ -436,7 +443,8 @@ namespace pelroNix
 
                     if (Display.ToLower().Contains(searchText1.ToLower()))
                     {
-                        FoundOrderList.Add(node.Name, FoundOrderList.Count);
+                        if (!FoundOrderList.ContainsKey(node.Name))
+                            FoundOrderList.Add(node.Name, Found.Count);
                         Found.Add(node);
                     }
 

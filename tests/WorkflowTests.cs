@@ -193,6 +193,8 @@ namespace pelroNix.Tests
                 var north = task.Nodes.Cast<TreeNode>().First(n => n.Text.StartsWith("[Entity].[Region].[North]"));
                 f.OnNextDialog(picker =>
                 {
+                    Ctl<TextBox>(picker, "txtFind").Text = "e";   // matches both roots, "Roles" and "Users"
+                    Ctl<Button>(picker, "btnFind").PerformClick();
                     Ctl<TreeView>(picker, "treeView").Nodes.Find("DEMO\\alice", true).Single().Checked = true;
                     picker.BeginInvoke((System.Action)(() => Ctl<Button>(picker, "btnOK").PerformClick()));
                 });
