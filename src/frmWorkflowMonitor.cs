@@ -362,7 +362,7 @@ namespace pelroNix
                 if (_frmRW.DialogResult == DialogResult.OK)
                 {
                     _runXml = string.Format("<workflow label=\"{0}\" task=\"{1}\" instance=\"{2}\" model=\"{3}\" targetenddate=\"{4}\">",
-                                                _label, "PageStart", _frmRW.InstanceName, _model, _frmRW.TargetEndDate);
+                                                _label, "PageStart", System.Security.SecurityElement.Escape(_frmRW.InstanceName), _model, _frmRW.TargetEndDate);
 
                     _runXml = _runXml + "<requestmemberfilters>" + _frmRW.RequestFilters + "</requestmemberfilters>";
                     _runXml = _runXml + "</workflow>";
