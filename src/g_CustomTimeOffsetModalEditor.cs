@@ -175,7 +175,7 @@ namespace pelroNix
         /// </summary>
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
-            return new StandardValuesCollection(_items);
+            return new StandardValuesCollection(Enumerable.Range(0, _items.Count).ToList());
         }
 
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)

@@ -27,9 +27,12 @@ namespace pelroNix.Tests
         {
             NewBook(f);
             string dimension = null, listed = null;
+            string[] addItems = null;
             Design(f, form =>
             {
                 SetCell(form, "Row_ListView_1", ("Action", "List"));
+                var addItem = Items((PropertyGrid)form.Controls.Find("pgReportCell", true)[0]).First(i => i.Label == "AddItem").PropertyDescriptor.Converter;
+                addItems = addItem.GetStandardValues().Cast<object>().Select(addItem.ConvertToString).ToArray();   // the drop-down's texts
                 f.OnNextDialog(list =>
                 {
                     dimension = list.Controls.Find("txtDimension", true)[0].Text;
@@ -44,6 +47,7 @@ namespace pelroNix.Tests
             });
             Assert.Empty(f.Messages);
             Assert.Equal("Account", dimension);
+            Assert.Equal(new[] { "No", "Yes with Details", "Yes suppress Details" }, addItems);
             Assert.Equal("Revenue\r\nExpenses", listed);
             Assert.Contains("<member label=\"Revenue\" id=\"1100\"", Definition);
             Assert.Equal(new object[] { "Revenue", "Expenses" }, new[] { "C4", "C5" }.Select(Cell));
