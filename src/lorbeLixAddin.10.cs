@@ -47,8 +47,7 @@ namespace pelroNix
                 {
                     // A blank header means the cell has no full member set, so no partial filter
                     // is kept.
-                    mFilter = "";
-                    break;
+                    return "";
                 }
                 mOut = mOut.Trim();
                 mDimArray = (string[])mAxesDimensions[mCol - 2];
@@ -95,8 +94,7 @@ namespace pelroNix
                 else
                 {
                     // An unresolved member discards the filter, like a blank header.
-                    mFilter = "";
-                    break;
+                    return "";
                 }
             }
             #region MODEL VERTICALDIMENSION LOOP
@@ -112,8 +110,7 @@ namespace pelroNix
 
                     if (String.IsNullOrWhiteSpace(mOut))
                     {
-                        mFilter = "";
-                        break;
+                        return "";
                     }
                     mOut = mOut.Trim();
 
@@ -154,8 +151,7 @@ namespace pelroNix
                     }
                     else
                     {
-                        mFilter = "";
-                        break;
+                        return "";
                     }
                 }
             }
