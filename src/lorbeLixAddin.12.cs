@@ -29,6 +29,8 @@ namespace pelroNix
         {
             (AddinHost.Addin.Application as Excel.Application).Cursor = Excel.XlMousePointer.xlWait;
             (AddinHost.Addin.Application as Excel.Application).ScreenUpdating = false;
+            try
+            {
             string sLDString, MemberString = "";
 
             Excel.Worksheet dFSheet = (AddinHost.Addin.Application as Excel.Application).ActiveSheet;
@@ -150,8 +152,12 @@ namespace pelroNix
                 AddinHost.Wrapper.AddinRibbon.RefreshGridRanges(dFCV, recTemp, dFSheet.get_Range(MemberString));
             }
 
-            (AddinHost.Addin.Application as Excel.Application).ScreenUpdating = true;
-            (AddinHost.Addin.Application as Excel.Application).Cursor = Excel.XlMousePointer.xlDefault;
+            }
+            finally
+            {
+                (AddinHost.Addin.Application as Excel.Application).ScreenUpdating = true;
+                (AddinHost.Addin.Application as Excel.Application).Cursor = Excel.XlMousePointer.xlDefault;
+            }
         }
 
         private void HandleExpandClick(Microsoft.Office.Core.CommandBarButton ctrl, ref bool CancelDefault)
