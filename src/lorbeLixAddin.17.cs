@@ -25,7 +25,7 @@ namespace pelroNix
                     // For these types of conditions, property Operator needs to be equal
                     case (int)Microsoft.Office.Interop.Excel.XlFormatConditionType.xlCellValue:
                     case (int)Microsoft.Office.Interop.Excel.XlFormatConditionType.xlExpression:
-                        if (fc1.Operator == fc2.Operator) // Operator needs to be equal
+                        if (fc1.Type == (int)Microsoft.Office.Interop.Excel.XlFormatConditionType.xlExpression || fc1.Operator == fc2.Operator) // Operator needs to be equal
                         {
                             // The target areas are compared by address text, so the same cells
                             // written differently do not count as equal.
