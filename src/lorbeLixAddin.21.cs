@@ -43,7 +43,7 @@ namespace pelroNix
                 isErrBelow = true;
             }
 
-            if (borderAbove.LineStyle == borderBelow.LineStyle)
+            if (isErrAbove || isErrBelow || borderAbove.LineStyle == borderBelow.LineStyle)
             {
                 // When only one side threw, the result stays false.
                 if (isErrAbove && isErrBelow)
