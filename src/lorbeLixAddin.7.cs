@@ -312,10 +312,16 @@ namespace pelroNix
             if (rowTag != string.Empty)
             {
                 // Excel events are switched off while the drill query runs, so its sheet changes
-                // don't fire this add-in's handlers. If RunQuery throws, they stay off.
+                // don't fire this add-in's handlers. They are switched back on even if RunQuery throws.
                 AddinHost.Addin.Application.EnableEvents = false;
-                drillAddIn.Object.RunQuery(rowTag);
-                AddinHost.Addin.Application.EnableEvents = true;
+                try
+                {
+                    drillAddIn.Object.RunQuery(rowTag);
+                }
+                finally
+                {
+                    AddinHost.Addin.Application.EnableEvents = true;
+                }
             }
             AddinHost.Addin.Application.Cursor = Excel.XlMousePointer.xlDefault;
         }
