@@ -147,7 +147,7 @@ namespace pelroNix
                     int U = dFClientFunctions.isTupleReadOnly(TupleKey, timehierarchy, 1, 0, dFPerms.DimWrites, dFPerms.ValidatedDimWrites, dFPerms.ScenarioDimLabel, dFPerms.DataLocks, dFPerms.LockedScenarios, dFPerms.ValidatedLockedDimWrites);
                     if (U == 0)
                     {
-                        cell = (string) ("" + ((dynamic) sheetCells.Cells[row, dFDims.Count]).Value2);
+                        cell = (string) ("" + Convert.ToString((object) ((dynamic) sheetCells.Cells[row, dFDims.Count]).Value2, CultureInfo.InvariantCulture));
                         // The time stamp cell must convert with Convert.ToDateTime. If it is not a
                         // date, an exception is thrown and the whole rollback stops.
                         Ticks = (long) Convert.ToDateTime("" + ((dynamic) sheetCells.Cells[row, dFDims.Count + 2]).Value2).Ticks;
