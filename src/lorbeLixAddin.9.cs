@@ -336,9 +336,9 @@ namespace pelroNix
                             {
                                 dt = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", (ModelDimensionName + "." + HierarchyName));
                             }
-                            // Pipe-separated ids become a comma list for IN, inserted without
-                            // quotes.
-                            strWhere = "[MemberId] IN (" + DimensionMemberTdv[1].Replace('|', ',') + ")";
+                            // Pipe-separated ids become a comma list for IN, inserted as
+                            // quoted literals.
+                            strWhere = "[MemberId] IN ('" + DimensionMemberTdv[1].Replace("'", "''").Replace("|", "','") + "')";
                             foundRows = dt.Select(strWhere);
                             if (foundRows.Count() == 0) { return; }
                             if (IncludeAllChildrenWhenSomeSelected.ContainsKey(ModelDimensionName))
@@ -370,7 +370,7 @@ namespace pelroNix
                                 // The label is written as [Dimension].[Hierarchy].[Member], with
                                 // the member name decoded by dFURLDecodeDaxName.
                                 strXMLMemberSelections = strXMLMemberSelections + "<member label=\"[" + ModelDimensionName + "]" + ".[" + HierarchyName +
-                                    "].[" + WSFunctions.dFURLDecodeDaxName(MemberName) + "]" + "\" datevalue=\"" + foundRows[n]["DateValue"].ToString() + "\" dimensiontype=\"" + ObjectDimension + "\" hierarchycolumns=\"" + ModelDimensionHierarchyColumns + "\"/>";
+                                    "].[" + System.Security.SecurityElement.Escape(WSFunctions.dFURLDecodeDaxName(MemberName)) + "]" + "\" datevalue=\"" + foundRows[n]["DateValue"].ToString() + "\" dimensiontype=\"" + ObjectDimension + "\" hierarchycolumns=\"" + ModelDimensionHierarchyColumns + "\"/>";
                             }
                         }
                         else
@@ -381,7 +381,7 @@ namespace pelroNix
                                 int elem = Convert.ToInt32(foundRows[n]["LevelNumber"]) - 1;
                                 ModelDimensionHierarchyColumns = HierarchyPackageXML[elem];
                                 strXMLMemberSelections = strXMLMemberSelections + "<member label=\"[" + ModelDimensionName + "]" + ".[" + HierarchyName +
-                                    "].[" + WSFunctions.dFURLDecodeDaxName(MemberName) + "]" + "\" dimensiontype=\"" + ObjectDimension + "\" hierarchycolumns=\"" + ModelDimensionHierarchyColumns + "\"/>";
+                                    "].[" + System.Security.SecurityElement.Escape(WSFunctions.dFURLDecodeDaxName(MemberName)) + "]" + "\" dimensiontype=\"" + ObjectDimension + "\" hierarchycolumns=\"" + ModelDimensionHierarchyColumns + "\"/>";
                             }
                         }
 
