@@ -220,7 +220,7 @@ namespace pelroNix
                         // Retry means Back. The loop increment then lands on r - 1, the previous
                         // page, while the current selection is kept. On the first page r becomes
                         // -1 and the first page is shown again.
-                        r -= 2;
+                        r = Math.Max(r - 2, -1);
                     }
                     else
                     {
