@@ -2,7 +2,7 @@ namespace pelroNix
 {
     using Microsoft.Office.Tools.Ribbon;
 
-    // The pelroNix tab's controls, created in InitializeRibbonControls (dFAddinRibbon.15.cs).
+    // The pelroNix tab's controls, created in InitializeRibbonControls (dFAddinRibbon.InitializeControls.cs).
     public partial class dFAddinRibbon
     {
         internal Microsoft.Office.Tools.Ribbon.RibbonTab tabpelroNixMain;
