@@ -12,9 +12,9 @@ namespace pelroNix
 	{
 		public void PopulateExcelRows(string sModel, DataTable oDTValues, DataTable oDTComments, string sNameRange)
 		{
-			object x = DefaultHolder146.Invoke(WorkbookSheetsAccessor.Invoke(BasilToken.Invoke(AddinHost.Addin.Application)), Missing.Value, Missing.Value, Missing.Value, Missing.Value);
-			PineToken.Invoke(AddinHost.Addin.Application, XlMousePointer.xlWait);
-			InstanceHolder80.Invoke(AddinHost.Addin.Application, false);
+			object x = SheetsAdder.Invoke(WorkbookSheetsAccessor.Invoke(ActiveWorkbookAccessor.Invoke(AddinHost.Addin.Application)), Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+			CursorSetter.Invoke(AddinHost.Addin.Application, XlMousePointer.xlWait);
+			ScreenUpdatingSetter.Invoke(AddinHost.Addin.Application, false);
 			EnableEventsSetter.Invoke(AddinHost.Addin.Application, false);
 			((dynamic)ActiveSheetAccessor.Invoke(AddinHost.Addin.Application)).EnableCalculation = false;
 			try
@@ -119,41 +119,41 @@ namespace pelroNix
 				dataReader.Close();
 			}
 			Worksheet worksheet = (dynamic)ActiveSheetAccessor.Invoke(AddinHost.Addin.Application);
-			Range range = DefaultHolder114.Invoke(worksheet, sNameRange, Missing.Value);
+			Range range = RangeGetter.Invoke(worksheet, sNameRange, Missing.Value);
 			// The block spans from the named range's top-left cell to num-1 rows and num3-1
 			// columns away, so it fits the array exactly.
-			InstanceHolder116.Invoke(DefaultHolder114.Invoke(worksheet, InstanceHolder65.Invoke(InstanceHolder64.Invoke(range, 0, 0), Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value), InstanceHolder65.Invoke(InstanceHolder64.Invoke(range, num - 1, num3 - 1), Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value)), array);
-			KoalaToken.Invoke(WorksheetWorkbookAccessor.Invoke(worksheet), 1, Missing.Value, XlAutoFilterOperator.xlAnd, Missing.Value, Missing.Value);
+			Value2Setter.Invoke(RangeGetter.Invoke(worksheet, AddressGetter.Invoke(OffsetGetter.Invoke(range, 0, 0), Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value), AddressGetter.Invoke(OffsetGetter.Invoke(range, num - 1, num3 - 1), Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value)), array);
+			AutoFilterApplier.Invoke(UsedRangeAccessor.Invoke(worksheet), 1, Missing.Value, XlAutoFilterOperator.xlAnd, Missing.Value, Missing.Value);
 			// Shades only the header row, from column A through the last written column.
-			StateHolder118.Invoke(StateHolder062.Invoke(DefaultHolder114.Invoke(worksheet, "A1", StringConcat.Concatenate(pelroNix.dFGlobals.ColumnLetter(num3), "1"))), 15);
-			object value = RangeActionHolder.Invoke(DefaultHolder52.Invoke(worksheet));
+			ColorIndexSetter.Invoke(InteriorAccessor.Invoke(RangeGetter.Invoke(worksheet, "A1", StringConcat.Concatenate(pelroNix.dFGlobals.ColumnLetter(num3), "1"))), 15);
+			object value = ColumnsAutoFitter.Invoke(ColumnsAccessor.Invoke(worksheet));
 			}
 			finally
 			{
-			InstanceHolder80.Invoke(AddinHost.Addin.Application, true);
+			ScreenUpdatingSetter.Invoke(AddinHost.Addin.Application, true);
 			EnableEventsSetter.Invoke(AddinHost.Addin.Application, true);
 			((dynamic)ActiveSheetAccessor.Invoke(AddinHost.Addin.Application)).EnableCalculation = true;
-			PineToken.Invoke(AddinHost.Addin.Application, XlMousePointer.xlDefault);
+			CursorSetter.Invoke(AddinHost.Addin.Application, XlMousePointer.xlDefault);
 			}
 		}
 
 		private void InsertCopiedRows(Worksheet worksheet, Range target, int numCols)
 		{
-			int num = ColumnIndexHelper2.Invoke(target);
+			int num = RowNumberReader.Invoke(target);
 			// The row span is built from the column index of target and numCols, so numCols counts
 			// rows inserted starting at that index.
 			string range = StringJoiner2.Concat2(num.ToString(), ":", (num + numCols - 1).ToString());
-			Range range2 = InstanceHolder85.Invoke(DefaultHolder114.Invoke(worksheet, range, Missing.Value));
-			object value = InstanceHolder09.Invoke(range2, XlInsertShiftDirection.xlShiftDown, Missing.Value);
+			Range range2 = EntireRowAccessor.Invoke(RangeGetter.Invoke(worksheet, range, Missing.Value));
+			object value = RangeInserter.Invoke(range2, XlInsertShiftDirection.xlShiftDown, Missing.Value);
 			// Any failure during the copy and paste is swallowed, so the inserted rows stay even
 			// without formats.
 			try
 			{
 				// The row just above the inserted block is the source whose formats are pasted
 				// into the new rows.
-				object value2 = DefaultHolder113.Invoke(DefaultHolder114.Invoke(worksheet, StringJoiner2.Concat2((num - 1).ToString(), ":", (num - 1).ToString()), Missing.Value), Missing.Value);
-				object value3 = ThistleToken.Invoke(InstanceHolder85.Invoke(DefaultHolder114.Invoke(worksheet, range, Missing.Value)));
-				if (DefaultHolder18.Invoke(WorksheetSheetsAccessor.Invoke(WorksheetWorkbookAccessor.Invoke(worksheet))) > 0)
+				object value2 = RangeCopier.Invoke(RangeGetter.Invoke(worksheet, StringJoiner2.Concat2((num - 1).ToString(), ":", (num - 1).ToString()), Missing.Value), Missing.Value);
+				object value3 = RangeSelector.Invoke(EntireRowAccessor.Invoke(RangeGetter.Invoke(worksheet, range, Missing.Value)));
+				if (CountReader.Invoke(FormatConditionsAccessor.Invoke(UsedRangeAccessor.Invoke(worksheet))) > 0)
 				{
 					((dynamic)ClipboardTargetReader.Invoke(AddinHost.Addin.Application)).PasteSpecial(XlPasteType.xlPasteAllMergingConditionalFormats);
 				}
@@ -168,12 +168,12 @@ namespace pelroNix
 				System.Windows.Forms.Application.DoEvents();
 				// The range is fetched again because the insert and paste can leave the earlier
 				// reference stale.
-				range2 = InstanceHolder85.Invoke(DefaultHolder114.Invoke(worksheet, range, Missing.Value));
-				if ((dynamic)ComValueAccessor.Invoke(InstanceHolder85.Invoke(range2)) == 1)
+				range2 = EntireRowAccessor.Invoke(RangeGetter.Invoke(worksheet, range, Missing.Value));
+				if ((dynamic)HiddenReader.Invoke(EntireRowAccessor.Invoke(range2)) == 1)
 				{
-					ComPropertySetter.Invoke(InstanceHolder85.Invoke(range2), false);
+					HiddenSetter.Invoke(EntireRowAccessor.Invoke(range2), false);
 				}
-				object value4 = StateHolder020.Invoke(SpecialCellsFinder.Invoke(range2, XlCellType.xlCellTypeConstants, Missing.Value));
+				object value4 = ContentsClearer.Invoke(SpecialCellsFinder.Invoke(range2, XlCellType.xlCellTypeConstants, Missing.Value));
 			}
 			catch
 			{

@@ -212,7 +212,7 @@ namespace pelroNix
             // 
             // rbtAbout
             // 
-            this.rbtAbout.Image = global::Helpers.StateHolder028.GetImage();
+            this.rbtAbout.Image = global::Helpers.AboutImage.GetImage();
             this.rbtAbout.Label = "About";
             this.rbtAbout.Name = "rbtAbout";
             this.rbtAbout.ShowImage = true;
@@ -228,7 +228,7 @@ namespace pelroNix
             // 
             // rbtSharedLibrary
             // 
-            this.rbtSharedLibrary.Image = global::Helpers.QuartzToken.GetImage();
+            this.rbtSharedLibrary.Image = global::Helpers.SharedLibraryImage.GetImage();
             this.rbtSharedLibrary.Items.Add(this.rbtOpenLibrary);
             this.rbtSharedLibrary.Items.Add(this.rbtImportReport);
             this.rbtSharedLibrary.Items.Add(this.rbtPublishBook);
@@ -248,7 +248,7 @@ namespace pelroNix
             // 
             // rbtImportReport
             // 
-            this.rbtImportReport.Image = global::Helpers.CedarToken.GetImage();
+            this.rbtImportReport.Image = global::Helpers.ImportImage.GetImage();
             this.rbtImportReport.Label = "Import Report";
             this.rbtImportReport.Name = "rbtImportReport";
             this.rbtImportReport.ShowImage = true;
@@ -285,7 +285,7 @@ namespace pelroNix
             // 
             // rbtCopyReport
             // 
-            this.rbtCopyReport.Image = global::Helpers.SharedHolder4.GetImage();
+            this.rbtCopyReport.Image = global::Helpers.CopyReportImage.GetImage();
             this.rbtCopyReport.Label = "Copy Report";
             this.rbtCopyReport.Name = "rbtCopyReport";
             this.rbtCopyReport.ShowImage = true;
@@ -301,7 +301,7 @@ namespace pelroNix
             // 
             // rbtCreateGridRangeView
             // 
-            this.rbtCreateGridRangeView.Image = global::Helpers.SharedHolder77.GetImage();
+            this.rbtCreateGridRangeView.Image = global::Helpers.ViewImage.GetImage();
             this.rbtCreateGridRangeView.Label = "Create Grid Range View";
             this.rbtCreateGridRangeView.Name = "rbtCreateGridRangeView";
             this.rbtCreateGridRangeView.ShowImage = true;
@@ -309,7 +309,7 @@ namespace pelroNix
             // 
             // rbtUserPreferences
             // 
-            this.rbtUserPreferences.Image = global::Helpers.InstanceHolder101.GetImage();
+            this.rbtUserPreferences.Image = global::Helpers.UserSettingsImage.GetImage();
             this.rbtUserPreferences.Items.Add(this.rbmCurrentView);
             this.rbtUserPreferences.Items.Add(this.rbtTeams);
             this.rbtUserPreferences.Label = "User Settings";
@@ -319,7 +319,7 @@ namespace pelroNix
             // 
             // rbmCurrentView
             // 
-            this.rbmCurrentView.Image = global::Helpers.SharedHolder77.GetImage();
+            this.rbmCurrentView.Image = global::Helpers.ViewImage.GetImage();
             this.rbmCurrentView.Items.Add(this.rbmCVSelect);
             this.rbmCurrentView.Items.Add(this.rbmCVSave);
             this.rbmCurrentView.Items.Add(this.rbmCVDelete);
@@ -331,7 +331,7 @@ namespace pelroNix
             // 
             this.rbmCVSelect.Dynamic = true;
             this.rbmCVSelect.Enabled = false;
-            this.rbmCVSelect.Image = global::Helpers.SharedHolder77.GetImage();
+            this.rbmCVSelect.Image = global::Helpers.ViewImage.GetImage();
             this.rbmCVSelect.Label = "Select";
             this.rbmCVSelect.Name = "rbmCVSelect";
             this.rbmCVSelect.ShowImage = true;
@@ -355,7 +355,7 @@ namespace pelroNix
             // 
             // rbtTeams
             // 
-            this.rbtTeams.Image = global::Helpers.SharedHolder11.GetImage();
+            this.rbtTeams.Image = global::Helpers.TeamsImage.GetImage();
             this.rbtTeams.Label = "Teams";
             this.rbtTeams.Name = "rbtTeams";
             this.rbtTeams.ShowImage = true;
@@ -371,7 +371,7 @@ namespace pelroNix
             // 
             // rbtSendData
             // 
-            this.rbtSendData.Image = global::Helpers.InstanceHolder44.GetImage();
+            this.rbtSendData.Image = global::Helpers.SendDataImage.GetImage();
             this.rbtSendData.Items.Add(this.rbtSendDataWS);
             this.rbtSendData.Items.Add(this.rbtSendDataWB);
             this.rbtSendData.Label = "Send Data";
@@ -390,7 +390,7 @@ namespace pelroNix
             // 
             // rbtSendDataWB
             // 
-            this.rbtSendDataWB.Image = global::Helpers.StateHolder149.GetImage();
+            this.rbtSendDataWB.Image = global::Helpers.WorkbookImage.GetImage();
             this.rbtSendDataWB.Label = "Send Workbook";
             this.rbtSendDataWB.Name = "rbtSendDataWB";
             this.rbtSendDataWB.ShowImage = true;
@@ -439,7 +439,7 @@ namespace pelroNix
             // 
             // rbtRefreshWB
             // 
-            this.rbtRefreshWB.Image = global::Helpers.StateHolder149.GetImage();
+            this.rbtRefreshWB.Image = global::Helpers.WorkbookImage.GetImage();
             this.rbtRefreshWB.Label = "Refresh Workbook";
             this.rbtRefreshWB.Name = "rbtRefreshWB";
             this.rbtRefreshWB.ShowImage = true;
@@ -456,7 +456,7 @@ namespace pelroNix
             // rbmDataManager
             // 
             this.rbmDataManager.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.rbmDataManager.Image = global::Helpers.SharedHolder92.GetImage();
+            this.rbmDataManager.Image = global::Helpers.DataManagerImage.GetImage();
             this.rbmDataManager.Items.Add(this.rbtClearData);
             this.rbmDataManager.Items.Add(this.rbtLoadData);
             this.rbmDataManager.Items.Add(this.rbtExtractData);
@@ -467,7 +467,7 @@ namespace pelroNix
             // 
             // rbtClearData
             // 
-            this.rbtClearData.Image = global::Helpers.InstanceHolder79.GetImage();
+            this.rbtClearData.Image = global::Helpers.ClearImage.GetImage();
             this.rbtClearData.Label = "Clear Data";
             this.rbtClearData.Name = "rbtClearData";
             this.rbtClearData.ShowImage = true;
@@ -475,7 +475,7 @@ namespace pelroNix
             // 
             // rbtLoadData
             // 
-            this.rbtLoadData.Image = global::Helpers.SharedHolder17.GetImage();
+            this.rbtLoadData.Image = global::Helpers.LoadDataImage.GetImage();
             this.rbtLoadData.Label = "Load Data";
             this.rbtLoadData.Name = "rbtLoadData";
             this.rbtLoadData.ShowImage = true;
@@ -483,7 +483,7 @@ namespace pelroNix
             // 
             // rbtExtractData
             // 
-            this.rbtExtractData.Image = global::Helpers.CedarToken.GetImage();
+            this.rbtExtractData.Image = global::Helpers.ImportImage.GetImage();
             this.rbtExtractData.Label = "Extract Data";
             this.rbtExtractData.Name = "rbtExtractData";
             this.rbtExtractData.ShowImage = true;
@@ -693,7 +693,7 @@ namespace pelroNix
             // btnChatBot
             // 
             this.btnChatBot.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.btnChatBot.Image = global::Helpers.InstanceHolder12.GetImage();
+            this.btnChatBot.Image = global::Helpers.ChatBotImage.GetImage();
             // The label is shown as written and is not derived from anything here.
             this.btnChatBot.Label = "zallaNorid";
             this.btnChatBot.Name = "btnChatBot";

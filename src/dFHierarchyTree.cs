@@ -94,7 +94,7 @@ namespace pelroNix
             EnforceLeavesOnly = bEnforceLeavesOnly;
 
             // Provide controls with consistent size
-            Helpers.SlateToken.GetScale(this, out float scaler);
+            Helpers.ControlScaleReader.GetScale(this, out float scaler);
             CustomTreeView customTreeView = this.treeViewHierarchy;
             // The base item height of 16 is multiplied by the display scale. For example, a scaler
             // of 1.5 gives an item height of 24.

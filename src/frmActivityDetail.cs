@@ -26,7 +26,7 @@ namespace pelroNix
         {
             InitializeComponent();
             System.Drawing.Icon dicon;
-            dicon = Helpers.StateHolder136.GetImage();
+            dicon = Helpers.FormIcon.GetImage();
             this.Icon = dicon;
         }
 
@@ -49,10 +49,10 @@ namespace pelroNix
                 RepopulateTreeView(sOriginalRequestXML);
 
             ImageList images = new ImageList();
-            images.Images.Add(Helpers.FableToken.GetImage());  //case 0
+            images.Images.Add(Helpers.RequestStatus0Image.GetImage());  //case 0
             images.Images.Add(Helpers.StateHolder060.GetImage());  //case 1
             images.Images.Add(Helpers.StateHolder038.GetImage());  //case 2
-            images.Images.Add(Helpers.SharedHolder21.GetImage());  //case 3
+            images.Images.Add(Helpers.RequestStatus3Image.GetImage());  //case 3
             images.Images.Add(Helpers.CancelledStatusImage.GetImage());  //case 4
             images.Images.Add(Helpers.SecondImageProvider.GetImage());  //case 5
 
@@ -185,7 +185,7 @@ namespace pelroNix
             if (tooSmall > 1)
             {
                 imgStatus.Left = lblStatus.Left + lblStatus.Width + (int)(5 * tooSmall);
-                Helpers.HazelToken.ScalePicture(imgStatus, relativeWidth);
+                Helpers.PictureScaler.ScalePicture(imgStatus, relativeWidth);
                 lblActionBR.Left = imgStatus.Left + imgStatus.Width + (int)(5 * tooSmall);
             }
         }
@@ -196,7 +196,7 @@ namespace pelroNix
             // by 500 design size, and reused afterwards.
             if (tooSmall == 0)
             {
-                Helpers.SharedHolder45.ComputeScale(this, originalFormWidth, originalFormHeight, out tooSmall, out relativefontSize, out relativeWidth);
+                Helpers.FormScale.ComputeScale(this, originalFormWidth, originalFormHeight, out tooSmall, out relativefontSize, out relativeWidth);
             }
             // The tree takes whatever height is left after the message box, the buttons and a
             // 60-unit margin scaled by the font factor.

@@ -387,7 +387,7 @@ namespace pelroNix
             // 
             // pbxPublishFileNameTip
             // 
-            this.topLeftPicture.Image = ((System.Drawing.Image)(InstanceHolder72.GetImage()));
+            this.topLeftPicture.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
             this.topLeftPicture.InitialImage = ImageHolder.Picture;
             this.topLeftPicture.Location = new System.Drawing.Point(430, 63);
             this.topLeftPicture.Name = "pbxPublishFileNameTip";
@@ -550,7 +550,7 @@ namespace pelroNix
             // 
             // pbxTemplateWSNameTip
             // 
-            this.topRightPicture.Image = ((System.Drawing.Image)(InstanceHolder72.GetImage()));
+            this.topRightPicture.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
             this.topRightPicture.InitialImage = ImageHolder.Picture;
             this.topRightPicture.Location = new System.Drawing.Point(385, 127);
             this.topRightPicture.Name = "pbxTemplateWSNameTip";
@@ -638,7 +638,7 @@ namespace pelroNix
             // 
             // pbxTemplateWBNameTip
             // 
-            this.bottomPicture.Image = ((System.Drawing.Image)(InstanceHolder72.GetImage()));
+            this.bottomPicture.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
             this.bottomPicture.InitialImage = ImageHolder.Picture;
             this.bottomPicture.Location = new System.Drawing.Point(385, 86);
             this.bottomPicture.Name = "pbxTemplateWBNameTip";

@@ -240,9 +240,9 @@ namespace pelroNix
             // Pictures are only rescaled when the vertical DPI scale differs from 1.
             if (dpiScaleY != 1f)
             {
-                HazelToken.ScalePicture(topLeftPicture, dpiScaleY);
-                HazelToken.ScalePicture(bottomPicture, dpiScaleY);
-                HazelToken.ScalePicture(topRightPicture, dpiScaleY);
+                PictureScaler.ScalePicture(topLeftPicture, dpiScaleY);
+                PictureScaler.ScalePicture(bottomPicture, dpiScaleY);
+                PictureScaler.ScalePicture(topRightPicture, dpiScaleY);
             }
         }
 
@@ -253,7 +253,7 @@ namespace pelroNix
         {
             if (layoutScale == 0.0F)
             {
-                SharedHolder45.ComputeScale(this, displayHeight, displayWidth, out layoutScale, out dpiScaleX, out dpiScaleY);
+                FormScale.ComputeScale(this, displayHeight, displayWidth, out layoutScale, out dpiScaleX, out dpiScaleY);
             }
         }
 

@@ -63,7 +63,7 @@ namespace pelroNix
             // The scale is computed only on the first call, and later resizes reuse it.
             if (_dpiRatio == 0f)
             {
-                Helpers.SharedHolder45.ComputeScale(this, iHeight, iWidth, out _dpiRatio, out ScaleFactorX, out ScaleFactorY);
+                Helpers.FormScale.ComputeScale(this, iHeight, iWidth, out _dpiRatio, out ScaleFactorX, out ScaleFactorY);
             }
             // The 16 and 39 pixel allowances are scaled so the browser keeps the same margin at
             // higher resolutions.

@@ -763,7 +763,7 @@ namespace pelroNix
 			// 
 			// btnDiscard
 			// 
-			this.btnDiscard.Image = (System.Drawing.Image)SharedHolder69.GetImage();
+			this.btnDiscard.Image = (System.Drawing.Image)DiscardImage.GetImage();
 			this.btnDiscard.Location = new System.Drawing.Point(703, 11);
 			this.btnDiscard.Name = "btnDiscard";
 			this.btnDiscard.Size = new System.Drawing.Size(27, 24);

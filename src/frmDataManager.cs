@@ -819,7 +819,7 @@ namespace pelroNix
             // against the 764×678 base size, on the first resize or show.
             if (this.formScale == 0f)
             {
-                Helpers.SharedHolder45.ComputeScale(this, this.iBaseWidth, this.iBaseHeight, out this.formScale, out this.widthScale, out this.fontScale);
+                Helpers.FormScale.ComputeScale(this, this.iBaseWidth, this.iBaseHeight, out this.formScale, out this.widthScale, out this.fontScale);
             }
             this.dFDimensionSelector.Size = new Size(this.ClientSize.Width - (this.dFDimensionSelector.Left * 2), this.ClientSize.Height - this.dFDimensionSelector.Top);
         }

@@ -690,7 +690,7 @@ namespace pelroNix
             // 
             // btnShiftRight
             // 
-            closeButton.Image = ((System.Drawing.Image)(Helpers.MeadowToken.GetImage()));
+            closeButton.Image = ((System.Drawing.Image)(Helpers.CloseImage.GetImage()));
             closeButton.Location = new System.Drawing.Point(102, 1);
             closeButton.Name = "btnShiftRight";
             closeButton.Size = new System.Drawing.Size(24, 22);
@@ -713,7 +713,7 @@ namespace pelroNix
             // 
             // btnShowHide
             // 
-            downButton.Image = ((System.Drawing.Image)(Helpers.SharedHolder24.GetImage()));
+            downButton.Image = ((System.Drawing.Image)(Helpers.DownButtonImage.GetImage()));
             downButton.Location = new System.Drawing.Point(3, 2);
             downButton.Name = "btnShowHide";
             downButton.Size = new System.Drawing.Size(24, 22);

@@ -43,7 +43,7 @@ namespace pelroNix {
 			// BindingContext, which the first drop-down cell's combo box otherwise does as it opens.
 			this.BindingContext = new BindingContext();
 
-			this.Icon = StateHolder136.GetImage();
+			this.Icon = FormIcon.GetImage();
 		}
 
 		public void dFLoad(string sScope, string sFormattingXML, bool bParentLevel)
@@ -927,7 +927,7 @@ namespace pelroNix {
 			this.btnClearCellFormats.BackColor = System.Drawing.Color.Transparent;
 			this.btnClearCellFormats.FlatAppearance.BorderSize = 0;
 			this.btnClearCellFormats.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			this.btnClearCellFormats.Image = InstanceHolder79.GetImage();
+			this.btnClearCellFormats.Image = ClearImage.GetImage();
 			this.btnClearCellFormats.Location = new System.Drawing.Point(185, 0);
 			this.btnClearCellFormats.Name = "btnClearCellFormats";
 			this.btnClearCellFormats.Size = new System.Drawing.Size(30, 24);
@@ -942,7 +942,7 @@ namespace pelroNix {
 			this.btnClearReportHeaders.BackColor = System.Drawing.Color.Transparent;
 			this.btnClearReportHeaders.FlatAppearance.BorderSize = 0;
 			this.btnClearReportHeaders.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			this.btnClearReportHeaders.Image = InstanceHolder79.GetImage();
+			this.btnClearReportHeaders.Image = ClearImage.GetImage();
 			this.btnClearReportHeaders.Location = new System.Drawing.Point(402, 0);
 			this.btnClearReportHeaders.Name = "btnClearReportHeaders";
 			this.btnClearReportHeaders.Size = new System.Drawing.Size(30, 24);
@@ -957,7 +957,7 @@ namespace pelroNix {
 			this.btnClearRowHeaders.BackColor = System.Drawing.Color.Transparent;
 			this.btnClearRowHeaders.FlatAppearance.BorderSize = 0;
 			this.btnClearRowHeaders.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			this.btnClearRowHeaders.Image = InstanceHolder79.GetImage();
+			this.btnClearRowHeaders.Image = ClearImage.GetImage();
 			this.btnClearRowHeaders.Location = new System.Drawing.Point(616, 0);
 			this.btnClearRowHeaders.Name = "btnClearRowHeaders";
 			this.btnClearRowHeaders.Size = new System.Drawing.Size(30, 24);
@@ -972,7 +972,7 @@ namespace pelroNix {
 			this.btnClearColumnHeaders.BackColor = System.Drawing.Color.Transparent;
 			this.btnClearColumnHeaders.FlatAppearance.BorderSize = 0;
 			this.btnClearColumnHeaders.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			this.btnClearColumnHeaders.Image = InstanceHolder79.GetImage();
+			this.btnClearColumnHeaders.Image = ClearImage.GetImage();
 			this.btnClearColumnHeaders.Location = new System.Drawing.Point(830, 0);
 			this.btnClearColumnHeaders.Name = "btnClearColumnHeaders";
 			this.btnClearColumnHeaders.Size = new System.Drawing.Size(30, 24);
@@ -1053,7 +1053,7 @@ namespace pelroNix {
 		private void subSizeForm()
 		{
 			if (fltFOFontSize == 0)
-				SharedHolder45.ComputeScale(this, intInitFormWidth, intInitFormHeight, out fltFOFontSize, out fltRatioX, out fltRatioY);
+				FormScale.ComputeScale(this, intInitFormWidth, intInitFormHeight, out fltFOFontSize, out fltRatioX, out fltRatioY);
 		}
 
 		private void dgvCellFormatOptions_KeyUp(object sender, KeyEventArgs e)

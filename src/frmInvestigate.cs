@@ -76,7 +76,7 @@ namespace pelroNix
 		public frmInvestigate()
 		{
 			InitializeComponent();
-			base.Icon = StateHolder136.GetImage();
+			base.Icon = FormIcon.GetImage();
 			base.Text = "Investigate";
 		}
 
@@ -656,7 +656,7 @@ namespace pelroNix
 			{
 				return;
 			}
-			SharedHolder45.ComputeScale(this, baseWidth, baseHeight, out scaleFactor, out verticalScale, out horizontalScale);
+			FormScale.ComputeScale(this, baseWidth, baseHeight, out scaleFactor, out verticalScale, out horizontalScale);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -749,7 +749,7 @@ namespace pelroNix
 			toolStripSeparator1.Name = "toolStripSeparator1";
 			toolStripSeparator1.Size = new Size(6, 25);
 			btnListUp.DisplayStyle = ToolStripItemDisplayStyle.Image;
-			btnListUp.Image = (Image)JadeToken.Get();
+			btnListUp.Image = (Image)ListUpIcon.Get();
 			btnListUp.ImageTransparentColor = Color.Magenta;
 			btnListUp.Name = "btnListUp";
 			btnListUp.Size = new Size(23, 22);

@@ -53,7 +53,7 @@ namespace pelroNix
             // 
             // btnClear
             // 
-            this.btnClear.Image = Helpers.InstanceHolder79.GetImage();
+            this.btnClear.Image = Helpers.ClearImage.GetImage();
             this.btnClear.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.btnClear.Location = new System.Drawing.Point(8, 5);
             this.btnClear.Name = "btnClear";

@@ -196,7 +196,7 @@ namespace pelroNix
 
         private void frmListSelect_Load(object sender, EventArgs e)
         {
-            Icon = Helpers.StateHolder136.GetImage();
+            Icon = Helpers.FormIcon.GetImage();
             AcceptButton = btnOK;
         }
 

@@ -37,7 +37,7 @@ namespace pelroNix
         {
             InitializeComponent();
 
-            this.Icon = Helpers.StateHolder136.GetImage();
+            this.Icon = Helpers.FormIcon.GetImage();
 
             dgvSubmissions.DefaultCellStyle.SelectionBackColor = Color.AliceBlue;
             dgvSubmissions.DefaultCellStyle.SelectionForeColor = Color.Black;
@@ -206,7 +206,7 @@ namespace pelroNix
                 switch (status)
                 {
                     case "0":
-                        image = Helpers.FableToken.GetImage();
+                        image = Helpers.RequestStatus0Image.GetImage();
                         break;
                     case "1":
                         image = Helpers.StateHolder060.GetImage();
@@ -215,7 +215,7 @@ namespace pelroNix
                         image = Helpers.StateHolder038.GetImage();
                         break;
                     case "3":
-                        image = Helpers.SharedHolder21.GetImage();
+                        image = Helpers.RequestStatus3Image.GetImage();
                         break;
                     case "4":
                         image = Helpers.CancelledStatusImage.GetImage();
@@ -265,11 +265,11 @@ namespace pelroNix
                 {
                     if (this.dgvSubmissions.Rows[e.RowIndex].Cells["Favorite"].Value.ToString() == "1")
                     {
-                        image = Helpers.NutmegToken.GetImage();
+                        image = Helpers.FavoriteOnImage.GetImage();
                     }
                     else
                     {
-                        image = Helpers.StateHolder124.GetImage();
+                        image = Helpers.FavoriteOffImage.GetImage();
                     }
                 }
 
@@ -418,7 +418,7 @@ namespace pelroNix
         {
             if (this.scaleX==0)
             {
-                Helpers.SharedHolder45.ComputeScale(this, this.rMDefaultWidth, this.rMDefaultHeight, out this.scaleX, out this.scaleY, out this.baseFontSize);
+                Helpers.FormScale.ComputeScale(this, this.rMDefaultWidth, this.rMDefaultHeight, out this.scaleX, out this.scaleY, out this.baseFontSize);
             }
             this.dgvSubmissions.Size = new Size(this.Width - (int)(38 * this.scaleX), this.Height - this.dgvSubmissions.Top - this.btnOK.Height - (int)(50 * this.scaleY));
             this.btnOK.Left = this.Width - this.btnOK.Width - (int)(26 * this.scaleX);

@@ -94,7 +94,7 @@ namespace pelroNix
             // btnClear
             // 
             this.btnClear.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.btnClear.Image = ((System.Drawing.Image)(Helpers.InstanceHolder79.GetImage()));
+            this.btnClear.Image = ((System.Drawing.Image)(Helpers.ClearImage.GetImage()));
             this.btnClear.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.btnClear.Location = new System.Drawing.Point(10, 434);
             this.btnClear.Name = "btnClear";

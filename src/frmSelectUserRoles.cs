@@ -37,8 +37,8 @@ namespace pelroNix
             InitializeComponent();
 
             // add the user and role images used by the preview
-            imageList.Images.Add((Image)Helpers.InstanceHolder02.GetImage());
-            imageList.Images.Add((Image)Helpers.InstanceHolder56.GetImage());
+            imageList.Images.Add((Image)Helpers.UserImage.GetImage());
+            imageList.Images.Add((Image)Helpers.RoleImage.GetImage());
         }
 
         public void dFLoad(string sText, bool bShowClear, bool bMultiSelect, int nSelectOptions, bool bUseCurrentApplication, string sTagField)
@@ -51,7 +51,7 @@ namespace pelroNix
 
             SuspendLayout();
             treeView.CheckBoxes = bMultiSelect;
-            Icon = Helpers.StateHolder136.GetImage();
+            Icon = Helpers.FormIcon.GetImage();
             ResumeLayout();
         }
 
@@ -483,7 +483,7 @@ namespace pelroNix
             // equal to 0 marks them as not yet computed.
             if (_Factor == 0)
             {
-                Helpers.SharedHolder45.ComputeScale(this, _InitialHeight, _InitialWidth, out _Factor, out _DPIRatio, out _cbFactor);
+                Helpers.FormScale.ComputeScale(this, _InitialHeight, _InitialWidth, out _Factor, out _DPIRatio, out _cbFactor);
             }
 
             // The preview takes 45% of the form width, and the tree fills what is left less a

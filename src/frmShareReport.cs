@@ -30,7 +30,7 @@ namespace pelroNix
         {
             // Required for Windows Form Designer support
             InitializeComponent();
-            Icon = Helpers.StateHolder136.GetImage();
+            Icon = Helpers.FormIcon.GetImage();
         }
 
         /// <summary>

@@ -98,7 +98,7 @@ namespace pelroNix
 		public frmWorkflowTaskAction()
 		{
 			InitializeComponent();
-			base.Icon = StateHolder136.GetImage();
+			base.Icon = FormIcon.GetImage();
 		}
 
 		/// <summary>
@@ -261,7 +261,7 @@ namespace pelroNix
 			// done.
 			if (dRatio == 0f)
 			{
-				SharedHolder45.ComputeScale(this, iPreferredWidth, iPreferredHeight, out dRatio, out rwc, out rhc);
+				FormScale.ComputeScale(this, iPreferredWidth, iPreferredHeight, out dRatio, out rwc, out rhc);
 			}
 		}
 

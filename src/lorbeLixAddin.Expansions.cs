@@ -307,7 +307,7 @@ namespace pelroNix
                 }
             }
 
-            var rowTag = InstanceHolder98.BuildKey(sheetLabel, wrkSectionDimensions, rowText);
+            var rowTag = DrillRowTag.BuildKey(sheetLabel, wrkSectionDimensions, rowText);
             // An empty query is never sent to the drill add-in.
             if (rowTag != string.Empty)
             {

@@ -71,10 +71,10 @@ namespace pelroNix
         }
         private void OnWorkbookBeforeSave(Excel.Workbook Wb, bool SaveAsUI, ref bool Cancel)
         {
-            string sTempPrefix = StateHolder080.Invoke().ToLower() + "\\{";
+            string sTempPrefix = TempFolder.Invoke().ToLower() + "\\{";
             // Saves whose path begins with the prefix built above are skipped, unless the Save As
             // dialog is shown.
-            if (SaveAsUI || !MangoToken.Invoke(Wb).ToLower().StartsWith(sTempPrefix))
+            if (SaveAsUI || !WorkbookFullNameReader.Invoke(Wb).ToLower().StartsWith(sTempPrefix))
             {
                 // Definitions are kept under the lower-case workbook name, as OnWorkbookOpen sets it.
                 if (dFGlobals.dFReportDefinition.ContainsKey(Wb.Name.ToLower()))

@@ -21,7 +21,7 @@ namespace Helpers
         }
     }
 
-    internal static class StateHolder136
+    internal static class FormIcon
     {
         internal static Icon GetImage() => BlankImage.CreateIcon(32);
     }
@@ -51,17 +51,17 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(32, 32);
     }
 
-    internal static class SharedHolder92
+    internal static class DataManagerImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(32, 32);
     }
 
-    internal static class InstanceHolder12
+    internal static class ChatBotImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(32, 32);
     }
 
-    internal static class InstanceHolder79
+    internal static class ClearImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -81,7 +81,7 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class InstanceHolder72
+    internal static class PublisherPicture
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -91,7 +91,7 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class SharedHolder77
+    internal static class ViewImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -111,7 +111,7 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class CedarToken
+    internal static class ImportImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -121,12 +121,12 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class FableToken
+    internal static class RequestStatus0Image
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class SharedHolder21
+    internal static class RequestStatus3Image
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -141,7 +141,7 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class StateHolder149
+    internal static class WorkbookImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -151,32 +151,32 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class InstanceHolder02
+    internal static class UserImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class InstanceHolder101
+    internal static class UserSettingsImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class InstanceHolder44
+    internal static class SendDataImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class InstanceHolder56
+    internal static class RoleImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class MeadowToken
+    internal static class CloseImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class NutmegToken
+    internal static class FavoriteOnImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -191,7 +191,7 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class QuartzToken
+    internal static class SharedLibraryImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -206,27 +206,27 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class SharedHolder11
+    internal static class TeamsImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class SharedHolder17
+    internal static class LoadDataImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class SharedHolder24
+    internal static class DownButtonImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class SharedHolder4
+    internal static class CopyReportImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class SharedHolder69
+    internal static class DiscardImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -236,12 +236,12 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class StateHolder028
+    internal static class AboutImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class StateHolder124
+    internal static class FavoriteOffImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -256,7 +256,7 @@ namespace Helpers
         internal static Bitmap Get() => BlankImage.Create(16, 16);
     }
 
-    internal static class JadeToken
+    internal static class ListUpIcon
     {
         internal static Bitmap Get() => BlankImage.Create(16, 16);
     }

@@ -65,7 +65,7 @@ namespace Helpers
         }
     }
 
-    internal static class SharedHolder45
+    internal static class FormScale
     {
         /// <summary>
         /// Computed once per dialog: scaleX and scaleY are the form's current size relative to its
@@ -81,7 +81,7 @@ namespace Helpers
         }
     }
 
-    internal static class SlateToken
+    internal static class ControlScaleReader
     {
         internal static void GetScale(Control control, out float scaler)
         {
@@ -113,7 +113,7 @@ namespace Helpers
         }
     }
 
-    internal static class HazelToken
+    internal static class PictureScaler
     {
         internal static void ScalePicture(PictureBox picture, float factor)
         {

@@ -9,7 +9,7 @@ namespace Helpers
 {
     // The query handed to the drill add-in: the cell's identifier, its tuple and the dimension
     // elements; empty when the cell has no identifier.
-    internal static class InstanceHolder98
+    internal static class DrillRowTag
     {
         internal static string BuildKey(string cellId, string tuple, string dimensionsXml)
         {

@@ -6,7 +6,7 @@ namespace pelroNix
     /// Late-bound call that fits the columns of a range to their contents; for a worksheet, the
     /// columns of its used range.
     /// </summary>
-    internal static class RangeActionHolder
+    internal static class ColumnsAutoFitter
     {
         public static object Invoke(object oTarget)
         {
