@@ -163,7 +163,7 @@ namespace pelroNix
                                     // date value of the first time member in the application's
                                     // current view; if that is empty too, the cell is treated as
                                     // locked.
-                                    tuple = tuple + Member.Dimension + "=" + Member.Hierarchy + "." + Searchdatevalue + ";"; //per Issue 2803 if the label isn't the same leaf as view member then use the member
+                                    tuple = tuple + Member.Dimension + "=" + Member.Hierarchy + "." + Searchdatevalue + ";"; //if the label isn't the same leaf as view member then use the member
                                 }
                                 else
                                 {
