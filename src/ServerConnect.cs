@@ -80,7 +80,7 @@ namespace pelroNix
                 dFGlobals.dFMessage = sConnectionMessage;
                 if (!dFGlobals.dFInMacro)
                 {
-                    DialogResult dr = MessageBox.Show(dFGlobals.dFMessage, dFGlobals.ProductLabel, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(dFGlobals.dFMessage, dFGlobals.ProductLabel, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
                 return false;
             }

@@ -207,7 +207,7 @@ namespace pelroNix
             }
             catch (Exception ex)
             {
-                var result = System.Windows.Forms.MessageBox.Show(ex.Message);
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }
         }
 
@@ -238,7 +238,7 @@ namespace pelroNix
                 // The number format of a cell group sits in a nested <cfmt> element, and it is
                 // merged into the same dictionary after the <cell> attributes, so its values win
                 // on any clash.
-                bool bFound = ReadStyleAttributes(oDictFormat, oXmlElement, "cfmt");
+                ReadStyleAttributes(oDictFormat, oXmlElement, "cfmt");
             }
             return true;
         }

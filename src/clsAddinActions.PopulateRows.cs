@@ -12,7 +12,7 @@ namespace pelroNix
 	{
 		public void PopulateExcelRows(string sModel, DataTable oDTValues, DataTable oDTComments, string sNameRange)
 		{
-			object x = SheetsAdder.Invoke(WorkbookSheetsAccessor.Invoke(ActiveWorkbookAccessor.Invoke(AddinHost.Addin.Application)), Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+			SheetsAdder.Invoke(WorkbookSheetsAccessor.Invoke(ActiveWorkbookAccessor.Invoke(AddinHost.Addin.Application)), Missing.Value, Missing.Value, Missing.Value, Missing.Value);
 			CursorSetter.Invoke(AddinHost.Addin.Application, XlMousePointer.xlWait);
 			ScreenUpdatingSetter.Invoke(AddinHost.Addin.Application, false);
 			EnableEventsSetter.Invoke(AddinHost.Addin.Application, false);

@@ -44,17 +44,17 @@ namespace pelroNix
                         top_left_cell_id_left + (master_range.Row + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Row + sp_updates_col_count + 1).ToString(), System.Type.Missing];
             // Each key looked up in headers must be present, or the indexer throws
             // KeyNotFoundException.
-            bool h_done = ApplyCellFormat(hhdr, headers["hhdr"], "hhdr");
+            ApplyCellFormat(hhdr, headers["hhdr"], "hhdr");
             Excel.Range hhdr2 = master_table.Range[
                         top_left_cell_id_left + (master_range.Row + sp_updates_col_count + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Row + sp_updates_col_count + p21_dod_col_count + 1).ToString(), System.Type.Missing];
-            bool h_done2 = ApplyCellFormat(hhdr2, headers["chdr"], "chdr");
+            ApplyCellFormat(hhdr2, headers["chdr"], "chdr");
 
             // The rhdr block spans only the existing columns.
             top_left_cell_id_right = dFGlobals.ColumnLetter(master_range.Column + 1 + sp_existing_col_count);
 
             Excel.Range rhdr = master_table.Range[
                 top_left_cell_id_left + (master_range.Row + sp_updates_col_count + p21_dod_col_count + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Row + sp_updates_col_count + p21_dod_col_count + p21_swe_col_count + 1).ToString(), System.Type.Missing];
-            bool h_done3 = ApplyCellFormat(rhdr, headers["rhdr"], "rhdr");
+            ApplyCellFormat(rhdr, headers["rhdr"], "rhdr");
 
 
             // The cell block uses the same rows as rhdr and takes the columns to the right of the
@@ -64,7 +64,7 @@ namespace pelroNix
 
             Excel.Range cell = master_table.Range
                 [top_left_cell_id_left + (master_range.Row + sp_updates_col_count + p21_dod_col_count + 2).ToString() + ":" + top_left_cell_id_right + (master_range.Row + sp_updates_col_count + p21_dod_col_count + p21_swe_col_count + 1).ToString(), System.Type.Missing];
-            bool h_done4 = ApplyCellFormat(cell, headers["cell"], "cell");
+            ApplyCellFormat(cell, headers["cell"], "cell");
 
         }
 

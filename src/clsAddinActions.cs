@@ -77,7 +77,7 @@ namespace pelroNix
             {
                 if (!Helpers.AddinHost.Addin.Application.ActiveSheet.Name.Equals(oKV.Key))
                 {
-                    dynamic oPart = dFGlobals.dFXMLParts.XMLPart(oKV.Value);
+                    dFGlobals.dFXMLParts.XMLPart(oKV.Value);
                 }
             }
 

@@ -253,7 +253,7 @@ namespace pelroNix
             string sGlobalsFolder = Path.Combine(sAppDataFolder, dFGlobals.dFCurrentApplication);
             if (!Directory.Exists(sGlobalsFolder))
             {
-                System.IO.DirectoryInfo info2 = Directory.CreateDirectory(sGlobalsFolder); //Exception just pops-up
+                Directory.CreateDirectory(sGlobalsFolder); //Exception just pops-up
             }
 
             string sPersonalFolder = Path.Combine(sGlobalsFolder, "{Personal}");

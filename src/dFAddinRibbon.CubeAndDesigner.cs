@@ -218,7 +218,7 @@ namespace pelroNix
                     // reads sheet ranges.
                     if (Helpers.AddinHost.Addin.Application.ActiveWorkbook.Worksheets.Count == 0)
                     {
-                        Excel.Workbook argWb = dFGlobals.dFOpenWorkbook(dFGlobals.ActiveWorkbookName);
+                        dFGlobals.dFOpenWorkbook(dFGlobals.ActiveWorkbookName);
                     }
                     dFGlobals.ReportDesignerForm = new frmDesigner();
                     dFGlobals.ReportDesignerForm.CurrentCol = GetReportColumn();
@@ -229,7 +229,7 @@ namespace pelroNix
                         dFGlobals.ReportDesignerForm.CurrentRow = GetReportRow();
                     }
                     dFGlobals.ReportDesignerForm.StartPosition = FormStartPosition.CenterParent;
-                    DialogResult Result = dFGlobals.ReportDesignerForm.ShowDialog();
+                    dFGlobals.ReportDesignerForm.ShowDialog();
                     dFGlobals.PropertyGridModel = "";
 
                     if (dFGlobals.ReportDesignerForm.DialogResult == DialogResult.OK)
@@ -257,10 +257,10 @@ namespace pelroNix
                 frmRptLib.StartPosition = FormStartPosition.CenterParent;
                 if (Helpers.AddinHost.Addin.Application.ActiveWorkbook.Worksheets.Count == 0)
                 {
-                    var wb = dFGlobals.dFOpenWorkbook(dFGlobals.ActiveWorkbookName);
+                    dFGlobals.dFOpenWorkbook(dFGlobals.ActiveWorkbookName);
                 }
                 frmRptLib.SelectionType = "ImportReport";
-                DialogResult dlgResult = frmRptLib.ShowDialog();
+                frmRptLib.ShowDialog();
                 frmRptLib.Close();
             }
         }

@@ -46,7 +46,7 @@ namespace pelroNix
             pelroNix.frmComboBox cBox = new pelroNix.frmComboBox();
             cBox.PopulateComboBox("Create GridRange View", "For GridRange", pairs);
             cBox.StartPosition = FormStartPosition.CenterParent;
-            DialogResult dlgResult = cBox.ShowDialog();
+            cBox.ShowDialog();
             
             if (cBox.DialogResult == DialogResult.OK)
             {

@@ -89,7 +89,7 @@ namespace pelroNix
           oForm.FileNameSelected = Helpers.AddinHost.Addin.AddinActions.oWorkbook.Name;
         }
         oForm.Tag = "ReportLibrary";
-        DialogResult result = oForm.ShowDialog();
+        oForm.ShowDialog();
         if (oForm.DialogResult == DialogResult.OK)
         {
           bActionExecuted =

@@ -134,7 +134,7 @@ namespace pelroNix
                     dFGlobals.ProcessActionForm.Description = "Refreshing Worksheet " + oWorksheet.Name;
                     // ShowDialog blocks until the progress form closes; the form is then released
                     // so that later code sees no pending action.
-                    DialogResult dr = dFGlobals.ProcessActionForm.ShowDialog();
+                    dFGlobals.ProcessActionForm.ShowDialog();
                     dFGlobals.ProcessActionForm = (ProcessAction)null;
                 }
                 else

@@ -265,7 +265,7 @@ public partial class dFAddinRibbon : RibbonBase
   {
     // The event log is written for the outgoing application before the current application is
     // switched.
-    string sOutput = dFGlLib.dfblEventLog(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], "", "", "");
+    dFGlLib.dfblEventLog(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], "", "", "");
     string sLast = dFGlobals.dFCurrentApplication;
 
     dFGlobals.dFCurrentApplication = sApplication;

@@ -203,7 +203,7 @@ namespace pelroNix
                 {
                     if (dlg.dFAction == "Publish")
                     {
-                        bool bPublishComplete = DF_Publish();
+                        DF_Publish();
                     }
                 }
             }
@@ -435,7 +435,7 @@ namespace pelroNix
             {
                 dlg.StartPosition = FormStartPosition.CenterParent;
 
-                DialogResult drOK = dlg.ShowDialog();
+                dlg.ShowDialog();
 
                 // An empty Workbook means nothing was chosen in the monitor dialog.
                 if (dlg.Workbook != "")
@@ -473,7 +473,7 @@ namespace pelroNix
 
                                 oRptDlg.SelectionType = "SelectWorkbook";
 
-                                DialogResult dlgResult = oRptDlg.ShowDialog();
+                                oRptDlg.ShowDialog();
 
                                 if (oRptDlg.DialogResult == DialogResult.OK)
                                 {

@@ -173,7 +173,7 @@ namespace pelroNix
                 rddCube.Visible = false;
                 // The warning is shown only when the user has no models at all in the current
                 // application.
-                DialogResult ds = MessageBox.Show("You do not have access to any Models in the '" + dFGlobals.dFCurrentApplication + "' application.\r\n\r\nPlease contact your system Administrator.", "zallaNor", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show("You do not have access to any Models in the '" + dFGlobals.dFCurrentApplication + "' application.\r\n\r\nPlease contact your system Administrator.", "zallaNor", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
             }
         }

@@ -64,7 +64,7 @@ namespace pelroNix
                     subFile = sWBFile.Substring(nPos);
                     if (!Directory.Exists(PublishPath + "\\" + subFolder))
                     {
-                        DirectoryInfo diSourceSubDir = Directory.CreateDirectory(PublishPath + "\\" + subFolder);
+                        Directory.CreateDirectory(PublishPath + "\\" + subFolder);
                     }
                 
                 }
@@ -202,7 +202,7 @@ namespace pelroNix
                     oM1.Add(oMx);
 
                     // Get Expanded List of Members
-                    CloneableList<dFMember> oCVL = oCVx.SetSlicer(DF.Dimension, oM1);
+                    oCVx.SetSlicer(DF.Dimension, oM1);
 
                     // Get Expanded List of Dynamic Expanded Sheet
                     if (DF.IterateToSheets)

@@ -277,7 +277,7 @@ namespace pelroNix
                     {
                         if (Axis.Value[0].Label != "<Current View Member>")
                         {
-                            CloneableList<dFMember> oRs = SetSlicer(Axis.Key, Axis.Value.Clone());
+                            SetSlicer(Axis.Key, Axis.Value.Clone());
                         }
                     }
                 }

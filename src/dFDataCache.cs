@@ -13,7 +13,7 @@ namespace pelroNix
         {
             DataTable dtLabels = new DataTable(sTableName);
             DataColumn oLabel = dtLabels.Columns.Add("Label", typeof(string));
-            DataColumn oDataType = dtLabels.Columns.Add("DataType", typeof(string));
+            dtLabels.Columns.Add("DataType", typeof(string));
             dtLabels.PrimaryKey = new DataColumn[] { oLabel };
             return dtLabels;
         }

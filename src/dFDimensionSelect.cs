@@ -714,7 +714,7 @@ namespace pelroNix
                 }
             }
 
-            bool bFocus = treeViewDimensions.Focus();
+            treeViewDimensions.Focus();
         }
 
         private void cboHierarchy_SelectedIndexChanged(object sender, EventArgs e)

@@ -49,7 +49,7 @@ namespace pelroNix
                 dFGlobals.dFMessage = "Invalid logon reply from the server: " + ex.Message;
                 if (!dFGlobals.dFInMacro)
                 {
-                    DialogResult dr = MessageBox.Show(dFGlobals.dFMessage, dFGlobals.ProductLabel, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(dFGlobals.dFMessage, dFGlobals.ProductLabel, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 return new DataTable("ErrorTable");
             }

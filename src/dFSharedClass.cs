@@ -417,7 +417,7 @@ namespace pelroNix
 
                 if (b)
                 {
-                    bool argOK2Close = dFGlobals.DataManagerForm.OK2Close(false);
+                    dFGlobals.DataManagerForm.OK2Close(false);
                 }
                 else
                 {
@@ -602,7 +602,7 @@ namespace pelroNix
             bool b = true;
             dFGlobals.dFInMacro = true;
             dFGlobals.dFMessage = "";
-            string argT = dFWSActions.SendEmail(sFromEmail, sSendto, sSubject, sMessage, sAttachmentType, sFiles);
+            dFWSActions.SendEmail(sFromEmail, sSendto, sSubject, sMessage, sAttachmentType, sFiles);
             bool argComparison = string.IsNullOrEmpty(dFGlobals.dFMessage);
             if ((argComparison == false))
             {

@@ -161,19 +161,19 @@ namespace pelroNix
             // The sbT* variables all refer to sb, since Append returns the same builder; only sb
             // is used.
             StringBuilder sbT = sb.Append("CREATE TABLE [dbo].[" + sTableName + "](");
-            StringBuilder sbT1 = sb.Append("[MemberId] [nvarchar](20) NOT NULL,");
-            StringBuilder sbT2 = sb.Append("[Label] [nvarchar](255) NOT NULL,");
-            StringBuilder sbT3 = sb.Append("[Description] [nvarchar](512) NOT NULL,");
-            StringBuilder sbT4 = sb.Append("[DateValue] [Date] NOT NULL,");
+            sb.Append("[MemberId] [nvarchar](20) NOT NULL,");
+            sb.Append("[Label] [nvarchar](255) NOT NULL,");
+            sb.Append("[Description] [nvarchar](512) NOT NULL,");
+            sb.Append("[DateValue] [Date] NOT NULL,");
             for (int i = 0; i < this.TimeLevels.Count; i++)
             {
-                StringBuilder sbT3a = sb.Append(arrHierColumns[i] + " [int],");
+                sb.Append(arrHierColumns[i] + " [int],");
             }
-            StringBuilder sbB1 = sb.Append("[SortOrder] [bigint] NULL,");
-            StringBuilder sbB2 = sb.Append("[SortOrderAfter] [float] NULL,");
-            StringBuilder sbB3 = sb.Append("[LevelNumber] [int] NULL,");
-            StringBuilder sbB4 = sb.Append("[isLeafMember] [int] NULL");
-            StringBuilder sbE = sb.Append(") ON [PRIMARY];");
+            sb.Append("[SortOrder] [bigint] NULL,");
+            sb.Append("[SortOrderAfter] [float] NULL,");
+            sb.Append("[LevelNumber] [int] NULL,");
+            sb.Append("[isLeafMember] [int] NULL");
+            sb.Append(") ON [PRIMARY];");
             return sb.ToString();
         }
 

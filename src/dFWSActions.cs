@@ -180,7 +180,7 @@ namespace pelroNix
             sRetVal = sRetVal.TrimStart(new char[] { '\r', '\n' });
             // RequestData is emptied after its text is taken so the buffer does not keep a large
             // reply in memory.
-            StringBuilder oClear = oWebService.RequestData.Clear();
+            oWebService.RequestData.Clear();
 
             // When a progress form is supplied, an error reply is returned unchanged, so the
             // caller must look for the "<error" prefix itself. Without a form the message goes
@@ -388,7 +388,7 @@ namespace pelroNix
 
             // Each Append returns the same builder, so all these variables point at sbldrCD; only
             // the order of the calls matters.
-            StringBuilder sbldrFetchCD = sbldrCD.Append("<fetchcells>");
+            sbldrCD.Append("<fetchcells>");
             StringBuilder sbldrCalInfo = sbldrCD.Append(oApplication.CalendarInfo.GetCalendarsXML());
 
             // View choice: a supplied view is copied; with only a report view, its three dimension
@@ -416,18 +416,18 @@ namespace pelroNix
                 oCV = oBPCV.Clone();
             }
 
-            StringBuilder sbCurView = sbldrCD.Append(oApplication.GetAllHierarchiesXML());
+            sbldrCD.Append(oApplication.GetAllHierarchiesXML());
             StringBuilder sbldrCV = sbldrCD.Append(oCV.GetSlicerXML(true, true));
             StringBuilder sbldrxml = sbldrCD.Append(sXML);
-            StringBuilder sbldrCloseFetchCD = sbldrCD.Append("</fetchcells>");
+            sbldrCD.Append("</fetchcells>");
 
             StringBuilder sbldrWSInfo = bldrRetVal.Append("<sApplication>" + oApplication.Label + "</sApplication>");
             StringBuilder sbldrWSModel = bldrRetVal.Append("<sModel>" + sModel + "</sModel>");
-            StringBuilder sbldrWSCD = bldrRetVal.Append("<sXML><![CDATA[");
+            bldrRetVal.Append("<sXML><![CDATA[");
             // The inner XML goes into CDATA as it is, so it must not contain "]]>" or the request
             // breaks.
-            StringBuilder sbldrcd = bldrRetVal.Append(sbldrCD);
-            StringBuilder sbldrCloseWSCD = bldrRetVal.Append("]]></sXML>");
+            bldrRetVal.Append(sbldrCD);
+            bldrRetVal.Append("]]></sXML>");
 
             //capture report before send
             if (dFGlobals.dFCaptureReportInfo[0] == "fetchcells") File.WriteAllText(dFGlobals.dFCaptureReportInfo[1] + ".txt", bldrRetVal.ToString());
@@ -458,9 +458,9 @@ namespace pelroNix
                 StringBuilder sbldrOutputFormat = bldrRetVal.Append("<sOutputFormat>XML</sOutputFormat>");
             }
 
-            StringBuilder sbldrWSXML = bldrRetVal.Append("<sXML><![CDATA[<runreport cdynmbrs=\"" + oApplication.dFModelInfo[sModel].ContainsDynamicMembers.ToString() + "\">");
+            bldrRetVal.Append("<sXML><![CDATA[<runreport cdynmbrs=\"" + oApplication.dFModelInfo[sModel].ContainsDynamicMembers.ToString() + "\">");
             StringBuilder sbldrCalInfo = bldrRetVal.Append(oApplication.CalendarInfo.GetCalendarsXML());
-            StringBuilder sbldrCurView = bldrRetVal.Append(oApplication.GetAllHierarchiesXML());
+            bldrRetVal.Append(oApplication.GetAllHierarchiesXML());
             // Works on a copy so that tailoring the view to the model does not change the caller's
             // view.
             dFCurrentView oMyCV = new dFCurrentView(oCV);
@@ -469,7 +469,7 @@ namespace pelroNix
             dFUtil.CustomizeCVForModel(sReportModel, ref oMyCV);          
             StringBuilder sbldrCV = bldrRetVal.Append(oMyCV.GetSlicerXML(true, false));
             StringBuilder sbldrxml = bldrRetVal.Append(sXML);
-            StringBuilder sbldrCloseWSXML = bldrRetVal.Append("</runreport>]]></sXML>");
+            bldrRetVal.Append("</runreport>]]></sXML>");
 
             if (dFGlobals.dFConnection.CustomerId != "" || dFGlobals.ServerSettings.HttpRequestKeepAlive)
             { //SaaS connection or HttpRequestKeepAlive method requested
@@ -1211,7 +1211,7 @@ namespace pelroNix
                 // A plain file with the folder's name would block CreateDirectory, so it is
                 // deleted first.
                 if (File.Exists(sFileLocation)) File.Delete(sFileLocation);
-                DirectoryInfo di = Directory.CreateDirectory(sFileLocation);
+                Directory.CreateDirectory(sFileLocation);
             }
             string sNewPath = sFileLocation + "\\" + sFileName;
             // The reply is base64 content and is decoded straight into the file.

@@ -59,8 +59,8 @@ namespace pelroNix
         {
             if (dimensionCombo.SelectedItem == null)
             {
-                DialogResult resp = MessageBox.Show("You must first select a dimension!", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                Boolean f = dimensionCombo.Focus();
+                MessageBox.Show("You must first select a dimension!", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                dimensionCombo.Focus();
                 return;
             }
 

@@ -636,7 +636,7 @@ namespace pelroNix
                 }
                 // The edit is committed right away so the sample reflects the new selection before
                 // the cell leaves edit mode.
-                bool valChanged = dgvNumericOptions.CommitEdit(DataGridViewDataErrorContexts.Commit);
+                dgvNumericOptions.CommitEdit(DataGridViewDataErrorContexts.Commit);
                 fShowNumericSample();
             }
         }

@@ -51,7 +51,7 @@ namespace pelroNix
             }
             catch (Exception ex)
             {
-                var result = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
         private void Form_Resize(object sender, EventArgs e)

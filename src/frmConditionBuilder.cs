@@ -253,7 +253,7 @@ namespace pelroNix
 				// The node's Name is written back as the node and parent attributes in BuildXML,
 				// so it must stay unique within the tree.
 				tnNewNode = new TreeNode {Name = sNodeName, Text = locFilterCondition.PropertyCriteria, Tag = locFilterCondition};
-				int iNodeIdx = parentNode.Add(tnNewNode);
+				parentNode.Add(tnNewNode);
 				if (sType == "Group")
 				{
 					PopulateTreeView(XMLDoc, sNodeName, tnNewNode.Nodes);
@@ -481,7 +481,7 @@ namespace pelroNix
 					{
 						txtCriteria.Text += " " + sGroupOperator + " (";
 					}
-					string operatorType = RefreshCriteria(parentNode[x].Nodes, parentNode[x].Name, locFilterCondition.Operator);
+					RefreshCriteria(parentNode[x].Nodes, parentNode[x].Name, locFilterCondition.Operator);
 					if ((sParentId != "") || (sGroupOperator == "OR"))
 					{
 						txtCriteria.Text += ")";

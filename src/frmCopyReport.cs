@@ -107,7 +107,7 @@ namespace pelroNix {
         private void btnOK_Click(object sender, EventArgs e) {
             //basic error checking
             if (lstReports.CheckedIndices.Count == 0) {
-                DialogResult result1 = MessageBox.Show("You have not selected a report to import!", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show("You have not selected a report to import!", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
 
@@ -211,7 +211,7 @@ namespace pelroNix {
                 // the same cells.
                 string sRefersTo = nmRange.RefersToR1C1;
                 AddinHost.Addin.DeleteNamedRange(DestinationWB, sWorksheetName, dicNewRangeCheck[sWSName]);
-                Name nmNew = ws.Names.Add(NextRangeName, Type.Missing, true, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, sRefersTo, Type.Missing);
+                ws.Names.Add(NextRangeName, Type.Missing, true, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, sRefersTo, Type.Missing);
                 // Only the first <range>...</range> element is rewritten. It gets the new name
                 // plus its R1C1 text taken from the copied sheet.
                 int iChange = dicReportCheck[sWSName].IndexOf("<range"); //change name of worksheet
@@ -227,7 +227,7 @@ namespace pelroNix {
             // that ten-character prefix, so "zallaNor_R7" becomes "zallaNor_R8". It advances after
             // every copied report, even when the copy kept its existing name.
             NextRangeName = "zallaNor_R" + (Convert.ToInt32(NextRangeName.Substring(10)) + 1); //increment to next available
-            Office.CustomXMLPart newPart = DestinationWB.CustomXMLParts.Add(dicReportCheck[sWSName], Type.Missing); //new part, replaces Callisto old format
+            DestinationWB.CustomXMLParts.Add(dicReportCheck[sWSName], Type.Missing); //new part, replaces Callisto old format
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace pelroNix {
                 string sText = sWarning.ToString();
                 frmNotifications frmNotify = new frmNotifications("zallaNor Conversion Warnings", sText, MessageBoxButtons.OK);
                 frmNotify.StartPosition = FormStartPosition.CenterParent;
-                DialogResult result = frmNotify.ShowDialog();
+                frmNotify.ShowDialog();
                 frmNotify.Close();
             }
         }

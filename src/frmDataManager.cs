@@ -394,7 +394,7 @@ namespace pelroNix
                                 Cursor.Current = Cursors.WaitCursor;
                                 // Once the user has confirmed, the clear is treated as done. The
                                 // string returned by ClearData is not checked.
-                                string ReturnError = dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], Model, "CLEARDATA", "", xMLExtractString);
+                                dFWSActions.SubmitRequest(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication], Model, "CLEARDATA", "", xMLExtractString);
                                 Cursor.Current = Cursors.Default;
                                 return true;
                             }
@@ -545,7 +545,7 @@ namespace pelroNix
                         }
                         frmNotifications notif = new frmNotifications("Suppressed Dimension Members", message, MessageBoxButtons.YesNo);
                         notif.StartPosition = FormStartPosition.CenterParent;
-                        DialogResult result = notif.ShowDialog();
+                        notif.ShowDialog();
                         notif.Close();
                         if (notif.DialogResult == DialogResult.No)
                         {
@@ -855,7 +855,7 @@ namespace pelroNix
                 dFTreeViewFunctions.SearchNodes(sFind, "", this.trvBR.Nodes[0], null, nodeList, nodeDict);
                 if ( this.nodeList.Count == 0 )
                 {
-                    DialogResult notmatch = MessageBox.Show("No matches found!", "zallaNor: Find", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show("No matches found!", "zallaNor: Find", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
                 }
                 else

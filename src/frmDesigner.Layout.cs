@@ -207,7 +207,7 @@ namespace pelroNix
         {
 
             _ = expandList.Columns.Add("", columnWidth);
-            var Item1New = expandList.Items.Add("Expand");
+            expandList.Items.Add("Expand");
             return expandList.Items[0].Bounds.Height;
         }
 

@@ -419,7 +419,7 @@ namespace pelroNix
                 // Each source cell is resolved against the new section, so the copied items belong
                 // to objItemInfo.
                 objItem = new dsgCellDefinition(objItemInfo, objSelectedItem);
-                var LVItem = objList1.Items.Add(ListViewItemText(objItem));
+                objList1.Items.Add(ListViewItemText(objItem));
                 // The Tag is set on the item just added; other handlers read the cell definition
                 // back from each item's Tag.
                 objList1.Items[objList1.Items.Count - 1].Tag = objItem;

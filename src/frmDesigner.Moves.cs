@@ -238,7 +238,7 @@ namespace pelroNix
             // curCell 2 and newCell 1, item 3 moves to index 2 and the moved item lands at index
             // 3.
             CellList.Items.RemoveAt(curCell);
-            ListViewItem newCellPos = CellList.Items.Insert(curCell + newCell, cell);
+            CellList.Items.Insert(curCell + newCell, cell);
             if (cellType == "Row")
             {
                 CellList.View = View.Tile;

@@ -401,11 +401,11 @@ namespace pelroNix
 
         private void btnSelectMatch_Click(object sender, EventArgs e)
         {
-            string sTest = txtFind.Text.Trim();
+            txtFind.Text.Trim();
             if (!string.IsNullOrEmpty(txtFind.Text.ToString()))
             {
                 FindMatch(txtFind.Text);
-                bool b = btnFind.Focus();
+                btnFind.Focus();
             }
         }
 

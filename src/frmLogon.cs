@@ -140,7 +140,7 @@ namespace pelroNix
             string sURL = this.cboServerURL.Text.Trim().ToLower();
             if (sURL == "" || sURL == "http://" || sURL == "https://")
             {
-                DialogResult drMsg = MessageBox.Show("Please enter the Server URL!", this.Text);
+                MessageBox.Show("Please enter the Server URL!", this.Text);
                 return;
             }
 
@@ -197,7 +197,7 @@ namespace pelroNix
                 Cursor.Current = Cursors.Default;
                 if (dFGlobals.dFMessage == "")
                 {
-                    DialogResult dr2 = MessageBox.Show("You do not have access to the zallaNor application.\r\nPlease contact your system Administrator.", "zallaNor", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show("You do not have access to the zallaNor application.\r\nPlease contact your system Administrator.", "zallaNor", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
                 return;
             }

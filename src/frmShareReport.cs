@@ -49,12 +49,12 @@ namespace pelroNix
             // Clear also removes columns, so the single column is added back before any items are
             // added.
             this.lvUsers.Clear();
-            ColumnHeader chUser = this.lvUsers.Columns.Add("User Id");
+            this.lvUsers.Columns.Add("User Id");
             this.lvUsers.HeaderStyle = ColumnHeaderStyle.None;
             lvUsers.Update();
 
             this.lvShared.Clear();
-            ColumnHeader chShared = this.lvShared.Columns.Add("User Id");
+            this.lvShared.Columns.Add("User Id");
             this.lvShared.HeaderStyle = ColumnHeaderStyle.None;
             lvShared.Update();
 

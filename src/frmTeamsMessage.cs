@@ -86,7 +86,7 @@ namespace pelroNix
                 }
 
                 Cursor.Current = Cursors.WaitCursor;
-                string sResult = dFWSActions.SendEmail(dFGlobals.dFConnection.UserId, sChannel, txtSubject.Text, txtMessage.Text, "", "");
+                dFWSActions.SendEmail(dFGlobals.dFConnection.UserId, sChannel, txtSubject.Text, txtMessage.Text, "", "");
                 Cursor.Current = Cursors.Default;
                 // SendEmail has already shown a failure; the dialog stays open to try again.
                 if (dFGlobals.dFMessage != "")

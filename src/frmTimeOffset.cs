@@ -44,7 +44,7 @@ namespace pelroNix
                 // limits how many characters can be typed.
                 if (!int.TryParse(txtPeriods.Text, out _))
                 {
-                    var result = MessageBox.Show("Invalid number entered for Periods!");
+                    MessageBox.Show("Invalid number entered for Periods!");
                     return;
                 }
                 // Builds "Level(n)", e.g. "Period" with 3 gives "Period(3)". The Shown handler

@@ -75,7 +75,7 @@ namespace pelroNix
             _dgvWIcol.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             _dgvWIcol.Name = "StateImage";
             _dgvWIcol.HeaderText = "State";
-            int _dgvWInewIndex = dgvWorkflows.Columns.Add(_dgvWIcol);
+            dgvWorkflows.Columns.Add(_dgvWIcol);
             // These columns stay bound because menu, history and formatting code reads them by
             // name; they are only hidden.
             dgvWorkflows.Columns["UserId"].Visible = false;
@@ -87,21 +87,21 @@ namespace pelroNix
             _dgvTTBcol.DefaultCellStyle.NullValue = null;
             _dgvTTBcol.Name = "TaskLabel";
             _dgvTTBcol.HeaderText = "Task";
-            int _dgvTnewIndex = dgvTasks.Columns.Add(_dgvTTBcol);
+            dgvTasks.Columns.Add(_dgvTTBcol);
 
             _dgvWIcol = new DataGridViewImageColumn(false);
             _dgvWIcol.DefaultCellStyle.NullValue = null;
             _dgvWIcol.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             _dgvWIcol.Name = "TaskType";
             _dgvWIcol.HeaderText = "Type";
-            int _dgvTnewIndex2 = dgvTasks.Columns.Add(_dgvWIcol);
+            dgvTasks.Columns.Add(_dgvWIcol);
 
             _dgvWIcol = new DataGridViewImageColumn(false);
             _dgvWIcol.DefaultCellStyle.NullValue = null;
             _dgvWIcol.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             _dgvWIcol.Name = "StateImage";
             _dgvWIcol.HeaderText = "State";
-            int _dgvTnewIndex3 = dgvTasks.Columns.Add(_dgvWIcol);
+            dgvTasks.Columns.Add(_dgvWIcol);
 
             // Unbound columns are added at the end, so DisplayIndex moves the type icon first and
             // the state icon fifth.
@@ -608,7 +608,7 @@ namespace pelroNix
 
             frmWorkflowTaskAction wta = new frmWorkflowTaskAction();
             wta.StartPosition = FormStartPosition.CenterParent;
-            bool ta = wta.dFLoad(dgvTasks.Rows[e.RowIndex]);
+            wta.dFLoad(dgvTasks.Rows[e.RowIndex]);
             
             Cursor.Current = Cursors.Default;
             DialogResult _dr = wta.ShowDialog();
@@ -662,7 +662,7 @@ namespace pelroNix
             if (state == WorkflowState.InProgress)
             {
                 bool _wfSuccess = dgvWorkflowsFill();
-                bool _tsSuccess = dgvTasksFill();
+                dgvTasksFill();
             }
         }
     }

@@ -381,7 +381,7 @@ namespace pelroNix
                     }
                 }
 
-                bool dFResult = tvWorkflow.Focus();
+                tvWorkflow.Focus();
             }
         }
         #endregion dFClear

@@ -228,7 +228,7 @@ namespace pelroNix
 			dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFAppendFilters(frmDataManager, txtWorkflow.Text, xmlNodeList, dFApplication.MemberFilterTypeCodeLocator.BizRule);
 			frmDataManager.dFLoad(sModel, "BRP", false);
 			frmDataManager.StartPosition = FormStartPosition.CenterScreen;
-			DialogResult dialogResult = frmDataManager.ShowDialog();
+			frmDataManager.ShowDialog();
 			// Only an OK from the data manager closes this dialog, with Ignore so the caller can
 			// tell a run from an approval.
 			if (frmDataManager.DialogResult == DialogResult.OK)

@@ -20,7 +20,7 @@ namespace pelroNix
             oRefRange = Functions.FindName(this.Application.ActiveWorkbook, sNameRange, "ALL");
             if (oRefRange == null)
             {
-                DialogResult dr = MessageBox.Show("Named Range not found in Workbook!\r\n\r\n" + sNameRange, "zallaNor", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show("Named Range not found in Workbook!\r\n\r\n" + sNameRange, "zallaNor", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return "";
             }
             Excel.Range resultRange;
