@@ -41,7 +41,7 @@ namespace pelroNix
             AddinHost.Addin.Application.Selection.PasteSpecial(Excel.XlPasteType.xlPasteFormats);
             AddinHost.Addin.Application.Selection.PasteSpecial(Excel.XlPasteType.xlPasteValidation);
             // Ends copy mode so the copied column is no longer marked.
-            AddinHost.Addin.Application.CutCopyMode = (Excel.XlCutCopyMode)0;
+            AddinHost.Addin.Application.CutCopyMode = 0;
             Application.DoEvents();
             Excel.Range pnlCol = xlWS.get_Range(pnlName, System.Type.Missing).EntireColumn;
             // Panel columns with a width of 1 keep that width; any other width is replaced by the

@@ -16,7 +16,7 @@ namespace pelroNix
 			CursorSetter.Invoke(AddinHost.Addin.Application, XlMousePointer.xlWait);
 			ScreenUpdatingSetter.Invoke(AddinHost.Addin.Application, false);
 			EnableEventsSetter.Invoke(AddinHost.Addin.Application, false);
-			((dynamic)ActiveSheetAccessor.Invoke(AddinHost.Addin.Application)).EnableCalculation = false;
+			ActiveSheetAccessor.Invoke(AddinHost.Addin.Application).EnableCalculation = false;
 			try
 			{
 			HashSet<string> values = new HashSet<string>();
@@ -118,7 +118,7 @@ namespace pelroNix
 				}
 				dataReader.Close();
 			}
-			Worksheet worksheet = (dynamic)ActiveSheetAccessor.Invoke(AddinHost.Addin.Application);
+			Worksheet worksheet = ActiveSheetAccessor.Invoke(AddinHost.Addin.Application);
 			Range range = RangeGetter.Invoke(worksheet, sNameRange, Missing.Value);
 			// The block spans from the named range's top-left cell to num-1 rows and num3-1
 			// columns away, so it fits the array exactly.
@@ -132,7 +132,7 @@ namespace pelroNix
 			{
 			ScreenUpdatingSetter.Invoke(AddinHost.Addin.Application, true);
 			EnableEventsSetter.Invoke(AddinHost.Addin.Application, true);
-			((dynamic)ActiveSheetAccessor.Invoke(AddinHost.Addin.Application)).EnableCalculation = true;
+			ActiveSheetAccessor.Invoke(AddinHost.Addin.Application).EnableCalculation = true;
 			CursorSetter.Invoke(AddinHost.Addin.Application, XlMousePointer.xlDefault);
 			}
 		}
@@ -155,11 +155,11 @@ namespace pelroNix
 				object value3 = RangeSelector.Invoke(EntireRowAccessor.Invoke(RangeGetter.Invoke(worksheet, range, Missing.Value)));
 				if (CountReader.Invoke(FormatConditionsAccessor.Invoke(UsedRangeAccessor.Invoke(worksheet))) > 0)
 				{
-					((dynamic)ClipboardTargetReader.Invoke(AddinHost.Addin.Application)).PasteSpecial(XlPasteType.xlPasteAllMergingConditionalFormats);
+					ClipboardTargetReader.Invoke(AddinHost.Addin.Application).PasteSpecial(XlPasteType.xlPasteAllMergingConditionalFormats);
 				}
 				else
 				{
-					((dynamic)ClipboardTargetReader.Invoke(AddinHost.Addin.Application)).PasteSpecial(XlPasteType.xlPasteFormats);
+					ClipboardTargetReader.Invoke(AddinHost.Addin.Application).PasteSpecial(XlPasteType.xlPasteFormats);
 				}
 				// Clearing cut/copy mode drops the marching-ants selection so later pastes do not
 				// reuse this clipboard.
@@ -169,7 +169,7 @@ namespace pelroNix
 				// The range is fetched again because the insert and paste can leave the earlier
 				// reference stale.
 				range2 = EntireRowAccessor.Invoke(RangeGetter.Invoke(worksheet, range, Missing.Value));
-				if ((dynamic)HiddenReader.Invoke(EntireRowAccessor.Invoke(range2)) == 1)
+				if (HiddenReader.Invoke(EntireRowAccessor.Invoke(range2)) == 1)
 				{
 					HiddenSetter.Invoke(EntireRowAccessor.Invoke(range2), false);
 				}

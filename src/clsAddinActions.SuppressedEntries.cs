@@ -35,7 +35,7 @@ namespace pelroNix
 
    for (int i = indexStart + 1; i <= indexEnd; i++)
    {
-    section = (clsReportSection)selectedRange.RowSections[i];
+    section = selectedRange.RowSections[i];
 
     if (section.AddSuppressedDimensions.Count > 0)
     {
@@ -72,7 +72,7 @@ namespace pelroNix
 
    for (int i = 0; i < selectedRange.RowSections.Count; i++)
    {
-    section = (clsReportSection)selectedRange.RowSections[i];
+    section = selectedRange.RowSections[i];
 
     if (section.inRepeater != -1)
     {
@@ -99,7 +99,7 @@ namespace pelroNix
    {
     for (int i = cellAddSuppressed.SectionIndex + 1; i < selRange.RowSections.Count; i++)
     {
-     clsReportSection reportSection = (clsReportSection)selRange.RowSections[i];
+     clsReportSection reportSection = selRange.RowSections[i];
 
      // Repeater header sections are skipped; their own rows are not searched for.
      if (reportSection.isRepeater)

@@ -38,7 +38,7 @@ namespace pelroNix
             lValue = 0;
 
             Excel.Worksheet lDFRWS = (Excel.Worksheet)Helpers.AddinHost.Addin.Application.ActiveSheet;
-            Excel.Range lDFRDNR = (Excel.Range)lDFRWS.get_Range(lDFRD.RangeName);
+            Excel.Range lDFRDNR = lDFRWS.get_Range(lDFRD.RangeName);
 
             int lDFRDNumRows = lDFRDNR.Rows.Count;
             int lDFRDNumCols = lDFRDNR.Columns.Count;
@@ -51,12 +51,12 @@ namespace pelroNix
             // no longer lines up with the stored tuple keys, so nothing is exported.
             if (lDFRDNumRows != Convert.ToInt32(lDFRDDimExtents[0]) || lDFRDNumCols != Convert.ToInt32(lDFRDDimExtents[1])) { return 2; }
 
-            string lRangeName = ((Excel.Range)lDFRWS.get_Range(lDFRD.RangeName, Type.Missing)).get_Address(Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing);
+            string lRangeName = lDFRWS.get_Range(lDFRD.RangeName, Type.Missing).get_Address(Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing);
             string[] lDFRDAddressAndSheet = lRangeName.Split(':');
 
             // Re-anchors on the top-left cell only, so Cells[row, col] below is relative to the
             // grid's first cell.
-            lDFRDNR = (Excel.Range)lDFRWS.get_Range(lDFRDAddressAndSheet[0], Type.Missing);
+            lDFRDNR = lDFRWS.get_Range(lDFRDAddressAndSheet[0], Type.Missing);
 
             string leTDVDimension = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.dFTDVDimension;
             string leAccountDimension = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV.dFAccountDimension;

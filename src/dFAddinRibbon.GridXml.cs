@@ -70,7 +70,7 @@ namespace pelroNix
             // The cell at the top of the last header column sets column grouping: "[x]" turns
             // grouping off, "[n]" starts a new group every n columns, and anything else leaves it
             // at 0, which means a group starts at each "[+]" cell instead.
-            strPlaceholderMember = "" + ((dynamic)fp_oWorksheetRange.Cells[1, fp_intReportHeaderColumns]).Value2;
+            strPlaceholderMember = "" + fp_oWorksheetRange.Cells[1, fp_intReportHeaderColumns].Value2;
 
             if (strPlaceholderMember.StartsWith("["))
             {
@@ -138,7 +138,7 @@ namespace pelroNix
                 strTuple = "";
                 intMemberId = x + fp_intReportHeaderColumns + intColumnSummaryCount;
 
-                strPlaceholderMember = "" + ((dynamic)fp_oWorksheetRange.Cells[1, intMemberId]).Value2;
+                strPlaceholderMember = "" + fp_oWorksheetRange.Cells[1, intMemberId].Value2;
 
                 if (blnColumnSuppress)
                 {
@@ -160,7 +160,7 @@ namespace pelroNix
                 // the column properties starting at index 0.
                 for (int y = 2; y < fp_intReportHeaderRows; y++)
                 {
-                    strPlaceholderMember = "" + ((dynamic)fp_oWorksheetRange.Cells[y, intMemberId]).Value2;
+                    strPlaceholderMember = "" + fp_oWorksheetRange.Cells[y, intMemberId].Value2;
 
                     // A blank header cell or an unresolvable member drops the whole column to an
                     // empty tuple, which skips the set bookkeeping below.
@@ -279,7 +279,7 @@ namespace pelroNix
             // The row grouping flag sits in the last header row, in the column just before the
             // last header column, and follows the same "[x]", "[n]" and "[+]" rules as the
             // columns.
-            strPlaceholderMember = "" + ((dynamic)fp_oWorksheetRange.Cells[fp_intReportHeaderRows, intFlagColumn]).Value2;
+            strPlaceholderMember = "" + fp_oWorksheetRange.Cells[fp_intReportHeaderRows, intFlagColumn].Value2;
 
             if (strPlaceholderMember.StartsWith("["))
             {
@@ -303,7 +303,7 @@ namespace pelroNix
                 strTuple = "";
                 intMemberId = x + fp_intReportHeaderRows + intRowSummaryCount;
 
-                strPlaceholderMember = "" + ((dynamic)fp_oWorksheetRange.Cells[intMemberId, intFlagColumn]).Value2;
+                strPlaceholderMember = "" + fp_oWorksheetRange.Cells[intMemberId, intFlagColumn].Value2;
 
                 if (blnRowSuppress)
                 {
@@ -320,7 +320,7 @@ namespace pelroNix
                 // properties starting at index 0.
                 for (int y = 1; y < fp_intReportHeaderColumns - 1; y++)
                 {
-                    strPlaceholderMember = "" + ((dynamic)fp_oWorksheetRange.Cells[intMemberId, y]).Value2;
+                    strPlaceholderMember = "" + fp_oWorksheetRange.Cells[intMemberId, y].Value2;
                     if (string.IsNullOrWhiteSpace(strPlaceholderMember))
                     {
                         strTuple = "";

@@ -44,7 +44,7 @@ namespace pelroNix
       string sRefersToR1C1 = (string)oDefinedName.RefersToR1C1;
 
       Excel.Name rc =
-        (Excel.Name)ws.Names.Add
+        ws.Names.Add
            (sRangeName, Type.Missing, true
              , Type.Missing, Type.Missing
              , Type.Missing, Type.Missing
@@ -228,13 +228,13 @@ namespace pelroNix
 
       // The block from the first data row to the range's bottom-right corner. Header rows above it
       // are left alone.
-      Excel.Range oRng = (Excel.Range)oSheet.Range[xlDown, xlToLeft];
+      Excel.Range oRng = oSheet.Range[xlDown, xlToLeft];
 
       try
       {
         // Only constant cells are cleared, so formulas stay. SpecialCells throws when no such
         // cells exist, and the catch absorbs that case.
-        object oTest = (object)oRng.SpecialCells
+        object oTest = oRng.SpecialCells
                                 (Excel.XlCellType.xlCellTypeConstants, Type.Missing)
                                 .ClearContents();
       }

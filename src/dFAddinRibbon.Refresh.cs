@@ -135,11 +135,11 @@ namespace pelroNix
                     // ShowDialog blocks until the progress form closes; the form is then released
                     // so that later code sees no pending action.
                     dFGlobals.ProcessActionForm.ShowDialog();
-                    dFGlobals.ProcessActionForm = (ProcessAction)null;
+                    dFGlobals.ProcessActionForm = null;
                 }
                 else
                 {
-                    dFGlobals.ProcessActionForm = (ProcessAction)null;
+                    dFGlobals.ProcessActionForm = null;
                     RefreshMenu(null, lDisplay);
                 }
             }
@@ -205,7 +205,7 @@ namespace pelroNix
             AddinHost.Addin.Dispatcher.Invoke(new System.Action(oResult.RenderExtractResults));
 
             // The form reference is cleared only on success.
-            dFGlobals.DataManagerForm = (frmDataManager)null;
+            dFGlobals.DataManagerForm = null;
             return true;
         }
 

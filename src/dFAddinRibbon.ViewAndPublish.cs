@@ -125,7 +125,7 @@ namespace pelroNix
 				// are hierarchy labels, one per dimension in oDimorder order; Hi[0] is never read.
 				// A key like "A~H1~H2" gives hierarchy H1 to the first dimension and H2 to the
 				// second.
-				Dictionary<string, Dictionary<string, dFMemberLite>> sMemberDict = oMultiMemberDict[u.Key] as Dictionary<string, Dictionary<string, dFMemberLite>>;
+				Dictionary<string, Dictionary<string, dFMemberLite>> sMemberDict = oMultiMemberDict[u.Key];
 
                 var Hi = (u.Key.ToString()).Split('~');
 
@@ -135,7 +135,7 @@ namespace pelroNix
 
                 foreach (DictionaryEntry pair in oDimorder)
 				{
-					string sDimension = ((DictionaryEntry)pair).Key.ToString();
+					string sDimension = pair.Key.ToString();
 
 
 					sb.Append("<dim label=\"" + sDimension + "\" ");
@@ -283,12 +283,12 @@ namespace pelroNix
 
             // "rbtCVSave_0" is the button for a new view; the other save buttons are named "_n"
             // with n counted from 1, so n-1 is the view's index in dFCVList.
-            if ((string)b.Name != "rbtCVSave_0")
+            if (b.Name != "rbtCVSave_0")
             {
                 bNewCV = false;
-                sCVOldValue = (string)b.Label;
+                sCVOldValue = b.Label;
 
-                string btnName = (string)b.Name;
+                string btnName = b.Name;
                 iCVLabelIndex = Convert.ToInt32(btnName.Split('_')[1]) - 1;
             }
 
@@ -397,7 +397,7 @@ namespace pelroNix
         {
             RibbonButton b = (RibbonButton)sender;
 
-            string btnName = (string)b.Name;
+            string btnName = b.Name;
 
             // The button name suffix is 1-based, matching the save buttons, so it is converted to
             // a 0-based list index.
@@ -504,7 +504,7 @@ namespace pelroNix
                         {
                             _Excel.Workbook workbook = AddinHost.Addin.Application.Workbooks.get_Item(zallaNorWorkflowWorkbook);
 
-                            ((_Excel._Workbook)workbook).Activate();
+                            workbook.Activate();
 
                             Refresh(true, dFGlobals.CancelRefreshOption);
                         }

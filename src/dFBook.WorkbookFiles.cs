@@ -23,7 +23,7 @@ namespace pelroNix
         public Excel._Workbook CreateNewWorkbook(out int nInitialWSCount)
         {
             Excel.Workbook oPWB = AddinHost.Addin.Application.Workbooks.Add(System.Reflection.Missing.Value);
-            Excel._Workbook oObjPWB = (Excel._Workbook)oPWB;
+            Excel._Workbook oObjPWB = oPWB;
 
             nInitialWSCount = oObjPWB.Worksheets.Count;
             for (int i = 1; i <= nInitialWSCount; i++)

@@ -946,7 +946,7 @@ namespace pelroNix
             // lblHierarchy
             // 
             this.lblHierarchy.AutoSize = true;
-            this.lblHierarchy.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblHierarchy.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.lblHierarchy.Location = new System.Drawing.Point(268, 12);
             this.lblHierarchy.Name = "lblHierarchy";
             this.lblHierarchy.Size = new System.Drawing.Size(52, 13);
@@ -983,9 +983,9 @@ namespace pelroNix
             // 
             // tabHierarchy
             // 
-            this.tabHierarchy.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this.tabHierarchy.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right);
             this.tabHierarchy.ItemSize = new System.Drawing.Size(0, 1);
             this.tabHierarchy.Location = new System.Drawing.Point(268, 55);
             this.tabHierarchy.Name = "tabHierarchy";
@@ -1003,8 +1003,8 @@ namespace pelroNix
             // 
             // treeViewDimensions
             // 
-            this.treeViewDimensions.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
-            | System.Windows.Forms.AnchorStyles.Left)));
+            this.treeViewDimensions.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            | System.Windows.Forms.AnchorStyles.Left);
             this.treeViewDimensions.Indent = 5;
             this.treeViewDimensions.LineColor = System.Drawing.Color.White;
             this.treeViewDimensions.Location = new System.Drawing.Point(4, 4);

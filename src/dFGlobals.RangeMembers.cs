@@ -55,8 +55,8 @@ namespace pelroNix
                                 dFMember.cRemovePropertyTags(oApp.Label, dfMember);
                                 // Checked again because cRemovePropertyTags may change the label;
                                 // the first occurrence of a duplicate wins.
-                                if (dfMember.Label != "" && !oMemberList.Contains((object)dfMember.Label))
-                                    oMemberList.Add((object)dfMember.Label, (object)dfMember);
+                                if (dfMember.Label != "" && !oMemberList.Contains(dfMember.Label))
+                                    oMemberList.Add(dfMember.Label, dfMember);
                             }
                         }
                     }
@@ -87,8 +87,8 @@ namespace pelroNix
                             {
                                 dfMember.HierarchyColumns = oApp.dFDimensionInfo[dfMember.Dimension].HierarchyColumns[dfMember.Hierarchy];
                                 dFMember.cRemovePropertyTags(oApp.Label, dfMember);
-                                if (dfMember.Label != "" && !oMemberList.Contains((object)dfMember.Label))
-                                    oMemberList.Add((object)dfMember.Label, (object)dfMember);
+                                if (dfMember.Label != "" && !oMemberList.Contains(dfMember.Label))
+                                    oMemberList.Add(dfMember.Label, dfMember);
                             }
                             ++Index2;
                         }

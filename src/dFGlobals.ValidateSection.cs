@@ -38,7 +38,7 @@ namespace pelroNix
                         // Re-resolves the cell's workbook name and binds it to the cell. If the
                         // name is missing, the cell keeps whatever it had and nothing fails here.
                         nmr = AddinHost.Addin.FindNamedRange(oRS.Cells[i].RangeOptions, "ALL");
-                        if (nmr != null) { dFGlobals.LoadRangeOptions(oRS.Cells[i], (Name)nmr); }
+                        if (nmr != null) { dFGlobals.LoadRangeOptions(oRS.Cells[i], nmr); }
                     }
                 }
                 // A Property action cannot stand alone, so a section whose only cell is a Property

@@ -40,7 +40,7 @@ namespace pelroNix
             {
                 if (string.Equals(oWB.Name, sWorkbook, StringComparison.OrdinalIgnoreCase) || string.Equals(oWB.FullName, sWorkbook, StringComparison.OrdinalIgnoreCase))
                 {
-                    ((Excel._Workbook)oWB).Activate();
+                    oWB.Activate();
                     return oWB;
                 }
             }

@@ -775,7 +775,7 @@ namespace pelroNix
                     // Supplies the opening <cell> tag that the pending content lacks.
                     string cellXML = $"<cell action=\"{artiType}\" dimension=\"{measureDimension}\" propertyname=\"{measureDetails.PropertyName}\">" + measureDetails.Content;
                     BtoM.LoadXml(cellXML);
-                    XmlNode MtoB = newxml.ImportNode((XmlNode)BtoM.DocumentElement, true);
+                    XmlNode MtoB = newxml.ImportNode(BtoM.DocumentElement, true);
 
                     /*
                      * From an exported <report> from the legacy converter, when suppresszero = true, all property cells appear like:
@@ -839,7 +839,7 @@ namespace pelroNix
 
                 // Insert the prepared but awaiting node at the right index. E.g. just above another row is pushed down, or just left of another column is pushed right.
                 XmlNode awaitingNode = rowcolnodes.Item(measure.Index);
-                XmlNode newNode = newxml.ImportNode((XmlNode)fauxMeasure.DocumentElement, true);
+                XmlNode newNode = newxml.ImportNode(fauxMeasure.DocumentElement, true);
                 XmlNode measureCell1_inserted = (awaitingNode != null) ? awaitingNode.ParentNode.InsertBefore(newNode, awaitingNode) : newxml.SelectSingleNode(xpath.Substring(0, xpath.LastIndexOf('/'))).AppendChild(newNode);
             }
         }
@@ -868,7 +868,7 @@ namespace pelroNix
             if (isRows && pubHasFormula)
             {
                 fauxnode1.LoadXml("<row>" + pubEmptyCell + "</row>");
-                newNode = newxml.ImportNode((XmlNode)fauxnode1.DocumentElement, true);
+                newNode = newxml.ImportNode(fauxnode1.DocumentElement, true);
                 XmlNode prepended = newxml.SelectSingleNode("//report/rows").PrependChild(newNode);
             }
 
@@ -879,7 +879,7 @@ namespace pelroNix
                 if (!getAttr(rowcolnode.FirstChild.Attributes["action"], "").Equals("Blank"))
                 {
                     fauxnode1.LoadXml(pubEmptyCell);
-                    newNode = newxml.ImportNode((XmlNode)fauxnode1.DocumentElement, true);
+                    newNode = newxml.ImportNode(fauxnode1.DocumentElement, true);
                     // The padding takes the suppresszero of the first cell in the line.
                     newNode.SelectSingleNode("expand").Attributes["suppresszero"].Value = rowcolnode.SelectSingleNode("./cell/expand").Attributes["suppresszero"].Value;
 
@@ -908,7 +908,7 @@ namespace pelroNix
             {
                 XmlDocument fauxnode1 = new XmlDocument();
                 fauxnode1.LoadXml(IsRows ? "<row>" + pubEmptyCell + "</row>" : "<column>" + pubEmptyCell + "</column>");
-                XmlNode newNode = newxml.ImportNode((XmlNode)fauxnode1.DocumentElement, true);
+                XmlNode newNode = newxml.ImportNode(fauxnode1.DocumentElement, true);
                 XmlNode prepended = rowColParent.PrependChild(newNode);
             }
         }

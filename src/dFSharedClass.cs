@@ -77,7 +77,7 @@ namespace pelroNix
                     argd.LoadXml(argc);
                     // The pending count is read from the "pending" attribute of the first requests
                     // node in the response.
-                    s = (int)(Convert.ToInt32(argd.SelectSingleNode("//requests").Attributes["pending"].Value));
+                    s = Convert.ToInt32(argd.SelectSingleNode("//requests").Attributes["pending"].Value);
                 }
                 else
                 {
@@ -105,7 +105,7 @@ namespace pelroNix
             int iApp = 0;
             for (int i = 0; (i < dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].wkApplications.Count); i++)
             {
-                bool argComparison = sApplication == ((string)(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].wkApplications[i]));
+                bool argComparison = sApplication == dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].wkApplications[i];
                 if (argComparison)
                 {
                     iApp = i;
@@ -933,7 +933,7 @@ namespace pelroNix
                     // for model Plan with members Actual and Jan.
                     if (oFunctionReference.FullyCalculated)
                     {
-                        OrderedDictionary dict1 = ((OrderedDictionary)(dFGlobals.dFXValues[oFR.get_Address(Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing)]));
+                        OrderedDictionary dict1 = dFGlobals.dFXValues[oFR.get_Address(Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing)];
                         wkCubeName = wkCubeName.ToLower();
                         // Only the first registration of a combination is kept. If Excel repeats
                         // the call, the earlier reference is not replaced.
@@ -1352,7 +1352,7 @@ namespace pelroNix
 
                         if (oFunctionReference.FullyCalculated)
                         {
-                            OrderedDictionary dict1 = ((OrderedDictionary)(dFGlobals.dFXSends[strFR]));
+                            OrderedDictionary dict1 = dFGlobals.dFXSends[strFR];
                             wkCubeName = wkCubeName.ToLower();
                             if ((dict1.Contains(wkCubeName) == false))
                             {
@@ -1595,7 +1595,7 @@ namespace pelroNix
                                         + (tCalInfo.Type + ("_" 
                                         + (wkLevelToMatch + ("] = " 
                                         + (wkLevelToMatchValue 
-                                        + (" AND [LevelNumber] = " + (int)thisMember.LevelNumber))))))))))));
+                                        + (" AND [LevelNumber] = " + thisMember.LevelNumber))))))))))));
                             argrows = dt5.Select(argsFilter, "[SortOrder] ASC");
                             if ((argrows.Length != 0))
                             {

@@ -47,7 +47,7 @@ namespace pelroNix
             // lblProduct
             // 
             this.lblProduct.AutoSize = true;
-            this.lblProduct.Font = new Font("Microsoft Sans Serif", 14.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+            this.lblProduct.Font = new Font("Microsoft Sans Serif", 14.25F, FontStyle.Bold, GraphicsUnit.Point, 0);
             this.lblProduct.Location = new Point(12, 12);
             this.lblProduct.Name = "lblProduct";
             this.lblProduct.TabIndex = 0;

@@ -158,7 +158,7 @@ namespace pelroNix
                     dimensionCombo.Items.Clear();
                     for (int i = 0; i < dfd.Rows.Count; i++)
                     {
-                        dimensionCombo.Items.Add(((DataRow)dfd.Rows[i])["Dimension"].ToString().Fixlabel(((DataRow)dfd.Rows[i])["Dimension"].ToString()));
+                        dimensionCombo.Items.Add(dfd.Rows[i]["Dimension"].ToString().Fixlabel(dfd.Rows[i]["Dimension"].ToString()));
                     }
 
                     // FindStringExact returns -1 when the stored dimension is not in the list,
@@ -248,7 +248,7 @@ namespace pelroNix
             listMembersBox.Items.Clear();
             // Members are added in the dictionary's insertion order, and the dictionary itself is
             // kept in Tag so later edits use the same object.
-            foreach (dFMember dfm in ((OrderedDictionary)setMemberNames).Values)
+            foreach (dFMember dfm in setMemberNames.Values)
             {
                 int i = listMembersBox.Items.Add(dfm.Label);
             }

@@ -121,7 +121,7 @@ namespace pelroNix
                     expandMembersBox.Text = ((dFMember)selectedMembers[0]).Label;
                     // An empty label falls back to the placeholder text used before any selection
                     // was made.
-                    if (((string)expandMembersBox.Text == ""))
+                    if ((expandMembersBox.Text == ""))
                     {
                         expandMembersBox.Text = "<Current View Member>";
                     }

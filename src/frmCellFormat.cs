@@ -122,7 +122,7 @@ namespace pelroNix
                     case "ComboBox":
                         // Replaces the default text cell, so the option's value lives in the combo
                         // cell's Value.
-                        dgvGrid.Rows[oFormat.Index].Cells[2] = (DataGridViewComboBoxCell)dGridViewComboBoxCell(oFormat.Property);
+                        dgvGrid.Rows[oFormat.Index].Cells[2] = dGridViewComboBoxCell(oFormat.Property);
                         break;
                     case "ColorImage":
                         // The negative colour keeps its OLE colour integer as a string in Tag, not
@@ -131,7 +131,7 @@ namespace pelroNix
                         dgvGrid.Rows[oFormat.Index].Cells[2].Tag = "";
                         break;
                     case "TextBox":
-                        dgvGrid.Rows[oFormat.Index].Cells[2] = (DataGridViewTextBoxCell)dGridViewTextBoxCell();
+                        dgvGrid.Rows[oFormat.Index].Cells[2] = dGridViewTextBoxCell();
                         break;
                     case "None":
                         dgvGrid.Rows[oFormat.Index].Cells[1].Style.Font = new Font(dgvGrid.DefaultCellStyle.Font.FontFamily, dgvGrid.DefaultCellStyle.Font.Size, FontStyle.Bold);
@@ -261,7 +261,7 @@ namespace pelroNix
                     {
                         // The dialog edits workbook palette entry 1. With no colour stored it
                         // opens on 0,0,0; otherwise it opens on the stored colour's RGB.
-                        bSelected = (Boolean)AddinHost.Addin.Application.Dialogs[Microsoft.Office.Interop.Excel.XlBuiltInDialog.xlDialogEditColor].Show(1, 0, 0, 0);
+                        bSelected = AddinHost.Addin.Application.Dialogs[Microsoft.Office.Interop.Excel.XlBuiltInDialog.xlDialogEditColor].Show(1, 0, 0, 0);
                     }
                     else
                     {

@@ -753,7 +753,7 @@ namespace pelroNix
 			// 
 			// btnSave
 			// 
-			this.btnSave.Image = (System.Drawing.Image)StateHolder038.GetImage();
+			this.btnSave.Image = StateHolder038.GetImage();
 			this.btnSave.Location = new System.Drawing.Point(676, 11);
 			this.btnSave.Name = "btnSave";
 			this.btnSave.Size = new System.Drawing.Size(27, 24);
@@ -763,7 +763,7 @@ namespace pelroNix
 			// 
 			// btnDiscard
 			// 
-			this.btnDiscard.Image = (System.Drawing.Image)DiscardImage.GetImage();
+			this.btnDiscard.Image = DiscardImage.GetImage();
 			this.btnDiscard.Location = new System.Drawing.Point(703, 11);
 			this.btnDiscard.Name = "btnDiscard";
 			this.btnDiscard.Size = new System.Drawing.Size(27, 24);
@@ -918,7 +918,7 @@ namespace pelroNix
 			// 
 			// btnDeleteFilter
 			// 
-			this.btnDeleteFilter.Image = (System.Drawing.Image)SharedHolder6.GetImage();
+			this.btnDeleteFilter.Image = SharedHolder6.GetImage();
 			this.btnDeleteFilter.Location = new System.Drawing.Point(760, 2);
 			this.btnDeleteFilter.Name = "btnDeleteFilter";
 			this.btnDeleteFilter.Size = new System.Drawing.Size(28, 24);

@@ -133,7 +133,7 @@ namespace pelroNix
 
                         // Rate models always extract with the accounting sign; the box is ticked
                         // and locked.
-                        if ((String)dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[Model].ModelType == "Rate")
+                        if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[Model].ModelType == "Rate")
                         {
                             this.chkUseSign.Checked = true;
                             this.chkUseSign.Enabled = false;
@@ -248,7 +248,7 @@ namespace pelroNix
             } // if
             this.chkSuppressZero.Checked = bSuppressZeros;
             this.chkSumValues.Checked = bSumValues;
-            if ((string)dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[Model].ModelType == "Rate")
+            if (dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[Model].ModelType == "Rate")
             {
                 this.chkUseSign.Checked = true;
                 this.chkUseSign.Enabled = false;

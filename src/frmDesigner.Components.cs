@@ -112,7 +112,7 @@ namespace pelroNix
             // 
             // btnDeleteReport
             // 
-            applyButton.Image = ((System.Drawing.Image)(Helpers.SharedHolder6.GetImage()));
+            applyButton.Image = Helpers.SharedHolder6.GetImage();
             applyButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             applyButton.Location = new System.Drawing.Point(9, 3);
             applyButton.Name = "btnDeleteReport";
@@ -156,7 +156,7 @@ namespace pelroNix
             dimensionGrid.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             dataGridViewCellStyle1.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle1.BackColor = System.Drawing.SystemColors.Control;
-            dataGridViewCellStyle1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            dataGridViewCellStyle1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             dataGridViewCellStyle1.ForeColor = System.Drawing.SystemColors.WindowText;
             dataGridViewCellStyle1.SelectionBackColor = System.Drawing.SystemColors.Highlight;
             dataGridViewCellStyle1.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
@@ -244,7 +244,7 @@ namespace pelroNix
             addButton.BackColor = System.Drawing.Color.Transparent;
             addButton.FlatAppearance.BorderSize = 0;
             addButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            addButton.Image = ((System.Drawing.Image)(Helpers.SharedHolder6.GetImage()));
+            addButton.Image = Helpers.SharedHolder6.GetImage();
             addButton.Location = new System.Drawing.Point(4, 4);
             addButton.Name = "btnRemoveSections";
             addButton.Size = new System.Drawing.Size(30, 24);
@@ -257,7 +257,7 @@ namespace pelroNix
             sizeLabel.Anchor = System.Windows.Forms.AnchorStyles.Left;
             sizeLabel.AutoSize = true;
             sizeLabel.BackColor = System.Drawing.Color.PowderBlue;
-            sizeLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            sizeLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             sizeLabel.Location = new System.Drawing.Point(41, 47);
             sizeLabel.Name = "lblRows";
             sizeLabel.Size = new System.Drawing.Size(38, 13);
@@ -270,7 +270,7 @@ namespace pelroNix
             subtitleLabel.Anchor = System.Windows.Forms.AnchorStyles.Right;
             subtitleLabel.AutoSize = true;
             subtitleLabel.BackColor = System.Drawing.Color.PowderBlue;
-            subtitleLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            subtitleLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             subtitleLabel.Location = new System.Drawing.Point(86, 32);
             subtitleLabel.Name = "lblColumns";
             subtitleLabel.Size = new System.Drawing.Size(54, 13);
@@ -324,7 +324,7 @@ namespace pelroNix
             // lblDependantSheet
             // 
             tupleLabel.AutoSize = true;
-            tupleLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            tupleLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             tupleLabel.Location = new System.Drawing.Point(7, 260);
             tupleLabel.Name = "lblDependantSheet";
             tupleLabel.Size = new System.Drawing.Size(134, 13);
@@ -334,7 +334,7 @@ namespace pelroNix
             // cboDependentSheet
             // 
             dependentCombo.BackColor = System.Drawing.Color.White;
-            dependentCombo.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            dependentCombo.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             dependentCombo.FormattingEnabled = true;
             dependentCombo.Location = new System.Drawing.Point(147, 257);
             dependentCombo.Name = "cboDependentSheet";
@@ -445,7 +445,7 @@ namespace pelroNix
             // lblFormulaExpansions
             // 
             formulaLabel.AutoSize = true;
-            formulaLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            formulaLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             formulaLabel.Location = new System.Drawing.Point(6, 207);
             formulaLabel.Name = "lblFormulaExpansions";
             formulaLabel.Size = new System.Drawing.Size(123, 13);
@@ -455,7 +455,7 @@ namespace pelroNix
             // cboFormulaExpansions
             // 
             comboBox.BackColor = System.Drawing.Color.White;
-            comboBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            comboBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             comboBox.FormattingEnabled = true;
             comboBox.Location = new System.Drawing.Point(147, 204);
             comboBox.Name = "cboFormulaExpansions";
@@ -525,7 +525,7 @@ namespace pelroNix
             // lblReportHeadings
             // 
             valueLabel.AutoSize = true;
-            valueLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            valueLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             valueLabel.Location = new System.Drawing.Point(6, 49);
             valueLabel.Name = "lblReportHeadings";
             valueLabel.Size = new System.Drawing.Size(102, 13);
@@ -567,7 +567,7 @@ namespace pelroNix
             // lblModel
             // 
             colorLabel.AutoSize = true;
-            colorLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            colorLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             colorLabel.Location = new System.Drawing.Point(6, 234);
             colorLabel.Name = "lblModel";
             colorLabel.Size = new System.Drawing.Size(45, 13);
@@ -577,7 +577,7 @@ namespace pelroNix
             // cboModel
             // 
             firstComboBox.BackColor = System.Drawing.Color.White;
-            firstComboBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            firstComboBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             firstComboBox.FormattingEnabled = true;
             firstComboBox.Location = new System.Drawing.Point(147, 231);
             firstComboBox.Name = "cboModel";
@@ -604,7 +604,7 @@ namespace pelroNix
             columnGrid.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             dataGridViewCellStyle21.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle21.BackColor = System.Drawing.SystemColors.Control;
-            dataGridViewCellStyle21.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            dataGridViewCellStyle21.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             dataGridViewCellStyle21.ForeColor = System.Drawing.SystemColors.WindowText;
             dataGridViewCellStyle21.SelectionBackColor = System.Drawing.SystemColors.Highlight;
             dataGridViewCellStyle21.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
@@ -690,7 +690,7 @@ namespace pelroNix
             // 
             // btnShiftRight
             // 
-            closeButton.Image = ((System.Drawing.Image)(Helpers.CloseImage.GetImage()));
+            closeButton.Image = Helpers.CloseImage.GetImage();
             closeButton.Location = new System.Drawing.Point(102, 1);
             closeButton.Name = "btnShiftRight";
             closeButton.Size = new System.Drawing.Size(24, 22);
@@ -713,7 +713,7 @@ namespace pelroNix
             // 
             // btnShowHide
             // 
-            downButton.Image = ((System.Drawing.Image)(Helpers.DownButtonImage.GetImage()));
+            downButton.Image = Helpers.DownButtonImage.GetImage();
             downButton.Location = new System.Drawing.Point(3, 2);
             downButton.Name = "btnShowHide";
             downButton.Size = new System.Drawing.Size(24, 22);
@@ -723,7 +723,7 @@ namespace pelroNix
             // 
             // btnShiftDown
             // 
-            browseButton.Image = ((System.Drawing.Image)(Helpers.SharedHolder98.GetImage()));
+            browseButton.Image = Helpers.SharedHolder98.GetImage();
             browseButton.Location = new System.Drawing.Point(53, 1);
             browseButton.Name = "btnShiftDown";
             browseButton.Size = new System.Drawing.Size(24, 22);
@@ -733,7 +733,7 @@ namespace pelroNix
             // 
             // btnShiftUp
             // 
-            moveUpButton.Image = ((System.Drawing.Image)(Helpers.StateHolder082.GetImage()));
+            moveUpButton.Image = Helpers.StateHolder082.GetImage();
             moveUpButton.Location = new System.Drawing.Point(28, 1);
             moveUpButton.Name = "btnShiftUp";
             moveUpButton.Size = new System.Drawing.Size(24, 22);
@@ -743,7 +743,7 @@ namespace pelroNix
             // 
             // btnShiftLeft
             // 
-            movePreviousButton.Image = ((System.Drawing.Image)(Helpers.ShiftLeftIcons.GetImage()));
+            movePreviousButton.Image = Helpers.ShiftLeftIcons.GetImage();
             movePreviousButton.Location = new System.Drawing.Point(77, 1);
             movePreviousButton.Name = "btnShiftLeft";
             movePreviousButton.Size = new System.Drawing.Size(24, 22);

@@ -173,7 +173,7 @@ namespace pelroNix
 								rSet.inRepeater = minRepeater - 1;
 							}
 							rSet.dFCV = new dFCurrentView(dsgSet.CurrentView);
-							rSet.Cells.Add((clsCellDefinition)cDef);
+							rSet.Cells.Add(cDef);
 							if (cDef.AddSuppressedItems != "")
 							{
 								// The offset is the item position plus two; the first item gives a
@@ -217,7 +217,7 @@ namespace pelroNix
 								rpt.ColumnSections.Add(rSet);
 							}
 							rSet.dFCV = new dFCurrentView(dsgSet.CurrentView);
-							rSet.Cells.Add((clsCellDefinition)cDef);
+							rSet.Cells.Add(cDef);
 						}
 					}
 				}

@@ -18,7 +18,7 @@ namespace pelroNix
             // Excel's Edit Color dialog edits palette slot 1 of the active workbook. When it
             // returns true, the new colour is read back from that slot. The slot holds an OLE
             // (BGR) colour, so 255 converts to pure red.
-            if ((bool)AddinHost.Addin.Application.Dialogs[Excel.XlBuiltInDialog.xlDialogEditColor].Show(1, inputColour.R, inputColour.G, inputColour.B))
+            if (AddinHost.Addin.Application.Dialogs[Excel.XlBuiltInDialog.xlDialogEditColor].Show(1, inputColour.R, inputColour.G, inputColour.B))
             {
                 int number = Convert.ToInt32(AddinHost.Addin.Application.ActiveWorkbook.Colors[1].ToString());
                 ReportDesign.InputBackColor = number;

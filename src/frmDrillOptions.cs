@@ -124,7 +124,7 @@ namespace pelroNix
             // 
             this.dgvDrill.AllowUserToAddRows = false;
             this.dgvDrill.AllowUserToDeleteRows = false;
-            this.dgvDrill.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right)));
+            this.dgvDrill.Anchor = (((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right);
             this.dgvDrill.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this.dgvDrill.Columns.AddRange(new DataGridViewColumn[] { this.colRange, this.colType, this.colLevels });
             this.dgvDrill.Location = new Point(12, 12);
@@ -135,7 +135,7 @@ namespace pelroNix
             // 
             // btnOK
             // 
-            this.btnOK.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnOK.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnOK.Location = new Point(196, 222);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new Size(75, 23);
@@ -146,7 +146,7 @@ namespace pelroNix
             // 
             // btnCancel
             // 
-            this.btnCancel.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnCancel.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnCancel.DialogResult = DialogResult.Cancel;
             this.btnCancel.Location = new Point(277, 222);
             this.btnCancel.Name = "btnCancel";

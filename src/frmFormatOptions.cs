@@ -9,7 +9,7 @@ namespace pelroNix {
 	public class frmFormatOptions : Form
 	{
 		private DataGridView dgvFormattingOptions;
-		private float fltFOFontSize = (float)0;
+		private float fltFOFontSize = 0;
 		private IContainer components = null;
 		private Button btnCancel;
 		private Button btnOK;
@@ -844,7 +844,7 @@ namespace pelroNix {
 			// lblHHeaders
 			// 
 			this.lblHHeaders.AutoSize = true;
-			this.lblHHeaders.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.lblHHeaders.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 			this.lblHHeaders.Location = new System.Drawing.Point(221, 6);
 			this.lblHHeaders.Name = "lblHHeaders";
 			this.lblHHeaders.Size = new System.Drawing.Size(96, 13);
@@ -854,7 +854,7 @@ namespace pelroNix {
 			// lblCellValues
 			// 
 			this.lblCellValues.AutoSize = true;
-			this.lblCellValues.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.lblCellValues.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 			this.lblCellValues.Location = new System.Drawing.Point(10, 6);
 			this.lblCellValues.Name = "lblCellValues";
 			this.lblCellValues.Size = new System.Drawing.Size(70, 13);
@@ -864,7 +864,7 @@ namespace pelroNix {
 			// lblRHeaders
 			// 
 			this.lblRHeaders.AutoSize = true;
-			this.lblRHeaders.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.lblRHeaders.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 			this.lblRHeaders.Location = new System.Drawing.Point(435, 6);
 			this.lblRHeaders.Name = "lblRHeaders";
 			this.lblRHeaders.Size = new System.Drawing.Size(83, 13);
@@ -894,7 +894,7 @@ namespace pelroNix {
 			// lblCHeaders
 			// 
 			this.lblCHeaders.AutoSize = true;
-			this.lblCHeaders.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.lblCHeaders.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 			this.lblCHeaders.Location = new System.Drawing.Point(649, 6);
 			this.lblCHeaders.Name = "lblCHeaders";
 			this.lblCHeaders.Size = new System.Drawing.Size(99, 13);
@@ -1027,21 +1027,21 @@ namespace pelroNix {
 
 			// Column widths scale by the font factor computed in subSizeForm. For example, a
 			// factor of 1.25 makes the label column 137 px wide.
-			dgvCellFormatOptions.Columns["Label"].Width = (int)((float)110 * fltFOFontSize);
-			dgvCellFormatOptions.Columns["Value"].Width = (int)((float)90 * fltFOFontSize);
-			dgvHHdrFormatOptions.Columns["Label"].Width = (int)((float)110 * fltFOFontSize);
-			dgvHHdrFormatOptions.Columns["Value"].Width = (int)((float)90 * fltFOFontSize);
-			dgvRHdrFormatOptions.Columns["Label"].Width = (int)((float)110 * fltFOFontSize);
-			dgvRHdrFormatOptions.Columns["Value"].Width = (int)((float)90 * fltFOFontSize);
-			dgvCHdrFormatOptions.Columns["Label"].Width = (int)((float)110 * fltFOFontSize);
-			dgvCHdrFormatOptions.Columns["Value"].Width = (int)((float)90 * fltFOFontSize);
+			dgvCellFormatOptions.Columns["Label"].Width = (int)(110 * fltFOFontSize);
+			dgvCellFormatOptions.Columns["Value"].Width = (int)(90 * fltFOFontSize);
+			dgvHHdrFormatOptions.Columns["Label"].Width = (int)(110 * fltFOFontSize);
+			dgvHHdrFormatOptions.Columns["Value"].Width = (int)(90 * fltFOFontSize);
+			dgvRHdrFormatOptions.Columns["Label"].Width = (int)(110 * fltFOFontSize);
+			dgvRHdrFormatOptions.Columns["Value"].Width = (int)(90 * fltFOFontSize);
+			dgvCHdrFormatOptions.Columns["Label"].Width = (int)(110 * fltFOFontSize);
+			dgvCHdrFormatOptions.Columns["Value"].Width = (int)(90 * fltFOFontSize);
 
 			// Non-report scopes show two grids instead of three, so the form is narrowed by one
 			// grid's scaled width and OK and Cancel are moved next to it.
 			if (strScope != "Report")
 			{
-				this.Width = this.Width - (int)((float)428 * fltFOFontSize);
-				this.btnOK.Left = this.dgvHHdrFormatOptions.Left - this.btnOK.Width - (int)((float)5 * fltFOFontSize);
+				this.Width = this.Width - (int)(428 * fltFOFontSize);
+				this.btnOK.Left = this.dgvHHdrFormatOptions.Left - this.btnOK.Width - (int)(5 * fltFOFontSize);
 				this.btnCancel.Left = this.dgvHHdrFormatOptions.Left;
 			}
 

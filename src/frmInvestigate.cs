@@ -731,7 +731,7 @@ namespace pelroNix
 			tsPartitionSteps.TabIndex = 93;
 			tsPartitionSteps.Text = "tsWorkFlowTasks";
 			btnAddDimension.DisplayStyle = ToolStripItemDisplayStyle.Image;
-			btnAddDimension.Image = (Image)AddDimensionIcon.Get();
+			btnAddDimension.Image = AddDimensionIcon.Get();
 			btnAddDimension.ImageTransparentColor = Color.Magenta;
 			btnAddDimension.Name = "btnAddDimension";
 			btnAddDimension.Size = new Size(23, 22);
@@ -739,7 +739,7 @@ namespace pelroNix
 			btnAddDimension.ToolTipText = "Add Dimension";
 			btnAddDimension.Click += btnAddDimension_Click;
 			btnRemoveDimension.DisplayStyle = ToolStripItemDisplayStyle.Image;
-			btnRemoveDimension.Image = (Image)RemoveDimensionIcon.Get();
+			btnRemoveDimension.Image = RemoveDimensionIcon.Get();
 			btnRemoveDimension.ImageTransparentColor = Color.Magenta;
 			btnRemoveDimension.Name = "btnRemoveDimension";
 			btnRemoveDimension.Size = new Size(23, 22);
@@ -749,7 +749,7 @@ namespace pelroNix
 			toolStripSeparator1.Name = "toolStripSeparator1";
 			toolStripSeparator1.Size = new Size(6, 25);
 			btnListUp.DisplayStyle = ToolStripItemDisplayStyle.Image;
-			btnListUp.Image = (Image)ListUpIcon.Get();
+			btnListUp.Image = ListUpIcon.Get();
 			btnListUp.ImageTransparentColor = Color.Magenta;
 			btnListUp.Name = "btnListUp";
 			btnListUp.Size = new Size(23, 22);
@@ -757,7 +757,7 @@ namespace pelroNix
 			btnListUp.ToolTipText = "Move Dimension Up";
 			btnListUp.Click += btnListUp_Click;
 			btnListDown.DisplayStyle = ToolStripItemDisplayStyle.Image;
-			btnListDown.Image = (Image)ListDownIcon.Get();
+			btnListDown.Image = ListDownIcon.Get();
 			btnListDown.ImageTransparentColor = Color.Magenta;
 			btnListDown.Name = "btnListDown";
 			btnListDown.Size = new Size(23, 22);

@@ -461,7 +461,7 @@ namespace pelroNix
             // cboAuthentication
             // 
             this.cboAuthentication.BackColor = System.Drawing.Color.White;
-            this.cboAuthentication.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.cboAuthentication.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.cboAuthentication.FormattingEnabled = true;
             this.cboAuthentication.Location = new System.Drawing.Point(283, 86);
             this.cboAuthentication.Name = "cboAuthentication";

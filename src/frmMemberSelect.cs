@@ -373,7 +373,7 @@ namespace pelroNix
             // 
             // dFMemberSelector
             // 
-            this.dFMemberSelector.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right)));
+            this.dFMemberSelector.Anchor = (((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right);
             this.dFMemberSelector.Location = new Point(6, 6);
             this.dFMemberSelector.Name = "dFMemberSelector";
             this.dFMemberSelector.Size = new Size(735, 448);
@@ -381,7 +381,7 @@ namespace pelroNix
             // 
             // lblRangeVariable
             // 
-            this.lblRangeVariable.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.lblRangeVariable.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
             this.lblRangeVariable.AutoSize = true;
             this.lblRangeVariable.Location = new Point(10, 465);
             this.lblRangeVariable.Name = "lblRangeVariable";
@@ -391,7 +391,7 @@ namespace pelroNix
             // 
             // cboRangeVariable
             // 
-            this.cboRangeVariable.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.cboRangeVariable.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
             this.cboRangeVariable.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cboRangeVariable.Items.AddRange(new object[] { "Range", "Variable" });
             this.cboRangeVariable.Location = new Point(56, 462);
@@ -403,7 +403,7 @@ namespace pelroNix
             // 
             // txtRangeVariable
             // 
-            this.txtRangeVariable.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.txtRangeVariable.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
             this.txtRangeVariable.Location = new Point(142, 462);
             this.txtRangeVariable.Name = "txtRangeVariable";
             this.txtRangeVariable.Size = new Size(150, 20);
@@ -412,7 +412,7 @@ namespace pelroNix
             // 
             // lblParameter
             // 
-            this.lblParameter.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.lblParameter.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
             this.lblParameter.AutoSize = true;
             this.lblParameter.Location = new Point(10, 493);
             this.lblParameter.Name = "lblParameter";
@@ -422,7 +422,7 @@ namespace pelroNix
             // 
             // dtpParameter
             // 
-            this.dtpParameter.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.dtpParameter.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
             this.dtpParameter.CustomFormat = "yyyy-MM-dd HH:mm:ss";
             this.dtpParameter.Format = DateTimePickerFormat.Custom;
             this.dtpParameter.Location = new Point(56, 490);
@@ -433,7 +433,7 @@ namespace pelroNix
             // 
             // lblCopy
             // 
-            this.lblCopy.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.lblCopy.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
             this.lblCopy.AutoSize = true;
             this.lblCopy.Location = new Point(300, 465);
             this.lblCopy.Name = "lblCopy";
@@ -443,7 +443,7 @@ namespace pelroNix
             // 
             // cboCopy
             // 
-            this.cboCopy.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.cboCopy.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
             this.cboCopy.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cboCopy.Items.AddRange(new object[] { "No", "Down", "Across" });
             this.cboCopy.Location = new Point(336, 462);
@@ -454,7 +454,7 @@ namespace pelroNix
             // 
             // btnAdvancedSearch
             // 
-            this.btnAdvancedSearch.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnAdvancedSearch.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnAdvancedSearch.Location = new Point(424, 518);
             this.btnAdvancedSearch.Name = "btnAdvancedSearch";
             this.btnAdvancedSearch.Size = new Size(75, 23);
@@ -465,7 +465,7 @@ namespace pelroNix
             // 
             // btnSelectAll
             // 
-            this.btnSelectAll.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnSelectAll.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnSelectAll.Location = new Point(505, 518);
             this.btnSelectAll.Name = "btnSelectAll";
             this.btnSelectAll.Size = new Size(75, 23);
@@ -477,7 +477,7 @@ namespace pelroNix
             // 
             // btnClear
             // 
-            this.btnClear.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnClear.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnClear.Location = new Point(586, 518);
             this.btnClear.Name = "btnClear";
             this.btnClear.Size = new Size(75, 23);
@@ -489,7 +489,7 @@ namespace pelroNix
             // 
             // btnOK
             // 
-            this.btnOK.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnOK.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnOK.Location = new Point(586, 547);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new Size(75, 23);
@@ -500,7 +500,7 @@ namespace pelroNix
             // 
             // btnCancel
             // 
-            this.btnCancel.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnCancel.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnCancel.DialogResult = DialogResult.Cancel;
             this.btnCancel.Location = new Point(667, 547);
             this.btnCancel.Name = "btnCancel";

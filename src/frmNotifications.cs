@@ -54,7 +54,7 @@ namespace pelroNix
             // 
             // txtMessage
             // 
-            this.txtMessage.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right)));
+            this.txtMessage.Anchor = (((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right);
             this.txtMessage.BackColor = SystemColors.Window;
             this.txtMessage.Location = new Point(12, 12);
             this.txtMessage.Multiline = true;
@@ -67,7 +67,7 @@ namespace pelroNix
             // 
             // btnFirst
             // 
-            this.btnFirst.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnFirst.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnFirst.Location = new Point(316, 282);
             this.btnFirst.Name = "btnFirst";
             this.btnFirst.Size = new Size(75, 23);
@@ -76,7 +76,7 @@ namespace pelroNix
             // 
             // btnSecond
             // 
-            this.btnSecond.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnSecond.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnSecond.Location = new Point(397, 282);
             this.btnSecond.Name = "btnSecond";
             this.btnSecond.Size = new Size(75, 23);

@@ -728,7 +728,7 @@ namespace pelroNix
             // 
             // tvLibrary
             // 
-            this.tvLibrary.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right)));
+            this.tvLibrary.Anchor = (((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right);
             this.tvLibrary.ContextMenuStrip = this.cmsLibrary;
             this.tvLibrary.HideSelection = false;
             this.tvLibrary.Location = new Point(12, 12);
@@ -741,7 +741,7 @@ namespace pelroNix
             // 
             // lblWorksheets
             // 
-            this.lblWorksheets.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.lblWorksheets.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
             this.lblWorksheets.AutoSize = true;
             this.lblWorksheets.Location = new Point(392, 12);
             this.lblWorksheets.Name = "lblWorksheets";
@@ -751,7 +751,7 @@ namespace pelroNix
             // 
             // lstWorksheets
             // 
-            this.lstWorksheets.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Right)));
+            this.lstWorksheets.Anchor = ((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Right);
             this.lstWorksheets.FormattingEnabled = true;
             this.lstWorksheets.Location = new Point(392, 30);
             this.lstWorksheets.Name = "lstWorksheets";
@@ -761,7 +761,7 @@ namespace pelroNix
             // 
             // lblAction
             // 
-            this.lblAction.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.lblAction.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
             this.lblAction.AutoSize = true;
             this.lblAction.Location = new Point(12, 355);
             this.lblAction.Name = "lblAction";
@@ -770,7 +770,7 @@ namespace pelroNix
             // 
             // cboAction
             // 
-            this.cboAction.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.cboAction.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
             this.cboAction.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cboAction.FormattingEnabled = true;
             this.cboAction.Location = new Point(56, 352);
@@ -780,7 +780,7 @@ namespace pelroNix
             // 
             // btnLocalFile
             // 
-            this.btnLocalFile.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnLocalFile.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnLocalFile.Location = new Point(232, 351);
             this.btnLocalFile.Name = "btnLocalFile";
             this.btnLocalFile.Size = new Size(85, 23);
@@ -791,7 +791,7 @@ namespace pelroNix
             // 
             // btnSaveWorkbook
             // 
-            this.btnSaveWorkbook.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnSaveWorkbook.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnSaveWorkbook.Location = new Point(323, 351);
             this.btnSaveWorkbook.Name = "btnSaveWorkbook";
             this.btnSaveWorkbook.Size = new Size(87, 23);
@@ -802,7 +802,7 @@ namespace pelroNix
             // 
             // btnOK
             // 
-            this.btnOK.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnOK.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnOK.Location = new Point(416, 351);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new Size(75, 23);
@@ -813,7 +813,7 @@ namespace pelroNix
             // 
             // btnCancel
             // 
-            this.btnCancel.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnCancel.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.btnCancel.DialogResult = DialogResult.Cancel;
             this.btnCancel.Location = new Point(497, 351);
             this.btnCancel.Name = "btnCancel";

@@ -37,8 +37,8 @@ namespace pelroNix
             InitializeComponent();
 
             // add the user and role images used by the preview
-            imageList.Images.Add((Image)Helpers.UserImage.GetImage());
-            imageList.Images.Add((Image)Helpers.RoleImage.GetImage());
+            imageList.Images.Add(Helpers.UserImage.GetImage());
+            imageList.Images.Add(Helpers.RoleImage.GetImage());
         }
 
         public void dFLoad(string sText, bool bShowClear, bool bMultiSelect, int nSelectOptions, bool bUseCurrentApplication, string sTagField)

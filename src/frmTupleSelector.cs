@@ -198,7 +198,7 @@ namespace pelroNix
 			this.Icon = dFUtility.GetAppIcon();
 
 			//set the default buttons
-			this.AcceptButton = (IButtonControl) (dFDimensionSelectControl.GetSearchButton());
+			this.AcceptButton = dFDimensionSelectControl.GetSearchButton();
 		}
 
 		private void chkPropertySelect_CheckStateChanged(object sender, System.EventArgs e)
@@ -250,7 +250,7 @@ namespace pelroNix
 			//
 			//btnOK
 			//
-			this.btnOK.Anchor = ((System.Windows.Forms.AnchorStyles) ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnOK.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.btnOK.Location = new System.Drawing.Point(572, 482);
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new System.Drawing.Size(75, 23);
@@ -261,7 +261,7 @@ namespace pelroNix
 			//
 			//btnCancel
 			//
-			this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles) ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.btnCancel.Location = new System.Drawing.Point(653, 482);
 			this.btnCancel.Name = "btnCancel";
 			this.btnCancel.Size = new System.Drawing.Size(75, 23);
@@ -289,7 +289,7 @@ namespace pelroNix
 			//lblOperand
 			//
 			this.lblOperand.AutoSize = true;
-			this.lblOperand.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+			this.lblOperand.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			this.lblOperand.Location = new System.Drawing.Point(5, 9);
 			this.lblOperand.Name = "lblOperand";
 			this.lblOperand.Size = new System.Drawing.Size(54, 13);
@@ -326,7 +326,7 @@ namespace pelroNix
 			//
 			//dFDimensionSelectControl
 			//
-			this.dFDimensionSelectControl.Anchor = ((System.Windows.Forms.AnchorStyles) ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
+			this.dFDimensionSelectControl.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
 			this.dFDimensionSelectControl.Location = new System.Drawing.Point(1, 33);
 			this.dFDimensionSelectControl.Name = "dFDimensionSelectControl";
 			this.dFDimensionSelectControl.Size = new System.Drawing.Size(735, 445);

@@ -261,9 +261,9 @@ namespace pelroNix
                 // Icons are enlarged only when fonts are scaled up; at or below 1 the stock bitmap
                 // is used.
                 if (_FontScale > 1f && _bmp != null)
-                    e.Value = (object)new Bitmap(_bmp, (int)(_bmp.Width * _FontScale), (int)(_bmp.Height * _FontScale));
+                    e.Value = new Bitmap(_bmp, (int)(_bmp.Width * _FontScale), (int)(_bmp.Height * _FontScale));
                 else
-                    e.Value = (object)_bmp;
+                    e.Value = _bmp;
             }
         }
 
@@ -560,9 +560,9 @@ namespace pelroNix
                 }
 
                 if (_FontScale > 1f && _bmp != null)
-                    e.Value = (object)new Bitmap(_bmp, (int)(_bmp.Width * _FontScale), (int)(_bmp.Height * _FontScale)); 
+                    e.Value = new Bitmap(_bmp, (int)(_bmp.Width * _FontScale), (int)(_bmp.Height * _FontScale)); 
                 else
-                    e.Value = (object)_bmp;
+                    e.Value = _bmp;
 
                 return;
             }
@@ -577,9 +577,9 @@ namespace pelroNix
                     _bmp = Properties.Resources.pendingApproval65;
                 
                 if (_FontScale > 1f && _bmp != null)
-                    e.Value = (object)new Bitmap(_bmp, (int)(_bmp.Width * _FontScale), (int)(_bmp.Height * _FontScale));
+                    e.Value = new Bitmap(_bmp, (int)(_bmp.Width * _FontScale), (int)(_bmp.Height * _FontScale));
                 else
-                    e.Value = (object)_bmp;
+                    e.Value = _bmp;
             }
         }
 

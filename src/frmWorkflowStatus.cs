@@ -629,7 +629,7 @@ namespace pelroNix
             }
             else
             {
-                TreeNode dFParent = (TreeNode)dFTVN.Parent;
+                TreeNode dFParent = dFTVN.Parent;
                 dFWorkflowTask dFParentTask = ((dFWorkflowTask)(dFParent.Tag));
 
                 if (dFParentTask.State == dFStateCompleted || dFParentTask.State == dFStateRejected)
@@ -1276,7 +1276,7 @@ namespace pelroNix
             // 
             // btnRefresh
             // 
-            this.btnRefresh.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnRefresh.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this.btnRefresh.AutoSize = true;
             this.btnRefresh.Image = global::pelroNix.Properties.Resources.synchronize;
             this.btnRefresh.Location = new System.Drawing.Point(452, 7);
@@ -1343,7 +1343,7 @@ namespace pelroNix
             // 
             // btnOK
             // 
-            this.btnOK.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnOK.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Location = new System.Drawing.Point(957, 627);
             this.btnOK.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
@@ -1463,7 +1463,7 @@ namespace pelroNix
             // lblLabel
             // 
             this.lblLabel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.lblLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.lblLabel.Location = new System.Drawing.Point(460, 103);
             this.lblLabel.Name = "lblLabel";
             this.lblLabel.Size = new System.Drawing.Size(595, 19);

@@ -27,13 +27,13 @@ namespace pelroNix
         /// </summary>
         private void InsertDimensionRows(Microsoft.Office.Core.CommandBarButton ctrl, ref bool CancelDefault)
         {
-            (AddinHost.Addin.Application as Excel.Application).Cursor = Excel.XlMousePointer.xlWait;
-            (AddinHost.Addin.Application as Excel.Application).ScreenUpdating = false;
+            AddinHost.Addin.Application.Cursor = Excel.XlMousePointer.xlWait;
+            AddinHost.Addin.Application.ScreenUpdating = false;
             try
             {
             string sLDString, MemberString = "";
 
-            Excel.Worksheet dFSheet = (AddinHost.Addin.Application as Excel.Application).ActiveSheet;
+            Excel.Worksheet dFSheet = AddinHost.Addin.Application.ActiveSheet;
 
             Excel.Range TopLeft = (dFSheet.get_Range(ctrl.Tag.ToUpper().Split('~')[0]));
 
@@ -77,7 +77,7 @@ namespace pelroNix
                     // Every pass inserts at the same address, which pushes earlier inserts right.
                     // The new columns therefore stay contiguous, with the last child leftmost.
                     Object RI = R.Insert(Excel.XlInsertShiftDirection.xlShiftToRight, System.Type.Missing);
-                    (AddinHost.Addin.Application as Excel.Application).CutCopyMode = 0;
+                    AddinHost.Addin.Application.CutCopyMode = 0;
 
                     // The block is fixed on the first pass and spans all dfr.Length new columns,
                     // because later inserts land inside it at the same address.
@@ -118,7 +118,7 @@ namespace pelroNix
                     // contiguous and the last child ends up topmost.
                     Excel.Range R = dFSheet.get_Range(sLDString);
                     Object RI = R.Insert(Excel.XlInsertShiftDirection.xlShiftDown, System.Type.Missing);
-                    (AddinHost.Addin.Application as Excel.Application).CutCopyMode = 0;
+                    AddinHost.Addin.Application.CutCopyMode = 0;
 
                     if (j == 0)
                         MemberString = "$" + dFGlobals.ColumnLetter(TopLeft.Column) + "$" + R.Row + ":$" +
@@ -155,8 +155,8 @@ namespace pelroNix
             }
             finally
             {
-                (AddinHost.Addin.Application as Excel.Application).ScreenUpdating = true;
-                (AddinHost.Addin.Application as Excel.Application).Cursor = Excel.XlMousePointer.xlDefault;
+                AddinHost.Addin.Application.ScreenUpdating = true;
+                AddinHost.Addin.Application.Cursor = Excel.XlMousePointer.xlDefault;
             }
         }
 
@@ -233,7 +233,7 @@ namespace pelroNix
 
             try
             {
-                COMAddIns COMs = (AddinHost.Addin.Application as Excel.Application).COMAddIns;
+                COMAddIns COMs = AddinHost.Addin.Application.COMAddIns;
 
                 object ItemIndex = sName;
                 result = COMs.Item(ref ItemIndex);

@@ -96,13 +96,13 @@ namespace pelroNix
                 row = int.TryParse(addrsarr[i], out row)
                     ? row
                     : 0;
-                cell = (string) ("" + ((dynamic) sheetCells.Cells[row, 1]).Value2);
+                cell = (string) ("" + sheetCells.Cells[row, 1].Value2);
                 // Column 1 holds "Comment" for comment rows. Its text also starts Ucomment, so
                 // comment rows and value rows group under different keys.
                 isComment = cell.Equals("Comment");
                 Ucomment = cell;
                 TupleKey = "";
-                var loopTo = (int) (dFDims.Count - 1);
+                var loopTo = dFDims.Count - 1;
                 // Columns 2 to dFDims.Count-1 hold the dimension labels in row 1, so the sheet
                 // layout must match the model's dimension order and count. The value is in column
                 // dFDims.Count and the time stamp two columns to its right.
@@ -110,8 +110,8 @@ namespace pelroNix
                     j <= loopTo;
                     j++)
                 {
-                    dim = (string) ("" + ((dynamic) sheetCells.Cells[1, j]).Value2);
-                    cell = (string) ("" + ((dynamic) sheetCells.Cells[row, j]).Value2);
+                    dim = (string) ("" + sheetCells.Cells[1, j].Value2);
+                    cell = (string) ("" + sheetCells.Cells[row, j].Value2);
                     row1 = baseMembers[dim].Rows.Find(cell);
                     if (row1 == null)
                     {
@@ -147,10 +147,10 @@ namespace pelroNix
                     int U = dFClientFunctions.isTupleReadOnly(TupleKey, timehierarchy, 1, 0, dFPerms.DimWrites, dFPerms.ValidatedDimWrites, dFPerms.ScenarioDimLabel, dFPerms.DataLocks, dFPerms.LockedScenarios, dFPerms.ValidatedLockedDimWrites);
                     if (U == 0)
                     {
-                        cell = (string) ("" + Convert.ToString((object) ((dynamic) sheetCells.Cells[row, dFDims.Count]).Value2, CultureInfo.InvariantCulture));
+                        cell = "" + Convert.ToString((object)sheetCells.Cells[row, dFDims.Count].Value2, CultureInfo.InvariantCulture);
                         // The time stamp cell must convert with Convert.ToDateTime. If it is not a
                         // date, an exception is thrown and the whole rollback stops.
-                        Ticks = (long) Convert.ToDateTime("" + ((dynamic) sheetCells.Cells[row, dFDims.Count + 2]).Value2).Ticks;
+                        Ticks = (long) Convert.ToDateTime("" + sheetCells.Cells[row, dFDims.Count + 2].Value2).Ticks;
                         TupleComment = "";
                         Tuple = new dFTupleValue();
                         Tuple.Key = TupleKey;

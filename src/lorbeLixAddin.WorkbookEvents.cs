@@ -308,7 +308,7 @@ namespace pelroNix
             bool blnFound = false;
 
             IEnumerator myEnumerator = default(IEnumerator);
-            myEnumerator = ((IEnumerable)Application.AddIns).GetEnumerator();
+            myEnumerator = Application.AddIns.GetEnumerator();
             while ((myEnumerator.MoveNext()))
             {
                 Excel.AddIn pAddIn = (Excel.AddIn)myEnumerator.Current;
@@ -345,7 +345,7 @@ namespace pelroNix
             try
             {
                 IEnumerator myEnumerator = default(IEnumerator);
-                myEnumerator = ((IEnumerable)this.Application.Workbooks).GetEnumerator();
+                myEnumerator = Application.Workbooks.GetEnumerator();
                 while ((myEnumerator.MoveNext()))
                 {
                     Excel.Workbook oWB = (Excel.Workbook)myEnumerator.Current;

@@ -21,7 +21,7 @@ namespace pelroNix.Properties
         /// <summary>A form's own resources (its .resx is not shipped): the icon and images as blank placeholders.</summary>
         internal sealed class BlankFormResources : System.ComponentModel.ComponentResourceManager
         {
-            public override object GetObject(string name) => name == "$this.Icon" ? (object)BlankIcon(32) : Blank(16);
+            public override object GetObject(string name) => name == "$this.Icon" ? BlankIcon(32) : Blank(16);
         }
 
         // Form icons.
