@@ -96,7 +96,7 @@ namespace pelroNix
 				}
 			}
 
-			for (int j = 2; j < layoutPanel.ColumnCount; j++)
+			for (int j = firstColumnIndex; j < layoutPanel.ColumnCount; j++)
 			{
 				ListControl = (ListView)layoutPanel.GetControlFromPosition(j, 1);
 				if (ListControl.Items.Count > rpt.ColumnHeaderLines)

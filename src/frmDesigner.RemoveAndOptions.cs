@@ -106,9 +106,9 @@ namespace pelroNix
 
             // Show/Hide the checkbox captions
             CheckBox dependentcb;
-            // Caption checkboxes start at column 2 and row 3; earlier cells are not toggled. Each
+            // Caption checkboxes start at firstColumnIndex and firstRowIndex; earlier cells are not toggled. Each
             // Tag holds the caption to restore.
-            for (int i = 2; i < layoutPanel.ColumnCount; i++)
+            for (int i = firstColumnIndex; i < layoutPanel.ColumnCount; i++)
             {
                 dependentcb = (CheckBox)layoutPanel.GetControlFromPosition(i, 0);
 
@@ -118,7 +118,7 @@ namespace pelroNix
                 }
                 else { dependentcb.Text = ""; }
             }
-            for (int j = 3; j < layoutPanel.RowCount; j++)
+            for (int j = firstRowIndex; j < layoutPanel.RowCount; j++)
             {
                 dependentcb = (CheckBox)layoutPanel.GetControlFromPosition(0, j);
 
