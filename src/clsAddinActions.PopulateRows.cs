@@ -142,7 +142,7 @@ namespace pelroNix
 			int num = RowNumberReader.Invoke(target);
 			// The row span is built from the column index of target and numCols, so numCols counts
 			// rows inserted starting at that index.
-			string range = StringJoiner2.Concat2(num.ToString(), ":", (num + numCols - 1).ToString());
+			string range = StringConcat.Concatenate(num.ToString(), ":", (num + numCols - 1).ToString());
 			Range range2 = EntireRowAccessor.Invoke(RangeGetter.Invoke(worksheet, range, Missing.Value));
 			object value = RangeInserter.Invoke(range2, XlInsertShiftDirection.xlShiftDown, Missing.Value);
 			// Any failure during the copy and paste is swallowed, so the inserted rows stay even
@@ -151,7 +151,7 @@ namespace pelroNix
 			{
 				// The row just above the inserted block is the source whose formats are pasted
 				// into the new rows.
-				object value2 = RangeCopier.Invoke(RangeGetter.Invoke(worksheet, StringJoiner2.Concat2((num - 1).ToString(), ":", (num - 1).ToString()), Missing.Value), Missing.Value);
+				object value2 = RangeCopier.Invoke(RangeGetter.Invoke(worksheet, StringConcat.Concatenate((num - 1).ToString(), ":", (num - 1).ToString()), Missing.Value), Missing.Value);
 				object value3 = RangeSelector.Invoke(EntireRowAccessor.Invoke(RangeGetter.Invoke(worksheet, range, Missing.Value)));
 				if (CountReader.Invoke(FormatConditionsAccessor.Invoke(UsedRangeAccessor.Invoke(worksheet))) > 0)
 				{

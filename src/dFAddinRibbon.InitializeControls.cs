@@ -202,7 +202,7 @@ namespace pelroNix
             // rbtConnect
             // 
             this.rbtConnect.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.rbtConnect.Image = global::Helpers.ConnectImageProvider2.GetImage();
+            this.rbtConnect.Image = global::Helpers.LargeConnectImageProvider.GetImage();
             this.rbtConnect.Label = "Connect";
             this.rbtConnect.Name = "rbtConnect";
             this.rbtConnect.ShowImage = true;

@@ -143,7 +143,7 @@ namespace pelroNix
             {
                 this.dtMembers = dFGlobals.GetApplicationData(
                     "DIMENSIONMEMBERS_PC",
-                    Helpers.StringJoiner2.Concat2(Dimension, ".", Hierarchy), dimensionSelect?.ModelName);
+                    Helpers.StringConcat.Concatenate(Dimension, ".", Hierarchy), dimensionSelect?.ModelName);
             }
             else
             {
@@ -250,7 +250,7 @@ namespace pelroNix
                 if (Helpers.StringInequality.IsNotEqual(Hierarchy, "") ||
                     Helpers.StringEquality.IsEqual(DimensionType, "Time"))
                 {
-                    p = Helpers.StringJoiner2.Concat2(Dimension, ".", Hierarchy);
+                    p = Helpers.StringConcat.Concatenate(Dimension, ".", Hierarchy);
                 }
                 else
                 {
@@ -395,7 +395,7 @@ namespace pelroNix
             {
                 // Obtain the DataTable with the Datetime values
                 DataTable dataTable = dFGlobals.GetApplicationData("DIMENSIONMEMBERS",
-                    Helpers.StringJoiner2.Concat2(Dimension, ".", Hierarchy));
+                    Helpers.StringConcat.Concatenate(Dimension, ".", Hierarchy));
 
                 // Add the selected members to the Members Tag(TM1 XML STRING) with the Datetime values as (dateValue) attribute's values
                 foreach (KeyValuePair<string, dFMember> keyValuePair in MembersSelected)

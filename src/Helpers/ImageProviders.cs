@@ -41,7 +41,7 @@ namespace Helpers
         internal static Bitmap Image => BlankImage.Create(16, 16);
     }
 
-    internal static class ConnectImageProvider2
+    internal static class LargeConnectImageProvider
     {
         internal static Bitmap GetImage() => BlankImage.Create(32, 32);
     }

@@ -13,11 +13,8 @@ namespace Helpers
     internal static class StringConcat
     {
         internal static string Concatenate(string first, string second) => first + second;
-    }
 
-    internal static class StringJoiner2
-    {
-        internal static string Concat2(string first, string second, string third) => first + second + third;
+        internal static string Concatenate(string first, string second, string third) => first + second + third;
     }
 
     internal static class XmlNodeCaster
