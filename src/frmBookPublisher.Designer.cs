@@ -19,1078 +19,1078 @@ namespace pelroNix
         {
             this.components = new System.ComponentModel.Container();
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle3 = new System.Windows.Forms.DataGridViewCellStyle();
-            this.bookTree = new System.Windows.Forms.TreeView();
-            this.refreshButton = new System.Windows.Forms.Button();
-            this.closeButton = new System.Windows.Forms.Button();
-            this.helpButton = new System.Windows.Forms.Button();
-            this.workbookGroup = new System.Windows.Forms.GroupBox();
-            this.cacheEnabledCheck = new System.Windows.Forms.CheckBox();
-            this.cacheNameLabel = new System.Windows.Forms.Label();
-            this.createOutlineCheck = new System.Windows.Forms.CheckBox();
-            this.createIndexCheck = new System.Windows.Forms.CheckBox();
-            this.emailFormatCombo = new System.Windows.Forms.ComboBox();
-            this.attachPdfCheck = new System.Windows.Forms.CheckBox();
-            this.clearFolderCheck = new System.Windows.Forms.CheckBox();
-            this.runButton = new System.Windows.Forms.Button();
-            this.publishPathBox = new System.Windows.Forms.TextBox();
-            this.workbookNameLabel = new System.Windows.Forms.Label();
-            this.emailGroup = new System.Windows.Forms.GroupBox();
-            this.formatLabel = new System.Windows.Forms.Label();
-            this.formatCombo = new System.Windows.Forms.ComboBox();
-            this.dimensionLabel = new System.Windows.Forms.Label();
-            this.filtersGrid = new System.Windows.Forms.DataGridView();
-            this.dimensionColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.valueColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.reportGroup = new System.Windows.Forms.GroupBox();
-            this.topLeftPicture = new System.Windows.Forms.PictureBox();
-            this.cacheAutoCheck = new System.Windows.Forms.CheckBox();
-            this.sendCopyCheck = new System.Windows.Forms.CheckBox();
-            this.optionsGroup = new System.Windows.Forms.GroupBox();
-            this.subjectBox = new System.Windows.Forms.TextBox();
-            this.recipientBox = new System.Windows.Forms.TextBox();
-            this.messageBox = new System.Windows.Forms.TextBox();
-            this.subjectLabel = new System.Windows.Forms.Label();
-            this.recipientLabel = new System.Windows.Forms.Label();
-            this.messageLabel = new System.Windows.Forms.Label();
-            this.publishFileNameBox = new System.Windows.Forms.TextBox();
-            this.sheetNameLabel = new System.Windows.Forms.Label();
-            this.sendEmailRadio = new System.Windows.Forms.RadioButton();
-            this.saveFileRadio = new System.Windows.Forms.RadioButton();
-            this.filterGroup = new System.Windows.Forms.GroupBox();
-            this.dimensionGroup = new System.Windows.Forms.GroupBox();
-            this.topRightPicture = new System.Windows.Forms.PictureBox();
-            this.dimensionBox = new System.Windows.Forms.TextBox();
-            this.dimensionHintLabel = new System.Windows.Forms.Label();
-            this.addFilterButton = new System.Windows.Forms.Button();
-            this.filterValueBox = new System.Windows.Forms.TextBox();
-            this.filterValueLabel = new System.Windows.Forms.Label();
-            this.filterNameBox = new System.Windows.Forms.TextBox();
-            this.filterNameLabel = new System.Windows.Forms.Label();
-            this.cacheGroup = new System.Windows.Forms.GroupBox();
-            this.bottomPicture = new System.Windows.Forms.PictureBox();
-            this.cacheBox = new System.Windows.Forms.TextBox();
-            this.cacheLabel = new System.Windows.Forms.Label();
-            this.clearCacheButton = new System.Windows.Forms.Button();
-            this.cachePathBox = new System.Windows.Forms.TextBox();
-            this.cachePathLabel = new System.Windows.Forms.Label();
-            this.includeHiddenCheck = new System.Windows.Forms.CheckBox();
-            this.sheetGroup = new System.Windows.Forms.GroupBox();
-            this.moveUpButton = new System.Windows.Forms.Button();
-            this.cancelButton = new System.Windows.Forms.Button();
-            this.cacheExcludeLeafCheck = new System.Windows.Forms.CheckBox();
-            this.sheetTitleLabel = new System.Windows.Forms.Label();
-            this.rightPanel = new System.Windows.Forms.Panel();
-            this.csvRadio = new System.Windows.Forms.RadioButton();
-            this.htmlRadio = new System.Windows.Forms.RadioButton();
-            this.expandTypeRadio = new System.Windows.Forms.RadioButton();
-            this.leftPanel = new System.Windows.Forms.Panel();
-            this.iterateSheetsRadio = new System.Windows.Forms.RadioButton();
-            this.excelRadio = new System.Windows.Forms.RadioButton();
-            this.expandGroup = new System.Windows.Forms.GroupBox();
-            this.singleReportRadio = new System.Windows.Forms.RadioButton();
-            this.exportAllRadio = new System.Windows.Forms.RadioButton();
-            this.autoRefreshCheck = new System.Windows.Forms.CheckBox();
-            this.pathLabel = new System.Windows.Forms.Label();
-            this.expandLevelsBox = new System.Windows.Forms.TextBox();
-            this.listCombo = new System.Windows.Forms.ComboBox();
-            this.expandMembersBox = new System.Windows.Forms.TextBox();
-            this.browseButton = new System.Windows.Forms.Button();
-            this.listMembersBox = new System.Windows.Forms.ListBox();
-            this.memberLabel = new System.Windows.Forms.Label();
-            this.dimensionCombo = new System.Windows.Forms.ComboBox();
-            this.valueLabel = new System.Windows.Forms.Label();
-            this.smtpGroup = new System.Windows.Forms.GroupBox();
-            this.bookEmailMessageBox = new System.Windows.Forms.TextBox();
-            this.bookEmailSubjectBox = new System.Windows.Forms.TextBox();
-            this.bookEmailSendToBox = new System.Windows.Forms.TextBox();
-            this.smtpHostLabel = new System.Windows.Forms.Label();
-            this.smtpPortLabel = new System.Windows.Forms.Label();
-            this.smtpUserLabel = new System.Windows.Forms.Label();
+            this.treeViewBook = new System.Windows.Forms.TreeView();
+            this.btnCancel = new System.Windows.Forms.Button();
+            this.btnOK = new System.Windows.Forms.Button();
+            this.btnPublish = new System.Windows.Forms.Button();
+            this.gbBook = new System.Windows.Forms.GroupBox();
+            this.chkUseCachedReports = new System.Windows.Forms.CheckBox();
+            this.lblLoadDefinitionList = new System.Windows.Forms.Label();
+            this.chkBookOutline = new System.Windows.Forms.CheckBox();
+            this.chkPublishIndex = new System.Windows.Forms.CheckBox();
+            this.cbodFLists = new System.Windows.Forms.ComboBox();
+            this.chkEmailReports = new System.Windows.Forms.CheckBox();
+            this.chkClearReports = new System.Windows.Forms.CheckBox();
+            this.btnPublishPath = new System.Windows.Forms.Button();
+            this.txtPublishPath = new System.Windows.Forms.TextBox();
+            this.lblPublishPath = new System.Windows.Forms.Label();
+            this.gbFixedFilters = new System.Windows.Forms.GroupBox();
+            this.lblModel = new System.Windows.Forms.Label();
+            this.cboModel = new System.Windows.Forms.ComboBox();
+            this.lblReportSlicer = new System.Windows.Forms.Label();
+            this.dgvReportSlicer = new System.Windows.Forms.DataGridView();
+            this.dataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.dataGridViewTextBoxColumn2 = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.gbWorkbook = new System.Windows.Forms.GroupBox();
+            this.pbxPublishFileNameTip = new System.Windows.Forms.PictureBox();
+            this.chkCreateIndexPublishedWS = new System.Windows.Forms.CheckBox();
+            this.chkWBDisabled = new System.Windows.Forms.CheckBox();
+            this.gbEmail = new System.Windows.Forms.GroupBox();
+            this.txtEmailMessage = new System.Windows.Forms.TextBox();
+            this.txtEmailSubject = new System.Windows.Forms.TextBox();
+            this.txtEmailSendTo = new System.Windows.Forms.TextBox();
+            this.lblEmailMessage = new System.Windows.Forms.Label();
+            this.lblEmailSubject = new System.Windows.Forms.Label();
+            this.lblEmailSendTo = new System.Windows.Forms.Label();
+            this.txtPublishFileName = new System.Windows.Forms.TextBox();
+            this.lblPublishFile = new System.Windows.Forms.Label();
+            this.rdoPDF = new System.Windows.Forms.RadioButton();
+            this.rdoExcelWB = new System.Windows.Forms.RadioButton();
+            this.gbReport = new System.Windows.Forms.GroupBox();
+            this.gbDFReport = new System.Windows.Forms.GroupBox();
+            this.pbxTemplateWSNameTip = new System.Windows.Forms.PictureBox();
+            this.txtTemplateWSName = new System.Windows.Forms.TextBox();
+            this.lblTemplateWSName = new System.Windows.Forms.Label();
+            this.btnSelectWS = new System.Windows.Forms.Button();
+            this.txtReportWorksheet = new System.Windows.Forms.TextBox();
+            this.lblReportWorksheet = new System.Windows.Forms.Label();
+            this.txtReportWorkbook = new System.Windows.Forms.TextBox();
+            this.lblReportWorkbook = new System.Windows.Forms.Label();
+            this.gbCachedReport = new System.Windows.Forms.GroupBox();
+            this.pbxTemplateWBNameTip = new System.Windows.Forms.PictureBox();
+            this.txtCachedWBTemplate = new System.Windows.Forms.TextBox();
+            this.lblCachedWBTemplate = new System.Windows.Forms.Label();
+            this.btnPublishedCachePath = new System.Windows.Forms.Button();
+            this.txtPublishedCachePath = new System.Windows.Forms.TextBox();
+            this.lblPublishedCachePath = new System.Windows.Forms.Label();
+            this.chkWorksheetDisabled = new System.Windows.Forms.CheckBox();
+            this.gbDynamicFilter = new System.Windows.Forms.GroupBox();
+            this.btnShiftDown = new System.Windows.Forms.Button();
+            this.btnShiftUp = new System.Windows.Forms.Button();
+            this.chkExcludeLeafMembers = new System.Windows.Forms.CheckBox();
+            this.lblPublishTo = new System.Windows.Forms.Label();
+            this.pnlMemberSelection = new System.Windows.Forms.Panel();
+            this.rdoNamedRange = new System.Windows.Forms.RadioButton();
+            this.rdoList = new System.Windows.Forms.RadioButton();
+            this.rdoExpand = new System.Windows.Forms.RadioButton();
+            this.pnlIteration = new System.Windows.Forms.Panel();
+            this.rdoToWorksheet = new System.Windows.Forms.RadioButton();
+            this.rdoToWorkbook = new System.Windows.Forms.RadioButton();
+            this.gbExpandOptions = new System.Windows.Forms.GroupBox();
+            this.rdoIncludeBaseLevel = new System.Windows.Forms.RadioButton();
+            this.rdoIncludeParentLevel = new System.Windows.Forms.RadioButton();
+            this.chkExcludeCurrentMbr = new System.Windows.Forms.CheckBox();
+            this.lblExpandLevels = new System.Windows.Forms.Label();
+            this.txtExpandLevels = new System.Windows.Forms.TextBox();
+            this.cboNamedRange = new System.Windows.Forms.ComboBox();
+            this.txtMember = new System.Windows.Forms.TextBox();
+            this.btnMemberSelect = new System.Windows.Forms.Button();
+            this.lstMember = new System.Windows.Forms.ListBox();
+            this.lblMemberSelectionType = new System.Windows.Forms.Label();
+            this.cboDimension = new System.Windows.Forms.ComboBox();
+            this.lblDimension = new System.Windows.Forms.Label();
+            this.gbBookEmail = new System.Windows.Forms.GroupBox();
+            this.txtBookEmailMessage = new System.Windows.Forms.TextBox();
+            this.txtBookEmailSubject = new System.Windows.Forms.TextBox();
+            this.txtBookEmailSendto = new System.Windows.Forms.TextBox();
+            this.lblBookEmailMessage = new System.Windows.Forms.Label();
+            this.lblBookEmailSubject = new System.Windows.Forms.Label();
+            this.lblBookEmailSendto = new System.Windows.Forms.Label();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
-            this.enabledCheck = new System.Windows.Forms.CheckBox();
-            this.workbookGroup.SuspendLayout();
-            this.emailGroup.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.filtersGrid)).BeginInit();
-            this.reportGroup.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.topLeftPicture)).BeginInit();
-            this.optionsGroup.SuspendLayout();
-            this.filterGroup.SuspendLayout();
-            this.dimensionGroup.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.topRightPicture)).BeginInit();
-            this.cacheGroup.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.bottomPicture)).BeginInit();
-            this.sheetGroup.SuspendLayout();
-            this.rightPanel.SuspendLayout();
-            this.leftPanel.SuspendLayout();
-            this.expandGroup.SuspendLayout();
-            this.smtpGroup.SuspendLayout();
+            this.chkSortWSTabs = new System.Windows.Forms.CheckBox();
+            this.gbBook.SuspendLayout();
+            this.gbFixedFilters.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.dgvReportSlicer)).BeginInit();
+            this.gbWorkbook.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.pbxPublishFileNameTip)).BeginInit();
+            this.gbEmail.SuspendLayout();
+            this.gbReport.SuspendLayout();
+            this.gbDFReport.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.pbxTemplateWSNameTip)).BeginInit();
+            this.gbCachedReport.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.pbxTemplateWBNameTip)).BeginInit();
+            this.gbDynamicFilter.SuspendLayout();
+            this.pnlMemberSelection.SuspendLayout();
+            this.pnlIteration.SuspendLayout();
+            this.gbExpandOptions.SuspendLayout();
+            this.gbBookEmail.SuspendLayout();
             this.SuspendLayout();
             // 
             // treeViewBook
             // 
-            this.bookTree.FullRowSelect = true;
-            this.bookTree.HideSelection = false;
-            this.bookTree.Location = new System.Drawing.Point(12, 12);
-            this.bookTree.Name = "treeViewBook";
-            this.bookTree.Size = new System.Drawing.Size(380, 426);
-            this.bookTree.TabIndex = 0;
-            this.bookTree.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.OnTreeBeforeSelect);
-            this.bookTree.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.TreeViewAfterSelect);
-            this.bookTree.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnTreeMouseDown);
+            this.treeViewBook.FullRowSelect = true;
+            this.treeViewBook.HideSelection = false;
+            this.treeViewBook.Location = new System.Drawing.Point(12, 12);
+            this.treeViewBook.Name = "treeViewBook";
+            this.treeViewBook.Size = new System.Drawing.Size(380, 426);
+            this.treeViewBook.TabIndex = 0;
+            this.treeViewBook.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.OnTreeBeforeSelect);
+            this.treeViewBook.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.TreeViewAfterSelect);
+            this.treeViewBook.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnTreeMouseDown);
             // 
             // btnCancel
             // 
-            this.refreshButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.refreshButton.Location = new System.Drawing.Point(776, 444);
-            this.refreshButton.Name = "btnCancel";
-            this.refreshButton.Size = new System.Drawing.Size(75, 23);
-            this.refreshButton.TabIndex = 36;
-            this.refreshButton.Text = "Cancel";
-            this.refreshButton.UseVisualStyleBackColor = true;
+            this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnCancel.Location = new System.Drawing.Point(776, 444);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new System.Drawing.Size(75, 23);
+            this.btnCancel.TabIndex = 36;
+            this.btnCancel.Text = "Cancel";
+            this.btnCancel.UseVisualStyleBackColor = true;
             // 
             // btnOK
             // 
-            this.closeButton.Location = new System.Drawing.Point(695, 444);
-            this.closeButton.Name = "btnOK";
-            this.closeButton.Size = new System.Drawing.Size(75, 23);
-            this.closeButton.TabIndex = 35;
-            this.closeButton.Text = "OK";
-            this.closeButton.UseVisualStyleBackColor = true;
-            this.closeButton.Click += new System.EventHandler(this.SaveButtonClick);
+            this.btnOK.Location = new System.Drawing.Point(695, 444);
+            this.btnOK.Name = "btnOK";
+            this.btnOK.Size = new System.Drawing.Size(75, 23);
+            this.btnOK.TabIndex = 35;
+            this.btnOK.Text = "OK";
+            this.btnOK.UseVisualStyleBackColor = true;
+            this.btnOK.Click += new System.EventHandler(this.SaveButtonClick);
             // 
             // btnPublish
             // 
-            this.helpButton.Location = new System.Drawing.Point(614, 444);
-            this.helpButton.Name = "btnPublish";
-            this.helpButton.Size = new System.Drawing.Size(75, 23);
-            this.helpButton.TabIndex = 34;
-            this.helpButton.Text = "Publish";
-            this.helpButton.UseVisualStyleBackColor = true;
-            this.helpButton.Click += new System.EventHandler(this.OnPublishClicked);
+            this.btnPublish.Location = new System.Drawing.Point(614, 444);
+            this.btnPublish.Name = "btnPublish";
+            this.btnPublish.Size = new System.Drawing.Size(75, 23);
+            this.btnPublish.TabIndex = 34;
+            this.btnPublish.Text = "Publish";
+            this.btnPublish.UseVisualStyleBackColor = true;
+            this.btnPublish.Click += new System.EventHandler(this.OnPublishClicked);
             // 
             // gbBook
             // 
-            this.workbookGroup.Controls.Add(this.cacheEnabledCheck);
-            this.workbookGroup.Controls.Add(this.cacheNameLabel);
-            this.workbookGroup.Controls.Add(this.createOutlineCheck);
-            this.workbookGroup.Controls.Add(this.createIndexCheck);
-            this.workbookGroup.Controls.Add(this.emailFormatCombo);
-            this.workbookGroup.Controls.Add(this.attachPdfCheck);
-            this.workbookGroup.Controls.Add(this.clearFolderCheck);
-            this.workbookGroup.Controls.Add(this.runButton);
-            this.workbookGroup.Controls.Add(this.publishPathBox);
-            this.workbookGroup.Controls.Add(this.workbookNameLabel);
-            this.workbookGroup.Location = new System.Drawing.Point(400, 12);
-            this.workbookGroup.Name = "gbBook";
-            this.workbookGroup.Size = new System.Drawing.Size(450, 426);
-            this.workbookGroup.TabIndex = 37;
-            this.workbookGroup.TabStop = false;
-            this.workbookGroup.Text = " Book ";
+            this.gbBook.Controls.Add(this.chkUseCachedReports);
+            this.gbBook.Controls.Add(this.lblLoadDefinitionList);
+            this.gbBook.Controls.Add(this.chkBookOutline);
+            this.gbBook.Controls.Add(this.chkPublishIndex);
+            this.gbBook.Controls.Add(this.cbodFLists);
+            this.gbBook.Controls.Add(this.chkEmailReports);
+            this.gbBook.Controls.Add(this.chkClearReports);
+            this.gbBook.Controls.Add(this.btnPublishPath);
+            this.gbBook.Controls.Add(this.txtPublishPath);
+            this.gbBook.Controls.Add(this.lblPublishPath);
+            this.gbBook.Location = new System.Drawing.Point(400, 12);
+            this.gbBook.Name = "gbBook";
+            this.gbBook.Size = new System.Drawing.Size(450, 426);
+            this.gbBook.TabIndex = 37;
+            this.gbBook.TabStop = false;
+            this.gbBook.Text = " Book ";
             // 
             // chkUseCachedReports
             // 
-            this.cacheEnabledCheck.AutoSize = true;
-            this.cacheEnabledCheck.Location = new System.Drawing.Point(20, 179);
-            this.cacheEnabledCheck.Name = "chkUseCachedReports";
-            this.cacheEnabledCheck.Size = new System.Drawing.Size(125, 17);
-            this.cacheEnabledCheck.TabIndex = 6;
-            this.cacheEnabledCheck.Text = "Use Cached Reports";
-            this.cacheEnabledCheck.UseVisualStyleBackColor = true;
-            this.cacheEnabledCheck.CheckedChanged += new System.EventHandler(this.OnFixedFiltersToggled);
+            this.chkUseCachedReports.AutoSize = true;
+            this.chkUseCachedReports.Location = new System.Drawing.Point(20, 179);
+            this.chkUseCachedReports.Name = "chkUseCachedReports";
+            this.chkUseCachedReports.Size = new System.Drawing.Size(125, 17);
+            this.chkUseCachedReports.TabIndex = 6;
+            this.chkUseCachedReports.Text = "Use Cached Reports";
+            this.chkUseCachedReports.UseVisualStyleBackColor = true;
+            this.chkUseCachedReports.CheckedChanged += new System.EventHandler(this.OnFixedFiltersToggled);
             // 
             // lblLoadDefinitionList
             // 
-            this.cacheNameLabel.AutoSize = true;
-            this.cacheNameLabel.Location = new System.Drawing.Point(18, 213);
-            this.cacheNameLabel.Name = "lblLoadDefinitionList";
-            this.cacheNameLabel.Size = new System.Drawing.Size(162, 13);
-            this.cacheNameLabel.TabIndex = 74;
-            this.cacheNameLabel.Text = "Load Definition from zallaNor List";
+            this.lblLoadDefinitionList.AutoSize = true;
+            this.lblLoadDefinitionList.Location = new System.Drawing.Point(18, 213);
+            this.lblLoadDefinitionList.Name = "lblLoadDefinitionList";
+            this.lblLoadDefinitionList.Size = new System.Drawing.Size(162, 13);
+            this.lblLoadDefinitionList.TabIndex = 74;
+            this.lblLoadDefinitionList.Text = "Load Definition from zallaNor List";
             // 
             // chkBookOutline
             // 
-            this.createOutlineCheck.AutoSize = true;
-            this.createOutlineCheck.Location = new System.Drawing.Point(20, 77);
-            this.createOutlineCheck.Name = "chkBookOutline";
-            this.createOutlineCheck.Size = new System.Drawing.Size(121, 17);
-            this.createOutlineCheck.TabIndex = 2;
-            this.createOutlineCheck.Text = "Create Book Outline";
-            this.createOutlineCheck.UseVisualStyleBackColor = true;
+            this.chkBookOutline.AutoSize = true;
+            this.chkBookOutline.Location = new System.Drawing.Point(20, 77);
+            this.chkBookOutline.Name = "chkBookOutline";
+            this.chkBookOutline.Size = new System.Drawing.Size(121, 17);
+            this.chkBookOutline.TabIndex = 2;
+            this.chkBookOutline.Text = "Create Book Outline";
+            this.chkBookOutline.UseVisualStyleBackColor = true;
             // 
             // chkPublishIndex
             // 
-            this.createIndexCheck.AutoSize = true;
-            this.createIndexCheck.Location = new System.Drawing.Point(20, 103);
-            this.createIndexCheck.Name = "chkPublishIndex";
-            this.createIndexCheck.Size = new System.Drawing.Size(154, 17);
-            this.createIndexCheck.TabIndex = 3;
-            this.createIndexCheck.Text = "Create Published File Index";
-            this.createIndexCheck.UseVisualStyleBackColor = true;
+            this.chkPublishIndex.AutoSize = true;
+            this.chkPublishIndex.Location = new System.Drawing.Point(20, 103);
+            this.chkPublishIndex.Name = "chkPublishIndex";
+            this.chkPublishIndex.Size = new System.Drawing.Size(154, 17);
+            this.chkPublishIndex.TabIndex = 3;
+            this.chkPublishIndex.Text = "Create Published File Index";
+            this.chkPublishIndex.UseVisualStyleBackColor = true;
             // 
             // cbodFLists
             // 
-            this.emailFormatCombo.BackColor = System.Drawing.Color.White;
-            this.emailFormatCombo.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.emailFormatCombo.FormattingEnabled = true;
-            this.emailFormatCombo.Location = new System.Drawing.Point(20, 231);
-            this.emailFormatCombo.Name = "cbodFLists";
-            this.emailFormatCombo.Size = new System.Drawing.Size(398, 21);
-            this.emailFormatCombo.TabIndex = 7;
+            this.cbodFLists.BackColor = System.Drawing.Color.White;
+            this.cbodFLists.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.cbodFLists.FormattingEnabled = true;
+            this.cbodFLists.Location = new System.Drawing.Point(20, 231);
+            this.cbodFLists.Name = "cbodFLists";
+            this.cbodFLists.Size = new System.Drawing.Size(398, 21);
+            this.cbodFLists.TabIndex = 7;
             // 
             // chkEmailReports
             // 
-            this.attachPdfCheck.AutoSize = true;
-            this.attachPdfCheck.Location = new System.Drawing.Point(20, 155);
-            this.attachPdfCheck.Name = "chkEmailReports";
-            this.attachPdfCheck.Size = new System.Drawing.Size(91, 17);
-            this.attachPdfCheck.TabIndex = 5;
-            this.attachPdfCheck.Text = "Email Reports";
-            this.attachPdfCheck.UseVisualStyleBackColor = true;
+            this.chkEmailReports.AutoSize = true;
+            this.chkEmailReports.Location = new System.Drawing.Point(20, 155);
+            this.chkEmailReports.Name = "chkEmailReports";
+            this.chkEmailReports.Size = new System.Drawing.Size(91, 17);
+            this.chkEmailReports.TabIndex = 5;
+            this.chkEmailReports.Text = "Email Reports";
+            this.chkEmailReports.UseVisualStyleBackColor = true;
             // 
             // chkClearReports
             // 
-            this.clearFolderCheck.AutoSize = true;
-            this.clearFolderCheck.Location = new System.Drawing.Point(20, 129);
-            this.clearFolderCheck.Name = "chkClearReports";
-            this.clearFolderCheck.Size = new System.Drawing.Size(196, 17);
-            this.clearFolderCheck.TabIndex = 4;
-            this.clearFolderCheck.Text = "Clear All Reports in Published Folder";
-            this.clearFolderCheck.UseVisualStyleBackColor = true;
+            this.chkClearReports.AutoSize = true;
+            this.chkClearReports.Location = new System.Drawing.Point(20, 129);
+            this.chkClearReports.Name = "chkClearReports";
+            this.chkClearReports.Size = new System.Drawing.Size(196, 17);
+            this.chkClearReports.TabIndex = 4;
+            this.chkClearReports.Text = "Clear All Reports in Published Folder";
+            this.chkClearReports.UseVisualStyleBackColor = true;
             // 
             // btnPublishPath
             // 
-            this.runButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.runButton.Location = new System.Drawing.Point(419, 47);
-            this.runButton.Name = "btnPublishPath";
-            this.runButton.Size = new System.Drawing.Size(24, 23);
-            this.runButton.TabIndex = 8;
-            this.runButton.Text = "...";
-            this.runButton.UseVisualStyleBackColor = true;
-            this.runButton.Click += new System.EventHandler(this.BrowsePublishPathClick);
+            this.btnPublishPath.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnPublishPath.Location = new System.Drawing.Point(419, 47);
+            this.btnPublishPath.Name = "btnPublishPath";
+            this.btnPublishPath.Size = new System.Drawing.Size(24, 23);
+            this.btnPublishPath.TabIndex = 8;
+            this.btnPublishPath.Text = "...";
+            this.btnPublishPath.UseVisualStyleBackColor = true;
+            this.btnPublishPath.Click += new System.EventHandler(this.BrowsePublishPathClick);
             // 
             // txtPublishPath
             // 
-            this.publishPathBox.Location = new System.Drawing.Point(20, 49);
-            this.publishPathBox.Name = "txtPublishPath";
-            this.publishPathBox.Size = new System.Drawing.Size(398, 20);
-            this.publishPathBox.TabIndex = 1;
+            this.txtPublishPath.Location = new System.Drawing.Point(20, 49);
+            this.txtPublishPath.Name = "txtPublishPath";
+            this.txtPublishPath.Size = new System.Drawing.Size(398, 20);
+            this.txtPublishPath.TabIndex = 1;
             // 
             // lblPublishPath
             // 
-            this.workbookNameLabel.AutoSize = true;
-            this.workbookNameLabel.Location = new System.Drawing.Point(20, 30);
-            this.workbookNameLabel.Name = "lblPublishPath";
-            this.workbookNameLabel.Size = new System.Drawing.Size(85, 13);
-            this.workbookNameLabel.TabIndex = 0;
-            this.workbookNameLabel.Text = "Publish to Folder";
+            this.lblPublishPath.AutoSize = true;
+            this.lblPublishPath.Location = new System.Drawing.Point(20, 30);
+            this.lblPublishPath.Name = "lblPublishPath";
+            this.lblPublishPath.Size = new System.Drawing.Size(85, 13);
+            this.lblPublishPath.TabIndex = 0;
+            this.lblPublishPath.Text = "Publish to Folder";
             // 
             // gbFixedFilters
             // 
-            this.emailGroup.Controls.Add(this.formatLabel);
-            this.emailGroup.Controls.Add(this.formatCombo);
-            this.emailGroup.Controls.Add(this.dimensionLabel);
-            this.emailGroup.Controls.Add(this.filtersGrid);
-            this.emailGroup.Location = new System.Drawing.Point(400, 12);
-            this.emailGroup.Name = "gbFixedFilters";
-            this.emailGroup.Size = new System.Drawing.Size(450, 426);
-            this.emailGroup.TabIndex = 38;
-            this.emailGroup.TabStop = false;
-            this.emailGroup.Text = " Fixed Filters ";
+            this.gbFixedFilters.Controls.Add(this.lblModel);
+            this.gbFixedFilters.Controls.Add(this.cboModel);
+            this.gbFixedFilters.Controls.Add(this.lblReportSlicer);
+            this.gbFixedFilters.Controls.Add(this.dgvReportSlicer);
+            this.gbFixedFilters.Location = new System.Drawing.Point(400, 12);
+            this.gbFixedFilters.Name = "gbFixedFilters";
+            this.gbFixedFilters.Size = new System.Drawing.Size(450, 426);
+            this.gbFixedFilters.TabIndex = 38;
+            this.gbFixedFilters.TabStop = false;
+            this.gbFixedFilters.Text = " Fixed Filters ";
             // 
             // lblModel
             // 
-            this.formatLabel.AutoSize = true;
-            this.formatLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.formatLabel.Location = new System.Drawing.Point(18, 30);
-            this.formatLabel.Name = "lblModel";
-            this.formatLabel.Size = new System.Drawing.Size(45, 13);
-            this.formatLabel.TabIndex = 60;
-            this.formatLabel.Text = "Model:";
+            this.lblModel.AutoSize = true;
+            this.lblModel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblModel.Location = new System.Drawing.Point(18, 30);
+            this.lblModel.Name = "lblModel";
+            this.lblModel.Size = new System.Drawing.Size(45, 13);
+            this.lblModel.TabIndex = 60;
+            this.lblModel.Text = "Model:";
             // 
             // cboModel
             // 
-            this.formatCombo.BackColor = System.Drawing.Color.White;
-            this.formatCombo.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.formatCombo.FormattingEnabled = true;
-            this.formatCombo.Location = new System.Drawing.Point(74, 26);
-            this.formatCombo.Name = "cboModel";
-            this.formatCombo.Size = new System.Drawing.Size(362, 21);
-            this.formatCombo.TabIndex = 61;
-            this.formatCombo.SelectedIndexChanged += new System.EventHandler(this.ModelComboChanged);
+            this.cboModel.BackColor = System.Drawing.Color.White;
+            this.cboModel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.cboModel.FormattingEnabled = true;
+            this.cboModel.Location = new System.Drawing.Point(74, 26);
+            this.cboModel.Name = "cboModel";
+            this.cboModel.Size = new System.Drawing.Size(362, 21);
+            this.cboModel.TabIndex = 61;
+            this.cboModel.SelectedIndexChanged += new System.EventHandler(this.ModelComboChanged);
             // 
             // lblReportSlicer
             // 
-            this.dimensionLabel.AutoSize = true;
-            this.dimensionLabel.BackColor = System.Drawing.SystemColors.Control;
-            this.dimensionLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.dimensionLabel.Location = new System.Drawing.Point(18, 58);
-            this.dimensionLabel.Name = "lblReportSlicer";
-            this.dimensionLabel.Size = new System.Drawing.Size(39, 13);
-            this.dimensionLabel.TabIndex = 62;
-            this.dimensionLabel.Text = "Slicer";
+            this.lblReportSlicer.AutoSize = true;
+            this.lblReportSlicer.BackColor = System.Drawing.SystemColors.Control;
+            this.lblReportSlicer.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblReportSlicer.Location = new System.Drawing.Point(18, 58);
+            this.lblReportSlicer.Name = "lblReportSlicer";
+            this.lblReportSlicer.Size = new System.Drawing.Size(39, 13);
+            this.lblReportSlicer.TabIndex = 62;
+            this.lblReportSlicer.Text = "Slicer";
             // 
             // dgvReportSlicer
             // 
-            this.filtersGrid.AllowUserToAddRows = false;
-            this.filtersGrid.AllowUserToDeleteRows = false;
-            this.filtersGrid.AllowUserToResizeRows = false;
-            this.filtersGrid.BackgroundColor = System.Drawing.SystemColors.Control;
-            this.filtersGrid.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            this.filtersGrid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            this.filtersGrid.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
-            this.dimensionColumn,
-            this.valueColumn});
-            this.filtersGrid.Location = new System.Drawing.Point(20, 76);
-            this.filtersGrid.MultiSelect = false;
-            this.filtersGrid.Name = "dgvReportSlicer";
-            this.filtersGrid.ReadOnly = true;
-            this.filtersGrid.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.None;
-            this.filtersGrid.RowHeadersVisible = false;
-            this.filtersGrid.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
-            this.filtersGrid.Size = new System.Drawing.Size(416, 344);
-            this.filtersGrid.TabIndex = 63;
-            this.filtersGrid.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.ReportGridCellClick);
+            this.dgvReportSlicer.AllowUserToAddRows = false;
+            this.dgvReportSlicer.AllowUserToDeleteRows = false;
+            this.dgvReportSlicer.AllowUserToResizeRows = false;
+            this.dgvReportSlicer.BackgroundColor = System.Drawing.SystemColors.Control;
+            this.dgvReportSlicer.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            this.dgvReportSlicer.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.dgvReportSlicer.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
+            this.dataGridViewTextBoxColumn1,
+            this.dataGridViewTextBoxColumn2});
+            this.dgvReportSlicer.Location = new System.Drawing.Point(20, 76);
+            this.dgvReportSlicer.MultiSelect = false;
+            this.dgvReportSlicer.Name = "dgvReportSlicer";
+            this.dgvReportSlicer.ReadOnly = true;
+            this.dgvReportSlicer.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.None;
+            this.dgvReportSlicer.RowHeadersVisible = false;
+            this.dgvReportSlicer.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            this.dgvReportSlicer.Size = new System.Drawing.Size(416, 344);
+            this.dgvReportSlicer.TabIndex = 63;
+            this.dgvReportSlicer.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.ReportGridCellClick);
             // 
             // dataGridViewTextBoxColumn1
             // 
             dataGridViewCellStyle3.BackColor = System.Drawing.SystemColors.Control;
-            this.dimensionColumn.DefaultCellStyle = dataGridViewCellStyle3;
-            this.dimensionColumn.HeaderText = "Dimension";
-            this.dimensionColumn.Name = "dataGridViewTextBoxColumn1";
-            this.dimensionColumn.ReadOnly = true;
-            this.dimensionColumn.Width = 160;
+            this.dataGridViewTextBoxColumn1.DefaultCellStyle = dataGridViewCellStyle3;
+            this.dataGridViewTextBoxColumn1.HeaderText = "Dimension";
+            this.dataGridViewTextBoxColumn1.Name = "dataGridViewTextBoxColumn1";
+            this.dataGridViewTextBoxColumn1.ReadOnly = true;
+            this.dataGridViewTextBoxColumn1.Width = 160;
             // 
             // dataGridViewTextBoxColumn2
             // 
-            this.valueColumn.HeaderText = "Member Label";
-            this.valueColumn.Name = "dataGridViewTextBoxColumn2";
-            this.valueColumn.ReadOnly = true;
-            this.valueColumn.Width = 220;
+            this.dataGridViewTextBoxColumn2.HeaderText = "Member Label";
+            this.dataGridViewTextBoxColumn2.Name = "dataGridViewTextBoxColumn2";
+            this.dataGridViewTextBoxColumn2.ReadOnly = true;
+            this.dataGridViewTextBoxColumn2.Width = 220;
             // 
             // gbWorkbook
             // 
-            this.reportGroup.Controls.Add(this.enabledCheck);
-            this.reportGroup.Controls.Add(this.topLeftPicture);
-            this.reportGroup.Controls.Add(this.cacheAutoCheck);
-            this.reportGroup.Controls.Add(this.sendCopyCheck);
-            this.reportGroup.Controls.Add(this.optionsGroup);
-            this.reportGroup.Controls.Add(this.publishFileNameBox);
-            this.reportGroup.Controls.Add(this.sheetNameLabel);
-            this.reportGroup.Controls.Add(this.sendEmailRadio);
-            this.reportGroup.Controls.Add(this.saveFileRadio);
-            this.reportGroup.Location = new System.Drawing.Point(400, 12);
-            this.reportGroup.Name = "gbWorkbook";
-            this.reportGroup.Size = new System.Drawing.Size(450, 426);
-            this.reportGroup.TabIndex = 39;
-            this.reportGroup.TabStop = false;
-            this.reportGroup.Text = "Workbook";
+            this.gbWorkbook.Controls.Add(this.chkSortWSTabs);
+            this.gbWorkbook.Controls.Add(this.pbxPublishFileNameTip);
+            this.gbWorkbook.Controls.Add(this.chkCreateIndexPublishedWS);
+            this.gbWorkbook.Controls.Add(this.chkWBDisabled);
+            this.gbWorkbook.Controls.Add(this.gbEmail);
+            this.gbWorkbook.Controls.Add(this.txtPublishFileName);
+            this.gbWorkbook.Controls.Add(this.lblPublishFile);
+            this.gbWorkbook.Controls.Add(this.rdoPDF);
+            this.gbWorkbook.Controls.Add(this.rdoExcelWB);
+            this.gbWorkbook.Location = new System.Drawing.Point(400, 12);
+            this.gbWorkbook.Name = "gbWorkbook";
+            this.gbWorkbook.Size = new System.Drawing.Size(450, 426);
+            this.gbWorkbook.TabIndex = 39;
+            this.gbWorkbook.TabStop = false;
+            this.gbWorkbook.Text = "Workbook";
             // 
             // pbxPublishFileNameTip
             // 
-            this.topLeftPicture.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
-            this.topLeftPicture.InitialImage = ImageHolder.Picture;
-            this.topLeftPicture.Location = new System.Drawing.Point(430, 63);
-            this.topLeftPicture.Name = "pbxPublishFileNameTip";
-            this.topLeftPicture.Size = new System.Drawing.Size(16, 16);
-            this.topLeftPicture.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
-            this.topLeftPicture.TabIndex = 19;
-            this.topLeftPicture.TabStop = false;
+            this.pbxPublishFileNameTip.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
+            this.pbxPublishFileNameTip.InitialImage = ImageHolder.Picture;
+            this.pbxPublishFileNameTip.Location = new System.Drawing.Point(430, 63);
+            this.pbxPublishFileNameTip.Name = "pbxPublishFileNameTip";
+            this.pbxPublishFileNameTip.Size = new System.Drawing.Size(16, 16);
+            this.pbxPublishFileNameTip.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
+            this.pbxPublishFileNameTip.TabIndex = 19;
+            this.pbxPublishFileNameTip.TabStop = false;
             // 
             // chkCreateIndexPublishedWS
             // 
-            this.cacheAutoCheck.AutoSize = true;
-            this.cacheAutoCheck.Location = new System.Drawing.Point(20, 87);
-            this.cacheAutoCheck.Name = "chkCreateIndexPublishedWS";
-            this.cacheAutoCheck.Size = new System.Drawing.Size(207, 17);
-            this.cacheAutoCheck.TabIndex = 3;
-            this.cacheAutoCheck.Text = "Create Index of Published Worksheets";
-            this.cacheAutoCheck.UseVisualStyleBackColor = true;
+            this.chkCreateIndexPublishedWS.AutoSize = true;
+            this.chkCreateIndexPublishedWS.Location = new System.Drawing.Point(20, 87);
+            this.chkCreateIndexPublishedWS.Name = "chkCreateIndexPublishedWS";
+            this.chkCreateIndexPublishedWS.Size = new System.Drawing.Size(207, 17);
+            this.chkCreateIndexPublishedWS.TabIndex = 3;
+            this.chkCreateIndexPublishedWS.Text = "Create Index of Published Worksheets";
+            this.chkCreateIndexPublishedWS.UseVisualStyleBackColor = true;
             // 
             // chkWBDisabled
             // 
-            this.sendCopyCheck.AutoSize = true;
-            this.sendCopyCheck.Location = new System.Drawing.Point(362, 23);
-            this.sendCopyCheck.Name = "chkWBDisabled";
-            this.sendCopyCheck.Size = new System.Drawing.Size(67, 17);
-            this.sendCopyCheck.TabIndex = 7;
-            this.sendCopyCheck.Text = "Disabled";
-            this.sendCopyCheck.UseVisualStyleBackColor = true;
+            this.chkWBDisabled.AutoSize = true;
+            this.chkWBDisabled.Location = new System.Drawing.Point(362, 23);
+            this.chkWBDisabled.Name = "chkWBDisabled";
+            this.chkWBDisabled.Size = new System.Drawing.Size(67, 17);
+            this.chkWBDisabled.TabIndex = 7;
+            this.chkWBDisabled.Text = "Disabled";
+            this.chkWBDisabled.UseVisualStyleBackColor = true;
             // 
             // gbEmail
             // 
-            this.optionsGroup.Controls.Add(this.subjectBox);
-            this.optionsGroup.Controls.Add(this.recipientBox);
-            this.optionsGroup.Controls.Add(this.messageBox);
-            this.optionsGroup.Controls.Add(this.subjectLabel);
-            this.optionsGroup.Controls.Add(this.recipientLabel);
-            this.optionsGroup.Controls.Add(this.messageLabel);
-            this.optionsGroup.Location = new System.Drawing.Point(20, 113);
-            this.optionsGroup.Name = "gbEmail";
-            this.optionsGroup.Size = new System.Drawing.Size(416, 307);
-            this.optionsGroup.TabIndex = 6;
-            this.optionsGroup.TabStop = false;
-            this.optionsGroup.Text = " Email ";
+            this.gbEmail.Controls.Add(this.txtEmailMessage);
+            this.gbEmail.Controls.Add(this.txtEmailSubject);
+            this.gbEmail.Controls.Add(this.txtEmailSendTo);
+            this.gbEmail.Controls.Add(this.lblEmailMessage);
+            this.gbEmail.Controls.Add(this.lblEmailSubject);
+            this.gbEmail.Controls.Add(this.lblEmailSendTo);
+            this.gbEmail.Location = new System.Drawing.Point(20, 113);
+            this.gbEmail.Name = "gbEmail";
+            this.gbEmail.Size = new System.Drawing.Size(416, 307);
+            this.gbEmail.TabIndex = 6;
+            this.gbEmail.TabStop = false;
+            this.gbEmail.Text = " Email ";
             // 
             // txtEmailMessage
             // 
-            this.subjectBox.Location = new System.Drawing.Point(12, 157);
-            this.subjectBox.Multiline = true;
-            this.subjectBox.Name = "txtEmailMessage";
-            this.subjectBox.Size = new System.Drawing.Size(397, 144);
-            this.subjectBox.TabIndex = 7;
+            this.txtEmailMessage.Location = new System.Drawing.Point(12, 157);
+            this.txtEmailMessage.Multiline = true;
+            this.txtEmailMessage.Name = "txtEmailMessage";
+            this.txtEmailMessage.Size = new System.Drawing.Size(397, 144);
+            this.txtEmailMessage.TabIndex = 7;
             // 
             // txtEmailSubject
             // 
-            this.recipientBox.Location = new System.Drawing.Point(12, 113);
-            this.recipientBox.Name = "txtEmailSubject";
-            this.recipientBox.Size = new System.Drawing.Size(397, 20);
-            this.recipientBox.TabIndex = 6;
+            this.txtEmailSubject.Location = new System.Drawing.Point(12, 113);
+            this.txtEmailSubject.Name = "txtEmailSubject";
+            this.txtEmailSubject.Size = new System.Drawing.Size(397, 20);
+            this.txtEmailSubject.TabIndex = 6;
             // 
             // txtEmailSendTo
             // 
-            this.messageBox.Location = new System.Drawing.Point(12, 38);
-            this.messageBox.Multiline = true;
-            this.messageBox.Name = "txtEmailSendTo";
-            this.messageBox.Size = new System.Drawing.Size(397, 50);
-            this.messageBox.TabIndex = 5;
+            this.txtEmailSendTo.Location = new System.Drawing.Point(12, 38);
+            this.txtEmailSendTo.Multiline = true;
+            this.txtEmailSendTo.Name = "txtEmailSendTo";
+            this.txtEmailSendTo.Size = new System.Drawing.Size(397, 50);
+            this.txtEmailSendTo.TabIndex = 5;
             // 
             // lblEmailMessage
             // 
-            this.subjectLabel.AutoSize = true;
-            this.subjectLabel.Location = new System.Drawing.Point(9, 141);
-            this.subjectLabel.Name = "lblEmailMessage";
-            this.subjectLabel.Size = new System.Drawing.Size(50, 13);
-            this.subjectLabel.TabIndex = 7;
-            this.subjectLabel.Text = "Message";
+            this.lblEmailMessage.AutoSize = true;
+            this.lblEmailMessage.Location = new System.Drawing.Point(9, 141);
+            this.lblEmailMessage.Name = "lblEmailMessage";
+            this.lblEmailMessage.Size = new System.Drawing.Size(50, 13);
+            this.lblEmailMessage.TabIndex = 7;
+            this.lblEmailMessage.Text = "Message";
             // 
             // lblEmailSubject
             // 
-            this.recipientLabel.AutoSize = true;
-            this.recipientLabel.Location = new System.Drawing.Point(9, 97);
-            this.recipientLabel.Name = "lblEmailSubject";
-            this.recipientLabel.Size = new System.Drawing.Size(43, 13);
-            this.recipientLabel.TabIndex = 6;
-            this.recipientLabel.Text = "Subject";
+            this.lblEmailSubject.AutoSize = true;
+            this.lblEmailSubject.Location = new System.Drawing.Point(9, 97);
+            this.lblEmailSubject.Name = "lblEmailSubject";
+            this.lblEmailSubject.Size = new System.Drawing.Size(43, 13);
+            this.lblEmailSubject.TabIndex = 6;
+            this.lblEmailSubject.Text = "Subject";
             // 
             // lblEmailSendTo
             // 
-            this.messageLabel.AutoSize = true;
-            this.messageLabel.Location = new System.Drawing.Point(9, 22);
-            this.messageLabel.Name = "lblEmailSendTo";
-            this.messageLabel.Size = new System.Drawing.Size(48, 13);
-            this.messageLabel.TabIndex = 5;
-            this.messageLabel.Text = "Send To";
+            this.lblEmailSendTo.AutoSize = true;
+            this.lblEmailSendTo.Location = new System.Drawing.Point(9, 22);
+            this.lblEmailSendTo.Name = "lblEmailSendTo";
+            this.lblEmailSendTo.Size = new System.Drawing.Size(48, 13);
+            this.lblEmailSendTo.TabIndex = 5;
+            this.lblEmailSendTo.Text = "Send To";
             // 
             // txtPublishFileName
             // 
-            this.publishFileNameBox.Location = new System.Drawing.Point(20, 62);
-            this.publishFileNameBox.Name = "txtPublishFileName";
-            this.publishFileNameBox.Size = new System.Drawing.Size(409, 20);
-            this.publishFileNameBox.TabIndex = 2;
+            this.txtPublishFileName.Location = new System.Drawing.Point(20, 62);
+            this.txtPublishFileName.Name = "txtPublishFileName";
+            this.txtPublishFileName.Size = new System.Drawing.Size(409, 20);
+            this.txtPublishFileName.TabIndex = 2;
             // 
             // lblPublishFile
             // 
-            this.sheetNameLabel.AutoSize = true;
-            this.sheetNameLabel.Location = new System.Drawing.Point(17, 46);
-            this.sheetNameLabel.Name = "lblPublishFile";
-            this.sheetNameLabel.Size = new System.Drawing.Size(103, 13);
-            this.sheetNameLabel.TabIndex = 2;
-            this.sheetNameLabel.Text = "Publish to File Name";
+            this.lblPublishFile.AutoSize = true;
+            this.lblPublishFile.Location = new System.Drawing.Point(17, 46);
+            this.lblPublishFile.Name = "lblPublishFile";
+            this.lblPublishFile.Size = new System.Drawing.Size(103, 13);
+            this.lblPublishFile.TabIndex = 2;
+            this.lblPublishFile.Text = "Publish to File Name";
             // 
             // rdoPDF
             // 
-            this.sendEmailRadio.AutoSize = true;
-            this.sendEmailRadio.Location = new System.Drawing.Point(155, 22);
-            this.sendEmailRadio.Name = "rdoPDF";
-            this.sendEmailRadio.Size = new System.Drawing.Size(65, 17);
-            this.sendEmailRadio.TabIndex = 1;
-            this.sendEmailRadio.Text = "PDF File";
-            this.sendEmailRadio.UseVisualStyleBackColor = true;
+            this.rdoPDF.AutoSize = true;
+            this.rdoPDF.Location = new System.Drawing.Point(155, 22);
+            this.rdoPDF.Name = "rdoPDF";
+            this.rdoPDF.Size = new System.Drawing.Size(65, 17);
+            this.rdoPDF.TabIndex = 1;
+            this.rdoPDF.Text = "PDF File";
+            this.rdoPDF.UseVisualStyleBackColor = true;
             // 
             // rdoExcelWB
             // 
-            this.saveFileRadio.AutoSize = true;
-            this.saveFileRadio.Checked = true;
-            this.saveFileRadio.Location = new System.Drawing.Point(20, 21);
-            this.saveFileRadio.Name = "rdoExcelWB";
-            this.saveFileRadio.Size = new System.Drawing.Size(104, 17);
-            this.saveFileRadio.TabIndex = 0;
-            this.saveFileRadio.TabStop = true;
-            this.saveFileRadio.Text = "Excel Workbook";
-            this.saveFileRadio.UseVisualStyleBackColor = true;
+            this.rdoExcelWB.AutoSize = true;
+            this.rdoExcelWB.Checked = true;
+            this.rdoExcelWB.Location = new System.Drawing.Point(20, 21);
+            this.rdoExcelWB.Name = "rdoExcelWB";
+            this.rdoExcelWB.Size = new System.Drawing.Size(104, 17);
+            this.rdoExcelWB.TabIndex = 0;
+            this.rdoExcelWB.TabStop = true;
+            this.rdoExcelWB.Text = "Excel Workbook";
+            this.rdoExcelWB.UseVisualStyleBackColor = true;
             // 
             // gbReport
             // 
-            this.filterGroup.Controls.Add(this.dimensionGroup);
-            this.filterGroup.Controls.Add(this.cacheGroup);
-            this.filterGroup.Controls.Add(this.includeHiddenCheck);
-            this.filterGroup.Location = new System.Drawing.Point(400, 12);
-            this.filterGroup.Name = "gbReport";
-            this.filterGroup.Size = new System.Drawing.Size(450, 426);
-            this.filterGroup.TabIndex = 40;
-            this.filterGroup.TabStop = false;
-            this.filterGroup.Text = "Report";
+            this.gbReport.Controls.Add(this.gbDFReport);
+            this.gbReport.Controls.Add(this.gbCachedReport);
+            this.gbReport.Controls.Add(this.chkWorksheetDisabled);
+            this.gbReport.Location = new System.Drawing.Point(400, 12);
+            this.gbReport.Name = "gbReport";
+            this.gbReport.Size = new System.Drawing.Size(450, 426);
+            this.gbReport.TabIndex = 40;
+            this.gbReport.TabStop = false;
+            this.gbReport.Text = "Report";
             // 
             // gbDFReport
             // 
-            this.dimensionGroup.Controls.Add(this.topRightPicture);
-            this.dimensionGroup.Controls.Add(this.dimensionBox);
-            this.dimensionGroup.Controls.Add(this.dimensionHintLabel);
-            this.dimensionGroup.Controls.Add(this.addFilterButton);
-            this.dimensionGroup.Controls.Add(this.filterValueBox);
-            this.dimensionGroup.Controls.Add(this.filterValueLabel);
-            this.dimensionGroup.Controls.Add(this.filterNameBox);
-            this.dimensionGroup.Controls.Add(this.filterNameLabel);
-            this.dimensionGroup.Location = new System.Drawing.Point(20, 60);
-            this.dimensionGroup.Name = "gbDFReport";
-            this.dimensionGroup.Size = new System.Drawing.Size(415, 173);
-            this.dimensionGroup.TabIndex = 72;
-            this.dimensionGroup.TabStop = false;
-            this.dimensionGroup.Text = " Dynamic Report ";
+            this.gbDFReport.Controls.Add(this.pbxTemplateWSNameTip);
+            this.gbDFReport.Controls.Add(this.txtTemplateWSName);
+            this.gbDFReport.Controls.Add(this.lblTemplateWSName);
+            this.gbDFReport.Controls.Add(this.btnSelectWS);
+            this.gbDFReport.Controls.Add(this.txtReportWorksheet);
+            this.gbDFReport.Controls.Add(this.lblReportWorksheet);
+            this.gbDFReport.Controls.Add(this.txtReportWorkbook);
+            this.gbDFReport.Controls.Add(this.lblReportWorkbook);
+            this.gbDFReport.Location = new System.Drawing.Point(20, 60);
+            this.gbDFReport.Name = "gbDFReport";
+            this.gbDFReport.Size = new System.Drawing.Size(415, 173);
+            this.gbDFReport.TabIndex = 72;
+            this.gbDFReport.TabStop = false;
+            this.gbDFReport.Text = " Dynamic Report ";
             // 
             // pbxTemplateWSNameTip
             // 
-            this.topRightPicture.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
-            this.topRightPicture.InitialImage = ImageHolder.Picture;
-            this.topRightPicture.Location = new System.Drawing.Point(385, 127);
-            this.topRightPicture.Name = "pbxTemplateWSNameTip";
-            this.topRightPicture.Size = new System.Drawing.Size(16, 16);
-            this.topRightPicture.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
-            this.topRightPicture.TabIndex = 79;
-            this.topRightPicture.TabStop = false;
+            this.pbxTemplateWSNameTip.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
+            this.pbxTemplateWSNameTip.InitialImage = ImageHolder.Picture;
+            this.pbxTemplateWSNameTip.Location = new System.Drawing.Point(385, 127);
+            this.pbxTemplateWSNameTip.Name = "pbxTemplateWSNameTip";
+            this.pbxTemplateWSNameTip.Size = new System.Drawing.Size(16, 16);
+            this.pbxTemplateWSNameTip.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
+            this.pbxTemplateWSNameTip.TabIndex = 79;
+            this.pbxTemplateWSNameTip.TabStop = false;
             // 
             // txtTemplateWSName
             // 
-            this.dimensionBox.Location = new System.Drawing.Point(9, 125);
-            this.dimensionBox.Name = "txtTemplateWSName";
-            this.dimensionBox.Size = new System.Drawing.Size(374, 20);
-            this.dimensionBox.TabIndex = 78;
+            this.txtTemplateWSName.Location = new System.Drawing.Point(9, 125);
+            this.txtTemplateWSName.Name = "txtTemplateWSName";
+            this.txtTemplateWSName.Size = new System.Drawing.Size(374, 20);
+            this.txtTemplateWSName.TabIndex = 78;
             // 
             // lblTemplateWSName
             // 
-            this.dimensionHintLabel.AutoSize = true;
-            this.dimensionHintLabel.Location = new System.Drawing.Point(6, 109);
-            this.dimensionHintLabel.Name = "lblTemplateWSName";
-            this.dimensionHintLabel.Size = new System.Drawing.Size(152, 13);
-            this.dimensionHintLabel.TabIndex = 77;
-            this.dimensionHintLabel.Text = "Template for Worksheet Name";
+            this.lblTemplateWSName.AutoSize = true;
+            this.lblTemplateWSName.Location = new System.Drawing.Point(6, 109);
+            this.lblTemplateWSName.Name = "lblTemplateWSName";
+            this.lblTemplateWSName.Size = new System.Drawing.Size(152, 13);
+            this.lblTemplateWSName.TabIndex = 77;
+            this.lblTemplateWSName.Text = "Template for Worksheet Name";
             // 
             // btnSelectWS
             // 
-            this.addFilterButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.addFilterButton.Location = new System.Drawing.Point(385, 37);
-            this.addFilterButton.Name = "btnSelectWS";
-            this.addFilterButton.Size = new System.Drawing.Size(24, 23);
-            this.addFilterButton.TabIndex = 76;
-            this.addFilterButton.Text = "...";
-            this.addFilterButton.UseVisualStyleBackColor = true;
-            this.addFilterButton.Click += new System.EventHandler(this.OnSelectReportClicked);
+            this.btnSelectWS.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnSelectWS.Location = new System.Drawing.Point(385, 37);
+            this.btnSelectWS.Name = "btnSelectWS";
+            this.btnSelectWS.Size = new System.Drawing.Size(24, 23);
+            this.btnSelectWS.TabIndex = 76;
+            this.btnSelectWS.Text = "...";
+            this.btnSelectWS.UseVisualStyleBackColor = true;
+            this.btnSelectWS.Click += new System.EventHandler(this.OnSelectReportClicked);
             // 
             // txtReportWorksheet
             // 
-            this.filterValueBox.Location = new System.Drawing.Point(9, 82);
-            this.filterValueBox.Name = "txtReportWorksheet";
-            this.filterValueBox.ReadOnly = true;
-            this.filterValueBox.Size = new System.Drawing.Size(373, 20);
-            this.filterValueBox.TabIndex = 75;
+            this.txtReportWorksheet.Location = new System.Drawing.Point(9, 82);
+            this.txtReportWorksheet.Name = "txtReportWorksheet";
+            this.txtReportWorksheet.ReadOnly = true;
+            this.txtReportWorksheet.Size = new System.Drawing.Size(373, 20);
+            this.txtReportWorksheet.TabIndex = 75;
             // 
             // lblReportWorksheet
             // 
-            this.filterValueLabel.AutoSize = true;
-            this.filterValueLabel.Location = new System.Drawing.Point(6, 66);
-            this.filterValueLabel.Name = "lblReportWorksheet";
-            this.filterValueLabel.Size = new System.Drawing.Size(62, 13);
-            this.filterValueLabel.TabIndex = 74;
-            this.filterValueLabel.Text = "Worksheet:";
+            this.lblReportWorksheet.AutoSize = true;
+            this.lblReportWorksheet.Location = new System.Drawing.Point(6, 66);
+            this.lblReportWorksheet.Name = "lblReportWorksheet";
+            this.lblReportWorksheet.Size = new System.Drawing.Size(62, 13);
+            this.lblReportWorksheet.TabIndex = 74;
+            this.lblReportWorksheet.Text = "Worksheet:";
             // 
             // txtReportWorkbook
             // 
-            this.filterNameBox.Location = new System.Drawing.Point(9, 39);
-            this.filterNameBox.Name = "txtReportWorkbook";
-            this.filterNameBox.ReadOnly = true;
-            this.filterNameBox.Size = new System.Drawing.Size(375, 20);
-            this.filterNameBox.TabIndex = 73;
+            this.txtReportWorkbook.Location = new System.Drawing.Point(9, 39);
+            this.txtReportWorkbook.Name = "txtReportWorkbook";
+            this.txtReportWorkbook.ReadOnly = true;
+            this.txtReportWorkbook.Size = new System.Drawing.Size(375, 20);
+            this.txtReportWorkbook.TabIndex = 73;
             // 
             // lblReportWorkbook
             // 
-            this.filterNameLabel.AutoSize = true;
-            this.filterNameLabel.Location = new System.Drawing.Point(6, 23);
-            this.filterNameLabel.Name = "lblReportWorkbook";
-            this.filterNameLabel.Size = new System.Drawing.Size(57, 13);
-            this.filterNameLabel.TabIndex = 72;
-            this.filterNameLabel.Text = "Workbook";
+            this.lblReportWorkbook.AutoSize = true;
+            this.lblReportWorkbook.Location = new System.Drawing.Point(6, 23);
+            this.lblReportWorkbook.Name = "lblReportWorkbook";
+            this.lblReportWorkbook.Size = new System.Drawing.Size(57, 13);
+            this.lblReportWorkbook.TabIndex = 72;
+            this.lblReportWorkbook.Text = "Workbook";
             // 
             // gbCachedReport
             // 
-            this.cacheGroup.Controls.Add(this.bottomPicture);
-            this.cacheGroup.Controls.Add(this.cacheBox);
-            this.cacheGroup.Controls.Add(this.cacheLabel);
-            this.cacheGroup.Controls.Add(this.clearCacheButton);
-            this.cacheGroup.Controls.Add(this.cachePathBox);
-            this.cacheGroup.Controls.Add(this.cachePathLabel);
-            this.cacheGroup.Location = new System.Drawing.Point(20, 60);
-            this.cacheGroup.Name = "gbCachedReport";
-            this.cacheGroup.Size = new System.Drawing.Size(414, 160);
-            this.cacheGroup.TabIndex = 75;
-            this.cacheGroup.TabStop = false;
-            this.cacheGroup.Text = " Cached Report ";
-            this.cacheGroup.Visible = false;
+            this.gbCachedReport.Controls.Add(this.pbxTemplateWBNameTip);
+            this.gbCachedReport.Controls.Add(this.txtCachedWBTemplate);
+            this.gbCachedReport.Controls.Add(this.lblCachedWBTemplate);
+            this.gbCachedReport.Controls.Add(this.btnPublishedCachePath);
+            this.gbCachedReport.Controls.Add(this.txtPublishedCachePath);
+            this.gbCachedReport.Controls.Add(this.lblPublishedCachePath);
+            this.gbCachedReport.Location = new System.Drawing.Point(20, 60);
+            this.gbCachedReport.Name = "gbCachedReport";
+            this.gbCachedReport.Size = new System.Drawing.Size(414, 160);
+            this.gbCachedReport.TabIndex = 75;
+            this.gbCachedReport.TabStop = false;
+            this.gbCachedReport.Text = " Cached Report ";
+            this.gbCachedReport.Visible = false;
             // 
             // pbxTemplateWBNameTip
             // 
-            this.bottomPicture.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
-            this.bottomPicture.InitialImage = ImageHolder.Picture;
-            this.bottomPicture.Location = new System.Drawing.Point(385, 86);
-            this.bottomPicture.Name = "pbxTemplateWBNameTip";
-            this.bottomPicture.Size = new System.Drawing.Size(16, 16);
-            this.bottomPicture.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
-            this.bottomPicture.TabIndex = 84;
-            this.bottomPicture.TabStop = false;
+            this.pbxTemplateWBNameTip.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
+            this.pbxTemplateWBNameTip.InitialImage = ImageHolder.Picture;
+            this.pbxTemplateWBNameTip.Location = new System.Drawing.Point(385, 86);
+            this.pbxTemplateWBNameTip.Name = "pbxTemplateWBNameTip";
+            this.pbxTemplateWBNameTip.Size = new System.Drawing.Size(16, 16);
+            this.pbxTemplateWBNameTip.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
+            this.pbxTemplateWBNameTip.TabIndex = 84;
+            this.pbxTemplateWBNameTip.TabStop = false;
             // 
             // txtCachedWBTemplate
             // 
-            this.cacheBox.Location = new System.Drawing.Point(9, 85);
-            this.cacheBox.Name = "txtCachedWBTemplate";
-            this.cacheBox.Size = new System.Drawing.Size(374, 20);
-            this.cacheBox.TabIndex = 83;
+            this.txtCachedWBTemplate.Location = new System.Drawing.Point(9, 85);
+            this.txtCachedWBTemplate.Name = "txtCachedWBTemplate";
+            this.txtCachedWBTemplate.Size = new System.Drawing.Size(374, 20);
+            this.txtCachedWBTemplate.TabIndex = 83;
             // 
             // lblCachedWBTemplate
             // 
-            this.cacheLabel.AutoSize = true;
-            this.cacheLabel.Location = new System.Drawing.Point(6, 67);
-            this.cacheLabel.Name = "lblCachedWBTemplate";
-            this.cacheLabel.Size = new System.Drawing.Size(150, 13);
-            this.cacheLabel.TabIndex = 82;
-            this.cacheLabel.Text = "Template for Workbook Name";
+            this.lblCachedWBTemplate.AutoSize = true;
+            this.lblCachedWBTemplate.Location = new System.Drawing.Point(6, 67);
+            this.lblCachedWBTemplate.Name = "lblCachedWBTemplate";
+            this.lblCachedWBTemplate.Size = new System.Drawing.Size(150, 13);
+            this.lblCachedWBTemplate.TabIndex = 82;
+            this.lblCachedWBTemplate.Text = "Template for Workbook Name";
             // 
             // btnPublishedCachePath
             // 
-            this.clearCacheButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.clearCacheButton.Location = new System.Drawing.Point(385, 37);
-            this.clearCacheButton.Name = "btnPublishedCachePath";
-            this.clearCacheButton.Size = new System.Drawing.Size(24, 23);
-            this.clearCacheButton.TabIndex = 81;
-            this.clearCacheButton.Text = "...";
-            this.clearCacheButton.UseVisualStyleBackColor = true;
-            this.clearCacheButton.Click += new System.EventHandler(this.OnBrowseFolderClicked);
+            this.btnPublishedCachePath.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnPublishedCachePath.Location = new System.Drawing.Point(385, 37);
+            this.btnPublishedCachePath.Name = "btnPublishedCachePath";
+            this.btnPublishedCachePath.Size = new System.Drawing.Size(24, 23);
+            this.btnPublishedCachePath.TabIndex = 81;
+            this.btnPublishedCachePath.Text = "...";
+            this.btnPublishedCachePath.UseVisualStyleBackColor = true;
+            this.btnPublishedCachePath.Click += new System.EventHandler(this.OnBrowseFolderClicked);
             // 
             // txtPublishedCachePath
             // 
-            this.cachePathBox.Location = new System.Drawing.Point(9, 39);
-            this.cachePathBox.Name = "txtPublishedCachePath";
-            this.cachePathBox.ReadOnly = true;
-            this.cachePathBox.Size = new System.Drawing.Size(375, 20);
-            this.cachePathBox.TabIndex = 80;
+            this.txtPublishedCachePath.Location = new System.Drawing.Point(9, 39);
+            this.txtPublishedCachePath.Name = "txtPublishedCachePath";
+            this.txtPublishedCachePath.ReadOnly = true;
+            this.txtPublishedCachePath.Size = new System.Drawing.Size(375, 20);
+            this.txtPublishedCachePath.TabIndex = 80;
             // 
             // lblPublishedCachePath
             // 
-            this.cachePathLabel.AutoSize = true;
-            this.cachePathLabel.Location = new System.Drawing.Point(6, 23);
-            this.cachePathLabel.Name = "lblPublishedCachePath";
-            this.cachePathLabel.Size = new System.Drawing.Size(112, 13);
-            this.cachePathLabel.TabIndex = 79;
-            this.cachePathLabel.Text = "Published Cache Path";
+            this.lblPublishedCachePath.AutoSize = true;
+            this.lblPublishedCachePath.Location = new System.Drawing.Point(6, 23);
+            this.lblPublishedCachePath.Name = "lblPublishedCachePath";
+            this.lblPublishedCachePath.Size = new System.Drawing.Size(112, 13);
+            this.lblPublishedCachePath.TabIndex = 79;
+            this.lblPublishedCachePath.Text = "Published Cache Path";
             // 
             // chkWorksheetDisabled
             // 
-            this.includeHiddenCheck.AutoSize = true;
-            this.includeHiddenCheck.Location = new System.Drawing.Point(368, 28);
-            this.includeHiddenCheck.Name = "chkWorksheetDisabled";
-            this.includeHiddenCheck.Size = new System.Drawing.Size(67, 17);
-            this.includeHiddenCheck.TabIndex = 4;
-            this.includeHiddenCheck.Text = "Disabled";
-            this.includeHiddenCheck.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-            this.includeHiddenCheck.UseVisualStyleBackColor = true;
+            this.chkWorksheetDisabled.AutoSize = true;
+            this.chkWorksheetDisabled.Location = new System.Drawing.Point(368, 28);
+            this.chkWorksheetDisabled.Name = "chkWorksheetDisabled";
+            this.chkWorksheetDisabled.Size = new System.Drawing.Size(67, 17);
+            this.chkWorksheetDisabled.TabIndex = 4;
+            this.chkWorksheetDisabled.Text = "Disabled";
+            this.chkWorksheetDisabled.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.chkWorksheetDisabled.UseVisualStyleBackColor = true;
             // 
             // gbDynamicFilter
             // 
-            this.sheetGroup.Controls.Add(this.moveUpButton);
-            this.sheetGroup.Controls.Add(this.cancelButton);
-            this.sheetGroup.Controls.Add(this.cacheExcludeLeafCheck);
-            this.sheetGroup.Controls.Add(this.sheetTitleLabel);
-            this.sheetGroup.Controls.Add(this.rightPanel);
-            this.sheetGroup.Controls.Add(this.leftPanel);
-            this.sheetGroup.Controls.Add(this.expandGroup);
-            this.sheetGroup.Controls.Add(this.listCombo);
-            this.sheetGroup.Controls.Add(this.expandMembersBox);
-            this.sheetGroup.Controls.Add(this.browseButton);
-            this.sheetGroup.Controls.Add(this.listMembersBox);
-            this.sheetGroup.Controls.Add(this.memberLabel);
-            this.sheetGroup.Controls.Add(this.dimensionCombo);
-            this.sheetGroup.Controls.Add(this.valueLabel);
-            this.sheetGroup.Location = new System.Drawing.Point(400, 12);
-            this.sheetGroup.Name = "gbDynamicFilter";
-            this.sheetGroup.Size = new System.Drawing.Size(450, 426);
-            this.sheetGroup.TabIndex = 41;
-            this.sheetGroup.TabStop = false;
-            this.sheetGroup.Text = " Dynamic Filter ";
+            this.gbDynamicFilter.Controls.Add(this.btnShiftDown);
+            this.gbDynamicFilter.Controls.Add(this.btnShiftUp);
+            this.gbDynamicFilter.Controls.Add(this.chkExcludeLeafMembers);
+            this.gbDynamicFilter.Controls.Add(this.lblPublishTo);
+            this.gbDynamicFilter.Controls.Add(this.pnlMemberSelection);
+            this.gbDynamicFilter.Controls.Add(this.pnlIteration);
+            this.gbDynamicFilter.Controls.Add(this.gbExpandOptions);
+            this.gbDynamicFilter.Controls.Add(this.cboNamedRange);
+            this.gbDynamicFilter.Controls.Add(this.txtMember);
+            this.gbDynamicFilter.Controls.Add(this.btnMemberSelect);
+            this.gbDynamicFilter.Controls.Add(this.lstMember);
+            this.gbDynamicFilter.Controls.Add(this.lblMemberSelectionType);
+            this.gbDynamicFilter.Controls.Add(this.cboDimension);
+            this.gbDynamicFilter.Controls.Add(this.lblDimension);
+            this.gbDynamicFilter.Location = new System.Drawing.Point(400, 12);
+            this.gbDynamicFilter.Name = "gbDynamicFilter";
+            this.gbDynamicFilter.Size = new System.Drawing.Size(450, 426);
+            this.gbDynamicFilter.TabIndex = 41;
+            this.gbDynamicFilter.TabStop = false;
+            this.gbDynamicFilter.Text = " Dynamic Filter ";
             // 
             // btnShiftDown
             // 
-            this.moveUpButton.Image = ((System.Drawing.Image)(SharedHolder98.GetImage()));
-            this.moveUpButton.Location = new System.Drawing.Point(407, 214);
-            this.moveUpButton.Name = "btnShiftDown";
-            this.moveUpButton.Size = new System.Drawing.Size(24, 22);
-            this.moveUpButton.TabIndex = 87;
-            this.moveUpButton.UseVisualStyleBackColor = true;
-            this.moveUpButton.Visible = false;
-            this.moveUpButton.Click += new System.EventHandler(this.OnMoveDownClicked);
+            this.btnShiftDown.Image = ((System.Drawing.Image)(SharedHolder98.GetImage()));
+            this.btnShiftDown.Location = new System.Drawing.Point(407, 214);
+            this.btnShiftDown.Name = "btnShiftDown";
+            this.btnShiftDown.Size = new System.Drawing.Size(24, 22);
+            this.btnShiftDown.TabIndex = 87;
+            this.btnShiftDown.UseVisualStyleBackColor = true;
+            this.btnShiftDown.Visible = false;
+            this.btnShiftDown.Click += new System.EventHandler(this.OnMoveDownClicked);
             // 
             // btnShiftUp
             // 
-            this.cancelButton.Image = ((System.Drawing.Image)(StateHolder082.GetImage()));
-            this.cancelButton.Location = new System.Drawing.Point(407, 186);
-            this.cancelButton.Name = "btnShiftUp";
-            this.cancelButton.Size = new System.Drawing.Size(24, 22);
-            this.cancelButton.TabIndex = 86;
-            this.cancelButton.UseVisualStyleBackColor = true;
-            this.cancelButton.Visible = false;
-            this.cancelButton.Click += new System.EventHandler(this.OnMoveUpClicked);
+            this.btnShiftUp.Image = ((System.Drawing.Image)(StateHolder082.GetImage()));
+            this.btnShiftUp.Location = new System.Drawing.Point(407, 186);
+            this.btnShiftUp.Name = "btnShiftUp";
+            this.btnShiftUp.Size = new System.Drawing.Size(24, 22);
+            this.btnShiftUp.TabIndex = 86;
+            this.btnShiftUp.UseVisualStyleBackColor = true;
+            this.btnShiftUp.Visible = false;
+            this.btnShiftUp.Click += new System.EventHandler(this.OnMoveUpClicked);
             // 
             // chkExcludeLeafMembers
             // 
-            this.cacheExcludeLeafCheck.AutoSize = true;
-            this.cacheExcludeLeafCheck.Location = new System.Drawing.Point(23, 340);
-            this.cacheExcludeLeafCheck.Name = "chkExcludeLeafMembers";
-            this.cacheExcludeLeafCheck.Size = new System.Drawing.Size(205, 17);
-            this.cacheExcludeLeafCheck.TabIndex = 85;
-            this.cacheExcludeLeafCheck.Text = "Do not Create Book for Leaf Members";
-            this.cacheExcludeLeafCheck.UseVisualStyleBackColor = true;
-            this.cacheExcludeLeafCheck.Visible = false;
+            this.chkExcludeLeafMembers.AutoSize = true;
+            this.chkExcludeLeafMembers.Location = new System.Drawing.Point(23, 340);
+            this.chkExcludeLeafMembers.Name = "chkExcludeLeafMembers";
+            this.chkExcludeLeafMembers.Size = new System.Drawing.Size(205, 17);
+            this.chkExcludeLeafMembers.TabIndex = 85;
+            this.chkExcludeLeafMembers.Text = "Do not Create Book for Leaf Members";
+            this.chkExcludeLeafMembers.UseVisualStyleBackColor = true;
+            this.chkExcludeLeafMembers.Visible = false;
             // 
             // lblPublishTo
             // 
-            this.sheetTitleLabel.AutoSize = true;
-            this.sheetTitleLabel.Location = new System.Drawing.Point(20, 26);
-            this.sheetTitleLabel.Name = "lblPublishTo";
-            this.sheetTitleLabel.Size = new System.Drawing.Size(60, 13);
-            this.sheetTitleLabel.TabIndex = 74;
-            this.sheetTitleLabel.Text = "Publish To:";
+            this.lblPublishTo.AutoSize = true;
+            this.lblPublishTo.Location = new System.Drawing.Point(20, 26);
+            this.lblPublishTo.Name = "lblPublishTo";
+            this.lblPublishTo.Size = new System.Drawing.Size(60, 13);
+            this.lblPublishTo.TabIndex = 74;
+            this.lblPublishTo.Text = "Publish To:";
             // 
             // pnlMemberSelection
             // 
-            this.rightPanel.Controls.Add(this.csvRadio);
-            this.rightPanel.Controls.Add(this.htmlRadio);
-            this.rightPanel.Controls.Add(this.expandTypeRadio);
-            this.rightPanel.Location = new System.Drawing.Point(23, 122);
-            this.rightPanel.Name = "pnlMemberSelection";
-            this.rightPanel.Size = new System.Drawing.Size(382, 29);
-            this.rightPanel.TabIndex = 73;
+            this.pnlMemberSelection.Controls.Add(this.rdoNamedRange);
+            this.pnlMemberSelection.Controls.Add(this.rdoList);
+            this.pnlMemberSelection.Controls.Add(this.rdoExpand);
+            this.pnlMemberSelection.Location = new System.Drawing.Point(23, 122);
+            this.pnlMemberSelection.Name = "pnlMemberSelection";
+            this.pnlMemberSelection.Size = new System.Drawing.Size(382, 29);
+            this.pnlMemberSelection.TabIndex = 73;
             // 
             // rdoNamedRange
             // 
-            this.csvRadio.AutoSize = true;
-            this.csvRadio.Location = new System.Drawing.Point(168, 6);
-            this.csvRadio.Name = "rdoNamedRange";
-            this.csvRadio.Size = new System.Drawing.Size(94, 17);
-            this.csvRadio.TabIndex = 69;
-            this.csvRadio.Text = "Named Range";
-            this.csvRadio.UseVisualStyleBackColor = true;
+            this.rdoNamedRange.AutoSize = true;
+            this.rdoNamedRange.Location = new System.Drawing.Point(168, 6);
+            this.rdoNamedRange.Name = "rdoNamedRange";
+            this.rdoNamedRange.Size = new System.Drawing.Size(94, 17);
+            this.rdoNamedRange.TabIndex = 69;
+            this.rdoNamedRange.Text = "Named Range";
+            this.rdoNamedRange.UseVisualStyleBackColor = true;
             // 
             // rdoList
             // 
-            this.htmlRadio.AutoSize = true;
-            this.htmlRadio.Location = new System.Drawing.Point(101, 6);
-            this.htmlRadio.Name = "rdoList";
-            this.htmlRadio.Size = new System.Drawing.Size(41, 17);
-            this.htmlRadio.TabIndex = 68;
-            this.htmlRadio.Text = "List";
-            this.htmlRadio.UseVisualStyleBackColor = true;
+            this.rdoList.AutoSize = true;
+            this.rdoList.Location = new System.Drawing.Point(101, 6);
+            this.rdoList.Name = "rdoList";
+            this.rdoList.Size = new System.Drawing.Size(41, 17);
+            this.rdoList.TabIndex = 68;
+            this.rdoList.Text = "List";
+            this.rdoList.UseVisualStyleBackColor = true;
             // 
             // rdoExpand
             // 
-            this.expandTypeRadio.AutoSize = true;
-            this.expandTypeRadio.Checked = true;
-            this.expandTypeRadio.Location = new System.Drawing.Point(5, 6);
-            this.expandTypeRadio.Name = "rdoExpand";
-            this.expandTypeRadio.Size = new System.Drawing.Size(61, 17);
-            this.expandTypeRadio.TabIndex = 67;
-            this.expandTypeRadio.TabStop = true;
-            this.expandTypeRadio.Text = "Expand";
-            this.expandTypeRadio.UseVisualStyleBackColor = true;
+            this.rdoExpand.AutoSize = true;
+            this.rdoExpand.Checked = true;
+            this.rdoExpand.Location = new System.Drawing.Point(5, 6);
+            this.rdoExpand.Name = "rdoExpand";
+            this.rdoExpand.Size = new System.Drawing.Size(61, 17);
+            this.rdoExpand.TabIndex = 67;
+            this.rdoExpand.TabStop = true;
+            this.rdoExpand.Text = "Expand";
+            this.rdoExpand.UseVisualStyleBackColor = true;
             // 
             // pnlIteration
             // 
-            this.leftPanel.Controls.Add(this.iterateSheetsRadio);
-            this.leftPanel.Controls.Add(this.excelRadio);
-            this.leftPanel.Location = new System.Drawing.Point(87, 20);
-            this.leftPanel.Name = "pnlIteration";
-            this.leftPanel.Size = new System.Drawing.Size(318, 24);
-            this.leftPanel.TabIndex = 72;
+            this.pnlIteration.Controls.Add(this.rdoToWorksheet);
+            this.pnlIteration.Controls.Add(this.rdoToWorkbook);
+            this.pnlIteration.Location = new System.Drawing.Point(87, 20);
+            this.pnlIteration.Name = "pnlIteration";
+            this.pnlIteration.Size = new System.Drawing.Size(318, 24);
+            this.pnlIteration.TabIndex = 72;
             // 
             // rdoToWorksheet
             // 
-            this.iterateSheetsRadio.AutoSize = true;
-            this.iterateSheetsRadio.Checked = true;
-            this.iterateSheetsRadio.Location = new System.Drawing.Point(127, 4);
-            this.iterateSheetsRadio.Name = "rdoToWorksheet";
-            this.iterateSheetsRadio.Size = new System.Drawing.Size(82, 17);
-            this.iterateSheetsRadio.TabIndex = 63;
-            this.iterateSheetsRadio.TabStop = true;
-            this.iterateSheetsRadio.Text = "Worksheets";
-            this.iterateSheetsRadio.UseVisualStyleBackColor = true;
+            this.rdoToWorksheet.AutoSize = true;
+            this.rdoToWorksheet.Checked = true;
+            this.rdoToWorksheet.Location = new System.Drawing.Point(127, 4);
+            this.rdoToWorksheet.Name = "rdoToWorksheet";
+            this.rdoToWorksheet.Size = new System.Drawing.Size(82, 17);
+            this.rdoToWorksheet.TabIndex = 63;
+            this.rdoToWorksheet.TabStop = true;
+            this.rdoToWorksheet.Text = "Worksheets";
+            this.rdoToWorksheet.UseVisualStyleBackColor = true;
             // 
             // rdoToWorkbook
             // 
-            this.excelRadio.AutoSize = true;
-            this.excelRadio.Location = new System.Drawing.Point(4, 4);
-            this.excelRadio.Name = "rdoToWorkbook";
-            this.excelRadio.Size = new System.Drawing.Size(80, 17);
-            this.excelRadio.TabIndex = 62;
-            this.excelRadio.Text = "Workbooks";
-            this.excelRadio.UseVisualStyleBackColor = true;
+            this.rdoToWorkbook.AutoSize = true;
+            this.rdoToWorkbook.Location = new System.Drawing.Point(4, 4);
+            this.rdoToWorkbook.Name = "rdoToWorkbook";
+            this.rdoToWorkbook.Size = new System.Drawing.Size(80, 17);
+            this.rdoToWorkbook.TabIndex = 62;
+            this.rdoToWorkbook.Text = "Workbooks";
+            this.rdoToWorkbook.UseVisualStyleBackColor = true;
             // 
             // gbExpandOptions
             // 
-            this.expandGroup.Controls.Add(this.singleReportRadio);
-            this.expandGroup.Controls.Add(this.exportAllRadio);
-            this.expandGroup.Controls.Add(this.autoRefreshCheck);
-            this.expandGroup.Controls.Add(this.pathLabel);
-            this.expandGroup.Controls.Add(this.expandLevelsBox);
-            this.expandGroup.Location = new System.Drawing.Point(23, 189);
-            this.expandGroup.Name = "gbExpandOptions";
-            this.expandGroup.Size = new System.Drawing.Size(382, 136);
-            this.expandGroup.TabIndex = 71;
-            this.expandGroup.TabStop = false;
-            this.expandGroup.Text = " Expand Options";
+            this.gbExpandOptions.Controls.Add(this.rdoIncludeBaseLevel);
+            this.gbExpandOptions.Controls.Add(this.rdoIncludeParentLevel);
+            this.gbExpandOptions.Controls.Add(this.chkExcludeCurrentMbr);
+            this.gbExpandOptions.Controls.Add(this.lblExpandLevels);
+            this.gbExpandOptions.Controls.Add(this.txtExpandLevels);
+            this.gbExpandOptions.Location = new System.Drawing.Point(23, 189);
+            this.gbExpandOptions.Name = "gbExpandOptions";
+            this.gbExpandOptions.Size = new System.Drawing.Size(382, 136);
+            this.gbExpandOptions.TabIndex = 71;
+            this.gbExpandOptions.TabStop = false;
+            this.gbExpandOptions.Text = " Expand Options";
             // 
             // rdoIncludeBaseLevel
             // 
-            this.singleReportRadio.AutoSize = true;
-            this.singleReportRadio.Location = new System.Drawing.Point(28, 97);
-            this.singleReportRadio.Name = "rdoIncludeBaseLevel";
-            this.singleReportRadio.Size = new System.Drawing.Size(186, 17);
-            this.singleReportRadio.TabIndex = 4;
-            this.singleReportRadio.Text = "Only Include Base Level Members";
-            this.singleReportRadio.UseVisualStyleBackColor = true;
+            this.rdoIncludeBaseLevel.AutoSize = true;
+            this.rdoIncludeBaseLevel.Location = new System.Drawing.Point(28, 97);
+            this.rdoIncludeBaseLevel.Name = "rdoIncludeBaseLevel";
+            this.rdoIncludeBaseLevel.Size = new System.Drawing.Size(186, 17);
+            this.rdoIncludeBaseLevel.TabIndex = 4;
+            this.rdoIncludeBaseLevel.Text = "Only Include Base Level Members";
+            this.rdoIncludeBaseLevel.UseVisualStyleBackColor = true;
             // 
             // rdoIncludeParentLevel
             // 
-            this.exportAllRadio.AutoSize = true;
-            this.exportAllRadio.Checked = true;
-            this.exportAllRadio.Location = new System.Drawing.Point(28, 74);
-            this.exportAllRadio.Name = "rdoIncludeParentLevel";
-            this.exportAllRadio.Size = new System.Drawing.Size(169, 17);
-            this.exportAllRadio.TabIndex = 3;
-            this.exportAllRadio.TabStop = true;
-            this.exportAllRadio.Text = "Include Parent Level Members";
-            this.exportAllRadio.UseVisualStyleBackColor = true;
+            this.rdoIncludeParentLevel.AutoSize = true;
+            this.rdoIncludeParentLevel.Checked = true;
+            this.rdoIncludeParentLevel.Location = new System.Drawing.Point(28, 74);
+            this.rdoIncludeParentLevel.Name = "rdoIncludeParentLevel";
+            this.rdoIncludeParentLevel.Size = new System.Drawing.Size(169, 17);
+            this.rdoIncludeParentLevel.TabIndex = 3;
+            this.rdoIncludeParentLevel.TabStop = true;
+            this.rdoIncludeParentLevel.Text = "Include Parent Level Members";
+            this.rdoIncludeParentLevel.UseVisualStyleBackColor = true;
             // 
             // chkExcludeCurrentMbr
             // 
-            this.autoRefreshCheck.AutoSize = true;
-            this.autoRefreshCheck.Location = new System.Drawing.Point(28, 51);
-            this.autoRefreshCheck.Name = "chkExcludeCurrentMbr";
-            this.autoRefreshCheck.Size = new System.Drawing.Size(142, 17);
-            this.autoRefreshCheck.TabIndex = 2;
-            this.autoRefreshCheck.Text = "Exclude Current Member";
-            this.autoRefreshCheck.UseVisualStyleBackColor = true;
+            this.chkExcludeCurrentMbr.AutoSize = true;
+            this.chkExcludeCurrentMbr.Location = new System.Drawing.Point(28, 51);
+            this.chkExcludeCurrentMbr.Name = "chkExcludeCurrentMbr";
+            this.chkExcludeCurrentMbr.Size = new System.Drawing.Size(142, 17);
+            this.chkExcludeCurrentMbr.TabIndex = 2;
+            this.chkExcludeCurrentMbr.Text = "Exclude Current Member";
+            this.chkExcludeCurrentMbr.UseVisualStyleBackColor = true;
             // 
             // lblExpandLevels
             // 
-            this.pathLabel.AutoSize = true;
-            this.pathLabel.Location = new System.Drawing.Point(46, 25);
-            this.pathLabel.Name = "lblExpandLevels";
-            this.pathLabel.Size = new System.Drawing.Size(111, 13);
-            this.pathLabel.TabIndex = 1;
-            this.pathLabel.Text = "# of Levels to Expand";
+            this.lblExpandLevels.AutoSize = true;
+            this.lblExpandLevels.Location = new System.Drawing.Point(46, 25);
+            this.lblExpandLevels.Name = "lblExpandLevels";
+            this.lblExpandLevels.Size = new System.Drawing.Size(111, 13);
+            this.lblExpandLevels.TabIndex = 1;
+            this.lblExpandLevels.Text = "# of Levels to Expand";
             // 
             // txtExpandLevels
             // 
-            this.expandLevelsBox.Location = new System.Drawing.Point(6, 22);
-            this.expandLevelsBox.Name = "txtExpandLevels";
-            this.expandLevelsBox.Size = new System.Drawing.Size(36, 20);
-            this.expandLevelsBox.TabIndex = 0;
+            this.txtExpandLevels.Location = new System.Drawing.Point(6, 22);
+            this.txtExpandLevels.Name = "txtExpandLevels";
+            this.txtExpandLevels.Size = new System.Drawing.Size(36, 20);
+            this.txtExpandLevels.TabIndex = 0;
             // 
             // cboNamedRange
             // 
-            this.listCombo.BackColor = System.Drawing.Color.White;
-            this.listCombo.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.listCombo.FormattingEnabled = true;
-            this.listCombo.Location = new System.Drawing.Point(23, 160);
-            this.listCombo.Name = "cboNamedRange";
-            this.listCombo.Size = new System.Drawing.Size(382, 21);
-            this.listCombo.TabIndex = 70;
-            this.listCombo.Visible = false;
+            this.cboNamedRange.BackColor = System.Drawing.Color.White;
+            this.cboNamedRange.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.cboNamedRange.FormattingEnabled = true;
+            this.cboNamedRange.Location = new System.Drawing.Point(23, 160);
+            this.cboNamedRange.Name = "cboNamedRange";
+            this.cboNamedRange.Size = new System.Drawing.Size(382, 21);
+            this.cboNamedRange.TabIndex = 70;
+            this.cboNamedRange.Visible = false;
             // 
             // txtMember
             // 
-            this.expandMembersBox.Location = new System.Drawing.Point(23, 161);
-            this.expandMembersBox.Name = "txtMember";
-            this.expandMembersBox.Size = new System.Drawing.Size(382, 20);
-            this.expandMembersBox.TabIndex = 69;
+            this.txtMember.Location = new System.Drawing.Point(23, 161);
+            this.txtMember.Name = "txtMember";
+            this.txtMember.Size = new System.Drawing.Size(382, 20);
+            this.txtMember.TabIndex = 69;
             // 
             // btnMemberSelect
             // 
-            this.browseButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.browseButton.Location = new System.Drawing.Point(407, 159);
-            this.browseButton.Name = "btnMemberSelect";
-            this.browseButton.Size = new System.Drawing.Size(24, 23);
-            this.browseButton.TabIndex = 68;
-            this.browseButton.Text = "...";
-            this.browseButton.UseVisualStyleBackColor = true;
-            this.browseButton.Click += new System.EventHandler(this.OnSelectMembersClicked);
+            this.btnMemberSelect.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnMemberSelect.Location = new System.Drawing.Point(407, 159);
+            this.btnMemberSelect.Name = "btnMemberSelect";
+            this.btnMemberSelect.Size = new System.Drawing.Size(24, 23);
+            this.btnMemberSelect.TabIndex = 68;
+            this.btnMemberSelect.Text = "...";
+            this.btnMemberSelect.UseVisualStyleBackColor = true;
+            this.btnMemberSelect.Click += new System.EventHandler(this.OnSelectMembersClicked);
             // 
             // lstMember
             // 
-            this.listMembersBox.FormattingEnabled = true;
-            this.listMembersBox.Location = new System.Drawing.Point(23, 160);
-            this.listMembersBox.Name = "lstMember";
-            this.listMembersBox.Size = new System.Drawing.Size(382, 173);
-            this.listMembersBox.TabIndex = 67;
-            this.listMembersBox.Visible = false;
+            this.lstMember.FormattingEnabled = true;
+            this.lstMember.Location = new System.Drawing.Point(23, 160);
+            this.lstMember.Name = "lstMember";
+            this.lstMember.Size = new System.Drawing.Size(382, 173);
+            this.lstMember.TabIndex = 67;
+            this.lstMember.Visible = false;
             // 
             // lblMemberSelectionType
             // 
-            this.memberLabel.AutoSize = true;
-            this.memberLabel.Location = new System.Drawing.Point(20, 103);
-            this.memberLabel.Name = "lblMemberSelectionType";
-            this.memberLabel.Size = new System.Drawing.Size(119, 13);
-            this.memberLabel.TabIndex = 64;
-            this.memberLabel.Text = "Member Selection Type";
+            this.lblMemberSelectionType.AutoSize = true;
+            this.lblMemberSelectionType.Location = new System.Drawing.Point(20, 103);
+            this.lblMemberSelectionType.Name = "lblMemberSelectionType";
+            this.lblMemberSelectionType.Size = new System.Drawing.Size(119, 13);
+            this.lblMemberSelectionType.TabIndex = 64;
+            this.lblMemberSelectionType.Text = "Member Selection Type";
             // 
             // cboDimension
             // 
-            this.dimensionCombo.BackColor = System.Drawing.Color.White;
-            this.dimensionCombo.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.dimensionCombo.FormattingEnabled = true;
-            this.dimensionCombo.Location = new System.Drawing.Point(23, 69);
-            this.dimensionCombo.Name = "cboDimension";
-            this.dimensionCombo.Size = new System.Drawing.Size(382, 21);
-            this.dimensionCombo.TabIndex = 62;
+            this.cboDimension.BackColor = System.Drawing.Color.White;
+            this.cboDimension.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.cboDimension.FormattingEnabled = true;
+            this.cboDimension.Location = new System.Drawing.Point(23, 69);
+            this.cboDimension.Name = "cboDimension";
+            this.cboDimension.Size = new System.Drawing.Size(382, 21);
+            this.cboDimension.TabIndex = 62;
             // 
             // lblDimension
             // 
-            this.valueLabel.AutoSize = true;
-            this.valueLabel.Location = new System.Drawing.Point(20, 53);
-            this.valueLabel.Name = "lblDimension";
-            this.valueLabel.Size = new System.Drawing.Size(56, 13);
-            this.valueLabel.TabIndex = 0;
-            this.valueLabel.Text = "Dimension";
+            this.lblDimension.AutoSize = true;
+            this.lblDimension.Location = new System.Drawing.Point(20, 53);
+            this.lblDimension.Name = "lblDimension";
+            this.lblDimension.Size = new System.Drawing.Size(56, 13);
+            this.lblDimension.TabIndex = 0;
+            this.lblDimension.Text = "Dimension";
             // 
             // gbBookEmail
             // 
-            this.smtpGroup.Controls.Add(this.bookEmailMessageBox);
-            this.smtpGroup.Controls.Add(this.bookEmailSubjectBox);
-            this.smtpGroup.Controls.Add(this.bookEmailSendToBox);
-            this.smtpGroup.Controls.Add(this.smtpHostLabel);
-            this.smtpGroup.Controls.Add(this.smtpPortLabel);
-            this.smtpGroup.Controls.Add(this.smtpUserLabel);
-            this.smtpGroup.Location = new System.Drawing.Point(400, 12);
-            this.smtpGroup.Name = "gbBookEmail";
-            this.smtpGroup.Size = new System.Drawing.Size(450, 426);
-            this.smtpGroup.TabIndex = 42;
-            this.smtpGroup.TabStop = false;
-            this.smtpGroup.Text = " Email ";
+            this.gbBookEmail.Controls.Add(this.txtBookEmailMessage);
+            this.gbBookEmail.Controls.Add(this.txtBookEmailSubject);
+            this.gbBookEmail.Controls.Add(this.txtBookEmailSendto);
+            this.gbBookEmail.Controls.Add(this.lblBookEmailMessage);
+            this.gbBookEmail.Controls.Add(this.lblBookEmailSubject);
+            this.gbBookEmail.Controls.Add(this.lblBookEmailSendto);
+            this.gbBookEmail.Location = new System.Drawing.Point(400, 12);
+            this.gbBookEmail.Name = "gbBookEmail";
+            this.gbBookEmail.Size = new System.Drawing.Size(450, 426);
+            this.gbBookEmail.TabIndex = 42;
+            this.gbBookEmail.TabStop = false;
+            this.gbBookEmail.Text = " Email ";
             // 
             // txtBookEmailMessage
             // 
-            this.bookEmailMessageBox.Location = new System.Drawing.Point(20, 157);
-            this.bookEmailMessageBox.Multiline = true;
-            this.bookEmailMessageBox.Name = "txtBookEmailMessage";
-            this.bookEmailMessageBox.Size = new System.Drawing.Size(412, 93);
-            this.bookEmailMessageBox.TabIndex = 10;
+            this.txtBookEmailMessage.Location = new System.Drawing.Point(20, 157);
+            this.txtBookEmailMessage.Multiline = true;
+            this.txtBookEmailMessage.Name = "txtBookEmailMessage";
+            this.txtBookEmailMessage.Size = new System.Drawing.Size(412, 93);
+            this.txtBookEmailMessage.TabIndex = 10;
             // 
             // txtBookEmailSubject
             // 
-            this.bookEmailSubjectBox.Location = new System.Drawing.Point(20, 113);
-            this.bookEmailSubjectBox.Name = "txtBookEmailSubject";
-            this.bookEmailSubjectBox.Size = new System.Drawing.Size(412, 20);
-            this.bookEmailSubjectBox.TabIndex = 9;
+            this.txtBookEmailSubject.Location = new System.Drawing.Point(20, 113);
+            this.txtBookEmailSubject.Name = "txtBookEmailSubject";
+            this.txtBookEmailSubject.Size = new System.Drawing.Size(412, 20);
+            this.txtBookEmailSubject.TabIndex = 9;
             // 
             // txtBookEmailSendto
             // 
-            this.bookEmailSendToBox.Location = new System.Drawing.Point(20, 38);
-            this.bookEmailSendToBox.Multiline = true;
-            this.bookEmailSendToBox.Name = "txtBookEmailSendto";
-            this.bookEmailSendToBox.Size = new System.Drawing.Size(412, 50);
-            this.bookEmailSendToBox.TabIndex = 8;
+            this.txtBookEmailSendto.Location = new System.Drawing.Point(20, 38);
+            this.txtBookEmailSendto.Multiline = true;
+            this.txtBookEmailSendto.Name = "txtBookEmailSendto";
+            this.txtBookEmailSendto.Size = new System.Drawing.Size(412, 50);
+            this.txtBookEmailSendto.TabIndex = 8;
             // 
             // lblBookEmailMessage
             // 
-            this.smtpHostLabel.AutoSize = true;
-            this.smtpHostLabel.Location = new System.Drawing.Point(18, 141);
-            this.smtpHostLabel.Name = "lblBookEmailMessage";
-            this.smtpHostLabel.Size = new System.Drawing.Size(50, 13);
-            this.smtpHostLabel.TabIndex = 7;
-            this.smtpHostLabel.Text = "Message";
+            this.lblBookEmailMessage.AutoSize = true;
+            this.lblBookEmailMessage.Location = new System.Drawing.Point(18, 141);
+            this.lblBookEmailMessage.Name = "lblBookEmailMessage";
+            this.lblBookEmailMessage.Size = new System.Drawing.Size(50, 13);
+            this.lblBookEmailMessage.TabIndex = 7;
+            this.lblBookEmailMessage.Text = "Message";
             // 
             // lblBookEmailSubject
             // 
-            this.smtpPortLabel.AutoSize = true;
-            this.smtpPortLabel.Location = new System.Drawing.Point(18, 97);
-            this.smtpPortLabel.Name = "lblBookEmailSubject";
-            this.smtpPortLabel.Size = new System.Drawing.Size(43, 13);
-            this.smtpPortLabel.TabIndex = 6;
-            this.smtpPortLabel.Text = "Subject";
+            this.lblBookEmailSubject.AutoSize = true;
+            this.lblBookEmailSubject.Location = new System.Drawing.Point(18, 97);
+            this.lblBookEmailSubject.Name = "lblBookEmailSubject";
+            this.lblBookEmailSubject.Size = new System.Drawing.Size(43, 13);
+            this.lblBookEmailSubject.TabIndex = 6;
+            this.lblBookEmailSubject.Text = "Subject";
             // 
             // lblBookEmailSendto
             // 
-            this.smtpUserLabel.AutoSize = true;
-            this.smtpUserLabel.Location = new System.Drawing.Point(18, 22);
-            this.smtpUserLabel.Name = "lblBookEmailSendto";
-            this.smtpUserLabel.Size = new System.Drawing.Size(48, 13);
-            this.smtpUserLabel.TabIndex = 5;
-            this.smtpUserLabel.Text = "Send To";
+            this.lblBookEmailSendto.AutoSize = true;
+            this.lblBookEmailSendto.Location = new System.Drawing.Point(18, 22);
+            this.lblBookEmailSendto.Name = "lblBookEmailSendto";
+            this.lblBookEmailSendto.Size = new System.Drawing.Size(48, 13);
+            this.lblBookEmailSendto.TabIndex = 5;
+            this.lblBookEmailSendto.Text = "Send To";
             // 
             // chkSortWSTabs
             // 
-            this.enabledCheck.AutoSize = true;
-            this.enabledCheck.Location = new System.Drawing.Point(302, 87);
-            this.enabledCheck.Name = "chkSortWSTabs";
-            this.enabledCheck.Size = new System.Drawing.Size(127, 17);
-            this.enabledCheck.TabIndex = 4;
-            this.enabledCheck.Text = "Sort Worksheet Tabs";
-            this.enabledCheck.UseVisualStyleBackColor = true;
+            this.chkSortWSTabs.AutoSize = true;
+            this.chkSortWSTabs.Location = new System.Drawing.Point(302, 87);
+            this.chkSortWSTabs.Name = "chkSortWSTabs";
+            this.chkSortWSTabs.Size = new System.Drawing.Size(127, 17);
+            this.chkSortWSTabs.TabIndex = 4;
+            this.chkSortWSTabs.Text = "Sort Worksheet Tabs";
+            this.chkSortWSTabs.UseVisualStyleBackColor = true;
             // 
             // frmBookPublisher
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.CancelButton = this.refreshButton;
+            this.CancelButton = this.btnCancel;
             this.ClientSize = new System.Drawing.Size(864, 479);
-            this.Controls.Add(this.workbookGroup);
-            this.Controls.Add(this.sheetGroup);
-            this.Controls.Add(this.emailGroup);
-            this.Controls.Add(this.smtpGroup);
-            this.Controls.Add(this.helpButton);
-            this.Controls.Add(this.refreshButton);
-            this.Controls.Add(this.closeButton);
-            this.Controls.Add(this.bookTree);
-            this.Controls.Add(this.filterGroup);
-            this.Controls.Add(this.reportGroup);
+            this.Controls.Add(this.gbBook);
+            this.Controls.Add(this.gbDynamicFilter);
+            this.Controls.Add(this.gbFixedFilters);
+            this.Controls.Add(this.gbBookEmail);
+            this.Controls.Add(this.btnPublish);
+            this.Controls.Add(this.btnCancel);
+            this.Controls.Add(this.btnOK);
+            this.Controls.Add(this.treeViewBook);
+            this.Controls.Add(this.gbReport);
+            this.Controls.Add(this.gbWorkbook);
             this.Name = "frmBookPublisher";
             this.Text = "Book Publisher";
             this.Load += new System.EventHandler(this.InitializeControls);
             this.Shown += new System.EventHandler(this.OnFormResized);
-            this.workbookGroup.ResumeLayout(false);
-            this.workbookGroup.PerformLayout();
-            this.emailGroup.ResumeLayout(false);
-            this.emailGroup.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.filtersGrid)).EndInit();
-            this.reportGroup.ResumeLayout(false);
-            this.reportGroup.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.topLeftPicture)).EndInit();
-            this.optionsGroup.ResumeLayout(false);
-            this.optionsGroup.PerformLayout();
-            this.filterGroup.ResumeLayout(false);
-            this.filterGroup.PerformLayout();
-            this.dimensionGroup.ResumeLayout(false);
-            this.dimensionGroup.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.topRightPicture)).EndInit();
-            this.cacheGroup.ResumeLayout(false);
-            this.cacheGroup.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.bottomPicture)).EndInit();
-            this.sheetGroup.ResumeLayout(false);
-            this.sheetGroup.PerformLayout();
-            this.rightPanel.ResumeLayout(false);
-            this.rightPanel.PerformLayout();
-            this.leftPanel.ResumeLayout(false);
-            this.leftPanel.PerformLayout();
-            this.expandGroup.ResumeLayout(false);
-            this.expandGroup.PerformLayout();
-            this.smtpGroup.ResumeLayout(false);
-            this.smtpGroup.PerformLayout();
+            this.gbBook.ResumeLayout(false);
+            this.gbBook.PerformLayout();
+            this.gbFixedFilters.ResumeLayout(false);
+            this.gbFixedFilters.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.dgvReportSlicer)).EndInit();
+            this.gbWorkbook.ResumeLayout(false);
+            this.gbWorkbook.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.pbxPublishFileNameTip)).EndInit();
+            this.gbEmail.ResumeLayout(false);
+            this.gbEmail.PerformLayout();
+            this.gbReport.ResumeLayout(false);
+            this.gbReport.PerformLayout();
+            this.gbDFReport.ResumeLayout(false);
+            this.gbDFReport.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.pbxTemplateWSNameTip)).EndInit();
+            this.gbCachedReport.ResumeLayout(false);
+            this.gbCachedReport.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.pbxTemplateWBNameTip)).EndInit();
+            this.gbDynamicFilter.ResumeLayout(false);
+            this.gbDynamicFilter.PerformLayout();
+            this.pnlMemberSelection.ResumeLayout(false);
+            this.pnlMemberSelection.PerformLayout();
+            this.pnlIteration.ResumeLayout(false);
+            this.pnlIteration.PerformLayout();
+            this.gbExpandOptions.ResumeLayout(false);
+            this.gbExpandOptions.PerformLayout();
+            this.gbBookEmail.ResumeLayout(false);
+            this.gbBookEmail.PerformLayout();
             this.ResumeLayout(false);
         }
     }

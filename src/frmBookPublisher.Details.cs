@@ -11,24 +11,24 @@ namespace pelroNix
     {
         private void TreeViewAfterSelect(object sender, TreeViewEventArgs e)
         {
-            if (bookTree.SelectedNode == null)
+            if (treeViewBook.SelectedNode == null)
             {
                 return;
             }
 
             dFBookFilters dFBookFilters;
 
-            TreeNode s = bookTree.SelectedNode;
+            TreeNode s = treeViewBook.SelectedNode;
             dFBookPublisherNode dFBookPublisherNode = (dFBookPublisherNode)s.Tag;
 
             // Hide every settings panel first so only the one for the chosen node shows; the cases
             // below turn one back on.
-            workbookGroup.Visible = false;
-            emailGroup.Visible = false;
-            smtpGroup.Visible = false;
-            filterGroup.Visible = false;
-            reportGroup.Visible = false;
-            sheetGroup.Visible = false;
+            gbBook.Visible = false;
+            gbFixedFilters.Visible = false;
+            gbBookEmail.Visible = false;
+            gbReport.Visible = false;
+            gbWorkbook.Visible = false;
+            gbDynamicFilter.Visible = false;
 
             // Each node carries a dFBookPublisherNode in its Tag, and NodeType picks which cast of
             // Node is valid; a NodeType matching no case leaves every panel hidden.
@@ -37,67 +37,67 @@ namespace pelroNix
                 case "Book":
                     dFBook dFBook = (dFBook)dFBookPublisherNode.Node;
 
-                    publishPathBox.Text = dFBook.PublishPath;
-                    createOutlineCheck.Checked = dFBook.CreateOutline;
-                    createIndexCheck.Checked = dFBook.CreatePublishedFileIndex;
-                    clearFolderCheck.Checked = dFBook.ClearFolder;
-                    attachPdfCheck.Checked = dFBook.EmailReports;
-                    cacheEnabledCheck.Checked = dFBook.UseCachedReports;
+                    txtPublishPath.Text = dFBook.PublishPath;
+                    chkBookOutline.Checked = dFBook.CreateOutline;
+                    chkPublishIndex.Checked = dFBook.CreatePublishedFileIndex;
+                    chkClearReports.Checked = dFBook.ClearFolder;
+                    chkEmailReports.Checked = dFBook.EmailReports;
+                    chkUseCachedReports.Checked = dFBook.UseCachedReports;
 
-                    emailFormatCombo.SelectedIndex = emailFormatCombo.FindStringExact(dFBook.ZallaNorListLabel);
+                    cbodFLists.SelectedIndex = cbodFLists.FindStringExact(dFBook.ZallaNorListLabel);
 
-                    workbookGroup.Visible = true;
+                    gbBook.Visible = true;
                     break;
 
                 case "BookEmail":
                     dFBookEmail dFBookEmail = (dFBookEmail)dFBookPublisherNode.Node;
-                    bookEmailSendToBox.Text = dFBookEmail.Sendto;
-                    bookEmailSubjectBox.Text = dFBookEmail.Subject;
-                    bookEmailMessageBox.Text = dFBookEmail.Message;
+                    txtBookEmailSendto.Text = dFBookEmail.Sendto;
+                    txtBookEmailSubject.Text = dFBookEmail.Subject;
+                    txtBookEmailMessage.Text = dFBookEmail.Message;
 
-                    smtpGroup.Visible = true;
+                    gbBookEmail.Visible = true;
                     break;
 
                 case "Workbook":
                     dFBookWorkbook dFBookWorkbook = (dFBookWorkbook)dFBookPublisherNode.Node;
-                    publishFileNameBox.Text = dFBookWorkbook.PublishFileName;
-                    saveFileRadio.Checked = dFBookWorkbook.OutputFormat == "XLS";
-                    sendEmailRadio.Checked = dFBookWorkbook.OutputFormat == "PDF";
-                    sendCopyCheck.Checked = dFBookWorkbook.Disabled;
-                    cacheAutoCheck.Checked = dFBookWorkbook.CreateIndexPublishedWS;
-                    enabledCheck.Checked = dFBookWorkbook.SortWSTabs;
+                    txtPublishFileName.Text = dFBookWorkbook.PublishFileName;
+                    rdoExcelWB.Checked = dFBookWorkbook.OutputFormat == "XLS";
+                    rdoPDF.Checked = dFBookWorkbook.OutputFormat == "PDF";
+                    chkWBDisabled.Checked = dFBookWorkbook.Disabled;
+                    chkCreateIndexPublishedWS.Checked = dFBookWorkbook.CreateIndexPublishedWS;
+                    chkSortWSTabs.Checked = dFBookWorkbook.SortWSTabs;
 
-                    messageBox.Text = dFBookWorkbook.Email.Sendto;
-                    recipientBox.Text = dFBookWorkbook.Email.Subject;
-                    subjectBox.Text = dFBookWorkbook.Email.Message;
+                    txtEmailSendTo.Text = dFBookWorkbook.Email.Sendto;
+                    txtEmailSubject.Text = dFBookWorkbook.Email.Subject;
+                    txtEmailMessage.Text = dFBookWorkbook.Email.Message;
 
-                    reportGroup.Visible = true;
+                    gbWorkbook.Visible = true;
                     break;
 
                 case "Worksheet":
                     dFBookReport dFBookReport = (dFBookReport)dFBookPublisherNode.Node;
                     // A worksheet node sits two levels below its workbook node, so Parent.Parent
                     // is assumed to exist here.
-                    dFBookPublisherNode dFBookPublisherNodeWorkbook = (dFBookPublisherNode)bookTree.SelectedNode.Parent.Parent.Tag;
+                    dFBookPublisherNode dFBookPublisherNodeWorkbook = (dFBookPublisherNode)treeViewBook.SelectedNode.Parent.Parent.Tag;
 
-                    includeHiddenCheck.Checked = dFBookReport.Disabled;
+                    chkWorksheetDisabled.Checked = dFBookReport.Disabled;
                     // With cached reports the path and name go to the cache boxes; otherwise the
                     // path and name are joined with a backslash, so "C:\Books" and "Sales.xlsx"
                     // show as "C:\Books\Sales.xlsx".
                     if (currentBook.UseCachedReports)
                     {
-                        cachePathBox.Text = dFBookReport.WorkbookPath;
-                        cacheBox.Text = dFBookReport.WorkbookName;
+                        txtPublishedCachePath.Text = dFBookReport.WorkbookPath;
+                        txtCachedWBTemplate.Text = dFBookReport.WorkbookName;
                     }
                     else
                     {
-                        filterNameBox.Text = dFBookReport.WorkbookPath + "\\" + dFBookReport.WorkbookName;
-                        filterValueBox.Text = dFBookReport.SheetName;
-                        dimensionBox.Text = dFBookReport.WorksheetNameTemplate;
+                        txtReportWorkbook.Text = dFBookReport.WorkbookPath + "\\" + dFBookReport.WorkbookName;
+                        txtReportWorksheet.Text = dFBookReport.SheetName;
+                        txtTemplateWSName.Text = dFBookReport.WorksheetNameTemplate;
                     }
 
 
-                    filterGroup.Visible = true;
+                    gbReport.Visible = true;
                     break;
 
                 case "WBFixedFilters":
@@ -105,38 +105,38 @@ namespace pelroNix
 
                     // The grid's Tag holds the view that the grid edits; RefreshSlicerGrid and the
                     // cell click handler read it back from here.
-                    filtersGrid.Tag = dFBookFilters.FilterView;
+                    dgvReportSlicer.Tag = dFBookFilters.FilterView;
 
                     // The node type is kept on the combo so the model change handler can tell
                     // workbook filters from book filters.
-                    formatCombo.Tag = dFBookPublisherNode.NodeType;
+                    cboModel.Tag = dFBookPublisherNode.NodeType;
                     // Resetting to -1 before choosing the model makes the selection change even
                     // when the same model is chosen again, so the change handler refreshes the
                     // filter grid for this node.
-                    formatCombo.SelectedIndex = -1;
-                    formatCombo.SelectedIndex = formatCombo.FindStringExact(dFBookFilters.Model);
+                    cboModel.SelectedIndex = -1;
+                    cboModel.SelectedIndex = cboModel.FindStringExact(dFBookFilters.Model);
 
-                    emailGroup.Visible = true;
+                    gbFixedFilters.Visible = true;
                     break;
                 case "BookFixedFilters":
                     dFBookFilters = (dFBookFilters)dFBookPublisherNode.Node;
 
-                    filtersGrid.Tag = dFBookFilters.FilterView;
+                    dgvReportSlicer.Tag = dFBookFilters.FilterView;
 
-                    formatCombo.Tag = dFBookPublisherNode.NodeType;
-                    formatCombo.SelectedIndex = -1;
-                    formatCombo.SelectedIndex = formatCombo.FindStringExact(dFBookFilters.Model);
+                    cboModel.Tag = dFBookPublisherNode.NodeType;
+                    cboModel.SelectedIndex = -1;
+                    cboModel.SelectedIndex = cboModel.FindStringExact(dFBookFilters.Model);
 
-                    emailGroup.Visible = true;
+                    gbFixedFilters.Visible = true;
                     break;
                 case "WBDynamicFilter":
                     dFDynamicFilter dFDynamicFilter = (dFDynamicFilter)dFBookPublisherNode.Node;
-                    filtersGrid.Tag = dFDynamicFilter;
-                    sheetGroup.Visible = true;
+                    dgvReportSlicer.Tag = dFDynamicFilter;
+                    gbDynamicFilter.Visible = true;
 
                     // A dynamic filter node also sits two levels below its workbook node; that
                     // workbook's fixed filters decide which model the dimensions come from.
-                    dFBookWorkbook = (dFBookWorkbook)((dFBookPublisherNode)(bookTree.SelectedNode.Parent.Parent.Tag)).Node;
+                    dFBookWorkbook = (dFBookWorkbook)((dFBookPublisherNode)(treeViewBook.SelectedNode.Parent.Parent.Tag)).Node;
                     // "<Current Model>" is resolved in two steps: a workbook set to it takes the
                     // book's model, and if the book is also set to it, the application's selected
                     // cube is used.
@@ -146,24 +146,24 @@ namespace pelroNix
                     Model = Model == "<Current Model>"
                         ? dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube
                         : Model;
-                    dimensionCombo.Tag = Model;
+                    cboDimension.Tag = Model;
 
-                    iterateSheetsRadio.Checked = dFDynamicFilter.IterateToSheets;
-                    excelRadio.Checked = !dFDynamicFilter.IterateToSheets;
+                    rdoToWorksheet.Checked = dFDynamicFilter.IterateToSheets;
+                    rdoToWorkbook.Checked = !dFDynamicFilter.IterateToSheets;
 
 
                     DataTable dfd;
                     // Throws if the resolved model has no entry in dFModelInfo.
                     dfd = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModelInfo[Model].dFDimensions;
-                    dimensionCombo.Items.Clear();
+                    cboDimension.Items.Clear();
                     for (int i = 0; i < dfd.Rows.Count; i++)
                     {
-                        dimensionCombo.Items.Add(dfd.Rows[i]["Dimension"].ToString().Fixlabel(dfd.Rows[i]["Dimension"].ToString()));
+                        cboDimension.Items.Add(dfd.Rows[i]["Dimension"].ToString().Fixlabel(dfd.Rows[i]["Dimension"].ToString()));
                     }
 
                     // FindStringExact returns -1 when the stored dimension is not in the list,
                     // which leaves no dimension selected.
-                    dimensionCombo.SelectedIndex = dimensionCombo.FindStringExact(dFDynamicFilter.Dimension);
+                    cboDimension.SelectedIndex = cboDimension.FindStringExact(dFDynamicFilter.Dimension);
 
                     // Each filter type shows its own input: Expand uses the member box and browse
                     // button, List uses the member list and browse button, Range uses the named
@@ -171,65 +171,65 @@ namespace pelroNix
                     switch (dFDynamicFilter.Type)
                     {
                         case "Expand":
-                            browseButton.Visible = true;
-                            expandMembersBox.Visible = true;
-                            listMembersBox.Visible = false;
-                            listCombo.Visible = false;
-                            expandTypeRadio.Checked = true;
+                            btnMemberSelect.Visible = true;
+                            txtMember.Visible = true;
+                            lstMember.Visible = false;
+                            cboNamedRange.Visible = false;
+                            rdoExpand.Checked = true;
 
-                            expandMembersBox.Tag = dFDynamicFilter.MemberList;
-                            expandLevelsBox.Text = dFDynamicFilter.ExpandLevels.ToString();
-                            autoRefreshCheck.Checked = dFDynamicFilter.ExcludeCurrentMember;
-                            exportAllRadio.Checked = dFDynamicFilter.IncludeParentLevelMembers;
-                            singleReportRadio.Checked = !dFDynamicFilter.IncludeParentLevelMembers;
+                            txtMember.Tag = dFDynamicFilter.MemberList;
+                            txtExpandLevels.Text = dFDynamicFilter.ExpandLevels.ToString();
+                            chkExcludeCurrentMbr.Checked = dFDynamicFilter.ExcludeCurrentMember;
+                            rdoIncludeParentLevel.Checked = dFDynamicFilter.IncludeParentLevelMembers;
+                            rdoIncludeBaseLevel.Checked = !dFDynamicFilter.IncludeParentLevelMembers;
                             // The leaf exclusion option only applies with cached reports;
                             // otherwise it is hidden and cleared so no stale value remains.
                             if (currentBook.UseCachedReports)
                             {
-                                cacheExcludeLeafCheck.Visible = true;
-                                cacheExcludeLeafCheck.Checked = dFDynamicFilter.CacheExcludeLeafMembers;
+                                chkExcludeLeafMembers.Visible = true;
+                                chkExcludeLeafMembers.Checked = dFDynamicFilter.CacheExcludeLeafMembers;
                             }
                             else
                             {
-                                cacheExcludeLeafCheck.Visible = false;
-                                cacheExcludeLeafCheck.Checked = false;
+                                chkExcludeLeafMembers.Visible = false;
+                                chkExcludeLeafMembers.Checked = false;
                             }
 
                             // An empty member list stands for the member of the current view, and
                             // only the first member's label is shown.
                             if (dFDynamicFilter.MemberList.Count == 0)
                             {
-                                expandMembersBox.Text = "<Current View Member>";
+                                txtMember.Text = "<Current View Member>";
                             }
                             else
                             {
-                                expandMembersBox.Text = ((dFMember)dFDynamicFilter.MemberList[0]).Label;
+                                txtMember.Text = ((dFMember)dFDynamicFilter.MemberList[0]).Label;
                             }
                             break;
                         case "List":
-                            cacheExcludeLeafCheck.Visible = false;
-                            cacheExcludeLeafCheck.Checked = false;
+                            chkExcludeLeafMembers.Visible = false;
+                            chkExcludeLeafMembers.Checked = false;
 
-                            browseButton.Visible = true;
-                            listMembersBox.Visible = true;
-                            expandMembersBox.Visible = false;
-                            listCombo.Visible = false;
+                            btnMemberSelect.Visible = true;
+                            lstMember.Visible = true;
+                            txtMember.Visible = false;
+                            cboNamedRange.Visible = false;
 
-                            htmlRadio.Checked = true;
+                            rdoList.Checked = true;
 
                             FillMemberList(dFDynamicFilter.MemberList);
                             break;
                         case "Range":
-                            cacheExcludeLeafCheck.Visible = false;
-                            cacheExcludeLeafCheck.Checked = false;
+                            chkExcludeLeafMembers.Visible = false;
+                            chkExcludeLeafMembers.Checked = false;
 
-                            listCombo.Visible = true;
-                            browseButton.Visible = false;
-                            expandMembersBox.Visible = false;
-                            listMembersBox.Visible = false;
+                            cboNamedRange.Visible = true;
+                            btnMemberSelect.Visible = false;
+                            txtMember.Visible = false;
+                            lstMember.Visible = false;
 
-                            csvRadio.Checked = true;
-                            listCombo.SelectedIndex = listCombo.FindStringExact(dFDynamicFilter.NamedRange);
+                            rdoNamedRange.Checked = true;
+                            cboNamedRange.SelectedIndex = cboNamedRange.FindStringExact(dFDynamicFilter.NamedRange);
                             break;
                     }
                     break;
@@ -245,19 +245,19 @@ namespace pelroNix
             {
                 return;
             }
-            listMembersBox.Items.Clear();
+            lstMember.Items.Clear();
             // Members are added in the dictionary's insertion order, and the dictionary itself is
             // kept in Tag so later edits use the same object.
             foreach (dFMember dfm in setMemberNames.Values)
             {
-                int i = listMembersBox.Items.Add(dfm.Label);
+                int i = lstMember.Items.Add(dfm.Label);
             }
-            listMembersBox.Tag = setMemberNames;
+            lstMember.Tag = setMemberNames;
             // Select the first member only when there is one; index 0 on an empty list box would
             // throw.
             if (setMemberNames.Count > 0)
             {
-                listMembersBox.SelectedIndex = 0;
+                lstMember.SelectedIndex = 0;
             }
         }
 
@@ -267,101 +267,101 @@ namespace pelroNix
         /// </summary>
         private void RefreshSlicerGrid(string newModel)
         {
-            dFCurrentView parsedDFCV = (dFCurrentView)filtersGrid.Tag;
+            dFCurrentView parsedDFCV = (dFCurrentView)dgvReportSlicer.Tag;
 
             dFGlobals.SetSlicertoCVMember(newModel, ref parsedDFCV);
 
 
-            filtersGrid.Rows.Clear();
+            dgvReportSlicer.Rows.Clear();
             foreach (
                 KeyValuePair<string, CloneableList<dFMember>> item 
                 in parsedDFCV.Slicer)
             {
                 // Only the first member of each slicer entry is shown, so an entry with no members
                 // would throw here.
-                filtersGrid.Rows.Add(item.Value[0].Dimension, item.Value[0].Label);
+                dgvReportSlicer.Rows.Add(item.Value[0].Dimension, item.Value[0].Label);
             }
 
             // The parsed view is stored back because it is passed by ref and may have been
             // replaced.
-            filtersGrid.Tag = parsedDFCV;
+            dgvReportSlicer.Tag = parsedDFCV;
         }
 
         private void InitializeControls(object sender, EventArgs e)
         {
-            formatCombo.DropDownStyle = ComboBoxStyle.DropDownList;
-            formatCombo.DrawMode = DrawMode.OwnerDrawFixed;
-            formatCombo.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
+            cboModel.DropDownStyle = ComboBoxStyle.DropDownList;
+            cboModel.DrawMode = DrawMode.OwnerDrawFixed;
+            cboModel.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
 
             // Index 0 of the model combo is always the "<Current Model>" entry, ahead of the
             // models of the current application.
-            int i = formatCombo.Items.Add("<Current Model>".Fixlabel("Current Model"));
-            formatCombo.ValueMember = "Value";
-            formatCombo.DisplayMember = "Text";
+            int i = cboModel.Items.Add("<Current Model>".Fixlabel("Current Model"));
+            cboModel.ValueMember = "Value";
+            cboModel.DisplayMember = "Text";
 
             string ModelName;
             for (i = 0; i < dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModels.Rows.Count; i++)
             {
                 ModelName = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModels.Rows[i]["Label"].ToString();
-                formatCombo.Items.Add(ModelName.Fixlabel(ModelName));
+                cboModel.Items.Add(ModelName.Fixlabel(ModelName));
             }
 
-            emailFormatCombo.DropDownStyle = ComboBoxStyle.DropDownList;
-            emailFormatCombo.DrawMode = DrawMode.OwnerDrawFixed;
-            emailFormatCombo.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-            emailFormatCombo.ValueMember = "Value";
-            emailFormatCombo.DisplayMember = "Text";
+            cbodFLists.DropDownStyle = ComboBoxStyle.DropDownList;
+            cbodFLists.DrawMode = DrawMode.OwnerDrawFixed;
+            cbodFLists.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
+            cbodFLists.ValueMember = "Value";
+            cbodFLists.DisplayMember = "Text";
 
             // The first email format entry is an empty label, so a book with no list label selects
             // index 0.
-            i = emailFormatCombo.Items.Add("".Fixlabel("False"));
+            i = cbodFLists.Items.Add("".Fixlabel("False"));
 
             DataTable dataTable = dFGlobals.GetApplicationData("LISTS", "");
             if (dataTable != null)
             {
                 foreach (DataRow dfr in dataTable.Rows)
                 {
-                    emailFormatCombo.Items.Add(dfr["Label"].ToString().Fixlabel(dfr["Label"].ToString()));
+                    cbodFLists.Items.Add(dfr["Label"].ToString().Fixlabel(dfr["Label"].ToString()));
                 }
             }
 
 
             // Index 0 always exists because the empty entry was added above, so this never throws.
-            emailFormatCombo.SelectedIndex = 0;
-            if (emailFormatCombo.Items.Count > 0)
+            cbodFLists.SelectedIndex = 0;
+            if (cbodFLists.Items.Count > 0)
             {
-                emailFormatCombo.Enabled = true;
+                cbodFLists.Enabled = true;
             }
 
 
 
-            dimensionCombo.DropDownStyle = ComboBoxStyle.DropDownList;
-            dimensionCombo.DrawMode = DrawMode.OwnerDrawFixed;
-            dimensionCombo.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-            dimensionCombo.ValueMember = "Value";
-            dimensionCombo.DisplayMember = "Text";
+            cboDimension.DropDownStyle = ComboBoxStyle.DropDownList;
+            cboDimension.DrawMode = DrawMode.OwnerDrawFixed;
+            cboDimension.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
+            cboDimension.ValueMember = "Value";
+            cboDimension.DisplayMember = "Text";
 
-            listCombo.DropDownStyle = ComboBoxStyle.DropDownList;
-            listCombo.DrawMode = DrawMode.OwnerDrawFixed;
-            listCombo.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-            listCombo.ValueMember = "Value";
-            listCombo.DisplayMember = "Text";
+            cboNamedRange.DropDownStyle = ComboBoxStyle.DropDownList;
+            cboNamedRange.DrawMode = DrawMode.OwnerDrawFixed;
+            cboNamedRange.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
+            cboNamedRange.ValueMember = "Value";
+            cboNamedRange.DisplayMember = "Text";
             // An empty first entry lets a range filter have no named range chosen; only ranges
             // with the "DF_" prefix follow.
-            i = listCombo.Items.Add("".Fixlabel(""));
+            i = cboNamedRange.Items.Add("".Fixlabel(""));
 
             foreach (KeyValuePair<string, string> key in dFGlobals.FindAllNamedRangesLike("DF_", "ALL"))
             {
-                i = listCombo.Items.Add(key.Key.Fixlabel(key.Key));
+                i = cboNamedRange.Items.Add(key.Key.Fixlabel(key.Key));
             }
-            listCombo.SelectedIndex = 0;
+            cboNamedRange.SelectedIndex = 0;
 
             // The display mode handlers are attached after the combos are filled, so filling them
             // does not raise these events.
-            expandTypeRadio.CheckedChanged += new EventHandler(OnDisplayModeChanged);
-            htmlRadio.CheckedChanged += new EventHandler(OnDisplayModeChanged);
-            csvRadio.CheckedChanged += new EventHandler(OnDisplayModeChanged);
-            expandMembersBox.ReadOnly = true;
+            rdoExpand.CheckedChanged += new EventHandler(OnDisplayModeChanged);
+            rdoList.CheckedChanged += new EventHandler(OnDisplayModeChanged);
+            rdoNamedRange.CheckedChanged += new EventHandler(OnDisplayModeChanged);
+            txtMember.ReadOnly = true;
 
         }
 
@@ -374,12 +374,12 @@ namespace pelroNix
         private void ModelComboChanged(object sender, EventArgs e)
         {
             // Skip the -1 reset that TreeViewAfterSelect makes before choosing the real model.
-            if (formatCombo.SelectedIndex != -1)
+            if (cboModel.SelectedIndex != -1)
             {
-                string tmpModel = ((ComboBoxItem)formatCombo.SelectedItem).Text;
+                string tmpModel = ((ComboBoxItem)cboModel.SelectedItem).Text;
                 // For workbook filters "<Current Model>" first means the book's model; the
                 // application's selected cube is used only when that is also "<Current Model>".
-                if ((string)formatCombo.Tag == "WBFixedFilters")
+                if ((string)cboModel.Tag == "WBFixedFilters")
                 {
                     if (tmpModel == "<Current Model>")
                     {
@@ -398,7 +398,7 @@ namespace pelroNix
             FolderBrowserDialog pathDialog = new FolderBrowserDialog();
             if (pathDialog.ShowDialog() == DialogResult.OK)
             {
-                publishPathBox.Text = pathDialog.SelectedPath;
+                txtPublishPath.Text = pathDialog.SelectedPath;
             }
         }
 
@@ -421,7 +421,7 @@ namespace pelroNix
         private bool ValidatePublication()
         {
             // Save current node
-            SaveNodeDetails(bookTree.SelectedNode);
+            SaveNodeDetails(treeViewBook.SelectedNode);
 
             // Workbook checks run only when no list label is set; with a list label the book is
             // stored without them.

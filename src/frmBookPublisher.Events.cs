@@ -17,66 +17,66 @@ namespace pelroNix
             {
                 // Hides every mode-specific control first, then shows only the controls for the
                 // checked mode.
-                expandGroup.Visible = false;
-                listCombo.Visible = false;
-                listMembersBox.Visible = false;
-                expandMembersBox.Visible = false;
-                browseButton.Visible = false;
-                moveUpButton.Visible = false;
-                cancelButton.Visible = false;
-                cacheExcludeLeafCheck.Visible = false;
+                gbExpandOptions.Visible = false;
+                cboNamedRange.Visible = false;
+                lstMember.Visible = false;
+                txtMember.Visible = false;
+                btnMemberSelect.Visible = false;
+                btnShiftDown.Visible = false;
+                btnShiftUp.Visible = false;
+                chkExcludeLeafMembers.Visible = false;
 
                 string buttonText = rb.Text;
                 if (buttonText == "Expand")
                 {
-                    expandMembersBox.Visible = true;
-                    expandGroup.Visible = true;
-                    browseButton.Visible = true;
+                    txtMember.Visible = true;
+                    gbExpandOptions.Visible = true;
+                    btnMemberSelect.Visible = true;
                     // The expand box is given its placeholder text and an empty selection only the
                     // first time it is shown, so an earlier choice is kept.
-                    if (expandMembersBox.Tag == null)
+                    if (txtMember.Tag == null)
                     {
-                        expandMembersBox.Text = "<Current View Member>";
-                        expandMembersBox.Tag = new OrderedDictionary();
+                        txtMember.Text = "<Current View Member>";
+                        txtMember.Tag = new OrderedDictionary();
                     }
                     // The exclude-leaf cache option only applies in Expand mode when the book uses
                     // cached reports.
-                    if (currentBook.UseCachedReports) cacheExcludeLeafCheck.Visible = true;
+                    if (currentBook.UseCachedReports) chkExcludeLeafMembers.Visible = true;
                 }
                 else if (buttonText == "List")
                 {
-                    listMembersBox.Visible = true;
-                    browseButton.Visible = true;
-                    moveUpButton.Visible = true;
-                    cancelButton.Visible = true;
+                    lstMember.Visible = true;
+                    btnMemberSelect.Visible = true;
+                    btnShiftDown.Visible = true;
+                    btnShiftUp.Visible = true;
                 }
                 else
-                    listCombo.Visible = true;
+                    cboNamedRange.Visible = true;
             }
         }
 
         private void OnSelectMembersClicked(object sender, EventArgs e)
         {
-            if (dimensionCombo.SelectedItem == null)
+            if (cboDimension.SelectedItem == null)
             {
                 MessageBox.Show("You must first select a dimension!", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                dimensionCombo.Focus();
+                cboDimension.Focus();
                 return;
             }
 
             OrderedDictionary selectedMembers;
-            string dimension = ComboBoxItemCast.Cast(dimensionCombo.SelectedItem).Value.ToString();
-            string modelName = (string)dimensionCombo.Tag;
+            string dimension = ComboBoxItemCast.Cast(cboDimension.SelectedItem).Value.ToString();
+            string modelName = (string)cboDimension.Tag;
 
             String whichControls = "Expand";
-            if (listMembersBox.Visible)
+            if (lstMember.Visible)
             {
                 whichControls = "List";
-                selectedMembers = (OrderedDictionary)listMembersBox.Tag;
+                selectedMembers = (OrderedDictionary)lstMember.Tag;
             }
             else
             {
-                selectedMembers = (OrderedDictionary)expandMembersBox.Tag;
+                selectedMembers = (OrderedDictionary)txtMember.Tag;
             }
 
             // The Tag may not be set yet. Starting from an empty dictionary gives the dialog an
@@ -115,15 +115,15 @@ namespace pelroNix
                 }
                 else
                 {
-                    expandMembersBox.Tag = selectedMembers;
+                    txtMember.Tag = selectedMembers;
                     // The first selected member labels the box. This assumes the dialog returned
                     // at least one member.
-                    expandMembersBox.Text = ((dFMember)selectedMembers[0]).Label;
+                    txtMember.Text = ((dFMember)selectedMembers[0]).Label;
                     // An empty label falls back to the placeholder text used before any selection
                     // was made.
-                    if ((expandMembersBox.Text == ""))
+                    if ((txtMember.Text == ""))
                     {
-                        expandMembersBox.Text = "<Current View Member>";
+                        txtMember.Text = "<Current View Member>";
                     }
                 }
             }
@@ -148,7 +148,7 @@ namespace pelroNix
 
             if (fL.DialogResult == DialogResult.OK)
             {
-                TreeNode tn = bookTree.SelectedNode;
+                TreeNode tn = treeViewBook.SelectedNode;
                 // The selected node's grandparent holds the Book or BookReports node that owns the
                 // Reports collection.
                 dFBookPublisherNode parentNode = (dFBookPublisherNode)tn.Parent.Parent.Tag;
@@ -195,8 +195,8 @@ namespace pelroNix
 
                 myNode.Node = rp;
 
-                filterNameBox.Text = rp.WorkbookPath + @"\" + rp.WorkbookName;
-                filterValueBox.Text = rp.SheetName;
+                txtReportWorkbook.Text = rp.WorkbookPath + @"\" + rp.WorkbookName;
+                txtReportWorksheet.Text = rp.SheetName;
                 tn.Text = $"[{rp.WorkbookName}]{rp.SheetName}";
             }
         }
@@ -206,29 +206,29 @@ namespace pelroNix
             FolderBrowserDialog fileDialog = new FolderBrowserDialog();
             if (fileDialog.ShowDialog() == DialogResult.OK)
             {
-                cachePathBox.Text = fileDialog.SelectedPath;
+                txtPublishedCachePath.Text = fileDialog.SelectedPath;
             }
         }
 
         private void OnFixedFiltersToggled(object sender, EventArgs e)
         {
             CheckBox ck = (CheckBox)sender;
-            dimensionGroup.Visible = false;
-            cacheGroup.Visible = false;
-            TreeNode parentNode = bookTree.Nodes["Book"];
+            gbDFReport.Visible = false;
+            gbCachedReport.Visible = false;
+            TreeNode parentNode = treeViewBook.Nodes["Book"];
             TreeNode fixedFilterNode = parentNode.Nodes["BookFixedFilters"];
             TreeNode standardReports = parentNode.Nodes["Reports"];
             // Checked shows the cache options and greys out the fixed filter and standard report
             // nodes. Unchecked shows the dimension options and restores normal text colour.
             if (ck.Checked)
             {
-                cacheGroup.Visible = true;
+                gbCachedReport.Visible = true;
                 fixedFilterNode.ForeColor = System.Drawing.SystemColors.GrayText;
                 standardReports.ForeColor = System.Drawing.SystemColors.GrayText;
             }
             else
             {
-                dimensionGroup.Visible = true;
+                gbDFReport.Visible = true;
                 fixedFilterNode.ForeColor = System.Drawing.SystemColors.WindowText;
                 standardReports.ForeColor = System.Drawing.SystemColors.WindowText;
             }
@@ -240,9 +240,9 @@ namespace pelroNix
             // Pictures are only rescaled when the vertical DPI scale differs from 1.
             if (dpiScaleY != 1f)
             {
-                PictureScaler.ScalePicture(topLeftPicture, dpiScaleY);
-                PictureScaler.ScalePicture(bottomPicture, dpiScaleY);
-                PictureScaler.ScalePicture(topRightPicture, dpiScaleY);
+                PictureScaler.ScalePicture(pbxPublishFileNameTip, dpiScaleY);
+                PictureScaler.ScalePicture(pbxTemplateWBNameTip, dpiScaleY);
+                PictureScaler.ScalePicture(pbxTemplateWSNameTip, dpiScaleY);
             }
         }
 
@@ -259,22 +259,22 @@ namespace pelroNix
 
         private void OnMoveUpClicked(object sender, EventArgs e)
         {
-            int i = listMembersBox.SelectedIndex;
+            int i = lstMember.SelectedIndex;
             // Also returns when the top item is selected (0) or nothing is selected (-1).
-            if (listMembersBox.Items.Count == 0 || i <= 0)
+            if (lstMember.Items.Count == 0 || i <= 0)
             {
                 return;
             }
 
             SwapMemberPosition(i);
-            listMembersBox.SelectedIndex = i - 1;
+            lstMember.SelectedIndex = i - 1;
         }
 
         private void OnMoveDownClicked(object sender, EventArgs e)
         {
-            int i = listMembersBox.SelectedIndex;
+            int i = lstMember.SelectedIndex;
             // Also returns when the bottom item is selected or nothing is selected (-1).
-            if (listMembersBox.Items.Count == 0 || i < 0 || i == listMembersBox.Items.Count - 1)
+            if (lstMember.Items.Count == 0 || i < 0 || i == lstMember.Items.Count - 1)
             {
                 return;
             }
@@ -282,7 +282,7 @@ namespace pelroNix
             // Swapping i with i+1 is the same as moving i+1 up. The selection then follows the
             // moved item to i+1.
             SwapMemberPosition(i + 1);
-            listMembersBox.SelectedIndex = i + 1;
+            lstMember.SelectedIndex = i + 1;
         }
 
         /// <summary>
@@ -293,18 +293,18 @@ namespace pelroNix
         /// </summary>
         private void SwapMemberPosition(int iListBoxIndexZeroBased)
         {
-            OrderedDictionary dNewMbrs = (OrderedDictionary)listMembersBox.Tag;
+            OrderedDictionary dNewMbrs = (OrderedDictionary)lstMember.Tag;
             dFMember mbr = (dFMember)dNewMbrs[iListBoxIndexZeroBased];
 
-            listMembersBox.Items.RemoveAt(iListBoxIndexZeroBased);
-            listMembersBox.Items.Insert(iListBoxIndexZeroBased - 1, mbr.Label);
+            lstMember.Items.RemoveAt(iListBoxIndexZeroBased);
+            lstMember.Items.Insert(iListBoxIndexZeroBased - 1, mbr.Label);
 
             // The dictionary key is the member label. RemoveAt frees that key before Insert reuses
             // it, so this order avoids a duplicate-key error.
             dNewMbrs.RemoveAt(iListBoxIndexZeroBased);
             dNewMbrs.Insert(iListBoxIndexZeroBased - 1, mbr.Label, mbr);
 
-            listMembersBox.Tag = dNewMbrs;
+            lstMember.Tag = dNewMbrs;
         }
 
         protected override void Dispose(bool disposing)

@@ -62,12 +62,12 @@ namespace pelroNix
             // collection and the tree can be matched one to one.
             dFBWB.DynamicFilters.Add(dynFlt.GUID, dynFlt);
             TreeNode tnDynamicFilter = AddDynamicFilterNode(tnDynamicFilters, dynFlt, -1);
-            this.listMembersBox.Items.Clear();
-            this.listMembersBox.Tag = null;
+            this.lstMember.Items.Clear();
+            this.lstMember.Tag = null;
             tnDynamicFilters.ExpandAll();
             if (tnDynamicFilter != null)
             {
-                this.bookTree.SelectedNode = tnDynamicFilter;
+                this.treeViewBook.SelectedNode = tnDynamicFilter;
             }
             return;
         }
@@ -90,8 +90,8 @@ namespace pelroNix
             dynFlt.GUID = System.Guid.NewGuid().ToString();
             dFBWB.DynamicFilters.Add(dynFlt.GUID, dynFlt);
             TreeNode tnDynamicFilter = AddDynamicFilterNode(tnDynamicFilters, dynFlt, selDynFltIdx);
-            this.listMembersBox.Items.Clear();
-            this.listMembersBox.Tag = null;
+            this.lstMember.Items.Clear();
+            this.lstMember.Tag = null;
             tnDynamicFilters.ExpandAll();
             if (tnDynamicFilter != null)
             {
@@ -99,7 +99,7 @@ namespace pelroNix
                 // detail fields into whatever node is selected; the flag stops that for this one
                 // change and is cleared straight after.
                 isReady = true;
-                this.bookTree.SelectedNode = tnDynamicFilter;
+                this.treeViewBook.SelectedNode = tnDynamicFilter;
                 isReady = false;
             }
             return;
@@ -110,7 +110,7 @@ namespace pelroNix
             dFBookPublisherNode pBookNode = (dFBookPublisherNode)tnDynamicFilter.Parent.Parent.Tag;
             dFDynamicFilter dFWS =(dFDynamicFilter) ((dFBookPublisherNode)tnDynamicFilter.Tag).Node;
             bool bRemoved = ((dFBookWorkbook)pBookNode.Node).DynamicFilters.Remove(dFWS.GUID);
-            bookTree.Nodes.Remove(tnDynamicFilter);
+            treeViewBook.Nodes.Remove(tnDynamicFilter);
             return;
         }
 
@@ -168,7 +168,7 @@ namespace pelroNix
             tnReports.Expand();
             if (tnWS != null)
             {
-                bookTree.SelectedNode = tnWS;
+                treeViewBook.SelectedNode = tnWS;
             }
             return;
         }
@@ -204,7 +204,7 @@ namespace pelroNix
             tnWSNode.Expand();
             if (tnWS != null)
             {
-                bookTree.SelectedNode = tnWS;
+                treeViewBook.SelectedNode = tnWS;
             }
             return;
         }
@@ -223,7 +223,7 @@ namespace pelroNix
             {
             ((dFBookWorkbook)pWSBkNode.Node).Reports.Remove("[" + delFBWS.WorkbookPath + "\\" + delFBWS.WorkbookName + "]" + delFBWS.SheetName);
             }
-             bookTree.Nodes.Remove(tnReports);
+             treeViewBook.Nodes.Remove(tnReports);
             return;
         }
 
@@ -253,7 +253,7 @@ namespace pelroNix
         {
             // Saving runs before the cancel check, so edits reach the old node even when the move
             // is refused. A node drawn in GrayText can never be selected.
-            SaveNodeDetails(this.bookTree.SelectedNode);
+            SaveNodeDetails(this.treeViewBook.SelectedNode);
             if (SystemColors.GrayText == e.Node.ForeColor) {
                 e.Cancel = true;
             }
@@ -275,37 +275,37 @@ namespace pelroNix
                  case "Book":
                     dFBook pBook;
                     pBook = (dFBook)sBN.Node;
-                    pBook.PublishPath = publishPathBox.Text;
-                    pBook.CreateOutline = createOutlineCheck.Checked;
-                    pBook.CreatePublishedFileIndex = createIndexCheck.Checked;
-                    pBook.ClearFolder = clearFolderCheck.Checked;
-                    pBook.EmailReports = attachPdfCheck.Checked;
-                    if (emailFormatCombo.SelectedItem != null)
+                    pBook.PublishPath = txtPublishPath.Text;
+                    pBook.CreateOutline = chkBookOutline.Checked;
+                    pBook.CreatePublishedFileIndex = chkPublishIndex.Checked;
+                    pBook.ClearFolder = chkClearReports.Checked;
+                    pBook.EmailReports = chkEmailReports.Checked;
+                    if (cbodFLists.SelectedItem != null)
                     {
-                        pBook.ZallaNorListLabel = ((ComboBoxItem)emailFormatCombo.SelectedItem).Value.ToString();
+                        pBook.ZallaNorListLabel = ((ComboBoxItem)cbodFLists.SelectedItem).Value.ToString();
                     }
-                    pBook.UseCachedReports = cacheEnabledCheck.Checked;
+                    pBook.UseCachedReports = chkUseCachedReports.Checked;
                     break;
 
                  case "BookEmail":
                     dFBookEmail pBkEmail;
                     pBkEmail = (dFBookEmail)sBN.Node;
-                    pBkEmail.Sendto = bookEmailSendToBox.Text;
-                    pBkEmail.Subject = bookEmailSubjectBox.Text;
-                    pBkEmail.Message = bookEmailMessageBox.Text;
+                    pBkEmail.Sendto = txtBookEmailSendto.Text;
+                    pBkEmail.Subject = txtBookEmailSubject.Text;
+                    pBkEmail.Message = txtBookEmailMessage.Text;
                     break;
                 case "Workbook":
                     dFBookWorkbook pWSBookB;
                     pWSBookB = (dFBookWorkbook)sBN.Node;
-                    pWSBookB.PublishFileName = publishFileNameBox.Text;
+                    pWSBookB.PublishFileName = txtPublishFileName.Text;
                     // When the save-file radio is checked the format is XLS, otherwise PDF.
-                    pWSBookB.OutputFormat = saveFileRadio.Checked ? "XLS" : "PDF";
-                    pWSBookB.Disabled = sendCopyCheck.Checked;
-                    pWSBookB.CreateIndexPublishedWS = cacheAutoCheck.Checked;
-                    pWSBookB.SortWSTabs = enabledCheck.Checked;
-                    pWSBookB.Email.Sendto = messageBox.Text;
-                    pWSBookB.Email.Subject = recipientBox.Text;
-                    pWSBookB.Email.Message = subjectBox.Text;
+                    pWSBookB.OutputFormat = rdoExcelWB.Checked ? "XLS" : "PDF";
+                    pWSBookB.Disabled = chkWBDisabled.Checked;
+                    pWSBookB.CreateIndexPublishedWS = chkCreateIndexPublishedWS.Checked;
+                    pWSBookB.SortWSTabs = chkSortWSTabs.Checked;
+                    pWSBookB.Email.Sendto = txtEmailSendTo.Text;
+                    pWSBookB.Email.Subject = txtEmailSubject.Text;
+                    pWSBookB.Email.Message = txtEmailMessage.Text;
                     // The tree label follows the edited publish file name.
                     SelectedNode.Text = pWSBookB.PublishFileName;
                     break;
@@ -313,22 +313,22 @@ namespace pelroNix
                 case "Worksheet":
                     dFBookReport pWSReport;
                     pWSReport = (dFBookReport)sBN.Node;
-                    pWSReport.Disabled = includeHiddenCheck.Checked;
+                    pWSReport.Disabled = chkWorksheetDisabled.Checked;
                     // With cached reports the report points at the cache location, and the sheet
                     // name and template are cleared. Otherwise the path and file name are split
                     // out of one full-path box.
                     if (currentBook.UseCachedReports) { 
                         pWSReport.OpenFromLibrary = false;
-                        pWSReport.WorkbookPath = cachePathBox.Text;
-                        pWSReport.WorkbookName = cacheBox.Text;
+                        pWSReport.WorkbookPath = txtPublishedCachePath.Text;
+                        pWSReport.WorkbookName = txtCachedWBTemplate.Text;
                         pWSReport.SheetName = "";
                         pWSReport.WorksheetNameTemplate = "";
                     }
                     else {
-                        pWSReport.WorkbookPath = System.IO.Path.GetDirectoryName(filterNameBox.Text);
-                        pWSReport.WorkbookName = System.IO.Path.GetFileName(filterNameBox.Text);
-                        pWSReport.SheetName = filterValueBox.Text;
-                        pWSReport.WorksheetNameTemplate = dimensionBox.Text;
+                        pWSReport.WorkbookPath = System.IO.Path.GetDirectoryName(txtReportWorkbook.Text);
+                        pWSReport.WorkbookName = System.IO.Path.GetFileName(txtReportWorkbook.Text);
+                        pWSReport.SheetName = txtReportWorksheet.Text;
+                        pWSReport.WorksheetNameTemplate = txtTemplateWSName.Text;
                     }
                     // The label is rebuilt from the saved fields. The report's collection key is
                     // not updated here, so a removal keyed on these fields looks up a different
@@ -340,44 +340,44 @@ namespace pelroNix
                     dFBookFilters pWSF=(dFBookFilters)sBN.Node;
                     // This cast runs without a null check, unlike the other combos, so it needs an
                     // item to be selected.
-                    pWSF.Model = ((ComboBoxItem)formatCombo.SelectedItem).Value.ToString();
-                    pWSF.FilterView = (dFCurrentView)filtersGrid.Tag;
+                    pWSF.Model = ((ComboBoxItem)cboModel.SelectedItem).Value.ToString();
+                    pWSF.FilterView = (dFCurrentView)dgvReportSlicer.Tag;
                     break;
                 case "WBDynamicFilter":
                     dFDynamicFilter pWS= (dFDynamicFilter)sBN.Node;
-                    pWS.IterateToSheets = iterateSheetsRadio.Checked;
-                    if (dimensionCombo.SelectedItem != null)
+                    pWS.IterateToSheets = rdoToWorksheet.Checked;
+                    if (cboDimension.SelectedItem != null)
                     {
-                        pWS.Dimension = ((ComboBoxItem)dimensionCombo.SelectedItem).Value.ToString();
+                        pWS.Dimension = ((ComboBoxItem)cboDimension.SelectedItem).Value.ToString();
                     }
                     SelectedNode.Text = pWS.Dimension;
                     // Text that is not a whole number stores 1 as the expand level.
-                    if (!int.TryParse(expandLevelsBox.Text, out pWS.ExpandLevels))
+                    if (!int.TryParse(txtExpandLevels.Text, out pWS.ExpandLevels))
                     {
                         pWS.ExpandLevels = 1;
                     }
-                    pWS.ExcludeCurrentMember = autoRefreshCheck.Checked;
-                    pWS.IncludeParentLevelMembers = exportAllRadio.Checked;
+                    pWS.ExcludeCurrentMember = chkExcludeCurrentMbr.Checked;
+                    pWS.IncludeParentLevelMembers = rdoIncludeParentLevel.Checked;
                     // The radio buttons pick the filter type: Expand, List, or Range when neither
                     // of the first two is checked. For Range the member list is reset to an empty
                     // dictionary.
-                    if (expandTypeRadio.Checked)
+                    if (rdoExpand.Checked)
                     {
                         pWS.Type = "Expand";
-                        pWS.MemberList = (OrderedDictionary)expandMembersBox.Tag;
-                        pWS.CacheExcludeLeafMembers = cacheExcludeLeafCheck.Checked;
+                        pWS.MemberList = (OrderedDictionary)txtMember.Tag;
+                        pWS.CacheExcludeLeafMembers = chkExcludeLeafMembers.Checked;
                     }
-                    else if (htmlRadio.Checked)
+                    else if (rdoList.Checked)
                     {
                         pWS.Type = "List";
-                        pWS.MemberList = (OrderedDictionary)listMembersBox.Tag;
+                        pWS.MemberList = (OrderedDictionary)lstMember.Tag;
                         pWS.CacheExcludeLeafMembers = false;
                     }
                     else 
                     {
                         pWS.Type = "Range";
                         pWS.MemberList = new OrderedDictionary();
-                        pWS.NamedRange = ((ComboBoxItem)listCombo.SelectedItem).Value.ToString();
+                        pWS.NamedRange = ((ComboBoxItem)cboNamedRange.SelectedItem).Value.ToString();
                         pWS.CacheExcludeLeafMembers = false; 
                     }
                     break;

@@ -20,183 +20,183 @@ namespace pelroNix
 
 		private IContainer components;
 
-		private TreeView bookTree;
+		private TreeView treeViewBook;
 
-		private Button refreshButton;
+		private Button btnCancel;
 
-		private Button closeButton;
+		private Button btnOK;
 
-		private Button helpButton;
+		private Button btnPublish;
 
-		private GroupBox workbookGroup;
+		private GroupBox gbBook;
 
-		private GroupBox emailGroup;
+		private GroupBox gbFixedFilters;
 
-		private GroupBox reportGroup;
+		private GroupBox gbWorkbook;
 
-		private GroupBox filterGroup;
+		private GroupBox gbReport;
 
-		private TextBox publishPathBox;
+		private TextBox txtPublishPath;
 
-		private Label workbookNameLabel;
+		private Label lblPublishPath;
 
-		private TextBox publishFileNameBox;
+		private TextBox txtPublishFileName;
 
-		private Label sheetNameLabel;
+		private Label lblPublishFile;
 
-		private RadioButton sendEmailRadio;
+		private RadioButton rdoPDF;
 
-		private RadioButton saveFileRadio;
+		private RadioButton rdoExcelWB;
 
-		private GroupBox sheetGroup;
+		private GroupBox gbDynamicFilter;
 
-		private Label formatLabel;
+		private Label lblModel;
 
-		private ComboBox formatCombo;
+		private ComboBox cboModel;
 
-		private Label dimensionLabel;
+		private Label lblReportSlicer;
 
-		private DataGridView filtersGrid;
+		private DataGridView dgvReportSlicer;
 
-		private DataGridViewTextBoxColumn dimensionColumn;
+		private DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
 
-		private DataGridViewTextBoxColumn valueColumn;
+		private DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
 
-		private CheckBox includeHiddenCheck;
+		private CheckBox chkWorksheetDisabled;
 
-		private ComboBox dimensionCombo;
+		private ComboBox cboDimension;
 
-		private Label valueLabel;
+		private Label lblDimension;
 
-		private Label memberLabel;
+		private Label lblMemberSelectionType;
 
-		private GroupBox expandGroup;
+		private GroupBox gbExpandOptions;
 
-		private RadioButton exportAllRadio;
+		private RadioButton rdoIncludeParentLevel;
 
-		private CheckBox autoRefreshCheck;
+		private CheckBox chkExcludeCurrentMbr;
 
-		private Label pathLabel;
+		private Label lblExpandLevels;
 
-		private TextBox expandLevelsBox;
+		private TextBox txtExpandLevels;
 
-		private ComboBox listCombo;
+		private ComboBox cboNamedRange;
 
-		private TextBox expandMembersBox;
+		private TextBox txtMember;
 
-		private Button browseButton;
+		private Button btnMemberSelect;
 
-		private ListBox listMembersBox;
+		private ListBox lstMember;
 
-		private RadioButton singleReportRadio;
+		private RadioButton rdoIncludeBaseLevel;
 
-		private Button runButton;
+		private Button btnPublishPath;
 
-		private GroupBox optionsGroup;
+		private GroupBox gbEmail;
 
-		private TextBox subjectBox;
+		private TextBox txtEmailMessage;
 
-		private TextBox recipientBox;
+		private TextBox txtEmailSubject;
 
-		private TextBox messageBox;
+		private TextBox txtEmailSendTo;
 
-		private Label subjectLabel;
+		private Label lblEmailMessage;
 
-		private Label recipientLabel;
+		private Label lblEmailSubject;
 
-		private Label messageLabel;
+		private Label lblEmailSendTo;
 
-		private CheckBox sendCopyCheck;
+		private CheckBox chkWBDisabled;
 
-		private CheckBox attachPdfCheck;
+		private CheckBox chkEmailReports;
 
-		private CheckBox clearFolderCheck;
+		private CheckBox chkClearReports;
 
-		private ComboBox emailFormatCombo;
+		private ComboBox cbodFLists;
 
-		private GroupBox smtpGroup;
+		private GroupBox gbBookEmail;
 
-		private TextBox bookEmailMessageBox;
+		private TextBox txtBookEmailMessage;
 
-		private TextBox bookEmailSubjectBox;
+		private TextBox txtBookEmailSubject;
 
-		private TextBox bookEmailSendToBox;
+		private TextBox txtBookEmailSendto;
 
-		private Label smtpHostLabel;
+		private Label lblBookEmailMessage;
 
-		private Label smtpPortLabel;
+		private Label lblBookEmailSubject;
 
-		private Label smtpUserLabel;
+		private Label lblBookEmailSendto;
 
-		private Panel leftPanel;
+		private Panel pnlIteration;
 
-		private RadioButton iterateSheetsRadio;
+		private RadioButton rdoToWorksheet;
 
-		private RadioButton excelRadio;
+		private RadioButton rdoToWorkbook;
 
-		private Panel rightPanel;
+		private Panel pnlMemberSelection;
 
-		private RadioButton csvRadio;
+		private RadioButton rdoNamedRange;
 
-		private RadioButton htmlRadio;
+		private RadioButton rdoList;
 
-		private RadioButton expandTypeRadio;
+		private RadioButton rdoExpand;
 
-		private CheckBox createOutlineCheck;
+		private CheckBox chkBookOutline;
 
-		private CheckBox createIndexCheck;
+		private CheckBox chkPublishIndex;
 
-		private Label cacheNameLabel;
+		private Label lblLoadDefinitionList;
 
-		private Label sheetTitleLabel;
+		private Label lblPublishTo;
 
-		private GroupBox dimensionGroup;
+		private GroupBox gbDFReport;
 
-		private TextBox dimensionBox;
+		private TextBox txtTemplateWSName;
 
-		private Label dimensionHintLabel;
+		private Label lblTemplateWSName;
 
-		private Button addFilterButton;
+		private Button btnSelectWS;
 
-		private TextBox filterValueBox;
+		private TextBox txtReportWorksheet;
 
-		private Label filterValueLabel;
+		private Label lblReportWorksheet;
 
-		private TextBox filterNameBox;
+		private TextBox txtReportWorkbook;
 
-		private Label filterNameLabel;
+		private Label lblReportWorkbook;
 
-		private GroupBox cacheGroup;
+		private GroupBox gbCachedReport;
 
-		private TextBox cacheBox;
+		private TextBox txtCachedWBTemplate;
 
-		private Label cacheLabel;
+		private Label lblCachedWBTemplate;
 
-		private Button clearCacheButton;
+		private Button btnPublishedCachePath;
 
-		private TextBox cachePathBox;
+		private TextBox txtPublishedCachePath;
 
-		private Label cachePathLabel;
+		private Label lblPublishedCachePath;
 
-		private CheckBox cacheEnabledCheck;
+		private CheckBox chkUseCachedReports;
 
-		private CheckBox cacheExcludeLeafCheck;
+		private CheckBox chkExcludeLeafMembers;
 
-		private CheckBox cacheAutoCheck;
+		private CheckBox chkCreateIndexPublishedWS;
 
 		private ToolTip toolTip;
 
-		private PictureBox topLeftPicture;
+		private PictureBox pbxPublishFileNameTip;
 
-		private PictureBox topRightPicture;
+		private PictureBox pbxTemplateWSNameTip;
 
-		private PictureBox bottomPicture;
+		private PictureBox pbxTemplateWBNameTip;
 
-		private Button moveUpButton;
+		private Button btnShiftDown;
 
-		private Button cancelButton;
+		private Button btnShiftUp;
 
-		private CheckBox enabledCheck;
+		private CheckBox chkSortWSTabs;
 
 		public string dFAction = "";
 
@@ -222,18 +222,18 @@ namespace pelroNix
 			this.Text = "Book Publisher: " + dFGlobals.ActiveWorkbookName;
 			this.Icon = resources.iMonkey;
 			// These options stay disabled for every book loaded through this form.
-			this.createOutlineCheck.Enabled = false;
-			this.clearFolderCheck.Enabled = false;
-			this.createIndexCheck.Enabled = false;
-			this.emailFormatCombo.Enabled = false;
-			this.toolTip.SetToolTip(this.topLeftPicture, "Syntax to enable a dynamic Publish to File Name using dimension members:\r\n\r\n{{Dimension: PropertyName}}\r\n\r\nExample: Location_{{Entity:Description}}\r\n\r\nResult: Location_US East");
-			this.toolTip.SetToolTip(this.bottomPicture, "Syntax to enable a dynamic Cached Workbook Name using dimension members:\r\n\r\n{{Dimension: PropertyName}}\r\n\r\nExample: Location_{{Entity:Description}}\r\n\r\nResult: Location_US East");
-			this.toolTip.SetToolTip(this.topRightPicture, "Syntax to enable a dynamic Worksheet Name using dimension members:\r\n\r\n{{Dimension: PropertyName}}\r\n\r\nExample: Location_{{Entity:Description}}\r\n\r\nResult: Location_US East");
+			this.chkBookOutline.Enabled = false;
+			this.chkClearReports.Enabled = false;
+			this.chkPublishIndex.Enabled = false;
+			this.cbodFLists.Enabled = false;
+			this.toolTip.SetToolTip(this.pbxPublishFileNameTip, "Syntax to enable a dynamic Publish to File Name using dimension members:\r\n\r\n{{Dimension: PropertyName}}\r\n\r\nExample: Location_{{Entity:Description}}\r\n\r\nResult: Location_US East");
+			this.toolTip.SetToolTip(this.pbxTemplateWBNameTip, "Syntax to enable a dynamic Cached Workbook Name using dimension members:\r\n\r\n{{Dimension: PropertyName}}\r\n\r\nExample: Location_{{Entity:Description}}\r\n\r\nResult: Location_US East");
+			this.toolTip.SetToolTip(this.pbxTemplateWSNameTip, "Syntax to enable a dynamic Worksheet Name using dimension members:\r\n\r\n{{Dimension: PropertyName}}\r\n\r\nExample: Location_{{Entity:Description}}\r\n\r\nResult: Location_US East");
 			// The book has to be loaded before BuildTree, which reads its filters, email, reports
 			// and workbooks.
 			this.currentBook = this.LoadBookPublish();
 			this.BuildTree();
-			this.bookTree.ExpandAll();
+			this.treeViewBook.ExpandAll();
 		}
 
 		/// <summary>
@@ -242,7 +242,7 @@ namespace pelroNix
 		/// </summary>
 		private void BuildTree()
 		{
-			TreeNode node = this.bookTree.Nodes.Add("Book", "Book");
+			TreeNode node = this.treeViewBook.Nodes.Add("Book", "Book");
 			dFBookPublisherNode dfbookPublisherNode = new dFBookPublisherNode();
 			dfbookPublisherNode.NodeType = "Book";
 			dfbookPublisherNode.Node = this.currentBook;
@@ -310,8 +310,8 @@ namespace pelroNix
 			{
 				return;
 			}
-			TreeNode nodeAt = this.bookTree.GetNodeAt(e.X, e.Y);
-			this.bookTree.SelectedNode = nodeAt;
+			TreeNode nodeAt = this.treeViewBook.GetNodeAt(e.X, e.Y);
+			this.treeViewBook.SelectedNode = nodeAt;
 			if (nodeAt == null)
 			{
 				return;
@@ -331,14 +331,14 @@ namespace pelroNix
 					// Each menu item carries the clicked tree node in its Tag, which the click
 					// handlers read back to find their place in the tree.
 					toolStripMenuItem.Tag = nodeAt;
-					contextMenuStrip.Show(this.bookTree, new Point(e.X, e.Y));
+					contextMenuStrip.Show(this.treeViewBook, new Point(e.X, e.Y));
 					return;
 				case "WBDynamicFilters":
 					contextMenuStrip = new ContextMenuStrip();
 					toolStripMenuItem = new ToolStripMenuItem("Add Dynamic Filter", resources.iAdd, new EventHandler(this.AddDynamicFilterClick));
 					contextMenuStrip.Items.Add(toolStripMenuItem);
 					toolStripMenuItem.Tag = nodeAt;
-					contextMenuStrip.Show(this.bookTree, new Point(e.X, e.Y));
+					contextMenuStrip.Show(this.treeViewBook, new Point(e.X, e.Y));
 					return;
 				case "Reports":
 				case "WBReports":
@@ -346,7 +346,7 @@ namespace pelroNix
 					toolStripMenuItem = new ToolStripMenuItem("Add Worksheet(s)", resources.iAdd, new EventHandler(this.AddReportClick));
 					contextMenuStrip.Items.Add(toolStripMenuItem);
 					toolStripMenuItem.Tag = nodeAt;
-					contextMenuStrip.Show(this.bookTree, new Point(e.X, e.Y));
+					contextMenuStrip.Show(this.treeViewBook, new Point(e.X, e.Y));
 					return;
 				case "Workbook":
 					contextMenuStrip = new ContextMenuStrip();
@@ -356,7 +356,7 @@ namespace pelroNix
 					toolStripMenuItem = new ToolStripMenuItem("Delete Workbook", resources.iDelete, new EventHandler(this.OnDeleteWorkbookClick));
 					contextMenuStrip.Items.Add(toolStripMenuItem);
 					toolStripMenuItem.Tag = nodeAt;
-					contextMenuStrip.Show(this.bookTree, new Point(e.X, e.Y));
+					contextMenuStrip.Show(this.treeViewBook, new Point(e.X, e.Y));
 					return;
 				case "Worksheet":
 					contextMenuStrip = new ContextMenuStrip();
@@ -366,7 +366,7 @@ namespace pelroNix
 					toolStripMenuItem = new ToolStripMenuItem("Delete Worksheet", resources.iDelete, new EventHandler(this.RemoveReportClick));
 					contextMenuStrip.Items.Add(toolStripMenuItem);
 					toolStripMenuItem.Tag = nodeAt;
-					contextMenuStrip.Show(this.bookTree, new Point(e.X, e.Y));
+					contextMenuStrip.Show(this.treeViewBook, new Point(e.X, e.Y));
 					return;
 				case "WBDynamicFilter":
 					contextMenuStrip = new ContextMenuStrip();
@@ -376,7 +376,7 @@ namespace pelroNix
 					toolStripMenuItem = new ToolStripMenuItem("Delete Dynamic Filter", resources.iDelete, new EventHandler(this.RemoveDynamicFilterClick));
 					contextMenuStrip.Items.Add(toolStripMenuItem);
 					toolStripMenuItem.Tag = nodeAt;
-					contextMenuStrip.Show(this.bookTree, new Point(e.X, e.Y));
+					contextMenuStrip.Show(this.treeViewBook, new Point(e.X, e.Y));
 					return;
 			}
 		}
@@ -399,7 +399,7 @@ namespace pelroNix
 			// workbook has already been added to the book.
 			if (treeNode != null)
 			{
-				this.bookTree.SelectedNode = treeNode;
+				this.treeViewBook.SelectedNode = treeNode;
 			}
 		}
 
@@ -422,7 +422,7 @@ namespace pelroNix
 			parent.ExpandAll();
 			if (treeNode != null)
 			{
-				this.bookTree.SelectedNode = treeNode;
+				this.treeViewBook.SelectedNode = treeNode;
 			}
 		}
 
@@ -436,7 +436,7 @@ namespace pelroNix
 			dfbook.Workbooks.Remove(dfbookWorkbook.GUID);
 			// Removing the tree node also removes its child filter and worksheet nodes; the data
 			// for those lives inside the workbook just removed.
-			this.bookTree.Nodes.Remove(tag);
+			this.treeViewBook.Nodes.Remove(tag);
 		}
 	}
 }

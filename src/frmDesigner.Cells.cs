@@ -232,9 +232,9 @@ namespace pelroNix
             CheckBox Col_ChkBox = new CheckBox();
             Col_ChkBox.AutoSize = true;
             Col_ChkBox.Height = headerHeight;
-            // The checkbox shows the list name only while downButton.Tag is "1". The Tag always
+            // The checkbox shows the list name only while btnShowHide.Tag is "1". The Tag always
             // holds the name.
-            if ((string)downButton.Tag == "1")
+            if ((string)btnShowHide.Tag == "1")
             {
                 Col_ChkBox.Text = ListName;
             }
@@ -407,7 +407,7 @@ namespace pelroNix
             CheckBox Row_ChkBox = new CheckBox();
             Row_ChkBox.Height = headerCheckHeight;
             Row_ChkBox.Width = checkBoxWidth;
-            if ((string)downButton.Tag == "1")
+            if ((string)btnShowHide.Tag == "1")
             {
                 Row_ChkBox.Text = RowListName;
             }

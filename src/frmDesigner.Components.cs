@@ -19,141 +19,141 @@ namespace pelroNix
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle8 = new System.Windows.Forms.DataGridViewCellStyle();
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle21 = new System.Windows.Forms.DataGridViewCellStyle();
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle41 = new System.Windows.Forms.DataGridViewCellStyle();
-            addRowButton = new System.Windows.Forms.Button();
-            deleteButton = new System.Windows.Forms.Button();
-            applyButton = new System.Windows.Forms.Button();
-            mainTabControl = new System.Windows.Forms.TabControl();
-            designTab = new System.Windows.Forms.TabPage();
-            dimensionGrid = new System.Windows.Forms.DataGridView();
+            btnCancel = new System.Windows.Forms.Button();
+            btnOK = new System.Windows.Forms.Button();
+            btnDeleteReport = new System.Windows.Forms.Button();
+            tabDesigner = new System.Windows.Forms.TabControl();
+            tabBody = new System.Windows.Forms.TabPage();
+            dgvCellSlicer = new System.Windows.Forms.DataGridView();
             slicerLabelColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            slicerHierarchyColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            propertyGrid = new System.Windows.Forms.PropertyGrid();
-            sidePanel2 = new System.Windows.Forms.Panel();
+            MemberLabel = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            pgReportCell = new System.Windows.Forms.PropertyGrid();
+            pnlRptDesigner = new System.Windows.Forms.Panel();
             layoutPanel = new System.Windows.Forms.TableLayoutPanel();
-            addButton = new System.Windows.Forms.Button();
-            sizeLabel = new System.Windows.Forms.Label();
-            subtitleLabel = new System.Windows.Forms.Label();
-            sectionsTab = new System.Windows.Forms.TabPage();
-            createTuplesCheck = new System.Windows.Forms.CheckBox();
-            tupleLabel = new System.Windows.Forms.Label();
-            dependentCombo = new System.Windows.Forms.ComboBox();
-            useExcelFormatCheck = new System.Windows.Forms.CheckBox();
-            formatStatusLabel = new System.Windows.Forms.Label();
-            formatButton = new System.Windows.Forms.Button();
-            macrosGrid = new System.Windows.Forms.DataGridView();
-            slicerParametersColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            slicerRangeColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            hideLockedCheck = new System.Windows.Forms.CheckBox();
-            checkBox = new System.Windows.Forms.CheckBox();
-            inputColorLabel = new System.Windows.Forms.Label();
-            formulaLabel = new System.Windows.Forms.Label();
-            comboBox = new System.Windows.Forms.ComboBox();
-            optionsGroup = new System.Windows.Forms.GroupBox();
-            labelTextBox = new System.Windows.Forms.TextBox();
-            sidePanel = new System.Windows.Forms.Panel();
-            basicViewRadio = new System.Windows.Forms.RadioButton();
-            fullViewRadio = new System.Windows.Forms.RadioButton();
-            valueLabel = new System.Windows.Forms.Label();
-            headingsGrid = new System.Windows.Forms.DataGridView();
-            headingTextColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            headingValueColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            headingNoteColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            colorLabel = new System.Windows.Forms.Label();
-            firstComboBox = new System.Windows.Forms.ComboBox();
-            actionButton = new System.Windows.Forms.Button();
-            columnGrid = new System.Windows.Forms.DataGridView();
-            slicerNameColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            slicerValueColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            expandList = new System.Windows.Forms.ListView();
-            bottomPanel2 = new System.Windows.Forms.Panel();
-            headerCheck = new System.Windows.Forms.CheckBox();
-            firstColumnLabel = new System.Windows.Forms.Label();
-            closeButton = new System.Windows.Forms.Button();
-            bottomPanel = new System.Windows.Forms.Panel();
-            downButton = new System.Windows.Forms.Button();
-            browseButton = new System.Windows.Forms.Button();
-            moveUpButton = new System.Windows.Forms.Button();
-            movePreviousButton = new System.Windows.Forms.Button();
-            mainTabControl.SuspendLayout();
-            designTab.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)dimensionGrid).BeginInit();
-            sidePanel2.SuspendLayout();
+            btnRemoveSections = new System.Windows.Forms.Button();
+            lblRows = new System.Windows.Forms.Label();
+            lblColumns = new System.Windows.Forms.Label();
+            tabReportOptions = new System.Windows.Forms.TabPage();
+            chkCreateTupleDictionary = new System.Windows.Forms.CheckBox();
+            lblDependantSheet = new System.Windows.Forms.Label();
+            cboDependentSheet = new System.Windows.Forms.ComboBox();
+            chkUseExcelFormatting = new System.Windows.Forms.CheckBox();
+            lblFormatOptions = new System.Windows.Forms.Label();
+            btnFormatOptions = new System.Windows.Forms.Button();
+            dgvMacros = new System.Windows.Forms.DataGridView();
+            dataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            dataGridViewTextBoxColumn2 = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            chkHideLockedDimensions = new System.Windows.Forms.CheckBox();
+            chkMergeConditionalFormatting = new System.Windows.Forms.CheckBox();
+            lblBackColor = new System.Windows.Forms.Label();
+            lblFormulaExpansions = new System.Windows.Forms.Label();
+            cboFormulaExpansions = new System.Windows.Forms.ComboBox();
+            grbHeadingsInstructions = new System.Windows.Forms.GroupBox();
+            txtInstructions = new System.Windows.Forms.TextBox();
+            pnlReportType = new System.Windows.Forms.Panel();
+            rbReport = new System.Windows.Forms.RadioButton();
+            rbInput = new System.Windows.Forms.RadioButton();
+            lblReportHeadings = new System.Windows.Forms.Label();
+            dgvReportHeadings = new System.Windows.Forms.DataGridView();
+            AlignLeft = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            AlignCenter = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            AlignRight = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            lblModel = new System.Windows.Forms.Label();
+            cboModel = new System.Windows.Forms.ComboBox();
+            btnInputBackColor = new System.Windows.Forms.Button();
+            dgvReportSlicer = new System.Windows.Forms.DataGridView();
+            RDimension = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            RMemberLabel = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            lvHidden = new System.Windows.Forms.ListView();
+            pnlBottom = new System.Windows.Forms.Panel();
+            chkHidden = new System.Windows.Forms.CheckBox();
+            lblHidden = new System.Windows.Forms.Label();
+            btnShiftRight = new System.Windows.Forms.Button();
+            pnlButtons = new System.Windows.Forms.Panel();
+            btnShowHide = new System.Windows.Forms.Button();
+            btnShiftDown = new System.Windows.Forms.Button();
+            btnShiftUp = new System.Windows.Forms.Button();
+            btnShiftLeft = new System.Windows.Forms.Button();
+            tabDesigner.SuspendLayout();
+            tabBody.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)dgvCellSlicer).BeginInit();
+            pnlRptDesigner.SuspendLayout();
             layoutPanel.SuspendLayout();
-            sectionsTab.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)macrosGrid).BeginInit();
-            optionsGroup.SuspendLayout();
-            sidePanel.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)headingsGrid).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)columnGrid).BeginInit();
-            bottomPanel2.SuspendLayout();
-            bottomPanel.SuspendLayout();
+            tabReportOptions.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)dgvMacros).BeginInit();
+            grbHeadingsInstructions.SuspendLayout();
+            pnlReportType.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)dgvReportHeadings).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)dgvReportSlicer).BeginInit();
+            pnlBottom.SuspendLayout();
+            pnlButtons.SuspendLayout();
             SuspendLayout();
             // 
             // btnCancel
             // 
-            addRowButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            addRowButton.Location = new System.Drawing.Point(1010, 3);
-            addRowButton.Name = "btnCancel";
-            addRowButton.Size = new System.Drawing.Size(74, 23);
-            addRowButton.TabIndex = 102;
-            addRowButton.Text = "Cancel";
-            addRowButton.UseVisualStyleBackColor = true;
-            addRowButton.Click += new System.EventHandler(exportAndClose);
+            btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            btnCancel.Location = new System.Drawing.Point(1010, 3);
+            btnCancel.Name = "btnCancel";
+            btnCancel.Size = new System.Drawing.Size(74, 23);
+            btnCancel.TabIndex = 102;
+            btnCancel.Text = "Cancel";
+            btnCancel.UseVisualStyleBackColor = true;
+            btnCancel.Click += new System.EventHandler(exportAndClose);
             // 
             // btnOK
             // 
-            deleteButton.Location = new System.Drawing.Point(930, 3);
-            deleteButton.Name = "btnOK";
-            deleteButton.Size = new System.Drawing.Size(74, 23);
-            deleteButton.TabIndex = 101;
-            deleteButton.Text = "OK";
-            deleteButton.UseVisualStyleBackColor = true;
-            deleteButton.Click += new System.EventHandler(OnOkClicked);
+            btnOK.Location = new System.Drawing.Point(930, 3);
+            btnOK.Name = "btnOK";
+            btnOK.Size = new System.Drawing.Size(74, 23);
+            btnOK.TabIndex = 101;
+            btnOK.Text = "OK";
+            btnOK.UseVisualStyleBackColor = true;
+            btnOK.Click += new System.EventHandler(OnOkClicked);
             // 
             // btnDeleteReport
             // 
-            applyButton.Image = Helpers.SharedHolder6.GetImage();
-            applyButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            applyButton.Location = new System.Drawing.Point(9, 3);
-            applyButton.Name = "btnDeleteReport";
-            applyButton.Size = new System.Drawing.Size(127, 24);
-            applyButton.TabIndex = 100;
-            applyButton.Text = "Delete Report";
-            applyButton.UseVisualStyleBackColor = true;
-            applyButton.Click += new System.EventHandler(ConfirmDeleteReport);
+            btnDeleteReport.Image = Helpers.SharedHolder6.GetImage();
+            btnDeleteReport.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            btnDeleteReport.Location = new System.Drawing.Point(9, 3);
+            btnDeleteReport.Name = "btnDeleteReport";
+            btnDeleteReport.Size = new System.Drawing.Size(127, 24);
+            btnDeleteReport.TabIndex = 100;
+            btnDeleteReport.Text = "Delete Report";
+            btnDeleteReport.UseVisualStyleBackColor = true;
+            btnDeleteReport.Click += new System.EventHandler(ConfirmDeleteReport);
             // 
             // tabDesigner
             // 
-            mainTabControl.Controls.Add(designTab);
-            mainTabControl.Controls.Add(sectionsTab);
-            mainTabControl.Location = new System.Drawing.Point(1, 4);
-            mainTabControl.Name = "tabDesigner";
-            mainTabControl.SelectedIndex = 0;
-            mainTabControl.Size = new System.Drawing.Size(1098, 594);
-            mainTabControl.SizeMode = System.Windows.Forms.TabSizeMode.Fixed;
-            mainTabControl.TabIndex = 39;
-            mainTabControl.Selected += new System.Windows.Forms.TabControlEventHandler(OnTabPageChanged);
+            tabDesigner.Controls.Add(tabBody);
+            tabDesigner.Controls.Add(tabReportOptions);
+            tabDesigner.Location = new System.Drawing.Point(1, 4);
+            tabDesigner.Name = "tabDesigner";
+            tabDesigner.SelectedIndex = 0;
+            tabDesigner.Size = new System.Drawing.Size(1098, 594);
+            tabDesigner.SizeMode = System.Windows.Forms.TabSizeMode.Fixed;
+            tabDesigner.TabIndex = 39;
+            tabDesigner.Selected += new System.Windows.Forms.TabControlEventHandler(OnTabPageChanged);
             // 
             // tabBody
             // 
-            designTab.BackColor = System.Drawing.Color.White;
-            designTab.Controls.Add(dimensionGrid);
-            designTab.Controls.Add(propertyGrid);
-            designTab.Controls.Add(sidePanel2);
-            designTab.Location = new System.Drawing.Point(4, 22);
-            designTab.Name = "tabBody";
-            designTab.Padding = new System.Windows.Forms.Padding(3);
-            designTab.Size = new System.Drawing.Size(1090, 568);
-            designTab.TabIndex = 0;
-            designTab.Text = "Body";
+            tabBody.BackColor = System.Drawing.Color.White;
+            tabBody.Controls.Add(dgvCellSlicer);
+            tabBody.Controls.Add(pgReportCell);
+            tabBody.Controls.Add(pnlRptDesigner);
+            tabBody.Location = new System.Drawing.Point(4, 22);
+            tabBody.Name = "tabBody";
+            tabBody.Padding = new System.Windows.Forms.Padding(3);
+            tabBody.Size = new System.Drawing.Size(1090, 568);
+            tabBody.TabIndex = 0;
+            tabBody.Text = "Body";
             // 
             // dgvCellSlicer
             // 
-            dimensionGrid.AllowUserToAddRows = false;
-            dimensionGrid.AllowUserToDeleteRows = false;
-            dimensionGrid.AllowUserToResizeRows = false;
-            dimensionGrid.BackgroundColor = System.Drawing.SystemColors.Control;
-            dimensionGrid.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            dgvCellSlicer.AllowUserToAddRows = false;
+            dgvCellSlicer.AllowUserToDeleteRows = false;
+            dgvCellSlicer.AllowUserToResizeRows = false;
+            dgvCellSlicer.BackgroundColor = System.Drawing.SystemColors.Control;
+            dgvCellSlicer.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             dataGridViewCellStyle1.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle1.BackColor = System.Drawing.SystemColors.Control;
             dataGridViewCellStyle1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
@@ -161,21 +161,21 @@ namespace pelroNix
             dataGridViewCellStyle1.SelectionBackColor = System.Drawing.SystemColors.Highlight;
             dataGridViewCellStyle1.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
             dataGridViewCellStyle1.WrapMode = System.Windows.Forms.DataGridViewTriState.True;
-            dimensionGrid.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle1;
-            dimensionGrid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            dimensionGrid.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] { slicerLabelColumn, slicerHierarchyColumn });
-            dimensionGrid.Location = new System.Drawing.Point(3, 336);
-            dimensionGrid.MultiSelect = false;
-            dimensionGrid.Name = "dgvCellSlicer";
-            dimensionGrid.ReadOnly = true;
-            dimensionGrid.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.None;
-            dimensionGrid.RowHeadersVisible = false;
-            dimensionGrid.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
-            dimensionGrid.Size = new System.Drawing.Size(400, 226);
-            dimensionGrid.TabIndex = 43;
-            dimensionGrid.DoubleClick += new System.EventHandler(ExpandSelectedSection);
-            dimensionGrid.Enter += new System.EventHandler(OnListViewGotFocus);
-            dimensionGrid.Leave += new System.EventHandler(OnListViewLostFocus);
+            dgvCellSlicer.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle1;
+            dgvCellSlicer.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            dgvCellSlicer.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] { slicerLabelColumn, MemberLabel });
+            dgvCellSlicer.Location = new System.Drawing.Point(3, 336);
+            dgvCellSlicer.MultiSelect = false;
+            dgvCellSlicer.Name = "dgvCellSlicer";
+            dgvCellSlicer.ReadOnly = true;
+            dgvCellSlicer.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.None;
+            dgvCellSlicer.RowHeadersVisible = false;
+            dgvCellSlicer.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            dgvCellSlicer.Size = new System.Drawing.Size(400, 226);
+            dgvCellSlicer.TabIndex = 43;
+            dgvCellSlicer.DoubleClick += new System.EventHandler(ExpandSelectedSection);
+            dgvCellSlicer.Enter += new System.EventHandler(OnListViewGotFocus);
+            dgvCellSlicer.Leave += new System.EventHandler(OnListViewLostFocus);
             // 
             // Dimension
             // 
@@ -188,34 +188,34 @@ namespace pelroNix
             // 
             // MemberLabel
             // 
-            slicerHierarchyColumn.HeaderText = "Member Label";
-            slicerHierarchyColumn.Name = "MemberLabel";
-            slicerHierarchyColumn.ReadOnly = true;
-            slicerHierarchyColumn.Width = 220;
+            MemberLabel.HeaderText = "Member Label";
+            MemberLabel.Name = "MemberLabel";
+            MemberLabel.ReadOnly = true;
+            MemberLabel.Width = 220;
             // 
             // pgReportCell
             // 
-            propertyGrid.LineColor = System.Drawing.SystemColors.ControlDark;
-            propertyGrid.Location = new System.Drawing.Point(3, 3);
-            propertyGrid.Name = "pgReportCell";
-            propertyGrid.Size = new System.Drawing.Size(400, 330);
-            propertyGrid.TabIndex = 42;
-            propertyGrid.ToolbarVisible = false;
-            propertyGrid.PropertyValueChanged += new System.Windows.Forms.PropertyValueChangedEventHandler(OnPropertyValueChanged);
-            propertyGrid.Enter += new System.EventHandler(EnableEditing);
-            propertyGrid.Leave += new System.EventHandler(DisableEditing);
+            pgReportCell.LineColor = System.Drawing.SystemColors.ControlDark;
+            pgReportCell.Location = new System.Drawing.Point(3, 3);
+            pgReportCell.Name = "pgReportCell";
+            pgReportCell.Size = new System.Drawing.Size(400, 330);
+            pgReportCell.TabIndex = 42;
+            pgReportCell.ToolbarVisible = false;
+            pgReportCell.PropertyValueChanged += new System.Windows.Forms.PropertyValueChangedEventHandler(OnPropertyValueChanged);
+            pgReportCell.Enter += new System.EventHandler(EnableEditing);
+            pgReportCell.Leave += new System.EventHandler(DisableEditing);
             // 
             // pnlRptDesigner
             // 
-            sidePanel2.AutoScroll = true;
-            sidePanel2.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            sidePanel2.BackColor = System.Drawing.Color.White;
-            sidePanel2.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            sidePanel2.Controls.Add(layoutPanel);
-            sidePanel2.Location = new System.Drawing.Point(409, 3);
-            sidePanel2.Name = "pnlRptDesigner";
-            sidePanel2.Size = new System.Drawing.Size(676, 558);
-            sidePanel2.TabIndex = 41;
+            pnlRptDesigner.AutoScroll = true;
+            pnlRptDesigner.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            pnlRptDesigner.BackColor = System.Drawing.Color.White;
+            pnlRptDesigner.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            pnlRptDesigner.Controls.Add(layoutPanel);
+            pnlRptDesigner.Location = new System.Drawing.Point(409, 3);
+            pnlRptDesigner.Name = "pnlRptDesigner";
+            pnlRptDesigner.Size = new System.Drawing.Size(676, 558);
+            pnlRptDesigner.TabIndex = 41;
             // 
             // tlpReport
             // 
@@ -224,9 +224,9 @@ namespace pelroNix
             layoutPanel.ColumnCount = 2;
             int tableLayoutPanel1 = layoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
             int tableLayoutPanel2 = layoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-            layoutPanel.Controls.Add(addButton, 0, 0);
-            layoutPanel.Controls.Add(sizeLabel, 1, 2);
-            layoutPanel.Controls.Add(subtitleLabel, 1, 1);
+            layoutPanel.Controls.Add(btnRemoveSections, 0, 0);
+            layoutPanel.Controls.Add(lblRows, 1, 2);
+            layoutPanel.Controls.Add(lblColumns, 1, 1);
             layoutPanel.Location = new System.Drawing.Point(0, 0);
             layoutPanel.Name = "tlpReport";
             layoutPanel.RowCount = 3;
@@ -240,368 +240,368 @@ namespace pelroNix
             // 
             // btnRemoveSections
             // 
-            addButton.AutoSize = true;
-            addButton.BackColor = System.Drawing.Color.Transparent;
-            addButton.FlatAppearance.BorderSize = 0;
-            addButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            addButton.Image = Helpers.SharedHolder6.GetImage();
-            addButton.Location = new System.Drawing.Point(4, 4);
-            addButton.Name = "btnRemoveSections";
-            addButton.Size = new System.Drawing.Size(30, 24);
-            addButton.TabIndex = 53;
-            addButton.UseVisualStyleBackColor = false;
-            addButton.Click += new System.EventHandler(DeleteCheckedRowsAndColumns);
+            btnRemoveSections.AutoSize = true;
+            btnRemoveSections.BackColor = System.Drawing.Color.Transparent;
+            btnRemoveSections.FlatAppearance.BorderSize = 0;
+            btnRemoveSections.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            btnRemoveSections.Image = Helpers.SharedHolder6.GetImage();
+            btnRemoveSections.Location = new System.Drawing.Point(4, 4);
+            btnRemoveSections.Name = "btnRemoveSections";
+            btnRemoveSections.Size = new System.Drawing.Size(30, 24);
+            btnRemoveSections.TabIndex = 53;
+            btnRemoveSections.UseVisualStyleBackColor = false;
+            btnRemoveSections.Click += new System.EventHandler(DeleteCheckedRowsAndColumns);
             // 
             // lblRows
             // 
-            sizeLabel.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            sizeLabel.AutoSize = true;
-            sizeLabel.BackColor = System.Drawing.Color.PowderBlue;
-            sizeLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-            sizeLabel.Location = new System.Drawing.Point(41, 47);
-            sizeLabel.Name = "lblRows";
-            sizeLabel.Size = new System.Drawing.Size(38, 13);
-            sizeLabel.TabIndex = 6;
-            sizeLabel.Text = "Rows";
-            sizeLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            lblRows.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            lblRows.AutoSize = true;
+            lblRows.BackColor = System.Drawing.Color.PowderBlue;
+            lblRows.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            lblRows.Location = new System.Drawing.Point(41, 47);
+            lblRows.Name = "lblRows";
+            lblRows.Size = new System.Drawing.Size(38, 13);
+            lblRows.TabIndex = 6;
+            lblRows.Text = "Rows";
+            lblRows.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // lblColumns
             // 
-            subtitleLabel.Anchor = System.Windows.Forms.AnchorStyles.Right;
-            subtitleLabel.AutoSize = true;
-            subtitleLabel.BackColor = System.Drawing.Color.PowderBlue;
-            subtitleLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-            subtitleLabel.Location = new System.Drawing.Point(86, 32);
-            subtitleLabel.Name = "lblColumns";
-            subtitleLabel.Size = new System.Drawing.Size(54, 13);
-            subtitleLabel.TabIndex = 5;
-            subtitleLabel.Text = "Columns";
-            subtitleLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            lblColumns.Anchor = System.Windows.Forms.AnchorStyles.Right;
+            lblColumns.AutoSize = true;
+            lblColumns.BackColor = System.Drawing.Color.PowderBlue;
+            lblColumns.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            lblColumns.Location = new System.Drawing.Point(86, 32);
+            lblColumns.Name = "lblColumns";
+            lblColumns.Size = new System.Drawing.Size(54, 13);
+            lblColumns.TabIndex = 5;
+            lblColumns.Text = "Columns";
+            lblColumns.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // tabReportOptions
             // 
-            sectionsTab.BackColor = System.Drawing.Color.White;
-            sectionsTab.Controls.Add(createTuplesCheck);
-            sectionsTab.Controls.Add(tupleLabel);
-            sectionsTab.Controls.Add(dependentCombo);
-            sectionsTab.Controls.Add(useExcelFormatCheck);
-            sectionsTab.Controls.Add(formatStatusLabel);
-            sectionsTab.Controls.Add(formatButton);
-            sectionsTab.Controls.Add(macrosGrid);
-            sectionsTab.Controls.Add(hideLockedCheck);
-            sectionsTab.Controls.Add(checkBox);
-            sectionsTab.Controls.Add(inputColorLabel);
-            sectionsTab.Controls.Add(formulaLabel);
-            sectionsTab.Controls.Add(comboBox);
-            sectionsTab.Controls.Add(optionsGroup);
-            sectionsTab.Controls.Add(sidePanel);
-            sectionsTab.Controls.Add(valueLabel);
-            sectionsTab.Controls.Add(headingsGrid);
-            sectionsTab.Controls.Add(colorLabel);
-            sectionsTab.Controls.Add(firstComboBox);
-            sectionsTab.Controls.Add(actionButton);
-            sectionsTab.Controls.Add(columnGrid);
-            sectionsTab.Location = new System.Drawing.Point(4, 22);
-            sectionsTab.Name = "tabReportOptions";
-            sectionsTab.Padding = new System.Windows.Forms.Padding(3);
-            sectionsTab.Size = new System.Drawing.Size(1090, 568);
-            sectionsTab.TabIndex = 1;
-            sectionsTab.Text = "Options";
+            tabReportOptions.BackColor = System.Drawing.Color.White;
+            tabReportOptions.Controls.Add(chkCreateTupleDictionary);
+            tabReportOptions.Controls.Add(lblDependantSheet);
+            tabReportOptions.Controls.Add(cboDependentSheet);
+            tabReportOptions.Controls.Add(chkUseExcelFormatting);
+            tabReportOptions.Controls.Add(lblFormatOptions);
+            tabReportOptions.Controls.Add(btnFormatOptions);
+            tabReportOptions.Controls.Add(dgvMacros);
+            tabReportOptions.Controls.Add(chkHideLockedDimensions);
+            tabReportOptions.Controls.Add(chkMergeConditionalFormatting);
+            tabReportOptions.Controls.Add(lblBackColor);
+            tabReportOptions.Controls.Add(lblFormulaExpansions);
+            tabReportOptions.Controls.Add(cboFormulaExpansions);
+            tabReportOptions.Controls.Add(grbHeadingsInstructions);
+            tabReportOptions.Controls.Add(pnlReportType);
+            tabReportOptions.Controls.Add(lblReportHeadings);
+            tabReportOptions.Controls.Add(dgvReportHeadings);
+            tabReportOptions.Controls.Add(lblModel);
+            tabReportOptions.Controls.Add(cboModel);
+            tabReportOptions.Controls.Add(btnInputBackColor);
+            tabReportOptions.Controls.Add(dgvReportSlicer);
+            tabReportOptions.Location = new System.Drawing.Point(4, 22);
+            tabReportOptions.Name = "tabReportOptions";
+            tabReportOptions.Padding = new System.Windows.Forms.Padding(3);
+            tabReportOptions.Size = new System.Drawing.Size(1090, 568);
+            tabReportOptions.TabIndex = 1;
+            tabReportOptions.Text = "Options";
             // 
             // chkCreateTupleDictionary
             // 
-            createTuplesCheck.AutoSize = true;
-            createTuplesCheck.Checked = true;
-            createTuplesCheck.CheckState = System.Windows.Forms.CheckState.Checked;
-            createTuplesCheck.Location = new System.Drawing.Point(547, 275);
-            createTuplesCheck.Name = "chkCreateTupleDictionary";
-            createTuplesCheck.Size = new System.Drawing.Size(137, 17);
-            createTuplesCheck.TabIndex = 64;
-            createTuplesCheck.Text = "Create Tuple Dictionary";
-            createTuplesCheck.UseVisualStyleBackColor = true;
-            createTuplesCheck.CheckedChanged += new System.EventHandler(OnCreateTuplesChanged);
+            chkCreateTupleDictionary.AutoSize = true;
+            chkCreateTupleDictionary.Checked = true;
+            chkCreateTupleDictionary.CheckState = System.Windows.Forms.CheckState.Checked;
+            chkCreateTupleDictionary.Location = new System.Drawing.Point(547, 275);
+            chkCreateTupleDictionary.Name = "chkCreateTupleDictionary";
+            chkCreateTupleDictionary.Size = new System.Drawing.Size(137, 17);
+            chkCreateTupleDictionary.TabIndex = 64;
+            chkCreateTupleDictionary.Text = "Create Tuple Dictionary";
+            chkCreateTupleDictionary.UseVisualStyleBackColor = true;
+            chkCreateTupleDictionary.CheckedChanged += new System.EventHandler(OnCreateTuplesChanged);
             // 
             // lblDependantSheet
             // 
-            tupleLabel.AutoSize = true;
-            tupleLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-            tupleLabel.Location = new System.Drawing.Point(7, 260);
-            tupleLabel.Name = "lblDependantSheet";
-            tupleLabel.Size = new System.Drawing.Size(134, 13);
-            tupleLabel.TabIndex = 57;
-            tupleLabel.Text = "Dependent Worksheet";
+            lblDependantSheet.AutoSize = true;
+            lblDependantSheet.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            lblDependantSheet.Location = new System.Drawing.Point(7, 260);
+            lblDependantSheet.Name = "lblDependantSheet";
+            lblDependantSheet.Size = new System.Drawing.Size(134, 13);
+            lblDependantSheet.TabIndex = 57;
+            lblDependantSheet.Text = "Dependent Worksheet";
             // 
             // cboDependentSheet
             // 
-            dependentCombo.BackColor = System.Drawing.Color.White;
-            dependentCombo.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
-            dependentCombo.FormattingEnabled = true;
-            dependentCombo.Location = new System.Drawing.Point(147, 257);
-            dependentCombo.Name = "cboDependentSheet";
-            dependentCombo.Size = new System.Drawing.Size(257, 21);
-            dependentCombo.TabIndex = 57;
-            dependentCombo.SelectedIndexChanged += new System.EventHandler(OnDependentWsChanged);
+            cboDependentSheet.BackColor = System.Drawing.Color.White;
+            cboDependentSheet.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            cboDependentSheet.FormattingEnabled = true;
+            cboDependentSheet.Location = new System.Drawing.Point(147, 257);
+            cboDependentSheet.Name = "cboDependentSheet";
+            cboDependentSheet.Size = new System.Drawing.Size(257, 21);
+            cboDependentSheet.TabIndex = 57;
+            cboDependentSheet.SelectedIndexChanged += new System.EventHandler(OnDependentWsChanged);
             // 
             // chkUseExcelFormatting
             // 
-            useExcelFormatCheck.AutoSize = true;
-            useExcelFormatCheck.Checked = true;
-            useExcelFormatCheck.CheckState = System.Windows.Forms.CheckState.Checked;
-            useExcelFormatCheck.Location = new System.Drawing.Point(547, 252);
-            useExcelFormatCheck.Name = "chkUseExcelFormatting";
-            useExcelFormatCheck.Size = new System.Drawing.Size(126, 17);
-            useExcelFormatCheck.TabIndex = 63;
-            useExcelFormatCheck.Text = "Use Excel Formatting";
-            useExcelFormatCheck.UseVisualStyleBackColor = true;
-            useExcelFormatCheck.CheckedChanged += new System.EventHandler(OnUseExcelFormattingChanged);
+            chkUseExcelFormatting.AutoSize = true;
+            chkUseExcelFormatting.Checked = true;
+            chkUseExcelFormatting.CheckState = System.Windows.Forms.CheckState.Checked;
+            chkUseExcelFormatting.Location = new System.Drawing.Point(547, 252);
+            chkUseExcelFormatting.Name = "chkUseExcelFormatting";
+            chkUseExcelFormatting.Size = new System.Drawing.Size(126, 17);
+            chkUseExcelFormatting.TabIndex = 63;
+            chkUseExcelFormatting.Text = "Use Excel Formatting";
+            chkUseExcelFormatting.UseVisualStyleBackColor = true;
+            chkUseExcelFormatting.CheckedChanged += new System.EventHandler(OnUseExcelFormattingChanged);
             // 
             // lblFormatOptions
             // 
-            formatStatusLabel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            formatStatusLabel.Location = new System.Drawing.Point(478, 16);
-            formatStatusLabel.Name = "lblFormatOptions";
-            formatStatusLabel.Size = new System.Drawing.Size(62, 23);
-            formatStatusLabel.TabIndex = 65;
-            formatStatusLabel.Text = "<Default>";
-            formatStatusLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            lblFormatOptions.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            lblFormatOptions.Location = new System.Drawing.Point(478, 16);
+            lblFormatOptions.Name = "lblFormatOptions";
+            lblFormatOptions.Size = new System.Drawing.Size(62, 23);
+            lblFormatOptions.TabIndex = 65;
+            lblFormatOptions.Text = "<Default>";
+            lblFormatOptions.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // btnFormatOptions
             // 
-            formatButton.Location = new System.Drawing.Point(373, 16);
-            formatButton.Name = "btnFormatOptions";
-            formatButton.Size = new System.Drawing.Size(100, 23);
-            formatButton.TabIndex = 64;
-            formatButton.Text = "Format Options";
-            formatButton.UseVisualStyleBackColor = true;
-            formatButton.Click += new System.EventHandler(EditFormattingOptions);
+            btnFormatOptions.Location = new System.Drawing.Point(373, 16);
+            btnFormatOptions.Name = "btnFormatOptions";
+            btnFormatOptions.Size = new System.Drawing.Size(100, 23);
+            btnFormatOptions.TabIndex = 64;
+            btnFormatOptions.Text = "Format Options";
+            btnFormatOptions.UseVisualStyleBackColor = true;
+            btnFormatOptions.Click += new System.EventHandler(EditFormattingOptions);
             // 
             // dgvMacros
             // 
-            macrosGrid.AllowUserToAddRows = false;
-            macrosGrid.AllowUserToDeleteRows = false;
-            macrosGrid.AllowUserToResizeColumns = false;
-            macrosGrid.AllowUserToResizeRows = false;
-            macrosGrid.BackgroundColor = System.Drawing.SystemColors.Control;
-            macrosGrid.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            macrosGrid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            macrosGrid.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] { slicerParametersColumn, slicerRangeColumn });
-            macrosGrid.Location = new System.Drawing.Point(547, 318);
-            macrosGrid.MultiSelect = false;
-            macrosGrid.Name = "dgvMacros";
-            macrosGrid.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.None;
-            macrosGrid.RowHeadersVisible = false;
-            macrosGrid.RowHeadersWidth = 24;
-            macrosGrid.RowHeadersWidthSizeMode = System.Windows.Forms.DataGridViewRowHeadersWidthSizeMode.DisableResizing;
-            macrosGrid.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
-            macrosGrid.Size = new System.Drawing.Size(410, 115);
-            macrosGrid.TabIndex = 65;
+            dgvMacros.AllowUserToAddRows = false;
+            dgvMacros.AllowUserToDeleteRows = false;
+            dgvMacros.AllowUserToResizeColumns = false;
+            dgvMacros.AllowUserToResizeRows = false;
+            dgvMacros.BackgroundColor = System.Drawing.SystemColors.Control;
+            dgvMacros.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            dgvMacros.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            dgvMacros.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] { dataGridViewTextBoxColumn1, dataGridViewTextBoxColumn2 });
+            dgvMacros.Location = new System.Drawing.Point(547, 318);
+            dgvMacros.MultiSelect = false;
+            dgvMacros.Name = "dgvMacros";
+            dgvMacros.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.None;
+            dgvMacros.RowHeadersVisible = false;
+            dgvMacros.RowHeadersWidth = 24;
+            dgvMacros.RowHeadersWidthSizeMode = System.Windows.Forms.DataGridViewRowHeadersWidthSizeMode.DisableResizing;
+            dgvMacros.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            dgvMacros.Size = new System.Drawing.Size(410, 115);
+            dgvMacros.TabIndex = 65;
             // 
             // Action
             // 
             dataGridViewCellStyle8.BackColor = System.Drawing.SystemColors.Control;
-            slicerParametersColumn.DefaultCellStyle = dataGridViewCellStyle8;
-            slicerParametersColumn.HeaderText = "Action";
-            slicerParametersColumn.MaxInputLength = 50;
-            slicerParametersColumn.Name = "dataGridViewTextBoxColumn1";
-            slicerParametersColumn.ReadOnly = true;
+            dataGridViewTextBoxColumn1.DefaultCellStyle = dataGridViewCellStyle8;
+            dataGridViewTextBoxColumn1.HeaderText = "Action";
+            dataGridViewTextBoxColumn1.MaxInputLength = 50;
+            dataGridViewTextBoxColumn1.Name = "dataGridViewTextBoxColumn1";
+            dataGridViewTextBoxColumn1.ReadOnly = true;
             // 
             // Macro
             // 
-            slicerRangeColumn.HeaderText = "Macro";
-            slicerRangeColumn.MaxInputLength = 500;
-            slicerRangeColumn.Name = "dataGridViewTextBoxColumn2";
-            slicerRangeColumn.Width = 300;
+            dataGridViewTextBoxColumn2.HeaderText = "Macro";
+            dataGridViewTextBoxColumn2.MaxInputLength = 500;
+            dataGridViewTextBoxColumn2.Name = "dataGridViewTextBoxColumn2";
+            dataGridViewTextBoxColumn2.Width = 300;
             // 
             // chkHideLockedDimensions
             // 
-            hideLockedCheck.AutoSize = true;
-            hideLockedCheck.Location = new System.Drawing.Point(547, 229);
-            hideLockedCheck.Name = "chkHideLockedDimensions";
-            hideLockedCheck.Size = new System.Drawing.Size(144, 17);
-            hideLockedCheck.TabIndex = 62;
-            hideLockedCheck.Text = "Hide Locked Dimensions";
-            hideLockedCheck.UseVisualStyleBackColor = true;
-            hideLockedCheck.CheckedChanged += new System.EventHandler(OnHideLockedDimensionsChanged);
+            chkHideLockedDimensions.AutoSize = true;
+            chkHideLockedDimensions.Location = new System.Drawing.Point(547, 229);
+            chkHideLockedDimensions.Name = "chkHideLockedDimensions";
+            chkHideLockedDimensions.Size = new System.Drawing.Size(144, 17);
+            chkHideLockedDimensions.TabIndex = 62;
+            chkHideLockedDimensions.Text = "Hide Locked Dimensions";
+            chkHideLockedDimensions.UseVisualStyleBackColor = true;
+            chkHideLockedDimensions.CheckedChanged += new System.EventHandler(OnHideLockedDimensionsChanged);
             // 
             // chkMergeConditionalFormatting
             // 
-            checkBox.AutoSize = true;
-            checkBox.Location = new System.Drawing.Point(547, 206);
-            checkBox.Name = "chkMergeConditionalFormatting";
-            checkBox.Size = new System.Drawing.Size(163, 17);
-            checkBox.TabIndex = 61;
-            checkBox.Text = "Merge Conditional Formatting";
-            checkBox.UseVisualStyleBackColor = true;
-            checkBox.CheckedChanged += new System.EventHandler(OnMergeConditionalFormattingChanged);
+            chkMergeConditionalFormatting.AutoSize = true;
+            chkMergeConditionalFormatting.Location = new System.Drawing.Point(547, 206);
+            chkMergeConditionalFormatting.Name = "chkMergeConditionalFormatting";
+            chkMergeConditionalFormatting.Size = new System.Drawing.Size(163, 17);
+            chkMergeConditionalFormatting.TabIndex = 61;
+            chkMergeConditionalFormatting.Text = "Merge Conditional Formatting";
+            chkMergeConditionalFormatting.UseVisualStyleBackColor = true;
+            chkMergeConditionalFormatting.CheckedChanged += new System.EventHandler(OnMergeConditionalFormattingChanged);
             // 
             // lblBackColor
             // 
-            inputColorLabel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            inputColorLabel.Location = new System.Drawing.Point(312, 16);
-            inputColorLabel.Name = "lblBackColor";
-            inputColorLabel.Size = new System.Drawing.Size(50, 23);
-            inputColorLabel.TabIndex = 60;
+            lblBackColor.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            lblBackColor.Location = new System.Drawing.Point(312, 16);
+            lblBackColor.Name = "lblBackColor";
+            lblBackColor.Size = new System.Drawing.Size(50, 23);
+            lblBackColor.TabIndex = 60;
             // 
             // lblFormulaExpansions
             // 
-            formulaLabel.AutoSize = true;
-            formulaLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-            formulaLabel.Location = new System.Drawing.Point(6, 207);
-            formulaLabel.Name = "lblFormulaExpansions";
-            formulaLabel.Size = new System.Drawing.Size(123, 13);
-            formulaLabel.TabIndex = 54;
-            formulaLabel.Text = "Formula Expansions:";
+            lblFormulaExpansions.AutoSize = true;
+            lblFormulaExpansions.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            lblFormulaExpansions.Location = new System.Drawing.Point(6, 207);
+            lblFormulaExpansions.Name = "lblFormulaExpansions";
+            lblFormulaExpansions.Size = new System.Drawing.Size(123, 13);
+            lblFormulaExpansions.TabIndex = 54;
+            lblFormulaExpansions.Text = "Formula Expansions:";
             // 
             // cboFormulaExpansions
             // 
-            comboBox.BackColor = System.Drawing.Color.White;
-            comboBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
-            comboBox.FormattingEnabled = true;
-            comboBox.Location = new System.Drawing.Point(147, 204);
-            comboBox.Name = "cboFormulaExpansions";
-            comboBox.Size = new System.Drawing.Size(256, 21);
-            comboBox.TabIndex = 55;
-            comboBox.SelectedIndexChanged += new System.EventHandler(OnFormulaExpansionsChanged);
+            cboFormulaExpansions.BackColor = System.Drawing.Color.White;
+            cboFormulaExpansions.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            cboFormulaExpansions.FormattingEnabled = true;
+            cboFormulaExpansions.Location = new System.Drawing.Point(147, 204);
+            cboFormulaExpansions.Name = "cboFormulaExpansions";
+            cboFormulaExpansions.Size = new System.Drawing.Size(256, 21);
+            cboFormulaExpansions.TabIndex = 55;
+            cboFormulaExpansions.SelectedIndexChanged += new System.EventHandler(OnFormulaExpansionsChanged);
             // 
             // grbHeadingsInstructions
             // 
-            optionsGroup.Controls.Add(labelTextBox);
-            optionsGroup.Location = new System.Drawing.Point(547, 62);
-            optionsGroup.Name = "grbHeadingsInstructions";
-            optionsGroup.Size = new System.Drawing.Size(319, 124);
-            optionsGroup.TabIndex = 56;
-            optionsGroup.TabStop = false;
-            optionsGroup.Text = "Instructions";
+            grbHeadingsInstructions.Controls.Add(txtInstructions);
+            grbHeadingsInstructions.Location = new System.Drawing.Point(547, 62);
+            grbHeadingsInstructions.Name = "grbHeadingsInstructions";
+            grbHeadingsInstructions.Size = new System.Drawing.Size(319, 124);
+            grbHeadingsInstructions.TabIndex = 56;
+            grbHeadingsInstructions.TabStop = false;
+            grbHeadingsInstructions.Text = "Instructions";
             // 
             // txtInstructions
             // 
-            labelTextBox.BorderStyle = System.Windows.Forms.BorderStyle.None;
-            labelTextBox.Location = new System.Drawing.Point(6, 17);
-            labelTextBox.Multiline = true;
-            labelTextBox.Name = "txtInstructions";
-            labelTextBox.ReadOnly = true;
-            labelTextBox.Size = new System.Drawing.Size(306, 99);
-            labelTextBox.TabIndex = 2;
-            labelTextBox.TabStop = false;
-            labelTextBox.Text = "Syntax to enable a dynamic headings using dimension members:\r\n \r\n{{Dimension:Prop" +
+            txtInstructions.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            txtInstructions.Location = new System.Drawing.Point(6, 17);
+            txtInstructions.Multiline = true;
+            txtInstructions.Name = "txtInstructions";
+            txtInstructions.ReadOnly = true;
+            txtInstructions.Size = new System.Drawing.Size(306, 99);
+            txtInstructions.TabIndex = 2;
+            txtInstructions.TabStop = false;
+            txtInstructions.Text = "Syntax to enable a dynamic headings using dimension members:\r\n \r\n{{Dimension:Prop" +
     "ertyName}} \r\n\r\nExample: Location - {{Entity:Description}}\r\nResult:    Location" +
     " - US East";
             // 
             // pnlReportType
             // 
-            sidePanel.AutoSize = true;
-            sidePanel.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            sidePanel.Controls.Add(basicViewRadio);
-            sidePanel.Controls.Add(fullViewRadio);
-            sidePanel.Location = new System.Drawing.Point(6, 14);
-            sidePanel.Name = "pnlReportType";
-            sidePanel.Size = new System.Drawing.Size(189, 25);
-            sidePanel.TabIndex = 55;
+            pnlReportType.AutoSize = true;
+            pnlReportType.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            pnlReportType.Controls.Add(rbReport);
+            pnlReportType.Controls.Add(rbInput);
+            pnlReportType.Location = new System.Drawing.Point(6, 14);
+            pnlReportType.Name = "pnlReportType";
+            pnlReportType.Size = new System.Drawing.Size(189, 25);
+            pnlReportType.TabIndex = 55;
             // 
             // rbReport
             // 
-            basicViewRadio.AutoSize = true;
-            basicViewRadio.Checked = true;
-            basicViewRadio.Location = new System.Drawing.Point(13, 5);
-            basicViewRadio.Name = "rbReport";
-            basicViewRadio.Size = new System.Drawing.Size(57, 17);
-            basicViewRadio.TabIndex = 47;
-            basicViewRadio.TabStop = true;
-            basicViewRadio.Text = "Report";
-            basicViewRadio.UseVisualStyleBackColor = true;
-            basicViewRadio.CheckedChanged += new System.EventHandler(ReportTypeChanged);
+            rbReport.AutoSize = true;
+            rbReport.Checked = true;
+            rbReport.Location = new System.Drawing.Point(13, 5);
+            rbReport.Name = "rbReport";
+            rbReport.Size = new System.Drawing.Size(57, 17);
+            rbReport.TabIndex = 47;
+            rbReport.TabStop = true;
+            rbReport.Text = "Report";
+            rbReport.UseVisualStyleBackColor = true;
+            rbReport.CheckedChanged += new System.EventHandler(ReportTypeChanged);
             // 
             // rbInput
             // 
-            fullViewRadio.AutoSize = true;
-            fullViewRadio.Location = new System.Drawing.Point(90, 5);
-            fullViewRadio.Name = "rbInput";
-            fullViewRadio.Size = new System.Drawing.Size(96, 17);
-            fullViewRadio.TabIndex = 48;
-            fullViewRadio.Text = "Input Template";
-            fullViewRadio.UseVisualStyleBackColor = true;
-            fullViewRadio.CheckedChanged += new System.EventHandler(ReportTypeChanged);
+            rbInput.AutoSize = true;
+            rbInput.Location = new System.Drawing.Point(90, 5);
+            rbInput.Name = "rbInput";
+            rbInput.Size = new System.Drawing.Size(96, 17);
+            rbInput.TabIndex = 48;
+            rbInput.Text = "Input Template";
+            rbInput.UseVisualStyleBackColor = true;
+            rbInput.CheckedChanged += new System.EventHandler(ReportTypeChanged);
             // 
             // lblReportHeadings
             // 
-            valueLabel.AutoSize = true;
-            valueLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-            valueLabel.Location = new System.Drawing.Point(6, 49);
-            valueLabel.Name = "lblReportHeadings";
-            valueLabel.Size = new System.Drawing.Size(102, 13);
-            valueLabel.TabIndex = 54;
-            valueLabel.Text = "Report Headings";
+            lblReportHeadings.AutoSize = true;
+            lblReportHeadings.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            lblReportHeadings.Location = new System.Drawing.Point(6, 49);
+            lblReportHeadings.Name = "lblReportHeadings";
+            lblReportHeadings.Size = new System.Drawing.Size(102, 13);
+            lblReportHeadings.TabIndex = 54;
+            lblReportHeadings.Text = "Report Headings";
             // 
             // dgvReportHeadings
             // 
-            headingsGrid.AllowUserToResizeRows = false;
-            headingsGrid.BackgroundColor = System.Drawing.Color.White;
-            headingsGrid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            headingsGrid.ColumnHeadersVisible = false;
-            headingsGrid.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] { headingTextColumn, headingValueColumn, headingNoteColumn });
-            headingsGrid.Location = new System.Drawing.Point(3, 68);
-            headingsGrid.Name = "dgvReportHeadings";
-            headingsGrid.RowHeadersWidth = 24;
-            headingsGrid.RowHeadersWidthSizeMode = System.Windows.Forms.DataGridViewRowHeadersWidthSizeMode.DisableResizing;
-            headingsGrid.Size = new System.Drawing.Size(537, 116);
-            headingsGrid.TabIndex = 53;
+            dgvReportHeadings.AllowUserToResizeRows = false;
+            dgvReportHeadings.BackgroundColor = System.Drawing.Color.White;
+            dgvReportHeadings.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            dgvReportHeadings.ColumnHeadersVisible = false;
+            dgvReportHeadings.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] { AlignLeft, AlignCenter, AlignRight });
+            dgvReportHeadings.Location = new System.Drawing.Point(3, 68);
+            dgvReportHeadings.Name = "dgvReportHeadings";
+            dgvReportHeadings.RowHeadersWidth = 24;
+            dgvReportHeadings.RowHeadersWidthSizeMode = System.Windows.Forms.DataGridViewRowHeadersWidthSizeMode.DisableResizing;
+            dgvReportHeadings.Size = new System.Drawing.Size(537, 116);
+            dgvReportHeadings.TabIndex = 53;
             // 
             // AlignLeft
             // 
-            headingTextColumn.HeaderText = "Left";
-            headingTextColumn.Name = "AlignLeft";
-            headingTextColumn.Width = 200;
+            AlignLeft.HeaderText = "Left";
+            AlignLeft.Name = "AlignLeft";
+            AlignLeft.Width = 200;
             // 
             // AlignCenter
             // 
-            headingValueColumn.HeaderText = "Center";
-            headingValueColumn.Name = "AlignCenter";
-            headingValueColumn.Width = 200;
+            AlignCenter.HeaderText = "Center";
+            AlignCenter.Name = "AlignCenter";
+            AlignCenter.Width = 200;
             // 
             // AlignRight
             // 
-            headingNoteColumn.HeaderText = "Right";
-            headingNoteColumn.Name = "AlignRight";
-            headingNoteColumn.Width = 200;
+            AlignRight.HeaderText = "Right";
+            AlignRight.Name = "AlignRight";
+            AlignRight.Width = 200;
             // 
             // lblModel
             // 
-            colorLabel.AutoSize = true;
-            colorLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-            colorLabel.Location = new System.Drawing.Point(6, 234);
-            colorLabel.Name = "lblModel";
-            colorLabel.Size = new System.Drawing.Size(45, 13);
-            colorLabel.TabIndex = 56;
-            colorLabel.Text = "Model:";
+            lblModel.AutoSize = true;
+            lblModel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            lblModel.Location = new System.Drawing.Point(6, 234);
+            lblModel.Name = "lblModel";
+            lblModel.Size = new System.Drawing.Size(45, 13);
+            lblModel.TabIndex = 56;
+            lblModel.Text = "Model:";
             // 
             // cboModel
             // 
-            firstComboBox.BackColor = System.Drawing.Color.White;
-            firstComboBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
-            firstComboBox.FormattingEnabled = true;
-            firstComboBox.Location = new System.Drawing.Point(147, 231);
-            firstComboBox.Name = "cboModel";
-            firstComboBox.Size = new System.Drawing.Size(256, 21);
-            firstComboBox.TabIndex = 56;
-            firstComboBox.SelectedIndexChanged += new System.EventHandler(RefreshReportModel);
+            cboModel.BackColor = System.Drawing.Color.White;
+            cboModel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            cboModel.FormattingEnabled = true;
+            cboModel.Location = new System.Drawing.Point(147, 231);
+            cboModel.Name = "cboModel";
+            cboModel.Size = new System.Drawing.Size(256, 21);
+            cboModel.TabIndex = 56;
+            cboModel.SelectedIndexChanged += new System.EventHandler(RefreshReportModel);
             // 
             // btnInputBackColor
             // 
-            actionButton.Location = new System.Drawing.Point(207, 16);
-            actionButton.Name = "btnInputBackColor";
-            actionButton.Size = new System.Drawing.Size(100, 23);
-            actionButton.TabIndex = 49;
-            actionButton.Text = "Input BackColor";
-            actionButton.UseVisualStyleBackColor = true;
-            actionButton.Click += new System.EventHandler(EditInputBackColor);
+            btnInputBackColor.Location = new System.Drawing.Point(207, 16);
+            btnInputBackColor.Name = "btnInputBackColor";
+            btnInputBackColor.Size = new System.Drawing.Size(100, 23);
+            btnInputBackColor.TabIndex = 49;
+            btnInputBackColor.Text = "Input BackColor";
+            btnInputBackColor.UseVisualStyleBackColor = true;
+            btnInputBackColor.Click += new System.EventHandler(EditInputBackColor);
             // 
             // dgvReportSlicer
             // 
-            columnGrid.AllowUserToAddRows = false;
-            columnGrid.AllowUserToDeleteRows = false;
-            columnGrid.AllowUserToResizeRows = false;
-            columnGrid.BackgroundColor = System.Drawing.SystemColors.Control;
-            columnGrid.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            dgvReportSlicer.AllowUserToAddRows = false;
+            dgvReportSlicer.AllowUserToDeleteRows = false;
+            dgvReportSlicer.AllowUserToResizeRows = false;
+            dgvReportSlicer.BackgroundColor = System.Drawing.SystemColors.Control;
+            dgvReportSlicer.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             dataGridViewCellStyle21.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle21.BackColor = System.Drawing.SystemColors.Control;
             dataGridViewCellStyle21.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
@@ -609,184 +609,184 @@ namespace pelroNix
             dataGridViewCellStyle21.SelectionBackColor = System.Drawing.SystemColors.Highlight;
             dataGridViewCellStyle21.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
             dataGridViewCellStyle21.WrapMode = System.Windows.Forms.DataGridViewTriState.True;
-            columnGrid.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle21;
-            columnGrid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            columnGrid.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] { slicerNameColumn, slicerValueColumn });
-            columnGrid.Location = new System.Drawing.Point(3, 318);
-            columnGrid.MultiSelect = false;
-            columnGrid.Name = "dgvReportSlicer";
-            columnGrid.ReadOnly = true;
-            columnGrid.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.None;
-            columnGrid.RowHeadersVisible = false;
-            columnGrid.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
-            columnGrid.Size = new System.Drawing.Size(400, 244);
-            columnGrid.TabIndex = 59;
-            columnGrid.DoubleClick += new System.EventHandler(ExpandReportSection);
+            dgvReportSlicer.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle21;
+            dgvReportSlicer.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            dgvReportSlicer.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] { RDimension, RMemberLabel });
+            dgvReportSlicer.Location = new System.Drawing.Point(3, 318);
+            dgvReportSlicer.MultiSelect = false;
+            dgvReportSlicer.Name = "dgvReportSlicer";
+            dgvReportSlicer.ReadOnly = true;
+            dgvReportSlicer.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.None;
+            dgvReportSlicer.RowHeadersVisible = false;
+            dgvReportSlicer.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            dgvReportSlicer.Size = new System.Drawing.Size(400, 244);
+            dgvReportSlicer.TabIndex = 59;
+            dgvReportSlicer.DoubleClick += new System.EventHandler(ExpandReportSection);
             // 
             // RDimension
             // 
             dataGridViewCellStyle41.BackColor = System.Drawing.SystemColors.Control;
-            slicerNameColumn.DefaultCellStyle = dataGridViewCellStyle41;
-            slicerNameColumn.HeaderText = "Dimension Slicer";
-            slicerNameColumn.Name = "RDimension";
-            slicerNameColumn.ReadOnly = true;
-            slicerNameColumn.Width = 160;
+            RDimension.DefaultCellStyle = dataGridViewCellStyle41;
+            RDimension.HeaderText = "Dimension Slicer";
+            RDimension.Name = "RDimension";
+            RDimension.ReadOnly = true;
+            RDimension.Width = 160;
             // 
             // RMemberLabel
             // 
-            slicerValueColumn.HeaderText = "Member Label";
-            slicerValueColumn.Name = "RMemberLabel";
-            slicerValueColumn.ReadOnly = true;
-            slicerValueColumn.Width = 220;
+            RMemberLabel.HeaderText = "Member Label";
+            RMemberLabel.Name = "RMemberLabel";
+            RMemberLabel.ReadOnly = true;
+            RMemberLabel.Width = 220;
             // 
             // lvHidden
             // 
-            expandList.BorderStyle = System.Windows.Forms.BorderStyle.None;
-            expandList.FullRowSelect = true;
-            expandList.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
-            expandList.HideSelection = false;
-            expandList.LabelWrap = false;
-            expandList.Location = new System.Drawing.Point(4, 602);
-            expandList.MultiSelect = false;
-            expandList.Name = "lvHidden";
-            expandList.Scrollable = false;
-            expandList.Size = new System.Drawing.Size(137, 17);
-            expandList.TabIndex = 44;
-            expandList.UseCompatibleStateImageBehavior = false;
-            expandList.View = System.Windows.Forms.View.Details;
-            expandList.Visible = false;
+            lvHidden.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            lvHidden.FullRowSelect = true;
+            lvHidden.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
+            lvHidden.HideSelection = false;
+            lvHidden.LabelWrap = false;
+            lvHidden.Location = new System.Drawing.Point(4, 602);
+            lvHidden.MultiSelect = false;
+            lvHidden.Name = "lvHidden";
+            lvHidden.Scrollable = false;
+            lvHidden.Size = new System.Drawing.Size(137, 17);
+            lvHidden.TabIndex = 44;
+            lvHidden.UseCompatibleStateImageBehavior = false;
+            lvHidden.View = System.Windows.Forms.View.Details;
+            lvHidden.Visible = false;
             // 
             // pnlBottom
             // 
-            bottomPanel2.Controls.Add(headerCheck);
-            bottomPanel2.Controls.Add(addRowButton);
-            bottomPanel2.Controls.Add(applyButton);
-            bottomPanel2.Controls.Add(deleteButton);
-            bottomPanel2.Location = new System.Drawing.Point(5, 598);
-            bottomPanel2.Name = "pnlBottom";
-            bottomPanel2.Size = new System.Drawing.Size(1088, 30);
-            bottomPanel2.TabIndex = 45;
+            pnlBottom.Controls.Add(chkHidden);
+            pnlBottom.Controls.Add(btnCancel);
+            pnlBottom.Controls.Add(btnDeleteReport);
+            pnlBottom.Controls.Add(btnOK);
+            pnlBottom.Location = new System.Drawing.Point(5, 598);
+            pnlBottom.Name = "pnlBottom";
+            pnlBottom.Size = new System.Drawing.Size(1088, 30);
+            pnlBottom.TabIndex = 45;
             // 
             // chkHidden
             // 
-            headerCheck.AutoSize = true;
-            headerCheck.Location = new System.Drawing.Point(157, 7);
-            headerCheck.Name = "chkHidden";
-            headerCheck.Size = new System.Drawing.Size(50, 17);
-            headerCheck.TabIndex = 49;
-            headerCheck.Text = "9999";
-            headerCheck.UseVisualStyleBackColor = true;
-            headerCheck.Visible = false;
+            chkHidden.AutoSize = true;
+            chkHidden.Location = new System.Drawing.Point(157, 7);
+            chkHidden.Name = "chkHidden";
+            chkHidden.Size = new System.Drawing.Size(50, 17);
+            chkHidden.TabIndex = 49;
+            chkHidden.Text = "9999";
+            chkHidden.UseVisualStyleBackColor = true;
+            chkHidden.Visible = false;
             // 
             // lblHidden
             // 
-            firstColumnLabel.AutoSize = true;
-            firstColumnLabel.Location = new System.Drawing.Point(422, 602);
-            firstColumnLabel.Name = "lblHidden";
-            firstColumnLabel.Size = new System.Drawing.Size(163, 13);
-            firstColumnLabel.TabIndex = 46;
-            firstColumnLabel.Text = "Expand: TimeDataView XXXXXX";
-            firstColumnLabel.Visible = false;
+            lblHidden.AutoSize = true;
+            lblHidden.Location = new System.Drawing.Point(422, 602);
+            lblHidden.Name = "lblHidden";
+            lblHidden.Size = new System.Drawing.Size(163, 13);
+            lblHidden.TabIndex = 46;
+            lblHidden.Text = "Expand: TimeDataView XXXXXX";
+            lblHidden.Visible = false;
             // 
             // btnShiftRight
             // 
-            closeButton.Image = Helpers.CloseImage.GetImage();
-            closeButton.Location = new System.Drawing.Point(102, 1);
-            closeButton.Name = "btnShiftRight";
-            closeButton.Size = new System.Drawing.Size(24, 22);
-            closeButton.TabIndex = 52;
-            closeButton.UseVisualStyleBackColor = true;
-            closeButton.Click += new System.EventHandler(MoveColumnRight);
+            btnShiftRight.Image = Helpers.CloseImage.GetImage();
+            btnShiftRight.Location = new System.Drawing.Point(102, 1);
+            btnShiftRight.Name = "btnShiftRight";
+            btnShiftRight.Size = new System.Drawing.Size(24, 22);
+            btnShiftRight.TabIndex = 52;
+            btnShiftRight.UseVisualStyleBackColor = true;
+            btnShiftRight.Click += new System.EventHandler(MoveColumnRight);
             // 
             // pnlButtons
             // 
-            bottomPanel.AutoSize = true;
-            bottomPanel.Controls.Add(downButton);
-            bottomPanel.Controls.Add(browseButton);
-            bottomPanel.Controls.Add(moveUpButton);
-            bottomPanel.Controls.Add(movePreviousButton);
-            bottomPanel.Controls.Add(closeButton);
-            bottomPanel.Location = new System.Drawing.Point(416, 0);
-            bottomPanel.Name = "pnlButtons";
-            bottomPanel.Size = new System.Drawing.Size(129, 27);
-            bottomPanel.TabIndex = 48;
+            pnlButtons.AutoSize = true;
+            pnlButtons.Controls.Add(btnShowHide);
+            pnlButtons.Controls.Add(btnShiftDown);
+            pnlButtons.Controls.Add(btnShiftUp);
+            pnlButtons.Controls.Add(btnShiftLeft);
+            pnlButtons.Controls.Add(btnShiftRight);
+            pnlButtons.Location = new System.Drawing.Point(416, 0);
+            pnlButtons.Name = "pnlButtons";
+            pnlButtons.Size = new System.Drawing.Size(129, 27);
+            pnlButtons.TabIndex = 48;
             // 
             // btnShowHide
             // 
-            downButton.Image = Helpers.DownButtonImage.GetImage();
-            downButton.Location = new System.Drawing.Point(3, 2);
-            downButton.Name = "btnShowHide";
-            downButton.Size = new System.Drawing.Size(24, 22);
-            downButton.TabIndex = 48;
-            downButton.UseVisualStyleBackColor = true;
-            downButton.Click += new System.EventHandler(ToggleLabelsClick);
+            btnShowHide.Image = Helpers.DownButtonImage.GetImage();
+            btnShowHide.Location = new System.Drawing.Point(3, 2);
+            btnShowHide.Name = "btnShowHide";
+            btnShowHide.Size = new System.Drawing.Size(24, 22);
+            btnShowHide.TabIndex = 48;
+            btnShowHide.UseVisualStyleBackColor = true;
+            btnShowHide.Click += new System.EventHandler(ToggleLabelsClick);
             // 
             // btnShiftDown
             // 
-            browseButton.Image = Helpers.SharedHolder98.GetImage();
-            browseButton.Location = new System.Drawing.Point(53, 1);
-            browseButton.Name = "btnShiftDown";
-            browseButton.Size = new System.Drawing.Size(24, 22);
-            browseButton.TabIndex = 50;
-            browseButton.UseVisualStyleBackColor = true;
-            browseButton.Click += new System.EventHandler(MoveRowDown);
+            btnShiftDown.Image = Helpers.SharedHolder98.GetImage();
+            btnShiftDown.Location = new System.Drawing.Point(53, 1);
+            btnShiftDown.Name = "btnShiftDown";
+            btnShiftDown.Size = new System.Drawing.Size(24, 22);
+            btnShiftDown.TabIndex = 50;
+            btnShiftDown.UseVisualStyleBackColor = true;
+            btnShiftDown.Click += new System.EventHandler(MoveRowDown);
             // 
             // btnShiftUp
             // 
-            moveUpButton.Image = Helpers.StateHolder082.GetImage();
-            moveUpButton.Location = new System.Drawing.Point(28, 1);
-            moveUpButton.Name = "btnShiftUp";
-            moveUpButton.Size = new System.Drawing.Size(24, 22);
-            moveUpButton.TabIndex = 49;
-            moveUpButton.UseVisualStyleBackColor = true;
-            moveUpButton.Click += new System.EventHandler(MoveRowUp);
+            btnShiftUp.Image = Helpers.StateHolder082.GetImage();
+            btnShiftUp.Location = new System.Drawing.Point(28, 1);
+            btnShiftUp.Name = "btnShiftUp";
+            btnShiftUp.Size = new System.Drawing.Size(24, 22);
+            btnShiftUp.TabIndex = 49;
+            btnShiftUp.UseVisualStyleBackColor = true;
+            btnShiftUp.Click += new System.EventHandler(MoveRowUp);
             // 
             // btnShiftLeft
             // 
-            movePreviousButton.Image = Helpers.ShiftLeftIcons.GetImage();
-            movePreviousButton.Location = new System.Drawing.Point(77, 1);
-            movePreviousButton.Name = "btnShiftLeft";
-            movePreviousButton.Size = new System.Drawing.Size(24, 22);
-            movePreviousButton.TabIndex = 51;
-            movePreviousButton.UseVisualStyleBackColor = true;
-            movePreviousButton.Click += new System.EventHandler(MoveColumnLeft);
+            btnShiftLeft.Image = Helpers.ShiftLeftIcons.GetImage();
+            btnShiftLeft.Location = new System.Drawing.Point(77, 1);
+            btnShiftLeft.Name = "btnShiftLeft";
+            btnShiftLeft.Size = new System.Drawing.Size(24, 22);
+            btnShiftLeft.TabIndex = 51;
+            btnShiftLeft.UseVisualStyleBackColor = true;
+            btnShiftLeft.Click += new System.EventHandler(MoveColumnLeft);
             // 
             // frmDesigner
             // 
-            AcceptButton = deleteButton;
+            AcceptButton = btnOK;
             AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            CancelButton = addRowButton;
+            CancelButton = btnCancel;
             ClientSize = new System.Drawing.Size(1184, 631);
-            Controls.Add(bottomPanel2);
-            Controls.Add(bottomPanel);
-            Controls.Add(firstColumnLabel);
-            Controls.Add(expandList);
-            Controls.Add(mainTabControl);
+            Controls.Add(pnlBottom);
+            Controls.Add(pnlButtons);
+            Controls.Add(lblHidden);
+            Controls.Add(lvHidden);
+            Controls.Add(tabDesigner);
             Name = "frmDesigner";
             Text = "Report Designer";
             FormClosing += new System.Windows.Forms.FormClosingEventHandler(SaveLastIdOnCancel);
             Load += new System.EventHandler(LoadDesigner);
             Shown += new System.EventHandler(ApplyLayout);
             Resize += new System.EventHandler(HandleResize);
-            mainTabControl.ResumeLayout(false);
-            designTab.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)dimensionGrid).EndInit();
-            sidePanel2.ResumeLayout(false);
+            tabDesigner.ResumeLayout(false);
+            tabBody.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)dgvCellSlicer).EndInit();
+            pnlRptDesigner.ResumeLayout(false);
             layoutPanel.ResumeLayout(false);
             layoutPanel.PerformLayout();
-            sectionsTab.ResumeLayout(false);
-            sectionsTab.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)macrosGrid).EndInit();
-            optionsGroup.ResumeLayout(false);
-            optionsGroup.PerformLayout();
-            sidePanel.ResumeLayout(false);
-            sidePanel.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)headingsGrid).EndInit();
-            ((System.ComponentModel.ISupportInitialize)columnGrid).EndInit();
-            bottomPanel2.ResumeLayout(false);
-            bottomPanel2.PerformLayout();
-            bottomPanel.ResumeLayout(false);
+            tabReportOptions.ResumeLayout(false);
+            tabReportOptions.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)dgvMacros).EndInit();
+            grbHeadingsInstructions.ResumeLayout(false);
+            grbHeadingsInstructions.PerformLayout();
+            pnlReportType.ResumeLayout(false);
+            pnlReportType.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)dgvReportHeadings).EndInit();
+            ((System.ComponentModel.ISupportInitialize)dgvReportSlicer).EndInit();
+            pnlBottom.ResumeLayout(false);
+            pnlBottom.PerformLayout();
+            pnlButtons.ResumeLayout(false);
             ResumeLayout(false);
             PerformLayout();
         }

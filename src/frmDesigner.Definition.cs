@@ -40,44 +40,44 @@ namespace pelroNix
 			rpt.CurrentView.Slicer = ReportDesign.CurrentView.Slicer.Clone();
 
 			// The last grid row is skipped because it is the new-row placeholder of the grid.
-			for (int j = 0; j <= headingsGrid.Rows.Count - 2; j++)
+			for (int j = 0; j <= dgvReportHeadings.Rows.Count - 2; j++)
 			{
 				string[] sNewRow = new string[] {
-				headingsGrid.Rows[j].Cells[0].Value != null ? headingsGrid.Rows[j].Cells[0].Value.ToString() : "",
-				headingsGrid.Rows[j].Cells[1].Value != null ? headingsGrid.Rows[j].Cells[1].Value.ToString() : "",
-				headingsGrid.Rows[j].Cells[2].Value != null ? headingsGrid.Rows[j].Cells[2].Value.ToString() : ""
+				dgvReportHeadings.Rows[j].Cells[0].Value != null ? dgvReportHeadings.Rows[j].Cells[0].Value.ToString() : "",
+				dgvReportHeadings.Rows[j].Cells[1].Value != null ? dgvReportHeadings.Rows[j].Cells[1].Value.ToString() : "",
+				dgvReportHeadings.Rows[j].Cells[2].Value != null ? dgvReportHeadings.Rows[j].Cells[2].Value.ToString() : ""
 			};
 				rpt.ReportHeadings.Add(sNewRow);
 			}
 
 			// Macro rows are read by fixed position; keys BR, AR, BS and AS map to rows 0 to 3,
 			// and empty or whitespace values are left out.
-			if (macrosGrid.Rows[0].Cells[1].Value != null)
+			if (dgvMacros.Rows[0].Cells[1].Value != null)
 			{
-				if (macrosGrid.Rows[0].Cells[1].Value.ToString().Trim() != "")
+				if (dgvMacros.Rows[0].Cells[1].Value.ToString().Trim() != "")
 				{
-					rpt.Macros.Add("BR", macrosGrid.Rows[0].Cells[1].Value.ToString().Trim());
+					rpt.Macros.Add("BR", dgvMacros.Rows[0].Cells[1].Value.ToString().Trim());
 				}
 			}
-			if (macrosGrid.Rows[1].Cells[1].Value != null)
+			if (dgvMacros.Rows[1].Cells[1].Value != null)
 			{
-				if (macrosGrid.Rows[1].Cells[1].Value.ToString().Trim() != "")
+				if (dgvMacros.Rows[1].Cells[1].Value.ToString().Trim() != "")
 				{
-					rpt.Macros.Add("AR", macrosGrid.Rows[1].Cells[1].Value.ToString().Trim());
+					rpt.Macros.Add("AR", dgvMacros.Rows[1].Cells[1].Value.ToString().Trim());
 				}
 			}
-			if (macrosGrid.Rows[2].Cells[1].Value != null)
+			if (dgvMacros.Rows[2].Cells[1].Value != null)
 			{
-				if (macrosGrid.Rows[2].Cells[1].Value.ToString().Trim() != "")
+				if (dgvMacros.Rows[2].Cells[1].Value.ToString().Trim() != "")
 				{
-					rpt.Macros.Add("BS", macrosGrid.Rows[2].Cells[1].Value.ToString().Trim());
+					rpt.Macros.Add("BS", dgvMacros.Rows[2].Cells[1].Value.ToString().Trim());
 				}
 			}
-			if (macrosGrid.Rows[3].Cells[1].Value != null)
+			if (dgvMacros.Rows[3].Cells[1].Value != null)
 			{
-				if (macrosGrid.Rows[3].Cells[1].Value.ToString().Trim() != "")
+				if (dgvMacros.Rows[3].Cells[1].Value.ToString().Trim() != "")
 				{
-					rpt.Macros.Add("AS", macrosGrid.Rows[3].Cells[1].Value.ToString().Trim());
+					rpt.Macros.Add("AS", dgvMacros.Rows[3].Cells[1].Value.ToString().Trim());
 				}
 			}
 
@@ -320,7 +320,7 @@ namespace pelroNix
 		private void ShowCellProperties(dsgCellDefinition curCDef)
 		{
 
-			FillSlicerGrid(dimensionGrid, ref curCDef.Section.CurrentView);
+			FillSlicerGrid(dgvCellSlicer, ref curCDef.Section.CurrentView);
 			ApplyCellTypeRules(curCDef.CellType, curCDef.Action);
 		}
 		private void SelectListItem(ListView curControl, int curIndex)
@@ -331,10 +331,10 @@ namespace pelroNix
 			}
 			// All four move buttons are disabled first and re-enabled below only where the
 			// selected cell allows the move.
-			closeButton.Enabled = false;
-			movePreviousButton.Enabled = false;
-			browseButton.Enabled = false;
-			moveUpButton.Enabled = false;
+			btnShiftRight.Enabled = false;
+			btnShiftLeft.Enabled = false;
+			btnShiftDown.Enabled = false;
+			btnShiftUp.Enabled = false;
 			CellList = curControl;
 			if (curIndex != -1)
 			{
@@ -349,8 +349,8 @@ namespace pelroNix
 				// When the list already had a selection and curIndex is -1, CurrentIndex is stored
 				// as -1.
 				Cell.Section.CurrentIndex = curIndex;
-				propertyGrid.Refresh();
-				propertyGrid.SelectedObject = Cell;
+				pgReportCell.Refresh();
+				pgReportCell.SelectedObject = Cell;
 				ShowCellProperties(Cell);
 				CellList.EnsureVisible(curIndex);
 				CellList.Select();
@@ -360,23 +360,23 @@ namespace pelroNix
 				// unless last, and the first item of a repeater cannot move.
 				if (Cell.CellType.Equals("Column") && curColumn >= firstColumnIndex && curColumn < layoutPanel.ColumnCount - 1 || (Cell.CellType.Equals("Row") && CellList.SelectedItems[0].Index < CellList.Items.Count - 1 && (CellList.SelectedItems[0].Index != 0 || !Cell.Section.isRepeater)))
 				{
-					closeButton.Enabled = true;
+					btnShiftRight.Enabled = true;
 				}
 				// In a repeater the first item stays fixed, so a row cell can move up only from
 				// index 2 onward.
 				if (Cell.CellType.Equals("Column") && curColumn > firstColumnIndex || (Cell.CellType.Equals("Row") && (CellList.SelectedItems[0].Index > 1 || (CellList.SelectedItems[0].Index > 0 && !Cell.Section.isRepeater))))
 				{
-					movePreviousButton.Enabled = true;
+					btnShiftLeft.Enabled = true;
 				}
 				// Row cells may move to the next row section unless in the last layout row; column
 				// cells may move down within their list.
 				if (Cell.CellType.Equals("Row") && curRow >= firstRowIndex && curRow < layoutPanel.RowCount - 1 || (Cell.CellType.Equals("Column") && CellList.SelectedItems[0].Index < CellList.Items.Count - 1))
 				{
-					browseButton.Enabled = true;
+					btnShiftDown.Enabled = true;
 				}
 				if (Cell.CellType.Equals("Row") && curRow > firstRowIndex || (Cell.CellType.Equals("Column") && CellList.SelectedItems[0].Index > 0))
 				{
-					moveUpButton.Enabled = true;
+					btnShiftUp.Enabled = true;
 				}
 			}
 		}

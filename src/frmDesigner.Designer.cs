@@ -14,7 +14,7 @@ namespace pelroNix
         /// <param name="browsable">true or false</param>
         private void SetPropertyBrowsable(string propertyName, bool browsable)
         {
-            var attributes = TypeDescriptor.GetProperties(propertyGrid.SelectedObject.GetType())[propertyName].Attributes;
+            var attributes = TypeDescriptor.GetProperties(pgReportCell.SelectedObject.GetType())[propertyName].Attributes;
             var attribute = (BrowsableAttribute)attributes[typeof(BrowsableAttribute)];
             // The attribute's private field (Mono keeps it as the backing field of its property).
             var field = attribute.GetType().GetField("browsable",
@@ -27,7 +27,7 @@ namespace pelroNix
                 field.SetValue(attribute, browsable);
             }
             // Selecting the objects again rebuilds the rows (Mono ignores the same SelectedObject).
-            propertyGrid.SelectedObjects = propertyGrid.SelectedObjects;
+            pgReportCell.SelectedObjects = pgReportCell.SelectedObjects;
         }
 
 
@@ -37,31 +37,31 @@ namespace pelroNix
             // ensure larger controls are acceptable fit
             if (layoutScale != 1)
             {
-                Helpers.ControlScaler.ScaleControl(applyButton, layoutScale);
-                Helpers.ControlScaler.ScaleControl(downButton, layoutScale);
-                Helpers.ControlScaler.ScaleControl(browseButton, layoutScale);
-                Helpers.ControlScaler.ScaleControl(moveUpButton, layoutScale);
-                Helpers.ControlScaler.ScaleControl(closeButton, layoutScale);
-                Helpers.ControlScaler.ScaleControl(movePreviousButton, layoutScale);
-                Helpers.ControlScaler.ScaleControl(addButton, layoutScale);
+                Helpers.ControlScaler.ScaleControl(btnDeleteReport, layoutScale);
+                Helpers.ControlScaler.ScaleControl(btnShowHide, layoutScale);
+                Helpers.ControlScaler.ScaleControl(btnShiftDown, layoutScale);
+                Helpers.ControlScaler.ScaleControl(btnShiftUp, layoutScale);
+                Helpers.ControlScaler.ScaleControl(btnShiftRight, layoutScale);
+                Helpers.ControlScaler.ScaleControl(btnShiftLeft, layoutScale);
+                Helpers.ControlScaler.ScaleControl(btnRemoveSections, layoutScale);
             }
             // set widths of member label and dimension columns
-            dimensionGrid.Columns["Dimension"].Width = (int)(160F * ScaleFactor);
-            dimensionGrid.Columns["MemberLabel"].Width = (int)(220F * ScaleFactor);
+            dgvCellSlicer.Columns["Dimension"].Width = (int)(160F * ScaleFactor);
+            dgvCellSlicer.Columns["MemberLabel"].Width = (int)(220F * ScaleFactor);
 
-            columnGrid.Columns["RDimension"].Width = (int)(160F * ScaleFactor);
-            columnGrid.Columns["RMemberLabel"].Width = (int)(220F * ScaleFactor);
-            macrosGrid.Columns[0].Width = (int)(120F * ScaleFactor);
-            macrosGrid.Columns[1].Width = (int)(220F * ScaleFactor);
-            layoutPanel.Height = layoutPanel.Height + (addButton.Height + (int)(borderSize * ScaleFactor));
-            actionButton.Left = sidePanel.Left + sidePanel.Width + (int)(10 * ScaleFactor);
+            dgvReportSlicer.Columns["RDimension"].Width = (int)(160F * ScaleFactor);
+            dgvReportSlicer.Columns["RMemberLabel"].Width = (int)(220F * ScaleFactor);
+            dgvMacros.Columns[0].Width = (int)(120F * ScaleFactor);
+            dgvMacros.Columns[1].Width = (int)(220F * ScaleFactor);
+            layoutPanel.Height = layoutPanel.Height + (btnRemoveSections.Height + (int)(borderSize * ScaleFactor));
+            btnInputBackColor.Left = pnlReportType.Left + pnlReportType.Width + (int)(10 * ScaleFactor);
 
-            inputColorLabel.Left = actionButton.Left + actionButton.Width + (int)(2 * ScaleFactor);
-            formatButton.Left = inputColorLabel.Left + inputColorLabel.Width + (int)(11 * ScaleFactor);
-            formatStatusLabel.Left = formatButton.Left + formatButton.Width + (int)(2 * ScaleFactor);
-            inputColorLabel.Height = (int)(23 * rowHeightScale);
-            checkBox.Left = optionsGroup.Left;
-            checkBox.Top = comboBox.Top;
+            lblBackColor.Left = btnInputBackColor.Left + btnInputBackColor.Width + (int)(2 * ScaleFactor);
+            btnFormatOptions.Left = lblBackColor.Left + lblBackColor.Width + (int)(11 * ScaleFactor);
+            lblFormatOptions.Left = btnFormatOptions.Left + btnFormatOptions.Width + (int)(2 * ScaleFactor);
+            lblBackColor.Height = (int)(23 * rowHeightScale);
+            chkMergeConditionalFormatting.Left = grbHeadingsInstructions.Left;
+            chkMergeConditionalFormatting.Top = cboFormulaExpansions.Top;
             //enforce default selection
             if (CurrentCol == 0)
             {

@@ -35,21 +35,21 @@ namespace pelroNix
                 }
 
             // resize the design area
-            bottomPanel2.Size = new Size(this.Width - (int)(18 * ScaleFactor), addRowButton.Height + (int)(7 * rowHeightScale));
-                mainTabControl.Size = new Size(this.Width - (int)(18 * ScaleFactor), this.Height - bottomPanel2.Height - addRowButton.Height - mainTabControl.ItemSize.Height - (int)(13 * rowHeightScale));
-                bottomPanel2.Top = mainTabControl.Top + mainTabControl.Height + (int)(5 * rowHeightScale);
-                addRowButton.Left = bottomPanel2.Width - addRowButton.Width - (int)(18 * ScaleFactor);
-                deleteButton.Left = addRowButton.Left - deleteButton.Width - (int)(5 * ScaleFactor);
-                bottomPanel.Left = sidePanel2.Left + (int)(5 * ScaleFactor);
+            pnlBottom.Size = new Size(this.Width - (int)(18 * ScaleFactor), btnCancel.Height + (int)(7 * rowHeightScale));
+                tabDesigner.Size = new Size(this.Width - (int)(18 * ScaleFactor), this.Height - pnlBottom.Height - btnCancel.Height - tabDesigner.ItemSize.Height - (int)(13 * rowHeightScale));
+                pnlBottom.Top = tabDesigner.Top + tabDesigner.Height + (int)(5 * rowHeightScale);
+                btnCancel.Left = pnlBottom.Width - btnCancel.Width - (int)(18 * ScaleFactor);
+                btnOK.Left = btnCancel.Left - btnOK.Width - (int)(5 * ScaleFactor);
+                pnlButtons.Left = pnlRptDesigner.Left + (int)(5 * ScaleFactor);
 
-                dimensionGrid.Top = propertyGrid.Top + propertyGrid.Height + (int)(4 * rowHeightScale);
-                dimensionGrid.Height = mainTabControl.Height - propertyGrid.Height - bottomPanel2.Height - (int)(6 * rowHeightScale);
-                columnGrid.Height = dimensionGrid.Height;
-                columnGrid.Top = dimensionGrid.Top;
-                macrosGrid.Top = columnGrid.Top;
-                macrosGrid.Size = new Size((int)(410 * ScaleFactor), (int)(115 * rowHeightScale));
+                dgvCellSlicer.Top = pgReportCell.Top + pgReportCell.Height + (int)(4 * rowHeightScale);
+                dgvCellSlicer.Height = tabDesigner.Height - pgReportCell.Height - pnlBottom.Height - (int)(6 * rowHeightScale);
+                dgvReportSlicer.Height = dgvCellSlicer.Height;
+                dgvReportSlicer.Top = dgvCellSlicer.Top;
+                dgvMacros.Top = dgvReportSlicer.Top;
+                dgvMacros.Size = new Size((int)(410 * ScaleFactor), (int)(115 * rowHeightScale));
 
-                sidePanel2.Size = new Size(mainTabControl.Width - propertyGrid.Width - (int)(18 * ScaleFactor), mainTabControl.Height - (int)(30 * rowHeightScale));
+                pnlRptDesigner.Size = new Size(tabDesigner.Width - pgReportCell.Width - (int)(18 * ScaleFactor), tabDesigner.Height - (int)(30 * rowHeightScale));
             }
 
 
@@ -90,7 +90,7 @@ namespace pelroNix
 
         void ExpandSelectedSection(object sender, EventArgs e)
             {
-                dFGlobals.SelectSlicer((DataGridView)sender, ((dsgCellDefinition)propertyGrid.SelectedObject).Section.CurrentView, true);
+                dFGlobals.SelectSlicer((DataGridView)sender, ((dsgCellDefinition)pgReportCell.SelectedObject).Section.CurrentView, true);
             }
         void ExpandReportSection(object sender, EventArgs e)
             {
@@ -101,27 +101,27 @@ namespace pelroNix
                 Cursor.Current = Cursors.WaitCursor;
                 isLoading = true;
                 EnableDoubleBuffering(this);
-                EnableDoubleBuffering(mainTabControl);
-                EnableDoubleBuffering(sectionsTab);
-                EnableDoubleBuffering(propertyGrid);
-                EnableDoubleBuffering(columnGrid);
-                EnableDoubleBuffering(basicViewRadio);
-                EnableDoubleBuffering(fullViewRadio);
-                EnableDoubleBuffering(actionButton);
-                EnableDoubleBuffering(inputColorLabel);
-                EnableDoubleBuffering(designTab);
-                EnableDoubleBuffering(dimensionGrid);
-                EnableDoubleBuffering(sidePanel2);
+                EnableDoubleBuffering(tabDesigner);
+                EnableDoubleBuffering(tabReportOptions);
+                EnableDoubleBuffering(pgReportCell);
+                EnableDoubleBuffering(dgvReportSlicer);
+                EnableDoubleBuffering(rbReport);
+                EnableDoubleBuffering(rbInput);
+                EnableDoubleBuffering(btnInputBackColor);
+                EnableDoubleBuffering(lblBackColor);
+                EnableDoubleBuffering(tabBody);
+                EnableDoubleBuffering(dgvCellSlicer);
+                EnableDoubleBuffering(pnlRptDesigner);
                 EnableDoubleBuffering(layoutPanel);
-                EnableDoubleBuffering(sizeLabel);
-                EnableDoubleBuffering(subtitleLabel);
+                EnableDoubleBuffering(lblRows);
+                EnableDoubleBuffering(lblColumns);
 
                 headerHeight = MeasureItemHeight();
-                columnWidth = firstColumnLabel.Width;
-                headerCheckHeight = headerCheck.Height;
-                checkBoxWidth = headerCheck.Width;
+                columnWidth = lblHidden.Width;
+                headerCheckHeight = chkHidden.Height;
+                checkBoxWidth = chkHidden.Width;
                 panelWidth = columnWidth + borderSize;
-                layoutPanel.Size = new Size(panelWidth, headerHeight + sizeLabel.Height + borderSize);
+                layoutPanel.Size = new Size(panelWidth, headerHeight + lblRows.Height + borderSize);
 
 
                 if (dFGlobals.ActiveSheetReportRange == "")
@@ -148,57 +148,57 @@ namespace pelroNix
                     lastId = ReportDesign.LastID;
 
                 }
-                comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
-                comboBox.DrawMode = DrawMode.OwnerDrawFixed;
-                comboBox.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-                _ = comboBox.Items.Add(new ComboBoxItem("None", "None"));
-                _ = comboBox.Items.Add(new ComboBoxItem("Rows", "On Rows"));
-                _ = comboBox.Items.Add(new ComboBoxItem("Columns", "On Columns"));
-                _ = comboBox.Items.Add(new ComboBoxItem("Both", "On Rows and Columns"));
-                comboBox.ValueMember = "Value";
-                comboBox.DisplayMember = "Text";
-                comboBox.SelectedIndex = dFUtility.GetItemIndexByValue(comboBox, ReportDesign.FormulaExpansions);
+                cboFormulaExpansions.DropDownStyle = ComboBoxStyle.DropDownList;
+                cboFormulaExpansions.DrawMode = DrawMode.OwnerDrawFixed;
+                cboFormulaExpansions.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
+                _ = cboFormulaExpansions.Items.Add(new ComboBoxItem("None", "None"));
+                _ = cboFormulaExpansions.Items.Add(new ComboBoxItem("Rows", "On Rows"));
+                _ = cboFormulaExpansions.Items.Add(new ComboBoxItem("Columns", "On Columns"));
+                _ = cboFormulaExpansions.Items.Add(new ComboBoxItem("Both", "On Rows and Columns"));
+                cboFormulaExpansions.ValueMember = "Value";
+                cboFormulaExpansions.DisplayMember = "Text";
+                cboFormulaExpansions.SelectedIndex = dFUtility.GetItemIndexByValue(cboFormulaExpansions, ReportDesign.FormulaExpansions);
 
 
-                firstComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
-                firstComboBox.DrawMode = DrawMode.OwnerDrawFixed;
-                firstComboBox.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-                _ = firstComboBox.Items.Add(new ComboBoxItem("<Current Model>", "Current Model"));
-                firstComboBox.ValueMember = "Value";
-                firstComboBox.DisplayMember = "Text";
+                cboModel.DropDownStyle = ComboBoxStyle.DropDownList;
+                cboModel.DrawMode = DrawMode.OwnerDrawFixed;
+                cboModel.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
+                _ = cboModel.Items.Add(new ComboBoxItem("<Current Model>", "Current Model"));
+                cboModel.ValueMember = "Value";
+                cboModel.DisplayMember = "Text";
 
                 for (int i = 0, loopTo = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModels.Rows.Count - 1; i <= loopTo; i++)
                 {
                     var sModel = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFModels.Rows[i]["Label"].ToString();
-                    _ = firstComboBox.Items.Add(new ComboBoxItem(sModel, sModel));
+                    _ = cboModel.Items.Add(new ComboBoxItem(sModel, sModel));
                     if (sModel == ReportDesign.ReportModel)
                     {
-                        firstComboBox.SelectedIndex = firstComboBox.Items.Count - 1;
+                        cboModel.SelectedIndex = cboModel.Items.Count - 1;
                         dFGlobals.PropertyGridModel = sModel;
                     }
                 }
 
-                if (firstComboBox.SelectedIndex == -1)
+                if (cboModel.SelectedIndex == -1)
                 {
-                    firstComboBox.SelectedIndex = 0;
+                    cboModel.SelectedIndex = 0;
                 }
 
 
                 HashSet<string> arrWorkSheets = Connectivity.ListWorksheetsInSupportFile();
-                dependentCombo.DropDownStyle = ComboBoxStyle.DropDownList;
-                dependentCombo.DrawMode = DrawMode.OwnerDrawFixed;
-                dependentCombo.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
-                _ = dependentCombo.Items.Add(new ComboBoxItem("", ""));
-                dependentCombo.ValueMember = "Value";
-                dependentCombo.DisplayMember = "Text";
+                cboDependentSheet.DropDownStyle = ComboBoxStyle.DropDownList;
+                cboDependentSheet.DrawMode = DrawMode.OwnerDrawFixed;
+                cboDependentSheet.DrawItem += new DrawItemEventHandler(dFGlobals.Combobox_DrawItem);
+                _ = cboDependentSheet.Items.Add(new ComboBoxItem("", ""));
+                cboDependentSheet.ValueMember = "Value";
+                cboDependentSheet.DisplayMember = "Text";
                 foreach (var item in arrWorkSheets)
                 {
                     if (item != AddinHost.Addin.Application.ActiveSheet.Name)
                     {
-                        int i = dependentCombo.Items.Add(new ComboBoxItem(item, item));
+                        int i = cboDependentSheet.Items.Add(new ComboBoxItem(item, item));
                     }
                 }
-                dependentCombo.SelectedIndex= dFUtility.GetItemIndexByValue(dependentCombo, ReportDesign.DependentWS);
+                cboDependentSheet.SelectedIndex= dFUtility.GetItemIndexByValue(cboDependentSheet, ReportDesign.DependentWS);
                 RebuildLayout();
                 isLoading = false;
                 Cursor.Current = Cursors.Default;
@@ -206,9 +206,9 @@ namespace pelroNix
         private int MeasureItemHeight()
         {
 
-            _ = expandList.Columns.Add("", columnWidth);
-            expandList.Items.Add("Expand");
-            return expandList.Items[0].Bounds.Height;
+            _ = lvHidden.Columns.Add("", columnWidth);
+            lvHidden.Items.Add("Expand");
+            return lvHidden.Items[0].Bounds.Height;
         }
 
         private void ReportTypeChanged(object sender, EventArgs e)
@@ -225,17 +225,17 @@ namespace pelroNix
                     {
 
                             ReportDesign.InputBackColor = 8454143;
-                            inputColorLabel.BackColor = ColorTranslator.FromOle(ReportDesign.InputBackColor);
+                            lblBackColor.BackColor = ColorTranslator.FromOle(ReportDesign.InputBackColor);
                         
 
                     }
-                    createTuplesCheck.Checked = true;
-                    createTuplesCheck.Enabled = false;
+                    chkCreateTupleDictionary.Checked = true;
+                    chkCreateTupleDictionary.Enabled = false;
 
                 }
                 else
                 {
-                    createTuplesCheck.Enabled = true;
+                    chkCreateTupleDictionary.Enabled = true;
                 }
 
 

@@ -23,19 +23,19 @@ namespace pelroNix
                 int number = Convert.ToInt32(AddinHost.Addin.Application.ActiveWorkbook.Colors[1].ToString());
                 ReportDesign.InputBackColor = number;
                 inputColour = ColorTranslator.FromOle(ReportDesign.InputBackColor);
-                inputColorLabel.BackColor = inputColour;
+                lblBackColor.BackColor = inputColour;
             }
 
         }
         private void RefreshReportModel(object sender, EventArgs e)
         {
-            ReportDesign.ReportModel = ((ComboBoxItem)firstComboBox.SelectedItem).Value;
+            ReportDesign.ReportModel = ((ComboBoxItem)cboModel.SelectedItem).Value;
             // "<Current Model>" is resolved to the selected cube of the current application.
             dFGlobals.PropertyGridModel = ReportDesign.ReportModel == "<Current Model>" ? dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].SelectedCube : ReportDesign.ReportModel;
-            FillSlicerGrid(columnGrid, ref ReportDesign.dFCV);
+            FillSlicerGrid(dgvReportSlicer, ref ReportDesign.dFCV);
             foreach (KeyValuePair<string, dsgReportSection> rs in sectionsById)
             {
-                FillSlicerGrid(dimensionGrid, ref rs.Value.CurrentView);
+                FillSlicerGrid(dgvCellSlicer, ref rs.Value.CurrentView);
             }
         }
         private void PaintTableCell(object sender, TableLayoutCellPaintEventArgs e)
@@ -130,24 +130,24 @@ namespace pelroNix
         }
         private void OnTabPageChanged(object sender, TabControlEventArgs e)
         {
-            if (e.TabPage == designTab)
+            if (e.TabPage == tabBody)
             {
-                downButton.Visible = true;
-                browseButton.Visible = true;
-                movePreviousButton.Visible = true;
-                closeButton.Visible = true;
-                moveUpButton.Visible = true;
+                btnShowHide.Visible = true;
+                btnShiftDown.Visible = true;
+                btnShiftLeft.Visible = true;
+                btnShiftRight.Visible = true;
+                btnShiftUp.Visible = true;
                 // This requires CellList to have a selected item whenever the design tab is drawn.
                 int currentRow = CellList.SelectedItems[0].Index;
                 SelectListItem(CellList, currentRow);
             }
             else
             {
-                downButton.Visible = false;
-                browseButton.Visible = false;
-                movePreviousButton.Visible = false;
-                closeButton.Visible = false;
-                moveUpButton.Visible = false;
+                btnShowHide.Visible = false;
+                btnShiftDown.Visible = false;
+                btnShiftLeft.Visible = false;
+                btnShiftRight.Visible = false;
+                btnShiftUp.Visible = false;
             }
         }
         private void swapListView(TableLayoutPanel tlp, TableLayoutPanelCellPosition tlpFirst, TableLayoutPanelCellPosition tlpSecond, int row)
@@ -257,19 +257,19 @@ namespace pelroNix
         }
         private void OnFormulaExpansionsChanged(object sender, EventArgs e)
         {
-            ReportDesign.FormulaExpansions = ((ComboBoxItem)comboBox.SelectedItem).Value;
+            ReportDesign.FormulaExpansions = ((ComboBoxItem)cboFormulaExpansions.SelectedItem).Value;
         }
         private void OnMergeConditionalFormattingChanged(object sender, EventArgs e)
         {
-            ReportDesign.MergeConditionalFormatting = checkBox.Checked;
+            ReportDesign.MergeConditionalFormatting = chkMergeConditionalFormatting.Checked;
         }
         private void OnUseExcelFormattingChanged(object sender, EventArgs e)
         {
-            ReportDesign.UseExcelFormatting = useExcelFormatCheck.Checked;
+            ReportDesign.UseExcelFormatting = chkUseExcelFormatting.Checked;
         }
         private void OnHideLockedDimensionsChanged(object sender, EventArgs e)
         {
-            ReportDesign.HideLockedDimensions = hideLockedCheck.Checked;
+            ReportDesign.HideLockedDimensions = chkHideLockedDimensions.Checked;
         }
         public void ClickOnTableLayoutPanel(Object sender, MouseEventArgs e)
         {

@@ -414,13 +414,13 @@ namespace pelroNix
         {
             // Reads a property of the grid's selected object as text. This throws if the label
             // names no property or if the value is null.
-            return TypeDescriptor.GetProperties(this.propertyGrid.SelectedObject.GetType())[label].GetValue(this.propertyGrid.SelectedObject).ToString();
+            return TypeDescriptor.GetProperties(this.pgReportCell.SelectedObject.GetType())[label].GetValue(this.pgReportCell.SelectedObject).ToString();
         }
 
         private void RefreshDocComments()
         {
             // Makes Docomment control bigger
-            foreach (Control c in this.propertyGrid.Controls)
+            foreach (Control c in this.pgReportCell.Controls)
             {
                 if (c.GetType().Name == "DocComment")
                 {
@@ -434,8 +434,8 @@ namespace pelroNix
                 }
             }
             // Hiding and showing the grid again forces it to lay out with the new pane height.
-            this.propertyGrid.Visible = false;
-            this.propertyGrid.Visible = true;
+            this.pgReportCell.Visible = false;
+            this.pgReportCell.Visible = true;
         }
 
         /// <summary>
@@ -448,14 +448,14 @@ namespace pelroNix
             // The ReadOnlyAttribute is taken from the type's property descriptor, so changing it
             // affects how the grid treats that property on every object of the type. If the
             // property has no such attribute, the next line throws.
-            ReadOnlyAttribute attribute = TypeDescriptor.GetProperties(this.propertyGrid.SelectedObject.GetType())[fieldName].Attributes[typeof(ReadOnlyAttribute)] as ReadOnlyAttribute;
+            ReadOnlyAttribute attribute = TypeDescriptor.GetProperties(this.pgReportCell.SelectedObject.GetType())[fieldName].Attributes[typeof(ReadOnlyAttribute)] as ReadOnlyAttribute;
             FieldInfo mReadOnly = attribute.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             // The private "isReadOnly" field is written only if it is found; otherwise the call
             // changes nothing.
             if (mReadOnly != null) { mReadOnly.SetValue(attribute, isReadOnly); }
             // Assigning the same object again makes the grid rebuild its rows, so the new
             // read-only state shows.
-            this.propertyGrid.SelectedObject = this.propertyGrid.SelectedObject;
+            this.pgReportCell.SelectedObject = this.pgReportCell.SelectedObject;
         }
     }
 }

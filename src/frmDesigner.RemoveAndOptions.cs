@@ -132,13 +132,13 @@ namespace pelroNix
             layoutPanel.ResumeLayout();
 
             // Toggle the state
-            if ((string)downButton.Tag == "0")
+            if ((string)btnShowHide.Tag == "0")
             {
-                downButton.Tag = "1";
+                btnShowHide.Tag = "1";
             }
             else
             {
-                downButton.Tag = "0";
+                btnShowHide.Tag = "0";
             }
         }
         private void EditFormattingOptions(object sender, EventArgs e)
@@ -155,11 +155,11 @@ namespace pelroNix
                 // An empty formatting string means the defaults apply.
                 if (ReportDesign.FormattingOptions == "")
                 {
-                    formatStatusLabel.Text = "<Default>";
+                    lblFormatOptions.Text = "<Default>";
                 }
                 else
                 {
-                    formatStatusLabel.Text = "<Set>";
+                    lblFormatOptions.Text = "<Set>";
                 }
                 frm.Close();
             }
@@ -167,11 +167,11 @@ namespace pelroNix
         private void OnDependentWsChanged(object sender, EventArgs e)
         {
             // The combo holds ComboBoxItems; the sheet name is the item's value.
-            ReportDesign.DependentWS = dFUtil.ResolveUserName(((ComboBoxItem)dependentCombo.SelectedItem).Value);
+            ReportDesign.DependentWS = dFUtil.ResolveUserName(((ComboBoxItem)cboDependentSheet.SelectedItem).Value);
         }
         private void OnCreateTuplesChanged(object sender, EventArgs e)
         {
-            ReportDesign.CreateTupleDictionary = createTuplesCheck.Checked;
+            ReportDesign.CreateTupleDictionary = chkCreateTupleDictionary.Checked;
         }
         protected override void Dispose(bool disposing)
         {

@@ -24,61 +24,61 @@ namespace pelroNix
         private const string ExpandLabelText = "Expand: ???";
 
         private System.ComponentModel.IContainer components;
-        private Button addRowButton;
-        private Button deleteButton;
-        private Button applyButton;
-        private TabControl mainTabControl;
-        private TabPage designTab;
-        private TabPage sectionsTab;
-        private DataGridView dimensionGrid;
-        private PropertyGrid propertyGrid;
-        private Panel sidePanel2;
+        private Button btnCancel;
+        private Button btnOK;
+        private Button btnDeleteReport;
+        private TabControl tabDesigner;
+        private TabPage tabBody;
+        private TabPage tabReportOptions;
+        private DataGridView dgvCellSlicer;
+        private PropertyGrid pgReportCell;
+        private Panel pnlRptDesigner;
         private TableLayoutPanel layoutPanel;
-        private Label sizeLabel;
-        private Label subtitleLabel;
-        private DataGridView columnGrid;
-        private RadioButton fullViewRadio;
-        private RadioButton basicViewRadio;
-        private Button actionButton;
-        private ListView expandList;
-        private Label colorLabel;
-        private ComboBox firstComboBox;
-        private Label valueLabel;
-        private DataGridView headingsGrid;
-        private DataGridViewTextBoxColumn headingTextColumn;
-        private DataGridViewTextBoxColumn headingValueColumn;
-        private DataGridViewTextBoxColumn headingNoteColumn;
-        private Panel sidePanel;
-        private Panel bottomPanel2;
-        private Label firstColumnLabel;
-        private Button closeButton;
-        private Panel bottomPanel;
-        private Button movePreviousButton;
-        private Button moveUpButton;
-        private Button browseButton;
-        private GroupBox optionsGroup;
-        private TextBox labelTextBox;
-        private Label formulaLabel;
-        private ComboBox comboBox;
-        private Label inputColorLabel;
-        private CheckBox checkBox;
-        private CheckBox hideLockedCheck;
-        private DataGridView macrosGrid;
-        private CheckBox headerCheck;
-        private Button addButton;
-        private Button downButton;
-        private DataGridViewTextBoxColumn slicerNameColumn;
-        private DataGridViewTextBoxColumn slicerValueColumn;
+        private Label lblRows;
+        private Label lblColumns;
+        private DataGridView dgvReportSlicer;
+        private RadioButton rbInput;
+        private RadioButton rbReport;
+        private Button btnInputBackColor;
+        private ListView lvHidden;
+        private Label lblModel;
+        private ComboBox cboModel;
+        private Label lblReportHeadings;
+        private DataGridView dgvReportHeadings;
+        private DataGridViewTextBoxColumn AlignLeft;
+        private DataGridViewTextBoxColumn AlignCenter;
+        private DataGridViewTextBoxColumn AlignRight;
+        private Panel pnlReportType;
+        private Panel pnlBottom;
+        private Label lblHidden;
+        private Button btnShiftRight;
+        private Panel pnlButtons;
+        private Button btnShiftLeft;
+        private Button btnShiftUp;
+        private Button btnShiftDown;
+        private GroupBox grbHeadingsInstructions;
+        private TextBox txtInstructions;
+        private Label lblFormulaExpansions;
+        private ComboBox cboFormulaExpansions;
+        private Label lblBackColor;
+        private CheckBox chkMergeConditionalFormatting;
+        private CheckBox chkHideLockedDimensions;
+        private DataGridView dgvMacros;
+        private CheckBox chkHidden;
+        private Button btnRemoveSections;
+        private Button btnShowHide;
+        private DataGridViewTextBoxColumn RDimension;
+        private DataGridViewTextBoxColumn RMemberLabel;
         private DataGridViewTextBoxColumn slicerLabelColumn;
-        private DataGridViewTextBoxColumn slicerHierarchyColumn;
-        private DataGridViewTextBoxColumn slicerParametersColumn;
-        private DataGridViewTextBoxColumn slicerRangeColumn;
-        private Label formatStatusLabel;
-        private Button formatButton;
-        private CheckBox useExcelFormatCheck;
-        private Label tupleLabel;
-        private ComboBox dependentCombo;
-        private CheckBox createTuplesCheck;
+        private DataGridViewTextBoxColumn MemberLabel;
+        private DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
+        private DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
+        private Label lblFormatOptions;
+        private Button btnFormatOptions;
+        private CheckBox chkUseExcelFormatting;
+        private Label lblDependantSheet;
+        private ComboBox cboDependentSheet;
+        private CheckBox chkCreateTupleDictionary;
 
         private int maxColumnItems = 1;
         private int maxRowItems = 1;
@@ -103,25 +103,25 @@ namespace pelroNix
             this.Text = "Report Designer";
             this.Icon = Properties.Resources.Icon1;
 
-            this.propertyGrid.PropertySort = PropertySort.NoSort;
+            this.pgReportCell.PropertySort = PropertySort.NoSort;
 
-            bottomPanel.BringToFront();
+            pnlButtons.BringToFront();
 
-            headingsGrid.AutoGenerateColumns = false;
-            headingsGrid.DataSource = null;
+            dgvReportHeadings.AutoGenerateColumns = false;
+            dgvReportHeadings.DataSource = null;
 
             // Four rows are added at once. Their indices 0 to 3 are the fixed slots that
             // RebuildLayout fills from the macro keys.
-            int RowIndex = macrosGrid.Rows.Add(4);
-            macrosGrid.Rows[0].Cells[0].Value = "Before Refresh";
-            macrosGrid.Rows[1].Cells[0].Value = "After Refresh";
-            macrosGrid.Rows[2].Cells[0].Value = "Before Send";
-            macrosGrid.Rows[3].Cells[0].Value = "After Send";
+            int RowIndex = dgvMacros.Rows.Add(4);
+            dgvMacros.Rows[0].Cells[0].Value = "Before Refresh";
+            dgvMacros.Rows[1].Cells[0].Value = "After Refresh";
+            dgvMacros.Rows[2].Cells[0].Value = "Before Send";
+            dgvMacros.Rows[3].Cells[0].Value = "After Send";
 
-            macrosGrid.Columns[0].ReadOnly = true;
-            macrosGrid.Columns[1].ReadOnly = false;
+            dgvMacros.Columns[0].ReadOnly = true;
+            dgvMacros.Columns[1].ReadOnly = false;
 
-            downButton.Tag = "0";
+            btnShowHide.Tag = "0";
 
         }
 
@@ -275,65 +275,65 @@ namespace pelroNix
 
             if (ReportDesign.Type == ReportTypes.Report)
             {
-                this.basicViewRadio.Checked = true;
+                this.rbReport.Checked = true;
             }
             else
             {
-                this.fullViewRadio.Checked = true;
+                this.rbInput.Checked = true;
             }
 
             // An InputBackColor of 0 leaves the label's designer colour in place. Any other value
             // is read as an OLE colour.
             if (ReportDesign.InputBackColor != 0)
             {
-                this.inputColorLabel.BackColor = ColorTranslator.FromOle(ReportDesign.InputBackColor);
+                this.lblBackColor.BackColor = ColorTranslator.FromOle(ReportDesign.InputBackColor);
             }
 
             // Only an empty string shows "<Default>". Any stored options text shows "<Set>".
             if (ReportDesign.FormattingOptions == "")
             {
-                formatStatusLabel.Text = "<Default>";
+                lblFormatOptions.Text = "<Default>";
             }
             else
             {
-                formatStatusLabel.Text = "<Set>";
+                lblFormatOptions.Text = "<Set>";
             }
 
-            this.checkBox.Checked = ReportDesign.MergeConditionalFormatting;
-            this.useExcelFormatCheck.Checked = ReportDesign.UseExcelFormatting;
-            this.createTuplesCheck.Checked = ReportDesign.CreateTupleDictionary;
-            this.hideLockedCheck.Checked = ReportDesign.HideLockedDimensions;
+            this.chkMergeConditionalFormatting.Checked = ReportDesign.MergeConditionalFormatting;
+            this.chkUseExcelFormatting.Checked = ReportDesign.UseExcelFormatting;
+            this.chkCreateTupleDictionary.Checked = ReportDesign.CreateTupleDictionary;
+            this.chkHideLockedDimensions.Checked = ReportDesign.HideLockedDimensions;
 
             int RowIndex;
-            headingsGrid.Rows.Clear();
+            dgvReportHeadings.Rows.Clear();
             for (int i = 0; i < ReportDesign.ReportHeadings.Count; i++)
             {
-                RowIndex = headingsGrid.Rows.Add(1);
-                headingsGrid.Rows[RowIndex].Cells[0].Value = ReportDesign.ReportHeadings[i][0];
-                headingsGrid.Rows[RowIndex].Cells[1].Value = ReportDesign.ReportHeadings[i][1];
-                headingsGrid.Rows[RowIndex].Cells[2].Value = ReportDesign.ReportHeadings[i][2];
+                RowIndex = dgvReportHeadings.Rows.Add(1);
+                dgvReportHeadings.Rows[RowIndex].Cells[0].Value = ReportDesign.ReportHeadings[i][0];
+                dgvReportHeadings.Rows[RowIndex].Cells[1].Value = ReportDesign.ReportHeadings[i][1];
+                dgvReportHeadings.Rows[RowIndex].Cells[2].Value = ReportDesign.ReportHeadings[i][2];
             }
 
             // The keys BR, AR, BS and AS match the grid rows 0 to 3 created in the constructor, so
             // that row order must stay in step with these keys.
             if (ReportDesign.Macros.ContainsKey("BR") == true)
             {
-                macrosGrid.Rows[0].Cells[1].Value = ReportDesign.Macros["BR"];
+                dgvMacros.Rows[0].Cells[1].Value = ReportDesign.Macros["BR"];
             }
             if (ReportDesign.Macros.ContainsKey("AR") == true)
             {
-                macrosGrid.Rows[1].Cells[1].Value = ReportDesign.Macros["AR"];
+                dgvMacros.Rows[1].Cells[1].Value = ReportDesign.Macros["AR"];
             }
             if (ReportDesign.Macros.ContainsKey("BS") == true)
             {
-                macrosGrid.Rows[2].Cells[1].Value = ReportDesign.Macros["BS"];
+                dgvMacros.Rows[2].Cells[1].Value = ReportDesign.Macros["BS"];
             }
             if (ReportDesign.Macros.ContainsKey("AS") == true)
             {
-                macrosGrid.Rows[3].Cells[1].Value = ReportDesign.Macros["AS"];
+                dgvMacros.Rows[3].Cells[1].Value = ReportDesign.Macros["AS"];
             }
 
-            FillSlicerGrid(this.columnGrid, ref ReportDesign.CurrentView);
+            FillSlicerGrid(this.dgvReportSlicer, ref ReportDesign.CurrentView);
 
             this.CurrentCol = TempCol;
             this.CurrentRow = TempRow;
