@@ -264,7 +264,7 @@ namespace pelroNix
             // 
             // rbtReportDesigner
             // 
-            this.rbtReportDesigner.Image = global::Helpers.StateHolder113.GetImage();
+            this.rbtReportDesigner.Image = global::Helpers.WorksheetImage.GetImage();
             this.rbtReportDesigner.Items.Add(this.rbtDesignReport);
             this.rbtReportDesigner.Items.Add(this.rbtCopyReport);
             this.rbtReportDesigner.Items.Add(this.rbtCreateGridRange);
@@ -277,7 +277,7 @@ namespace pelroNix
             // 
             // rbtDesignReport
             // 
-            this.rbtDesignReport.Image = global::Helpers.StateHolder113.GetImage();
+            this.rbtDesignReport.Image = global::Helpers.WorksheetImage.GetImage();
             this.rbtDesignReport.Label = "Design Report";
             this.rbtDesignReport.Name = "rbtDesignReport";
             this.rbtDesignReport.ShowImage = true;
@@ -348,7 +348,7 @@ namespace pelroNix
             // 
             this.rbmCVDelete.Dynamic = true;
             this.rbmCVDelete.Enabled = false;
-            this.rbmCVDelete.Image = global::Helpers.SharedHolder6.GetImage();
+            this.rbmCVDelete.Image = global::Helpers.DeleteImage.GetImage();
             this.rbmCVDelete.Label = "Delete";
             this.rbmCVDelete.Name = "rbmCVDelete";
             this.rbmCVDelete.ShowImage = true;
@@ -382,7 +382,7 @@ namespace pelroNix
             // 
             // rbtSendDataWS
             // 
-            this.rbtSendDataWS.Image = global::Helpers.StateHolder113.GetImage();
+            this.rbtSendDataWS.Image = global::Helpers.WorksheetImage.GetImage();
             this.rbtSendDataWS.Label = "Send Worksheet";
             this.rbtSendDataWS.Name = "rbtSendDataWS";
             this.rbtSendDataWS.ShowImage = true;
@@ -431,7 +431,7 @@ namespace pelroNix
             // 
             // rbtRefreshWS
             // 
-            this.rbtRefreshWS.Image = global::Helpers.StateHolder113.GetImage();
+            this.rbtRefreshWS.Image = global::Helpers.WorksheetImage.GetImage();
             this.rbtRefreshWS.Label = "Refresh Worksheet";
             this.rbtRefreshWS.Name = "rbtRefreshWS";
             this.rbtRefreshWS.ShowImage = true;

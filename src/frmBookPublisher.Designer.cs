@@ -387,7 +387,7 @@ namespace pelroNix
             // 
             // pbxPublishFileNameTip
             // 
-            this.pbxPublishFileNameTip.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
+            this.pbxPublishFileNameTip.Image = ((System.Drawing.Image)(TipPicture.GetImage()));
             this.pbxPublishFileNameTip.InitialImage = ImageHolder.Picture;
             this.pbxPublishFileNameTip.Location = new System.Drawing.Point(430, 63);
             this.pbxPublishFileNameTip.Name = "pbxPublishFileNameTip";
@@ -550,7 +550,7 @@ namespace pelroNix
             // 
             // pbxTemplateWSNameTip
             // 
-            this.pbxTemplateWSNameTip.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
+            this.pbxTemplateWSNameTip.Image = ((System.Drawing.Image)(TipPicture.GetImage()));
             this.pbxTemplateWSNameTip.InitialImage = ImageHolder.Picture;
             this.pbxTemplateWSNameTip.Location = new System.Drawing.Point(385, 127);
             this.pbxTemplateWSNameTip.Name = "pbxTemplateWSNameTip";
@@ -638,7 +638,7 @@ namespace pelroNix
             // 
             // pbxTemplateWBNameTip
             // 
-            this.pbxTemplateWBNameTip.Image = ((System.Drawing.Image)(PublisherPicture.GetImage()));
+            this.pbxTemplateWBNameTip.Image = ((System.Drawing.Image)(TipPicture.GetImage()));
             this.pbxTemplateWBNameTip.InitialImage = ImageHolder.Picture;
             this.pbxTemplateWBNameTip.Location = new System.Drawing.Point(385, 86);
             this.pbxTemplateWBNameTip.Name = "pbxTemplateWBNameTip";
@@ -727,7 +727,7 @@ namespace pelroNix
             // 
             // btnShiftDown
             // 
-            this.btnShiftDown.Image = ((System.Drawing.Image)(SharedHolder98.GetImage()));
+            this.btnShiftDown.Image = ((System.Drawing.Image)(ShiftDownImage.GetImage()));
             this.btnShiftDown.Location = new System.Drawing.Point(407, 214);
             this.btnShiftDown.Name = "btnShiftDown";
             this.btnShiftDown.Size = new System.Drawing.Size(24, 22);
@@ -738,7 +738,7 @@ namespace pelroNix
             // 
             // btnShiftUp
             // 
-            this.btnShiftUp.Image = ((System.Drawing.Image)(StateHolder082.GetImage()));
+            this.btnShiftUp.Image = ((System.Drawing.Image)(ShiftUpImage.GetImage()));
             this.btnShiftUp.Location = new System.Drawing.Point(407, 186);
             this.btnShiftUp.Name = "btnShiftUp";
             this.btnShiftUp.Size = new System.Drawing.Size(24, 22);

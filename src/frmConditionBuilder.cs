@@ -918,7 +918,7 @@ namespace pelroNix
 			// 
 			// btnDeleteFilter
 			// 
-			this.btnDeleteFilter.Image = SharedHolder6.GetImage();
+			this.btnDeleteFilter.Image = DeleteImage.GetImage();
 			this.btnDeleteFilter.Location = new System.Drawing.Point(760, 2);
 			this.btnDeleteFilter.Name = "btnDeleteFilter";
 			this.btnDeleteFilter.Size = new System.Drawing.Size(28, 24);

@@ -112,7 +112,7 @@ namespace pelroNix
             // 
             // btnDeleteReport
             // 
-            btnDeleteReport.Image = Helpers.SharedHolder6.GetImage();
+            btnDeleteReport.Image = Helpers.DeleteImage.GetImage();
             btnDeleteReport.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             btnDeleteReport.Location = new System.Drawing.Point(9, 3);
             btnDeleteReport.Name = "btnDeleteReport";
@@ -244,7 +244,7 @@ namespace pelroNix
             btnRemoveSections.BackColor = System.Drawing.Color.Transparent;
             btnRemoveSections.FlatAppearance.BorderSize = 0;
             btnRemoveSections.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            btnRemoveSections.Image = Helpers.SharedHolder6.GetImage();
+            btnRemoveSections.Image = Helpers.DeleteImage.GetImage();
             btnRemoveSections.Location = new System.Drawing.Point(4, 4);
             btnRemoveSections.Name = "btnRemoveSections";
             btnRemoveSections.Size = new System.Drawing.Size(30, 24);
@@ -690,7 +690,7 @@ namespace pelroNix
             // 
             // btnShiftRight
             // 
-            btnShiftRight.Image = Helpers.CloseImage.GetImage();
+            btnShiftRight.Image = Helpers.ShiftRightImage.GetImage();
             btnShiftRight.Location = new System.Drawing.Point(102, 1);
             btnShiftRight.Name = "btnShiftRight";
             btnShiftRight.Size = new System.Drawing.Size(24, 22);
@@ -713,7 +713,7 @@ namespace pelroNix
             // 
             // btnShowHide
             // 
-            btnShowHide.Image = Helpers.DownButtonImage.GetImage();
+            btnShowHide.Image = Helpers.ShowHideImage.GetImage();
             btnShowHide.Location = new System.Drawing.Point(3, 2);
             btnShowHide.Name = "btnShowHide";
             btnShowHide.Size = new System.Drawing.Size(24, 22);
@@ -723,7 +723,7 @@ namespace pelroNix
             // 
             // btnShiftDown
             // 
-            btnShiftDown.Image = Helpers.SharedHolder98.GetImage();
+            btnShiftDown.Image = Helpers.ShiftDownImage.GetImage();
             btnShiftDown.Location = new System.Drawing.Point(53, 1);
             btnShiftDown.Name = "btnShiftDown";
             btnShiftDown.Size = new System.Drawing.Size(24, 22);
@@ -733,7 +733,7 @@ namespace pelroNix
             // 
             // btnShiftUp
             // 
-            btnShiftUp.Image = Helpers.StateHolder082.GetImage();
+            btnShiftUp.Image = Helpers.ShiftUpImage.GetImage();
             btnShiftUp.Location = new System.Drawing.Point(28, 1);
             btnShiftUp.Name = "btnShiftUp";
             btnShiftUp.Size = new System.Drawing.Size(24, 22);

@@ -66,12 +66,12 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class SharedHolder6
+    internal static class DeleteImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class StateHolder113
+    internal static class WorksheetImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -81,7 +81,7 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class PublisherPicture
+    internal static class TipPicture
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -131,12 +131,12 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class SharedHolder98
+    internal static class ShiftDownImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class StateHolder082
+    internal static class ShiftUpImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -171,7 +171,7 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class CloseImage
+    internal static class ShiftRightImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
@@ -216,7 +216,7 @@ namespace Helpers
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
 
-    internal static class DownButtonImage
+    internal static class ShowHideImage
     {
         internal static Bitmap GetImage() => BlankImage.Create(16, 16);
     }
