@@ -37,7 +37,7 @@ namespace pelroNix
       // The name is workbook-level but prefixed with the new sheet's name. Its R1C1 form is read
       // back so the sheet-level name below can reuse the same reference.
       Excel.Name oDefinedName =
-          oWB.Names.Add(NewSheetName + "!" + sRangeName, sAddressOfRepoRng
+          oWB.Names.Add("'" + NewSheetName.Replace("'", "''") + "'!" + sRangeName, sAddressOfRepoRng
           , Type.Missing, Type.Missing, Type.Missing, Type.Missing
           , Type.Missing, Type.Missing, Type.Missing, Type.Missing
           , Type.Missing);

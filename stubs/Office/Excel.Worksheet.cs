@@ -504,6 +504,8 @@ namespace Microsoft.Office.Interop.Excel
             Worksheet where = scope;
             if (full.Contains("!"))
             {
+                string prefix = full.Substring(0, full.LastIndexOf('!'));
+                if (!prefix.StartsWith("'") && Ref.QuoteSheet(prefix) != prefix) throw Worksheet.Fail("Names.Add");   // Excel refuses a sheet name that needs quotes without them
                 where = book.FindSheet(full.Substring(0, full.LastIndexOf('!')).Trim('\'').Replace("''", "'")) ?? scope;
                 full = full.Substring(full.LastIndexOf('!') + 1);
             }
