@@ -65,9 +65,9 @@ namespace pelroNix
                                                            ref L_IllegalCellFlag);
 
                 // The "no templates" warning needs four things: no illegal cell was flagged, the
-                // sheet has an input template, nothing was logged, and nothing was counted as
+                // sheet has no input template, nothing was logged, and nothing was counted as
                 // refreshed.
-                if (L_IllegalCellFlag == 0 && L_dfReportDef != null)
+                if (L_IllegalCellFlag == 0 && L_dfReportDef == null)
                 {
                     if (string.Equals(L_StrLogString, "", StringComparison.CurrentCulture) && L_XLDNERefreshedCount == 0)
                     {

@@ -264,6 +264,8 @@ namespace pelroNix.Tests
         [Fact]
         public void SendWorksheetSendsTheDfxSendValuesAndListsTheRequest() => InSales(() =>
         {
+            f.Run(() => f.Host.Click("rbtSendDataWS"));   // an empty sheet: no template and no DFXSend
+            Assert.Equal(new[] { "No Input Templates found in current Worksheet!" }, f.Messages);
             SendSheet("N1", 44);
             string listed = null;
             f.OnNextDialog(log => { listed = Convert.ToString(((DataGridView)log.Controls.Find("dgvSubmissions", true)[0]).Rows[0].Cells["Action"].Value); log.Close(); });
