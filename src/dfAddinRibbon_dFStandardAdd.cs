@@ -26,6 +26,7 @@ namespace pelroNix
                 eValue = Helpers.AddinHost.Addin.FindNamedRange(nameV, "WS");
 
                 dFCurrentView oCVValue = new dFCurrentView(dFApp.dFCV);
+                cubeName = dFApp.SelectedCube;   // each grid starts from the selected cube, not the one an earlier grid's value range named
                 if (eValue != null)
                 {
                     // Skips this grid when the value range's tuples cannot be filled; cubeName may

@@ -201,6 +201,16 @@ namespace pelroNix.Tests
             f.Run(() => { dFGlobals.CancelRefreshOption = false; f.Host.Edit("C3", "5"); f.Host.Click("rbtRefreshWS"); });   // a value of an earlier view
             Assert.Equal(1200d, f.Run(() => (object)f.Host.ActiveSheet.get_Range("C3").Value2));   // N1, SalesRevenue, Actual, Jan 2024
             Assert.Equal("SalesRevenue", f.Run(() => (object)f.Host.ActiveSheet.get_Range("C2").Value2));
+            // two more copies of the grid: the first's view names the Sales model, the second's does not, so it stays with Finance
+            f.Run(() =>
+            {
+                var ws = f.Host.ActiveSheet;
+                ws.get_Range("A1:E4").Copy(ws.get_Range("G1")); ws.get_Range("A1:E4").Copy(ws.get_Range("M1")); ws.get_Range("K3").Value2 = "Sales"; ws.get_Range("O3").Value2 = 5;
+                ws.Names.Add("zallaNor_G1", "='Grid Names'!$G$1:$I$4", true); ws.Names.Add("zallaNor_V1", "='Grid Names'!$K$1:$K$3", true);
+                ws.Names.Add("zallaNor_G2", "='Grid Names'!$M$1:$O$4", true); ws.Names.Add("zallaNor_V2", "='Grid Names'!$Q$1:$Q$2", true);
+                f.Host.Click("rbtRefreshWS");
+            });
+            Assert.Equal(1200d, f.Run(() => (object)f.Host.ActiveSheet.get_Range("O3").Value2));
         }
 
         [Fact]
