@@ -77,13 +77,13 @@ namespace pelroNix
                         int DMemInt = 0;
                         if (Int32.TryParse(Convert.ToString(((Excel.Range)lDFRDNR.Cells[2, colNumber + 1]).Value2), out DMemInt) && DMemInt > 0)
                         {
-                            // The key is "rowId:colId", e.g. row 7 and column 3 give "7:3". The
-                            // indexer throws if the key is missing from Tuples.
+                            // The key is "rowId:colId", e.g. row 7 and column 3 give "7:3". A key
+                            // missing from Tuples skips the cell.
                             string ltupleKey = VMemInt + ":" + DMemInt;
 
-                            XElement xelement = XElement.Parse(lDFRD.Tuples[ltupleKey]);
+                            XElement xelement = lDFRD.Tuples.ContainsKey(ltupleKey) ? XElement.Parse(lDFRD.Tuples[ltupleKey]) : null;
                             // Tuples containing "=?;" are skipped.
-                            if (!xelement.Value.Contains("=?;"))
+                            if (xelement != null && !xelement.Value.Contains("=?;"))
                             {
                                 if (lDFRD.Values.ContainsKey(ltupleKey) == true)
                                 {

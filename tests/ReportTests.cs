@@ -429,6 +429,10 @@ namespace pelroNix.Tests
             Assert.Equal(333d, Cell("D4"));
             SendInput("800");   // the seed's value back, for the other tests
             Assert.Empty(f.Messages);
+            // the same template without its tuple dictionary: the send finds no cell to send, and says so
+            DesignInputReport("", form => ((CheckBox)form.Controls.Find("chkCreateTupleDictionary", true)[0]).Checked = false, "[Entity].[Region].[S1]", "[Time].[Calendar].[Feb 2024]");
+            f.Run(() => { f.Host.Edit("D4", "333"); f.Host.Click("rbtSendDataWS"); });
+            Assert.Equal(new[] { "No Changes made to current Worksheet!" }, f.Messages);
         }
 
         [Fact]
