@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
+using System.Security;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -147,11 +148,11 @@ namespace pelroNix
             grbUsers.Visible = false;
             pnlAssignApproveInfo.Visible = false;
 
-            // The workflow label and instance id are formatted straight into attribute values, so
-            // a quote or ampersand in either changes the request. The server reply is turned into
+            // The workflow label and instance id are escaped into attribute values, so a quote or
+            // ampersand in either reaches the server as it is. The server reply is turned into
             // a DataSet; an "ErrorDataSet" reply leaves the tree empty, because the nodes are
             // cleared before the check.
-            string dFXmlIn = string.Format("<workflow label=\"{0}\" instanceid=\"{1}\"/>", dFWorkflow, dFInstanceId);
+            string dFXmlIn = string.Format("<workflow label=\"{0}\" instanceid=\"{1}\"/>", SecurityElement.Escape(dFWorkflow), SecurityElement.Escape(dFInstanceId));
             DataSet dFDS = dFWSActions.XMLLoadDS(dFWSActions.WorkflowAction("WorkflowDetails", dFXmlIn));
 
             tvWorkflow.Nodes.Clear();
@@ -794,7 +795,7 @@ namespace pelroNix
         {
             dFWorkflowTask dFCurTask = ((dFWorkflowTask)(tvWorkflow.SelectedNode.Tag));
 
-            string dFXmlIn = string.Format("<workflow label=\"{0}\" task=\"{1}\"/>", dFWorkflow, dFCurTask.TaskGUID);
+            string dFXmlIn = string.Format("<workflow label=\"{0}\" task=\"{1}\"/>", SecurityElement.Escape(dFWorkflow), dFCurTask.TaskGUID);
             string dFXmlOut = dFWSActions.WorkflowAction("Fetch", dFXmlIn);
 
             XmlDocument dFXD = new XmlDocument();
@@ -840,7 +841,7 @@ namespace pelroNix
                 string dFTuple;
 
                 dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\" state=\"{5}\">";
-                dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFCurTask.AssignmentType, dFCurTask.AssignmentId, dFCurTask.State);
+                dFXmlIn = string.Format(dFXmlIn, SecurityElement.Escape(dFWorkflow), SecurityElement.Escape(dFInstanceId), dFCurTask.TaskGUID, dFCurTask.AssignmentType, dFCurTask.AssignmentId, dFCurTask.State);
 
                 dFXmlIn = string.Concat(dFXmlIn, "<tuples><tuple>");
 
@@ -882,7 +883,7 @@ namespace pelroNix
             if (dFDR == DialogResult.Yes)
             {
                 string dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" id=\"{3}\"/>";
-                dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFCurTask.AssignmentId);
+                dFXmlIn = string.Format(dFXmlIn, SecurityElement.Escape(dFWorkflow), SecurityElement.Escape(dFInstanceId), dFCurTask.TaskGUID, dFCurTask.AssignmentId);
 
                 string dFXmlOut = dFWSActions.WorkflowAction("RemoveAssignment", dFXmlIn);
 
@@ -914,7 +915,7 @@ namespace pelroNix
             if (dFDR == DialogResult.Yes)
             {
                 string dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" id=\"{3}\" assignmenttype=\"{4}\"/>";
-                dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFCurTask.AssignmentId, dFCurTask.AssignmentType);
+                dFXmlIn = string.Format(dFXmlIn, SecurityElement.Escape(dFWorkflow), SecurityElement.Escape(dFInstanceId), dFCurTask.TaskGUID, dFCurTask.AssignmentId, dFCurTask.AssignmentType);
 
                 string dFXmlOut = dFWSActions.WorkflowAction("RemoveApprovalLevel", dFXmlIn);
 
@@ -965,7 +966,7 @@ namespace pelroNix
 
                 string dFXmlIn = "";
                 dFXmlIn = string.Concat(dFXmlIn, string.Format("<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\" state=\"{5}\">",
-                                                                      dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFAssignmentType, dFCurTask.AssignmentId, dFCurTask.State));
+                                                                      SecurityElement.Escape(dFWorkflow), SecurityElement.Escape(dFInstanceId), dFCurTask.TaskGUID, dFAssignmentType, dFCurTask.AssignmentId, dFCurTask.State));
 
                 dFXmlIn = string.Concat(dFXmlIn, "<users>");
 
@@ -1031,7 +1032,7 @@ namespace pelroNix
                 {
                     string dFXmlIn = "";
                     dFXmlIn = string.Concat(dFXmlIn, string.Format("<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\" state=\"{5}\">",
-                                                                          dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFAssignmentType, dFCurTask.AssignmentId, dFCurTask.State));
+                                                                          SecurityElement.Escape(dFWorkflow), SecurityElement.Escape(dFInstanceId), dFCurTask.TaskGUID, dFAssignmentType, dFCurTask.AssignmentId, dFCurTask.State));
 
                     dFXmlIn = string.Concat(dFXmlIn, "<users>");
                     for (int d = 0; d < dFLS.SelectedValues.Count; d++)
@@ -1068,7 +1069,7 @@ namespace pelroNix
             string dFXmlIn;
 
             dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\" state=\"{5}\"/>";
-            dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFAssignmentType, dFCurTask.AssignmentId, dFCurTask.State);
+            dFXmlIn = string.Format(dFXmlIn, SecurityElement.Escape(dFWorkflow), SecurityElement.Escape(dFInstanceId), dFCurTask.TaskGUID, dFAssignmentType, dFCurTask.AssignmentId, dFCurTask.State);
 
             string dFXmlOut = dFWSActions.WorkflowAction("ApprovalLevel", dFXmlIn);
 
@@ -1091,7 +1092,7 @@ namespace pelroNix
             string dFXmlIn;
 
             dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\"/>";
-            dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFCurTask.AssignmentType, dFCurTask.AssignmentId);
+            dFXmlIn = string.Format(dFXmlIn, SecurityElement.Escape(dFWorkflow), SecurityElement.Escape(dFInstanceId), dFCurTask.TaskGUID, dFCurTask.AssignmentType, dFCurTask.AssignmentId);
 
             string dFXmlOut = dFWSActions.WorkflowAction("Approved", dFXmlIn);
 
@@ -1110,7 +1111,7 @@ namespace pelroNix
             string dFXmlIn;
 
             dFXmlIn = "<workflow label=\"{0}\" instanceid=\"{1}\" task=\"{2}\" assignmenttype=\"{3}\" id=\"{4}\"/>";
-            dFXmlIn = string.Format(dFXmlIn, dFWorkflow, dFInstanceId, dFCurTask.TaskGUID, dFCurTask.AssignmentType, dFCurTask.AssignmentId);
+            dFXmlIn = string.Format(dFXmlIn, SecurityElement.Escape(dFWorkflow), SecurityElement.Escape(dFInstanceId), dFCurTask.TaskGUID, dFCurTask.AssignmentType, dFCurTask.AssignmentId);
 
             string dFXmlOut = dFWSActions.WorkflowAction("Reject", dFXmlIn);
 

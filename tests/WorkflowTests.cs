@@ -151,6 +151,23 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
         }
 
+        [Fact]
+        public void StatusShowsAWorkflowWhoseLabelHasAnAmpersand()
+        {
+            f.Logon();
+            Assert.Equal("Success", f.Run(() => dFWSActions.WorkflowAction("Start", "<workflow label=\"R&amp;D Review\" instance=\"RD37\"/>")));
+            string shown = null;
+            Monitor(monitor =>
+            {
+                f.OnNextDialog(status => { shown = string.Join(",", Ctl<TreeView>(status, "tvWorkflow").Nodes.Cast<TreeNode>().Select(n => n.Text)); status.Close(); });
+                var row = Ctl<DataGridView>(monitor, "dgvWorkflows").Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["Label"].Value == "R&D Review");
+                row.Selected = true;
+                Handler(monitor, "frmWFStatusUpdate_HistoryList_CellClick", CellArgs(row));
+            });
+            Assert.Equal("Start,End", shown);
+            Assert.Empty(f.Messages);
+        }
+
         // Starts an instance, opens its status (a double-click on the workflow) and hands it to steps.
         void Status(string instance, System.Action<Form> steps)
         {
