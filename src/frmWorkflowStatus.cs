@@ -930,8 +930,7 @@ namespace pelroNix
         #region dFAddUser
         /// <summary>
         /// The assignment type comes from the menu item's Tag, not from the node. The selected
-        /// users and roles are sent as type/label pairs, and the labels are inserted into the XML
-        /// without escaping.
+        /// users and roles are sent as type/label pairs, and the labels are escaped into the XML.
         /// </summary>
         private void dFAddUser(object sender, EventArgs e)
         {
@@ -974,7 +973,7 @@ namespace pelroNix
                 {
                     dFS3 = ((dFUserOrRole)(dFEntry.Value));
 
-                    dFXmlIn = string.Concat(dFXmlIn, "<list type=\"", dFS3.Type, "\" value=\"", dFS3.Label, "\"/>");
+                    dFXmlIn = string.Concat(dFXmlIn, "<list type=\"", dFS3.Type, "\" value=\"", SecurityElement.Escape(dFS3.Label), "\"/>");
                 }
 
                 dFXmlIn = string.Concat(dFXmlIn, "</users>");
@@ -1039,7 +1038,7 @@ namespace pelroNix
                     {
                         // Every removed entry is sent with type "U", so roles are removed as user
                         // ids.
-                        dFXmlIn = string.Concat(dFXmlIn, "<list type=\"U\" value=\"", dFLS.SelectedValues[d], "\"/>");
+                        dFXmlIn = string.Concat(dFXmlIn, "<list type=\"U\" value=\"", SecurityElement.Escape(dFLS.SelectedValues[d]), "\"/>");
                     }
                     dFXmlIn = string.Concat(dFXmlIn, "</users>");
                     dFXmlIn = string.Concat(dFXmlIn, "</workflow>");

@@ -213,13 +213,14 @@ namespace pelroNix.Tests
                     Ctl<TextBox>(picker, "txtFind").Text = "e";   // matches both roots, "Roles" and "Users"
                     Ctl<Button>(picker, "btnFind").PerformClick();
                     Ctl<TreeView>(picker, "treeView").Nodes.Find("DEMO\\alice", true).Single().Checked = true;
+                    Ctl<TreeView>(picker, "treeView").Nodes.Find("R&D Planners", true).Single().Checked = true;
                     picker.BeginInvoke((System.Action)(() => Ctl<Button>(picker, "btnOK").PerformClick()));
                 });
                 Menu(status, north, "Add Assigned To Users");
                 users = Ctl<DataGridView>(status, "dgvUsers").Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["UserId"].Value).ToArray();
                 columns.Add(FormSteps.Shown(Ctl<DataGridView>(status, "dgvUsers")));
             });
-            Assert.Equal(new[] { "DEMO\\bob", "DEMO\\alice" }, users);   // the North assignment's users
+            Assert.Equal(new[] { "DEMO\\bob", "DEMO\\alice", "R&D Planners" }, users);   // the North assignment's users
             Assert.All(columns, c => Assert.Equal("Type,UserId", c));
             Assert.Empty(f.Messages);
         }
