@@ -90,9 +90,9 @@ namespace pelroNix
             return this.Slicer[sDimension];
         }
         /// <summary>
-        /// Writes the selection as &lt;cv&gt;&lt;member .../&gt;...&lt;/cv&gt;. Only the label is
-        /// escaped; the other attribute values are appended as they are, so quotes or angle
-        /// brackets in them produce invalid XML.
+        /// Writes the selection as &lt;cv&gt;&lt;member .../&gt;...&lt;/cv&gt;. The label, id, range
+        /// or variable and parameters are escaped; the other attribute values are appended as
+        /// they are, so quotes or angle brackets in them produce invalid XML.
         /// </summary>
         public string GetSlicerXML(Boolean bFullDetail, Boolean bFetch)
         {
@@ -125,11 +125,11 @@ namespace pelroNix
                         sbScript.Append("<member label=\"")
                             .Append(Axis.Value[i].GetMemberLabelWithAttributes(bFullDetail))
                             .Append("\" id=\"")
-                            .Append(Axis.Value[i].MemberId)
+                            .Append(dFGlobals.XMLValue(Axis.Value[i].MemberId))
                             .Append("\"");
                         if (!string.IsNullOrEmpty(Axis.Value[i].RangeOrVariable))
                             sbScript.Append(" rangeorvariable=\"")
-                                .Append(Axis.Value[i].RangeOrVariable)
+                                .Append(dFGlobals.XMLValue(Axis.Value[i].RangeOrVariable))
                                 .Append("\" ");
                         // Non-bitwise |, so both sides are always evaluated; time members always
                         // carry type and level, other members only with full detail.
@@ -174,7 +174,7 @@ namespace pelroNix
                         }
                         if (!string.IsNullOrEmpty(Axis.Value[i].Parameters))
                             sbScript.Append(" parameters=\"")
-                                .Append(Axis.Value[i].Parameters)
+                                .Append(dFGlobals.XMLValue(Axis.Value[i].Parameters))
                                 .Append("\"");
                         sbScript.Append("/>");
                     }

@@ -19,12 +19,13 @@ namespace pelroNix.Tests
             {
                 var view = new dFCurrentView(dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFCV);
                 view.Slicer["Entity"][0].Label = "North [old].2024";
+                view.Slicer["Entity"][0].RangeOrVariable = "@Range:'P&L'!B2";   // a sheet named P&L
                 var copy = new dFCurrentView();
                 Assert.True(copy.SetSlicerXML(view.GetSlicerXML(true, false), true));
                 foreach (var dimension in view.Slicer.Keys.Where(d => view.Slicer[d][0].Label != "<Current View Member>"))
                 {
                     dFMember a = view.Slicer[dimension][0], b = copy.Slicer[dimension][0];
-                    Assert.Equal(new[] { a.Dimension, a.Hierarchy, a.Label, a.MemberId }, new[] { b.Dimension, b.Hierarchy, b.Label, b.MemberId });
+                    Assert.Equal(new[] { a.Dimension, a.Hierarchy, a.Label, a.MemberId, a.RangeOrVariable }, new[] { b.Dimension, b.Hierarchy, b.Label, b.MemberId, b.RangeOrVariable });
                 }
             });
         }
