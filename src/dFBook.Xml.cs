@@ -208,18 +208,16 @@ namespace pelroNix
             foreach (System.Collections.DictionaryEntry o in df.MemberList)
             {
                 dFMember m = (dFMember)o.Value;
-                // Only the label is escaped; the other member attributes are written raw, so they
-                // must hold no quotes, ampersands or angle brackets or the saved XML will not
-                // parse.
+                // The text attributes are escaped; ReadDynamicFilters reads them back as they were.
                 s.Append("<member label=\"" + dFGlobals.XMLValue(m.Label) + "\" ");
-                s.Append("id=\"" + m.MemberId + "\" ");
+                s.Append("id=\"" + dFGlobals.XMLValue(m.MemberId) + "\" ");
                 s.Append("levelnumber=\"" + m.LevelNumber + "\" ");
                 s.Append("isleafmember=\"" + m.isLeafMember + "\" ");
-                s.Append("dimension=\"" + m.Dimension + "\" ");
-                s.Append("hierarchy=\"" + m.Hierarchy + "\" ");
-                s.Append("hierarchycolumns=\"" + m.HierarchyColumns + "\" ");
-                s.Append("dimensiontype=\"" + m.DimensionType + "\" ");
-                s.Append("parameters=\"" + m.Parameters + "\" ");
+                s.Append("dimension=\"" + dFGlobals.XMLValue(m.Dimension) + "\" ");
+                s.Append("hierarchy=\"" + dFGlobals.XMLValue(m.Hierarchy) + "\" ");
+                s.Append("hierarchycolumns=\"" + dFGlobals.XMLValue(m.HierarchyColumns) + "\" ");
+                s.Append("dimensiontype=\"" + dFGlobals.XMLValue(m.DimensionType) + "\" ");
+                s.Append("parameters=\"" + dFGlobals.XMLValue(m.Parameters) + "\" ");
                 s.Append("/>");
             }
             s.Append("</members>");

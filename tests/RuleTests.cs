@@ -67,6 +67,29 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void BookDefinitionKeepsItsDynamicFilterMembersThroughXml()
+        {
+            f.Logon();
+            f.Run(() =>
+            {
+                var member = new dFMember();
+                member.Fill("Entity", "Region", "Research", "R&D", 2, 1, "Region_L1,Region_L2", "Generic", "");
+                var filter = new dFDynamicFilter { GUID = "df7", Dimension = "Entity" };
+                filter.MemberList.Add(member.Label, member);
+                var workbook = new dFBookWorkbook { GUID = "wb7" };
+                workbook.DynamicFilters.Add(filter.GUID, filter);
+                var book = new dFBook();
+                book.Workbooks.Add(workbook.GUID, workbook);
+                f.Host.Application.Workbooks.Add();
+                var loaded = new dFBook();
+                loaded.LoadDefinition(dFGlobals.dFXMLParts.fSetXML("", "", book.GetXML()));
+                Assert.Equal("", loaded.ErrorMessage);
+                var read = (dFMember)((dFBookWorkbook)loaded.Workbooks["wb7"]).DynamicFilters["df7"].MemberList["Research"];
+                Assert.Equal(new[] { "Entity", "Region", "R&D", "Region_L1,Region_L2" }, new[] { read.Dimension, read.Hierarchy, read.MemberId, read.HierarchyColumns });
+            });
+        }
+
+        [Fact]
         public void MergedSlicersKeepTheNarrowerSelection()
         {
             var section = new dFCurrentView();
