@@ -37,7 +37,7 @@ namespace pelroNix
           // row is ColumnHeaderLines + ReportHeadings.Count + layout RowCount - 1, and its last
           // column is RowHeaderLines + layout ColumnCount. For example, 2 + 1 + 5 - 1 gives R7,
           // and 1 + 4 gives C5.
-          ActiveSheetAccessor.Invoke(AddinHost.Addin.Application).Names.Add(this.ReportDesign.RangeName, Type.Missing, true, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, "=" + WorkbookActiveSheetAccessor.Invoke(ActiveWorkbookAccessor.Invoke(AddinHost.Addin.Application)).Name + "!R1C1:R" + (this.ReportDesign.ColumnHeaderLines + this.ReportDesign.ReportHeadings.Count + this.layoutPanel.RowCount - 1) + "C" + (this.ReportDesign.RowHeaderLines + this.layoutPanel.ColumnCount), Type.Missing);
+          ActiveSheetAccessor.Invoke(AddinHost.Addin.Application).Names.Add(this.ReportDesign.RangeName, Type.Missing, true, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, "='" + WorkbookActiveSheetAccessor.Invoke(ActiveWorkbookAccessor.Invoke(AddinHost.Addin.Application)).Name.Replace("'", "''") + "'!R1C1:R" + (this.ReportDesign.ColumnHeaderLines + this.ReportDesign.ReportHeadings.Count + this.layoutPanel.RowCount - 1) + "C" + (this.ReportDesign.RowHeaderLines + this.layoutPanel.ColumnCount), Type.Missing);
           dFGlobals.ActiveSheetReportRange = this.ReportDesign.RangeName;
         }
         // Addresses are read back only after the name is sure to exist.

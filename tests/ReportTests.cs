@@ -46,6 +46,12 @@ namespace pelroNix.Tests
             Assert.Equal(new object[] { "    Revenue", "    Expenses", "NetIncome" }, new[] { "C4", "C5", "C6" }.Select(Cell));
             Assert.Equal(750d, Cell("D6"));
             Assert.Empty(f.Messages);
+            // A sheet whose name needs quotes, as a copied sheet's "Sheet1 (2)" does.
+            NewBook(f);
+            f.Run(() => f.Host.ActiveSheet.Name = "Sales Plan");
+            Design();
+            Assert.Equal("='Sales Plan'!$A$1:$F$7", f.Run(() => (string)Book.Names.Item("'Sales Plan'!zallaNor_R1").RefersTo));
+            Assert.Equal(750d, Cell("D6"));
         }
 
         [Fact]
