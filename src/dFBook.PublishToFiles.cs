@@ -88,7 +88,7 @@ namespace pelroNix
                     }
                     else
                     {
-                        PublishWorkbook.Sheets.Add(Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        PublishWorkbook.Sheets.Add(Type.Missing, PublishWorkbook.Sheets[PublishWorkbook.Sheets.Count], Type.Missing, Type.Missing);
                         IndexWorksheet = PublishWorkbook.Sheets[PublishWorkbook.Sheets.Count];
                         IndexWorksheet.Name = "Worksheet Index";
                         IndexWorksheet.Range["A1", Type.Missing].Value = "Published Worksheets";

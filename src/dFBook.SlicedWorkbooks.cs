@@ -69,7 +69,7 @@ namespace pelroNix
                 xlWBOut = (Workbook)CreateNewWorkbook(out iExcel);
                 if (Model.CreateIndexPublishedWS)
                 {
-                    xlWBOut.Sheets.Add(Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    xlWBOut.Sheets.Add(Type.Missing, xlWBOut.Sheets[xlWBOut.Sheets.Count], Type.Missing, Type.Missing);
                     oIndex = (Worksheet)xlWBOut.Sheets[xlWBOut.Sheets.Count];
                     oIndex.Name = "Worksheet Index";
                     oIndex.Range["A1", Type.Missing].Value = "Published Worksheets";

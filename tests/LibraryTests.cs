@@ -287,8 +287,9 @@ namespace pelroNix.Tests
                 .Invoke(form, new object[] { new ToolStripMenuItem { Tag = node }, System.EventArgs.Empty });
 
         // A book of one workbook (name) holding the library report sheet, published to folder and
-        // mailed to bob, defined in the publisher; the form is left by the button named button.
-        string DefineBook(string name, string button)
+        // mailed to bob, defined in the publisher; more (if given) edits the form, its report node
+        // selected, before the form is left by the button named button.
+        string DefineBook(string name, string button, System.Action<Form, TreeView> more = null)
         {
             f.Logon();
             SaveToLibrary("Rpt" + name + ".xlsx", (wb, ws) => Report(wb, ws, "Sales"));
@@ -312,6 +313,7 @@ namespace pelroNix.Tests
                 Ctl<RadioButton>(form, "rdoExcelWB").Checked = true;
                 MenuItem(form, "AddReportClick", tree.SelectedNode.Nodes[2]);
                 Ctl<Button>(form, "btnSelectWS").PerformClick();
+                more?.Invoke(form, tree);
                 Ctl<Button>(form, button).PerformClick();
             })));
             f.OnNextDialog(library =>
@@ -338,6 +340,18 @@ namespace pelroNix.Tests
         {
             string folder = DefineBook("Book24", "btnPublish");
             AssertPublished("Book24", folder);
+            // with the sheet index on, a report sheet named Sheet2 keeps its name: the sheet added
+            // for the index goes last and becomes the index, so no blank Sheet2 is left to clash
+            folder = DefineBook("Book46i", "btnPublish", (form, tree) =>
+            {
+                var report = tree.SelectedNode;
+                tree.SelectedNode = report.Parent.Parent;
+                Ctl<CheckBox>(form, "chkCreateIndexPublishedWS").Checked = true;
+                tree.SelectedNode = report;
+                Ctl<TextBox>(form, "txtTemplateWSName").Text = "Sheet2";
+            });
+            Assert.Equal(new string[0], f.Messages);
+            Assert.Equal(new[] { "Worksheet Index", "Sheet2" }, f.Run(() => f.Host.Application.Workbooks.Open(folder + "\\Book46i.xlsx").Worksheets.Cast<Excel.Worksheet>().Select(s => s.Name).ToArray()));
         }
 
         [Fact]
