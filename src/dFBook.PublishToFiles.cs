@@ -104,6 +104,7 @@ namespace pelroNix
                 CV.dFTDVDimension = Application.dFCV.dFTDVDimension;
                 CV.dFTimeDimension = Application.dFCV.dFTimeDimension;
                 SheetCV = CV;
+                ReportCV = CV;
 
                 WBDimensionIndex = 0;
                 FileNameSuffix = "_";
@@ -332,7 +333,7 @@ namespace pelroNix
                     FileNameSuffix = "";
                 }
                 // ReportCV is the one from the last copied sheet. If no sheet combination ran, it
-                // is still null here.
+                // is still this workbook combination's own view.
                 OutputFileName = dFReportCommon.HeaderStringEvaluate("", "", PublishFileName, ReportCV.Slicer, null, false) + FileNameSuffix;
                 OutputFileName = OutputFileName.Replace('.', '_');
 

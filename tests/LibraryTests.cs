@@ -352,6 +352,10 @@ namespace pelroNix.Tests
             });
             Assert.Equal(new string[0], f.Messages);
             Assert.Equal(new[] { "Worksheet Index", "Sheet2" }, f.Run(() => f.Host.Application.Workbooks.Open(folder + "\\Book46i.xlsx").Worksheets.Cast<Excel.Worksheet>().Select(s => s.Name).ToArray()));
+            // with its only report disabled, the book still writes its workbook, with nothing published in it
+            folder = DefineBook("Book46d", "btnPublish", (form, tree) => Ctl<CheckBox>(form, "chkWorksheetDisabled").Checked = true);
+            Assert.Equal(new string[0], f.Messages);
+            Assert.True(File.Exists(folder + "\\Book46d.xlsx"));
         }
 
         [Fact]
