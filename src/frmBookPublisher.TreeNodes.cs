@@ -217,11 +217,11 @@ namespace pelroNix
             dFBookReport delFBWS = (dFBookReport)((dFBookPublisherNode)tnReports.Tag).Node;
             if (pWSBkNode.NodeType == "Book")
             {
-                ((dFBook)pWSBkNode.Node).Reports.Remove("[" + delFBWS.WorkbookPath + "\\" + delFBWS.WorkbookName + "]" + delFBWS.SheetName);
+                ((dFBook)pWSBkNode.Node).Reports.Remove(tnReports.Name);
             }
             else
             {
-            ((dFBookWorkbook)pWSBkNode.Node).Reports.Remove("[" + delFBWS.WorkbookPath + "\\" + delFBWS.WorkbookName + "]" + delFBWS.SheetName);
+            ((dFBookWorkbook)pWSBkNode.Node).Reports.Remove(tnReports.Name);
             }
              treeViewBook.Nodes.Remove(tnReports);
             return;
@@ -331,8 +331,7 @@ namespace pelroNix
                         pWSReport.WorksheetNameTemplate = txtTemplateWSName.Text;
                     }
                     // The label is rebuilt from the saved fields. The report's collection key is
-                    // not updated here, so a removal keyed on these fields looks up a different
-                    // key from the one used when the report was added.
+                    // not updated here; it stays the node's name, which removal uses.
                     SelectedNode.Text = "[" + pWSReport.WorkbookName + "]" + pWSReport.SheetName;
                     break;
                 case "WBFixedFilters":

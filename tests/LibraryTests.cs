@@ -361,7 +361,19 @@ namespace pelroNix.Tests
         [Fact]
         public void PublishBookMacroPublishesTheSavedBook()
         {
-            string folder = DefineBook("Book62", "btnOK");
+            // a second report, given a cached workbook name and then removed, leaves the book
+            string folder = DefineBook("Book62", "btnOK", (form, tree) =>
+            {
+                TreeNode reports = tree.SelectedNode.Parent, book = tree.Nodes.Find("Book", true)[0];
+                tree.SelectedNode = book;
+                Ctl<CheckBox>(form, "chkUseCachedReports").Checked = true;
+                MenuItem(form, "AddReportClick", reports);
+                TreeNode added = tree.SelectedNode;
+                Ctl<TextBox>(form, "txtCachedWBTemplate").Text = "Sales.xlsx";
+                tree.SelectedNode = book;
+                Ctl<CheckBox>(form, "chkUseCachedReports").Checked = false;
+                MenuItem(form, "RemoveReportClick", added);
+            });
             Assert.False(File.Exists(folder + "\\Book62.xlsx"));
             dynamic api = Api();
             Assert.True(f.Run(() => (bool)api.DF_PublishBook(), 30), f.Run(() => (string)api.DF_GetLastError()));
