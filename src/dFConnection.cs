@@ -119,15 +119,19 @@ namespace pelroNix
             }
         }
         /// <summary>
-        /// async void, so callers cannot await it; the reset fields below are set only after the
-        /// account loop ends, and an exception is kept in Message instead of being thrown.
+        /// async void, so callers cannot await it; the fields are reset before the account loop
+        /// starts, and an exception is kept in Message instead of being thrown.
         /// </summary>
         public async void Close()
         {
+            this.ServerCredentials = null;
+            this.isSysAdmin = false;
+            this.CustomerId = "";
+            this.isConnected = false;
             try
             {
                 // Cached cloud accounts exist only for AAD sign-in with a client id; other modes
-                // skip straight to resetting the fields.
+                // only have the fields reset.
                 if ((Authentication == "AAD") && (ClientId != ""))
                 {
                     IPublicClientApplication App = PublicClientApplicationBuilder.Create(ClientId)
@@ -147,14 +151,10 @@ namespace pelroNix
             }
             catch (Exception ex)
             {
-                // A failed sign-out still lets the fields below be reset; the error text is kept
+                // The fields are already reset; the error text of a failed sign-out is kept
                 // for the caller as an XML-like fragment.
                 this.Message = "<error>" + ex.Message + "</error>";
             }
-            this.ServerCredentials = null;
-            this.isSysAdmin = false;
-            this.CustomerId = "";
-            this.isConnected = false;
         }
 
     }
