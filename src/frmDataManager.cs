@@ -621,9 +621,9 @@ namespace pelroNix
             else
             {
                 xmlRequest.Append("<job label=\"" + sAction + "\" model=\"" + this.Model + "\" timedimension=\"" + TimeDimension + "\" timehierarchy=\"" + this.TimeHierarchy + "\" suppresszero=\"" + this.chkSuppressZero.Checked.ToString() + "\" sumvalues=\"" + this.chkSumValues.Checked.ToString() + "\" usesign=\"" + this.chkUseSign.Checked.ToString() + "\" xtype=\"" + ExtractType + "\">");
-                // sAction is matched in lower case here, so a date range is added only when the
-                // caller passes a lowercase "audit" prefix.
-                if (sAction.StartsWith("audit"))
+                // The date range is added for the audit extract types, whatever label the
+                // caller passes.
+                if (ExtractType.StartsWith("Audit"))
                 {
                     if (this.dtpFrom.Checked || this.dtpTo.Checked)
                     {

@@ -101,6 +101,19 @@ namespace pelroNix.Tests
             f.Run(() => f.Host.Click("rbtExtractData"));
             Assert.Equal("Finance_DataType,Time,Account,Scenario,Entity,Product,Value;Value,Feb 2024,SalesRevenue,Actual,S1,AllProducts,800", SheetText());
             Assert.Equal(sheets + 1, f.Run(() => (int)f.Host.Application.ActiveWorkbook.Worksheets.Count));
+            // An audit extract with a property filter and a start date sends its request with the date range.
+            f.OnNextDialog(form =>
+            {
+                var type = (ComboBox)form.Controls.Find("cboExtractType", true)[0];
+                type.SelectedIndex = type.Items.Cast<ComboBoxItem>().ToList().FindIndex(i => i.Value == "AuditValues");
+                ((DateTimePicker)form.Controls.Find("dtpFrom", true)[0]).Checked = true;
+                var doc = new System.Xml.XmlDocument();
+                doc.LoadXml("<filters><filter dimension=\"Entity\"><propertyfilterexpression>[Code] = 'S1'</propertyfilterexpression><propertyfilters/></filter></filters>");
+                ((dFDimensionSelect)form.Controls.Find("dFDimensionSelector", true)[0]).loadDimFilters(doc.DocumentElement);
+                ChooseAndOk(form, "[Entity].[Region].[S1]", "[Scenario].[Scenario].[Actual]");
+            });
+            f.Run(() => f.Host.Click("rbtExtractData"));
+            Assert.Contains("<daterange from=", (string)LastRequest()["Request"]);
         }
 
         [Fact]
