@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Collections.Specialized;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace pelroNix
@@ -130,47 +131,56 @@ namespace pelroNix
 		private void btnShiftUp_Click(object sender, EventArgs e)
 		{
 			int iLine = txtList.GetLineFromCharIndex(txtList.SelectionStart);
+			int iEntry = EntryOfLine(iLine);
 
-			// SaveList runs first so that line iLine of the text box and entry iLine of
-			// MembersSelected refer to the same member before the swap.
-			if(!SaveList() || iLine == 0)
+			// SaveList runs first so that entry iEntry of MembersSelected is the member of line
+			// iLine of the text box before the swap.
+			if(!SaveList() || iEntry <= 0)
 			{
 				dFSetTextboxLine(txtList, iLine);
 				return;
 			}
 
-			dFMember dfM = (dFMember) MembersSelected[iLine];
+			dFMember dfM = (dFMember) MembersSelected[iEntry];
 
-			MembersSelected.RemoveAt(iLine);
+			MembersSelected.RemoveAt(iEntry);
 
-			MembersSelected.Insert(iLine - 1, string.Concat(dfM.Hierarchy, ".", dfM.Label), dfM);
+			MembersSelected.Insert(iEntry - 1, string.Concat(dfM.Hierarchy, ".", dfM.Label), dfM);
 
 			SetList();
 
-			dFSetTextboxLine(txtList, iLine - 1);
+			dFSetTextboxLine(txtList, iEntry - 1);
 		}
 
 		private void btnShiftDown_Click(object sender, EventArgs e)
 		{
 			int iLine = txtList.GetLineFromCharIndex(txtList.SelectionStart);
+			int iEntry = EntryOfLine(iLine);
 
-			// With no duplicates dropped, the last text line is also the last entry, so moving
-			// down from it is refused.
-			if(!SaveList() || iLine == (txtList.Lines.Length - 1))
+			// Moving the last entry down is refused.
+			if(!SaveList() || iEntry == (MembersSelected.Count - 1))
 			{
 				dFSetTextboxLine(txtList, iLine);
 				return;
 			}
 
-			dFMember dfM = (dFMember) MembersSelected[iLine];
+			dFMember dfM = (dFMember) MembersSelected[iEntry];
 
-			MembersSelected.RemoveAt(iLine);
+			MembersSelected.RemoveAt(iEntry);
 
-			MembersSelected.Insert(iLine + 1, string.Concat(dfM.Hierarchy, ".", dfM.Label), dfM);
+			MembersSelected.Insert(iEntry + 1, string.Concat(dfM.Hierarchy, ".", dfM.Label), dfM);
 
 			SetList();
 
-			dFSetTextboxLine(txtList, iLine + 1);
+			dFSetTextboxLine(txtList, iEntry + 1);
+		}
+
+		// SaveList keeps one entry per label, so the entry of a line is the place of its label
+		// among the distinct lines (blank lines are all kept); -1 when the box has no such line.
+		private int EntryOfLine(int iLine)
+		{
+			List<string> labels = txtList.Lines.Select((s, i) => s.TrimEnd().Equals("") ? string.Concat("{Blank_", i, "}") : s.ToLower()).ToList();
+			return labels.Distinct().ToList().IndexOf(labels.ElementAtOrDefault(iLine));
 		}
 
 		private void dFSetTextboxLine(TextBox txt, int iLine)

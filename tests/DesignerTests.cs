@@ -56,6 +56,43 @@ namespace pelroNix.Tests
             Assert.Equal(new object[] { "Revenue", "Expenses", "North" }, new[] { "C4", "C5", "E3" }.Select(Cell));
         }
 
+        // The first character the box places on line n (as GetLineFromCharIndex numbers it, which Mono does from 1).
+        static int LineStart(TextBox text, int n) => Enumerable.Range(0, text.TextLength).First(i => text.GetLineFromCharIndex(i) == n);
+
+        [Fact]
+        public void MemberListEditorShiftsTheMemberOnTheCursorLineBelowARepeatedLabel()
+        {
+            NewBook(f);
+            string down = null, up = null;
+            Exception error = null;
+            Design(f, form =>
+            {
+                SetCell(form, "Row_ListView_1", ("Action", "List"));
+                f.OnNextDialog(list => list.BeginInvoke((Action)(() =>
+                {
+                    var text = (TextBox)list.Controls.Find("txtList", true)[0];
+                    try
+                    {
+                        // Revenue twice above the cursor line: the repeat is dropped, the cursor line's member moves.
+                        text.Text = "Revenue\r\nRevenue\r\nRent\r\nTravel";
+                        text.SelectionStart = LineStart(text, 2);
+                        Click(list, "btnShiftDown");
+                        down = text.Text;
+                        text.Text = "Revenue\r\nRevenue\r\nRent";
+                        text.SelectionStart = LineStart(text, 2);
+                        Click(list, "btnShiftUp");
+                        up = text.Text;
+                    }
+                    catch (Exception e) { error = e; }
+                    Click(list, "btnCancel");
+                })));
+                OpenEditor(form, "MemberList", () => Click(form, "btnOK"));
+            });
+            Assert.Null(error);
+            Assert.Equal("Revenue\r\nTravel\r\nRent", down);
+            Assert.Equal("Rent\r\nRevenue", up);
+        }
+
         [Fact]
         public void RangeCellListsTheMembersNamedInAWorkbookRange()
         {
