@@ -164,6 +164,14 @@ namespace pelroNix
                     }
             }
 
+            // LIKE takes wildcard and bracket characters literally only inside brackets, so the
+            // LIKE match types bracket each of them; Equals compares the text as it is.
+            string sFind = txtFind.Text.TrimEnd().Replace("'", "''");
+            if (!sMatchType.Equals("Equals"))
+            {
+                sFind = System.Text.RegularExpressions.Regex.Replace(sFind, @"[\[\]*%]", "[$0]");
+            }
+
             dgvResults.Rows.Clear();
 
             // A dimension with no hierarchies is searched once as a whole and its rows carry an
@@ -174,8 +182,8 @@ namespace pelroNix
 
                 // The quote doubling keeps typed text inside the DataTable.Select string literal;
                 // trailing spaces are trimmed but leading ones are kept, and LIKE wildcards such
-                // as % or * in the text are not escaped.
-                drResult = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimension).Select(string.Format(sCondFormat, sProperty, txtFind.Text.TrimEnd().Replace("'", "''")));
+                // as % or * in the text are bracketed above.
+                drResult = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimension).Select(string.Format(sCondFormat, sProperty, sFind));
 
                 // The cap applies per query, so with 4 hierarchies the grid can hold up to 200
                 // rows.
@@ -203,7 +211,7 @@ namespace pelroNix
                 for (int h = 0; h < dtHierarchies.Rows.Count; h++)
                 {
                     hierarchy = dtHierarchies.Rows[h]["Label"].ToString();
-                    drResult = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimension + "." + hierarchy).Select(string.Format(sCondFormat, sProperty, txtFind.Text.TrimEnd().Replace("'", "''")));
+                    drResult = dFGlobals.GetApplicationData("DIMENSIONMEMBERS", dimension + "." + hierarchy).Select(string.Format(sCondFormat, sProperty, sFind));
 
                     if (drResult.Count() <= 50)
                     {

@@ -436,6 +436,7 @@ namespace pelroNix.Tests
             f.Logon();
             string button = f.Run(() => f.Host.AllControls().First(c => c.Name.StartsWith("rbtDim_") && c.Tag != null && ((dynamic)c.Tag).Dimension == "Time").Name);
             string[] found = null;
+            int bracketed = -1;
             f.OnNextDialog(picker => picker.BeginInvoke((System.Action)(() =>
             {
                 f.OnNextDialog(search =>
@@ -443,6 +444,9 @@ namespace pelroNix.Tests
                     Ctl<TextBox>(search, "txtFind").Text = "Mar";
                     Ctl<Button>(search, "btnFind").PerformClick();
                     found = Ctl<DataGridView>(search, "dgvResults").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "/" + r.Cells[2].Value).ToArray();
+                    Ctl<TextBox>(search, "txtFind").Text = "[Mar 2024";   // a member as the add-in writes it, [Time].[Calendar].[Mar 2024]
+                    Ctl<Button>(search, "btnFind").PerformClick();
+                    bracketed = Ctl<DataGridView>(search, "dgvResults").Rows.Count;
                     Ctl<Button>(search, "btnCancel").PerformClick();
                 });
                 Ctl<Button>(picker, "btnAdvancedSearch").PerformClick();
@@ -450,6 +454,7 @@ namespace pelroNix.Tests
             })));
             Assert.True(f.Run(() => f.Host.Click(button)));
             Assert.Equal(new[] { "Mar 2024/Calendar" }, found);
+            Assert.Equal(0, bracketed);
             Assert.Empty(f.Messages);
         }
 
