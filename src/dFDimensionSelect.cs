@@ -102,8 +102,7 @@ namespace pelroNix
             ImageListDictionaryTree.Images.Add("ArrowRight", Properties.Resources.ArrowRight);
 
             // dictDefaultHierarchy is not cleared here, so a hierarchy picked in an earlier load
-            // still preselects the combo. It also makes a later Add for the same dimension throw
-            // in loadDimSelections.
+            // still preselects the combo.
             treeViewDimensions.Nodes.Clear();
             tabHierarchy.TabPages.Clear();
 
@@ -372,10 +371,9 @@ namespace pelroNix
                                     }
                                     DimensionHierarchyTrees[sDimension].Add(oHierarchyTree);
 
-                                    // Add throws when a second member of the same dimension
-                                    // appears in the XML, or when this dimension already has an
-                                    // entry.
-                                    dictDefaultHierarchy.Add(sDimension, sHierarchy);
+                                    // The restored hierarchy replaces any earlier entry, such as
+                                    // the one AfterSelect set for the first dimension.
+                                    dictDefaultHierarchy[sDimension] = sHierarchy;
 
                                     oHierarchyTree.SetMemberChecked(sName, iOptionLeavesOnly);
 

@@ -240,9 +240,17 @@ namespace pelroNix.Tests
                     selector.BeginInvoke((System.Action)(() => Ctl<Button>(selector, "btnOK").PerformClick()));
                 });
                 Menu(status, EnterBudget(status), "Add Assignment");
+                f.OnNextDialog(selector =>
+                {
+                    selector.BeginInvoke((System.Action)(() => Ctl<Button>(selector, "btnOK").PerformClick()));
+                    // a saved tuple restored into Entity, the dimension the selector opens on
+                    Ctl<dFDimensionSelect>(selector, "dFDimensionSelectControl").loadDimSelections("<tuple><member label=\"[Entity].[Region].[S1]\"/></tuple>");
+                });
+                Menu(status, EnterBudget(status), "Add Assignment");
                 assignments = EnterBudget(status).Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
             });
             Assert.Contains("[Entity].[Region].[S2] - Assigned to", assignments);
+            Assert.Contains("[Entity].[Region].[S1] - Assigned to", assignments);
             Assert.Empty(f.Messages);
         }
     }
