@@ -91,7 +91,7 @@ namespace pelroNix
                             // Now check that there is a dimension and a hierachy - if not then we will try to put it in.
                             if (oApp.dFDimensionInfo.ContainsKey(oLocalMember.Dimension))
                             {
-                                oLocalMember.Dimension = dFApplications[dFCurrentApplication].dFDimensionInfo[oLocalMember.Dimension].Label;
+                                oLocalMember.Dimension = oApp.dFDimensionInfo[oLocalMember.Dimension].Label;
                                 // A hierarchy the dimension does not have is replaced by its default one.
                                 oLocalMember.Hierarchy = oApp.dFDimensionInfo[oLocalMember.Dimension].HierarchyColumns.ContainsKey(oLocalMember.Hierarchy) ? oLocalMember.Hierarchy : oApp.dFDimensionInfo[oLocalMember.Dimension].DefaultHierarchy;
                             }
