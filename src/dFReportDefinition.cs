@@ -482,7 +482,7 @@ namespace pelroNix
           {
             string sLabel = "";
             // first look for a non-blank member to build list from
-            for(int i2=0;i2<=oCD.MemberList.Count;i2++ ) {
+            for(int i2=0;i2<oCD.MemberList.Count;i2++ ) {
               sLabel = ((dFMember)oCD.MemberList[i2]).Label;
               if (!sLabel.StartsWith("Blank_")) { break; }
             }
@@ -490,7 +490,8 @@ namespace pelroNix
             // A MultiRange label joins several dimension parts with '~'; each part adds an "{ALL}"
             // slicer entry, and the cell dimension is rebuilt from the resolved names, for example
             // "A~B".
-            string[] sRangeDims = sLabel.Split('~');
+            // With no non-blank member nothing is rebuilt and the cell keeps its dimension.
+            string[] sRangeDims = (sLabel == "" || sLabel.StartsWith("Blank_")) ? new string[0] : sLabel.Split('~');
             string sDims = "";
             string[] sDH = new string[2];
             string sDimName="";
@@ -530,7 +531,7 @@ namespace pelroNix
               if (i2 != 0) { sDims += "~";}
               sDims += sDimName;
             }
-            oCD.Dimension = sDims;
+            if (sRangeDims.Length != 0) { oCD.Dimension = sDims; }
           }
 
           sbs.Append("<cell action=\"").Append(oCD.Action).Append("\" dimension=\"").Append(oCD.Dimension).Append("\" propertyname=\"").Append(oCD.PropertyName).Append("\"");

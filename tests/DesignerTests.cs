@@ -197,6 +197,19 @@ namespace pelroNix.Tests
             Assert.Contains("<member label=\"[Entity].[Region].[North]~[Account].[Account].[Expenses]\"", Definition);
             // a line for each row of the name, at both of its members
             Assert.Equal(new object[] { "N1~Revenue", "North~Expenses", 1200.0, -450.0 }, new[] { "C4", "C5", "D4", "D5" }.Select(Cell));
+            // a name whose members the model does not hold gives blank rows only, and the report is saved still
+            f.Run(() =>
+            {
+                f.Host.ActiveSheet.get_Range("AC1:AC2").Value2 = new object[,] { { "[Account].[Account]" }, { "Rent2" } };
+                f.Host.Application.ActiveWorkbook.Names.Add("Gone", "=Sheet1!$AC$1:$AC$2");
+            });
+            Design(f, form =>
+            {
+                SetCell(form, "Row_ListView_1", ("Action", "MultiRange"), ("RangeName", "Gone"));
+                form.BeginInvoke((Action)(() => Click(form, "btnOK")));
+            });
+            Assert.Empty(f.Messages);
+            Assert.Contains("rangename=\"Gone\"", Definition);
         }
 
         [Fact]
