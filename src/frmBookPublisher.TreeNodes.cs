@@ -214,7 +214,6 @@ namespace pelroNix
 
             TreeNode tnReports = (TreeNode)((ToolStripItem)sender).Tag;
             dFBookPublisherNode pWSBkNode = (dFBookPublisherNode)tnReports.Parent.Parent.Tag;
-            dFBookReport delFBWS = (dFBookReport)((dFBookPublisherNode)tnReports.Tag).Node;
             if (pWSBkNode.NodeType == "Book")
             {
                 ((dFBook)pWSBkNode.Node).Reports.Remove(tnReports.Name);
