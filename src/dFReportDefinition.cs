@@ -213,7 +213,8 @@ namespace pelroNix
         }
       }
 
-      CellID = xnl.Count;
+      // The counter never falls below the ids already stored, so new cell ids do not collide.
+      CellID = Math.Max(CellID, xnl.Count);
     }
 
     private void LoadDimensions(string sNodeType, string Type, XmlNode np, bool bLoadAdditionalInfo)
@@ -412,8 +413,8 @@ namespace pelroNix
       sb.Append("</headings>");
 
       sb.Append("<macros>");
-      // Macro action and cmd are written without escaping.
-      foreach(string sKey in Macros.Keys) {sb.Append(string.Format("<macro action=\"{0}\" cmd=\"{1}\"/>", sKey, Macros[sKey]));}
+      // Macro action and cmd are escaped, so a command with quotes or an ampersand loads again.
+      foreach(string sKey in Macros.Keys) {sb.Append(string.Format("<macro action=\"{0}\" cmd=\"{1}\"/>", dFGlobals.XMLValue(sKey), dFGlobals.XMLValue(Macros[sKey])));}
       sb.Append("</macros>");
 
       //*********************************************************************************************************

@@ -54,12 +54,15 @@ namespace pelroNix.Tests
                 columns.Cells.Add(new clsCellDefinition { Action = "Expand", Dimension = "Time", ExpandLevels = 1 });
                 report.RowSections.Add(rows);
                 report.ColumnSections.Add(columns);
-                report.BuildXML("");
+                report.Macros["BS"] = "Checks \"R&D\"";
+                report.BuildXML("<cells><tuple id=\"3:40\"/><tuple id=\"4:40\"/></cells>");
 
                 var loaded = new dFReportDefinition();
                 loaded.LoadXMLReportDesign(report.XML, true, true);
                 Assert.Equal("zallaNor_R7", loaded.RangeName);
                 Assert.Equal("Left & co", loaded.ReportHeadings[0][0]);
+                Assert.Equal("Checks \"R&D\"", loaded.Macros["BS"]);
+                Assert.Equal(40, loaded.CellID);   // new cells are numbered after the stored ones
                 clsCellDefinition row = loaded.RowSections.Single().Cells.Single(), column = loaded.ColumnSections.Single().Cells.Single();
                 Assert.Equal(new object[] { "Expand", "Account", 2 }, new object[] { row.Action, row.Dimension, row.ExpandLevels });
                 Assert.Equal(new object[] { "Expand", "Time", 1 }, new object[] { column.Action, column.Dimension, column.ExpandLevels });
