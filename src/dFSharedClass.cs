@@ -274,7 +274,8 @@ namespace pelroNix
             Microsoft.Office.Tools.Ribbon.RibbonButton oButtonRef = null;
             dFMember thisMember = new dFMember();
             OrderedDictionary oRTMembers = new OrderedDictionary();
-            string[] sDimMbrsArray = ConvertMemberListToStringArray(sDimMbrs);
+            // A macro that leaves out the member list preselects nothing.
+            string[] sDimMbrsArray = sDimMbrs == Type.Missing ? new string[0] : ConvertMemberListToStringArray(sDimMbrs);
             foreach (string item  in sDimMbrsArray)
             {
                 thisMember = new dFMember();

@@ -41,6 +41,7 @@ namespace pelroNix.Tests
             dynamic api = f.Run(() => f.Host.Application.COMAddIns.Item(ref key).Object);
             var members = f.Run(() => (object)api.DF_MemberSelect("Entity", true, false, false, "[Entity].[Region].[N2],[Entity].[Legal].[CompanyB]"));
             Assert.Equal(new[] { "[Entity].[Region].[N2]", "[Entity].[Legal].[CompanyB]" }, members);
+            Assert.Null(f.Run(() => (object)api.DF_MemberSelect("Entity", true, false, false)));   // no member list: nothing chosen
         }
 
         RibbonControl ViewButton(string menu, string label) =>
