@@ -198,9 +198,9 @@ namespace pelroNix {
                 Name nmRange = AddinHost.Addin.FindNamedRange(DestinationWB, sWorksheetName, dicNewRangeCheck[sWSName]);
                 if (bOldReports == 2) {
                     List<string> lstWarnings = new List<string>();
-                    // An empty cell counts as blank. Any other value goes through a dynamic
-                    // conversion to bool, so the cell must hold TRUE or FALSE.
-                    bool bBlank = DBNull.Value.Equals(nmRange.RefersToRange.Value2) ? true : nmRange.RefersToRange.Value2;
+                    // An empty cell (null, or DBNull) counts as blank. Any other value goes through a
+                    // dynamic conversion to bool, so the cell must hold TRUE or FALSE.
+                    bool bBlank = nmRange.RefersToRange.Value2 == null || DBNull.Value.Equals(nmRange.RefersToRange.Value2) ? true : nmRange.RefersToRange.Value2;
                     dicReportCheck[sWSName] = dFReportConverter.newXML(sDef, dicNewRangeCheck[sWSName], bBlank, ref lstWarnings);
                     if (lstWarnings.Any()) {
                         lstWarnings.Insert(0, "----------------------------\r\nConverted report [" + sWSName + "] might lose some information:\r\n\r\n");

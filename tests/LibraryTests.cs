@@ -135,11 +135,11 @@ namespace pelroNix.Tests
             Assert.Equal("imported", f.Run(() => (string)target.Worksheets["Sales25"].Range["A1"].Value2));
         }
 
-        // A workbook of an old version in the library: its report sheet (named Callisto_R0) and the definition in CALLISTO_DEFS.
-        void SaveOldStyle(string sheet, string definition) => SaveToLibrary(sheet + ".xlsx", (wb, ws) =>
+        // A workbook of an old version in the library: its report sheet (named Callisto_R0, its cell TRUE or empty) and the definition in CALLISTO_DEFS.
+        void SaveOldStyle(string sheet, string definition, bool empty = false) => SaveToLibrary(sheet + ".xlsx", (wb, ws) =>
         {
             ws.Name = sheet;
-            ws.Range["A1"].Value2 = true;
+            ws.Range["A1"].Value2 = empty ? null : (object)true;
             ws.Names.Add("Callisto_R0", RefersToR1C1: "=" + sheet + "!R1C1");
             Excel.Worksheet defs = wb.Worksheets.Add(After: ws);
             defs.Name = "CALLISTO_DEFS";
@@ -180,6 +180,11 @@ namespace pelroNix.Tests
             Assert.Empty(f.Messages);
             Assert.Matches("reportmodel=\"Sales\".*>zallaNor_R1</range>", f.Run(() => target.CustomXMLParts.Cast<Microsoft.Office.Core.CustomXMLPart>().Single().XML));
             Assert.Equal("='Old70'!$A$1", f.Run(() => (string)target.Worksheets["Old70"].Names.Item("zallaNor_R1").RefersTo));
+            // A report whose named cell is empty converts as well.
+            SaveOldStyle("Old71", "<reportdef><reportkey><model id=\"Sales\"/></reportkey><headers><hrow left=\"Old report\"/></headers></reportdef>", true);
+            target = CopyOldStyle("Old71");
+            Assert.Empty(f.Messages);
+            Assert.Equal("='Old71'!$A$1", f.Run(() => (string)target.Worksheets["Old71"].Names.Item("zallaNor_R1").RefersTo));
         }
 
         [Fact]
