@@ -39,9 +39,11 @@ namespace pelroNix {
                     Name nmReport = AddinHost.Addin.FindNamedRange(pair.Key, "ALL");
                     Worksheet wsReport = nmReport.RefersToRange.Worksheet;
                     string sDef = dFGlobals.dFXMLParts.XMLParts[pair.Value];
-                    // Keys are worksheet names, so two reports on one sheet make Add throw.
-                    dicReportCheck.Add(wsReport.Name, sDef);
-                    dicNewRangeCheck.Add(wsReport.Name, pair.Key);
+                    // Keys are worksheet names: a sheet is listed once, with the first report found on it.
+                    if (!dicReportCheck.ContainsKey(wsReport.Name)) {
+                        dicReportCheck.Add(wsReport.Name, sDef);
+                        dicNewRangeCheck.Add(wsReport.Name, pair.Key);
+                    }
                     bOldReports = 1;
                 }
             }
@@ -74,7 +76,7 @@ namespace pelroNix {
                 int iReports = WS.UsedRange.Columns.Count;
                 for (int i = 0; i < iReports; i++) {
                     Name nmReport = AddinHost.Addin.FindNamedRange("Callisto_R" + i.ToString(), "ALL");
-                    if (nmReport != null) {
+                    if (nmReport != null && !dicReportCheck.ContainsKey(nmReport.RefersToRange.Worksheet.Name)) {
                         Worksheet wsReport = nmReport.RefersToRange.Worksheet;
                         dicReportCheck.Add(wsReport.Name, "");
                         dicNewRangeCheck.Add(wsReport.Name, "Callisto_R" + i.ToString());

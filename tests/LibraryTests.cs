@@ -45,13 +45,13 @@ namespace pelroNix.Tests
             f.Run(() => f.Host.Application.Workbooks[name].Close(false));
         }
 
-        // A report saved by an earlier session: its range name and definition part.
-        static void Report(Excel.Workbook wb, Excel.Worksheet ws, string sheet)
+        // A report saved by an earlier session: its range name (zallaNor_Rn, rows 5n-4 to 5n-1) and definition part.
+        static void Report(Excel.Workbook wb, Excel.Worksheet ws, string sheet, int n = 1)
         {
             ws.Name = sheet;
             ws.Range["A1"].Value2 = "imported";
-            ws.Names.Add("zallaNor_R1", RefersToR1C1: "=" + sheet + "!R1C1:R4C3");
-            var report = new dFReportDefinition { RowSections = new List<clsReportSection>(), ColumnSections = new List<clsReportSection>(), RangeName = "zallaNor_R1", ReportModel = "Finance", RowHeaderLines = 1, ColumnHeaderLines = 1 };
+            ws.Names.Add("zallaNor_R" + n, RefersToR1C1: "=" + sheet + "!R" + (5 * n - 4) + "C1:R" + (5 * n - 1) + "C3");
+            var report = new dFReportDefinition { RowSections = new List<clsReportSection>(), ColumnSections = new List<clsReportSection>(), RangeName = "zallaNor_R" + n, ReportModel = "Finance", RowHeaderLines = 1, ColumnHeaderLines = 1 };
             report.RowSections.Add(new clsReportSection("Row") { ID = "1", Cells = { new clsCellDefinition { Action = "Expand", Dimension = "Account", ExpandLevels = 1 } } });
             report.ColumnSections.Add(new clsReportSection("Column") { ID = "2", Cells = { new clsCellDefinition { Action = "Expand", Dimension = "Entity", ExpandLevels = 1 } } });
             report.BuildXML("");
@@ -114,7 +114,7 @@ namespace pelroNix.Tests
         public void CopyReportsListsTheReportsOfAWorkbookAlreadyOpen()
         {
             f.Logon();
-            SaveToLibrary("Opn25.xlsx", (wb, ws) => Report(wb, ws, "Sales25"));
+            SaveToLibrary("Opn25.xlsx", (wb, ws) => { Report(wb, ws, "Sales25"); Report(wb, ws, "Sales25", 2); });   // two reports on one sheet
             f.Run(() => f.Host.Application.Workbooks.Open(Path.Combine(Path.GetTempPath(), "Opn25.xlsx")));
             var target = f.Run(() => f.Host.Application.Workbooks.Add());
             string[] listed = null;
