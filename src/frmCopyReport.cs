@@ -52,38 +52,43 @@ namespace pelroNix {
             // disturbed. That instance must be quit on every path.
             if (bOldReports != 1) { //see if we're using the zallaNor_Definitions sheet instead, and convert
                 Microsoft.Office.Interop.Excel.Application oXL = new Microsoft.Office.Interop.Excel.Application();
-                Workbook srcWb = oXL.Workbooks.Open(sFileName, //Import direct part
-                    Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                    Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                Worksheet WS = null;
-                // iDefinitionsIndex starts at 1 and gains one for each sheet before CALLISTO_DEFS,
-                // which gives that sheet's 1-based index.
-                foreach (Worksheet sheet in srcWb.Worksheets) {
-                    if (sheet.Name == "CALLISTO_DEFS") {
-                        WS = sheet;
-                        break;
-                    } else { iDefinitionsIndex += 1; }
-                }
-                // With no definitions sheet, bOldReports stays 0 and both dictionaries stay empty,
-                // so the list shows nothing.
-                if (WS == null) {
+                try {
+                    Workbook srcWb = oXL.Workbooks.Open(sFileName, //Import direct part
+                        Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                        Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    Worksheet WS = null;
+                    // iDefinitionsIndex starts at 1 and gains one for each sheet before CALLISTO_DEFS,
+                    // which gives that sheet's 1-based index.
+                    foreach (Worksheet sheet in srcWb.Worksheets) {
+                        if (sheet.Name == "CALLISTO_DEFS") {
+                            WS = sheet;
+                            break;
+                        } else { iDefinitionsIndex += 1; }
+                    }
+                    // With no definitions sheet, bOldReports stays 0 and both dictionaries stay empty,
+                    // so the list shows nothing.
+                    if (WS == null) {
+                        srcWb.Close(false);     //close the opened file.
+                        oXL.Quit();
+                        return;
+                    }
+                    bOldReports = 2;
+                    //get numbers count
+                    int iReports = WS.UsedRange.Columns.Count;
+                    for (int i = 0; i < iReports; i++) {
+                        Name nmReport = AddinHost.Addin.FindNamedRange("Callisto_R" + i.ToString(), "ALL");
+                        if (nmReport != null && !dicReportCheck.ContainsKey(nmReport.RefersToRange.Worksheet.Name)) {
+                            Worksheet wsReport = nmReport.RefersToRange.Worksheet;
+                            dicReportCheck.Add(wsReport.Name, "");
+                            dicNewRangeCheck.Add(wsReport.Name, "Callisto_R" + i.ToString());
+                        }
+                    }
                     srcWb.Close(false);     //close the opened file.
                     oXL.Quit();
-                    return;
+                } catch {
+                    oXL.Quit();     // the second instance is quit on a failure too
+                    throw;
                 }
-                bOldReports = 2;
-                //get numbers count
-                int iReports = WS.UsedRange.Columns.Count;
-                for (int i = 0; i < iReports; i++) {
-                    Name nmReport = AddinHost.Addin.FindNamedRange("Callisto_R" + i.ToString(), "ALL");
-                    if (nmReport != null && !dicReportCheck.ContainsKey(nmReport.RefersToRange.Worksheet.Name)) {
-                        Worksheet wsReport = nmReport.RefersToRange.Worksheet;
-                        dicReportCheck.Add(wsReport.Name, "");
-                        dicNewRangeCheck.Add(wsReport.Name, "Callisto_R" + i.ToString());
-                    }
-                }
-                srcWb.Close(false);     //close the opened file.
-                oXL.Quit();
             }
         }
 
@@ -135,37 +140,42 @@ namespace pelroNix {
                 }
             } else if (bOldReports == 2) {         //old style with Callisto_Definitions, need to move to XML parts
                 Microsoft.Office.Interop.Excel.Application oXL = new Microsoft.Office.Interop.Excel.Application();
-                Workbook DefWB = oXL.Workbooks.Open(txtFileName.Text, //Import direct part
-                    Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                    Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                // iDefinitionsIndex was counted in dFLoad as the 1-based position of CALLISTO_DEFS
-                // in the same file. The sheet order must not change between the two opens.
-                Range Defs = DefWB.Worksheets[iDefinitionsIndex].UsedRange;
+                try {
+                    Workbook DefWB = oXL.Workbooks.Open(txtFileName.Text, //Import direct part
+                        Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                        Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    // iDefinitionsIndex was counted in dFLoad as the 1-based position of CALLISTO_DEFS
+                    // in the same file. The sheet order must not change between the two opens.
+                    Range Defs = DefWB.Worksheets[iDefinitionsIndex].UsedRange;
 
-                string DefText;
-                for (int i = 0; i < lstReports.CheckedIndices.Count; i++) {
-                    WSName = lstReports.Items[lstReports.CheckedIndices[i]].Text;
-                    // The number after the ten-character prefix "Callisto_R" picks the definitions
-                    // column, shifted by one because the names count from 0 and worksheet columns
-                    // count from 1. For example, "Callisto_R3" reads column 4.
-                    int iCol = Convert.ToInt32(dicNewRangeCheck[WSName].Substring(10)) + 1;
-                    DefText = "";
-                    for (int j = 1; j <= Defs.Rows.Count; j++) {
-                        // A definition can be split over many rows of its column. Non-empty cells
-                        // are joined top to bottom with no separator.
-                        if (Defs.Cells[j, iCol] != null && Defs.Cells[j, iCol].Value2 != null) {
-                            DefText += Defs.Cells[j, iCol].Value2.ToString();
+                    string DefText;
+                    for (int i = 0; i < lstReports.CheckedIndices.Count; i++) {
+                        WSName = lstReports.Items[lstReports.CheckedIndices[i]].Text;
+                        // The number after the ten-character prefix "Callisto_R" picks the definitions
+                        // column, shifted by one because the names count from 0 and worksheet columns
+                        // count from 1. For example, "Callisto_R3" reads column 4.
+                        int iCol = Convert.ToInt32(dicNewRangeCheck[WSName].Substring(10)) + 1;
+                        DefText = "";
+                        for (int j = 1; j <= Defs.Rows.Count; j++) {
+                            // A definition can be split over many rows of its column. Non-empty cells
+                            // are joined top to bottom with no separator.
+                            if (Defs.Cells[j, iCol] != null && Defs.Cells[j, iCol].Value2 != null) {
+                                DefText += Defs.Cells[j, iCol].Value2.ToString();
+                            }
                         }
+                        // This removes the old-style name from the current last sheet before the copy,
+                        // so the copied name is the one found afterwards.
+                        AddinHost.Addin.DeleteNamedRange(DestinationWB,
+                            DestinationWB.Worksheets[DestinationWB.Worksheets.Count].Name, dicNewRangeCheck[WSName]); //clear out old name
+                        CopyReport(srcWb, WSName, ref sWarnings, DefText);
+                        progressBar1.PerformStep();
                     }
-                    // This removes the old-style name from the current last sheet before the copy,
-                    // so the copied name is the one found afterwards.
-                    AddinHost.Addin.DeleteNamedRange(DestinationWB,
-                        DestinationWB.Worksheets[DestinationWB.Worksheets.Count].Name, dicNewRangeCheck[WSName]); //clear out old name
-                    CopyReport(srcWb, WSName, ref sWarnings, DefText);
-                    progressBar1.PerformStep();
+                    DefWB.Close(false);     //close the opened file.
+                    oXL.Quit();
+                } catch {
+                    oXL.Quit();     // the second instance (and the definitions file) is closed on a failure too
+                    throw;
                 }
-                DefWB.Close(false);     //close the opened file.
-                oXL.Quit();
                 // Warnings are shown once, after all reports are copied and the definitions file
                 // is closed.
                 ShowProblems(sWarnings);
