@@ -245,9 +245,9 @@ namespace pelroNix
 					sHierarchySelected = ((dFMember) MembersSelected[0]).Hierarchy;
 				}
 
-				// IndexOf returns -1 when no combo item matches the returned hierarchy, which
+				// The combo holds dFComboItems; -1, when no item's value is the returned hierarchy,
 				// clears the selection.
-				cboHierarchy.SelectedIndex = cboHierarchy.Items.IndexOf(sHierarchySelected);
+				cboHierarchy.SelectedIndex = cboHierarchy.Items.Cast<dFComboItem>().ToList().FindIndex(oItem => oItem.Value() == sHierarchySelected);
 
 				SetList();
 				

@@ -26,7 +26,7 @@ namespace pelroNix.Tests
         public void MemberListEditorPicksTheMembersOfAListCell()
         {
             NewBook(f);
-            string dimension = null, listed = null;
+            string dimension = null, listed = null, hierarchy = null;
             string[] addItems = null;
             Design(f, form =>
             {
@@ -41,7 +41,7 @@ namespace pelroNix.Tests
                         foreach (var node in All(select).OfType<TreeView>().SelectMany(t => Nodes(t.Nodes)).Where(n => new[] { "Revenue", "Expenses" }.Contains((n.Tag as DataRow)?["Label"]))) node.Checked = true;
                         Click(select, "btnOK");
                     });
-                    list.BeginInvoke((Action)(() => { Click(list, "btnSelect"); listed = list.Controls.Find("txtList", true)[0].Text; Click(list, "btnOK"); }));
+                    list.BeginInvoke((Action)(() => { Click(list, "btnSelect"); listed = list.Controls.Find("txtList", true)[0].Text; hierarchy = list.Controls.Find("cboHierarchy", true)[0].Text; Click(list, "btnOK"); }));
                 });
                 OpenEditor(form, "MemberList", () => Click(form, "btnOK"));
             });
@@ -49,6 +49,7 @@ namespace pelroNix.Tests
             Assert.Equal("Account", dimension);
             Assert.Equal(new[] { "No", "Yes with Details", "Yes suppress Details" }, addItems);
             Assert.Equal("Revenue\r\nExpenses", listed);
+            Assert.Equal("Account", hierarchy);   // the picked members' hierarchy stays chosen
             Assert.Contains("<member label=\"Revenue\" id=\"1100\"", Definition);
             Assert.Equal(new object[] { "Revenue", "Expenses" }, new[] { "C4", "C5" }.Select(Cell));
             f.OnNextDialog(form => form.BeginInvoke((Action)(() => Click(form, "btnOK"))));   // designed again as it stands
