@@ -172,8 +172,8 @@ namespace pelroNix
 
                 frmform.StartPosition = FormStartPosition.CenterScreen;
                 // The chat window is owned by the most recently opened form, which keeps it above
-                // that form.
-                frmform.Show(Application.OpenForms[Application.OpenForms.Count - 1]);
+                // that form; with no form open it has no owner.
+                frmform.Show(Application.OpenForms.Count > 0 ? Application.OpenForms[Application.OpenForms.Count - 1] : null);
             }
             else
                 System.Diagnostics.Process.Start(new ProcessStartInfo
