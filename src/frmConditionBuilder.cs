@@ -202,9 +202,9 @@ namespace pelroNix
 
 			PopulateTreeView(XMLDoc, "", treeViewConditions.Nodes);
 			treeViewConditions.ExpandAll();
-			// New node names continue from the loaded node count. For example, a loaded tree of 3
-			// nodes makes the next added node "C4".
-			_conditionNodeCounter = treeViewConditions.GetNodeCount(true);
+			// New node names continue from the highest loaded "C" number (or the node count, if
+			// larger), so a filter saved after deletions (C1, C2, C5) makes the next node "C6".
+			_conditionNodeCounter = XMLDoc.SelectNodes("//condition/@node").Cast<XmlNode>().Select(oNode => int.TryParse(oNode.Value.TrimStart('C'), out int iNode) ? iNode : 0).Concat(new[] { treeViewConditions.GetNodeCount(true) }).Max();
 			// Nodes[0] is the root group. Both the default XML and a loaded filter are expected to
 			// supply it, and every RefreshCriteria call depends on it.
 			var sGroupOperator = RefreshCriteria(treeViewConditions.Nodes, "", ((dFFilterCondition)(treeViewConditions.Nodes[0].Tag)).Operator);
@@ -406,6 +406,11 @@ namespace pelroNix
 
 		private void btnCancel_Click(object sender, EventArgs e)
 		{
+			// A new condition discarded before it was ever saved has no property; it is taken out.
+			if (((dFFilterCondition)treeViewConditions.SelectedNode.Tag).Property == "")
+			{
+				treeViewConditions.SelectedNode.Remove();
+			}
 			grbCondition.Visible = false;
 			btnOK.Enabled = true;
 			btnCancel.Enabled = true;
@@ -645,11 +650,11 @@ namespace pelroNix
 
 		private void TreeView_DoubleClick(object sender, EventArgs e)
 		{
-			// Double-click opens the editor only for a node that is not the root and has no
-			// children.
+			// Double-click opens the editor only for a condition node: not the root, no children,
+			// and not an (empty) group.
 			if (treeViewConditions.SelectedNode.Level != 0)
 			{
-				if (treeViewConditions.SelectedNode.Nodes.Count == 0)
+				if (treeViewConditions.SelectedNode.Nodes.Count == 0 && ((dFFilterCondition)treeViewConditions.SelectedNode.Tag).Type != "Group")
 				{
 					toolStrip_Condition_Edit_Click();
 				}

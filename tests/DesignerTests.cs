@@ -270,6 +270,48 @@ namespace pelroNix.Tests
         }
 
         [Fact]
+        public void PropertyFilterEditorEditsAFilterSavedAfterDeletions()
+        {
+            NewBook(f);
+            bool opened = true;
+            Design(f, form =>
+            {
+                SetCell(form, "Row_ListView_1");
+                // saved before: root C1, its OR group C4 (C3 deleted) holding C2
+                ((clsCellDefinition)((PropertyGrid)form.Controls.Find("pgReportCell", true)[0]).SelectedObject).PropertyFiltersXML = "<propertyfilters><condition type=\"Group\" node=\"C1\" parent=\"\" operator=\"AND\"/><condition type=\"Group\" node=\"C4\" parent=\"C1\" operator=\"OR\"/><condition type=\"Condition\" node=\"C2\" parent=\"C4\" property=\"category\" operator=\"=\" datatype=\"nvarchar\" value=\"Operating\"/></propertyfilters>";
+                f.OnNextDialog(builder => builder.BeginInvoke((Action)(() =>
+                {
+                    var tree = (TreeView)builder.Controls.Find("treeViewConditions", true)[0];
+                    void Menu(string item) => ((MenuItem)typeof(frmConditionBuilder).GetField(item, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(builder)).PerformClick();
+                    tree.SelectedNode = tree.Nodes[0];
+                    Menu("toolStrip_Groups_AddGroup");   // a new empty group, double-clicked: no condition editor
+                    typeof(Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(tree, new object[] { EventArgs.Empty });
+                    opened = builder.Controls.Find("grbCondition", true)[0].Visible;
+                    if (opened) Click(builder, "btnDiscard");
+                    Menu("toolStrip_Groups_AddCondition");   // a condition in the new group
+                    ((ComboBox)builder.Controls.Find("cboProperty", true)[0]).SelectedIndex = 2;   // category
+                    builder.Controls.Find("txtValue", true)[0].Text = "Capital";
+                    Click(builder, "btnSave");
+                    tree.SelectedNode = tree.Nodes[0];
+                    Menu("toolStrip_Groups_AddCondition");   // a condition discarded at once
+                    Click(builder, "btnDiscard");
+                    tree.SelectedNode = tree.Nodes[0];
+                    Menu("toolStrip_Groups_ToggleAndOr");   // OR and back to AND: the criteria shown again
+                    Menu("toolStrip_Groups_ToggleAndOr");
+                    Click(builder, "btnOK");
+                })));
+                OpenEditor(form, "PropertyFilterExpression", () => Click(form, "btnOK"));
+            });
+            Assert.Empty(f.Messages);
+            Assert.False(opened);
+            string filter = System.Text.RegularExpressions.Regex.Match(Definition, "<propertyfilters>.*?</propertyfilters>").Value;
+            Assert.Contains("<propertyfilterexpression> ([category] = &apos;Capital&apos;) AND ([category] = &apos;Operating&apos;)</propertyfilterexpression>", Definition);
+            Assert.DoesNotContain("property=\"\"", filter);
+            var names = System.Text.RegularExpressions.Regex.Matches(filter, "node=\"(C\\d+)\"").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).ToList();
+            Assert.Equal(names.Distinct(), names);   // each node keeps a name of its own
+        }
+
+        [Fact]
         public void FormattingEditorFormatsTheRenderedCellsOfTheSection()
         {
             NewBook(f);
