@@ -27,9 +27,9 @@ namespace pelroNix
                     case (int)Microsoft.Office.Interop.Excel.XlFormatConditionType.xlExpression:
                         if (fc1.Type == (int)Microsoft.Office.Interop.Excel.XlFormatConditionType.xlExpression || fc1.Operator == fc2.Operator) // Operator needs to be equal
                         {
-                            // The target areas are compared by address text, so the same cells
-                            // written differently do not count as equal.
-                            if (fc1.AppliesTo.Address == fc2.AppliesTo.Address) // AppliesTo needs to be equal
+                            // The target areas may differ (the merge joins them), but they must be
+                            // on one sheet, as their Union needs.
+                            if (fc1.AppliesTo.Worksheet.Name == fc2.AppliesTo.Worksheet.Name) // AppliesTo needs to be on the same sheet
                             {
                                 // StopIfTrue is only compared when the caller asks for it; by
                                 // default two rules differing only in this flag still match.

@@ -46,6 +46,10 @@ namespace pelroNix.Tests
             Assert.Equal(new object[] { "    Revenue", "    Expenses", "NetIncome" }, new[] { "C4", "C5", "C6" }.Select(Cell));
             Assert.Equal(750d, Cell("D6"));
             Assert.Empty(f.Messages);
+            // The same highlight given to two cells is merged into one rule over both on refresh.
+            f.Run(() => { foreach (var a in new[] { "D4", "D5" }) f.Host.ActiveSheet.get_Range(a).FormatConditions.Add(Excel.XlFormatConditionType.xlExpression, Formula1: "=" + a + ">100"); });
+            Assert.True(f.Run(() => f.Host.Click("rbtRefreshWS")));
+            Assert.Equal(new[] { 2 }, f.Run(() => { Excel.FormatConditions rules = f.Host.ActiveSheet.Cells.FormatConditions; return Enumerable.Range(1, rules.Count).Select(i => (int)rules[i].AppliesTo.Cells.Count).ToArray(); }));
             // A sheet whose name needs quotes, as a copied sheet's "Sheet1 (2)" does.
             NewBook(f);
             f.Run(() => f.Host.ActiveSheet.Name = "Sales Plan");
