@@ -43,10 +43,11 @@ namespace pelroNix
                                 {
                                     string address = dataRange.Areas[i].Formula;
                                     dataRangeRefSplit = address.Split('!');
-                                    // Index 1 is the text after the first '!'. '$' is stripped
-                                    // from both sides so that absolute and relative forms of the
-                                    // same address compare equal.
-                                    if (Convert.ToString(dataRangeRefSplit[1].Replace("$", "")) != Convert.ToString(dataRange.Areas[i].get_Address(Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing).Replace("$", "")))
+                                    // Index 1 is the text after the first '!'; a formula without one
+                                    // (a constant, a reference on the same sheet) is left as it is.
+                                    // '$' is stripped from both sides so that absolute and relative
+                                    // forms of the same address compare equal.
+                                    if (dataRangeRefSplit.Length > 1 && Convert.ToString(dataRangeRefSplit[1].Replace("$", "")) != Convert.ToString(dataRange.Areas[i].get_Address(Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing).Replace("$", "")))
                                     {
                                         // The sheet prefix is kept, and the area's own absolute A1
                                         // address replaces the reference.
