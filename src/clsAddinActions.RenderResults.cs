@@ -874,7 +874,7 @@ namespace pelroNix
 
 									// Only leaf cells, or those with sign 0, on input templates
 									// get a write status. A status of 0 queues the value for
-									// writing. Sign-0 values are normalised first.
+									// writing. Values of any sign are escaped for the XML below.
 									if (bValidationOverridden && (iColOper == 1 || iSign == 0))
 									{
 										sSTuple = sRow_TupleUID + sCol_TupleUID;
@@ -891,7 +891,7 @@ namespace pelroNix
 											sCheckTuple = sTuple;
 
 										iWriteStatus = dFClientFunctions.isTupleReadOnly(sCheckTuple, "", iSign, 1, oPermissions.DimWrites, oPermissions.ValidatedDimWrites, oPermissions.ScenarioDimLabel, oPermissions.DataLocks, oPermissions.LockedScenarios, oPermissions.ValidatedLockedDimWrites);
-										sValue = iSign == 0 ? dFGlobals.XMLValue(sText) : sText;
+										sValue = dFGlobals.XMLValue(sText);
 
 										if (iWriteStatus == 0)
 											oRptDefn.Values.Add(sCellKey, string.Format("<value id=\"{0}\" sgn=\"{1}\" val=\"{2}\"/>", sCellKey, iSign, sValue));
