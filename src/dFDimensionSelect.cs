@@ -424,7 +424,8 @@ namespace pelroNix
                 XmlNode oXNPropertyFilter = oXNodeList[i].SelectSingleNode("propertyfilterexpression");
                 XmlNode oXNPropertyFilters = oXNodeList[i].SelectSingleNode("propertyfilters");
 
-                dictionaryfilter[sDimension].DisplayFilter = oXNPropertyFilter.InnerText;
+                // The expression was saved URL-encoded (GetRequestPropertyFilters), so it is decoded.
+                dictionaryfilter[sDimension].DisplayFilter = WebUtility.UrlDecode(oXNPropertyFilter.InnerText);
                 dictionaryfilter[sDimension].XmlFilter = oXNPropertyFilters.OuterXml;
             }
         }

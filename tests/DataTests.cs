@@ -108,12 +108,13 @@ namespace pelroNix.Tests
                 type.SelectedIndex = type.Items.Cast<ComboBoxItem>().ToList().FindIndex(i => i.Value == "AuditValues");
                 ((DateTimePicker)form.Controls.Find("dtpFrom", true)[0]).Checked = true;
                 var doc = new System.Xml.XmlDocument();
-                doc.LoadXml("<filters><filter dimension=\"Entity\"><propertyfilterexpression>[Code] = 'S1'</propertyfilterexpression><propertyfilters/></filter></filters>");
+                doc.LoadXml("<filters><filter dimension=\"Entity\"><propertyfilterexpression>%5BCode%5D+%3D+%27S1%27</propertyfilterexpression><propertyfilters/></filter></filters>");   // as a request saved it
                 ((dFDimensionSelect)form.Controls.Find("dFDimensionSelector", true)[0]).loadDimFilters(doc.DocumentElement);
                 ChooseAndOk(form, "[Entity].[Region].[S1]", "[Scenario].[Scenario].[Actual]");
             });
             f.Run(() => f.Host.Click("rbtExtractData"));
             Assert.Contains("<daterange from=", (string)LastRequest()["Request"]);
+            Assert.Contains("<propertyfilterexpression>%5BCode%5D+%3D+%27S1%27</propertyfilterexpression>", (string)LastRequest()["Request"]);   // sent as loaded
         }
 
         [Fact]
