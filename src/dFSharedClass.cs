@@ -1611,9 +1611,9 @@ namespace pelroNix
 
                 // If there is no year mapping, the offset is applied to the member's date as
                 // calendar arithmetic: quarter times 3 months, week times 7 days. The result is
-                // then looked up at the member's own level. This path relies on idxFrom, which is
-                // only set when the factor parsed as an integer.
-                if ((bYearMatched == false) && (telIdx < thisMember.LevelNumber))
+                // then looked up at the member's own level. This path uses idxFrom, so it runs
+                // only when the factor parsed as an integer.
+                if ((bYearMatched == false) && (telIdx < thisMember.LevelNumber) && int.TryParse(wkFactor, out idxFrom))
                 {
                     int tcount = tCalInfo.TimeLevels.Count;
                     if ((tCalInfo.TimeLevels[tcount].LevelName == "Day"))
