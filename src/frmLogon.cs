@@ -174,10 +174,9 @@ namespace pelroNix
             // "WindowsNoPassword" both map to "Windows". The choice itself is kept whole in
             // AuthChallenge.
             dFGlobals.dFConnection.Authentication = sAuthentication.StartsWith("AAD") ? "AAD" : "Windows";
-            // Right after the mapping, an AAD result is forced back to "Windows" and the AAD
-            // instance and client id are blanked, so dFConnection.Authentication always ends as
-            // "Windows" here.
-            if (dFGlobals.dFConnection.Authentication == "AAD")
+            // A Windows choice blanks the AAD instance and client id an earlier AAD sign-in left;
+            // an AAD choice keeps "AAD", and the logon call's discovery fills them again.
+            if (dFGlobals.dFConnection.Authentication != "AAD")
             {
                 dFGlobals.dFConnection.Authentication = "Windows";
                 dFGlobals.dFConnection.AADInstance = "";
