@@ -850,9 +850,10 @@ namespace pelroNix
                 this.newSearch = false;
                 this.searchTerm = sFind;
                 this.iNum = 0;
-                // The search starts at the first root node only; with no rules in the tree
-                // Nodes[0] would throw.
-                dFTreeViewFunctions.SearchNodes(sFind, "", this.trvBR.Nodes[0], null, nodeList, nodeDict);
+                // The search starts at the first root node only; with no rules in the tree there is
+                // nothing to search, and no match is found.
+                if (this.trvBR.Nodes.Count > 0)
+                    dFTreeViewFunctions.SearchNodes(sFind, "", this.trvBR.Nodes[0], null, nodeList, nodeDict);
                 if ( this.nodeList.Count == 0 )
                 {
                     MessageBox.Show("No matches found!", "zallaNor: Find", MessageBoxButtons.OK, MessageBoxIcon.Information);
