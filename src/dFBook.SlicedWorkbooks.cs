@@ -49,7 +49,9 @@ namespace pelroNix
             string[] astrHierarchyList = dFGlobals.dFApplications[dFGlobals.dFCurrentApplication].dFDimensionInfo[strDim].HierarchyColumns[strDimFull].Split(new char[] { ',' });
             dFCurrentView dFBaseCV = new dFCurrentView();
             dFBaseCV.MergeSlicer(dFCV.Slicer);
-            foreach (string strPF in Model.WBLists[0])
+            // The labels of the first dynamic filter itself, whether it iterates to sheets or
+            // workbooks (WBLists[0] is the first workbook-level filter's, maybe another dimension).
+            foreach (string strPF in Model.DimensionMemberIndexes[strDim].Keys)
             {
                 iMemLi = Model.DimensionMemberIndexes[strDim][strPF];
                 m = (dFMember)Model.DimensionMembers[strDim][iMemLi];

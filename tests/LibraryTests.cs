@@ -361,6 +361,37 @@ namespace pelroNix.Tests
             folder = DefineBook("Book46d", "btnPublish", (form, tree) => Ctl<CheckBox>(form, "chkWorksheetDisabled").Checked = true);
             Assert.Equal(new string[0], f.Messages);
             Assert.True(File.Exists(folder + "\\Book46d.xlsx"));
+            // with cached reports, sliced by its first dynamic filter (Entity S1, to sheets) while a later one (Scenario) is workbook-level
+            string cache = Path.Combine(Path.GetTempPath(), "C32-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(cache);
+            f.Run(() => { var wb = f.Host.Application.Workbooks.Add(); wb.ActiveSheet.Name = "S1 cached"; wb.SaveAs(cache + "\\C32 S1.xlsx"); wb.Close(false); });
+            folder = DefineBook("Book32", "btnPublish", (form, tree) =>
+            {
+                TreeNode report = tree.SelectedNode, book = tree.Nodes.Find("Book", true)[0];
+                tree.SelectedNode = book;
+                Ctl<CheckBox>(form, "chkUseCachedReports").Checked = true;
+                tree.SelectedNode = report;
+                Ctl<TextBox>(form, "txtPublishedCachePath").Text = cache;
+                Ctl<TextBox>(form, "txtCachedWBTemplate").Text = "C32 {{Entity:Label}}.xlsx";
+                foreach (var (dimension, toSheets, member) in new[] { ("Entity", true, "S1"), ("Scenario", false, "Actual") })
+                {
+                    tree.SelectedNode = report.Parent.Parent.Nodes[1];   // Dynamic Filters, as a right-click selects it
+                    MenuItem(form, "AddDynamicFilterClick", tree.SelectedNode);
+                    var combo = Ctl<ComboBox>(form, "cboDimension");
+                    combo.SelectedIndex = combo.FindStringExact(dimension);
+                    Ctl<RadioButton>(form, toSheets ? "rdoToWorksheet" : "rdoToWorkbook").Checked = true;
+                    Ctl<RadioButton>(form, "rdoList").Checked = true;
+                    f.OnNextDialog(select =>
+                    {
+                        FormSteps.All(select).OfType<TreeView>().SelectMany(t => FormSteps.Nodes(t.Nodes)).First(n => (n.Tag as System.Data.DataRow)?["Label"].ToString() == member).Checked = true;
+                        Ctl<Button>(select, "btnOK").PerformClick();
+                    });
+                    Ctl<Button>(form, "btnMemberSelect").PerformClick();
+                }
+                tree.SelectedNode = book;
+            });
+            Assert.Equal(new string[0], f.Messages);
+            Assert.Equal(new[] { "S1 cached" }, f.Run(() => f.Host.Application.Workbooks.Open(folder + "\\Book32.xlsx").Worksheets.Cast<Excel.Worksheet>().Select(s => s.Name).ToArray()));
         }
 
         [Fact]
